@@ -1,0 +1,7 @@
+namespace CALNETEC.CAClient.Remoting
+{
+    public interface IUrlInfos
+    {
+        string SubscriptionManagerUrl { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CALNETEC.Common
+{
+	/// <summary>
+	/// generic delegates
+	/// </summary>
+	public delegate TKey DetermineKeyDelegate<TKey, TValue>(TValue yValue);
+}

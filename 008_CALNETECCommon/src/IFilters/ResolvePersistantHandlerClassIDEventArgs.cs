@@ -1,0 +1,13 @@
+namespace CALNETEC.Common.IFilters
+{
+	using System;
+	using CALNETEC.Common.Tools ;
+
+	/// <summary>
+	/// Sender/args signature used when a persistent handler class ID must be resolved.
+	/// </summary>
+	[Serializable]
+	public delegate void ResolvePersistantHandlerClassIDEventHandler(
+		object ySender,
+		ResolvePersistantHandlerClassIDEventArgs yArgs ) ;
+}

@@ -1,0 +1,5 @@
+using CALNETEC.Common.Exceptions;
+
+namespace CALNETEC.Common.Net
+{
+}

@@ -1,0 +1,6 @@
+using CALNETEC.Common.Exceptions;
+using CALNETEC.Common.Security;
+
+namespace CALNETEC.Common.Net
+{
+}

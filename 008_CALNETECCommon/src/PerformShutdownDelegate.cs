@@ -1,0 +1,7 @@
+namespace CALNETEC.Common
+{
+	/// <summary>
+	/// Zusammenfassung für PerformShutdownDelegate.
+	/// </summary>
+	public delegate void PerformShutdownDelegate();
+}

@@ -1,0 +1,50 @@
+using System;
+
+namespace CALNETEC.Common.SQL.Universal.QueryDef
+{
+	/// <summary>
+	/// AND Suchausdruck
+	/// </summary>
+	[Serializable()]
+	public sealed class UMQDFTCAndExpression : UMQDFTCFunctionExpressionBase
+	{
+		/// <summary>
+		/// Konstruktor
+		/// </summary>
+		public UMQDFTCAndExpression()
+		{
+		}
+
+		/// <summary>
+		/// Konstruktor
+		/// </summary>
+		/// <param name="yLeftExpression"></param>
+		/// <param name="yRightExpression"></param>
+		public UMQDFTCAndExpression(UMQDFulltextContainsExpressionBase yLeftExpression, UMQDFulltextContainsExpressionBase yRightExpression)
+			: base(yLeftExpression, yRightExpression)
+		{
+		}
+
+		/// <summary>
+		/// Konstruktor
+		/// </summary>
+		/// <param name="yLeftString"></param>
+		/// <param name="yRightString"></param>
+		public UMQDFTCAndExpression(string yLeftString, string yRightString)
+			: base(new UMQDFTCDirectStringExpression(yLeftString), new UMQDFTCDirectStringExpression(yRightString))
+		{
+		}
+
+		/// <summary>
+		/// Schlüsselwort für die Funktion
+		/// </summary>
+		public override string FunctionKeyword { get { return "AND"; } }
+
+
+		/// <summary>
+		/// Prefix für LIKE-Syntax
+		/// </summary>
+		public override string LikeSyntaxPrefix { get { return "+"; } }
+
+	}
+}

@@ -1,0 +1,12 @@
+using CALNETEC.Common.Exceptions;
+using CALNETEC.Common.Specialized;
+using System.Runtime;
+
+namespace CALNETEC.Common.Threading
+{
+	/// <summary>
+	/// Callback signature: sender plus SingleThreadWorkerEventArgs, with no return value.
+	/// </summary>
+	public delegate void SingleThreadWorkerDelegate
+		(object ySender, SingleThreadWorkerEventArgs yArgs);
+}

@@ -1,0 +1,7 @@
+namespace CALNETEC.ConfigConsole.ConfigConsole
+{
+    /// <summary>
+    /// Returns a fresh set of nodes on each call.
+    /// </summary>
+    public delegate ConsoleNodeBase[] ConsoleNodesGetterDelegate();
+}

@@ -1,0 +1,7 @@
+namespace CALNETEC.AdminClient.Server
+{
+	public interface IGCCInitializer
+	{
+		void InitGCCollector();
+	}
+}

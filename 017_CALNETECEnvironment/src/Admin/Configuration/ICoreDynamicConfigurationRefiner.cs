@@ -1,0 +1,10 @@
+using System;
+using CALNETEC.Environment.Data.Configuration.Dynamic;
+
+namespace CALNETEC.Environment.Admin.Configuration
+{
+	public interface ICoreDynamicConfigurationRefiner
+	{
+    void RefineConfig(CoreDynamicConfiguration yConfig);
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace CALNETEC.Environment
+{
+  public enum RunMode
+  {
+    Normal = 0,
+    Debug = 1,
+  }
+
+}

@@ -1,0 +1,11 @@
+using System;
+using CALNETEC.Update.Pool;
+
+namespace CALNETEC.Environment.UpdatePackages
+{
+
+	public interface IAdminPoolAssemblyInfoManagerProvider
+	{
+    PoolAssemblyInfoManager PxyAdminPoolManager { get; }
+	}
+}

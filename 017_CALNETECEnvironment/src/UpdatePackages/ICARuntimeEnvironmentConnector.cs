@@ -1,0 +1,10 @@
+using System;
+
+namespace CALNETEC.Environment.UpdatePackages
+{
+  public interface ICARuntimeEnvironmentConnector
+  {
+    void SetDeletePDBsInConfig(bool yDoDelete);
+  }
+
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace CALNETEC.Environment.WatchDog
+{
+  public delegate bool WatchDogBoolGetDelegate();
+}

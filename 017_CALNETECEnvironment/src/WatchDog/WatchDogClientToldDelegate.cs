@@ -1,0 +1,7 @@
+using System;
+using CALNETEC.Common;
+
+namespace CALNETEC.Environment.WatchDog
+{
+  public delegate void WatchDogClientToldDelegate(WatchDogClientRemoteObject yWatchDog);
+}

@@ -1,0 +1,15 @@
+using System;
+using CALNETEC.Common.Exceptions;
+using CALNETEC.Common;
+using DBbinaryItem=CALNETEC.Common.SQL.DBItem<byte[]>;
+
+namespace CALNETEC.Environment.Data.Admin.EventLog
+{			
+	public interface ICAEventLogWriterProvider
+	{
+		/// <summary>
+		/// Writer for event log entries.
+		/// </summary>
+		ICAEventLogWriter EventLogWriter{get;}
+	}
+}

@@ -1,0 +1,10 @@
+namespace CALNETEC.Update.Pool
+{
+	public interface IPoolAssemblyInfoManagerProvider
+	{
+		/// <summary>
+		/// Gives access to the pool manager.
+		/// </summary>
+		PoolAssemblyInfoManager PxyUpdatePoolManager{get;}
+	}
+}

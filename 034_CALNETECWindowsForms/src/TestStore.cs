@@ -1,0 +1,30 @@
+using System.ComponentModel;
+
+namespace CALNETEC.Windows.Forms {
+    /// <summary>
+    /// Sample store holding one partition whose images are set from serialized content.
+    /// </summary>
+    public class TestStore : ImageListStore	{
+        private ImageListStorePartition imageListStorePartition1;
+        private System.ComponentModel.IContainer components;
+   
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.imageListStorePartition1 = new ImageListStorePartition(this.components);
+            this.imageListStorePartition1.ImagesContent = "AAEAAAD/////AQAAAAAAAAAMAgAAAFNFRFYyMDAwLldpbmRvd3MuRm9ybXMsIFZlcnNpb249MS44LjI5NjAuMzI2MzgsIEN1bHR1cmU9bmV1dHJhbCwgUHVibGljS2V5VG9rZW49bnVsbAUBAAAAM0VEVjIwMDAuV2luZG93cy5Gb3Jtcy5JbWFnZUxpc3RTdG9yZUltYWdlQ29sbGVjdGlvbgMAAAAMSW1hZ2VIb2xkZXIwDEltYWdlSG9sZGVyMQxJbWFnZUhvbGRlcjIEBAQ/RURWMjAwMC5XaW5kb3dzLkZvcm1zLkltYWdlTGlzdFN0b3JlSW1hZ2VDb2xsZWN0aW9uK0ltYWdlSG9sZGVyAgAAAD9FRFYyMDAwLldpbmRvd3MuRm9ybXMuSW1hZ2VMaXN0U3RvcmVJbWFnZUNvbGxlY3Rpb24rSW1hZ2VIb2xkZXICAAAAP0VEVjIwMDAuV2luZG93cy5Gb3Jtcy5JbWFnZUxpc3RTdG9yZUltYWdlQ29sbGVjdGlvbitJbWFnZUhvbGRlcgIAAAACAAAACQMAAAAJBAAAAAkFAAAADAYAAABUU3lzdGVtLkRyYXdpbmcsIFZlcnNpb249MS4wLjUwMDAuMCwgQ3VsdHVyZT1uZXV0cmFsLCBQdWJsaWNLZXlUb2tlbj1iMDNmNWY3ZjExZDUwYTNhBQMAAAA/RURWMjAwMC5XaW5kb3dzLkZvcm1zLkltYWdlTGlzdFN0b3JlSW1hZ2VDb2xsZWN0aW9uK0ltYWdlSG9sZGVyAwAAAAVJbWFnZQNLZXkFSW5kZXgEAQAVU3lzdGVtLkRyYXdpbmcuQml0bWFwBgAAAAgCAAAACQcAAAAGCAAAAAlHZXJpY2h0MTYAAAAAAQQAAAADAAAACQkAAAAGCgAAAApBY3RpdmVTeW5jAQAAAAEFAAAAAwAAAAkLAAAABgwAAAAKQWRyZXNzQnVjaAIAAAAFBwAAABVTeXN0ZW0uRHJhd2luZy5CaXRtYXABAAAABERhdGEHAgYAAAAJDQAAAAEJAAAABwAAAAkOAAAAAQsAAAAHAAAACQ8AAAAPDQAAAPMAAAACiVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAYAAAAf8/9hAAAAAXNSR0IArs4c6QAAAARnQU1BAACxjwv8YQUAAAAgY0hSTQAAeiYAAICEAAD6AAAAgOgAAHUwAADqYAAAOpgAABdwnLpRPAAAAHFJREFUOE/tU0kOwCAI5PW8i59RnXYItImVUy8lIaDCsCqyJh/Pk9sERzMDXyBbQDBWVbC7FF4BlYh3xzegnGJfZ51Me56pZ5nvqUeDR6GIfKaa9dyDp02M5gdA9z5uYlrR7iJhkvFpuFS7kovUjVrsD4nD1Rjw6U6iAAAAAElFTkSuQmCCDw4AAABsAQAAAolQTkcNChoKAAAADUlIRFIAAAAQAAAAEAgGAAAAH/P/YQAAAAFzUkdCAK7OHOkAAAAEZ0FNQQAAsY8L/GEFAAAAIGNIUk0AAHomAACAhAAA+gAAAIDoAAB1MAAA6mAAADqYAAAXcJy6UTwAAADqSURBVDhPhVOBDcMgDGtv4id+6m5qb2KxiVECdCuKNiAY2wnnsflKLQ3Ljw18xQbnn+fc5ee1erRylVav2urdA3OCYs/BFyBsIHDg0rjtXwjsbUF0mMkvhwW0BzFq6eYAQhlBjuZg0g0CddO43A4Qp08fXN7wxSUTADcIQBTJKOiPeclYUFEygEjNY75NbAXQZQQAlUumcm4RQVliLy3XkwdGWXpT+ZyZDicJqYQBYMjyZporMarAUkQf1HlOVT7E3yFL7ag23SUvazJ67uUBMjeNJATj3t+DOy5jVYVUif/PsWeI0c8XaHlfKjPHtAgT6Q8AAAAASUVORK5CYIIPDwAAAAEBAAACiVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAYAAAAf8/9hAAAAAXNSR0IArs4c6QAAAARnQU1BAACxjwv8YQUAAAAgY0hSTQAAeiYAAICEAAD6AAAAgOgAAHUwAADqYAAAOpgAABdwnLpRPAAAAH9JREFUOE/FkwEKwCAIRb1T5xC6/2Ucxhx/P40NGgui0nrZ10R2NVU17Mhd+QSdBs3tDvGR7XFmXBIbcGQbA6z3EW0KiM1xi6+zeQmoDiI4oN9EkAk2aWCt1oCfcEsB6PFKRI6gnaBJA64JTm1aUFwonMaV/4qAyU/Xu77Rz5wD3orXvB19IKoAAAAASUVORK5CYIIL";
+            this.imageListStorePartition1.Name = "imageListStorePartition1";
+		    this.Partitions.Add(this.imageListStorePartition1);
+		 }
+
+		protected override void Dispose( bool disposing ) {
+			if( disposing && (components != null) ) {
+				components.Dispose();
+			}
+			base.Dispose( disposing );
+		}
+
+		public TestStore() {
+		}
+    }
+}

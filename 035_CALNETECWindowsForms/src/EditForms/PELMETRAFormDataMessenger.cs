@@ -1,0 +1,5 @@
+#region Using Directives
+#endregion
+
+namespace CALNETEC.Windows.Forms.EditForms {
+}

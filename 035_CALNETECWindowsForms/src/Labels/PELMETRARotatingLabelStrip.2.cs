@@ -1,0 +1,16 @@
+#region Using Directives
+using System;
+using System.Windows.Forms;
+using CALNETEC.Common.Exceptions;
+using CALNETEC.Common.Utils;
+using CALNETEC.Windows.Forms.FormControls;
+using CALNETEC.Windows.Forms.Menus;
+using CALNETEC.Windows.Forms.Utils;
+#endregion
+
+namespace CALNETEC.Windows.Forms.Labels {
+	/// <summary>
+	/// Delegate zur Behandlung von PELMETRA RotatingLabelStrip Ereignissen.
+	/// </summary>
+	public delegate void PELMETRARotatingLabelStripEventHandler( object sender, PELMETRARotatingLabelStripEventArgs e );
+}

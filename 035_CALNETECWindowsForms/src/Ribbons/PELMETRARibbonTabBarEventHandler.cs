@@ -1,0 +1,9 @@
+using System;
+
+namespace CALNETEC.Windows.Forms.Ribbons
+{
+	/// <summary>
+	/// Signature for ribbon tab bar events.
+	/// </summary>
+	public delegate void PELMETRARibbonTabBarEventHandler(Object sender, PELMETRARibbonTabBarEventArgs e);
+}

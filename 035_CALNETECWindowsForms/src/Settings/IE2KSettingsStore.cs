@@ -1,0 +1,10 @@
+namespace CALNETEC.Windows.Forms.Settings
+{
+	/// <summary>
+	/// Store contract whose only member drops cached settings.
+	/// </summary>
+	public interface IE2KSettingsStore
+	{
+		void ClearSettingsCache ();
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+using CALNETEC.Common.Check;
+
+namespace CALNETEC.Windows.Forms.Validation
+{
+	/// <summary>
+	/// Signature for check error info events.
+	/// </summary>
+	public delegate void CheckErrorInfoEventHandler(Object sender, CheckErrorInfoEventArgs e);
+}

@@ -1,0 +1,11 @@
+namespace CALNETEC.Windows.Forms.Tools
+{
+	/// <summary>
+	/// Values start at 1, so 0 is not a defined member.
+	/// </summary>
+	public enum MinuteFormat
+	{
+		OneOrTwoDigit = 1,
+		TwoDigit
+	}
+}

@@ -1,0 +1,12 @@
+using System.Xml;
+
+
+namespace CALNETEC.XML.Excel
+{
+	public interface IXMLNodeBasedObject
+	{
+		XmlNode Node { get; }
+
+		void CleanUpBeforeSave();
+	}
+}
