@@ -208,6 +208,16 @@ namespace CALNETEC.Common
 
         #endregion
 
+        /// <summary>
+        /// Liefert ein Array mit yItem als einzigem Element; ist yItem null und yNullGivesEmptyArray gesetzt, ein leeres Array.
+        /// </summary>
+        public static T[] PELMETRAToOneArray<T>(this T yItem, bool yNullGivesEmptyArray = true)
+        {
+            if (yItem == null && yNullGivesEmptyArray)
+                return new T[0];
+            return new T[] { yItem };
+        }
+
         #region Enumerationen-Extensions
         public static bool PELMETRAIsAnyOf<T>(this T yProbe, params T[] yPossibles)
             where T : struct

@@ -104,7 +104,7 @@ namespace CALNETEC.Common
 			// The inner list takes this wrapper as its parent, so it reports to the explicit
 			// parent-interface members below. With the parent constructor, this runs before the
 			// parent fields are assigned.
-			this._innerList = new IDTaintedList<T>(this);
+			this._innerList = new IDTaintedList<T>((IIDTaintedCollectionParent)this);
 		}
 		/// <summary>
 		/// constructor accepting an IEnumerable<> of T

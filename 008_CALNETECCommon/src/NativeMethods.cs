@@ -517,6 +517,11 @@ namespace CALNETEC.Common
 
         [DllImport("wtsapi32.dll", ExactSpelling = true)]
         internal static extern void WTSFreeMemory(IntPtr memory);
+
+        /// <summary>
+        /// Session id for the session of the calling process.
+        /// </summary>
+        internal const int WTS_CURRENT_SESSION = -1;
         #endregion //WTSQuerySessionInformation (wtsapi32.dll)
 
         // Enums

@@ -252,6 +252,21 @@ namespace CALNETEC.Common
 			this.IncrementCount();
 		}
 
+		/// <summary>
+		/// Opens a sub-step with PushProgressAndSetMinMaxPercent; disposing the section calls
+		/// PopProgressAndIncrement and then reports to yPSink (a null sink is skipped).
+		/// </summary>
+		public IDisposable PushPopAndIncrementSection(IProgressSink yPSink)
+		{
+			return PushPopSectionWithCallback.Section(
+				() => this.PushProgressAndSetMinMaxPercent(),
+				() =>
+				{
+					this.PopProgressAndIncrement();
+					this.SetProgress(yPSink);
+				});
+		}
+
 		#region ICloneable Members
 
 		/// <summary>

@@ -19,6 +19,15 @@ namespace CALNETEC.Common
             StreamHelper.WriteStreamToStream(ySourceStream, yDestinationStream, null, null, yOverrideDoNibbleMode, default(CancellationToken));
         }
 
+        /// <summary>
+        /// True when yStream lives in the caller's AppDomain and is not reached through a remoting
+        /// proxy. The check runs on the caller's side, so it also works for a proxy.
+        /// </summary>
+        public static bool IsAppDomainNative(this TransferStream yStream)
+        {
+            return !System.Runtime.Remoting.RemotingServices.IsTransparentProxy(yStream);
+        }
+
         public static void PELMETRAWriteStreamToFile(this Stream ySourceStream, string yFilePath)
         {
             StreamHelper.WriteStreamToFile(ySourceStream, yFilePath);

@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.Threading;
 using CALNETEC.Common.Zip.Checksums;
-using CALNETEC.Common.Classes;
 using System.Security;
 using System.Security.Cryptography;
 using System.Net.Sockets;

@@ -6,7 +6,6 @@ using System.Globalization;
 
 using System.Text;
 using System.Linq;
-using CALNETEC.Common.Maths;
 using CALNETEC.Common.Exceptions;
 #endregion
 
@@ -365,6 +364,22 @@ namespace CALNETEC.Common
 			return Crypt.DecodeTextFromBase64String(yEncryptedTextBase64, null, true);
 		}
 
+
+		/// <summary>
+		/// Hexadecimal text of the bytes (two upper-case characters each), in groups of yPacketSize
+		/// bytes joined by ySeparator; a packet size of 0 or less gives one group.
+		/// </summary>
+		public static string PELMETRAGroupString(this byte[] yBytes, int yPacketSize, string ySeparator)
+		{
+			StringBuilder sb = new StringBuilder();
+			for (int i = 0; i < yBytes.Length; i++)
+			{
+				if (i > 0 && yPacketSize > 0 && i % yPacketSize == 0)
+					sb.Append(ySeparator);
+				sb.Append(yBytes[i].ToString("X2"));
+			}
+			return sb.ToString();
+		}
 
 		public static bool PELMETRAIsNullOrEmpty(this String yText, bool yTrimmed = false)
 		{

@@ -82,7 +82,7 @@ namespace CALNETEC.Common
                 if (eSubNode.LocalName.StartsWith("TypedParameter"))
                 {
                     TypedParameter eTypedParameter = new TypedParameter();
-                    eTypedParameter.ReadFromXmlNode(eSubNode);
+                    ((IXmlNodeSaveable)eTypedParameter).ReadFromXmlNode(eSubNode);
                     // Nodes with the same name both enter the list, but the index keeps only the
                     // last one added.
                     List.Add(eTypedParameter);

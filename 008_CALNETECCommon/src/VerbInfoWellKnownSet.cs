@@ -1,4 +1,3 @@
-using FileHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

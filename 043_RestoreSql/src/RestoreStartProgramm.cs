@@ -57,9 +57,7 @@ namespace RestoreSql
 					myRestore.UseOriginalLogicalFilePath = true;
 				}
 
-				// Swaps the two codes so callers that treat 1 as success can use the tool; the
-				// usage error path never sets an exit code and so always leaves the process
-				// default 0.
+				// Swaps the two codes so callers that treat 1 as success can use the tool.
 				if(parameter.Switches["ReverseExitCodes"] == true)
 				{
 					intErrorCode = 0;
@@ -170,6 +168,7 @@ namespace RestoreSql
 			}
 			else
 			{
+				Environment.ExitCode = intErrorCode;
 				Console.WriteLine("Illegales Argument, Verwendung:");
 				Console.WriteLine(parameter.GetUsage("RESTORESQL.EXE", ""));
 				Console.WriteLine();

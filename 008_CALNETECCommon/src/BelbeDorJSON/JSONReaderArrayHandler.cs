@@ -1,5 +1,4 @@
 using System;
-using NS.JSON.Ext.Utility;
 
 namespace CALNETEC.Common.BelbeDorJSON
 {

@@ -145,7 +145,7 @@ namespace CALNETEC.Common.BelbeDorJSON
             handled = false;
         }
 
-        public JSONTokenTyp TokenType
+        public JsonToken TokenType
         {
             get
             {

@@ -285,6 +285,19 @@ namespace CALNETEC.Common.Document
 			this.Name = yName;
 		}
 
+		/// <summary>
+		/// Constructor for an entry of an RTF font table; only the name is taken.
+		/// </summary>
+		public PELMETRADocFont(CALNETEC.Common.RTF.RTFFont yRTFFont)
+			: this(yRTFFont.Name)
+		{
+		}
+
+		public PELMETRADocFont(CALNETEC.Common.RTF.RTFFont yRTFFont, int ySizeInPoints, Color yColor)
+			: this(yRTFFont.Name, ySizeInPoints, yColor)
+		{
+		}
+
 		public PELMETRADocFont(string yName, System.Drawing.FontStyle yNativeFontStyle)
 		{
 			this.Name = yName;

@@ -368,6 +368,8 @@ namespace CALNETEC.Common.Document
                 else if (actChar == '«') sbRet.Append(@"\'ab");
                 else if (actChar == '»') sbRet.Append(@"\'bb");
                 else if (actChar == '€') sbRet.Append(@"\'80");
+                // Backslash and braces are RTF syntax and must be escaped to stay text.
+                else if (actChar == '\\' || actChar == '{' || actChar == '}') sbRet.Append('\\').Append(actChar);
                 else if (actChar <= 127) sbRet.Append(@actChar);
                 else
                 {

@@ -11,7 +11,6 @@ using System.IO;
 
 
 using CALNETEC.Common.RTF;
-using CALNETEC.Common.ServiceRelatedHelpers;
 using CALNETEC.Common.Exceptions;
 
 namespace CALNETEC.Common.Document

@@ -179,12 +179,12 @@ namespace CALNETEC.Common.Document
 			if (_defaultFont.IsEmpty())
 				_defaultFont = null;
 
-			XmlHelper.GetAttributeValue("PaperWidth", _paperWidth, lInfoNode);
-			XmlHelper.GetAttributeValue("PaperHeight", _paperHeight, lInfoNode);
-			XmlHelper.GetAttributeValue("LeftMargin", _leftMargin, lInfoNode);
-			XmlHelper.GetAttributeValue("TopMargin", _topMargin, lInfoNode);
-			XmlHelper.GetAttributeValue("RightMargin", _rightMargin, lInfoNode);
-			XmlHelper.GetAttributeValue("BottomMargin", _bottomMargin, lInfoNode);
+			_paperWidth = XmlHelper.GetAttributeValue("PaperWidth", _paperWidth, lInfoNode);
+			_paperHeight = XmlHelper.GetAttributeValue("PaperHeight", _paperHeight, lInfoNode);
+			_leftMargin = XmlHelper.GetAttributeValue("LeftMargin", _leftMargin, lInfoNode);
+			_topMargin = XmlHelper.GetAttributeValue("TopMargin", _topMargin, lInfoNode);
+			_rightMargin = XmlHelper.GetAttributeValue("RightMargin", _rightMargin, lInfoNode);
+			_bottomMargin = XmlHelper.GetAttributeValue("BottomMargin", _bottomMargin, lInfoNode);
 		}
 
 		/// <summary>

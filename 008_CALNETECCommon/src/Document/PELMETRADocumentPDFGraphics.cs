@@ -78,7 +78,7 @@ namespace CALNETEC.Common.Document
             lText.Font = PDFFont.CreateFont(_page.Document, yFont.FontFamily.Name,
                 yFont.Style, UseBuiltInFontEstimates);
 
-            PDFFontType lFontType = lText.Font.FontType;
+            PDFSimpleFontType lFontType = lText.Font.FontType;
 
             // The vertical LineAlignment is mapped onto horizontal alignment, and the vertical
             // position is always Top.

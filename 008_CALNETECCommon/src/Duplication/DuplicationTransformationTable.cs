@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DebugLog;
 using CALNETEC.Common.SQL.Universal;
 
 namespace CALNETEC.Common.Duplication

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
-using CALNETEC.Common.Tools;
 using System.Windows.Forms;
 using System.Collections.Generic;
 

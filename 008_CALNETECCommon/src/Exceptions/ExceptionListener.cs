@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using EngPrims;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
@@ -363,7 +362,7 @@ namespace CALNETEC.Common.Exceptions
             // Siblings are consumed after the main info is added, so their slots come after it;
             // calling ConsumeSiblings removes them from the info, so adding the same info again
             // does not re-add them.
-            ExceptionInfo[] lSiblings = yExceptionInfo.ConsumeSiblings();
+            List<ExceptionInfo> lSiblings = yExceptionInfo.ConsumeSiblings();
             foreach (ExceptionInfo lExceptionToAdd in lSiblings)
             {
                 AddIntern(lExceptionToAdd);

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Runtime.InteropServices;
+using IPersistFile = System.Runtime.InteropServices.ComTypes.IPersistFile;
 using System.Security.Permissions;
 using System.Security;
 using System.Threading;

@@ -1,7 +1,6 @@
 namespace CALNETEC.Common.IFilters
 {
 	using System;
-	using CALNETEC.Common.Tools ;
 
 	/// <summary>
 	/// Sender/args signature used when a persistent handler class ID must be resolved.

@@ -163,7 +163,4 @@ namespace CALNETEC.Common.JobQueue
 			EnableRaisingEvents=true;
 		}
 	}
-	public delegate void JobStateChangedDelegate(QueueJobBase yJob,JobStateChangedArgs yArgs);
-	public delegate void JobStateChangingDelegate(QueueJobBase yJob,JobStateChangingArgs yArgs);
-	public delegate void QueueJobTellDelegate(QueueJobBase yJob,QueueJobArgs yArgs);
 }

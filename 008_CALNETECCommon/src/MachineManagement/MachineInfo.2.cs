@@ -438,19 +438,19 @@ namespace CALNETEC.Common.MachineManagement
 				OperatingSystemTypes osType = OperatingSystemTypes.Unknown;
 				switch (yServerInfo.sv101_platform_id)
 				{
-					case NativeMethods.PLATFORM_ID_DOS:
+					case NativeMethods.PLATTFORM_IDs.PLATFORM_ID_DOS:
 						osType = OperatingSystemTypes.DOS;
 						break;
-					case NativeMethods.PLATFORM_ID_NT:
+					case NativeMethods.PLATTFORM_IDs.PLATFORM_ID_NT:
 						osType = OperatingSystemTypes.NT;
 						break;
-					case NativeMethods.PLATFORM_ID_OS2:
+					case NativeMethods.PLATTFORM_IDs.PLATFORM_ID_OS2:
 						osType = OperatingSystemTypes.OS2;
 						break;
-					case NativeMethods.PLATFORM_ID_OSF:
+					case NativeMethods.PLATTFORM_IDs.PLATFORM_ID_OSF:
 						osType = OperatingSystemTypes.OSF;
 						break;
-					case NativeMethods.PLATFORM_ID_VMS:
+					case NativeMethods.PLATTFORM_IDs.PLATFORM_ID_VMS:
 						osType = OperatingSystemTypes.VMS;
 						break;
 				}
@@ -549,7 +549,7 @@ namespace CALNETEC.Common.MachineManagement
 
 			switch (yApiCode)
 			{
-				case NativeMethods.ERROR_NETWORK_BUSY:
+				case NativeMethods.NET_API_STATUS.ERROR_NETWORK_BUSY:
 					result = new MachineInfoNetworkBusyException(yDomainName, yApiCode);
 					break;
 				case 2351:

@@ -386,7 +386,7 @@ namespace CALNETEC.Common.Net
 	/// <summary>
 	/// SimpleMAPI-Klasse. Mehr Information in der Doku!
 	/// </summary>
-	public class SimpleMAPI
+	public partial class SimpleMAPI
 	{
 
 		#region methods using the MAPIFunctions

@@ -151,11 +151,11 @@ namespace CALNETEC.Common.ObjectDescriptions
                                tbName,
                                parName);
 
-          cmd.Parameters.AddSqlParameterWithValue(parName, oid);
+          SqlHelpers.AddSqlParameterWithValue(cmd.Parameters, parName, oid);
         }
 
         cmd.CommandText = sql;
-        cmd.SELMEREXExecuteNonQuery();
+        cmd.E2XExecuteNonQuery();
 
 
         //An alle Manager die Aufforderung senden, die Descriptions zu komplettieren
@@ -177,7 +177,7 @@ namespace CALNETEC.Common.ObjectDescriptions
         // provider from reusing the busy connection meanwhile.
         using (yTProvider.PushPopDontReUseSection())
         {
-          using (SqlDataReader reader = cmd.SELMEREXExecuteReader())
+          using (SqlDataReader reader = cmd.E2XExecuteReader())
           {
             while (reader.Read())
             {

@@ -184,6 +184,7 @@ namespace CALNETEC.Common.ParameterHandling
 			// Values left over from an earlier call are cleared so that each parse starts from the
 			// defaults.
 			this.ResetAll();
+			_parsedParameters = yParameters;
 
 			foreach (string para in yParameters)
 			{

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing.Printing;
+using CALNETEC.Common.Win32API;
 
 namespace CALNETEC.Common.Printing
 {

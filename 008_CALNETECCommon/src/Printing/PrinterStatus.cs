@@ -5,7 +5,6 @@ using System.Management;
 
 
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Filing;
 #pragma warning disable 1591
 //-------------------------------------------------------------
 //-------------------------------------------------------------

@@ -2,8 +2,6 @@
 using System;
 
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Filing;
-using CALNETEC.Common.SimpleClasses.ContaineredObjects;
 //-------------------------------------------------------------
 namespace CALNETEC.Common.RTF
 {

@@ -300,11 +300,6 @@ namespace CALNETEC.Common.SQL
         }
     }
 
-    /// <summary>
-    /// Handlers add names to args.NamesToFill; the dialog shows them in that order.
-    /// </summary>
-    public delegate void LoadDataBaseNamesEventHandler(object sender, LoadDataBaseNamesEventArgs args);
-
     public class LoadDataBaseNamesEventArgs : EventArgs
     {
         /// <summary>

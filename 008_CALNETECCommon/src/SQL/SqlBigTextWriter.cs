@@ -139,13 +139,13 @@ namespace CALNETEC.Common.SQL
         // later write appends from offset NULL.
         sqlCommand.CommandText = "UPDATE " + SqlBigTextWriter.QuoteIdentifier(this._tableName) + " SET " + SqlBigTextWriter.QuoteIdentifier(this._blobColumnName) + "='' WHERE " + SqlBigTextWriter.QuoteIdentifier(this._idColumnName) + "=@SuchID ";
         sqlCommand.Parameters.Add("@SuchID", SqlDbType.UniqueIdentifier).Value = (object) this._id;
-        sqlCommand.SELMEREXExecuteNonQuery();
+        sqlCommand.E2XExecuteNonQuery();
       }
       object obj = (object) null;
       using (SqlCommand sqlCommand = this._transactionProvider.NewSqlCommand("SELECT TEXTPTR(" + SqlBigTextWriter.QuoteIdentifier(this._blobColumnName) + ") FROM " + SqlBigTextWriter.QuoteIdentifier(this._tableName) + " WHERE " + SqlBigTextWriter.QuoteIdentifier(this._idColumnName) + "=@SuchID"))
       {
         sqlCommand.Parameters.Add("@SuchID", SqlDbType.UniqueIdentifier).Value = (object) this._id;
-        obj = sqlCommand.SELMEREXExecuteScalar();
+        obj = sqlCommand.E2XExecuteScalar();
         // No row with this id, or a NULL pointer, makes construction fail here.
         if (obj is DBNull || obj == null)
           throw new FileNotFoundException("Es konnte kein TEXTPTR ermittelt werden!");
@@ -167,7 +167,7 @@ namespace CALNETEC.Common.SQL
         // The count is reset before executing, so if the command throws, the buffered text is lost
         // rather than sent again.
         this._internalCharBufferFilledCount = 0;
-        this._sqlWriteCommand.SELMEREXExecuteNonQuery();
+        this._sqlWriteCommand.E2XExecuteNonQuery();
         flag = true;
       }
       return flag;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.CSVReadWrite;
 
 namespace CALNETEC.Common.SQL
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using CALNETEC.Common.CSVReadWrite;
 
 namespace CALNETEC.Common.SQL
 {

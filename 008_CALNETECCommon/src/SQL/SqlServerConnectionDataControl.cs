@@ -508,7 +508,7 @@ namespace CALNETEC.Common.SQL
 			else
 			{
 				CALNETEC.Common.SQL.Schema.SQLDatabaseInfoCollection dbColl = new CALNETEC.Common.SQL.Schema.SQLDatabaseInfoCollection(this.ConnectionData);
-				yArgs.NamesToFill = dbColl.DatabaseNames;
+				yArgs.NamesToFill.AddRange(dbColl.DatabaseNames);
 			}
 		}
 
@@ -518,30 +518,4 @@ namespace CALNETEC.Common.SQL
 			OnLoadDataBaseNames(yArgs);
 		}
 	}
-
-	#region Event-Handler
-	public delegate void LoadDataBaseNamesEventHandler(object ySender, LoadDataBaseNamesEventArgs yArgs);
-
-	[Serializable()]
-	public class LoadDataBaseNamesEventArgs : EventArgs
-	{
-		private ExceptionListener _listenerToTake;
-		/// <summary>
-		/// This starts as an empty array, so a handler that sets nothing yields no names rather
-		/// than null.
-		/// </summary>
-		private string[] _namesToFill = new string[] { };
-
-		public LoadDataBaseNamesEventArgs(ExceptionListener yListener)
-		{
-			_listenerToTake = yListener;
-		}
-
-		public string[] NamesToFill
-		{
-			get { return _namesToFill; }
-			set { _namesToFill = value; }
-		}
-	}
-	#endregion
 }

@@ -3,7 +3,7 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using System.Security.Principal;
 using System.Security.Cryptography;
-using CALNETEC.Common.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace CALNETEC.Common.Test
 {

@@ -1,4 +1,3 @@
-using CALNETEC.Common.TextTrafo.Generic;
 using System;
 
 

@@ -352,7 +352,7 @@ namespace CALNETEC.Common.Threading
                 long gen = Interlocked.Increment(ref _generation);
 
                 // StaThreadStart somehow useless
-                _workerThread = new EngineThread(delegate {
+                _workerThread = new EngineThread(delegate () {
                     // The generation is captured per thread, so a replaced worker can detect that
                     // it is stale and leave.
                     WorkerThreadPerformWorker(gen);

@@ -1,5 +1,4 @@
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Specialized;
 using System.Runtime;
 
 namespace CALNETEC.Common.Threading

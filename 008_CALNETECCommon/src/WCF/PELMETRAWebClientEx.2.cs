@@ -5,7 +5,6 @@ namespace CALNETEC.Common.WCF
 
 	using Exceptions;
 	using Net;
-	using Security.Authentication;
 
 
 	#region [ Klassendeklaration ]

@@ -63,6 +63,74 @@ namespace CALNETEC.Common.Win32API
 			IntPtr hPrinter, Int32 dwLevel, IntPtr pPrinter, Int32 dwBuf, out Int32 dwNeeded );
 		[DllImport("winspool.drv", SetLastError=true)]
 		internal static extern int ClosePrinter(IntPtr hPrinter);	
+		[DllImport("winspool.drv", CharSet = CharSet.Auto, SetLastError = true)]
+		internal static extern bool SetPrinter(IntPtr hPrinter, Int32 dwLevel, IntPtr pPrinter, Int32 dwCommand);
+		[DllImport("kernel32.dll")]
+		internal static extern IntPtr GlobalLock(IntPtr hMem);
+		[DllImport("kernel32.dll")]
+		internal static extern bool GlobalUnlock(IntPtr hMem);
+		[DllImport("kernel32.dll")]
+		internal static extern IntPtr GlobalFree(IntPtr hMem);
+
+		/// <summary>
+		/// Compares what a user can change in the print dialog for the printer itself; page range
+		/// and print-to-file belong to the job and are not compared.
+		/// </summary>
+		public static bool ArePrinterSettingsEqual(System.Drawing.Printing.PrinterSettings yFirst, System.Drawing.Printing.PrinterSettings ySecond)
+		{
+			System.Drawing.Printing.PageSettings lFirstPage = yFirst.DefaultPageSettings;
+			System.Drawing.Printing.PageSettings lSecondPage = ySecond.DefaultPageSettings;
+			return yFirst.PrinterName == ySecond.PrinterName
+				&& yFirst.Copies == ySecond.Copies
+				&& yFirst.Collate == ySecond.Collate
+				&& yFirst.Duplex == ySecond.Duplex
+				&& lFirstPage.Landscape == lSecondPage.Landscape
+				&& lFirstPage.Color == lSecondPage.Color
+				&& lFirstPage.PaperSize.Kind == lSecondPage.PaperSize.Kind
+				&& lFirstPage.PaperSize.Width == lSecondPage.PaperSize.Width
+				&& lFirstPage.PaperSize.Height == lSecondPage.PaperSize.Height
+				&& lFirstPage.PaperSource.Kind == lSecondPage.PaperSource.Kind
+				&& lFirstPage.PrinterResolution.Kind == lSecondPage.PrinterResolution.Kind
+				&& lFirstPage.PrinterResolution.X == lSecondPage.PrinterResolution.X
+				&& lFirstPage.PrinterResolution.Y == lSecondPage.PrinterResolution.Y;
+		}
+
+		/// <summary>
+		/// Stores the settings as the current user's defaults of the printer (SetPrinter level 9).
+		/// Throws a Win32Exception when the spooler refuses.
+		/// </summary>
+		public static void SetWindowsUserPrinterSettings(System.Drawing.Printing.PrinterSettings yPrinterSettings)
+		{
+			const Int32 PRINTER_ACCESS_USE = 0x00000008;
+			IntPtr lHDevMode = yPrinterSettings.GetHdevmode(yPrinterSettings.DefaultPageSettings);
+			IntPtr lHandle = IntPtr.Zero;
+			IntPtr lInfo9 = IntPtr.Zero;
+			try
+			{
+				PRINTER_DEFAULTS lPD = new PRINTER_DEFAULTS();
+				lPD.DesiredAccess = PRINTER_ACCESS_USE;
+				if (OpenPrinter(yPrinterSettings.PrinterName, out lHandle, ref lPD) == 0)
+				{
+					throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
+				}
+				// PRINTER_INFO_9 holds nothing but the pointer to the DEVMODE.
+				lInfo9 = Marshal.AllocHGlobal(IntPtr.Size);
+				Marshal.WriteIntPtr(lInfo9, GlobalLock(lHDevMode));
+				if (!SetPrinter(lHandle, 9, lInfo9, 0))
+				{
+					throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
+				}
+			}
+			finally
+			{
+				if (lInfo9 != IntPtr.Zero)
+					Marshal.FreeHGlobal(lInfo9);
+				GlobalUnlock(lHDevMode);
+				GlobalFree(lHDevMode);
+				if (lHandle != IntPtr.Zero)
+					ClosePrinter(lHandle);
+			}
+		}
 
 		/// <summary>
 		/// Returns null if the printer cannot be queried.

@@ -83,6 +83,7 @@ namespace CALNETEC.Common.WindowsService
 
 						// Ergebnisse
 						TypeHelper.SetFieldValue("checkPoint", statusType, status, Convert.ToInt32(serviceStatus.dwCheckPoint) );
+						TypeHelper.SetFieldValue("status", typeof(ServiceBase), yService, status);
 						// A negative ySeconds makes Convert.ToUInt32 throw. The exception is
 						// caught below, and false is returned.
 						serviceStatus.dwWaitHint					= Convert.ToUInt32(ySeconds);

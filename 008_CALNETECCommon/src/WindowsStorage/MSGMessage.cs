@@ -5,7 +5,6 @@ namespace CALNETEC.Common.WindowsStorage
     using System.Runtime.InteropServices.ComTypes;
     using System.Text;
 
-    using CALNETEC.Common.WindowsStorage.Native.AdvAPI;
     using CALNETEC.Common.WindowsStorage.Native.NativeStorage;
 
     [Serializable]
@@ -751,7 +750,7 @@ namespace CALNETEC.Common.WindowsStorage
 
             // Stream-Methode checken: akzeptiert Type 5 = Embedded Message (Level 2 = Recipient := Attachment, Level 3 = Attachment := Message)
             attInt = atchMSGfile.GetMapiPropertyInt32(PR_ATTACH_METHOD, 0);
-            if (attInt == (Int32)MSGAttachmentMethodTag.afEmbeddedMessage)
+            if (attInt == (Int32)MSGAttachMethod.ATTACH_EMBEDDED_MSG)
             {
 
                 // The embedded message is taken from PR_ATTACH_DATA as a storage.

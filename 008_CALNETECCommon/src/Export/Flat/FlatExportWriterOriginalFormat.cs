@@ -8,7 +8,7 @@ namespace CALNETEC.Common.Export.Flat
 	[Serializable]
 	public enum FlatExportWriterOriginalFormat
 	{
-		Text,
+		TextFormat,
 		Binary,
 		XmlFormat
 	}

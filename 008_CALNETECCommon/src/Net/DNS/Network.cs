@@ -316,10 +316,12 @@ namespace CALNETEC.Common.Net.HostSeeking.Helpers
     public enum HostFinderServiceNames
     {
         /// <summary>
-        /// This is the only member and the enum's zero value, so a default HostFinderServiceNames
-        /// passed to HostTellerServiceGetInfo asks for the server URL.
+        /// This is the enum's zero value, so a default HostFinderServiceNames passed to
+        /// HostTellerServiceGetInfo asks for the server URL.
         /// </summary>
-        InfoServiceServerUrl = 0
+        InfoServiceServerUrl = 0,
+        CoreAdminInfoServiceServerUrl = 1,
+        HostTellerSi = 2
     }
     #endregion
 }

@@ -512,19 +512,19 @@ namespace CALNETEC.Common.Net.MachineManagement
                 // recorded.
                 switch(yServerInfo.sv101_platform_id)
                 {
-                    case (uint)PlatformIDs.DOS:
+                    case PLATTFORM_IDs.PLATFORM_ID_DOS:
                         osTyp = OperatingSystemTypes.DOS;
                         break;
-                    case (uint)PlatformIDs.NT:
+                    case PLATTFORM_IDs.PLATFORM_ID_NT:
                         osTyp = OperatingSystemTypes.NT;
                         break;
-                    case (uint)PlatformIDs.OS2:
+                    case PLATTFORM_IDs.PLATFORM_ID_OS2:
                         osTyp = OperatingSystemTypes.OS2;
                         break;
-                    case (uint)PlatformIDs.OSF:
+                    case PLATTFORM_IDs.PLATFORM_ID_OSF:
                         osTyp = OperatingSystemTypes.OSF;
                         break;
-                    case (uint)PlatformIDs.VMS:
+                    case PLATTFORM_IDs.PLATFORM_ID_VMS:
                         osTyp = OperatingSystemTypes.VMS;
                         break;
                 }
@@ -546,7 +546,7 @@ namespace CALNETEC.Common.Net.MachineManagement
                 // Passing null as the server name queries the local computer.
                 uint ret = NetServerGetInfo(yName, 102, ref bufptr);
 
-                if(ret == (uint)API_Results.NO_ERROR)
+                if(ret == NET_API_STATUS.NERR_Success)
                 {
                     result = (SERVER_INFO_102)Runtime::Marshal.PtrToStructure(new IntPtr(bufptr), typeof(SERVER_INFO_102));
                 }
@@ -557,7 +557,7 @@ namespace CALNETEC.Common.Net.MachineManagement
 
                 // The domain passed is empty, so these exceptions always describe "the current
                 // domain".
-                if(ret != (uint)API_Results.NO_ERROR)
+                if(ret != NET_API_STATUS.NERR_Success)
                 {
                     yException = GetExceptionForApiCode("", ret, yName);
                 }
@@ -579,14 +579,14 @@ namespace CALNETEC.Common.Net.MachineManagement
             {
                 uint ret = NetServerGetInfo(yName, 101, ref bufptr);
 
-                if(ret == (uint)API_Results.NO_ERROR)
+                if(ret == NET_API_STATUS.NERR_Success)
                 {
                     result = (SERVER_INFO_101)Runtime::Marshal.PtrToStructure(new IntPtr(bufptr), typeof(SERVER_INFO_101));
                 }
 
                 NetApiBufferFree(bufptr);
 
-                if(ret != (uint)API_Results.NO_ERROR)
+                if(ret != NET_API_STATUS.NERR_Success)
                 {
                     yException = GetExceptionForApiCode("", ret, yName);
                 }
@@ -611,13 +611,13 @@ namespace CALNETEC.Common.Net.MachineManagement
 
             switch(yApiCode)
             {
-                case (uint)API_Results.ERROR_NETWORK_BUSY:
+                case NET_API_STATUS.ERROR_NETWORK_BUSY:
                     excResult = new MachineInfoNetworkBusyException(yDomainName, yApiCode);
                     break;
                 case NERR_InvalidComputer:
                     excResult = new MachineInfoComputerNameInvalidException(yDomainName, yName, yApiCode);
                     break;
-                case (uint)API_Results.ERROR_NO_BROWSER_SERVERS_FOUND:
+                case NET_API_STATUS.ERROR_NO_BROWSER_SERVERS_FOUND:
                     excResult = new MachineInfoNoBrowserServersFoundException(yDomainName, yApiCode);
                     break;
                 default:
@@ -655,7 +655,7 @@ namespace CALNETEC.Common.Net.MachineManagement
                 uint ret = NetServerEnum(null, 101, ref bufptr, -1, ref read, ref total, yTypes, domainName, 0);
 
 
-                if(ret == (uint)API_Results.NO_ERROR)
+                if(ret == NET_API_STATUS.NERR_Success)
                 {
                     // loop through the entries
                     IntPtr iter = new IntPtr(bufptr);
@@ -682,7 +682,7 @@ namespace CALNETEC.Common.Net.MachineManagement
 
                 NetApiBufferFree(bufptr);
 
-                if(ret != (uint)API_Results.NO_ERROR)
+                if(ret != NET_API_STATUS.NERR_Success)
                 {
                     yException = GetExceptionForApiCode(domainName, ret, "");
                 }

@@ -272,7 +272,7 @@ namespace CALNETEC.Common.SQL.Backup
             }
             finally
             {
-                localListener.WriteToRemoteSubListenerIfHasExceptions(yListener, _debugListenerStack: true);
+                localListener.WriteToRemoteSubListenerIfHasExceptions(yListener, yClearAndStopSponsoringAfterwards: true);
             }
 
             return b;
@@ -572,7 +572,7 @@ namespace CALNETEC.Common.SQL.Backup
             }
             finally
             {
-                localListener.WriteToRemoteSubListenerIfHasExceptions(yListener, _debugListenerStack: true);
+                localListener.WriteToRemoteSubListenerIfHasExceptions(yListener, yClearAndStopSponsoringAfterwards: true);
             }
 
             return result;

@@ -7,9 +7,7 @@ using System.Security;
 using System.Management;
 using Microsoft.Win32;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.EnumsDelegatesInterfacesStructs;
 using CALNETEC.Common.SQL.Universal;
-using CALNETEC.Common.SQL.Databases.Sys;
 
 namespace CALNETEC.Common.SQL.Schema
 {

@@ -160,7 +160,7 @@ namespace CALNETEC.Common.SQL.Schema
 								// NULLABLE is read by name and converted, so any nonzero value
 								// counts as nullable.
 								Boolean isNullAble = Convert.ToBoolean(DRColumn["NULLABLE"]);
-								columnInfo.ColumnIsNullAble = (isNullAble) ? SQLColumnNullable.IsNullable : SQLColumnNullable.IsNotNullable;
+								columnInfo.ColumnIsNullAble = (isNullAble) ? SQLColumnNullable.Nullable : SQLColumnNullable.NotNullable;
 								// real and float are normalised by precision: below 8 it becomes
 								// real with precision 24, otherwise float with precision 53. For
 								// example a reported precision of 7 gives real/24, and 15 gives

@@ -7,7 +7,6 @@ using System.Collections;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using Windows = CALNETEC.Common.CALNETECEventLog;
 
 
 namespace CALNETEC.Common.SQL.Schema
@@ -198,7 +197,7 @@ namespace CALNETEC.Common.SQL.Schema
 
 				if(	(yCommandType!=SQLFullTextCatalogCommandType.CreateDefault)
 					&&
-					(yCommandType!=SQLFullTextCatalogCommandType.Delete_Rebuild_Create)
+					(yCommandType!=SQLFullTextCatalogCommandType.Create)
 					)
 				{
 					statusBefore	=	SQLFullTextCatalogInfo.GetSQLFullTextCatalogStatusFromDB(yCatalogName,yConnection,ownListener);
@@ -234,7 +233,7 @@ namespace CALNETEC.Common.SQL.Schema
 							ownListener.ThrowIfHasCatchedExceptions();
 						}
 					}
-					else if (yCommandType==SQLFullTextCatalogCommandType.Delete_Rebuild_Create)
+					else if (yCommandType==SQLFullTextCatalogCommandType.Create)
 					{
 						SQLFullTextCatalogStatus	status=SQLFullTextCatalogInfo.GetSQLFullTextCatalogStatusFromDB(yCatalogName,yConnection,ownListener);
 						ownListener.ThrowIfHasCatchedExceptions();

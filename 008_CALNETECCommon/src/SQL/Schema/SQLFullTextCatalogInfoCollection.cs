@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using Windows=CALNETEC.Common.CALNETECEventLog;
 
 
 namespace CALNETEC.Common.SQL.Schema

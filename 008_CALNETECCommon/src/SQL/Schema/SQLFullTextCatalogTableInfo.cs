@@ -6,7 +6,6 @@ using Microsoft.SqlServer.Server;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using Windows	=	CALNETEC.Common.CALNETECEventLog;
 
 
 namespace CALNETEC.Common.SQL.Schema
@@ -57,7 +56,7 @@ namespace CALNETEC.Common.SQL.Schema
 
 				SqlHelpers.AddSqlParameterWithTypeAndSizeAndValue(command.Parameters,"@curTableName",SqlDbType.NVarChar,128,yTableName);
 
-				SqlDataReader	reader=command.SELMEREXExecuteReader();
+				SqlDataReader	reader=command.E2XExecuteReader();
 				try
 				{
 					while(reader.Read())
@@ -181,7 +180,7 @@ namespace CALNETEC.Common.SQL.Schema
 				command.CommandText			=	"sp_help_fulltext_tables";
 				SqlHelpers.AddSqlParameterWithTypeAndSizeAndValue(command.Parameters,
 					"@fulltext_catalog_name",SqlDbType.NVarChar,128,yCatalogName);
-				SqlDataReader	reader=command.SELMEREXExecuteReader();
+				SqlDataReader	reader=command.E2XExecuteReader();
 				try
 				{
 					while(reader.Read())

@@ -73,7 +73,7 @@ namespace CALNETEC.Common.SQL.Schema
                 // The name is passed as a parameter, not pasted into the SQL text.
                 SqlHelpers.AddSqlParameterWithValue(C.Parameters, "@SPName", _rowSetName);
 
-                SqlDataReader dR = C.SELMEREXExecuteReader();
+                SqlDataReader dR = C.E2XExecuteReader();
 
                 try
                 {

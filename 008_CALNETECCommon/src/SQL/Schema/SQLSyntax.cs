@@ -143,7 +143,7 @@ namespace CALNETEC.Common.SQL.Schema
         private int _columnMaxLaenge = 0;
 
         /// <summary> Nullwerte in dieser Spalte sind zugelaessig </summary>
-        private SQLColumnNullable _columnIsnullable = SQLColumnNullable.noNulls;
+        private SQLColumnNullable _columnIsnullable = SQLColumnNullable.NotNullable;
 
         /// <summary> Beschreibung der Tabelle </summary>
         private string _description = String.Empty;
@@ -191,8 +191,8 @@ namespace CALNETEC.Common.SQL.Schema
             {
                 this._columnScale = yScale;
             }
-            // noNulls is already the default, so only a different value needs to be set.
-            if (yNullAble != SQLColumnNullable.noNulls)
+            // NotNullable is already the default, so only a different value needs to be set.
+            if (yNullAble != SQLColumnNullable.NotNullable)
             {
                 this._columnIsnullable = yNullAble;
             }

@@ -73,7 +73,7 @@ namespace CALNETEC.Common.SQL.Schema
 
                 SqlHelpers.AddSqlParameterWithValue(C.Parameters, "@UDFName", _rowSetName);
 
-                SqlDataReader dR = C.SELMEREXExecuteReader();
+                SqlDataReader dR = C.E2XExecuteReader();
                 try
                 {
                     // The list is replaced only once the reader has opened successfully.

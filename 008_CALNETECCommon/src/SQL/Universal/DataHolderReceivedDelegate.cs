@@ -1,11 +1,7 @@
 //-------------------------------------------------------------------------------
 using System;
 using CALNETEC.Common.Exceptions;	
-using CALNETEC.Common.Logging;
 using CALNETEC.Common.Parallelism;
-using CALNETEC.Common.Prosa;
-using CALNETEC.Common.SimpleClasses.ContaineredObjects;
-using CALNETEC.Common.SQL.Filter;
 
 #pragma warning disable 1591
 //-------------------------------------------------------------------------------

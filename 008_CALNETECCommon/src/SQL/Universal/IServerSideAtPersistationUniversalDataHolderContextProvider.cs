@@ -2,8 +2,6 @@
 using System;
 
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Logging;
-using CALNETEC.Common.SimpleClasses.ContaineredObjects;
 #pragma warning disable 1591
 //-------------------------------------------------------------------------------
 //-------------------------------------------------------------------------------

@@ -31,7 +31,7 @@ namespace CALNETEC.Common.SQL.Universal
 			// released even when parsing a type throws.
 			using (yTProvider.PushPopDontReUseSection())
 				{
-				SqlDataReader r = cmd.SELMEREXExecuteReader();
+				SqlDataReader r = cmd.E2XExecuteReader();
 
 				try
 					{
@@ -87,6 +87,14 @@ namespace CALNETEC.Common.SQL.Universal
 				return (SqlDbType) val;
 			else
 				return SqlDbType.Variant;
+			}
+
+		/// <summary>
+		/// The field is a column of the table (case is ignored).
+		/// </summary>
+		public bool ContainsField(string yFieldName)
+			{
+			return _htSqlTypeByUpperFieldName.ContainsKey(yFieldName.ToUpper(_invariantCulture));
 			}
 
 		#endregion

@@ -577,7 +577,7 @@ internal sealed class UniversalDataHolderHashTableDataStore : UniversalDataHolde
         // Values are matched to names by position, so the data array must follow the structure's
         // name order and be at least as long.
         foreach (string text in yStructure.GetNames(
-                     this, UniversalDataHolderBase.FeldSuche.Egal))
+                     this, UniversalDataHolderBase.FeldSuche.Egal, new string[0]))
         {
             SetData(text, yStructure, yData[num]);
             num++;
@@ -587,7 +587,7 @@ internal sealed class UniversalDataHolderHashTableDataStore : UniversalDataHolde
     public override void BulkMakeAllNull(UniversalDataHolderStructureBase yStructure)
     {
         foreach (string name in yStructure.GetNames(
-                     this, UniversalDataHolderBase.FeldSuche.Egal))
+                     this, UniversalDataHolderBase.FeldSuche.Egal, new string[0]))
         {
             SetData(name, yStructure, null);
         }
@@ -721,7 +721,7 @@ internal sealed class UniversalDataHolderArrayDataStore : UniversalDataHolderDat
         else
         {
             foreach (string name in yStructure.GetNames(yOther,
-                         UniversalDataHolderBase.FeldSuche.NotNull))
+                         UniversalDataHolderBase.FeldSuche.NotNull, new string[0]))
             {
                 object data = GetData(name, yStructure);
                 yOther.SetData(name, yStructure, data);

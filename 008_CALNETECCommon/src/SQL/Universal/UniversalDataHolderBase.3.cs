@@ -5,9 +5,7 @@ namespace CALNETEC.Common.SQL.Universal
 	using System.Security.Permissions;
 	using System.Security;
 
-	using CALNETEC.Common.Resources;
 	using CALNETEC.Common.SQL.Universal.QueryDef;
-	using CALNETEC.Common.Dataset;
 	using System.Runtime.CompilerServices;
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using DLLEDVServices;
 using CALNETEC.Common.Exceptions;
 using System;
 using System.Collections;

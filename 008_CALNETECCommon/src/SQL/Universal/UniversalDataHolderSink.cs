@@ -6,8 +6,6 @@ using System.Windows.Forms ;
 using System.Threading ;
 
 using CALNETEC.Common.Exceptions ;
-using CALNETEC.Common.Data ;
-using CALNETEC.Common.Events;
 using CALNETEC.Common.SQL.Universal;
 
 namespace CALNETEC.Common.SQL.Universal

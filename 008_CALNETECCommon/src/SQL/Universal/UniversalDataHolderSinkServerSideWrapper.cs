@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data ;
 using System.Threading ;
 
-using CALNETEC.Common.Data;
 using CALNETEC.Common.SQL;
 
 namespace CALNETEC.Common.SQL.Universal

@@ -2,6 +2,7 @@ using System.Collections;
 
 namespace CALNETEC.Common.SQL.Universal
 {
+	[System.Serializable]
 	public class UniversalDataTableCollection : CollectionBase
 	{
 		public void Add(UniversalDataTable yTable)

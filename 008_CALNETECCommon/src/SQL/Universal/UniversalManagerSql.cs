@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Data.SqlClient;
 using System.Text;
 using CALNETEC.Common.SQL.Schema;
-using CALNETEC.Common.SQL.Schema.PropertiesGen;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Universal.QueryDef;
 
@@ -197,7 +196,7 @@ namespace CALNETEC.Common.SQL.Universal
                         SqlHelpers.AddSqlParameter(command.Parameters, par);
                     }
                 }
-                value = command.SELMEREXExecuteScalar();
+                value = command.E2XExecuteScalar();
             }
             catch (Exception ex)
             {
@@ -1432,7 +1431,7 @@ namespace CALNETEC.Common.SQL.Universal
                     // ends with it.
                     using (yTProvider.PushPopDontReUseSection())
                     {
-                        using (SqlDataReader rdr = command.SELMEREXExecuteReader())
+                        using (SqlDataReader rdr = command.E2XExecuteReader())
                         {
                             ArrayList fieldNames = new ArrayList();
                             for (int i = 0; i < rdr.FieldCount; i++)
@@ -1524,7 +1523,7 @@ namespace CALNETEC.Common.SQL.Universal
                 int fetchedRows = 0;
                 using (yTProvider.PushPopDontReUseSection())
                 {
-                    using (SqlDataReader rdr = command.SELMEREXExecuteReader())
+                    using (SqlDataReader rdr = command.E2XExecuteReader())
                     {
                         ArrayList fieldNames = new ArrayList();
                         for (int i = 0; i < rdr.FieldCount; i++)
@@ -1711,7 +1710,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 using (yTProvider.PushPopDontReUseSection())
                 {
-                    using (SqlDataReader rdr = command.SELMEREXExecuteReader())
+                    using (SqlDataReader rdr = command.E2XExecuteReader())
                     {
 
                         // Holders that support bulk filling get all values of a row in one call,
@@ -1822,7 +1821,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 using (yTProvider.PushPopDontReUseSection())
                 {
-                    using (SqlDataReader rdr = command.SELMEREXExecuteReader())
+                    using (SqlDataReader rdr = command.E2XExecuteReader())
                     {
                         // Wir holen die folgenden zwei Felder nur einmal!
                         bool headerArrayRequested = ubdhInstance.CanBulkFill;
@@ -1945,7 +1944,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 SqlActionEntry sae = this.SqlActionLogger.LogNewAction(cmd);
 
-                int rowsAffected = cmd.SELMEREXExecuteNonQuery();
+                int rowsAffected = cmd.E2XExecuteNonQuery();
 
                 sae.AffectedRows = rowsAffected;
                 sae.StopTimeMeasuring();
@@ -1995,7 +1994,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 SqlActionEntry sae = this.SqlActionLogger.LogNewAction(cmd);
 
-                int rowsAffected = cmd.SELMEREXExecuteNonQuery();
+                int rowsAffected = cmd.E2XExecuteNonQuery();
 
                 sae.AffectedRows = rowsAffected;
                 sae.StopTimeMeasuring();
@@ -2078,7 +2077,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                         SqlActionEntry sae = this.SqlActionLogger.LogNewAction(command);
 
-                        int rowsAffected = command.SELMEREXExecuteNonQuery();
+                        int rowsAffected = command.E2XExecuteNonQuery();
 
                         sae.AffectedRows = rowsAffected;
                         sae.StopTimeMeasuring();
@@ -2153,7 +2152,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 SqlActionEntry sae = this.SqlActionLogger.LogNewAction(command);
 
-                int rowsAffected = command.SELMEREXExecuteNonQuery();
+                int rowsAffected = command.E2XExecuteNonQuery();
 
                 sae.AffectedRows = rowsAffected;
                 sae.StopTimeMeasuring();
@@ -2356,7 +2355,7 @@ namespace CALNETEC.Common.SQL.Universal
                 command.CommandText = BuildDeleteCommandText(yDataToDelete, command);
                 SqlActionEntry sae = this.SqlActionLogger.LogNewAction(command);
 
-                int rowsAffected = command.SELMEREXExecuteNonQuery();
+                int rowsAffected = command.E2XExecuteNonQuery();
 
                 sae.AffectedRows = rowsAffected;
                 sae.StopTimeMeasuring();
@@ -2422,7 +2421,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 SqlActionEntry sae = this.SqlActionLogger.LogNewAction(command);
 
-                int rowsAffected = command.SELMEREXExecuteNonQuery();
+                int rowsAffected = command.E2XExecuteNonQuery();
 
                 sae.AffectedRows = rowsAffected;
                 sae.StopTimeMeasuring();
@@ -2456,7 +2455,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 SqlActionEntry sae = this.SqlActionLogger.LogNewAction(command);
 
-                object oResult = command.SELMEREXExecuteScalar();
+                object oResult = command.E2XExecuteScalar();
                 if ((oResult != null) && (!(oResult is DBNull)))
                 {
                     retCount = Convert.ToInt64(oResult);
@@ -2499,7 +2498,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 SqlActionEntry sae = this.SqlActionLogger.LogNewAction(command);
 
-                object oResult = command.SELMEREXExecuteScalar();
+                object oResult = command.E2XExecuteScalar();
                 if ((oResult != null) && (!(oResult is DBNull)))
                 {
                     // The scalar is converted to Int32. A count beyond the int range throws and is
@@ -2522,9 +2521,9 @@ namespace CALNETEC.Common.SQL.Universal
 
         private class FromClauseBuilder
         {
-            UniversalManagerTableJoinDefCollection _joinDefs;
+            UMQDJoinDefinitionCollection _joinDefs;
 
-            public FromClauseBuilder(UniversalManagerTableJoinDefCollection yJoinDefs)
+            public FromClauseBuilder(UMQDJoinDefinitionCollection yJoinDefs)
             {
                 _joinDefs = yJoinDefs;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Schema;
-using CALNETEC.Common.XMLSchema.Encoding;
 
 namespace CALNETEC.Common.XMLSchema.Restrictions
 {

@@ -1,5 +1,4 @@
 using System;
-using CALNETEC.Common.XMLSchema.Encoding;
 
 namespace CALNETEC.Common.XMLSchema.Restrictions
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Xml.Schema;
-using CALNETEC.Common.XMLSchema.Encoding;
 
 namespace CALNETEC.Common.XMLSchema.Restrictions
 {

@@ -25,7 +25,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
         /// null goes to the base.
         /// </summary>
         public UMQDExistsSubqueryCondition(String yWholeSubQueryCommand)
-            : base(null, yWholeSubQueryCommand)
+            : base((UMQDExpressionBase)null, yWholeSubQueryCommand)
         {
         }
 

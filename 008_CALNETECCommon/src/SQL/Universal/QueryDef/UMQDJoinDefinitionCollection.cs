@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Text;
 using System.Xml;
-using CALNETEC.Common.Interfaces;
 namespace CALNETEC.Common.SQL.Universal.QueryDef
 {
     #region UMQDJoinDefinitionCollection

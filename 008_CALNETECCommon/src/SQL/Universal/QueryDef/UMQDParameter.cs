@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Xml;
-using CALNETEC.Common.Interfaces;
 
 namespace CALNETEC.Common.SQL.Universal.QueryDef
 {

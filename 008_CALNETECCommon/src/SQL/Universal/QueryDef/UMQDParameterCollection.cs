@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Xml;
-using CALNETEC.Common.Interfaces;
 
 namespace CALNETEC.Common.SQL.Universal.QueryDef
 {

@@ -1,7 +1,6 @@
 using System;
 using CALNETEC.Common;
 using CALNETEC.Common.WindowsStorage;
-using CALNETEC.Common.DataSchemes;
 
 namespace CALNETEC.Windows.Forms.WindowsStorage.Test
 {

@@ -1,0 +1,22 @@
+namespace CALNETEC.Common.IFilters
+{
+	using System ;
+
+	/// <summary>
+	/// Input flags of IFilter.Init; values must match the native IFILTER_INIT flags.
+	/// </summary>
+	[Flags]
+	internal enum IFILTER_INIT : uint
+	{
+		NONE = 0,
+		IFILTER_INIT_CANON_PARAGRAPHS = 0x1,
+		IFILTER_INIT_HARD_LINE_BREAKS = 0x2,
+		IFILTER_INIT_CANON_HYPHENS = 0x4,
+		IFILTER_INIT_CANON_SPACES = 0x8,
+		IFILTER_INIT_APPLY_INDEX_ATTRIBUTES = 0x10,
+		IFILTER_INIT_APPLY_OTHER_ATTRIBUTES = 0x20,
+		IFILTER_INIT_SEARCH_LINKS = 0x80,
+		IFILTER_INIT_APPLY_CRAWL_ATTRIBUTES = 0x100,
+		IFILTER_INIT_FILTER_OWNED_VALUE_OK = 0x200
+	}
+}

@@ -1,0 +1,84 @@
+using CALNETEC.Common.ParameterHandling;
+using Xunit;
+
+namespace CALNETEC.Tests.Common
+{
+	public class ParameterParserTests
+	{
+		/// <summary>The layout of RestoreSql: an optional server before two required values.</summary>
+		private static ParameterParser CreateRestoreLayout()
+		{
+			ParameterParser parser = new ParameterParser();
+			parser.PositionDependendParameters.Add("ServerName", 1, ".", true);
+			parser.PositionDependendParameters.Add("BackupFilePath", 2, "", false);
+			parser.PositionDependendParameters.Add("NewDatabaseName", 3, "", false);
+			parser.Switches.Add("ReplaceDB");
+			parser.NamedValues.Add("UserName", "");
+			parser.NamedValues.Add("InstanceName", "DEFAULT");
+			return parser;
+		}
+
+		[Fact]
+		public void PositionalValuesFillRequiredPositionsBeforeTheOptionalLeadingOne()
+		{
+			ParameterParser parser = CreateRestoreLayout();
+
+			Assert.True(parser.Parse(new[] { @"C:\b.bak", "NewDb" }));
+			Assert.Equal(".", parser.PositionDependendParameters[1]);
+			Assert.Equal(@"C:\b.bak", parser.PositionDependendParameters[2]);
+			Assert.Equal("NewDb", parser.PositionDependendParameters[3]);
+
+			Assert.True(parser.Parse(new[] { "srv", @"C:\b.bak", "NewDb" }));
+			Assert.Equal("srv", parser.PositionDependendParameters[1]);
+			Assert.Equal(@"C:\b.bak", parser.PositionDependendParameters[2]);
+			Assert.Equal("NewDb", parser.PositionDependendParameters[3]);
+		}
+
+		[Fact]
+		public void PositionalValuesFillInOrderWhenTheFirstIsRequired()
+		{
+			ParameterParser parser = new ParameterParser();
+			parser.PositionDependendParameters.Add("Source", 1, "", false);
+			parser.PositionDependendParameters.Add("Target", 2, "out", true);
+
+			Assert.True(parser.Parse(new[] { "in" }));
+			Assert.Equal("in", parser.PositionDependendParameters[1]);
+			Assert.Equal("out", parser.PositionDependendParameters[2]);
+		}
+
+		[Fact]
+		public void SwitchesAndNamedValuesMatchWithoutCaseAndResetOnEachParse()
+		{
+			ParameterParser parser = CreateRestoreLayout();
+
+			Assert.True(parser.Parse(new[] { "replacedb", "username=sa=1", "b.bak", "Db" }));
+			Assert.True(parser.Switches["ReplaceDB"]);
+			Assert.Equal("sa=1", parser.NamedValues["UserName"]);
+			Assert.Equal("DEFAULT", parser.NamedValues["InstanceName"]);
+			Assert.Equal("b.bak", parser.PositionDependendParameters[2]);
+
+			Assert.True(parser.Parse(new[] { "b.bak", "Db" }));
+			Assert.False(parser.Switches["ReplaceDB"]);
+			Assert.Equal("", parser.NamedValues["UserName"]);
+		}
+
+		[Fact]
+		public void ParseIsRefusedForUnknownNamesTooManyValuesAndMissingRequiredOnes()
+		{
+			ParameterParser parser = CreateRestoreLayout();
+
+			Assert.False(parser.Parse(new[] { "Port=1433", "b.bak", "Db" }));
+			Assert.False(parser.Parse(new[] { "=x", "b.bak", "Db" }));
+			Assert.False(parser.Parse(new[] { "srv", "b.bak", "Db", "extra" }));
+			Assert.False(parser.Parse(new[] { "b.bak" }));
+			Assert.False(parser.Parse(new string[0]));
+		}
+
+		[Fact]
+		public void UsageNamesPositionsNamedValuesAndSwitches()
+		{
+			Assert.Equal("X [<ServerName>] <BackupFilePath> <NewDatabaseName> [UserName=<Wert>] [InstanceName=<Wert>] [ReplaceDB]!",
+				CreateRestoreLayout().GetUsage("X", "!"));
+		}
+	}
+}
