@@ -10,6 +10,23 @@ namespace CALNETEC.Common
 {
     public static class ExtensionMethods
     {
+        /// <summary>
+        /// Führt yAction mit yObj aus, wenn yObj nicht null ist.
+        /// </summary>
+        public static void DoWith<T>(this T yObj, Action<T> yAction)
+        {
+            if (yObj != null)
+                yAction(yObj);
+        }
+
+        /// <summary>
+        /// True, wenn yObj null ist.
+        /// </summary>
+        public static bool IsNull<T>(this T yObj)
+        {
+            return yObj == null;
+        }
+
         public static void SetRange<T > ( this List<T > ySource,
             IEnumerable<T > yValues )
         {

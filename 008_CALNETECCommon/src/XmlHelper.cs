@@ -471,6 +471,11 @@ namespace CALNETEC.Common
 			return GetNodeText(GetSubNodeWithNamespace(yLocalName, yNamespace, yNode)) ?? yDefault;
 		}
 
+		public static T GetSubNodeContentWithNamespace<T>(string yLocalName, string yNamespace, XmlNode yNode, T yDefault)
+		{
+			return GetValue(GetNodeText(GetSubNodeWithNamespace(yLocalName, yNamespace, yNode)), yDefault);
+		}
+
 		public static void SetSubNodeContentWithNamespace(string yLocalName, string yNamespace, object yValue, XmlNode yNode, XmlDocument yDocument)
 		{
 			SetNodeContent(yValue, EnsureSubNodeWithNamespace(yLocalName, yNamespace, yNode, yDocument), yDocument);

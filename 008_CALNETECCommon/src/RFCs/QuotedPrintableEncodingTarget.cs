@@ -35,6 +35,10 @@ namespace CALNETEC.Common.RFCs
         /// </summary>
         Undefined,
         NearlyReadable,
-        SafeMode
+        SafeMode,
+        /// <summary>
+        /// Für Mail-Texte: derselbe Wert wie NearlyReadable.
+        /// </summary>
+        MailBody = NearlyReadable
     }
 }

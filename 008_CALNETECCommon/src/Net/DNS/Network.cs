@@ -469,7 +469,15 @@ namespace CALNETEC.Common.Net
         /// <summary>
         /// Laufzeitumgebung regelt IP-Version (Auto)
         /// </summary>
-        Default = Auto
+        Default = Auto,
+        /// <summary>
+        /// Nur IP V4 (wie IPv4)
+        /// </summary>
+        ForceIPv4 = IPv4,
+        /// <summary>
+        /// IP V6 und IP V4 (wie IPv6andIPv4)
+        /// </summary>
+        BothIPV4AndIPV6 = IPv6andIPv4
     }
     //------------------------------------------
     /// <summary>
