@@ -16,7 +16,7 @@ namespace CALNETEC.Common
 
 		public event EventHandler PositionChanged;
 
-		public StreamWrapper(Stream yStream) : this(yStream, true)
+		public StreamWrapper(Stream yStream) : this(yStream, false)
 		{
 		}
 

@@ -1,4 +1,5 @@
 using System.Xml;
+using CALNETEC.Common;
 
 namespace CALNETEC.XML.Excel
 {
@@ -137,9 +138,7 @@ namespace CALNETEC.XML.Excel
 		{
 			get
 			{
-				// The default is the int 0, so this goes through the integer overload of
-				// GetAttributeValue.
-				return XmlHelper.GetAttributeValue("ss:Width", 0, Node);
+				return XmlHelper.GetAttributeValue("ss:Width", 0.0, Node);
 			}
 			set
 			{

@@ -14,11 +14,13 @@ namespace CALNETEC.XML.Excel
 			int nIndex = 1;
 			foreach (ExcelColumn column in List)
 			{
-				// Every column is given its sequential position, overwriting any explicit ss:Index
-				// that was read.
-				if (column.Index != nIndex)
+				if (column.Index < 0)
 				{
 					column.Index = nIndex;
+				}
+				else
+				{
+					nIndex = column.Index;
 				}
 				if (column.Span > 0)
 				{

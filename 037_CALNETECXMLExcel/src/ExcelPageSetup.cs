@@ -82,7 +82,7 @@ namespace CALNETEC.XML.Excel
 		/// </summary>
 		public double HeaderMargin
 		{
-			get { return XmlHelper.GetAttributeValue("x:Margin", 0, XNHeader); }
+			get { return XmlHelper.GetAttributeValue("x:Margin", 0.0, XNHeader); }
 			set { XmlHelper.SetAttributeValue("x:Margin", value, XNHeader, XNHeader.OwnerDocument); }
 		}
 
@@ -145,7 +145,7 @@ namespace CALNETEC.XML.Excel
 
 		public double FooterMargin
 		{
-			get { return XmlHelper.GetAttributeValue("x:Margin", 0, XNFooter); }
+			get { return XmlHelper.GetAttributeValue("x:Margin", 0.0, XNFooter); }
 			set { XmlHelper.SetAttributeValue("x:Margin", value, XNFooter, XNFooter.OwnerDocument); }
 		}
 
@@ -203,25 +203,25 @@ namespace CALNETEC.XML.Excel
 
 		public double PageMarginLeft
 		{
-			get { return XmlHelper.GetAttributeValue("x:Left", 0, XNPageMargins); }
+			get { return XmlHelper.GetAttributeValue("x:Left", 0.0, XNPageMargins); }
 			set { XmlHelper.SetAttributeValue("x:Left", value, XNPageMargins, XNPageMargins.OwnerDocument); }
 		}
 
 		public double PageMarginRight
 		{
-			get { return XmlHelper.GetAttributeValue("x:Right", 0, XNPageMargins); }
+			get { return XmlHelper.GetAttributeValue("x:Right", 0.0, XNPageMargins); }
 			set { XmlHelper.SetAttributeValue("x:Right", value, XNPageMargins, XNPageMargins.OwnerDocument); }
 		}
 
 		public double PageMarginTop
 		{
-			get { return XmlHelper.GetAttributeValue("x:Top", 0, XNPageMargins); }
+			get { return XmlHelper.GetAttributeValue("x:Top", 0.0, XNPageMargins); }
 			set { XmlHelper.SetAttributeValue("x:Top", value, XNPageMargins, XNPageMargins.OwnerDocument); }
 		}
 
 		public double PageMarginBottom
 		{
-			get { return XmlHelper.GetAttributeValue("x:Bottom", 0, XNPageMargins); }
+			get { return XmlHelper.GetAttributeValue("x:Bottom", 0.0, XNPageMargins); }
 			set { XmlHelper.SetAttributeValue("x:Bottom", value, XNPageMargins, XNPageMargins.OwnerDocument); }
 		}
 

@@ -144,7 +144,7 @@ namespace CALNETEC.XML.Excel
 		{
 			get
 			{
-				return XmlHelper.GetAttributeValue("ss:Height", 0, Node);
+				return XmlHelper.GetAttributeValue("ss:Height", 0.0, Node);
 			}
 			set
 			{

@@ -5,7 +5,7 @@ using System.Text;
 using System.Collections.Generic;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace CALNETEC.XML.Excel.ODS
 {

@@ -15,13 +15,25 @@ namespace CALNETEC.Common.SQL.Schema
     public enum IndexAttributes
     {
         /// <summary>
-        /// These are single bits, and 8 is unused. For example, Clustered | Unique | PrimaryKey =
-        /// 21.
+        /// These are single bits. For example, Clustered | Unique | PrimaryKey = 21.
         /// </summary>
         Clustered       = 1,
         Nonclustered    = 2,
         Unique          = 4,
-        PrimaryKey      = 16
+        /// <summary>
+        /// Ein XML-Index
+        /// </summary>
+        Xml             = 8,
+        PrimaryKey      = 16,
+        /// <summary>
+        /// Weitere Namen derselben Werte: ein Index ohne Eindeutigkeit ist nicht gruppiert.
+        /// </summary>
+        NonClustered    = Nonclustered,
+        NonUnique       = Nonclustered,
+        AllowDuplicates = Nonclustered,
+        Normal          = Nonclustered,
+        CLUSTER         = Clustered,
+        UNIQUE          = Unique
     }
     //---------------------------------------------------------
     /// <summary>
