@@ -8,19 +8,30 @@ namespace CALNETEC.Common.SQL.Repositories
 		NichtVerwendet=0,
 		NurDefault=1,
 		Verwendet=2,
-
+		// Namen, unter denen die Aufrufer dieselben Werte verwenden; Undefined meldet eine fehlgeschlagene Prüfung.
+		Undefined=-1,
+		NotUsed=NichtVerwendet,
+		UsedAsDefaultRepository=NurDefault,
+		UsedByFileVersion=Verwendet,
+		RepositoryNotAttachedToFileSpaceDirectories=NichtVerwendet,
+		RepositoryAttachedToFileSpaceDirectories=NurDefault,
+		RepositoryUsedByDistributionFiles=Verwendet,
 	}
 	[Serializable]
 	public enum RepositoryType
 	{
 		FileSystemRepository=1,
-		SQLFSRepository=2
+		SQLFSRepository=2,
+		FileSystem=FileSystemRepository,
+		SQLFileSpace=SQLFSRepository
 	}
 	[Serializable]
 	public enum RepositoryCheckPathMethod
 	{
 		NurAufExistenz=1,
-		VollePruefung=2
+		VollePruefung=2,
+		CheckIfExists=NurAufExistenz,
+		AlsoCreateAndCheck=VollePruefung
 	}
 	
 

@@ -4,13 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 
 using CALNETEC.Common;
-using CALNETEC.Common.ConsequenceSets;
-using CALNETEC.Common.ConsistencyAssurance;
-using CALNETEC.Common.DataBaseLib;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.FileSystemBase;
-using CALNETEC.Common.FileSystemSQL;
-using CALNETEC.Common.Filters;
 using CALNETEC.Common.SQL;
 
 namespace CALNETEC.Common.SQL.Repositories
