@@ -296,7 +296,7 @@ namespace CALNETEC.Mime
 		/// Splits at the first separator only and does not trim, e.g. "Subject: Hi" with ':' gives
 		/// ("Subject", " Hi"). With no separator, key and value are both empty. A null line throws.
 		/// </summary>
-		public static KeyValuePair<string, string> GetKeyValuePairFromLine(string yLine, char ySeparator)
+		public static KeyValuePair<string, string> GetKeyValuePairFromLine(this string yLine, char ySeparator)
 		{
 			string key = string.Empty;
 			string val = string.Empty;
@@ -314,7 +314,7 @@ namespace CALNETEC.Mime
 		}
 
 		// Reduces leading white space of a line to its first white space character
-		public static string ShortenWhiteSpaces(string yLine)
+		public static string ShortenWhiteSpaces(this string yLine)
 		{
 			char firstChar = yLine[0];
 			if (Char.IsWhiteSpace(firstChar))
@@ -331,7 +331,7 @@ namespace CALNETEC.Mime
 		/// the innermost comments. "a (b (c) d) e" becomes "a (b  d) e" and then "a  e". An
 		/// unmatched '(' is left in place.
 		/// </summary>
-		public static string RemoveComments(string yHeaderContent)
+		public static string RemoveComments(this string yHeaderContent)
 		{
 			string s1 = yHeaderContent;
 			Regex r = new Regex(@"[\(][^\(]*?[\)]");

@@ -45,6 +45,7 @@ namespace CALNETEC.Mime
 				StringBuilder sb = new StringBuilder();
 				for (j = adressStart; j < tmpContent.Length; j++)
 				{
+					inQuotes = (inSimpleQuotes | inDoubleQuotes);
 					// Quote characters toggle state and are never copied into the address text.
 					if(tmpContent[j] == '\'') 
 						inSimpleQuotes = !inSimpleQuotes;

@@ -89,8 +89,8 @@ namespace CALNETEC.Mime
             // A message counts as incoming only when some Received header gave a parseable date. A
             // message without Received headers is treated as outgoing.
             message._richtungTyp = message.Headers.RFC822.ActualReceived.ReceivedLocalTime > DateTime.MinValue
-                                   ? MimeMessageRichtungTyp.Incoming
-                                   : MimeMessageRichtungTyp.Outgoing;
+                                   ? MimeMessageRichtungTyp.Eingehend
+                                   : MimeMessageRichtungTyp.Ausgehend;
             message._priority = MimeMessage.ParsePriorityFromHeaders(message.Headers);
             // The body gets the already parsed headers, so this call must stay after header
             // parsing.
@@ -106,8 +106,8 @@ namespace CALNETEC.Mime
         {
             // The result only ever rises. Each later header can raise the priority, never lower
             // it. Once High is reached, the remaining headers are not read.
-            int retVal = (int)MimeMessagePriorityTyp.Unknown;
-            int tempVal = (int)MimeMessagePriorityTyp.Unknown;
+            int retVal = (int)MimeMessagePriorityTyp.Undefined;
+            int tempVal = (int)MimeMessagePriorityTyp.Undefined;
             string headerContent = yHeaders.GetFirstHeaderContent("Importance");
 
             if (!headerContent.Equals(string.Empty))
@@ -137,7 +137,7 @@ namespace CALNETEC.Mime
                         case "non-urgent": tempVal = (int)MimeMessagePriorityTyp.Low; break;
                         case "normal": tempVal = (int)MimeMessagePriorityTyp.Normal; break;
                         case "urgent": tempVal = (int)MimeMessagePriorityTyp.High; break;
-                        default: tempVal = (int)MimeMessagePriorityTyp.Unknown; break;
+                        default: tempVal = (int)MimeMessagePriorityTyp.Undefined; break;
                     }
                     retVal = tempVal > retVal ? tempVal : retVal;
                 }
@@ -180,7 +180,7 @@ namespace CALNETEC.Mime
         {
             // Maps 1–2 to High, 3 to Normal and 4–5 to Low. Anything else, or text that is not a
             // number, gives Unknown. For example "2" gives High and "7" gives Unknown.
-            int retVal = (int)MimeMessagePriorityTyp.Unknown;
+            int retVal = (int)MimeMessagePriorityTyp.Undefined;
             int tempVal = 0;
 
             if (int.TryParse(yContent, out tempVal))
@@ -192,7 +192,7 @@ namespace CALNETEC.Mime
                     case 3: retVal = (int)MimeMessagePriorityTyp.Normal; break;
                     case 4:
                     case 5: retVal = (int)MimeMessagePriorityTyp.Low; break;
-                    default: retVal = (int)MimeMessagePriorityTyp.Unknown; break;
+                    default: retVal = (int)MimeMessagePriorityTyp.Undefined; break;
                 }
             }
             return retVal;

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Initialization;
 using CALNETEC.Mime.SMIME.Internals;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -233,7 +232,7 @@ namespace CALNETEC.Mime.SMIME
                 {
                     // Quotes are removed from the charset in place, so the later
                     // Encoding.GetEncoding lookup receives the bare name.
-                    ct.CharSet = ct.CharSet.RemoveQuotation();
+                    ct.CharSet = ct.CharSet.PELMETRARemoveQuotation();
                 }
 
                 if (((ct?.MediaType == "application/pkcs7-signature")))
@@ -273,8 +272,8 @@ namespace CALNETEC.Mime.SMIME
                 });
             });
 
-            fileName = fileName.RemoveQuotation();
-            name = name.RemoveQuotation();
+            fileName = fileName.PELMETRARemoveQuotation();
+            name = name.PELMETRARemoveQuotation();
 
             // With no file name one is built from hint and extension, e.g. hint "Signature" with
             // "application/pkcs7-signature" gives "Signature.p7s" if the map lists "p7s" first,

@@ -19,7 +19,7 @@ namespace CALNETEC.Tests.Mime
 
 			using (P7MDocument document = new P7MDocument())
 			{
-				var l = new CALNETEC.Common.Exceptions.ExceptionListener("t"); bool ok = document.ReadFrom(new MemoryStream(Encoding.UTF8.GetBytes(text)), l); System.IO.File.WriteAllText("/tmp/t027/ex.txt", l.ToString() + l.GetMessagesLinesOfCatchedExceptions(false)); Assert.True(ok);
+				Assert.True(document.ReadFrom(new MemoryStream(Encoding.UTF8.GetBytes(text))));
 
 				Assert.Equal(new[] { "NachrichtSigniert.txt", "Signature.p7s" }, document.Attachments.Select(a => a.FileName).ToArray());
 				Assert.Equal(new[] { false, true }, document.Attachments.Select(a => a.IsSignature).ToArray());
