@@ -91,7 +91,7 @@ namespace CALNETEC.Update
                 }
             }
             // Stays None when the check is skipped or no connection data is found.
-            yErrorLevelConnectionData = SQLCErrorLevel.None;
+            yErrorLevelConnectionData = SQLCErrorLevel.NoError;
             if (doCheck)
             {
                 SqlServerConnectionData connData = yNDBCManager.GetDBConnectionData(yDBUniqueName);
@@ -116,7 +116,7 @@ namespace CALNETEC.Update
         /// </summary>
         private static SqlConnection OpenMasterDBConnection(SqlServerConnectionData yConnData)
         {
-            if (yConnData != null && yConnData.ErrorLevel == SQLCErrorLevel.ServerNotAvailable)
+            if (yConnData != null && yConnData.ErrorLevel == SQLCErrorLevel.ServerError)
             {
                 return null;
             }
@@ -346,32 +346,32 @@ namespace CALNETEC.Update
             SQLDatabaseInfo sollStructure = new SQLDatabaseInfo(yConnData.Database);
 
             SQLRowSetInfo definitions = sollStructure.Tables.AddTable("UpdateDefinitions");
-            definitions.Columns.Add("UpdateId", SQLTypes.UniqueIdentifier, SQLColumnNullable.NotNull);
-            definitions.Columns.Add("FolgeNr", SQLTypes.Int, SQLColumnNullable.NotNull);
-            definitions.Columns.Add("ModulId", SQLTypes.UniqueIdentifier, SQLColumnNullable.NotNull);
-            definitions.Columns.Add("Name", SQLTypes.VarChar, 255);
-            definitions.Columns.Add("AliasName", SQLTypes.VarChar, 255);
-            definitions.Columns.Add("AssemblyName", SQLTypes.VarChar, 255);
-            definitions.Columns.Add("ClassName", SQLTypes.VarChar, 255);
+            definitions.Columns.Add("UpdateId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
+            definitions.Columns.Add("FolgeNr", SQLTypes.sqlInt, SQLColumnNullable.NotNullable);
+            definitions.Columns.Add("ModulId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
+            definitions.Columns.Add("Name", SQLTypes.sqlVarchar, 255);
+            definitions.Columns.Add("AliasName", SQLTypes.sqlVarchar, 255);
+            definitions.Columns.Add("AssemblyName", SQLTypes.sqlVarchar, 255);
+            definitions.Columns.Add("ClassName", SQLTypes.sqlVarchar, 255);
             definitions.Keys.SetPrimaryKey(new string[] { "UpdateId" });
             // Within one module each FolgeNr may occur only once.
             definitions.Keys.AddNonPrimaryKey("UpdateDefinitions_Modul_FolgeNr_Key", IndexAttributes.Unique, new string[] { "ModulId", "FolgeNr" });
             definitions.Keys.AddNonPrimaryKey("UpdateDefinitions_AssemblyName_Key", IndexAttributes.Unique, new string[] { "AssemblyName" });
 
             SQLRowSetInfo dependencies = sollStructure.Tables.AddTable("UpdateDependencies");
-            dependencies.Columns.Add("DepId", SQLTypes.UniqueIdentifier, SQLColumnNullable.NotNull);
-            dependencies.Columns.Add("UpdateId", SQLTypes.UniqueIdentifier, SQLColumnNullable.NotNull);
-            dependencies.Columns.Add("NeededUpdateId", SQLTypes.UniqueIdentifier, SQLColumnNullable.NotNull);
+            dependencies.Columns.Add("DepId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
+            dependencies.Columns.Add("UpdateId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
+            dependencies.Columns.Add("NeededUpdateId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
             dependencies.Keys.SetPrimaryKey(new string[] { "DepId" });
             // This key is unique, so each update can have only one dependency row.
             dependencies.Keys.AddNonPrimaryKey("UpdateDependencies_UpdateId_Key", IndexAttributes.Unique, new string[] { "UpdateId" });
 
             SQLRowSetInfo log = sollStructure.Tables.AddTable("UpdateLog");
-            log.Columns.Add("LogId", SQLTypes.UniqueIdentifier, SQLColumnNullable.NotNull);
-            log.Columns.Add("UpdateId", SQLTypes.UniqueIdentifier);
-            log.Columns.Add("DBUniqueName", SQLTypes.VarChar, 80);
-            log.Columns.Add("Success", SQLTypes.Bit);
-            log.Columns.Add("Datum", SQLTypes.DateTime);
+            log.Columns.Add("LogId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
+            log.Columns.Add("UpdateId", SQLTypes.sqlUniqueidentifier);
+            log.Columns.Add("DBUniqueName", SQLTypes.sqlVarchar, 80);
+            log.Columns.Add("Success", SQLTypes.sqlBit);
+            log.Columns.Add("Datum", SQLTypes.sqlDatetime);
             log.Keys.SetPrimaryKey(new string[] { "LogId" });
             // Unique on Datum, so two log entries cannot share the same timestamp.
             log.Keys.AddNonPrimaryKey("UpdateLog_Datum_Key", IndexAttributes.Unique, new string[] { "Datum" });
@@ -448,15 +448,15 @@ namespace CALNETEC.Update
             CheckDatabaseDefaultProperties(yConnectionData);
             // Structure work is skipped when the connection data already carries a cached error
             // level.
-            if (yConnectionData.ErrorLevel == SQLCErrorLevel.None)
+            if (yConnectionData.ErrorLevel == SQLCErrorLevel.NoError)
             {
                 DebugLog.WriteLine("UpdateManagerStructureChecker: Prüfe nun WorkDB-Struktur der Datenbank " + yConnectionData.Database + ":");
                 SQLDatabaseInfo istStructure = new SQLDatabaseInfo(yConnectionData);
                 SQLDatabaseInfo sollStructure = new SQLDatabaseInfo(yConnectionData.Database);
                 SQLRowSetInfo success = sollStructure.Tables.AddTable("UpdateSuccess");
-                success.Columns.Add("UpdateId", SQLTypes.UniqueIdentifier, SQLColumnNullable.NotNull);
-                success.Columns.Add("Success", SQLTypes.Bit);
-                success.Columns.Add("Latest", SQLTypes.DateTime);
+                success.Columns.Add("UpdateId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
+                success.Columns.Add("Success", SQLTypes.sqlBit);
+                success.Columns.Add("Latest", SQLTypes.sqlDatetime);
                 success.Keys.SetPrimaryKey(new string[] { "UpdateId" });
                 // Unique on Latest, so two rows cannot share the same timestamp.
                 success.Keys.AddNonPrimaryKey("UpdateSuccess_Latest_Key", IndexAttributes.Unique, new string[] { "Latest" });

@@ -596,7 +596,7 @@ namespace CALNETEC.Update.Data
                             {
                                 SQLCErrorLevel qeel;
                                 UpdateManagerStructureChecker.CheckDatabaseStructureWorkDB (aDBUNiqueName, _dbcManager, out qeel);
-                                if (qeel != SQLCErrorLevel.Error)
+                                if (qeel != SQLCErrorLevel.DataBaseError)
                                 {
                                     SqlServerConnectionData aConnectionData = _dbcManager.GetDBConnectionData(aDBUNiqueName);
                                     ReadCommittedTProvider transaction2 = null;

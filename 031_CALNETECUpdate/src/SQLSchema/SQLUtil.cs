@@ -13,7 +13,7 @@ using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.SQL.Schema;
-using SqlGetDifferences;
+using static CALNETEC.Update.SQLSchema.SqlGetDifferences;
 
 namespace CALNETEC.Update.SQLSchema
 {
@@ -257,9 +257,9 @@ namespace CALNETEC.Update.SQLSchema
 								newSqlAlterTable2 = string.Empty;
 							}
 
-							// With nullability Disabled, no NULL or NOT NULL clause is written,
+							// With nullability Default, no NULL or NOT NULL clause is written,
 							// and the server default decides.
-							if (column.ColumnIsNullAble != SQLColumnNullable.Disabled)
+							if (column.ColumnIsNullAble != SQLColumnNullable.Default)
 							{
 								if (column.ColumnIsNullAble == SQLColumnNullable.Nullable)
 								{
@@ -628,7 +628,7 @@ namespace CALNETEC.Update.SQLSchema
 
 							// NONCLUSTERED is written only when Clustered is not set as well.
 							// CLUSTERED itself appears only together with UNIQUE.
-							if ((keyInfo.Attributes & IndexAttributes.NonClustered) == IndexAttributes.NonClustered && (keyInfo.Attributes & IndexAttributes.Clustered) != IndexAttributes.Clustered)
+							if ((keyInfo.Attributes & IndexAttributes.Nonclustered) == IndexAttributes.Nonclustered && (keyInfo.Attributes & IndexAttributes.Clustered) != IndexAttributes.Clustered)
 							{
 								strAttribute += "NONCLUSTERED ";
 							}
@@ -1023,7 +1023,7 @@ namespace CALNETEC.Update.SQLSchema
 		{
 			// Only numeric takes precision and scale, written for example as "(18,4)". Decimal
 			// does not appear in either size list, so it is written without a size.
-			if (yType == SQLTypes.numeric)
+			if (yType == SQLTypes.sqlNumeric)
 			{
 				return true;
 			}

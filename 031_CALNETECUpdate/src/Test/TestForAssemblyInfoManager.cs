@@ -28,7 +28,7 @@ namespace CALNETEC.Update.Test
                 Console.WriteLine("{0}:{1}", info.AssemblyShortName, info.FullPath);
             }
 
-            PoolUpdateInfoCollection colUpdateData = man.GetDefinedUpdatesInAssembly("testupdate");
+            Data.UpdateInfoCollection colUpdateData = man.GetDefinedUpdatesInAssembly("testupdate");
 
             foreach (Data.UpdateInfo ui in colUpdateData)
             {
