@@ -24,16 +24,7 @@ namespace CALNETEC.Common.SQL.Schema
         /// Ein XML-Index
         /// </summary>
         Xml             = 8,
-        PrimaryKey      = 16,
-        /// <summary>
-        /// Weitere Namen derselben Werte: ein Index ohne Eindeutigkeit ist nicht gruppiert.
-        /// </summary>
-        NonClustered    = Nonclustered,
-        NonUnique       = Nonclustered,
-        AllowDuplicates = Nonclustered,
-        Normal          = Nonclustered,
-        CLUSTER         = Clustered,
-        UNIQUE          = Unique
+        PrimaryKey      = 16
     }
     //---------------------------------------------------------
     /// <summary>
