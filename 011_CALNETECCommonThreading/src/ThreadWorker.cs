@@ -115,7 +115,7 @@ namespace CALNETEC.Common.Threading
 
 		public void StartWork(params Object[] yParameters)
 		{
-			this.ThreadController.StartThreadedSimple(this,"InternStartWork",yParameters);
+			this.ThreadController.StartThreadedSimple(this,"InternStartWork",new object[]{yParameters});
 		}
 
 
