@@ -86,7 +86,7 @@ namespace CALNETEC.Tests.CopyHookRunning
 
 		/// <summary>
 		/// Plays the updated application: waits for the DSR file, reads the answer and ends the
-		/// waited-for process, as CopyHookCaller's caller does. The restart touches the
+		/// waited-for process, as the application in CopyHookCaller.StartCopyHook does. The restart touches the
 		/// confirmation file and a marker.
 		/// </summary>
 		private string RunUpdate(params string[] yFiles)
@@ -96,7 +96,7 @@ namespace CALNETEC.Tests.CopyHookRunning
 			string answer = null;
 			string[] settings = { "StartCommandFilePath", "/bin/touch", "StartCommandParameter", At("confirm") + " " + At("started"),
 				"CleanStartConfirmationFile", At("confirm"), "WaitForProcessId", waited.Id.ToString(),
-				"WaitForProcessName", waited.ProcessName, "AssemblyCount", yFiles.Length.ToString() };
+				"WaitForProcessName", "copyhookwait", "AssemblyCount", yFiles.Length.ToString() };
 			for (int i = 0; i < yFiles.Length; i++)
 			{
 				Array.Resize(ref settings, settings.Length + 2);
