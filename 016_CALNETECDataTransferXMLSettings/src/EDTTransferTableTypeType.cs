@@ -15,7 +15,15 @@ namespace CALNETEC.DataTransfer.XML.Settings
 		/// <summary>
 		/// Undefiniert
 		/// </summary>
-		Undefiniert=-1		
+		Undefiniert=-1,
+		/// <summary>
+		/// Name, unter dem die Übertragung Fixdaten liest
+		/// </summary>
+		FixData=Fixdaten,
+		/// <summary>
+		/// Name, unter dem die Übertragung Ausgeschlossen liest: nur den Relationen folgen, die Daten nicht exportieren
+		/// </summary>
+		OnlyRelations=Ausgeschlossen
 	}
 
 	public class EDTTransferTableTypeTypeHelper

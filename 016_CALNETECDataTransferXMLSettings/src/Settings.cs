@@ -52,38 +52,6 @@ namespace CALNETEC.DataTransfer.XML.Settings
 		}
 	}
 	
-    #region Simple Type: EDTTransferTableTypeType
-
-    /// <summary>
-    /// Art der Übertragung einer Tabelle
-    /// </summary>
-    [Serializable()]
-    public enum EDTTransferTableTypeType 
-    {
-        /// <summary>
-        /// nicht definierte Aufzählung
-        /// </summary>
-        Undefiniert,
-
-        /// <summary>
-        /// Exportieren
-        /// </summary>
-        Default,
-
-        /// <summary>
-        /// nicht exportieren
-        /// </summary>
-        Ausgeschlossen,
-
-        /// <summary>
-        /// Fixdaten
-        /// </summary>
-        Fixdaten,
-
-    } // enum EDTTransferTableTypeType
-
-    #endregion Enum EDTTransferTableTypeType
-
     #region Collection _MainTableNameInstantClassCollection_
 
     /// <summary>
