@@ -611,8 +611,8 @@ namespace CALNETEC.FileDelivery.Remoting
 			{ yDeliveryProgressState = _nextWorkerThreadDeliveryProgressState; }
 
 			bool ok = true;
-			int nextProgressTellSizes = yDeliveryProgressState.DeltaBytes;
-			DateTime nextProgressTellTime = DateTime.Now.AddSeconds (yDeliveryProgressState.DeltaSeconds);
+			yDeliveryProgressState.NextBytesProgressTell = yDeliveryProgressState.DeltaBytes;
+			yDeliveryProgressState.NextTimeProgressTell = DateTime.Now.AddSeconds (yDeliveryProgressState.DeltaSeconds);
 			yDeliveryProgressState.TotalBytes = GetAllFilesByteCount (yDeliveryProgressState);
 			ExceptionListener exceptionListener = yDeliveryProgressState.Listener.NewSubListener ("WorkerProcessDeliverAllFiles");
 
@@ -650,8 +650,8 @@ namespace CALNETEC.FileDelivery.Remoting
 					// Call Tell for Progress
 					if (yDeliveryProgressState.CB_Progress != null) 
 					{ yDeliveryProgressState.CB_Progress (this, progressArgs); }
-					nextProgressTellSizes += yDeliveryProgressState.DeltaBytes;
-					nextProgressTellTime = nextProgressTellTime.AddSeconds (yDeliveryProgressState.DeltaSeconds);
+					yDeliveryProgressState.NextBytesProgressTell += yDeliveryProgressState.DeltaBytes;
+					yDeliveryProgressState.NextTimeProgressTell = yDeliveryProgressState.NextTimeProgressTell.AddSeconds (yDeliveryProgressState.DeltaSeconds);
 
 					// Next File
 					yDeliveryProgressState.FilesCompleted++;
