@@ -8,4 +8,9 @@ namespace CALNETEC.HTML
 	/// </summary>
 	[Serializable()]
 	public delegate string HTMLAfterCellRenderDelegate(object sender, HTMLAfterCellRenderEventArgs e);
+
+	[Serializable()]
+	public class HTMLAfterCellRenderEventArgs : EventArgs
+	{
+	}
 }

@@ -21,6 +21,16 @@ namespace CALNETEC.HTML
 		/// <summary>
 		/// centered
 		/// </summary>
-		Center = 2
+		Center = 2,
+
+		/// <summary>
+		/// no alignment, the align attribute is written empty
+		/// </summary>
+		undefined = 3,
+
+		/// <summary>
+		/// default alignment, the content keeps the alignment it has
+		/// </summary>
+		align_default = 4
 	}
 }

@@ -8,4 +8,9 @@ namespace CALNETEC.HTML
 	/// </summary>
 	[Serializable()]
 	public delegate string HTMLBeforeCellRenderDelegate(object sender, HTMLBeforeCellRenderEventArgs e);
+
+	[Serializable()]
+	public class HTMLBeforeCellRenderEventArgs : EventArgs
+	{
+	}
 }

@@ -116,10 +116,10 @@ namespace CALNETEC.HTML
 
 		public bool Enabled
 		{
-			get { return Attributes.Exists("disabled"); }
+			get { return !Attributes.Exists("disabled"); }
 			set 
 			{
-				if (value) Attributes.Ensure("disabled").Value = "disabled";
+				if (!value) Attributes.Ensure("disabled").Value = "disabled";
 				else Attributes.Remove("disabled");
 			}
 		}

@@ -22,4 +22,22 @@ namespace CALNETEC.HTML
 	/// </summary>
 	[Serializable()]
 	public delegate void HTMLObjectEventHandler(object sender, HTMLObjectEventArgs yArgs);
+
+	/// <summary>
+	/// Arguments of the events of a HTMLObject.
+	/// </summary>
+	[Serializable()]
+	public class HTMLObjectEventArgs : EventArgs
+	{
+	}
+
+	[Serializable()]
+	public class HTMLObjectBeforeRenderEventArgs : HTMLObjectEventArgs
+	{
+	}
+
+	[Serializable()]
+	public class HTMLObjectAfterRenderEventArgs : HTMLObjectEventArgs
+	{
+	}
 }

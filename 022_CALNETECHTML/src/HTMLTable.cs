@@ -121,18 +121,14 @@ namespace CALNETEC.HTML
 			// too; the loop index i is therefore an index into Objects, not a row number.
 			for (int i=0; i < Objects.Count; i++)
 			{
-				if (EventsLinked)
-				{
-					// A push happens for every child, but the matching pop only happens for rows,
-					// so non-row children leave a level pushed.
-					Progress.PushProgressAndSetMinMaxPercent(true);
-				}
 				HTMLObject obj = Objects[i];
 				HTMLRow row = obj as HTMLRow;
 				if (row != null)
 				{
 					if (EventsLinked)
 					{
+						// A level is pushed for each row only, matching the pop after the row.
+						Progress.PushProgressAndSetMinMaxPercent(true);
 						OnBeforeRowRender(this, new HTMLBeforeRowRenderEventArgs(row, i));
 						// The row is rendered into a buffer first so AfterRowRender handlers can
 						// inspect or replace the HTML before it reaches the output.

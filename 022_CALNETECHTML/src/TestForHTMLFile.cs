@@ -103,7 +103,7 @@ namespace CALNETEC.HTML
 
 			// Each DateTime is shown as a row, with one column per named property from Year to
 			// Second.
-			HTMLDataTable dataTable = new HTMLDataTable(new HTMLDataTableDataSource(dataSource.ToArray(typeof(object)), new string[]{"Year", "Month", "Day", "Hour", "Minute", "Second"} ) );
+			HTMLDataTable dataTable = new HTMLDataTable(new HTMLDataTableDataSource(dataSource.ToArray(), new string[]{"Year", "Month", "Day", "Hour", "Minute", "Second"} ) );
 			doc.Body.AddObject(dataTable);
 
 

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using CALNETEC.Common;
 using Drawing = System.Drawing;
-using Windows = System.Windows.Forms;
 using System.Collections;
 
 namespace CALNETEC.HTML.Data
 {
+    // Inside the namespace, so that the alias comes before the namespace CALNETEC.Windows.
+    using Windows = System.Windows.Forms;
+
     /// <summary>
     /// Per-cell exchange object: the converter reads the item and column and fills font, text,
     /// count or alignment as flagged.

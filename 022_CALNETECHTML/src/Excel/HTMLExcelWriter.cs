@@ -258,12 +258,12 @@ namespace CALNETEC.HTML.Excel
 		}
 
 		/// <summary>
-		/// The time part is dropped, so the numeric value is whole days since 1900-01-01, for
-		/// example 2000-01-01 gives 36524.
+		/// The time part is dropped, so the numeric value is Excel's whole day number (day 1 is
+		/// 1900-01-01, counted with Excel's 29.02.1900), for example 2000-01-01 gives 36526.
 		/// </summary>
 		public void WriteDate(DateTime yDateTime)
 		{
-			TimeSpan span = yDateTime.Date.Subtract(new DateTime(1900, 1, 1));
+			TimeSpan span = yDateTime.Date.Subtract(new DateTime(1899, 12, 30));
 			double totalDays = span.TotalDays;
 
 			string cssClass = string.Format("class=shortDate x:num=\"{0}\"", StringHelpers.FormatValueToNeededFractionDigits(CultureInfoZahlen, totalDays));
@@ -277,7 +277,7 @@ namespace CALNETEC.HTML.Excel
 		/// </summary>
 		public void WriteDateTime(DateTime yDateTime)
 		{
-			TimeSpan span = yDateTime.Subtract(new DateTime(1900, 1, 1));
+			TimeSpan span = yDateTime.Subtract(new DateTime(1899, 12, 30));
 			double totalDays = span.TotalDays;
 
 			string cssClass = string.Format("class=generalDateTime x:num=\"{0}\"", StringHelpers.FormatValueToNeededFractionDigits(CultureInfoZahlen, totalDays));
@@ -291,7 +291,7 @@ namespace CALNETEC.HTML.Excel
 		/// </summary>
 		public void WriteTime(DateTime yDateTime)
 		{
-			TimeSpan span = yDateTime.Subtract(new DateTime(1900, 1, 1));
+			TimeSpan span = yDateTime.Subtract(new DateTime(1899, 12, 30));
 			double totalDays = span.TotalDays;
 
 			string cssClass = string.Format("class=shortTime x:num=\"{0}\"", StringHelpers.FormatValueToNeededFractionDigits(CultureInfoZahlen, totalDays));

@@ -20,8 +20,8 @@ namespace CALNETEC.HTML.JQuery
         private List<JQDocumentPage> _pages = new List<JQDocumentPage>();
 
         /// <summary>
-        /// Set only through the JQMVersion property, not by the constructor, so FirstPage uses this
-        /// value, not the constructor's version.
+        /// Set by the constructor and the JQMVersion property; FirstPage creates its page for this
+        /// version.
         /// </summary>
         private JQMVersion _jqmVersion;
 
@@ -41,6 +41,7 @@ namespace CALNETEC.HTML.JQuery
         public JQDocument(bool yUseSSL, bool yDisableAJAX, JQMVersion yVersion) : 
             base(true)
         {
+            _jqmVersion = yVersion;
             // The scheme is used only for the script URLs on code.jquery.com; the stylesheets use
             // relative paths.
             string protocol = "http";

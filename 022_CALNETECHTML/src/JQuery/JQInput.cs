@@ -45,10 +45,10 @@ namespace CALNETEC.HTML.JQuery
 
 		public bool Enabled
 		{
-			get { return Attributes.Exists("disabled"); }
+			get { return !Attributes.Exists("disabled"); }
 			set
 			{
-				if (value)
+				if (!value)
 				{
 					Attributes.Ensure("disabled").Value = "disabled";
 				}
