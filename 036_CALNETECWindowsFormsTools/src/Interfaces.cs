@@ -6,7 +6,6 @@ namespace CALNETEC.Windows.Forms.Tools
 
    using System.ComponentModel.Design; 
 
-   using CALNETEC.Windows.Forms.Grid; 
    using CALNETEC.Windows.Forms.Design;
     using CALNETEC.Windows.Forms.Shared;
     using CALNETEC.Documentation;

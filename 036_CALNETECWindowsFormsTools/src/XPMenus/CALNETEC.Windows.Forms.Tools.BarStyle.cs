@@ -19,6 +19,12 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 		UseWholeRow = 32,
 		DrawDragBorder = 64,
 		IsStatusBar = 128,
-		TextBelowImage = 256
+		TextBelowImage = 256,
+		IsToolBox = 512,
+		Movable = 1024,
+		Floatable = 2048,
+		AllowHorizontalDocking = 4096,
+		AllowBottomDocking = 8192,
+		UseCoolbar = 16384
 	}
 }

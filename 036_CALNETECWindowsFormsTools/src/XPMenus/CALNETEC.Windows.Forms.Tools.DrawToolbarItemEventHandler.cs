@@ -1,4 +1,3 @@
-using CALNETEC.Main;
 using CALNETEC.Windows.Forms.Tools;
 using CALNETEC.Documentation;
 

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-using CALNETEC.Main;
 using CALNETEC.Documentation;
 
 namespace CALNETEC.Windows.Forms.Tools.XPMenus
