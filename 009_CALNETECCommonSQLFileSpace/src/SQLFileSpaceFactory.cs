@@ -38,7 +38,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 		{
 			_sqlCdProvider = ySqlCDProvider;
 			// 30 seconds gives an interval of 30000 ms.
-			_timerCheckOldRepoFSMan = new ThreadedTimerEx("CheckOldRepoSQLFSManagers", TimeSpan.FromSeconds(30).TotalMilliseconds.ToInt32());
+			_timerCheckOldRepoFSMan = new ThreadedTimerEx("CheckOldRepoSQLFSManagers", TimeSpan.FromSeconds(30).TotalMilliseconds.E2XToInt());
 			_timerCheckOldRepoFSMan.TimerElapsed += _timerCheckOldRepoFSMan_TimerElapsed;
 			_timerCheckOldRepoFSMan.Start();
 		}

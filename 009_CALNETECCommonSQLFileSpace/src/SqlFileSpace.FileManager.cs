@@ -8,8 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Files;
-using CALNETEC.Common.Ex;
 #endregion
 
 namespace CALNETEC.Common.SQL.FileSpace

@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 using System.Data;
 using CALNETEC.Common;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Repositories;
 
