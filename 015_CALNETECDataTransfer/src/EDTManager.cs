@@ -487,7 +487,7 @@ namespace CALNETEC.DataTransfer
 								umqdjoinDefinition.JoinCondition = umqdconditionBase;
 								// An inner join keeps only child rows that match a parent row
 								// selected by the original query.
-								umqdjoinDefinition.JoinType = UMQDJoinType.InnerJoin;
+								umqdjoinDefinition.JoinType = UMQDJoinType.Inner;
 								universalManagerQueryDef.JoinDefinitions.Insert(umqdjoinDefinition);
 								string yDescriptionTillNow2 = yDescriptionTillNow + string.Format(".{0}[{1}]", edttransferRelationEntry.ChildTableName, CommaSeparated.GetList(edttransferRelationEntry.ParentTableFieldNames));
 								bool flag3 = false;

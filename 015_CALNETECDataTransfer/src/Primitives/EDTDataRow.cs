@@ -13,4 +13,27 @@ namespace CALNETEC.DataTransfer.Primitives {
     public delegate void HandleEDTDataRowDelegate(EDTDataRow yRow, Object ySender);
 
     #endregion
+
+    #region class EDTDataRow
+
+    /// <summary>
+    /// One row of an <see cref="EDTDataTable"/>: its column values by name.
+    /// </summary>
+    [Serializable]
+    [XmlType(Namespace = EDTXml.Namespace)]
+    public class EDTDataRow
+    {
+        private EDTDataFieldCollection _fields = new EDTDataFieldCollection();
+
+        /// <summary>
+        /// The column values; Fields["Name"] gives the value, null for a missing column or a NULL value.
+        /// </summary>
+        [XmlElement("Field")]
+        public EDTDataFieldCollection Fields
+        {
+            get { return _fields; }
+        }
+    }
+
+    #endregion
 }

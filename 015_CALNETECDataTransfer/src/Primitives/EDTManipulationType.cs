@@ -15,7 +15,8 @@ namespace CALNETEC.DataTransfer.Primitives {
 		UpdateOnlyIfExistent		=2,	// Wenn Vorhanden Update, ansonsten ignorieren
 		DoNotUpdateIfExistent		=3,	// Wenn Nicht Vorhanden Insert, ansonsten ignorieren
 		ActionDelete				=4,	// Wenn vorhanden Löschen, ansonsten ignorieren
-		UpdateOrInsertBulk			=5
+		UpdateOrInsertBulk			=5,
+		UnboundedInsert				=6	// Insert jeder Zeile, ohne auf vorhandene Zeilen zu prüfen (Fixdaten)
 	}
 	#endregion
 }
