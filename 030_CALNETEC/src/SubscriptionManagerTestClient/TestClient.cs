@@ -31,7 +31,7 @@ namespace SubscriptionManagerTestClient
 			mySubscriptionName = "TestSubscription";
 			TcpChannel myChannel = CALNETEC.Common.Net.RemotingUtilities.RegisterBiDirectionalBinaryTcpChannel("BiDirectionalChannel", 8000, 9000, true, "",
 				SocketCachePolicy.Default, -1, RemotingEncryptionLevel.None,
-				RemotingUtilitiesIPVersionMode.IPv4Only);
+				RemotingUtilitiesIPVersionMode.IPv4);
 			subscriptionManager = (CALNETEC.Subscriptions.SubscriptionManager)Activator.GetObject(typeof( CALNETEC.Subscriptions.SubscriptionManager), "tcp://localhost:9999/SubscriptionManager");
 
 			try 

@@ -9,7 +9,7 @@ using System.Linq;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Net;
 
 using CALNETEC.Subscriptions.UDPDelivery;

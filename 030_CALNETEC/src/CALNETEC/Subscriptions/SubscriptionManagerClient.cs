@@ -5,7 +5,7 @@ using System.Runtime.Remoting;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.ComponentModel;
 using CALNETEC.Common;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Subscriptions.UDPDelivery;
 using Exceptions = CALNETEC.Common.Exceptions;
 

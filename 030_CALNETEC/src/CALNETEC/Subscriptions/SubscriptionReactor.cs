@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Threading;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Logging;
 
 namespace CALNETEC.Subscriptions
 {

@@ -1,5 +1,5 @@
 using CALNETEC.Common;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ namespace CALNETEC.Subscriptions.UDPDelivery
 	using System.Runtime.Serialization;
 	using System.Runtime.Serialization.Formatters.Binary;
 	using CALNETEC.Common;
-	using CALNETEC.Common.Services;
 
 	/// <summary>
 	/// Diese Klasse implementiert ein Diagram in SubscriptionUDPActivationData.

@@ -7,7 +7,7 @@ using System.Net;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using CALNETEC.Common;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
 
 namespace CALNETEC.Subscriptions.UDPDelivery
@@ -618,6 +618,7 @@ namespace CALNETEC.Subscriptions.UDPDelivery
                 UdpMarshallingJob aJob = new UdpMarshallingJob(ySessionID, aActivationID, aEndpoints, yArgsToSend);
 
                 Queue.AddJob(aJob);
+                aResult = true;
 
                 IncrementActivationsSentCount();
 
