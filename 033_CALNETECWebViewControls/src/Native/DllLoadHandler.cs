@@ -73,7 +73,7 @@ namespace CALNETEC.WebView.Controls.Native
 						{
 							using (var yLocalFileStream = Io.File.Create(yFilePathToSave))
 							{
-								yDllResourceStream.WriteStreamToStream(yLocalFileStream);
+								yDllResourceStream.PELMETRAWriteStreamToStream(yLocalFileStream);
 								yShouldLoadFromLocalFile = true;
 							}
 						}
