@@ -2284,7 +2284,7 @@ namespace CALNETEC.Infos.Store{
         this._yContentType = yyContentType;
         this._ySessionId = yySessionId;
         this._parentManager = yParentManager;
-        this.RetryMode = SqlWorkerRetryMode.RepeatedExecutionOnErrors;
+        this.RetryMode = SqlWorkerRetryMode.RetryAlways;
         this.UseDeadLockDetector = true;
       }
       public override IsolationLevel IsolationLevelToTake {
@@ -2312,7 +2312,7 @@ namespace CALNETEC.Infos.Store{
         this._yType = yyType;
         this._yDefaultValue = yyDefaultValue;
         this._parentManager = yParentManager;
-        this.RetryMode = SqlWorkerRetryMode.RepeatedExecutionOnErrors;
+        this.RetryMode = SqlWorkerRetryMode.RetryAlways;
       }
       public override IsolationLevel IsolationLevelToTake {
         get{ return IsolationLevel.ReadCommitted; }

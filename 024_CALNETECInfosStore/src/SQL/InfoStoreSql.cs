@@ -560,9 +560,9 @@ namespace CALNETEC.Infos.Store.SQL
       // insert.
       Guid loNewId = Guid.NewGuid();
       bool insertIt = true;
-      // With CheckIfExists.True an existing child of that name is returned instead of inserting a
+      // With CheckIfExists.On an existing child of that name is returned instead of inserting a
       // second node with the same name under the same parent.
-      if (yCheck == CheckIfExists.True) {
+      if (yCheck == CheckIfExists.On) {
         Guid lo_subNodeId = GetSubNodeId(yParentNodeID, ySubNodeName, yTransactionProvider, lo_Listener);
         if (lo_subNodeId != Guid.Empty) {
           insertIt = false;

@@ -48,8 +48,8 @@ namespace CALNETEC.Infos.Store.UpdateActions
 			// still holds caught exceptions, and either case marks the step Failed.
 			return yUpdateEnvironment.DoDBStructureUpdate(vDatabaseInfo, vExceptionListener).Done
 						&& !vExceptionListener.HasCatchedExceptions
-			?	UpdateSuccessStatus.Successful
-			:	UpdateSuccessStatus.Failed;
+			?	UpdateSuccessStatus.OK
+			:	UpdateSuccessStatus.Error;
 		}
 
 		//==========
@@ -73,22 +73,22 @@ namespace CALNETEC.Infos.Store.UpdateActions
 			
 			// An identity column serves as the primary key, so ContentId is kept unique only by
 			// its own index.
-			vTableInfoContent.Columns.Add("CntLong", SQLTypes.SQLINT, SQLColumnNullable.NOT_NULL ).IsIdentityColumn = true;
+			vTableInfoContent.Columns.Add("CntLong", SQLTypes.sqlInt, SQLColumnNullable.NotNullable ).IsIdentityColumn = true;
 
-			vTableInfoContent.Columns.Add("ContentId", SQLTypes.UUID, SQLColumnNullable.NOT_NULL );
+			vTableInfoContent.Columns.Add("ContentId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable );
 			// NodeId and OrderNr are nullable, so a chunk can exist without a node or a position.
-			vTableInfoContent.Columns.Add("NodeId", SQLTypes.UUID, SQLColumnNullable.NULL );
-			vTableInfoContent.Columns.Add("OrderNr", SQLTypes.SQLINT, SQLColumnNullable.NULL );
-			vTableInfoContent.Columns.Add("Length", SQLTypes.SQLLONG, SQLColumnNullable.NULL );
-			vTableInfoContent.Columns.Add("Content", SQLTypes.SQLIMAGE, 2048, SQLColumnNullable.NULL );
-			vTableInfoContent.Columns.Add("ContentType", SQLTypes.SQLLONG, SQLColumnNullable.NULL );
+			vTableInfoContent.Columns.Add("NodeId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.Nullable );
+			vTableInfoContent.Columns.Add("OrderNr", SQLTypes.sqlInt, SQLColumnNullable.Nullable );
+			vTableInfoContent.Columns.Add("Length", SQLTypes.sqlBigint, SQLColumnNullable.Nullable );
+			vTableInfoContent.Columns.Add("Content", SQLTypes.sqlImage, 2048, SQLColumnNullable.Nullable );
+			vTableInfoContent.Columns.Add("ContentType", SQLTypes.sqlBigint, SQLColumnNullable.Nullable );
 
 			vTableInfoContent.Keys.SetPrimaryKey("CntLong");
-			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_ContentId", IndexAttributes.UNIQUE, "ContentId");
-			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_NodeID",	IndexAttributes.CLUSTER, "NodeID");
-			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_OrderNr",	IndexAttributes.CLUSTER, "OrderNr");
+			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_ContentId", IndexAttributes.Unique, "ContentId");
+			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_NodeID",	IndexAttributes.Clustered, "NodeID");
+			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_OrderNr",	IndexAttributes.Clustered, "OrderNr");
 			// The combined index covers reading one node's chunks in OrderNr order.
-			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_NodeID_OrderNr", IndexAttributes.CLUSTER, "NodeID", "OrderNr");
+			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_NodeID_OrderNr", IndexAttributes.Clustered, "NodeID", "OrderNr");
 		}
 
 		//==========
@@ -96,23 +96,23 @@ namespace CALNETEC.Infos.Store.UpdateActions
 		{
 			SQLRowSetInfo vTableInfoStructure = yDatabaseInfo.Tables.AddTable("InfoStructure");
 			
-			vTableInfoStructure.Columns.Add("CntLong", SQLTypes.SQLINT, SQLColumnNullable.NOT_NULL ).IsIdentityColumn = true;
+			vTableInfoStructure.Columns.Add("CntLong", SQLTypes.sqlInt, SQLColumnNullable.NotNullable ).IsIdentityColumn = true;
 
-			vTableInfoStructure.Columns.Add("InfoID",	SQLTypes.UUID,	  SQLColumnNullable.NOT_NULL );
-			vTableInfoStructure.Columns.Add("Name", SQLTypes.VARCHAR, 100, SQLColumnNullable.NULL );
+			vTableInfoStructure.Columns.Add("InfoID",	SQLTypes.sqlUniqueidentifier,	  SQLColumnNullable.NotNullable );
+			vTableInfoStructure.Columns.Add("Name", SQLTypes.sqlVarchar, 100, SQLColumnNullable.Nullable );
 			// ParentID is nullable, which lets root nodes have no parent.
-			vTableInfoStructure.Columns.Add("ParentID",	SQLTypes.UUID,	  SQLColumnNullable.NULL );
-			vTableInfoStructure.Columns.Add("Created",	SQLTypes.SQLDATE, SQLColumnNullable.NULL );	
-			vTableInfoStructure.Columns.Add("CreateSession", SQLTypes.UUID,	SQLColumnNullable.NULL );
-			vTableInfoStructure.Columns.Add("Changed",	SQLTypes.SQLDATE, SQLColumnNullable.NULL );
-			vTableInfoStructure.Columns.Add("ChangeSession", SQLTypes.UUID,	SQLColumnNullable.NULL );
+			vTableInfoStructure.Columns.Add("ParentID",	SQLTypes.sqlUniqueidentifier,	  SQLColumnNullable.Nullable );
+			vTableInfoStructure.Columns.Add("Created",	SQLTypes.sqlDatetime, SQLColumnNullable.Nullable );	
+			vTableInfoStructure.Columns.Add("CreateSession", SQLTypes.sqlUniqueidentifier,	SQLColumnNullable.Nullable );
+			vTableInfoStructure.Columns.Add("Changed",	SQLTypes.sqlDatetime, SQLColumnNullable.Nullable );
+			vTableInfoStructure.Columns.Add("ChangeSession", SQLTypes.sqlUniqueidentifier,	SQLColumnNullable.Nullable );
 
 			vTableInfoStructure.Keys.SetPrimaryKey("CntLong");
-			vTableInfoStructure.Keys.AddNonPrimaryKey("IX_InfoStructure_InfoID",	IndexAttributes.UNIQUE,	"InfoID");
-			vTableInfoStructure.Keys.AddNonPrimaryKey("IX_InfoStructure_ParentID",	IndexAttributes.CLUSTER,	"ParentID");
-			vTableInfoStructure.Keys.AddNonPrimaryKey("IX_InfoStructure_Name",		IndexAttributes.CLUSTER,	"Name");
+			vTableInfoStructure.Keys.AddNonPrimaryKey("IX_InfoStructure_InfoID",	IndexAttributes.Unique,	"InfoID");
+			vTableInfoStructure.Keys.AddNonPrimaryKey("IX_InfoStructure_ParentID",	IndexAttributes.Clustered,	"ParentID");
+			vTableInfoStructure.Keys.AddNonPrimaryKey("IX_InfoStructure_Name",		IndexAttributes.Clustered,	"Name");
 			// The ParentID, Name index supports looking up a child by name under a parent.
-			vTableInfoStructure.Keys.AddNonPrimaryKey("IX_InfoStructure_ParentID_Name",	IndexAttributes.CLUSTER,	"ParentID", "Name");
+			vTableInfoStructure.Keys.AddNonPrimaryKey("IX_InfoStructure_ParentID_Name",	IndexAttributes.Clustered,	"ParentID", "Name");
 		}
 		
 		//==========================================

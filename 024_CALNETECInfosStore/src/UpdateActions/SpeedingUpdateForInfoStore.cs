@@ -44,8 +44,8 @@ namespace CALNETEC.Infos.Store.UpdateActions
 
 			return yUpdateEnvironment.DoDBStructureUpdate(vDatabaseInfo, vExceptionListener).Done
 						&& !vExceptionListener.HasCatchedExceptions
-			?	UpdateSuccessStatus.Successful
-			:	UpdateSuccessStatus.Failed;
+			?	UpdateSuccessStatus.OK
+			:	UpdateSuccessStatus.Error;
 		}
 
 		//==========
