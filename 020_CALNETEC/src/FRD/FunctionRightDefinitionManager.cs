@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data.SqlClient;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.DebugLog;
+using CALNETEC.Common;
 using CALNETEC.FRD.Data;
 
 /*
@@ -57,7 +57,7 @@ namespace CALNETEC.FRD
 		/// <returns></returns>
 		public bool EnsureFunctionRights(FunctionRightDefinition[] yFunctionRights,ExceptionListener yListener)
 		{
-			bool mySuccess=false;
+			bool mySuccess=true;
 
 			ArrayList alUpdateReq=new ArrayList();
 			foreach(FunctionRightDefinition fd in yFunctionRights)
@@ -135,8 +135,6 @@ namespace CALNETEC.FRD
 			}
 
 
-			// Empty input, or input that already matches the cache, returns false because the loop
-			// never runs.
 			return mySuccess;
 		}
 
@@ -154,9 +152,7 @@ namespace CALNETEC.FRD
 
 		public FunctionRightDefinition LookupFRD(Guid yFRID)
 		{
-			// This reads the raw table without the dirty check, so it returns null until some
-			// other call has loaded the cache.
-			return _htFRDsByID[yFRID] as FunctionRightDefinition;
+			return _htFRDCache[yFRID] as FunctionRightDefinition;
 		}
 
 

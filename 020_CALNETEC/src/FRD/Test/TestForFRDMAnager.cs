@@ -1,8 +1,7 @@
 using System;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.DebugLog;
+using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.XMLHelpers;
 using CALNETEC.FRD;
 using CALNETEC.FRD.Data;
 

@@ -1,5 +1,4 @@
 using System;
-using CALNETEC.Update.Interfaces;
 using CALNETEC.Update.Shared;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL;
@@ -36,9 +35,9 @@ namespace CALNETEC.Security.UpdateActions
 			// Success needs both a completed structure update and no exception collected by the
 			// listener.
 			if(yUpdateEnvironment.DoDBStructureUpdate(info,listener).Done && !listener.HasCatchedExceptions)
-				return UpdateSuccessStatus.Done;
+				return UpdateSuccessStatus.OK;
 			else
-				return UpdateSuccessStatus.Failed;
+				return UpdateSuccessStatus.Error;
 		}
 		//===================================================================================================
 		private void InsertAllTables(SQLDatabaseInfo yDatabaseInfo)
@@ -52,9 +51,9 @@ namespace CALNETEC.Security.UpdateActions
 			// ID is the primary key; Name holds up to 150 characters and Description up to 1024,
 			// both not null.
 			SQLRowSetInfo info=yDatabaseInfo.Tables.AddTable("FunctionRight");
-			info.Columns.Add("ID",SQLTypes.SQLUniqueIdentifier,SQLColumnNullable.NotNull); 
-			info.Columns.Add("Name",SQLTypes.SQLVariableStringField,150,SQLColumnNullable.NotNull); 
-			info.Columns.Add("Description",SQLTypes.SQLVariableStringField,1024,SQLColumnNullable.NotNull); 
+			info.Columns.Add("ID",SQLTypes.sqlUniqueidentifier,SQLColumnNullable.NotNullable); 
+			info.Columns.Add("Name",SQLTypes.sqlNvarchar,150,SQLColumnNullable.NotNullable); 
+			info.Columns.Add("Description",SQLTypes.sqlNvarchar,1024,SQLColumnNullable.NotNullable); 
 			info.Keys.SetPrimaryKey(new string[]{"ID"});
 		}
 	}
