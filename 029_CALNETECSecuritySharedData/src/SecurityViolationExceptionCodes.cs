@@ -3,9 +3,6 @@ using System;
 namespace CALNETEC.Security.Shared.Data
 {
 	[Serializable]
-	public delegate string SecurityViolationExceptionCodeResolveDelegate(uint yExceptionCode);
-
-	[Serializable]
 	public class SecurityViolationExceptionCodes
 	{
 		public SecurityViolationExceptionCodes() { }
