@@ -1,5 +1,4 @@
 using System;
-using CALNETEC.Common.Configuration;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.SQL;
@@ -331,8 +330,8 @@ namespace CALNETEC.Infos
 				InfoSettingsCollection appInfoIndex = LoadApplicationIndex(subListener,yTransactionProvider,yInfoStore);
 				// A missing, empty or unreadable index is treated as an empty index. A new one is
 				// then built and written back. Any other load error aborts the creation.
-				if (subListener.LastExceptionInfo == null || subListener.ContainsExceptionInfosForExceptionTypes(typeof(InfoNodeNoContentException),
-					typeof(InfoNodeNotFoundException),typeof(InfoNodeDeserializationException)))
+				if (subListener.LastExceptionInfo == null || subListener.ContainsExceptionInfosForExceptionTypes(new Type[] {typeof(InfoNodeNoContentException),
+					typeof(InfoNodeNotFoundException),typeof(InfoNodeDeserializationException)}))
 				{
 					bool scanning = false;
 					bool exists = false;
@@ -558,8 +557,8 @@ namespace CALNETEC.Infos
 				InfoSettingsCollection mandantenIndex = LoadMandantIndex(subListener,yTransactionProvider,yInfoStore);
 				// Same tolerance as for applications: no index, an empty index or an unreadable
 				// index all lead to writing a new one.
-				if (subListener.LastExceptionInfo == null || subListener.ContainsExceptionInfosForExceptionTypes(typeof(InfoNodeNoContentException),
-					typeof(InfoNodeNotFoundException),typeof(InfoNodeDeserializationException)))
+				if (subListener.LastExceptionInfo == null || subListener.ContainsExceptionInfosForExceptionTypes(new Type[] {typeof(InfoNodeNoContentException),
+					typeof(InfoNodeNotFoundException),typeof(InfoNodeDeserializationException)}))
 				{
 					bool scanning = false;
 					bool create = false;
@@ -769,8 +768,8 @@ namespace CALNETEC.Infos
 			try
 			{
 				InfoSettingsCollection workstationIndex = LoadWorkstationsIndex(yWorkstationsPath,subListener,yTransactionProvider,yInfoStore);
-				if (subListener.LastExceptionInfo == null || subListener.ContainsExceptionInfosForExceptionTypes(typeof(InfoNodeNoContentException),
-					typeof(InfoNodeNotFoundException),typeof(InfoNodeDeserializationException)))
+				if (subListener.LastExceptionInfo == null || subListener.ContainsExceptionInfosForExceptionTypes(new Type[] {typeof(InfoNodeNoContentException),
+					typeof(InfoNodeNotFoundException),typeof(InfoNodeDeserializationException)}))
 				{
 					bool scanning = false;
 					int number = 0;

@@ -33,15 +33,12 @@ namespace CALNETEC.Infos {
                             return yINP.Configuration.Common;
                         DebugLog.WriteLine("NamespaceProvider, DetermineNamespace: Der Configuration-NamespaceProvider war null!!!");
                         break;
-                    // The scope names and returned members do not match one to one: Application
-                    // returns Mandant and Mandant returns MandantWorkstation; change this mapping
-                    // only together with every caller.
-                    case SettingInheritageScope.Application:
+                    case SettingInheritageScope.Mandant:
                         if (yINP.Configuration != null)
                             return yINP.Configuration.Mandant;
                         DebugLog.WriteLine("NamespaceProvider, DetermineNamespace: Der Configuration-NamespaceProvider war null!!!");
                         break;
-                    case SettingInheritageScope.Mandant:
+                    case SettingInheritageScope.MandantWorkstation:
                         if (yINP.Configuration != null)
                             return yINP.Configuration.MandantWorkstation;
                         DebugLog.WriteLine("NamespaceProvider, DetermineNamespace: Der Configuration-NamespaceProvider war null!!!");
@@ -53,7 +50,7 @@ namespace CALNETEC.Infos {
                             return yINP.Settings.User;
                         DebugLog.WriteLine("NamespaceProvider, DetermineNamespace: Der Settings-NamespaceProvider war null!!!");
                         break;
-                    case SettingInheritageScope.Workstation:
+                    case SettingInheritageScope.UserWorkstation:
                         if (yINP.Settings != null)
                             return yINP.Settings.UserWorkstation;
                         DebugLog.WriteLine("NamespaceProvider, DetermineNamespace: Der Settings-NamespaceProvider war null!!!");
