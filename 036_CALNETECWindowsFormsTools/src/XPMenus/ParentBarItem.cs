@@ -94,6 +94,21 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 			return index >= 0 && separatorIndices.Contains(index);
 		}
 
+		/// <summary>
+		/// Appends each item of the other menu that this one does not hold yet, keeping its group beginnings.
+		/// </summary>
+		public void MergeItems(ParentBarItem parentBarItem)
+		{
+			foreach(BarItem item in parentBarItem.Items)
+			{
+				if(items.Contains(item))
+					continue;
+				items.Add(item);
+				if(parentBarItem.IsGroupBeginning(item))
+					BeginGroupAt(item);
+			}
+		}
+
 		public void RemoveItem(BarItem item)
 		{
 			items.Remove(item);

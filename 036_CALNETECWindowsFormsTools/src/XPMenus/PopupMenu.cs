@@ -87,6 +87,14 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 			}
 		}
 
+		/// <summary>
+		/// True while the menu shown by Show is open.
+		/// </summary>
+		public bool IsShowing()
+		{
+			return menuStrip != null && menuStrip.Visible;
+		}
+
 		protected virtual void OnBeforePopup(CancelMouseEventArgs args)
 		{
 			if(BeforePopup != null)
