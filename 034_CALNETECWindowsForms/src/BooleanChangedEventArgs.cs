@@ -2,6 +2,7 @@ using System;
 
 namespace CALNETEC.Windows.Forms
 {
+	public delegate void BooleanChangedEventHandler(object sender, BooleanChangedEventArgs e);
 	/// <summary>
 	/// Carries the value a boolean setting changed to.
 	/// </summary>

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 
 namespace CALNETEC.Windows.Forms {
+	public delegate void ChangedNotificationHandler(object sender, EventArgs e);
 	/// <summary>
 	/// Extender provider: the designer shows a ChangedNotification property on every control that
 	/// CanExtend accepts, backed by GetChangedNotification and SetChangedNotification.

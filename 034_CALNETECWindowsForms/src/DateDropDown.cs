@@ -16,6 +16,8 @@ using CALNETEC.Common;
 
 namespace CALNETEC.Windows.Forms
 {
+	public delegate void DateValueChangedHandler(object sender, DateTime yDateValue);
+
 	/// <summary>
 	/// Date/Time drop down control
 	/// </summary>
@@ -251,7 +253,7 @@ namespace CALNETEC.Windows.Forms
 			{
 				// Goes through DateValue, so the end-of-day and time-trimming rules apply before
 				// conversion.
-				return DataHelpers.DateTimeToSql(this.DateValue);
+				return DataHelpers.DateTimeToSql(this.DateValue) as DateTime? ?? DataHelpers.SqlValidMinValue;
 			}
 			set
 			{

@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 namespace CALNETEC.Windows.Forms
 {
+	public delegate void DialogBaseValidationEventHandler(object sender, DialogBaseValidationEventArgs e);
 	/// <summary>
 	/// Summary description for DialogBaseValidationEventArgs.
 	/// </summary>

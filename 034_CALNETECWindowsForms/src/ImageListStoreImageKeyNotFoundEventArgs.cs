@@ -2,6 +2,7 @@ using System;
 
 namespace CALNETEC.Windows.Forms
 {
+	public delegate void ImageListStoreImageKeyNotFoundEventHandler(object sender, ImageListStoreImageKeyNotFoundEventArgs e);
 	/// <summary>
 	/// Sent when a key is missing; a handler may add the image to Images and set Handled so the
 	/// lookup is tried again.

@@ -293,7 +293,7 @@ namespace CALNETEC.Windows.Forms
             }
             else
             {
-                _parentListView.SelectedItems.Remove(yItem);
+                yItem.Selected = false;
             }
         }
 

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 namespace CALNETEC.Windows.Forms
 {
+	public delegate void ListViewExEventHandler(object sender, ListViewExEventArgs e);
 	[Serializable]
 	public class ListViewExEventArgs : EventArgs {
 		/// <summary>

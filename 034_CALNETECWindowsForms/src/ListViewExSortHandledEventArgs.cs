@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 
 namespace CALNETEC.Windows.Forms {
+    public delegate void ListViewExSortHandledEventHandler(object sender, ListViewExSortHandledEventArgs yArgs);
     [Serializable()]
     public class ListViewExSortHandledEventArgs : EventArgs {
         private ListViewEx _listView;

@@ -270,7 +270,7 @@ namespace CALNETEC.Windows.Forms
 					}
 				}
 			}
-			return CALNETEC.Common.StringHelpers.GetDistinctStrings(formats, false);
+			return CALNETEC.Common.StringHelpers.GetDistinctStrings((String[])formats.ToArray(typeof(String)), false);
 		}
 
 		private String[] GetFormatsInner(bool yAutoConvert)
@@ -1448,7 +1448,7 @@ namespace CALNETEC.Windows.Forms
 						{
 							APIsStructs.FILEGROUPDESCRIPTORW fileGroupDescriptor = (APIsStructs.FILEGROUPDESCRIPTORW)Marshal.PtrToStructure(pointer, typeof(APIsStructs.FILEGROUPDESCRIPTORW));
 							array = new APIsStructs.FILEDESCRIPTOR[fileGroupDescriptor.cItems];
-							pointer = (IntPtr)((Int64)pointer + Marshal.SizeOf(pointer));
+							pointer = (IntPtr)((Int64)pointer + Marshal.SizeOf(typeof(uint)));
 							for (int i = 0; i < fileGroupDescriptor.cItems; i++)
 							{
 								array[i] = new APIsStructs.FILEDESCRIPTOR();
@@ -1527,7 +1527,7 @@ namespace CALNETEC.Windows.Forms
 						{
 							int dwCount = Marshal.ReadInt32(pointer, 0);
 							array = new APIsStructs.FILEDESCRIPTOR[dwCount];
-							pointer = (IntPtr)((Int64)pointer + Marshal.SizeOf(pointer));
+							pointer = (IntPtr)((Int64)pointer + Marshal.SizeOf(typeof(uint)));
 							//
 							for (int i = 0; i < dwCount; i++)
 							{

@@ -4,6 +4,7 @@ using System.ComponentModel;
 
 namespace CALNETEC.Windows.Forms
 	{
+	public delegate void NativeDragDropEventHandler(object sender, NativeDragDropEventArgs e);
 	/// <summary>
 	/// Arguments for all Ex type DragDrop events.
 	/// </summary>

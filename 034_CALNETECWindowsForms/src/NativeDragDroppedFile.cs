@@ -1,5 +1,4 @@
 using CALNETEC.Common;
-using CALNETEC.Common.Win32;
 using CALNETEC.Common.WindowsStorage;
 using System;
 using System.IO;

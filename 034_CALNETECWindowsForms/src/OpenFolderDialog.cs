@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Microsoft.WindowsAPICodePack.Dialogs;
 
 namespace CALNETEC.Windows.Forms
 {

@@ -1046,6 +1046,107 @@ namespace CALNETEC.Windows.Forms
 
 		#region EventHandling
 
+		private AxHost.ConnectionPointCookie _nativeEventsCookie;
+
+		/// <summary>
+		/// Hooks the handlers below to the browser's events, once; the native NewWindow3 event
+		/// is hooked as soon as the browser's ActiveX object exists.
+		/// </summary>
+		private void LinkWebBrowserEvents()
+		{
+			if (!_webBrowserEventsLinked)
+			{
+				_windowsWebBrowser.Navigating += new WebBrowserNavigatingEventHandler(OnBrowserBeginNavigate);
+				_windowsWebBrowser.Navigated += new WebBrowserNavigatedEventHandler(OnBrowserAfterNavigate);
+				_windowsWebBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(OnDocumentComplete);
+				_windowsWebBrowser.NewWindow += new CancelEventHandler(OnNewWindow);
+				_windowsWebBrowser.DocumentTitleChanged += new EventHandler(OnTitleChange);
+				_windowsWebBrowser.FileDownload += new EventHandler(OnBrowserFileDownload);
+				_windowsWebBrowser.ProgressChanged += new WebBrowserProgressChangedEventHandler(OnProgressChanged);
+				_windowsWebBrowser.EncryptionLevelChanged += new EventHandler(OnEncryptionLevelChanged);
+				_windowsWebBrowser.CanGoForwardChanged += new EventHandler(OnCanGoForwardChanged);
+				_windowsWebBrowser.CanGoBackChanged += new EventHandler(OnCanGoBackChanged);
+				_windowsWebBrowser.HandleCreated += new EventHandler(OnWebBrowserHandleCreated);
+				_webBrowserEventsLinked = true;
+			}
+			LinkNativeWebBrowserEvents();
+		}
+
+		private void UnLinkWebBrowserEvents()
+		{
+			if (_webBrowserEventsLinked)
+			{
+				_windowsWebBrowser.Navigating -= new WebBrowserNavigatingEventHandler(OnBrowserBeginNavigate);
+				_windowsWebBrowser.Navigated -= new WebBrowserNavigatedEventHandler(OnBrowserAfterNavigate);
+				_windowsWebBrowser.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(OnDocumentComplete);
+				_windowsWebBrowser.NewWindow -= new CancelEventHandler(OnNewWindow);
+				_windowsWebBrowser.DocumentTitleChanged -= new EventHandler(OnTitleChange);
+				_windowsWebBrowser.FileDownload -= new EventHandler(OnBrowserFileDownload);
+				_windowsWebBrowser.ProgressChanged -= new WebBrowserProgressChangedEventHandler(OnProgressChanged);
+				_windowsWebBrowser.EncryptionLevelChanged -= new EventHandler(OnEncryptionLevelChanged);
+				_windowsWebBrowser.CanGoForwardChanged -= new EventHandler(OnCanGoForwardChanged);
+				_windowsWebBrowser.CanGoBackChanged -= new EventHandler(OnCanGoBackChanged);
+				_windowsWebBrowser.HandleCreated -= new EventHandler(OnWebBrowserHandleCreated);
+				_webBrowserEventsLinked = false;
+			}
+			if (_internalNativeWebBrowserLinked)
+			{
+				try
+				{
+					_nativeEventsCookie.Disconnect();
+				}
+				catch
+				{ }
+				_nativeEventsCookie = null;
+				_internalNativeWebBrowserLinked = false;
+			}
+		}
+
+		private void OnWebBrowserHandleCreated(object sender, EventArgs e)
+		{
+			LinkNativeWebBrowserEvents();
+		}
+
+		/// <summary>
+		/// Connects a DWebBrowserEvents2 sink to the IE browser object; without one (no handle yet,
+		/// or no IE) nothing happens.
+		/// </summary>
+		private void LinkNativeWebBrowserEvents()
+		{
+			if (_internalNativeWebBrowserLinked || InternalNativeWebBrowser == null)
+			{
+				return;
+			}
+			try
+			{
+				_nativeEventsCookie = new AxHost.ConnectionPointCookie(InternalNativeWebBrowser, new NativeWebBrowserEventSink(this), typeof(SHDocVw.DWebBrowserEvents2));
+				_internalNativeWebBrowserLinked = true;
+			}
+			catch (Exception lExc)
+			{
+				DebugLog.WriteLine("Fehler:\r\n{0}", new ExceptionInfo(lExc));
+			}
+		}
+
+		/// <summary>
+		/// Receives the browser's NewWindow3 event and hands it to OnNativeNewWindow.
+		/// </summary>
+		[System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
+		private class NativeWebBrowserEventSink : SHDocVw.DWebBrowserEvents2
+		{
+			private PELMETRAWebBrowserControl _owner;
+
+			public NativeWebBrowserEventSink(PELMETRAWebBrowserControl yOwner)
+			{
+				_owner = yOwner;
+			}
+
+			public void NewWindow3(ref object ppDisp, ref bool Cancel, uint dwFlags, string bstrUrlContext, string bstrUrl)
+			{
+				_owner.OnNativeNewWindow(ref ppDisp, ref Cancel, dwFlags, bstrUrlContext, bstrUrl);
+			}
+		}
+
 		/// <summary>
 		/// Forwards navigation to subscribers only for navigations the user or the page started.
 		/// BeforeNavigate is given only the URL string, and its Cancel is copied back so a handler

@@ -4,6 +4,7 @@ using CALNETEC.Common;
 
 namespace CALNETEC.Windows.Forms
 {
+	public delegate void ParameterValueDataSourceEventHandler(object sender, ParameterValueDataSourceEventArgs e);
 	/// <summary>
 	/// Summary description for ParameterValueDataSourceEventArgs.
 	/// </summary>

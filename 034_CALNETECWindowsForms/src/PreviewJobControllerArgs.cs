@@ -3,6 +3,7 @@ using System.Collections;
 
 namespace CALNETEC.Windows.Forms
 {
+	public delegate void PreviewJobControllerDelegate(object sender, PreviewJobControllerArgs yArgs);
 	/// <summary>
 	/// Passed to every step handler; Ok defaults to false, so a handler must set it to true to let
 	/// the sequence continue.

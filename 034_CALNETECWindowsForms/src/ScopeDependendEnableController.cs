@@ -96,7 +96,7 @@ namespace CALNETEC.Windows.Forms
 
         [Browsable(true)]
         [DefaultValue(SettingInheritageValidScope.All)]
-        [Editor(typeof (FlagEnumUIEditor), typeof (System.Drawing.Design.UITypeEditor))]
+        [Editor(typeof (CALNETEC.Windows.Forms.Design.EnumFlagsEditor), typeof (System.Drawing.Design.UITypeEditor))]
         public SettingInheritageValidScope GetValidScopes(Control yControl)
         {
             object value = _htValidScopesByControl[yControl];
@@ -109,7 +109,7 @@ namespace CALNETEC.Windows.Forms
 
         [Browsable(true)]
         [DefaultValue(SettingInheritageValidScope.All)]
-        [Editor(typeof(FlagEnumUIEditor), typeof(UITypeEditor))]
+        [Editor(typeof(CALNETEC.Windows.Forms.Design.EnumFlagsEditor), typeof(UITypeEditor))]
         public void SetValidScopes(Control yControl, SettingInheritageValidScope yScope)
         {
             // All is the default and is never stored, so the table holds only non-default entries
@@ -236,6 +236,8 @@ namespace CALNETEC.Windows.Forms
             }
         }
     }
+
+    public delegate void SettingInheritageScopeDependendEnabledStateChangingEventHandler(object sender, SettingInheritageScopeDependendEnabledStateChangingEventArgs e);
 
     public class SettingInheritageScopeDependendEnabledStateChangingEventArgs : System.EventArgs
     {

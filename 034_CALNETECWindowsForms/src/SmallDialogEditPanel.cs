@@ -62,7 +62,7 @@ namespace CALNETEC.Windows.Forms
 
         #region constructor and dispose
 
-        public CALNETEC.Common.StatusStack UIEvents
+        public StatusStack UIEvents
         {
             get
             {

@@ -105,6 +105,18 @@ namespace CALNETEC.Windows.Forms
         }
     }
 
+    /// <summary>
+    /// The entries of a TreeViewBuilder, built in the order they were added.
+    /// </summary>
+    [Serializable()]
+    public class TreeViewBuildInfoCollection : System.Collections.CollectionBase
+    {
+        public int Add(TreeViewBuildInfo yBuildInfo)
+        {
+            return List.Add(yBuildInfo);
+        }
+    }
+
     public class TreeViewBuilder
     {
         public TreeViewBuilder()

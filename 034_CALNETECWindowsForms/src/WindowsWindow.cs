@@ -69,7 +69,7 @@ namespace CALNETEC.Windows.Forms
             string startsWith = yTitleStartsWith.ToUpper();
 
             foreach (WindowsWindow window in WindowsWindow.GetWindows())
-                if (window.Visible && window.Title.ToUpper().StartsWith(startsWith) && window.ClassName.EqualsCI(yClassName)) return window.BringToFront();
+                if (window.Visible && window.Title.ToUpper().StartsWith(startsWith) && window.ClassName.PELMETRAEqualsCI(yClassName)) return window.BringToFront();
 
             return false;
         }
@@ -95,7 +95,7 @@ namespace CALNETEC.Windows.Forms
             {
                 if (window.Visible)
                 {
-                    if (!filterForClass || window.ClassName.EqualsCI(yClassName))
+                    if (!filterForClass || window.ClassName.PELMETRAEqualsCI(yClassName))
                     {
                         string title = window.Title.ToUpper();
                         // The break adds a window at most once, even when several texts match its
@@ -124,7 +124,7 @@ namespace CALNETEC.Windows.Forms
         public static bool BringToFront(string yTitle, string yClassName)
         {
             // The title must match in full, case-insensitively, and the class as well.
-            foreach (WindowsWindow window in GetWindows()) if (window.Visible && window.Title.EqualsCI(yTitle) && window.ClassName.EqualsCI(yClassName)) return window.BringToFront();
+            foreach (WindowsWindow window in GetWindows()) if (window.Visible && window.Title.PELMETRAEqualsCI(yTitle) && window.ClassName.PELMETRAEqualsCI(yClassName)) return window.BringToFront();
             return false;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.GraphicsTheme;
 
 namespace CALNETEC.Windows.Forms 
 {

@@ -178,7 +178,7 @@ namespace CALNETEC.Windows.Forms.Design
 		{
 			ImageListStorePartition part;
 			string s;
-			ImageListStoreKeyPathCollection k;
+			ImageListStoreKeyPath[] k;
 			string search;
 
 			this.ClearItems();

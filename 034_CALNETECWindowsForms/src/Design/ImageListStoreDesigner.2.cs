@@ -390,7 +390,7 @@ namespace CALNETEC.Windows.Forms.Design
 				DesignerTransaction trans = idh.CreateTransaction("Edit Partition");
 				// The change is announced on ImagesContent rather than Images. ImagesContent is
 				// the value the undo and serialization see.
-				PropertyDescriptor pd = TypeDescriptor.GetProperties(p)["ImagesContent", true];
+				PropertyDescriptor pd = TypeDescriptor.GetProperties(p).Find("ImagesContent", true);
 				// Changing must be raised before the dialog touches the partition. That lets undo
 				// capture the state from before the edit.
 				iccs.OnComponentChanging(p, pd);

@@ -8,6 +8,7 @@ using System.Windows.Forms.Design;
 using System.Windows.Forms.Design.Behavior;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using CALNETEC.Common;
 
 namespace CALNETEC.Windows.Forms.Design
 {

@@ -249,6 +249,32 @@ namespace CALNETEC.Windows.Forms.FlowLayout
 
 
 	/// <summary>
+	/// Definiert die Ereignisdaten eines einzelnen FlowLayoutItems.
+	/// </summary>
+	[Serializable()]
+	public class FlowLayoutItemEventArgs : EventArgs
+	{
+		private FlowLayoutItem _item;
+
+		/// <summary>
+		/// Erstellt ein neues FlowLayoutItemEventArgs.
+		/// </summary>
+		/// <param name="yItem">Betroffenes FlowLayoutItem.</param>
+		public FlowLayoutItemEventArgs(FlowLayoutItem yItem)
+		{
+			_item = yItem;
+		}
+
+		/// <summary>
+		/// Gibt das betroffene Item zurück.
+		/// </summary>
+		public FlowLayoutItem Item
+		{
+			get { return _item; }
+		}
+	}
+
+	/// <summary>
 	/// Definiert die abbrechbaren Ereignisdaten der FlowLayoutPanelControl-Komponenten.
 	/// </summary>
 	[Serializable()]

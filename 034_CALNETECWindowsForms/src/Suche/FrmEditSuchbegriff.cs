@@ -16,10 +16,10 @@ namespace CALNETEC.Windows.Forms.Suche
 		private System.Windows.Forms.Button btWeitersuchen;
 		private System.Windows.Forms.TextBox txtBegriff;
 		private System.ComponentModel.IContainer components;
-		private CALNETEC.Windows.Forms.Suche.XPCheckBox chkReverse;
+		private CALNETEC.Windows.Forms.XPCheckBox chkReverse;
 		private System.Windows.Forms.Button btCancel;
-		private CALNETEC.Windows.Forms.Suche.XPCheckBox chkCaseSensitive;
-		private CALNETEC.Windows.Forms.Tools.ListViewDropDown lddSuchmethode;
+		private CALNETEC.Windows.Forms.XPCheckBox chkCaseSensitive;
+		private CALNETEC.Windows.Forms.ListViewDropDown lddSuchmethode;
 		private System.Windows.Forms.Panel panLower;
 		private System.Windows.Forms.Button btSwitchErsetzen;
 		private System.Windows.Forms.Panel panUpper;
@@ -83,10 +83,10 @@ namespace CALNETEC.Windows.Forms.Suche
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmEditSuchbegriff));
 			this.btWeitersuchen = new System.Windows.Forms.Button();
 			this.txtBegriff = new System.Windows.Forms.TextBox();
-			this.chkReverse = new CALNETEC.Windows.Forms.Suche.XPCheckBox();
+			this.chkReverse = new CALNETEC.Windows.Forms.XPCheckBox();
 			this.btCancel = new System.Windows.Forms.Button();
-			this.chkCaseSensitive = new CALNETEC.Windows.Forms.Suche.XPCheckBox();
-			this.lddSuchmethode = new CALNETEC.Windows.Forms.Tools.ListViewDropDown();
+			this.chkCaseSensitive = new CALNETEC.Windows.Forms.XPCheckBox();
+			this.lddSuchmethode = new CALNETEC.Windows.Forms.ListViewDropDown();
 			this.panLower = new System.Windows.Forms.Panel();
 			this.panUpper = new System.Windows.Forms.Panel();
 			this.lbSuchtext = new System.Windows.Forms.Label();
@@ -102,7 +102,7 @@ namespace CALNETEC.Windows.Forms.Suche
 			this.panReplaceMode = new System.Windows.Forms.Panel();
 			this.txtReplacement = new System.Windows.Forms.TextBox();
 			this.lbReplacementtext = new System.Windows.Forms.Label();
-			this.chkExtend = new CALNETEC.Windows.Forms.Suche.XPCheckBox();
+			this.chkExtend = new CALNETEC.Windows.Forms.XPCheckBox();
 			((System.ComponentModel.ISupportInitialize)(this.lddSuchmethode)).BeginInit();
 			this.panLower.SuspendLayout();
 			this.panUpper.SuspendLayout();

@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using System.Reflection;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Tools;
-using CALNETEC.Windows.Forms.Tools.UI;
-using CALNETEC.Windows.Forms.Tools.UI.Controls;
 using CALNETEC.Windows.Forms.Tools.XPMenus;
 using CALNETEC.Windows.Forms.FlowLayout;
 using CALNETEC.Windows.Forms.XPPopupMenus;

@@ -94,7 +94,7 @@ namespace CALNETEC.Windows.Forms.TextTrafo
       this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
       this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
       this.llImportUpdate = new System.Windows.Forms.LinkLabel();
-      this.lddTrafoText = new CALNETEC.Windows.Forms.TextTrafo.ListViewDropDown();
+      this.lddTrafoText = new CALNETEC.Windows.Forms.ListViewDropDown();
       this.panListe.SuspendLayout();
       this.panEdit.SuspendLayout();
       this.panManipulation.SuspendLayout();

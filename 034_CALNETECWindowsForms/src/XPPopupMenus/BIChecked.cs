@@ -50,4 +50,20 @@ namespace CALNETEC.Windows.Forms.XPPopupMenus
     }
 
     public delegate void XPPopupMenuOperationHandler(object sender, XPPopupMenuOperationArgs e);
+
+    /// <summary>
+    /// Receives the operations of an XPPopupMenu: before popup, item clicks and the like.
+    /// </summary>
+    public interface IXPPopupMenuHandler
+    {
+        event XPPopupMenuOperationHandler HandleMenuOperation;
+    }
+
+    /// <summary>
+    /// The ID of a bar item, as a value of its own type.
+    /// </summary>
+    public struct BarItemID
+    {
+        public string barItemID;
+    }
 }
