@@ -4,12 +4,9 @@ using System.Collections;
 using CALNETEC.Globalization.Remoting.Messages;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.Util;
 using CALNETEC.Globalization.Remoting;
 using CALNETEC.Infos;
-using CALNETEC.Globalization.Remoting.Helpers;
 using CALNETEC.Infos.Store.Remoting;
-using CALNETEC.Common.Debug.Simple;
 
 namespace CALNETEC.Globalization.Messages
 {

@@ -1,10 +1,8 @@
 using System;
 
-using CALNETEC.Globalization.Remoting.Helpers;
 using CALNETEC.Globalization.Remoting.Messages;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.Util;
 using CALNETEC.Globalization.Remoting;
 using CALNETEC.Infos;
 using CALNETEC.Infos.Store.Remoting;

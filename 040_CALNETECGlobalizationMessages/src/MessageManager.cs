@@ -2,7 +2,6 @@ using System;
 
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.Debug.Simple;
 using CALNETEC.Globalization.Remoting.Messages;
 using CALNETEC.Globalization.Messages;
 using CALNETEC.Infos;
