@@ -13,6 +13,15 @@ namespace CALNETEC.Common
 		{
 		}
 
+		/// <summary>
+		/// Füllt die Liste aus Zeilen {Name, Beschreibung, Tag}.
+		/// </summary>
+		public AnnotatedList(object[,] yItems)
+		{
+			for (int i = 0; i < yItems.GetLength(0); i++)
+				Add(new AnnotatedListItem((string) yItems[i, 0], (string) yItems[i, 1], yItems[i, 2]));
+		}
+
 		public bool IsReadOnly
 		{
 			get { return InnerList.IsReadOnly; }

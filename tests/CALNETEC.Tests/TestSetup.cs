@@ -17,17 +17,17 @@ namespace CALNETEC.Tests
 			TextWriter oldOut = Console.Out;
 			StringWriter writer = new StringWriter();
 			Console.SetOut(writer);
-			Environment.ExitCode = 0;
+			System.Environment.ExitCode = 0;
 			try
 			{
 				object result = main.Invoke(null, new object[] { yArgs });
 				yOutput = writer.ToString();
-				return result is int ? (int)result : Environment.ExitCode;
+				return result is int ? (int)result : System.Environment.ExitCode;
 			}
 			finally
 			{
 				Console.SetOut(oldOut);
-				Environment.ExitCode = 0;
+				System.Environment.ExitCode = 0;
 			}
 		}
 	}
