@@ -12,7 +12,6 @@ using CALNETEC.Update.Shared;
 using CALNETEC.Infos.Store.Remoting;
 using CALNETEC.Common.Net;
 using CALNETEC.Environment.Data.Admin.Licensing;
-using CALNETEC.Common.Licensing;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.FRD.Data;
 using CALNETEC.Security.Shared.Data;

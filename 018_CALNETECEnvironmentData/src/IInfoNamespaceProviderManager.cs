@@ -2,9 +2,7 @@ using System;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Infos;
-using CALNETEC.Common.Remoting;
 using CALNETEC.Common.Infos;
-using CALNETEC.Common.Plugin;
 using CALNETEC.Common.Security;
 
 namespace CALNETEC.Environment.Data

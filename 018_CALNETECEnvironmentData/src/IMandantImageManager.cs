@@ -1,7 +1,6 @@
 using System;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Remoting;
 
 namespace CALNETEC.Environment.Data
 {

@@ -38,8 +38,8 @@ namespace CALNETEC.Environment.Data
 				if (ex != null)
 				{
 					JLogEntry je = new JLogEntry();
-					je.Severity = JLogEntrySeverity.Hinweis;
-					je.Success = JLogEntrySuccess.NichtRelevant;
+					je.Severity = JLogEntrySeverity.Info;
+					je.Success = JLogEntrySuccess.None;
 					je.ActionCode = yActionCode;
 					je.Action =
 						ex.MessageRecursive + "\r\n" + "Folgende Aktion wurde daher NICHT durchgeführt:" + "\r\n"

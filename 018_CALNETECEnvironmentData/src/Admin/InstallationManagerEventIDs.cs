@@ -7,10 +7,7 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 
 using CALNETEC.Common;
-using CALNETEC.Common.ActionSystem;
 using CALNETEC.Environment.Data.Configuration;
-using CALNETEC.Environment.Data.Admin.Scheduling;
-using CALNETEC.Environment.Data.Remoting;
 using CALNETEC.Subscriptions;
 using System.ServiceProcess;
 using System.IO.Compression;

@@ -38,7 +38,7 @@ namespace CALNETEC.Environment.Data.CACore
                 {
                     // The mount point is disposed when this block ends, including when the action
                     // throws, so it never outlives this one action.
-                    using (CALNETEC.Environment.Data.ICoreMountPoint yMountPoint = SchedEnvironment.CoreMountPointManager_StartCoreAndWaitForMountPoint(CoreModuleActionParameters.CoreName, CoreModuleActionParameters.MandantID, CoreModuleActionScheduleAction.WaitForMountPointAfterCoreStartTimeOut, yParams.EnsureCheckedInstallation))
+                    using (ICoreMountPoint yMountPoint = SchedEnvironment.CoreMountPointManager_StartCoreAndWaitForMountPoint(CoreModuleActionParameters.CoreName, CoreModuleActionParameters.MandantID, CoreModuleActionScheduleAction.WaitForMountPointAfterCoreStartTimeOut, yParams.EnsureCheckedInstallation))
                     {
                         // A null mount point means the core did not become reachable within the
                         // timeout.

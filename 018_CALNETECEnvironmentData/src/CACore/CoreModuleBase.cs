@@ -1,9 +1,7 @@
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.GUIDs;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.Net;
-using CALNETEC.Common.Plugins;
 using CALNETEC.Common.SQL;
 using CALNETEC.Environment.Data.Admin.EventLog;
 using CALNETEC.Environment.Data.Admin.Scheduling20;
@@ -523,8 +521,8 @@ namespace CALNETEC.Environment.Data.CACore
         public bool ValidateUserForWebServiceTransport(string yUserName, string yPassword, WebServiceInfo yWSI)
         {
             ExceptionListener listener = new ExceptionListener("CheckUserIdentity");
-            SecurityCheckResult checkRes = ((ISecurityIdentityReader)(this.CoreEnvironment.CoreAdminEnvironmentProxy as ISecurityManagerProvider).SecurityManager).CheckUserIdentityAdvanced(
-                yUserName, yPassword, SecurityPasswortTransport.Unencrypted, SecurityLayerType.WebServices, 0, listener);
+            CheckUserIdentityResult checkRes = ((ISecurityIdentityReader)(this.CoreEnvironment.CoreAdminEnvironmentProxy as ISecurityManagerProvider).SecurityManager).CheckUserIdentityAdvanced(
+                yUserName, yPassword, SecurityPasswortTransport.Plain, SecurityLayerType.WebServiceTransport, 0, listener);
             if (checkRes.ValidatedUserID == Guid.Empty)
             {
                 DebugLogE.WriteLine("Der Benutzer \"{0}\" konnte mit dem übergebenen Passwort nicht erfolgreich validiert werden!", yUserName);

@@ -8,7 +8,7 @@ namespace CALNETEC.Environment.Data.CACore
         {
         }
 
-        internal void Add(CoreModuleBase yCoreModule)
+        public void Add(CoreModuleBase yCoreModule)
         {
             this.List.Add(yCoreModule);
         }

@@ -4,7 +4,7 @@ using System.Runtime.Remoting;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 
 namespace CALNETEC.Environment.Data.CACore
 {

@@ -3,7 +3,7 @@ using System.Security.Principal;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Infos;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Common.SQL;
 using CALNETEC.Environment.Data.Admin.Authentication;
 

@@ -4,16 +4,13 @@ using System.Threading;
 using CALNETEC.Common;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Exceptions.Runtime;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Environment.Data.Admin.Authentication;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting;
-using CALNETEC.Log;
-using CALNETEC.Common.Crypt;
-using CALNETEC.Common.Utilities.Collections;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Update.Shared;
 
 namespace CALNETEC.Environment.Data.CACore

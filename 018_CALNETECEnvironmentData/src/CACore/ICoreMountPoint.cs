@@ -3,7 +3,6 @@ using System;
 using CALNETEC.Common;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Exceptions.Runtime;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Environment.Data.Admin.Scheduling20;
 using CALNETEC.Environment.Data.Configuration.Dynamic;

@@ -1,7 +1,7 @@
 #region Using Directives
 
 using CALNETEC.Common;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Environment.Data.Admin.Authentication;
 using CALNETEC.Environment.Data.Configuration.Static;
 using System;

@@ -4,13 +4,8 @@ using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using CALNETEC.Common;
-using CALNETEC.Common.Action;
-using CALNETEC.Common.ActionSystem;
-using CALNETEC.Common.Priority;
-using CALNETEC.Environment.Data.Admin.Scheduling;
 using CALNETEC.Environment.Data.Admin.Scheduling20;
 using CALNETEC.Environment.Data.Admin.Authentication;
-using CALNETEC.Environment.Data.AdminClient40;
 using System.IO.Compression;
 using CALNETEC.Common.Exceptions;
 

@@ -3,9 +3,8 @@ using System.Diagnostics.Eventing;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using CALNETEC.Common;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Common.Net;
-using CALNETEC.Common.Utilities;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using System.ServiceProcess;
 

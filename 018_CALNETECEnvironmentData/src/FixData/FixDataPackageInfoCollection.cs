@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Specialized;
 
 using CALNETEC.Common;
-using CALNETEC.Common.XmpDocuments;
 
 
 namespace CALNETEC.Environment.Data.FixData

@@ -4,9 +4,7 @@ using System.Security;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.XmpDocuments;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.Configuration;
 
 using CALNETEC.Infos;
 

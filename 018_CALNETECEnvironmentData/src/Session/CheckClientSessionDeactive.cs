@@ -3,8 +3,7 @@ using System;
 using CALNETEC.Common;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.Infos;
-using CALNETEC.Common.Crypt;
-using CALNETEC.Common.Xml;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 
 namespace CALNETEC.Environment.Data.Session

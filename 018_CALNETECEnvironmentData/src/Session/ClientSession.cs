@@ -32,7 +32,7 @@ namespace CALNETEC.Environment.Data.Session
 			if(currentPosition < myClientSession.NonFilteredCount-1)
 			{
 				currentPosition++;
-				if(myClientSession.EnumerationFilter == LockSessionFilter.NoFiltering)
+				if(myClientSession.EnumerationFilter == LockSessionFilter.AllLockSessions)
 				{
 					return true;
 				}
@@ -243,7 +243,7 @@ namespace CALNETEC.Environment.Data.Session
 				int count = 0;
 				// Uses the same Deactivated rule as the enumerator, so Count equals the number of
 				// items a foreach yields.
-				if(enumerationFilter==LockSessionFilter.NoFiltering)
+				if(enumerationFilter==LockSessionFilter.AllLockSessions)
 				{
 					count = InnerList.Count;
 				}

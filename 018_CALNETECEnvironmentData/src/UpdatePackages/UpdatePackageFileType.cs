@@ -2,12 +2,10 @@ using System;
 
 using CALNETEC.Common;
 using CALNETEC.Common.IO;
-using CALNETEC.Common.Xml;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.Internet;
 using CALNETEC.Update.Shared;
-using CALNETEC.Log.Admin;
 
 namespace CALNETEC.Environment.Data.UpdatePackages
 {

@@ -85,7 +85,7 @@ namespace CALNETEC.Tests.HTML
 				writer.WriteDate(new DateTime(2000, 1, 1, 18, 0, 0));
 			}
 
-			string html = ReadText(stream).Replace(Environment.NewLine, "|");
+			string html = ReadText(stream).Replace(System.Environment.NewLine, "|");
 			Assert.Contains("<table>|<tr><td x:str>T&lt;</td><td x:str>D</td></tr>|", html);
 			Assert.Contains("<tr><td x:str>a</td><td x:num>12.5</td><td x:num>3</td><td class=generalDateTime x:num=\"36526.5\">", html);
 			Assert.Contains("</tr>|<tr><td class=shortDate x:num=\"36526\">01.01.2000</td></tr>|</table></body></html>", html);

@@ -38,7 +38,7 @@ namespace CALNETEC.Tests.XmlExcel
 			Assert.Equal("Blatt1", sheet.Name);
 			ODSRow row = sheet.GetRows().Single();
 			Assert.Equal(4, row.Cells.Count);
-			Assert.Equal("a" + Environment.NewLine + "b", row.Cells[0].Wert);
+			Assert.Equal("a" + System.Environment.NewLine + "b", row.Cells[0].Wert);
 			Assert.Equal(3, row.Cells[3].NumberColumnsRepeated);
 			Assert.Equal("x", row.Cells[3].Wert);
 		}

@@ -1,8 +1,7 @@
 using System;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
-using CALNETEC.Common.Remoting;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Security.Shared.Data;
 
 namespace CALNETEC.Environment.Data.Admin.Authentication

@@ -56,7 +56,7 @@ namespace CALNETEC.Environment.Data.Admin.DBWartung
 										DebugLog.WriteLine(_logChannel, "Es soll nun der Inkremetelle Aufbau für FTC {0} gestartet werden...", ftci.Name);
 										if (SQLFullTextCatalogInfo.PerformCommandToSQLFullTextCatalog(
 											dBcsd, ftci.Name, 
-											SQLFullTextCatalogCommandType.StartIncrementalBuild, 
+											SQLFullTextCatalogCommandType.StartIncrementalFilling, 
 											subLogListener))
 										{
 											actionresult.Message += string.Format("Das Inkrementelle Auffüllen von FTC {0} wurde gestartet.\r\n", ftci.Name);
@@ -75,7 +75,7 @@ namespace CALNETEC.Environment.Data.Admin.DBWartung
 										DebugLog.WriteLine(_logChannel, "Es soll nun ChangeTracking für FTC {0} geprüft und aktiviert werden.", ftci.Name);
 										if (SQLFullTextCatalogInfo.PerformCommandToSQLFullTextCatalog(
 											dBcsd, ftci.Name, 
-											SQLFullTextCatalogCommandType.CheckAndActivateChangeTracking, 
+											SQLFullTextCatalogCommandType.StartChangeTrackingAndUpdatingIndex, 
 											subLogListener))
 										{
 											actionresult.Message += string.Format("Das Prüfen und Aktivieren des ChangeTrackings von FTC {0} wurde durchgeführt.\r\n", ftci.Name);

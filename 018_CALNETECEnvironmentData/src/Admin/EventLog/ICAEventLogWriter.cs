@@ -1,7 +1,6 @@
 using System;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common;
-using DBbinaryItem=CALNETEC.Common.SQL.DBItem<byte[]>;
 
 namespace CALNETEC.Environment.Data.Admin.EventLog
 {			

@@ -6,8 +6,6 @@ using System.Threading;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Searching;
-using CALNETEC.Common.ExceptionHandling;
-using CALNETEC.Common.Tracing;
 using CALNETEC.Common.Infos;
 using CALNETEC.Security.Shared.Data;
 

@@ -6,6 +6,10 @@ namespace CALNETEC.Environment.Data.Admin.Licensing
 	public enum ModulTyp
 	{
 		/// <summary>
+		/// Kein Modultyp; GetSpecificLizenzItems nimmt es als "alle".
+		/// </summary>
+		Undefiniert = -1,
+		/// <summary>
 		/// Value 2 is not defined.
 		/// </summary>
 		Standard = 0,

@@ -3,9 +3,6 @@ using System;
 using System.Security.Principal;
 
 using CALNETEC.Common;
-using CALNETEC.Common.ObjectTypes;
-using CALNETEC.Common.Action;
-using CALNETEC.Common.ActionSystem;
 using CALNETEC.Subscriptions;
 using CALNETEC.Update;
 #endregion // Using Directives

@@ -6,7 +6,6 @@ using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.FRD.Data;
 using CALNETEC.Infos.Store.Remoting;
-using CALNETEC.Infos.Store.Remoting.DPWS;
 using CALNETEC.Infos;
 
 namespace CALNETEC.Environment.Data.Admin.Scheduling20

@@ -121,7 +121,7 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 							// Without retry, the next run may not come before the failed try. A
 							// failed one-off plan is blocked for good.
 							repeatOnErrorEarliest = lastTry;
-							if (yPlan.PeriodeType == SchedulePlan.Period.Einmalig)
+							if (yPlan.PeriodeType == SchedulePeriodeType.Once)
 							{
 								repeatOnErrorEarliest = DateTime.MaxValue;
 								DebugLog.WriteLine(_logChannel, "Schedule {0}, Plan {1}: Einmaliger Plan war beim letzten Mal fehlerhaft und Wiederholen im Fehlerfall deaktiviert, daher wird der Plan nicht wieder durchgeführt.", this.Name, yPlan.Name);
@@ -133,7 +133,7 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 						}
 					}
 
-					if (yPlan.PeriodeType == SchedulePlan.Period.Einmalig)
+					if (yPlan.PeriodeType == SchedulePeriodeType.Once)
 					{
 						// EINMALIG
 						if (lastTryFailed)

@@ -113,7 +113,7 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 				try
 				{
 					aip = _assemblyImageProviderProvider.AssemblyImageProvider;
-					result = CALNETEC.Common.AssemblyResolveHelper.ResolveAssemblyWithAIP(args.Name, CALNETEC.Common.AssemblyResolveMode.FromMemory, aip);
+					result = CALNETEC.Common.AssemblyResolveHelper.ResolveAssemblyWithAIP(args.Name, CALNETEC.Common.AssemblyResolveMode.DontPreferLoadFullNameDirect | CALNETEC.Common.AssemblyResolveMode.DontPreferLoadPartialNameDirect, aip);
 				}
 				catch (System.Exception ex)
 				{

@@ -3,12 +3,9 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 
 using CALNETEC.Common;
-using CALNETEC.Common.Utilities;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Environment.Data.CACore;
-using CALNETEC.Common.Utilities.Collections;
 using CALNETEC.Common.SQL;
-using CALNETEC.Subscriptions.SubscriptionService;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Subscriptions;
 

@@ -5,7 +5,6 @@ using CALNETEC.Common;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Exceptions.Runtime;
 using CALNETEC.Security.Shared.Data;
 
 namespace CALNETEC.Environment.Data.Admin.Users

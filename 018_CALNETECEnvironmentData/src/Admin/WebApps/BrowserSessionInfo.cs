@@ -9,13 +9,11 @@ using CALNETEC.Common.Exceptions;
 using System.IO.Compression;
 using System.Data.SqlTypes;
 using CALNETEC.Environment.Data.Session;
-using CALNETEC.Environment.Data.Remoting;
 using System.Linq;
 using System.IdentityModel.Tokens;
 using System.IdentityModel.Metadata;
 using System.IdentityModel.Protocols.WSTrust;
 
-using CALNETEC.Common.Attributes;
 
 #endregion // Using Directives
 

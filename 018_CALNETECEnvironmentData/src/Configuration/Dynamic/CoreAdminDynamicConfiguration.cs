@@ -377,8 +377,8 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
 
         public RemotingEncryptionLevel RemotingEncryptionLevel
         {
-            // Stored as its int value. Compressed applies when the setting is absent.
-            get => (RemotingEncryptionLevel)this[SETTING_NAME_ENCRYPTION_LEVEL, (int)RemotingEncryptionLevel.Compressed];
+            // Stored as its int value. None applies when the setting is absent.
+            get => (RemotingEncryptionLevel)this[SETTING_NAME_ENCRYPTION_LEVEL, (int)RemotingEncryptionLevel.None];
             set => this[SETTING_NAME_ENCRYPTION_LEVEL] = (int)value;
         }
 
@@ -890,7 +890,7 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
 
             SecurityManagerPerformanceLog = false;
 
-            RemotingEncryptionLevel = RemotingEncryptionLevel.Compressed;
+            RemotingEncryptionLevel = RemotingEncryptionLevel.None;
         }
 
         /// <summary>

@@ -13,13 +13,11 @@ using CALNETEC.Common.Net;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Environment.Data.Configuration.Static;
 using CALNETEC.Common.Exceptions;
 using System.Security.Permissions;
 using System.Net.Sockets;
-using CALNETEC.FRD.Data.Configuration.Dynamic;
-using CALNETEC.FRD.Data.Configuration.Static;
 
 namespace CALNETEC.Environment.Data.Configuration.Dynamic
 {

@@ -168,7 +168,7 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
 				ret.IntegratedSecurity = (bool)this[existentName+"/"+"IntegratedSecurity",false];
 				
 				// NetworkType is stored as the enum name and parsed back here.
-				string netType = (string)this[existentName+"/"+"NetworkType",SqlConnectionNetworkType.Default.ToString()];
+				string netType = (string)this[existentName+"/"+"NetworkType",SqlConnectionNetworkType.Auto.ToString()];
 				var myEnum = new EnumWalker(typeof(SqlConnectionNetworkType));
                 ret.NetworkType = (SqlConnectionNetworkType)myEnum.GetValueFromName(netType);
 				

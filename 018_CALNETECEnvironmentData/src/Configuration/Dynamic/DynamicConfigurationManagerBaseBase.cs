@@ -46,9 +46,9 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
 			// keys, changed names and names pending removal.
 			ISelfStoringFlatInfoHolder lConfig = ySelfStoringConfig;
 			string[]	lNames = null;
-			// Default mode writes every key; any other mode writes only names changed since the
+			// FullSave mode writes every key; any other mode writes only names changed since the
 			// last successful save.
-			if(ySaveMode == DynamicConfigSaveMode.Default)
+			if(ySaveMode == DynamicConfigSaveMode.FullSave)
 			{
 				lNames = lConfig.DataHolder.Keys;
 				DebugLog.WriteLine("DYNAMICMANAGERBASE: SetConfiguration: Es werden alle Inhalte gespeichert, welche sind: {0}", CommaSeparated.GetList(lNames));
