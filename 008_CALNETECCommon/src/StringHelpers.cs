@@ -664,19 +664,19 @@ namespace CALNETEC.Common
 		}
 
 		/// <summary>
-		/// PadRight für mehrzeiligen Text: jede Zeile wird aufgefüllt.
+		/// Für mehrzeiligen Text: hängt an jede Zeile yCount Füllzeichen an.
 		/// </summary>
-		public static string PadRightML(string yText, int yWidth, char yPaddingChar)
+		public static string PadRightML(string yText, int yCount, char yPaddingChar)
 		{
-			return ConcatZeilen(SplitToLines(yText).Select(z => z.PadRight(yWidth, yPaddingChar)).ToArray());
+			return ConcatZeilen(SplitToLines(yText).Select(z => z + new string(yPaddingChar, yCount)).ToArray());
 		}
 
 		/// <summary>
-		/// PadLeft für mehrzeiligen Text: jede Zeile wird aufgefüllt.
+		/// Für mehrzeiligen Text: stellt jeder Zeile yCount Füllzeichen voran.
 		/// </summary>
-		public static string PadLeftML(string yText, int yWidth, char yPaddingChar)
+		public static string PadLeftML(string yText, int yCount, char yPaddingChar)
 		{
-			return ConcatZeilen(SplitToLines(yText).Select(z => z.PadLeft(yWidth, yPaddingChar)).ToArray());
+			return ConcatZeilen(SplitToLines(yText).Select(z => new string(yPaddingChar, yCount) + z).ToArray());
 		}
 
 		#endregion
