@@ -8,5 +8,6 @@ namespace CALNETEC.Windows.Forms
 		bool HasOutlookItems { get; }
 		bool HasFiles { get; }
 		bool HasDirectObjects { get; }
+		NativeDragDroppedFile[] DragDroppedFiles { get; }
 	}
 }
