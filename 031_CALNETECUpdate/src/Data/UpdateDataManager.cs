@@ -65,7 +65,7 @@ namespace CALNETEC.Update.Data
         /// True when the buffer is missing, when the name has never been loaded, or when its last
         /// load failed. An unknown name always counts as dirty.
         /// </summary>
-        private bool CacheDirty (string yDBUNiqueName)
+        internal bool CacheDirty (string yDBUNiqueName)
         {
             if (_alUpdateBuffer == null) return true;
             if (!_htexCacheDirtyByDBUN.ContainsKey (yDBUNiqueName)) return true;
