@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Controls;
 
 namespace CALNETEC.Windows.Forms
 {

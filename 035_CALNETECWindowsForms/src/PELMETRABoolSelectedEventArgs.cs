@@ -3,6 +3,8 @@ using CALNETEC.Common;
 
 namespace CALNETEC.Windows.Forms
 {
+  public delegate void PELMETRABoolSelectedEventHandler(object sender, PELMETRABoolSelectedEventArgs e);
+
   public class PELMETRABoolSelectedEventArgs : EventArgs
   {
     private bool _selected;
@@ -17,7 +19,7 @@ namespace CALNETEC.Windows.Forms
     public PELMETRABoolSelectedEventArgs(bool ySelected, bool yChanged)
     {
       this._selected = ySelected;
-      this._changedState = yChanged ? ThreeState.yes : ThreeState.no;
+      this._changedState = yChanged ? ThreeState.Yes : ThreeState.No;
     }
 
     public bool Selected
@@ -29,8 +31,8 @@ namespace CALNETEC.Windows.Forms
     public ThreeState ChangedState => this._changedState;
 
     /// <summary>
-    /// True only for ThreeState.yes; any other state reads as not changed.
+    /// True only for ThreeState.Yes; any other state reads as not changed.
     /// </summary>
-    public bool Changed => this._changedState == ThreeState.yes;
+    public bool Changed => this._changedState == ThreeState.Yes;
   }
 }

@@ -1,5 +1,7 @@
 namespace CALNETEC.Windows.Forms
 {
+  public delegate void PELMETRABoolValueSetEventHandler(object sender, PELMETRABoolValueSetEventArgs e);
+
   /// <summary>
   /// Carries the new flag value alongside the inherited Changed flag.
   /// </summary>

@@ -12,7 +12,7 @@ namespace CALNETEC.Windows.Forms
   /// Selectable control that draws its own borders and chooses background and border colours from
   /// the disabled, read-only, pressed and highlighted states.
   /// </summary>
-  public class PELMETRABorderedSelectableControl : PELMETRAFoundationControl, IE2KBorderedControl
+  public class PELMETRABorderedSelectableControl : PELMETRAFoundationControl, IE2KBorderedControl, IE2KFocusAbleControl
   {
     #region Felder
 

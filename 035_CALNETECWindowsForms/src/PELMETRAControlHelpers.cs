@@ -84,29 +84,29 @@ namespace CALNETEC.Windows.Forms
             Common.ThreeState result = Common.ThreeState.Undefined;
             if (c is IReadOnlyControllable)
             {
-                result = (c as IReadOnlyControllable).ReadOnly ? Common.ThreeState.Checked : Common.ThreeState.Unchecked;
+                result = (c as IReadOnlyControllable).ReadOnly ? Common.ThreeState.Yes : Common.ThreeState.No;
             }
             else if (c is TextBoxBase)
             {
-                result = (c as TextBoxBase).ReadOnly ? Common.ThreeState.Checked : Common.ThreeState.Unchecked;
+                result = (c as TextBoxBase).ReadOnly ? Common.ThreeState.Yes : Common.ThreeState.No;
             }
             else if (c is UpDownBase)
             {
-                result = (c as UpDownBase).ReadOnly ? Common.ThreeState.Checked : Common.ThreeState.Unchecked;
+                result = (c as UpDownBase).ReadOnly ? Common.ThreeState.Yes : Common.ThreeState.No;
             }
             else if (c is ComboBox)
             {
                 // Controls that have no ReadOnly property report read-only when disabled.
                 // Unsupported types give Undefined.
-                result = (c as ComboBox).Enabled ? Common.ThreeState.Unchecked : Common.ThreeState.Checked;
+                result = (c as ComboBox).Enabled ? Common.ThreeState.No : Common.ThreeState.Yes;
             }
             else if (c is CheckBox)
             {
-                result = (c as CheckBox).Enabled ? Common.ThreeState.Unchecked : Common.ThreeState.Checked;
+                result = (c as CheckBox).Enabled ? Common.ThreeState.No : Common.ThreeState.Yes;
             }
             else if (c is ButtonBase)
             {
-                result = (c as ButtonBase).Enabled ? Common.ThreeState.Unchecked : Common.ThreeState.Checked;
+                result = (c as ButtonBase).Enabled ? Common.ThreeState.No : Common.ThreeState.Yes;
             }
             return result;
         }
@@ -832,7 +832,7 @@ namespace CALNETEC.Windows.Forms
 
         private delegate System.Drawing.Point PointToPointDelegate(Control yControl, System.Drawing.Point p);
 
-        public static System.Drawing.Point PointToClientThreadSafe(Control yControl, System.Drawing.Point p)
+        public static System.Drawing.Point PointToClientThreadSafe(this Control yControl, System.Drawing.Point p)
         {
             if (yControl.InvokeRequired)
             {

@@ -2,6 +2,8 @@ using System.ComponentModel;
 
 namespace CALNETEC.Windows.Forms
 {
+  public delegate void PELMETRAGetImageKeyPathEventHandler(object sender, PELMETRAGetImageKeyPathEventArgs e);
+
   public class PELMETRAGetImageKeyPathEventArgs : HandledEventArgs
   {
     private object _tag;

@@ -104,8 +104,8 @@ public struct PELMETRAGradient : IXmlNodeSaveable
         return new PELMETRAGradient
         {
             Direction = Direction,
-            StartColor = HSBColor.ShiftBrighness(StartColor, yPercent),
-            StopColor = HSBColor.ShiftBrighness(StopColor, yPercent)
+            StartColor = HSBColor.ShiftBrighness(StartColor, (int)Math.Round(yPercent)),
+            StopColor = HSBColor.ShiftBrighness(StopColor, (int)Math.Round(yPercent))
         };
     }
 

@@ -2,6 +2,8 @@ using System;
 
 namespace CALNETEC.Windows.Forms
 {
+  public delegate void PELMETRAIntSelectedEventHandler(object sender, PELMETRAIntSelectedEventArgs e);
+
   /// <summary>
   /// Reports a single selected number; handlers may overwrite Selected.
   /// </summary>

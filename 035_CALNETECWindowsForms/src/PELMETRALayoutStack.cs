@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Win32;
 using CALNETEC.Common;
 
 namespace CALNETEC.Windows.Forms

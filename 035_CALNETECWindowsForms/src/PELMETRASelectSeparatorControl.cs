@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.DataControls;
 using CALNETEC.Windows.Forms.Images;
 
 namespace CALNETEC.Windows.Forms

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Users;
-using CALNETEC.Windows.Forms.Application;
 using CALNETEC.Windows.Forms.FileSystem;
 
 namespace CALNETEC.Windows.Forms
@@ -28,8 +26,8 @@ namespace CALNETEC.Windows.Forms
         public static string E2XFormatPrc4(this decimal dec) { return string.Format(string.Format("{0:0.0000}%", dec)); }
         public static string E2XFormatPrc8(this decimal dec) { return string.Format(string.Format("{0:0.00000000}%", dec)); }
 
-        public static string E2XFormatDec(this decimal dec) { return dec.DecimalFormatted(); }
-        public static string E2XFormatDecZ(this decimal dec, string empty = "") { return dec.DecimalFormattedZ(empty); }
+        public static string E2XFormatDec(this decimal dec) { return PELMETRAFormatHelpers.DecimalFormatted(dec); }
+        public static string E2XFormatDecZ(this decimal dec, string empty = "") { return PELMETRAFormatHelpers.DecimalFormattedZ(dec, empty); }
 
         public static string E2XFormatForFileUse(this DateTime d, bool yShowTime = true, bool yShowSeconds = false, string ySeparator = "_")
         {
@@ -131,11 +129,11 @@ namespace CALNETEC.Windows.Forms
 
         //
         // Formatierungs-Methoden (konfigurationsgesteurte Formatierung)
-        public static string E2XToStringZ(this int i) { return i.IntegerFormattedZ(); }
-        public static string E2XToStringZ(this long i) { return i.IntegerFormattedZ(); }
-        public static string E2XToStringZ(this decimal d) { return d.DecimalFormattedZ(); }
-        public static string E2XToStringZ(this DateTime d) { return d.DateFormattedZ(); }
-        public static string E2XToStringZ(this double d) { return d.DoubleFormattedZ(); }
+        public static string E2XToStringZ(this int i) { return PELMETRAFormatHelpers.IntegerFormattedZ(i); }
+        public static string E2XToStringZ(this long i) { return PELMETRAFormatHelpers.IntegerFormattedZ(i); }
+        public static string E2XToStringZ(this decimal d) { return PELMETRAFormatHelpers.DecimalFormattedZ(d); }
+        public static string E2XToStringZ(this DateTime d) { return PELMETRAFormatHelpers.DateFormattedZ(d); }
+        public static string E2XToStringZ(this double d) { return PELMETRAFormatHelpers.DoubleFormattedZ(d); }
 
         //
         // Mehrzeilige Strings >
@@ -148,7 +146,7 @@ namespace CALNETEC.Windows.Forms
             if (s != "" && s.Contains("\n"))
             {
                 string t = s;
-                string[] lines = t.SplitToLines();
+                string[] lines = StringHelpers.SplitToLines(t);
                 if (lines.Length > 0)
                 {
                     t = lines[0];
@@ -171,7 +169,7 @@ namespace CALNETEC.Windows.Forms
             if (s != "" && s.Contains("\n"))
             {
                 string t = "";
-                string[] lines = s.SplitToLines();
+                string[] lines = StringHelpers.SplitToLines(s);
                 if (lines.Length > 0)
                 {
                     int c = 0;
@@ -276,12 +274,12 @@ namespace CALNETEC.Windows.Forms
         // Aus einem String bestehnd aus mehreren Zeilen einen String-Array generieren
         public static string[] E2XSplitToLines(this string ySource)
         {
-            return ySource.SplitToLines();
+            return StringHelpers.SplitToLines(ySource);
         }
 
         public static int E2XCountLines(this string ySource)
         {
-            return ySource.SplitToLines().Length;
+            return StringHelpers.SplitToLines(ySource).Length;
         }
 
         public static bool E2XIsInBrackets(this string yText, string yBracketString = "()")
@@ -311,6 +309,31 @@ namespace CALNETEC.Windows.Forms
             return yText;
         }
 
+
+        /// <summary>
+        /// string.Format with the text as format; without arguments the text is returned as it is,
+        /// so braces in plain text do no harm.
+        /// </summary>
+        public static string Format(this string yFormat, params object[] args)
+        {
+            return (args == null || args.Length == 0) ? yFormat : string.Format(yFormat, args);
+        }
+
+        /// <summary>
+        /// Puts yCount blanks in front of every line of the text.
+        /// </summary>
+        public static string PadLeftML(this string yText, int yCount)
+        {
+            return StringHelpers.PadLeftML(yText, yCount, ' ');
+        }
+
+        /// <summary>
+        /// Puts yCount blanks behind every line of the text.
+        /// </summary>
+        public static string PadRightML(this string yText, int yCount)
+        {
+            return StringHelpers.PadRightML(yText, yCount, ' ');
+        }
 
         public static string E2XReduceToSingle(this string yText, char yChar)
         {

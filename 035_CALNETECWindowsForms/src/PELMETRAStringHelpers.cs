@@ -156,7 +156,7 @@ namespace CALNETEC.Windows.Forms
         // dann mit höchstens yMaxLines Zeilen gefüllt ist
         public static string GetFirstLines(string yText, int yMaxLines)
         {
-            string[] lines = yText.SplitToLines();
+            string[] lines = StringHelpers.SplitToLines(yText);
             // A single line is returned unchanged, even if yMaxLines is 0.
             if (lines.Length == 1) return yText;
 

@@ -380,7 +380,7 @@ namespace CALNETEC.Windows.Forms
         }
 
 
-        protected Common.StatusStack _uiEvents = new Common.StatusStack();
+        protected StatusStack _uiEvents = new StatusStack();
 
         public PELMETRATabbedDataControl()
       : base()

@@ -9,9 +9,9 @@ namespace CALNETEC.Windows.Forms;
 /// <see cref="CheckState.Unchecked"/> 
 /// , <see cref="CheckState.Checked"/>
 /// and <see cref="CheckState.Indeterminate"/> respectively
-/// <see cref="ThreeState.Unchecked"/> 
-/// , <see cref="ThreeState.Checked"/>
-/// and <see cref="ThreeState.Indeterminate"/>.
+/// <see cref="ThreeState.No"/> 
+/// , <see cref="ThreeState.Yes"/>
+/// and <see cref="ThreeState.Undefined"/>.
 /// <see cref="PELMETRAGetThreeState(CheckBox)"/>
 /// <see cref="PELMETRAGetXMLBoolean(CheckBox)"/>
 /// <see cref="PELMETRASetThreeState(CheckBox,ThreeState)"/>
@@ -35,7 +35,7 @@ public static class PELMETRAThreeStateHelper
   /// </summary>
   public static ThreeState PELMETRAGetThreeState(this CheckBox cb)
   {
-    // Indeterminate and any undefined CheckState value both map to ThreeState.Indeterminate.
+    // Indeterminate and any undefined CheckState value both map to ThreeState.Undefined.
     return GetThreeState(cb.CheckState);
   }
 
@@ -105,9 +105,9 @@ public static class PELMETRAThreeStateHelper
     // enum values, becomes Indeterminate.
     switch (yThreeState)
     {
-      case ThreeState.Checked:
+      case ThreeState.Yes:
         return System.Windows.Forms.CheckState.Checked;
-      case ThreeState.Unchecked:
+      case ThreeState.No:
         return System.Windows.Forms.CheckState.Unchecked;
       default:
         return System.Windows.Forms.CheckState.Indeterminate;
@@ -140,11 +140,11 @@ public static class PELMETRAThreeStateHelper
     switch (yCheckState)
     {
       case System.Windows.Forms.CheckState.Checked:
-        return ThreeState.Checked;
+        return ThreeState.Yes;
       case System.Windows.Forms.CheckState.Unchecked:
-        return ThreeState.Unchecked;
+        return ThreeState.No;
       default:
-        return ThreeState.Indeterminate;
+        return ThreeState.Undefined;
     }
   }
 
@@ -158,11 +158,11 @@ public static class PELMETRAThreeStateHelper
     switch (yXMLBoolean)
     {
       case XMLBoolean.Yes:
-        return ThreeState.Checked;
+        return ThreeState.Yes;
       case XMLBoolean.No:
-        return ThreeState.Unchecked;
+        return ThreeState.No;
       default:
-        return ThreeState.Indeterminate;
+        return ThreeState.Undefined;
     }
   }
 
@@ -192,9 +192,9 @@ public static class PELMETRAThreeStateHelper
     // Mirror of GetThreeState(XMLBoolean), so Checked, Unchecked and Indeterminate round-trip.
     switch (yThreeState)
     {
-      case ThreeState.Checked:
+      case ThreeState.Yes:
         return XMLBoolean.Yes;
-      case ThreeState.Unchecked:
+      case ThreeState.No:
         return XMLBoolean.No;
       default:
         return XMLBoolean.Indeterminate;

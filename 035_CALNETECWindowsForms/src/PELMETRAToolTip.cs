@@ -76,6 +76,40 @@ namespace CALNETEC.Windows.Forms
 		}
 		#endregion
 
+		#region Eigenschaften des NativeToolTip
+		[DefaultValue(5000)]
+		[Category("PELMETRAToolTip")]
+		public int AutoPopDelay
+		{
+			get { return _toolTip.AutoPopDelay; }
+			set { _toolTip.AutoPopDelay = value; }
+		}
+
+		[DefaultValue(500)]
+		[Category("PELMETRAToolTip")]
+		public int InitialDelay
+		{
+			get { return _toolTip.InitialDelay; }
+			set { _toolTip.InitialDelay = value; }
+		}
+
+		[DefaultValue(100)]
+		[Category("PELMETRAToolTip")]
+		public int ReshowDelay
+		{
+			get { return _toolTip.ReshowDelay; }
+			set { _toolTip.ReshowDelay = value; }
+		}
+
+		/// <summary>
+		/// Wie SetToolTipText (Name des ToolTip von Windows.Forms).
+		/// </summary>
+		public void SetToolTip(Control yControl, string yText)
+		{
+			SetToolTipText(yControl, yText);
+		}
+		#endregion
+
 		private ToolTip _toolTip;
 		private HashtableEx<Control, E2KJITToolTipInfo> _htControls = new HashtableEx<Control, E2KJITToolTipInfo>();
 		private StatusStack _jitNativeToolTipEvents = new StatusStack();

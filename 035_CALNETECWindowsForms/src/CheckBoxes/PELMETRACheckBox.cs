@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Drawing;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
-using CALNETEC.Common.Serializing;
 using CALNETEC.Windows.Forms.UIEditors;
 
 namespace CALNETEC.Windows.Forms.CheckBoxes

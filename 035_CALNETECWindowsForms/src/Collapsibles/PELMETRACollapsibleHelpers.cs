@@ -10,7 +10,7 @@ namespace CALNETEC.Windows.Forms.Collapsibles
         /// Left and right docking collapse horizontally, top and bottom vertically; Fill and None
         /// give the fallback.
         /// </summary>
-        public static PELMETRACollapseDirection SELMEREXToCollapseDirection(this DockStyle yDock, PELMETRACollapseDirection yFallBack = PELMETRACollapseDirection.None)
+        public static PELMETRACollapseDirection E2XToCollapseDirection(this DockStyle yDock, PELMETRACollapseDirection yFallBack = PELMETRACollapseDirection.None)
         {
             switch (yDock)
             {
@@ -26,7 +26,7 @@ namespace CALNETEC.Windows.Forms.Collapsibles
                     return yFallBack;
             }
         }
-        public static PELMETRADirectionStyle SELMEREXToDirectionStyle (this DockStyle yDock, PELMETRADirectionStyle yFallBack = PELMETRADirectionStyle.None)   
+        public static PELMETRADirectionStyle E2XToDirectionStyle (this DockStyle yDock, PELMETRADirectionStyle yFallBack = PELMETRADirectionStyle.None)   
         {
             switch (yDock)
             {
@@ -45,7 +45,7 @@ namespace CALNETEC.Windows.Forms.Collapsibles
         /// <summary>
         /// Returns the direction pointing away from the docked side, for example Left gives Right.
         /// </summary>
-        public static PELMETRADirectionStyle SELMEREXToOpposide(this DockStyle yDock, PELMETRADirectionStyle yFallBack = PELMETRADirectionStyle.None)
+        public static PELMETRADirectionStyle E2XToOpposide(this DockStyle yDock, PELMETRADirectionStyle yFallBack = PELMETRADirectionStyle.None)
         {
             switch (yDock)
             {
@@ -64,7 +64,7 @@ namespace CALNETEC.Windows.Forms.Collapsibles
         /// <summary>
         /// Docking styles without a side, such as Fill, are returned as they are.
         /// </summary>
-        public static DockStyle SELMEREXGetOpposideDock(this DockStyle yDock)
+        public static DockStyle E2XGetOpposideDock(this DockStyle yDock)
         {
             switch (yDock)
             {
@@ -84,7 +84,7 @@ namespace CALNETEC.Windows.Forms.Collapsibles
         /// Left and Right apply directly; otherwise SameAsParent keeps the parent's dock and every
         /// other value mirrors it to the opposite side.
         /// </summary>
-        public static DockStyle SELMEREXToDock(this PELMETRACollapsibleDockAlign yAlign, DockStyle yDock)
+        public static DockStyle E2XToDock(this PELMETRACollapsibleDockAlign yAlign, DockStyle yDock)
         {
             if (yAlign == PELMETRACollapsibleDockAlign.Left)
             {

@@ -4,6 +4,27 @@ using System;
 namespace CALNETEC.Windows.Forms.Collapsibles
 {
     /// <summary>
+    /// Expanded, collapsed, or collapsed without showing the content.
+    /// </summary>
+    public enum PELMETRACollapsibleState
+    {
+        Expanded,
+        Collapsed,
+        CollapsedNoContentDisplay
+    }
+
+    /// <summary>
+    /// A collapsible panel is either a host panel or a group panel with a caption.
+    /// </summary>
+    public enum PELMETRACollapsiblePanelStyle
+    {
+        HostPanel,
+        GroupPanel
+    }
+
+    public delegate void PELMETRACollapsibleStateEventHandler(object sender, PELMETRACollapsibleStateEventArgs e);
+
+    /// <summary>
     /// Carries the new state and whether it differs from the previous one.
     /// </summary>
     [Serializable]

@@ -2,11 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Common;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Common.Exceptions;
-using static CALNETEC.Common.Services.CALNETECServiceHelpers;
-using static Common.CmnHelpers;
+using static CALNETEC.Windows.Forms.PELMETRAGraphics;
 
 namespace CALNETEC.Windows.Forms.Colors
 {

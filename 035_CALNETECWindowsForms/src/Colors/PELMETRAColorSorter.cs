@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using static Common.CmnHelpersColors;
 
 namespace CALNETEC.Windows.Forms.Colors
 {

@@ -1,8 +1,4 @@
 using CALNETEC.Common;
-using CALNETEC.Common.Extensions;
-using CALNETEC.Common.Reflections;
-using CALNETEC.Windows.Forms.Buttons;
-using CALNETEC.Windows.Forms.ComboBoxes;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Previews;
 using CALNETEC.Windows.Forms.ToolWindows;
@@ -11,11 +7,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Windows.Forms.Common;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Panels;
 using CALNETEC.Windows.Forms.ClipBoard;
-using static CALNETEC.Common.Services.CALNETECServiceHelpers;
 
 namespace CALNETEC.Windows.Forms.Colors
 {
@@ -242,7 +236,7 @@ namespace CALNETEC.Windows.Forms.Colors
         }
         private void InitializeComponent()
         {
-            components = new Container();
+            components = new System.ComponentModel.Container();
             timerInfo = new Timer(components);
             tvwInfos = new PELMETRAPreviewTreeListViewControl();
             lblClipboard = new PELMETRALabel();

@@ -17,7 +17,7 @@ namespace CALNETEC.Windows.Forms.Colors
         /// <summary>
         /// Vorschau-Ereignis.
         /// </summary>
-        [Category(nameof(PELMETRAWordForeColorPickerControl))]
+        [Category(nameof(PELMETRAWordBackColorPickerControl))]
         public event PELMETRAColorSelectedEventHandler ColorPreview
         {
             // Handlers are kept in the control's Events list, not in a field.
@@ -44,7 +44,7 @@ namespace CALNETEC.Windows.Forms.Colors
         /// <summary>
         /// Farbauswahl-Ereignis.
         /// </summary>
-        [Category(nameof(PELMETRAWordForeColorPickerControl))]
+        [Category(nameof(PELMETRAWordBackColorPickerControl))]
         public event PELMETRAColorSelectedEventHandler ColorSelected
         {
             add { Events.AddHandler(_eventKeyColorSelected, value); }

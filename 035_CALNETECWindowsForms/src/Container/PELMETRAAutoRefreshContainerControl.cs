@@ -192,7 +192,7 @@ namespace CALNETEC.Windows.Forms.Container
         private void RaisePerformAutoRefresh(object ySender, ControlEventArgs yArgs)
         {
             // Check if there are any Subscribers
-            if (Events[_eventKeyPerformAutoRefresh] is ControlEventHandler handler)
+            if (Events[_eventKeyRefreshClick] is EventHandler handler)
             {
                 // Call the Event
                 handler(ySender, yArgs);

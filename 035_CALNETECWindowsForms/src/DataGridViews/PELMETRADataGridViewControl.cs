@@ -1,8 +1,5 @@
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.StructuredContent;
-using CALNETEC.Common.StructuredContent.Results;
-using CALNETEC.Resources.Images;
 using CALNETEC.Windows.Forms.Menus;
 using System;
 using System.Collections.Generic;

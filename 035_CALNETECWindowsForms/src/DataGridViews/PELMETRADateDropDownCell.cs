@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using CALNETEC.Windows.Forms.DropDowns;
 using CALNETEC.Common;
-using CALNETEC.Runtime.UIExceptionHandling;
 
 namespace CALNETEC.Windows.Forms.DataGridViews {
 	public class PELMETRADateDropDownCell : DataGridViewTextBoxCell {

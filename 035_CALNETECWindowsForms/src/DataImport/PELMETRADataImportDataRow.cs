@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 
 using CALNETEC.Common;
-using CALNETEC.Common.DTypes;
 using CALNETEC.Windows.Forms.DataTables;
 
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.ListViews;
-using CALNETEC.Windows.Forms.ListViews.Events;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.DataTables;
 using CALNETEC.Windows.Forms.DragDrop;
@@ -295,7 +294,7 @@ namespace CALNETEC.Windows.Forms.DataImport
         /// </summary>
         public void SetColumnBackColor(int yColumnIndex, Color yColor)
         {
-            foreach (PELMETRAListViewItem item in ListView.PELMETRAGetItems(PELMETRAItemViewFilter.All))
+            foreach (PELMETRAListViewItem item in ListView.PELMETRAGetItems())
             {
                 // Per-subitem colors only take effect once the item no longer applies its own
                 // style to all subitems.

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using CALNETEC.Common;
-using CALNETEC.Common.DTypes;
 using CALNETEC.Windows.Forms.DataTables;
 using CALNETEC.Windows.Forms.Dialogs;
 

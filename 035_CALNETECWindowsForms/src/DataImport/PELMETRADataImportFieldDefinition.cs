@@ -88,32 +88,32 @@ namespace CALNETEC.Windows.Forms.DataImport
         }
         public static int GetInteger(string yStringValue)
         {
-            return yStringValue.SELMEREXToInt();
+            return yStringValue.E2XToInt();
         }
 
         public static decimal GetDecimal(string yStringValue)
         {
-            return yStringValue.SELMEREXToDecimal();
+            return yStringValue.E2XToDecimal();
         }
 
         public static DateTime GetDate(string yStringValue)
         {
-            return yStringValue.SELMEREXToDateTime();
+            return yStringValue.E2XToDateTime();
         }
 
         public static Guid GetGuid(string yStringValue)
         {
-            return yStringValue.SELMEREXToGuid();
+            return yStringValue.E2XToGuid();
         }
 
         public static long GetLongInteger(string yStringValue)
         {
-            return yStringValue.SELMEREXToLongInt();
+            return yStringValue.E2XToLongInt();
         }
 
         public static double GetDouble(string yStringValue)
         {
-            return yStringValue.SELMEREXToDouble();
+            return yStringValue.E2XToDouble();
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace CALNETEC.Windows.Forms.DataImport
             get => _nameSpace + "." + _fieldName;
             set
             {
-                _nameSpace = value.LeftUntil("."); 
+                _nameSpace = StringHelpers.LeftUntil(value, "."); 
                 _fieldName = value.RightFrom("."); 
             }
         }
@@ -534,12 +534,12 @@ namespace CALNETEC.Windows.Forms.DataImport
         /// </summary>
         public T GetFieldValueAs<T>()
         {
-            return _fieldValue.ToString().SELMEREXConvertTo<T>(); 
+            return _fieldValue.ToString().E2XConvertTo<T>(); 
         }
 
         public T GetFieldTextAs<T>()
         {
-            return _fieldText.SELMEREXConvertTo<T>(); 
+            return _fieldText.E2XConvertTo<T>(); 
         }
         public object FieldValue
         {

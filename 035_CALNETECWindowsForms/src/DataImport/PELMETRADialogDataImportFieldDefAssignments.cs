@@ -2,10 +2,8 @@ using System;
 using System.Windows.Forms;
 
 using CALNETEC.Common;
-using CALNETEC.Common.DTypes;
 using CALNETEC.Windows.Forms.DataTables;
 using CALNETEC.Windows.Forms.Dialogs;
-using CALNETEC.Windows.Forms.EventArguments;
 
 
 namespace CALNETEC.Windows.Forms.DataImport

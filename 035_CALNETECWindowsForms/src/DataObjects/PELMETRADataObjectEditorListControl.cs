@@ -90,7 +90,7 @@ namespace CALNETEC.Windows.Forms.DataObjects
       // The confirmation dialog replaces the standard delete warning, which is turned off in the
       // constructor.
       if (oItem != null && PELMETRADialogQuestion.Show(this, string.Format("Wollen Sie die Registrierung des Datenobjekts:\r\n'{0}' wirklich aufheben?" +
-        "\r\n\r\nVORSICHT: Dieses Datenobjekt kann dann nicht mehr gespeichert werden!", oItem.DataTypeName)) == DialogResult.Yes)
+        "\r\n\r\nVORSICHT: Dieses Datenobjekt kann dann nicht mehr gespeichert werden!", oItem.DataTypeName), false) == DialogResult.Yes)
       {
         // After unregistering, the list is refreshed at once instead of waiting for the monitor's
         // timer.
@@ -126,7 +126,7 @@ namespace CALNETEC.Windows.Forms.DataObjects
 
         // Adds CLOSE right after OPEN; its Enabled state is set in
         // OnPELMETRAContextMenuBeforePopup.
-        PELMETRAListContextMenu.PELMETRAAddAfter("OPEN", "CLOSE", "Schließen", Shortcut.None, PELMETRAImageNames.FILE.Close, PELMETRASeparator.Yes);
+        PELMETRAListContextMenu.PELMETRAAddAfter("OPEN", "CLOSE", "Schließen", Shortcut.None, PELMETRAImageNames.FILE.Close, PELMETRASeparator.Yes, "");
 
         this.PELMETRAConfig.SingleSelectManipulations.Delete.Warning = false;
         this.PELMETRAListContextMenu.biDelete.Possible = true;

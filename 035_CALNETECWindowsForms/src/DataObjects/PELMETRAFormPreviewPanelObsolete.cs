@@ -5,13 +5,6 @@ using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.Panels.Dashboard;
 using CALNETEC.Common.Helpers;
-using CALNETEC.Windows.Common.Forms;
-using CALNETEC.Windows.Forms.ContextMenus;
-using CALNETEC.Windows.Common.WindowsPlatform;
-using CALNETEC.Windows.Forms.UserMessages;
-using CALNETEC.Windows.Forms.Common;
-using CALNETEC.Windows.Forms.CommandBars;
-using CALNETEC.Windows.Forms.PopupControlForms;
 namespace CALNETEC.Windows.Forms.DataObjects
 {
     [Obsolete("V2.48 26.03.2022/MUS Revision E2KGUILayout")]
@@ -139,7 +132,7 @@ namespace CALNETEC.Windows.Forms.DataObjects
                     // The icon is scaled to 16x16 for the panel header. A null icon or a failed
                     // conversion is logged, and null is returned instead of an image.
                     var icon16 = new Icon(yIcon, new Size(16, 16));
-                    Image image = Image.FromHicon(icon16.Handle);
+                    Image image = Bitmap.FromHicon(icon16.Handle);
                     // The image is created from this icon's handle, and the temporary icon is
                     // disposed once the image exists.
                     icon16.Dispose();

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.ListControls;
-using CALNETEC.Common.PropertyHandling;
 using CALNETEC.Common.SQL.Universal;
 using CALNETEC.Windows.Forms.Forms;
 using CALNETEC.Windows.Forms.Images;

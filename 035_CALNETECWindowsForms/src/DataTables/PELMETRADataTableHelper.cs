@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using CALNETEC.Common.Exceptions;
 using System.Windows.Forms;
 using CALNETEC.Common.SQL.Universal;
-using CALNETEC.Common.Select;
 
 namespace CALNETEC.Windows.Forms.DataTables
 {
@@ -108,7 +107,7 @@ namespace CALNETEC.Windows.Forms.DataTables
 					int xCount = 0;
 					// The whole text is split again, so the first line is read twice; it is only
 					// skipped as data when it holds names.
-					foreach (var xLine in xPlainText.SplitToLines())
+					foreach (var xLine in StringHelpers.SplitToLines(xPlainText))
 					{
 						++xCount;
 						if (yFirstLineColumnNames && xCount == 1) { continue; }

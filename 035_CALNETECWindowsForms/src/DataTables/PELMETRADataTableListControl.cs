@@ -2,7 +2,6 @@ namespace CALNETEC.Windows.Forms.DataTables
 {
 	using CALNETEC.Common;
 	using CALNETEC.Common.SQL.Universal;
-	using CALNETEC.Windows.Forms.Controls.Base;
 	using CALNETEC.Windows.Forms.DataImport;
 	using CALNETEC.Windows.Forms.Images;
 	using CALNETEC.Windows.Forms.ListControls;

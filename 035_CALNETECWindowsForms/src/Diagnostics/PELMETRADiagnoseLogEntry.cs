@@ -1,7 +1,5 @@
 using System;
-using CALNETEC.Common.Peristence.Envelopes;
 
-using CALNETEC.Common.Data;
 using System.Threading;
 using CALNETEC.Common;
 namespace CALNETEC.Windows.Forms.Diagnostics

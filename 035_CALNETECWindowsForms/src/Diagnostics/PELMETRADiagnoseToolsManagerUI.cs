@@ -131,7 +131,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
 
         public void ShowFormScreenInspectorOld()
         {
-            PELMETRAFormScreenInspectorOld.ShowSingleInstanceUsingFormsWatchDog();
+            PELMETRAFormScreenInspector.ShowSingleInstanceUsingFormsWatchDog();
         }
 
         public void ShowFormScreenInfo()

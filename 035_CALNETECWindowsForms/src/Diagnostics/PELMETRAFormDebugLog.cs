@@ -13,7 +13,6 @@ using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.PreviewControls;
 using CALNETEC.Windows.Forms.ToolStrips;
 
 namespace CALNETEC.Windows.Forms.Diagnostics
@@ -467,7 +466,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
             // 
             // lblCurrentTime
             // 
-            this.lblCurrentTime.Borders = CALNETEC.Windows.Forms.Base.PELMETRABorderStyle.Left;
+            this.lblCurrentTime.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Left;
             this.lblCurrentTime.Dock = System.Windows.Forms.DockStyle.Right;
             this.lblCurrentTime.Location = new System.Drawing.Point(662, 0);
             this.lblCurrentTime.Name = "lblCurrentTime";
@@ -507,7 +506,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
             // 
             // lblWatermark
             // 
-            this.lblWatermark.Borders = CALNETEC.Windows.Forms.Base.PELMETRABorderStyle.Right;
+            this.lblWatermark.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Right;
             this.lblWatermark.Dock = System.Windows.Forms.DockStyle.Left;
             this.lblWatermark.Location = new System.Drawing.Point(0, 0);
             this.lblWatermark.Name = "lblWatermark";

@@ -26,7 +26,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
       private System.Windows.Forms.PropertyGrid ctlPropertyGrid;
       private System.Windows.Forms.Timer timerInfo;
       private CALNETEC.Windows.Forms.Labels.PELMETRALabelStrip lsHeader;
-      private PELMETRAControlNameValuePairsListControl lstStructure;
+      private CALNETEC.Windows.Forms.ListControls.PELMETRANameValuePairsListControl lstStructure;
       private System.Windows.Forms.Splitter splExtended;
       private System.Windows.Forms.Panel panelStatus;
       private System.Windows.Forms.Label labelInfo;
@@ -47,7 +47,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
       /// creating a second one.
       /// </summary>
       internal static void ShowSingleInstanceUsingFormsWatchDog()
-      { Forms.E2KGUIManager.FormsWatchDog.PELMETRAShowOrActivate<PELMETRAFormScreenInspector>(); }
+      { E2KGUIManager.FormsWatchDog.PELMETRAShowOrActivate<PELMETRAFormScreenInspector>(); }
 
 
       /// <summary>
@@ -587,7 +587,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
          this.ctlPropertyGrid = new System.Windows.Forms.PropertyGrid();
          this.lsOps = new CALNETEC.Windows.Forms.Labels.PELMETRALabelStrip();
          this.splExtended = new System.Windows.Forms.Splitter();
-         this.lstStructure = new CALNETEC.Windows.Forms.Diagnostics.PELMETRAControlNameValuePairsListControl();
+         this.lstStructure = new CALNETEC.Windows.Forms.ListControls.PELMETRANameValuePairsListControl();
          this.lblMouseOverControl = new System.Windows.Forms.Label();
          this.lsHeader = new CALNETEC.Windows.Forms.Labels.PELMETRALabelStrip();
          this.panelStatus = new System.Windows.Forms.Panel();

@@ -6,9 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.ComponentModel;
 using CALNETEC.Common;
-using CALNETEC.Common.Interfaces;
-using CALNETEC.Common.Data;
-using CALNETEC.Common.Reporting;
 using CALNETEC.Windows.Forms.Forms;
 using CALNETEC.Windows.Forms.ToolStrips;
 
@@ -391,6 +388,29 @@ namespace CALNETEC.Windows.Forms.Diagnostics
 				}
 			}
 		}
+		/// <summary>
+		/// Queues one formatted line, as written by <see cref="PELMETRATraceLog"/>.
+		/// </summary>
+		public void PELMETRAAddMessage(string yFormat, params object[] args)
+		{
+			AppendTextToBuffer(PELMETRAStringHelpers.Format(yFormat, args) + "\r\n");
+		}
+
+		/// <summary>
+		/// Drops the queued lines and clears the text shown; may be called from any thread.
+		/// </summary>
+		public void PELMETRAClearMessages()
+		{
+			lock (_syncRoot)
+			{
+				_listMessages.Clear();
+			}
+			if (InvokeRequired)
+				Invoke(new MethodInvoker(txtDebugTrace.Clear));
+			else
+				txtDebugTrace.Clear();
+		}
+
 		/// <summary>
 		/// Runs on the UI thread and drains the queue that trace writers fill from any thread, so
 		/// the text box is only touched here. Any exception is swallowed so a bad tick never breaks

@@ -1,15 +1,12 @@
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Common.Data;
-using CALNETEC.Common.Reporting;
-using CALNETEC.Data;
 using CALNETEC.Windows.Forms.Forms;
 
 namespace CALNETEC.Windows.Forms.Diagnostics
 {
 	public static class PELMETRATraceLog
 	{
-		private static PELMETRAFormTraceLog _formTraceLogger;
+		private static PELMETRAFormTraceListener _formTraceLogger;
 
 		/// <summary>
 		/// An empty control name falls back to the type name, so log lines always carry a label.
@@ -44,7 +41,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
 		{
 			if (_formTraceLogger == null)
 			{	
-				_formTraceLogger = FormBase.CreateFormForRunAsNewApplication<PELMETRAFormTraceLog>();
+				_formTraceLogger = FormBase.CreateFormForRunAsNewApplication<PELMETRAFormTraceListener>();
 				_formTraceLogger.FormClosed += new  System.Windows.Forms.FormClosedEventHandler (_formTraceLogger_FormClosed);
 			}
 			if (_formTraceLogger != null)

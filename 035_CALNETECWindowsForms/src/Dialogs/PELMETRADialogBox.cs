@@ -612,7 +612,7 @@ namespace CALNETEC.Windows.Forms.Dialogs
             this.btnAbort = new System.Windows.Forms.Button();
             this.btnRetry = new System.Windows.Forms.Button();
             this.btnIgnore = new System.Windows.Forms.Button();
-            this.line1 = new CALNETEC.Windows.Forms.Dialogs.PELMETRASpacer();
+            this.line1 = new CALNETEC.Windows.Forms.PELMETRASpacer();
             this.panelBase = new System.Windows.Forms.Panel();
             this.panelText = new System.Windows.Forms.Panel();
             this.lblDescription = new CALNETEC.Windows.Forms.Labels.PELMETRAAutoSizeLabel();

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.ClipBoard;
 
@@ -54,7 +54,7 @@ namespace CALNETEC.Windows.Forms.Dialogs {
 
         #region static short ShowIfExceptions()
         public static bool ShowIfExceptions(IWin32Window yParent, string yErrorMessage, ExceptionListener yListener) {
-            return ShowIfExceptions(yParent, null, yErrorMessage, yListener);
+            return ShowIfExceptions(yParent, (LogChannel)null, yErrorMessage, yListener);
         }
         public static bool ShowIfExceptions(IWin32Window yParent, string yErrorMessage, string yErrorDetails, ExceptionListener yListener) {
             return ShowIfExceptions(yParent, null, yErrorMessage, yErrorDetails, yListener);

@@ -74,6 +74,12 @@ namespace CALNETEC.Windows.Forms.Dialogs
         }
 
         //-----------------------------------------
+        public PELMETRAMultiLineTextControl MTXTextControl
+        {
+            get { return mtxtText; }
+        }
+
+        //-----------------------------------------
         public void SetMultiLineText(string yText)
         {
             mtxtText.SetMultiLineTextProgrammatically(yText);
@@ -99,7 +105,7 @@ namespace CALNETEC.Windows.Forms.Dialogs
                 ctxTransform = new PELMETRAContextMenuTransformText(PELMETRAComponents, mtxtText.MTX);
 
                 mtxtText.NativeLabelStrip
-                        .PELMETRAAddLabelWithMenu("lblmTransform", "Transformiere")
+                        .PELMETRAAddLabelWithMenu("lblmTransform", "Transformiere", "", "")
                         .PELMETRAAssignContextMenuStrip(ctxTransform);
             }
         }

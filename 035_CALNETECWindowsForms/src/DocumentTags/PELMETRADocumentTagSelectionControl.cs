@@ -26,7 +26,7 @@ namespace CALNETEC.Windows.Forms.DocumentTags
     protected PELMETRADocumentTagListControl ctlTagListe;
     protected PELMETRAToolStrip tsSections;
     private System.ComponentModel.IContainer components;
-    private System.Windows.Forms.TreeView tlvPathNames;
+    protected System.Windows.Forms.TreeView tlvPathNames;
     private System.Windows.Forms.Splitter splitter1;
 
     #region Event Deklarationen

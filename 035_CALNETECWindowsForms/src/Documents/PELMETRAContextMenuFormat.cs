@@ -1,10 +1,5 @@
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Popups;
-using CALNETEC.Windows.Forms.Toolbars;
-using CALNETEC.Windows.Forms.Toolbars.Items;
-using EDVLibraries.CALNETEC.Windows.Forms.Toolbars.Items;
-using EDVLibraries.CALNETEC.Windows.Forms.Toolbars.Toolbar;
 using System.ComponentModel;
 using System.Windows.Forms;
 

@@ -288,7 +288,7 @@ namespace CALNETEC.Windows.Forms.Documents
                     {
                         ySection = new PELMETRADocumentTextSection(i, 1);
                     }
-                    if (ySection.End == i)
+                    else if (ySection.End == i)
                     {
                         ySection.Length++;
                     }
@@ -303,6 +303,10 @@ namespace CALNETEC.Windows.Forms.Documents
                         yError += c.ToString();
                     }
                 }
+            }
+            if (ySection != null)
+            {
+                yListener.AddHighLiteSection(ySection);
             }
             return (yListener.CountErrors == 0);
         }

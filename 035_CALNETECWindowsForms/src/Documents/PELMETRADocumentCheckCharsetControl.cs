@@ -11,7 +11,6 @@ using CALNETEC.Windows.Forms.ProgressBars;
 using CALNETEC.Windows.Forms.RTFTextBoxes;
 using CALNETEC.Windows.Forms.ToolStrips;
 using CALNETEC.Windows.Forms.ToolWindows;
-using CALNETEC.Windows.Forms.Ext;
 
 namespace CALNETEC.Windows.Forms.Documents
 {
@@ -51,8 +50,8 @@ namespace CALNETEC.Windows.Forms.Documents
             // shows its bare designer layout.
             if (CALNETECRunMode.Active)
             {
-                lblOk.Image = this.ImageListStatifier.GetEnsuredImage(Images.PELMETRAImageNames.TEXT.TextOk);
-                lblChecking.Image = this.ImageListStatifier.GetEnsuredImage(Images.PELMETRAImageNames.TEXT.TextSearch);
+                lblOk.Image = ImageListStatifier.GetEnsuredImage(Images.PELMETRAImageNames.TEXT.TextOk);
+                lblChecking.Image = ImageListStatifier.GetEnsuredImage(Images.PELMETRAImageNames.TEXT.TextSearch);
 
                 // Kontextmenü im ListView:
                 ctxListe = new PELMETRAContextMenuStrip(components, 

@@ -773,7 +773,7 @@ namespace CALNETEC.Windows.Forms.Documents
       {
          if (this._pelmetraDocument != null)
          {
-            this._pelmetraDocument.SetDefaultFont(new PELMETRADocFont(yFontInfo.Name, yFontInfo.Size));
+            this._pelmetraDocument.SetDefaultFont(new PELMETRADocFont(yFontInfo.Name, PELMETRAFontInfo.GetIntSize(yFontInfo.Size)));
          }
 
          // The box font is always replaced. The document default is updated only when a document
@@ -1504,7 +1504,7 @@ namespace CALNETEC.Windows.Forms.Documents
          //ist der eintrittsFont=FontHeader1, dann wieder richtig
          if (yTempFontInfo.Size == yHeaderFontInfo.Size)
          {
-            this.rtfBox.SelectionFont = this._fontCache.GetFont(this.DefaultFontInfo.Name, this.DefaultFontInfo.Size, yTempFontInfo.Style);
+            this.rtfBox.SelectionFont = this._fontCache.GetFont(this.DefaultFontInfo.Name, PELMETRAFontInfo.GetIntSize(this.DefaultFontInfo.Size), yTempFontInfo.Style);
          }
          else
          {
@@ -1538,11 +1538,11 @@ namespace CALNETEC.Windows.Forms.Documents
                //ist der eintrittsFont=FontHeader1, dann wieder richtig
                if (yTempFontInfo.Size == yHeaderFontInfo.Size)
                {
-                  this.rtfBox.SelectionFont = this._fontCache.GetFont(this.DefaultFontInfo.Name, this.DefaultFontInfo.Size, yTempFontInfo.Style);
+                  this.rtfBox.SelectionFont = this._fontCache.GetFont(this.DefaultFontInfo.Name, PELMETRAFontInfo.GetIntSize(this.DefaultFontInfo.Size), yTempFontInfo.Style);
                }
                else
                {
-                  this.rtfBox.SelectionFont = this._fontCache.GetFont(yHeaderFontInfo.Name, yHeaderFontInfo.Size, yTempFontInfo.Style);
+                  this.rtfBox.SelectionFont = this._fontCache.GetFont(yHeaderFontInfo.Name, PELMETRAFontInfo.GetIntSize(yHeaderFontInfo.Size), yTempFontInfo.Style);
                }
 
                this.rtfBox.DeselectAll();

@@ -15,6 +15,7 @@ namespace CALNETEC.Windows.Forms.Documents
 		MenuStrip = 1,
 		ContextMenu = 2,
 		StatusStrip = 4,
+		All = MenuStrip | ContextMenu | StatusStrip,
 	}
 
 	[Flags]
@@ -31,6 +32,7 @@ namespace CALNETEC.Windows.Forms.Documents
 	[Flags]
 	public enum PELMETRADocumentMenuExtendedElements
 	{
+		None = 0,
 		EditRegion = 1,
 	}
 
@@ -42,11 +44,13 @@ namespace CALNETEC.Windows.Forms.Documents
 		TextWidth = 4,
 		CaretPosition = 8,
 		Text = 16,
+		All = ZoomFactor | LockStatus | TextWidth | CaretPosition | Text,
 	}
 
 	[Flags]
 	public enum PELMETRADocumentSideBarElements
 	{
+		None = 0,
 		CheckCharset = 1,
 		DocumentTags = 2,
 		Gendering = 4,

@@ -1,5 +1,4 @@
 using System;
-using CALNETEC.Windows.Forms.ListBoxes;
 using CALNETEC.Windows.Forms.ListViews;
 
 namespace CALNETEC.Windows.Forms.DragDrop

@@ -7,12 +7,8 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Library;
-using CALNETEC.Windows.Forms.Base;
 using CALNETEC.Windows.Forms.Controls;
-using CALNETEC.Windows.Forms.Controls.Themes;
 using CALNETEC.Windows.Forms.ListViews;
-using CALNETEC.Windows.Forms.TreeView;
 using CALNETEC.Windows.Forms.ClipBoard;
 
 
@@ -1529,12 +1525,12 @@ namespace CALNETEC.Windows.Forms.DragDrop
 										lvw2.PointToClient(ptTest);
 										if (lvw2.GetItemAt(ptTest.X, ptTest.Y) != null)
 										{
-											CALNETEC.Windows.Forms.Controls.E2KGUIManager.DebugLog.AddIfActive("PELMETRADragDrop", "DragDrop-Entfernung zurückgegelegt, über einem Item begonnen: von ({0}/{1}) nach ({2}/{3}) -> DragDrop starten.", lastMousePos.X, lastMousePos.Y, e.X, e.Y);
+											CALNETEC.Windows.Forms.E2KGUIManager.DebugLog.AddIfActive("PELMETRADragDrop", "DragDrop-Entfernung zurückgegelegt, über einem Item begonnen: von ({0}/{1}) nach ({2}/{3}) -> DragDrop starten.", lastMousePos.X, lastMousePos.Y, e.X, e.Y);
 											lEndDrag = true;
 										}
 										else
 										{
-											CALNETEC.Windows.Forms.Controls.E2KGUIManager.DebugLog.AddIfActive("PELMETRADragDrop", "DragDrop-Entfernung zurückgegelegt, jedoch wurde über keinem Item begonnen({0}/{1}) -> kein DragDrop!!!", e.X, e.Y);
+											CALNETEC.Windows.Forms.E2KGUIManager.DebugLog.AddIfActive("PELMETRADragDrop", "DragDrop-Entfernung zurückgegelegt, jedoch wurde über keinem Item begonnen({0}/{1}) -> kein DragDrop!!!", e.X, e.Y);
 										}
 									}
 

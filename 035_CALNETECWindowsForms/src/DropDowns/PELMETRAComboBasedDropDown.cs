@@ -2,9 +2,6 @@
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Universal;
-using CALNETEC.Windows.Forms.CheckControls;
-using CALNETEC.Windows.Forms.EditControls;
-using CALNETEC.Windows.Forms.FormControls;
 using CALNETEC.Windows.Forms.Help;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ListControls;

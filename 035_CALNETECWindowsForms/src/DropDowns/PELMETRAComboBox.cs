@@ -160,7 +160,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
             Items.AddRange(yValues);
         }
 
-        protected System.ComponentModel.IContainer _components = new Container();
+        protected System.ComponentModel.IContainer _components = new System.ComponentModel.Container();
         /// <summary>
         /// While a section of this stack is pushed, _uiEvents.Enabled is false and text changes
         /// raise no TextChanged and start no delay timer.

@@ -94,7 +94,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 
             InitializeComponent();
 
-            CALNETECRunMode tRunMode = CALNETECRunMode.Active;
+            bool tRunMode = CALNETECRunMode.Active;
         }
 
         private void InitializeComponent()

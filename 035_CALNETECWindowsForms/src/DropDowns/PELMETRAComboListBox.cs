@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using CALNETEC.Common;
-using static CALNETEC.Common.PELMETRAGraphics;
+using static CALNETEC.Windows.Forms.PELMETRAGraphics;
 using System.Windows.Forms.Design;
 using System.Drawing.Design;
 
@@ -42,7 +42,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
         Color _disabledForeColor = Color.Black;
         Color _disabledBackColor = Color.WhiteSmoke;
         PELMETRAListDataSourceFormat _dropDownTextFormat = new PELMETRAListDataSourceFormat(PELMETRAListDataSourceFormatType.Name);
-        PELMETRAListDataSourceFormat _listBoxTextFormat = new PELMETRAListDataSourceFormat(PELMETRAListDataSourceFormatType.NameAndDescription);
+        PELMETRAListDataSourceFormat _listBoxTextFormat = new PELMETRAListDataSourceFormat(PELMETRAListDataSourceFormatType.NameDescription);
         private PELMETRAListBoxDrawMode _listBoxDrawMode = PELMETRAListBoxDrawMode.Simple;
         private bool _bold = false;
 
@@ -726,7 +726,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 
         [Browsable(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-        [DefaultValue(PELMETRAListDataSourceFormatType.NameAndDescription)]
+        [DefaultValue(PELMETRAListDataSourceFormatType.NameDescription)]
         [Category("PELMETRADropDown.Format")]
         [Description("Welche Spalte soll in der Dropdown-ListBox angezeigt werden(default:'Name Description')")]
         public PELMETRAListDataSourceFormatType ListBoxTextFormatTyp

@@ -3,14 +3,10 @@ using System;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Utils;
-using CALNETEC.Windows.Forms.EditControls;
 using CALNETEC.Windows.Forms.Errors;
 using CALNETEC.Windows.Forms.Fonts;
-using CALNETEC.Windows.Forms.FormControls;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.DropDowns {

@@ -79,8 +79,8 @@ namespace CALNETEC.Windows.Forms.DropDowns
 			// panelRight
 			// 
 			this.panelRight.BackColor = System.Drawing.SystemColors.Window;
-			this.panelRight.Borders = ((CALNETEC.Windows.Forms.Panels.PELMETRABorderStyle)(((CALNETEC.Windows.Forms.Panels.PELMETRABorderStyle.Top | CALNETEC.Windows.Forms.Panels.PELMETRABorderStyle.Right) 
-            | CALNETEC.Windows.Forms.Panels.PELMETRABorderStyle.Bottom)));
+			this.panelRight.Borders = ((CALNETEC.Windows.Forms.PELMETRABorderStyle)(((CALNETEC.Windows.Forms.PELMETRABorderStyle.Top | CALNETEC.Windows.Forms.PELMETRABorderStyle.Right) 
+            | CALNETEC.Windows.Forms.PELMETRABorderStyle.Bottom)));
 			this.panelRight.Controls.Add(this.lblCalendar);
 			this.panelRight.Controls.Add(this.lblRange);
 			this.panelRight.Dock = System.Windows.Forms.DockStyle.Right;

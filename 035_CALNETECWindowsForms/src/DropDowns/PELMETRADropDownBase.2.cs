@@ -119,4 +119,6 @@ namespace CALNETEC.Windows.Forms.DropDowns {
 
 	public delegate void TimeValueEventHandler( object sender, TimeValueEventArgs e );
 
+	public delegate void DateValueEventHandler( object sender, DateValueEventArgs e );
+
 }

@@ -9,22 +9,13 @@ namespace CALNETEC.Windows.Forms.DropDowns
     using System.Windows.Forms;
     using CALNETEC.Common;
     using CALNETEC.Common.Exceptions;
-    using CALNETEC.Common.Extensions;
     using CALNETEC.Common.Helpers;
     using CALNETEC.Windows.Forms.Controls;
-    using CALNETEC.Windows.Forms.Docking;
-    using CALNETEC.Windows.Forms.Editors;
     using CALNETEC.Windows.Forms.Images;
     using CALNETEC.Windows.Forms.Labels;
     using CALNETEC.Windows.Forms.UIEditors;
-    using SELMEREXPoint = System.Windows.Point;
-    using SELMEREXSize = System.Windows.Size;
-    using SELMEREXRect = System.Windows.Rect;
-    using SELMEREXPoints = System.Collections.Generic.List<System.Windows.Point>;
-    using SELMEREXGraphics = CALNETEC.Basic.SELMEREXGraphics;
-    using PELMETRAGraphics = CALNETEC.Windows.Forms.WindowsForms.PELMETRAGraphics;
+    using PELMETRAGraphics = CALNETEC.Windows.Forms.PELMETRAGraphics;
     using System.ComponentModel.Design;
-    using CALNETEC.Windows.Forms.Bands;
     using CALNETEC.Windows.Forms.Forms;
 
     /// <summary>
@@ -137,8 +128,8 @@ namespace CALNETEC.Windows.Forms.DropDowns
         /// </summary>
         protected override bool IsMouseOver()
         {
-            if (this.OnDropDownFullHighlight()) { return this.SELMEREXContainsMouse(); }
-            return this.DropDownPortionRectangle.Contains(this.SELMEREXLocalMousePosition());
+            if (this.OnDropDownFullHighlight()) { return this.E2XContainsMouse(); }
+            return this.DropDownPortionRectangle.Contains(this.E2XLocalMousePosition());
         }
 
         protected override void OnSetFocus()
@@ -423,7 +414,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
             }
             else
             {
-                this.SELMEREXControlRemoveAndDispose(this.lblClientLabel);
+                this.E2XControlRemoveAndDispose(this.lblClientLabel);
                 this.lblClientLabel = null;
             }
             this.Invalidate();

@@ -9,19 +9,9 @@ namespace CALNETEC.Windows.Forms.DropDowns
     using System.Windows.Forms;
     using CALNETEC.Common;
     using CALNETEC.Common.Exceptions;
-    using CALNETEC.Common.Extensions;
     using CALNETEC.Common.Helpers;
-    using CALNETEC.Windows.Forms.Bands;
-    using CALNETEC.Windows.Forms.Docking;
-    using CALNETEC.Windows.Forms.Editors;
     using CALNETEC.Windows.Forms.Panels;
     using CALNETEC.Windows.Forms.UIEditors;
-    using SELMEREXPoint = System.Windows.Point;
-    using SELMEREXSize = System.Windows.Size;
-    using SELMEREXRect = System.Windows.Rect;
-    using SELMEREXPoints = System.Collections.Generic.List<System.Windows.Point>;
-    using SELMEREXGraphics = CALNETEC.Basic.SELMEREXGraphics;
-    using PELMETRAGraphics = CALNETEC.Windows.Forms.WindowsForms.PELMETRAGraphics;
 
     /// <summary>
     /// Shared popup handling: it opens the popup form a subclass creates, places it, and restores

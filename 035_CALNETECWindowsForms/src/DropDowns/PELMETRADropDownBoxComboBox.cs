@@ -9,12 +9,9 @@ namespace CALNETEC.Windows.Forms.DropDowns
     using System.Linq;
     using System.Windows.Forms;
     using CALNETEC.Common;
-    using CALNETEC.Common.Extensions;
     using CALNETEC.Windows.Forms.Controls;
-    using CALNETEC.Windows.Forms.Editors;
     using CALNETEC.Windows.Forms.Forms;
     using CALNETEC.Windows.Forms.UIEditors;
-    using PELMETRAGraphics = CALNETEC.Windows.Forms.WindowsForms.PELMETRAGraphics;
 
     public class PELMETRADropDownBoxComboBox : PELMETRADropDownBoxComboBoxBase
     {
@@ -149,7 +146,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
                 // Example: an item height of 13 with 40 items is capped at 24 rows, giving 312
                 // pixels, plus 2 for padding.
                 Int32 x_NewHeight = this.listBox.ItemHeight * System.Math.Min(x_ItemCount, x_MaxItem);
-                this.SELMEREXControlAddDocked(this.listBox, DockStyle.Fill);
+                this.E2XControlAddDocked(this.listBox, DockStyle.Fill);
 
                 this.Size = new Size((DD).Width, x_NewHeight + this.Padding.Vertical);
 

@@ -53,12 +53,12 @@ namespace CALNETEC.Windows.Forms.DropDowns
         /// <summary>
         /// Wie soll der Text in der DropDown-Zeile angezeigt werden, einfach, z.B.: nur der Name ?
         /// </summary>
-        private PELMETRAListDataSourceFormat _dropDownTextFormat = new PELMETRAListDataSourceFormat(PELMETRAListDataSourceFormatType.NameOnly);
+        private PELMETRAListDataSourceFormat _dropDownTextFormat = new PELMETRAListDataSourceFormat(PELMETRAListDataSourceFormatType.Name);
 
         /// <summary>
         /// Wie soll der Textinhalt per void OnDrawItem in der dropdown-ListBox angezeigt werden ?
         /// </summary>
-        private PELMETRAListDataSourceFormat _listBoxTextFormat = new PELMETRAListDataSourceFormat(PELMETRAListDataSourceFormatType.Name_Description);
+        private PELMETRAListDataSourceFormat _listBoxTextFormat = new PELMETRAListDataSourceFormat(PELMETRAListDataSourceFormatType.NameDescription);
         #endregion
 
         #region Eventsemantik
@@ -510,7 +510,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 
         [Browsable(true),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Visible),
-        DefaultValue(PELMETRAListDataSourceFormatType.NameOnly),
+        DefaultValue(PELMETRAListDataSourceFormatType.Name),
         Category("PELMETRADropDown.Format"),
         Description("Welche Spalte soll der DropdownText angezeigt werden(default:'Name'), nur änderbar bei Style=DopDownList")]
         public PELMETRAListDataSourceFormatType DropDownTextFormatTyp
@@ -522,7 +522,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 
         [Browsable(true),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Visible),
-        DefaultValue(PELMETRAListDataSourceFormatType.Name_Description),
+        DefaultValue(PELMETRAListDataSourceFormatType.NameDescription),
         Category("PELMETRADropDown.Format"),
         Description("Welche Spalte soll in der Dropdown-ListBox angezeigt werden(default:'Name Description')")]
         public PELMETRAListDataSourceFormatType ListBoxTextFormatTyp
@@ -799,7 +799,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
             // This runs after the section has closed. The argument is typed object, so the
             // non-generic overload is called. If no item in the new list has an equal tag, that
             // overload clears the selection.
-            if (!lhsRefreshSelection && yFlags.HasFlag(PELMETRADropDownBoxBaseBase.PELMETRADropDownSetDataSourceFlags.PreserveSelection))
+            if (!lhsRefreshSelection && yFlags.HasFlag(PELMETRADropDownSetDataSourceFlags.PreserveSelection))
                 PELMETRASetSelectedItemTag(lhsPreservedSelectedTag, true);
         }
         #endregion

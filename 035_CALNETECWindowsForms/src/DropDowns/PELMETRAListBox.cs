@@ -88,7 +88,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 
         public PELMETRAListBox()
         {
-            CALNETECRunMode tRunMode = CALNETECRunMode.Active;
+            bool tRunMode = CALNETECRunMode.Active;
         }
 
         protected override void Dispose(bool disposing)

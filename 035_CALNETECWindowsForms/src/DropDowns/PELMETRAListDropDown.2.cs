@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Gendering;
 using CALNETEC.Windows.Forms.ListViews;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.DropDowns {

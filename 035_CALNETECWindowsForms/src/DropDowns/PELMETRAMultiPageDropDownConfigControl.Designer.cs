@@ -31,11 +31,11 @@ namespace CALNETEC.Windows.Forms.DropDowns
 			this.components = new System.ComponentModel.Container();
 			this.grpConfig = new System.Windows.Forms.GroupBox();
 			this.chkSaveDropDownSize = new System.Windows.Forms.CheckBox();
-			this.lime = new CALNETEC.Windows.Forms.DropDowns.PELMETRASpacer();
+			this.lime = new CALNETEC.Windows.Forms.PELMETRASpacer();
 			this.chkHoverSelection = new System.Windows.Forms.CheckBox();
 			this.chkSelectWithSingleClick = new System.Windows.Forms.CheckBox();
 			this.chkActivateTabsWithMouseOver = new System.Windows.Forms.CheckBox();
-			this.cncNotification = new CALNETEC.Windows.Forms.DropDowns.ChangedNotificationController(this.components);
+			this.cncNotification = new CALNETEC.Windows.Forms.ChangedNotificationController(this.components);
 			this.grpConfig.SuspendLayout();
 			this.SuspendLayout();
 			// 
@@ -114,7 +114,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 			// 
 			// cncNotification
 			// 
-			this.cncNotification.NotifyChanged += new CALNETEC.Windows.Forms.DropDowns.ChangedNotificationHandler(this.cncNotification_NotifyChanged);
+			this.cncNotification.NotifyChanged += new CALNETEC.Windows.Forms.ChangedNotificationHandler(this.cncNotification_NotifyChanged);
 			// 
 			// PELMETRAMultiPageDropDownConfigControl
 			// 

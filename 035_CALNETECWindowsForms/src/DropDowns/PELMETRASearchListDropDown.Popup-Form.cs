@@ -44,12 +44,12 @@ namespace CALNETEC.Windows.Forms.DropDowns
         /// </remarks>
         protected virtual void OnPELMETRAAddColumnHeaders()
         {
-            ListView.PELMETRAAddColumnHeader(
+            ListView.PELMETRAColumnHeaders.Add(
                 CH_NAME, "Name", 30,
                 HorizontalAlignment.Left, true,
                 PELMETRAListAutoSizeType.None, 30);
 
-            ListView.PELMETRAAddColumnHeader(
+            ListView.PELMETRAColumnHeaders.Add(
                 CH_DESCRIPTION, "Beschreibung", 30,
                 HorizontalAlignment.Left, true,
                 PELMETRAListAutoSizeType.None, 120);

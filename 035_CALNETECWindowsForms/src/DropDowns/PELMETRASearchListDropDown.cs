@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using CALNETEC.Settings;
 using System.Collections.Generic;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Settings;

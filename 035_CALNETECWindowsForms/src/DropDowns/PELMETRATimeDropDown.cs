@@ -292,7 +292,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
     /// Liefert Wochentag der aktuiellen Zeitangabe als Kontext.
     /// Legt nichts fest!
     /// </summary>
-    [Browsable(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible), DefaultValue(PELMETRADayOfWeek.none), Category("PELMETRATimeDropDown.DOW")]
+    [Browsable(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible), DefaultValue(PELMETRADayOfWeek.Undefined), Category("PELMETRATimeDropDown.DOW")]
     public PELMETRADayOfWeek DayOfWeek
     {
       get { return _dow; }
@@ -363,9 +363,9 @@ namespace CALNETEC.Windows.Forms.DropDowns
     {
       string retval = "";
       // Frei Tage, Stunden, Minuten angeben
-      if (yTS.TotalHours > 24)
+      if (yTS.TotalHours >= 24)
       {
-        // Above 24 hours the total hours are shown instead of wrapping, e.g. 1 day 2 h 5 min gives
+        // From 24 hours on the total hours are shown instead of wrapping, e.g. 1 day 2 h 5 min gives
         // "26:05".
         retval = String.Format("{0:#00}:{1:00}", Math.Floor(yTS.TotalHours), yTS.Minutes);
       }
@@ -446,7 +446,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
     {
       string retval = yText;
       // Remove leading DOW
-      if (DayOfWeek != PELMETRADayOfWeek.none)
+      if (DayOfWeek != PELMETRADayOfWeek.Undefined)
       {
         // The text is upper-cased before the prefix is removed, so the prefix check ignores case;
         // only these seven two-letter prefixes with a comma are stripped, and only while a weekday
@@ -571,7 +571,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
     {
       string retval = PELMETRAFormatHelpers.TimeFormatted(yTimeSpan, false, _showSeconds);
       // Switch to 3-days function
-      if (_dow != PELMETRADayOfWeek.none)
+      if (_dow != PELMETRADayOfWeek.Undefined)
       {
         var dow = _dow.PELMETRADowShort(false);
         // Times before DayOfWeekStartTime count as belonging to the next day, e.g. Monday with

@@ -2,10 +2,8 @@
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Windows.Forms.EditControls;
 using CALNETEC.Windows.Forms.Errors;
 using CALNETEC.Windows.Forms.ListViews;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.DropDowns {

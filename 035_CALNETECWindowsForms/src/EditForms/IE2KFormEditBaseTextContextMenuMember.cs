@@ -1,10 +1,8 @@
 #region Using Directives
 using CALNETEC.Windows.Forms.DropDowns;
 using CALNETEC.Windows.Forms.Errors;
-using CALNETEC.Windows.Forms.FormControls;
 using CALNETEC.Windows.Forms.GUIEvents;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.EditForms {

@@ -6,7 +6,6 @@ using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Universal;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Errors;
-using CALNETEC.Windows.Forms.EditControls;
 using CALNETEC.Windows.Forms.GroupControls;
 using CALNETEC.Windows.Forms.Menus;
 #endregion

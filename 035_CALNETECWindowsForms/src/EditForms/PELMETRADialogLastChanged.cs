@@ -115,7 +115,7 @@ namespace CALNETEC.Windows.Forms.EditForms
                                     // copied.
                                     if (infos.Length > 0)
                                     {
-                                        this.E2KGUIManager.Viewers.PlainText.ShowText("", infos.ToString());
+                                        E2KGUIManager.Viewers.PlainText.ShowText("", infos.ToString());
                                     }
                                 }
                                 break;
@@ -195,7 +195,7 @@ namespace CALNETEC.Windows.Forms.EditForms
             // Items are added in one bulk call and then expanded, so every holder shows its
             // details at once.
             lvwLastChanges.PELMETRABulkAddItems(itemlist.ToArray());
-            lvwLastChanges.PELMETRAExpandAllItems();
+            lvwLastChanges.PELMETRAExpandAllItems(true, 1000);
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace CALNETEC.Windows.Forms.EditForms
                     // followed by ", 600000000".
                     if (yDataHolder[name] is long w)
                     {
-                        text = TimeSpan.FromTicks(w).TimeFormatted() + ", " + text;
+                        text = PELMETRAFormatHelpers.TimeFormatted(TimeSpan.FromTicks(w), true) + ", " + text;
                     }
                     dm.ItemAdd(new PELMETRAListViewItem(name, text));
                 }
@@ -279,7 +279,7 @@ namespace CALNETEC.Windows.Forms.EditForms
 
         private void InitializeComponent()
         {
-            components = new Container();
+            components = new System.ComponentModel.Container();
             panelBase = new Panel();
             tabChanges = new PELMETRATabControl();
             tpLastChange = new TabPage();

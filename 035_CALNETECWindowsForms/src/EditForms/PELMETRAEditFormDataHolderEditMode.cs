@@ -4,7 +4,6 @@ using System.Data.SqlTypes;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.Types;
 #endregion
 
 namespace CALNETEC.Windows.Forms.EditForms {

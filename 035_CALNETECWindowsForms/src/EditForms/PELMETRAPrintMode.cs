@@ -4,18 +4,15 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Universal;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Errors;
-using CALNETEC.Windows.Forms.FormControls;
 using CALNETEC.Windows.Forms.Forms;
 using CALNETEC.Windows.Forms.GUIEvents;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
-using ToolStripMenuItem = CALNETEC.Windows.Forms.Menus.PELMETRAToolStripMenuItem;
+using ToolStripMenuItem = CALNETEC.Windows.Forms.Menus.PELMETRAMenuItem;
 using ContextMenuStrip = CALNETEC.Windows.Forms.Menus.PELMETRAContextMenuStrip;
-using ToolStripSeparator = CALNETEC.Windows.Forms.Menus.PELMETRAToolStripSeparator;
+using ToolStripSeparator = CALNETEC.Windows.Forms.ToolStrips.PELMETRAToolStripSeparator;
 #endregion
 
 namespace CALNETEC.Windows.Forms.EditForms {

@@ -61,7 +61,7 @@ namespace CALNETEC.Windows.Forms.Exceptions {
 			// that column by AddExceptionInfo.
 			if(CALNETECRunMode.Active) { 
 				// sort by Date
-				lvExceptions.Sorters.Add(new ListViewExSorter(0, ListViewExSortType.Date));
+				lvExceptions.Sorters.Add(new ListViewExSorter(0, ListViewExSortType.DateTimeSort));
 
 				// Einen Imagelist zuweisen, der zum ToolBarMenu gehört
 				lvExceptions.SmallImageList	= imageList;

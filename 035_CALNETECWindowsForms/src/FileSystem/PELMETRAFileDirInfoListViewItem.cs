@@ -9,7 +9,6 @@ using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.ListControls;
 
-using CALNETEC.Windows.Forms.Utils;
 
 namespace CALNETEC.Windows.Forms.FileSystem
 {

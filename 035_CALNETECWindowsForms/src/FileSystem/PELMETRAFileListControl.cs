@@ -8,15 +8,8 @@ using System.Windows.Forms;
 using System.IO;
 
 using CALNETEC.Common;
-using CALNETEC.Common.Colors;
 using CALNETEC.Common.Exceptions;
 
-using CALNETEC.Windows.Forms.Controls.Constants;
-using CALNETEC.Windows.Forms.Controls.Images;
-using CALNETEC.Windows.Forms.Controls.Constraints;
-using CALNETEC.Windows.Forms.Grids;
-using CALNETEC.Windows.Forms.Controls.ListViews;
-using CALNETEC.Windows.Forms.Controls.FileSystem;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.Images;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.DataControls;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.DropDowns;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Panels;
 using CALNETEC.Windows.Forms.Collapsibles;
-using CALNETEC.Windows.Forms.DataControls;
 using CALNETEC.Windows.Forms.Labels;
 
 namespace CALNETEC.Windows.Forms.FilterControls

@@ -14,7 +14,6 @@ namespace CALNETEC.Windows.Forms.FilterControls
 
     using CALNETEC.Windows.Forms.Panels;
     using CALNETEC.Windows.Forms;
-    using CALNETEC.Windows.Forms.Events;
     using CALNETEC.Windows.Forms.Images;
     using CALNETEC.Windows.Forms.Menus;
     using CALNETEC.Windows.Forms.Settings;
@@ -729,7 +728,7 @@ namespace CALNETEC.Windows.Forms.FilterControls
                 if (ctxMenu != null)
                 {
                     PELMETRAMenuItem mi = ctxMenu.PELMETRAAddBefore("DUMMYFORPANELS", yPanel.Name, yPanel.GetMenuItemTextEffektiv()
-                        , Shortcut.None, "", FirstPanel ? PELMETRASeparator.None : PELMETRASeparator.Bottom, "");
+                        , Shortcut.None, "", FirstPanel ? PELMETRASeparator.No : PELMETRASeparator.Yes, "");
                     mi.Checked = yPanel.Visible;
                     // The panel name in Tag is how the popup and click handlers find the panel
                     // again. Names should be unique among the children, because GetPanelByName

@@ -451,11 +451,11 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
 			}
 		}
 
-		Common.StatusStack _flowLayoutEvents = new Common.StatusStack();
+		StatusStack _flowLayoutEvents = new StatusStack();
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public Common.StatusStack FlowLayoutEvents
+		public StatusStack FlowLayoutEvents
 		{
 			get { return _flowLayoutEvents; }
 		}

@@ -5,10 +5,8 @@ using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Universal;
 using CALNETEC.Windows.Forms.Errors;
 using CALNETEC.Windows.Forms.EditForms;
-using CALNETEC.Windows.Forms.FormControls;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Forms {

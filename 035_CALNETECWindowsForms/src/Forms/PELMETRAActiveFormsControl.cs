@@ -5,16 +5,13 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Common.DynamicObjects;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.WindowServices;
 using CALNETEC.Windows.Forms.Forms;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.Previews;
 using CALNETEC.Windows.Forms.ToolWindows;
-using CALNETEC.Windows.Forms.Viewer;
 
 namespace CALNETEC.Windows.Forms.Forms
 {
@@ -464,7 +461,7 @@ namespace CALNETEC.Windows.Forms.Forms
 
           // Alle Forms durchsuchen und in Liste schreiben...
           System.Collections.Generic.List<PELMETRAFormListViewItem> Items = [];
-          foreach (var frm in E2KGUIManager.Forms.GetOpenForms(ParentForm, formTypeFlags: formTypeFlags, formNamesToExclude: _formNamesToExclude.ToArray(), formTypeNamesToExclude: _formTypeNamesToExclude.ToArray()))
+          foreach (var frm in E2KGUIManager.Forms.GetOpenForms(ParentForm, formTypeFlags, _formNamesToExclude.ToArray(), _formTypeNamesToExclude.ToArray()))
           {
             var itm = new PELMETRAFormListViewItem(frm);
             imageList.Images.Add(PELMETRABaseForm.PELMETRACreateImageFromIcon(frm.Icon));
@@ -511,7 +508,7 @@ namespace CALNETEC.Windows.Forms.Forms
       timerCheckForms.Stop();
       // No refresh is done while the tool window is hidden. When it becomes visible again, the
       // next tick brings the list up to date.
-      if (this.IsReallyVisible())
+      if (PELMETRAControlHelpers.IsReallyVisible(this))
       {
         _lastFormsCount = ReadFormsList();
         RefreshPreview();

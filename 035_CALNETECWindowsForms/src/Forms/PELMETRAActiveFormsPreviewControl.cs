@@ -37,7 +37,7 @@ namespace CALNETEC.Windows.Forms.Forms
 			if (item != null)
 			{
 				AddItem("Name:", item.FormText);
-				AddItem("HWnd:", item.HWnd.IntegerFormattedZ("-"));
+				AddItem("HWnd:", PELMETRAFormatHelpers.IntegerFormattedZ(item.HWnd, "-"));
 
 				// Forms whose ID is Guid.Empty get no FormID row.
 				if (item.FormID!=Guid.Empty)
@@ -45,7 +45,7 @@ namespace CALNETEC.Windows.Forms.Forms
 					AddItem("FormID:", item.FormID.ToString());
 				}
 
-				AddItem("ThreadID:", item.ThreadID.IntegerFormatted());
+				AddItem("ThreadID:", PELMETRAFormatHelpers.IntegerFormatted(item.ThreadID));
 				AddItem("PELMETRA-Typ:", item.PELMETRAFormTyp);
 				AddItem("Typename:", item.FormTypeName);
 				AddItem("Windowstate:", item.State.ToString());

@@ -380,6 +380,15 @@ namespace CALNETEC.Windows.Forms.Forms
             }
 
         /// <summary>
+        /// Wird nach dem Anwenden des Formstatus aufgerufen und holt die Form auf den nächsten
+        /// sichtbaren Bildschirm, falls die gespeicherte Position außerhalb liegt.
+        /// </summary>
+        protected virtual void OnPELMETRAEnsureVisibleOnCurrentScreens()
+            {
+            ControlHelpers.EnsureFormVisibleOnNearestScreen(this);
+            }
+
+        /// <summary>
         /// Gibt den <see cref="PELMETRAFormState"/> des gerade aktiven Formulars zurück.
         /// </summary>
         [Browsable(false)]
@@ -507,6 +516,7 @@ namespace CALNETEC.Windows.Forms.Forms
                         if (FormState != null)
                             {
                             FormState.ApplyFormState(this, e.ApplyProps);
+                            OnPELMETRAEnsureVisibleOnCurrentScreens();
                             // The after-hook runs only when a state object exists and the apply
                             // was not cancelled.
                             OnPELMETRAAfterApplyFormState();

@@ -5,10 +5,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Help;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Forms {

@@ -2,7 +2,6 @@
 using System;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Controls;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Forms {

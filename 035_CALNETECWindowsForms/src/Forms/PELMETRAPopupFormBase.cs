@@ -28,7 +28,7 @@ namespace CALNETEC.Windows.Forms.Forms
 		bool _blurOnClosing = false;
 		Color _borderColor = System.Drawing.SystemColors.ControlDark;
 		bool _useDropDownShadow = false;
-		protected CALNETEC.Windows.Forms.Controls.PELMETRAToolTip toolTip;
+		protected CALNETEC.Windows.Forms.PELMETRAToolTip toolTip;
 		readonly StatusStack _suspendClosing = new StatusStack();
 
 
@@ -139,6 +139,11 @@ namespace CALNETEC.Windows.Forms.Forms
 		{
 			// an Position anzeigen
 			Location = yScreenLocation;
+			if (AutoCorrectLocationFlags.HasFlag(PELMETRAFormAutoCorrectLocationFlags.AutoCorrectScreenSpreadForms))
+			{
+				Rectangle area = Screen.FromRectangle(Bounds).WorkingArea;
+				Location = new Point(Math.Max(area.Left, Math.Min(Left, area.Right - Width)), Math.Max(area.Top, Math.Min(Top, area.Bottom - Height)));
+			}
 
 			if (yParent != null)
 			{
@@ -210,6 +215,13 @@ namespace CALNETEC.Windows.Forms.Forms
 		}
 
 
+		/// <summary>
+		/// Corrections of the location applied by PELMETRAShowAt.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public PELMETRAFormAutoCorrectLocationFlags AutoCorrectLocationFlags { get; set; }
+
 		public PELMETRAPopupFormBase()
 		{
 			InitializeComponent();
@@ -259,7 +271,7 @@ namespace CALNETEC.Windows.Forms.Forms
 			this.components = new System.ComponentModel.Container();
 			this.timerClose = new System.Windows.Forms.Timer(this.components);
 			this.timerClosing = new System.Windows.Forms.Timer(this.components);
-			this.toolTip = new CALNETEC.Windows.Forms.Controls.PELMETRAToolTip(this.components);
+			this.toolTip = new CALNETEC.Windows.Forms.PELMETRAToolTip(this.components);
 			this.SuspendLayout();
 			// 
 			// timerClose

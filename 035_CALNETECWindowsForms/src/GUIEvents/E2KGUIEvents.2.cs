@@ -6,7 +6,6 @@ using CALNETEC.Common.SQL.Universal;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.EditForms;
 using CALNETEC.Windows.Forms.Forms;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.GUIEvents {

@@ -17,11 +17,11 @@ namespace CALNETEC.Windows.Forms.GUIEvents
 		{
 			switch (yEditMode)
 			{
-			case PELMETRAEditFormDataHolderEditMode.Add:
-			case PELMETRAEditFormDataHolderEditMode.AddItem:
-			case PELMETRAEditFormDataHolderEditMode.AddChildItem:
+			case PELMETRAEditFormDataHolderEditMode.AddNew:
+			case PELMETRAEditFormDataHolderEditMode.InsertNew:
+			case PELMETRAEditFormDataHolderEditMode.DuplicateExisting:
 				return E2KGUIEventItemOperation.AddItem;
-			case PELMETRAEditFormDataHolderEditMode.Edit:
+			case PELMETRAEditFormDataHolderEditMode.EditExisting:
 				return E2KGUIEventItemOperation.ChangeItem;
 			}
 			return E2KGUIEventItemOperation.Undefined;

@@ -7,15 +7,12 @@ using System.Diagnostics.CodeAnalysis;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Xml;
-using CALNETEC.Windows.Forms.LogView;
 using CALNETEC.Common.IO;
 using CALNETEC.Windows.Forms.TextBoxes;
 using CALNETEC.Windows.Forms.Colors;
 using CALNETEC.Windows.Forms.Panels;
 using CALNETEC.Windows.Forms.DropDowns;
 using CALNETEC.Common;
-using CALNETEC.Common.Utils;
 
 namespace CALNETEC.Windows.Forms.Gendering
 {

@@ -1,7 +1,5 @@
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Core.Repository;
-using CALNETEC.Windows.Forms.Buttons;
 using CALNETEC.Windows.Forms.DropDowns;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Labels;

@@ -57,9 +57,9 @@ namespace CALNETEC.Windows.Forms.Gendering
             PELMETRAGenderingOptions GenderingOptions = PELMETRAGenderingOptions.None;
             // Each checked box ORs in one flag, so any mix of the three options can be passed;
             // with none checked the value stays None.
-            GenderingOptions |= this.chkFinal.Checked ? PELMETRAGenderingOptions.FinalReset : PELMETRAGenderingOptions.None;
-            GenderingOptions |= this.chkLeaveChanged.Checked ? PELMETRAGenderingOptions.LeaveChangedSegments : PELMETRAGenderingOptions.None;
-            GenderingOptions |= this.chkLeaveUnChanged.Checked ? PELMETRAGenderingOptions.LeaveUnChangedRoles : PELMETRAGenderingOptions.None;
+            GenderingOptions |= this.chkFinal.Checked ? PELMETRAGenderingOptions.Final : PELMETRAGenderingOptions.None;
+            GenderingOptions |= this.chkLeaveChanged.Checked ? PELMETRAGenderingOptions.LeaveColorChanged : PELMETRAGenderingOptions.None;
+            GenderingOptions |= this.chkLeaveUnChanged.Checked ? PELMETRAGenderingOptions.LeaveColorUnChanged : PELMETRAGenderingOptions.None;
 
             // The original text is always gendered from the template given to the constructor, so
             // pressing Start again redoes the work rather than building on the text now shown.

@@ -1,7 +1,6 @@
 #region Using Directives
 using System;
 using CALNETEC.Common;
-using CALNETEC.Common.Collections.Generic;
 using CALNETEC.Common.Exceptions;
 #endregion
 

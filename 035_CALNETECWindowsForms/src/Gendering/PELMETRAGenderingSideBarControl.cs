@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.List.Enumerations;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Documents;
 using CALNETEC.Windows.Forms.GUIEvents;

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.ComboBoxes;
-using CALNETEC.Windows.Forms.LinkLabels;
 using CALNETEC.Windows.Forms.TextBoxes;
 using CALNETEC.Windows.Forms.Images;
 

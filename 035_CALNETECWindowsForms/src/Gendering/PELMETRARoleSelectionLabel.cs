@@ -1,5 +1,3 @@
-using CALNETEC.Core.Repository;
-using CALNETEC.Core.Utils.Text;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.Properties;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using CALNETEC.Windows.Forms.TextBoxes;
 using CALNETEC.Windows.Forms.Panels;
 
-using CALNETEC.Controller.GenderingServiceReference;
 
 #endregion
 

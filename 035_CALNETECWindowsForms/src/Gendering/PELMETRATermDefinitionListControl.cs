@@ -361,7 +361,7 @@ namespace CALNETEC.Windows.Forms.Gendering
 
         private void InitializeComponent()
         {
-            components = new Container();
+            components = new System.ComponentModel.Container();
         }
         #endregion
         #region Definition der TabellenItems

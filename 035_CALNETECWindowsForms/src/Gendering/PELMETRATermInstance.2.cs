@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Common.Collections;
 using CALNETEC.Common.Exceptions;
 #endregion
 

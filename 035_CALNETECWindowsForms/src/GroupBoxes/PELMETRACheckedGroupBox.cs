@@ -258,7 +258,7 @@ namespace CALNETEC.Windows.Forms.GroupBoxes
                 if (c != this.chkBox)
                 {
                     ThreeState iniReadOnlyState = PELMETRAControlHelpers.IsReadOnly(c);
-                    if (iniReadOnlyState != ThreeState.Unknown)
+                    if (iniReadOnlyState != ThreeState.Undefined)
                         _htxWasReadOnly[c] = iniReadOnlyState == ThreeState.Yes;
                 }
             }

@@ -200,7 +200,7 @@ namespace CALNETEC.Windows.Forms.GroupBoxes
                         Size textSize = e.Graphics.MeasureString(yCaption, c.Font).ToSize();
                         // Text width is scaled by PAD/16 plus a quarter PAD as margin; at PAD 16 a
                         // 60 pixel caption gets a 64 pixel box.
-                        int width = textSize.Width.Scale(PAD / 16.0f) + PAD / 4;
+                        int width = ScalingHelpers.Scale(textSize.Width, PAD / 16.0f) + PAD / 4;
 
                         rect = new Rectangle(e.ClipRectangle.X + PAD / 2, 0, width, PAD - 2);
 

@@ -7,7 +7,6 @@ using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Collapsibles;
-using CALNETEC.Windows.Forms.TextControls;
 using System.ComponentModel;
 
 namespace CALNETEC.Windows.Forms.GroupControls

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Design;
-using CALNETEC.Windows.Forms.TextControls;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using CALNETEC.Windows.Forms.AppearanceEx;
 using System.Drawing;
 using CALNETEC.Windows.Forms.Collapsibles;
 using CALNETEC.Windows.Forms.Controls;

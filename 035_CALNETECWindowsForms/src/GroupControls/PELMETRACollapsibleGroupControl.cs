@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.Dialogs;
-using CALNETEC.Windows.Forms.Dialogs.Exceptions;
-using CALNETEC.Windows.Forms.Dialogs.Messages;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Labels;
 namespace CALNETEC.Windows.Forms.GroupControls

@@ -5,17 +5,12 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Delegates;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.XML;
-using CALNETEC.Common.XML.Excel;
 using CALNETEC.Windows.Forms.Errors;
 using CALNETEC.Windows.Forms.GUIEvents;
-using CALNETEC.Windows.Forms.TextControls;
 using CALNETEC.Windows.Forms.Controls;
 using System.Drawing;
-using CALNETEC.Common.Globalization;
 using CALNETEC.Windows.Forms.Collapsibles;
 using System.Reflection;
-using CALNETEC.Windows.Forms.AppearanceEx;
 
 namespace CALNETEC.Windows.Forms.GroupControls
 {

@@ -17,7 +17,7 @@ namespace CALNETEC.Windows.Forms.GroupControls {
 [Designer(typeof(PELMETRAGroupControlBase.PELMETRAGroupControlDesigner))]
 public class PELMETRAGroupControlBase : CALNETEC.Windows.Forms.PELMETRABorderedControlWithSplitter, ISupportInitialize, IE2KGUILayoutSetAwareControl, IE2KFormSettingsConsumer {
 	#region DESIGNER
-	protected PELMETRAInitializingState InititState = PELMETRAInitializingState.NotSet;
+	protected PELMETRAInitializingState InititState = PELMETRAInitializingState.Undefined;
 
 	[Browsable(false)]
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -111,7 +111,7 @@ public class PELMETRAGroupControlBase : CALNETEC.Windows.Forms.PELMETRABorderedC
 
 	protected PELMETRADesignerMode PELMETRADesignerMode {
 		get {
-			return this.PELMETRAControlGetDesignerMode();
+			return PELMETRADesignerHelper.PELMETRAControlGetDesignerMode(this);
 		}
 	}
 
@@ -1177,7 +1177,7 @@ public class PELMETRAGroupControlBase : CALNETEC.Windows.Forms.PELMETRABorderedC
 	}
 
 	private void InitializeComponent() {
-		components = new Container();
+		components = new System.ComponentModel.Container();
 		cmEventNotifier = new CALNETEC.Windows.Forms.PELMETRAEventNotificationController(components);
 		SuspendLayout();
 		Name = "PELMETRAGroupControlBase";

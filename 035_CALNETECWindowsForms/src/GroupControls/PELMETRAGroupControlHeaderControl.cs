@@ -11,7 +11,6 @@ using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Collapsibles;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.WaitScreens;
 using CALNETEC.Windows.Forms.UIEditors;
 using System.Drawing.Drawing2D;
 
@@ -212,7 +211,7 @@ namespace CALNETEC.Windows.Forms.GroupControls
                 this.SuspendLayout();
                 // Labels with an Unknown strip alignment keep the caller's default dock; the other
                 // alignments map straight to Right, Left or Fill.
-                if (yLabel.LabelStripAlignment == PELMETRALabelStripAlignment.Unknown)
+                if (yLabel.LabelStripAlignment == PELMETRALabelStripAlignment.None)
                     // Backward compatibleness
                     yLabel.Dock = yDefaultDock;
                 else if (yLabel.LabelStripAlignment == PELMETRALabelStripAlignment.Right)

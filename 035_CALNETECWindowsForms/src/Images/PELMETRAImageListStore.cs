@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 using System.ComponentModel;
-using CALNETEC.Common.EngineObjects;
-using CALNETEC.Common.Tracing;
 using CALNETEC.Windows.Forms;
 
 namespace CALNETEC.Windows.Forms.Images

@@ -84,6 +84,16 @@ namespace CALNETEC.Windows.Forms.Images
         public static PELMETRAImageNames.MenuImages MENUS = new PELMETRAImageNames.MenuImages();
         public static PELMETRAImageNames.MessageImages MESSAGE = new PELMETRAImageNames.MessageImages();
         public static PELMETRAImageNames.MicrosoftImages MICROSOFT = new PELMETRAImageNames.MicrosoftImages();
+        public static PELMETRAImageNames.MiscellaneousImages MISCELLANEOUS = new PELMETRAImageNames.MiscellaneousImages();
+
+        /// <summary>
+        /// Keys under the "MISCELLANEOUS" topic.
+        /// </summary>
+        public class MiscellaneousImages
+        {
+            public string UDVMessage { get { return GetPrefix("MISCELLANEOUS") + "UDVMessage"; } }
+        }
+
         public static PELMETRAImageNames.MoneyImages MONEY = new PELMETRAImageNames.MoneyImages();
         public static PELMETRAImageNames.NotesImages NOTES = new PELMETRAImageNames.NotesImages();
         public static PELMETRAImageNames.NumberImages NUMBERS = new PELMETRAImageNames.NumberImages();

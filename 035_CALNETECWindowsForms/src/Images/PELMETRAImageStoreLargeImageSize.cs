@@ -2,7 +2,6 @@
 using System;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Images {

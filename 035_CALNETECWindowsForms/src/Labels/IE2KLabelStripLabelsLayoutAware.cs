@@ -2,7 +2,6 @@
 using System;
 using System.Windows.Forms;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Labels {

@@ -2,11 +2,9 @@
 using System;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.Compatibility;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.GUIEvents;
 using CALNETEC.Windows.Forms.ListViews;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Labels {

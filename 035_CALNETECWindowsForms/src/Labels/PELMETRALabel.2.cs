@@ -3,11 +3,8 @@ using System;
 using System.Data.SqlTypes;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Design;
-using CALNETEC.Windows.Forms.FormControls;
 using CALNETEC.Windows.Forms.GUIEvents;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Labels {

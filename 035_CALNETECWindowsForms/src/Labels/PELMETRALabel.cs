@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Window.Forms.Labels;
 using CALNETEC.Windows.Forms.Drawing;
 using CALNETEC.Windows.Forms.Helpers;
 using CALNETEC.Windows.Forms.Images;
@@ -582,11 +581,11 @@ namespace CALNETEC.Windows.Forms.Labels
 
         public void ChangeRotationAndApplyDockStyle(DockStyle yNewDockStyle, int yDefaultHeightOrWidth = 21)
         {
-            PELMETRALabelRotationContext.ChangeRotationByDockStyle(this, yNewDockStyle, yDefaultHeightOrWidth, applyDockStyle: true);
+            PELMETRALabelRotationContext.ChangeRotationByDockStyle(this, yNewDockStyle, yDefaultHeightOrWidth, yApplyDockStyle: true);
         }
         public void ChangeRotationByDockStyle(DockStyle yNewDockStyle, int yDefaultHeightOrWidth = 21)
         {
-            PELMETRALabelRotationContext.ChangeRotationByDockStyle(this, yNewDockStyle, yDefaultHeightOrWidth, applyDockStyle: false);
+            PELMETRALabelRotationContext.ChangeRotationByDockStyle(this, yNewDockStyle, yDefaultHeightOrWidth, yApplyDockStyle: false);
         }
 
         public void ChangeRotationByParentDockStyle(DockStyle yNewParentDockStyle)
@@ -1300,7 +1299,7 @@ namespace CALNETEC.Windows.Forms.Labels
 
         #region IsMouseOver Property
 
-        protected CALNETEC.Common.StatusStack _uiShowMouseState = new CALNETEC.Common.StatusStack();
+        protected CALNETEC.Windows.Forms.StatusStack _uiShowMouseState = new CALNETEC.Windows.Forms.StatusStack();
         private bool _isMouseOver = false;
         private bool _fakeMouseOver;
 
@@ -2211,7 +2210,7 @@ namespace CALNETEC.Windows.Forms.Labels
 
         private static string PadLeft(string yText, int yCount)
         {
-            string[] mLines = yText.SplitToLines();
+            string[] mLines = yText.E2XSplitToLines();
             if (mLines.Length < 1)
             {
                 // With no lines the text is padded by its own length plus yCount. Each line is

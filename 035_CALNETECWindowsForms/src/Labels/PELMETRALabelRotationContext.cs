@@ -2,7 +2,6 @@ using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Forms;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.MessageBoxes;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -333,7 +333,7 @@ namespace CALNETEC.Windows.Forms.Labels
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Labels.PELMETRAColorPair LabelNormalColor
+        public PELMETRAColorPair LabelNormalColor
         {
             get { return _labelNormalColor; }
             set
@@ -345,7 +345,7 @@ namespace CALNETEC.Windows.Forms.Labels
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Labels.PELMETRAColorPair LabelOverColor
+        public PELMETRAColorPair LabelOverColor
         {
             get { return _labelOverColor; }
             set
@@ -357,7 +357,7 @@ namespace CALNETEC.Windows.Forms.Labels
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Labels.PELMETRAColorPair LabelDownColor
+        public PELMETRAColorPair LabelDownColor
         {
             get { return _labelDownColor; }
             set
@@ -369,7 +369,7 @@ namespace CALNETEC.Windows.Forms.Labels
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Labels.PELMETRAColorPair LabelSelectedColor
+        public PELMETRAColorPair LabelSelectedColor
         {
             get { return _labelSelectedColor; }
             set
@@ -414,7 +414,7 @@ namespace CALNETEC.Windows.Forms.Labels
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.toolTip = new Labels.PELMETRAToolTip(this.components);
+            this.toolTip = new PELMETRAToolTip(this.components);
             this.SuspendLayout();
             this.ResumeLayout(false);
         }

@@ -17,7 +17,7 @@ namespace CALNETEC.Windows.Forms.Labels {
         /// <summary>
         /// Owns the menu so that Dispose releases it together with the label.
         /// </summary>
-        IContainer components = new Container();
+        IContainer components = new System.ComponentModel.Container();
         #endregion
         #region Properties
 

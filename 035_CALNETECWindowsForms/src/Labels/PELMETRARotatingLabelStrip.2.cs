@@ -2,10 +2,7 @@
 using System;
 using System.Windows.Forms;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Utils;
-using CALNETEC.Windows.Forms.FormControls;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Labels {

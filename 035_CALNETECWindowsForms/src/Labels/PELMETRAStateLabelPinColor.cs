@@ -2,9 +2,7 @@
 using System;
 using System.Windows.Forms;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Labels {

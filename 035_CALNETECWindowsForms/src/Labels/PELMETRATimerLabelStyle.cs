@@ -1,10 +1,8 @@
 #region Using Directives
 using System;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.Labels {

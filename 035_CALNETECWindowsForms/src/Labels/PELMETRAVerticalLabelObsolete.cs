@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.Controls.Other;
 
 
 namespace CALNETEC.Windows.Forms.Labels

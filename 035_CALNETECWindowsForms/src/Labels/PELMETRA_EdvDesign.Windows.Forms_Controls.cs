@@ -5,9 +5,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
-using CALNETEC.Windows.Forms.DataGridAssist;
-using CALNETEC.Windows.Forms.Grids;
-using CALNETEC.Windows.Markup;
 
 namespace CALNETEC.Windows.Forms.Labels
 {

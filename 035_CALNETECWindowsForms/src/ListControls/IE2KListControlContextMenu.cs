@@ -1,9 +1,7 @@
 #region Using Directives
 using System;
-using CALNETEC.Windows.Forms.CheckControls;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
 #endregion
 
 namespace CALNETEC.Windows.Forms.ListControls {

@@ -5,17 +5,13 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Universal;
-using CALNETEC.Common.SQL.Universal.Dialects;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Controls;
-using CALNETEC.Windows.Forms.DialogForms;
 using CALNETEC.Windows.Forms.EditForms;
 using CALNETEC.Windows.Forms.Fonts;
 using CALNETEC.Windows.Forms.Forms;
 using CALNETEC.Windows.Forms.GUIEvents;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
 using CALNETEC.XML;
 #endregion
 

@@ -11,8 +11,6 @@ using System.Text;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Extended;
-using CALNETEC.Parsing;
 using CALNETEC.Windows.Forms.ClipBoard;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Dialogs;
@@ -81,11 +79,11 @@ namespace CALNETEC.Windows.Forms.ListControls
 
           lblm.PELMETRAContextMenuItemClicked += new PELMETRAContextMenuItemClickedEventHandler(s_PELMETRAContextMenuItemClicked);
         }
-        this.lsText.PELMETRAAddCheckedLabel("COLUMNNAMES", "Spaltennamen", false);
-        this.lsText.PELMETRAAddCheckedLabel("DISTINCT", "Distinct", false);
+        this.lsText.PELMETRAAddCheckedLabel("COLUMNNAMES", "Spaltennamen", false, "");
+        this.lsText.PELMETRAAddCheckedLabel("DISTINCT", "Distinct", false, "");
         {
 
-          var lblm = this.lsText.PELMETRAAddLabelWithMenu("INSERTTEXT", "Daten Einfügen", PELMETRAImageNames.DOCUMENT.DraftText);
+          var lblm = this.lsText.PELMETRAAddLabelWithMenu("INSERTTEXT", "Daten Einfügen", PELMETRAImageNames.DOCUMENT.DraftText, "");
           lblm.Bold = true;
           lblm.PELMETRAAddItem("EXPORTTEXT", "Als Textdatei exportieren", Shortcut.None, PELMETRAImageNames.FILE.ExportCSV, PELMETRASeparator.No);
 
@@ -187,7 +185,7 @@ namespace CALNETEC.Windows.Forms.ListControls
                 }
                 // Every value was followed by a separator, so the last one is stripped. With no
                 // checked columns the line stays empty and is still appended.
-                lines = lines.RemoveTrailingString(_separator);
+                lines = StringHelpers.RemoveTrailingString(lines, _separator);
 
                 if (_distinct)
                 {

@@ -5,19 +5,13 @@ using System.Drawing;
 using System.ComponentModel;
 
 using CALNETEC.Common;
-using CALNETEC.Content.OldReport.Integration.Data;
-using CALNETEC.Windows.Forms.CommonControls;
 using CALNETEC.Windows.Forms.Controls;
-using CALNETEC.Windows.Forms.Docking;
 using CALNETEC.Windows.Forms.Drawing;
 using CALNETEC.Windows.Forms.Documents;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Content.Controllers.Tasks;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.Utils;
-using CALNETEC.System.Operations;
 using CALNETEC.XML.Excel;
 
 namespace CALNETEC.Windows.Forms.ListControls
@@ -89,7 +83,7 @@ namespace CALNETEC.Windows.Forms.ListControls
         /// Datentyp
         /// </summary>                 
         [
-            Category("PELMETRADateValuePairsListControl"), Browsable(true), DefaultValue(PELMETRADateValueDataType.WithoutValue),
+            Category("PELMETRADateValuePairsListControl"), Browsable(true), DefaultValue(PELMETRADateValueDataType.Undefined),
             DesignerSerializationVisibility(DesignerSerializationVisibility.Visible),
             Description("Datentyp?")
         ]
@@ -97,17 +91,17 @@ namespace CALNETEC.Windows.Forms.ListControls
         {
             get { return _dataType; }
             // The value column editor is added here, after the date column editor that the
-            // constructor already added. StringValue adds no column editor. Setting DataType more
+            // constructor already added. String adds no column editor. Setting DataType more
             // than once calls the add methods again for CH_VALUE each time.
             set
             {
                 _dataType = value;
                 switch (_dataType)
                 {
-                    case PELMETRADateValueDataType.DateValue: itemEditor.PELMETRAAddDateDropDownColumn(PELMETRAEditDateValuePairListViewItem.CH_VALUE); break;
-                    case PELMETRADateValueDataType.IntegerValue: itemEditor.PELMETRAAddIntegerTexBoxColumn(PELMETRAEditDateValuePairListViewItem.CH_VALUE); break;
-                    case PELMETRADateValueDataType.DecimalValue: itemEditor.PELMETRAAddCurrencyTexBoxColumn(PELMETRAEditDateValuePairListViewItem.CH_VALUE); break;
-                    case PELMETRADateValueDataType.StringValue: break;
+                    case PELMETRADateValueDataType.Date: itemEditor.PELMETRAAddDateDropDownColumn(PELMETRAEditDateValuePairListViewItem.CH_VALUE); break;
+                    case PELMETRADateValueDataType.Integer: itemEditor.PELMETRAAddIntegerTexBoxColumn(PELMETRAEditDateValuePairListViewItem.CH_VALUE); break;
+                    case PELMETRADateValueDataType.Decimal: itemEditor.PELMETRAAddCurrencyTexBoxColumn(PELMETRAEditDateValuePairListViewItem.CH_VALUE); break;
+                    case PELMETRADateValueDataType.String: break;
                 }
                 itemEditor.ApplyToListView(ListView, true);
             }
@@ -222,19 +216,19 @@ namespace CALNETEC.Windows.Forms.ListControls
             {             
                 tLVItem.DVP.Date = tLVItem.GetDate();
                 // Only the value field that matches the control's DataType is written.
-                // WithoutValue writes only the date.
+                // Undefined writes only the date.
                 switch (_dataType)
                 {
-                    case PELMETRADateValueDataType.StringValue:
+                    case PELMETRADateValueDataType.String:
                         tLVItem.DVP.StringValue = tLVItem.GetStringValue();
                         break;
-                    case PELMETRADateValueDataType.DateValue:
+                    case PELMETRADateValueDataType.Date:
                         tLVItem.DVP.DateValue = tLVItem.GetDateValue();
                         break;
-                    case PELMETRADateValueDataType.IntegerValue:
+                    case PELMETRADateValueDataType.Integer:
                         tLVItem.DVP.IntegerValue = tLVItem.GetIntegerValue();
                         break;
-                    case PELMETRADateValueDataType.DecimalValue:
+                    case PELMETRADateValueDataType.Decimal:
                         tLVItem.DVP.DecimalValue = tLVItem.GetDecimalValue();
                         break;                    
                 }
@@ -312,16 +306,16 @@ namespace CALNETEC.Windows.Forms.ListControls
                 tLVItem.DVP.Date = tLVItem.GetDate();
                 switch (_dataType)
                 {
-                    case PELMETRADateValueDataType.StringValue:
+                    case PELMETRADateValueDataType.String:
                         tLVItem.DVP.StringValue = tLVItem.GetStringValue();
                         break;
-                    case PELMETRADateValueDataType.DateValue:
+                    case PELMETRADateValueDataType.Date:
                         tLVItem.DVP.DateValue = tLVItem.GetDateValue();
                         break;
-                    case PELMETRADateValueDataType.IntegerValue:
+                    case PELMETRADateValueDataType.Integer:
                         tLVItem.DVP.IntegerValue = tLVItem.GetIntegerValue();
                         break;
-                    case PELMETRADateValueDataType.DecimalValue:
+                    case PELMETRADateValueDataType.Decimal:
                         tLVItem.DVP.DecimalValue = tLVItem.GetDecimalValue();
                         break;
                 }
@@ -341,7 +335,7 @@ namespace CALNETEC.Windows.Forms.ListControls
         #region Komponenten-Designer
         private void InitializeComponent()
         {
-            this.components = new Container();
+            this.components = new System.ComponentModel.Container();
             this.itemEditor = new PELMETRAListViewItemEditor(this.components);
             this.panelContents.SuspendLayout();
             this.SuspendLayout();
@@ -552,11 +546,11 @@ namespace CALNETEC.Windows.Forms.ListControls
                 // it is written back by the control's type.
                 switch (DVP.DataType)
                 {
-                    case PELMETRADateValueDataType.DateValue: this.AddDateZ(DVP.DateValue); break;
-                    case PELMETRADateValueDataType.IntegerValue: this.AddIntegerZ(DVP.IntegerValue); break;
-                    case PELMETRADateValueDataType.DecimalValue: this.AddDecimalZ(DVP.DecimalValue); break;
-                    case PELMETRADateValueDataType.StringValue:
-                    // Unknown types fall through to StringValue, and so does WithoutValue.
+                    case PELMETRADateValueDataType.Date: this.AddDateZ(DVP.DateValue); break;
+                    case PELMETRADateValueDataType.Integer: this.AddIntegerZ(DVP.IntegerValue); break;
+                    case PELMETRADateValueDataType.Decimal: this.AddDecimalZ(DVP.DecimalValue); break;
+                    case PELMETRADateValueDataType.String:
+                    // Unknown types fall through to String, and so does Undefined.
                     default: this.Add(DVP.StringValue); break;
                 }
 

@@ -4,17 +4,11 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Universal;
-using CALNETEC.Common.SQL.Universal.Dialects;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Controls;
-using CALNETEC.Windows.Forms.DialogForms;
 using CALNETEC.Windows.Forms.DropDowns;
 using CALNETEC.Windows.Forms.Errors;
-using CALNETEC.Windows.Forms.FormControls;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Types;
-using CALNETEC.Windows.Forms.Utils;
 using CALNETEC.XML;
 using CALNETEC.XML.Excel;
 #endregion

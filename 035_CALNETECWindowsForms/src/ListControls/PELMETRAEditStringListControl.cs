@@ -259,7 +259,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 				if (!lAddNewEvenntArgs.Cancel)
 					{
 					PELMETRAListViewItem lInsert = new PELMETRAListViewItem("", lAddNewEvenntArgs.Text);
-					lInsert.ImageIndex = base.ImageListStatifier.GetEnsuredImageIndex(PELMETRAImageNames.DOCUMENT.Draft);
+					lInsert.ImageIndex = ImageListStatifier.GetEnsuredImageIndex(PELMETRAImageNames.DOCUMENT.Draft);
 					base.PELMETRAAddListViewItem(lInsert);
 					base.ListView.PELMETRASelectSingleItem(lInsert, false);
 					// Change notification is sent only when an item was actually added.

@@ -1,10 +1,10 @@
 using System;
+using CALNETEC.Common;
 using System.ComponentModel;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Flags;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Common.Utils;
 
 namespace CALNETEC.Windows.Forms.ListControls
 {

@@ -1,8 +1,6 @@
 #region Using Directives
 using System;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.Utils;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.Menus;
 #endregion

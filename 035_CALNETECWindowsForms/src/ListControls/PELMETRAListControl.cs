@@ -19,7 +19,6 @@ using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.ToolStrips;
 using CALNETEC.Windows.Forms.Viewers;
-using CALNETEC.Windows.Forms.Viewers.Editors;
 using CALNETEC.XML;
 using CALNETEC.XML.Excel;
 
@@ -621,7 +620,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 			}
 
             // A list view whose style was never set becomes a plain list view.
-            if (ListStyle == PELMETRAListViewStyle.NotSet && ListView != null)
+            if (ListStyle == PELMETRAListViewStyle.Undefined && ListView != null)
                 ListStyle = PELMETRAListViewStyle.ListView;
 
 
@@ -1454,6 +1453,14 @@ namespace CALNETEC.Windows.Forms.ListControls
         public void PELMETRAUnselectAllItems()
         {
             ListView.PELMETRAUnselectAllItems();
+        }
+        public bool PELMETRACanClipboardPaste()
+        {
+            return PELMETRADragDropHandler.PELMETRACanClipboardPaste(ListView);
+        }
+        public void PELMETRADoClipboardPaste()
+        {
+            PELMETRADragDropHandler.PELMETRADoClipboardPaste(ListView);
         }
 		public void PELMETRASelectFirstItem(bool yFocus)
 		{
@@ -2289,14 +2296,14 @@ namespace CALNETEC.Windows.Forms.ListControls
 			}
             else if (PELMETRAConfig.ContextMenuStyle == PELMETRAListControlMenuStyle.Standard)
             {
-                // In Standard style the list menu is shown, and in NotSet style it is hidden. The
+                // In Standard style the list menu is shown, and in None style it is hidden. The
                 // header menu is updated in every style.
                 PELMETRAListContextMenu.Available = true;
 				PELMETRAListContextMenu.XAbleMenuBase(this, PELMETRAGetFirstSelectedListViewItem(), e);
 				PELMETRAHeaderContextMenu.XAbleMenuBase(this);
                 RaisePELMETRAXableMenuItems(this, e);
             }
-            else if (PELMETRAConfig.ContextMenuStyle == PELMETRAListControlMenuStyle.NotSet)
+            else if (PELMETRAConfig.ContextMenuStyle == PELMETRAListControlMenuStyle.None)
             {
                 PELMETRAListContextMenu.Available = false;
 				PELMETRAHeaderContextMenu.XAbleMenuBase(this);
@@ -2367,7 +2374,7 @@ namespace CALNETEC.Windows.Forms.ListControls
                     "Auf welche Elemente soll das wirken?",
                     "Nur ausgewählte Elemente",
                     "Alle Elemente dieser Liste");
-                if (lRes == PELMETRAListViewSelectionRange.NotSet)
+                if (lRes == PELMETRAListViewSelectionRange.None)
                     return;
                 if (lRes == PELMETRAListViewSelectionRange.SelectedElements)
                     lUseSelection = true;
@@ -2419,7 +2426,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 					"Auf welche Elemente soll das wirken?",
 					"Nur ausgewählte Elemente",
 					"Alle Elemente dieser Liste");
-				if (lRes == PELMETRAListViewSelectionRange.NotSet)
+				if (lRes == PELMETRAListViewSelectionRange.None)
 					return;
 				if (lRes == PELMETRAListViewSelectionRange.SelectedElements)
 				{
@@ -2498,7 +2505,7 @@ namespace CALNETEC.Windows.Forms.ListControls
                     "Auf welche Elemente soll das wirken?",
                     "Nur ausgewählte Elemente",
                     "Alle Elemente dieser Liste");
-                if (lRes == PELMETRAListViewSelectionRange.NotSet)
+                if (lRes == PELMETRAListViewSelectionRange.None)
                     return;
                 if (lRes == PELMETRAListViewSelectionRange.SelectedElements)
                     lUseSelection = true;
@@ -2557,7 +2564,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 				var lRes = PELMETRAListViewHelpers.ShowPELMETRADialogSelectionRangeDistinct(
                     this,
 					out lIsCounted);
-				if (lRes == PELMETRAListViewSelectionRange.NotSet)
+				if (lRes == PELMETRAListViewSelectionRange.None)
 					return;
 				if (lRes == PELMETRAListViewSelectionRange.SelectedElements)
 					lUseSelection = true;
@@ -2626,7 +2633,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 					"Was soll ausgegeben werden?",
 					"Nur ausgewählte Elemente",
 					"Alle Elemente dieser Liste");
-				if (lRes == PELMETRAListViewSelectionRange.NotSet)
+				if (lRes == PELMETRAListViewSelectionRange.None)
 					return;
 				if (lRes == PELMETRAListViewSelectionRange.SelectedElements)
 					lUseSelection = true;
@@ -2684,7 +2691,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 				Invoke(new MethodInvoker(ShowColumnToolTips));
 				return;
 			}
-			ListView.Visible = PELMETRAConfig.ContextMenuStyle == PELMETRAListControlMenuStyle.Simple && PELMETRAConfig.SimpleToolstripVisible;
+			ListView.ShowColumnToolTips = PELMETRAConfig.ShowColumnToolTips;
 		}
 
 		#endregion SearchTextDialog
@@ -2889,7 +2896,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 					"Was soll ausgegeben werden?",
 					"Nur ausgewählte Elemente",
 					"Alle Elemente dieser Liste");
-				if (lRes == PELMETRAListViewSelectionRange.NotSet)
+				if (lRes == PELMETRAListViewSelectionRange.None)
 					return;
 				if (lRes == PELMETRAListViewSelectionRange.SelectedElements)
 					lArgs.OnlySelectedListViewItems = true;
@@ -3058,13 +3065,13 @@ namespace CALNETEC.Windows.Forms.ListControls
 
                     if (PELMETRAConfig.NavigationHost.IsClientConnected(lNav.ChannelID, lNav.ClientID))
                     {
-                        // Only SelectItem and RequestFeedback lead to feedback.
+                        // Only SelectItem and QueryPosition lead to feedback.
                         // TerminateConnection unregisters the client, and any other operation is
                         // ignored.
                         switch (lNav.Operation)
                         {
 							case E2KGUIEventItemNavigationOperation.SelectItem:
-							case E2KGUIEventItemNavigationOperation.RequestFeedback:
+							case E2KGUIEventItemNavigationOperation.QueryPosition:
                                 break;
                             case E2KGUIEventItemNavigationOperation.TerminateConnection:
                                 PELMETRAConfig.NavigationHost.RemoveNavigationClient(lNav.ChannelID, lNav.ClientID);
@@ -3490,7 +3497,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 					ListView.DefaultSearchColumn = (string)value;
 					break;
 				case nameof(PELMETRAConfig.ShowColumnToolTips):
-					ShowXAbleMenuItems();
+					ShowColumnToolTips();
 					break;
 			}
 		}

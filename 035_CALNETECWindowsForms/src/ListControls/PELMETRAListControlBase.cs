@@ -18,7 +18,7 @@ namespace CALNETEC.Windows.Forms.ListControls
         public PELMETRAListControlBase()
         {
             InitializeComponent();
-            CALNETECRunMode mode = CALNETECRunMode.Active;
+            bool mode = CALNETECRunMode.Active;
         }
 
         /// <summary>

@@ -342,7 +342,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public CALNETEC.Common.StatusStack ListUIEvents {
+		public CALNETEC.Windows.Forms.StatusStack ListUIEvents {
 			get {
 				return IListView.UIEvents;
 			}
@@ -463,7 +463,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
 
 		}
 
-		public CALNETEC.Windows.Forms.ListViews.PELMETRAListViewColumnHeader PELMETRAAddColumnHeader(string yName, string yText, int yWidth, HorizontalAlignment yTextAlign, bool yVisible, PELMETRAListAutoSizeType yAutoSize, int yMinimumWidth, int yMaximumWidth, PELMETRAListSortType ySortType, string yToolTipText, string yDescription) {
+		public CALNETEC.Windows.Forms.ListViews.PELMETRAListViewColumnHeader PELMETRAAddColumnHeader(string yName, string yText, int yWidth = 200, HorizontalAlignment yTextAlign = HorizontalAlignment.Left, bool yVisible = true, PELMETRAListAutoSizeType yAutoSize = PELMETRAListAutoSizeType.None, int yMinimumWidth = 10, int yMaximumWidth = Int32.MaxValue / 2, PELMETRAListSortType ySortType = PELMETRAListSortType.None, string yToolTipText = null, string yDescription = null) {
 			return this.PELMETRAColumnHeaders.Add(yName, yText, yWidth, yTextAlign, yVisible, yAutoSize, yMinimumWidth, yMaximumWidth, ySortType, yToolTipText, yDescription);
 		}
 
@@ -786,7 +786,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
 			IListView.SetAutoSelectItemIDToNextToSelectedItemID();
 		}
 		public void SetAutoSelectItemIDToPreviousToSelectedItemID() {
-			IListView.SetAutoSelectItemIDToNextToSelectedItemID();
+			IListView.SetAutoSelectItemIDToPreviousToSelectedItemID();
 		}
 
 		public void PELMETRASelectAutoSelectItem(bool yFocus = false) {

@@ -316,7 +316,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 
 				// If there is no list view no check runs and the result is simply the listener's
 				// initial state.
-				return checkErrorListener.ResultTyp == CheckErrorTyp.NoError;
+				return checkErrorListener.ResultTyp == CheckErrorTyp.None;
 			}
 			#endregion
 		}

@@ -397,7 +397,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
                 // other list.
                 yItem.Selected = false;
                 if(this._removeSelectedItems) {
-                    this.ctlSource.PELMETRARemoveItemSelectNext(yItem);
+                    this.ctlSource.PELMETRARemoveItemSelectNext(yItem, false);
                     this.ctlSelection.PELMETRAAddListViewItem(yItem);
                     this.OnPELMETRAItemMovedToSelection(new PELMETRAListViewItemEventArgs(yItem));
                 } else {
@@ -417,7 +417,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
         /// </summary>
         protected void PELMETRARemoveItemFromSelection(PELMETRAListViewItem yItem) {
             if(yItem != null) {
-                this.ctlSelection.PELMETRARemoveItemSelectNext(yItem);
+                this.ctlSelection.PELMETRARemoveItemSelectNext(yItem, false);
                 if(this._removeSelectedItems) {
                     // The index is asked for before the item is re-added. The default of -1 is
                     // passed straight to the add call.
@@ -498,7 +498,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
         }
         private void lblUnselect_Click(object sender, EventArgs e) {
             // Walks the selected items from last to first.
-            var yitems = this.ctlSelection.PELMETRAGetSelectedItems().Reverse();
+            var yitems = Enumerable.Reverse(this.ctlSelection.PELMETRAGetSelectedItems());
             foreach(var ysel in yitems) {
                 this.PELMETRARemoveItemFromSelection(ysel);
             }
@@ -527,7 +527,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
                 this.PELMETRABulkAddItemsSource(this._initDataSource.ToArray(), true);
                 this.ctlSelection.PELMETRAClearList();
             } else {
-                var yitems = this.ctlSelection.PELMETRAGetItems().Reverse();
+                var yitems = Enumerable.Reverse(this.ctlSelection.PELMETRAGetItems());
                 foreach(var yitem in yitems) {
                     this.PELMETRARemoveItemFromSelection(yitem);
                 }

@@ -6,10 +6,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Drawing;
 using System.Reflection;
 using CALNETEC.Common;
-using CALNETEC.OS.WIN32.Errors;
-using CALNETEC.OS.WIN32;
-using CALNETEC.OS.WIN32.Structs;
-using CALNETEC.OS.WIN32.ComCtl32;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
 

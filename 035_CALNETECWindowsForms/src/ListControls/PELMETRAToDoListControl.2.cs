@@ -2,13 +2,10 @@
 using System;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Windows.Forms.DialogForms;
-using CALNETEC.Windows.Forms.EditControls;
 using CALNETEC.Windows.Forms.Forms;
 using CALNETEC.Windows.Forms.GroupControls;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Utils;
 using CALNETEC.XML;
 #endregion
 

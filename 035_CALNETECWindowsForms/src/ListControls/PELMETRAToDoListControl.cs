@@ -309,7 +309,7 @@ namespace CALNETEC.Windows.Forms.ListControls
             PELMETRAToDoListViewItem item = new PELMETRAToDoListViewItem(OnPELMETRACreateNewDataHolder(new PELMETRAToDoListEventArgs()));
             PELMETRAAddListViewItem(item);
             // Selects the new row so it can be edited right away.
-            ListView.PELMETRASelectSingleItem(item);
+            ListView.PELMETRASelectSingleItem(item, true);
             
             PELMETRANotifyEventControlValueChanged();
         }
@@ -363,7 +363,7 @@ namespace CALNETEC.Windows.Forms.ListControls
             ListView.PELMETRARemoveItem(selected);
             // Selects the previous neighbour of the removed position, e.g. deleting row 3 selects
             // row 2.
-            ListView.PELMETRASelectSingleItem(delIndex, PELMETRAListViewSelectionMove.PreviousIndex);
+            ListView.PELMETRASelectSingleItem(delIndex, PELMETRAListViewSelectionMove.PreviousIndex, false);
             PELMETRANotifyEventControlValueChanged();
         }
 

@@ -12,8 +12,6 @@ using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Settings;
-using CALNETEC.Windows.Forms.ListViews.Design;
-using CALNETEC.Windows.Forms.Filters;
 
 
 namespace CALNETEC.Windows.Forms.ListControls

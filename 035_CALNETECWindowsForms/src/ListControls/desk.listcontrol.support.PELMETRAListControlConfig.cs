@@ -851,8 +851,8 @@ namespace CALNETEC.Windows.Forms.ListControls
 			/// <returns></returns>
 			public bool IsCalculateDialogAvailable()
 			{
-				// Any value other than ThreeState.True counts as not available.
-				return this.CalculateDialogAvailable == ThreeState.True;
+				// Any value other than ThreeState.Yes counts as not available.
+				return this.CalculateDialogAvailable == ThreeState.Yes;
 			}
 
 			/// <summary>

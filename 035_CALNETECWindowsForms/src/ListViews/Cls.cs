@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Security.Permissions;
 using CALNETEC.Windows.Forms.ListViews;
-using CALNETEC.Windows.Win32.Methods;
-using CALNETEC.Windows.Win32.Structures;
 
 using Excel = CALNETEC.XML.Excel;
 

@@ -4,7 +4,6 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 
 using CALNETEC.Windows.Forms;
-using CALNETEC.Windows.Forms.Flexifaces;
 using CALNETEC.Windows.Forms.Labels;
 
 namespace CALNETEC.Windows.Forms.ListViews

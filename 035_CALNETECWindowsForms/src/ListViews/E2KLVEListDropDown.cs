@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.DropDowns;
-using CALNETEC.Windows.Forms.Flexifaces;
 
 namespace CALNETEC.Windows.Forms.ListViews
 {

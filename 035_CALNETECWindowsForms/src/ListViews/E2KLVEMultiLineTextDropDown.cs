@@ -5,7 +5,6 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 
 using CALNETEC.Windows.Forms;
-using CALNETEC.Windows.Forms.Flexifaces;
 using CALNETEC.Windows.Forms.DropDowns;
 
 namespace CALNETEC.Windows.Forms.ListViews

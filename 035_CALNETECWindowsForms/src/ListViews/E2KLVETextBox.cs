@@ -5,7 +5,6 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 
 using CALNETEC.Windows.Forms;
-using CALNETEC.Windows.Forms.Flexifaces;
 
 namespace CALNETEC.Windows.Forms.ListViews
 {

@@ -896,14 +896,14 @@ namespace CALNETEC.Windows.Forms.ListViews
 							PELMETRAListViewClickEventArgs eRetval = new PELMETRAListViewClickEventArgs(e, header, item);
 							OnPELMETRAListViewMouseClick(eRetval);
 
-							if (header.ColumnTyp != PELMETRAListViewColumnType.NormalText)
+							if (header.ColumnTyp != PELMETRAListViewColumnType.Standard)
 							{
 								bool onforwardclick = false;
 
 								// The image area is worked out relative to the column. For a
 								// centred column 100 pixels wide with 16 pixel icons, it starts at
 								// (100 - 16) / 2 = 42.
-								if (header.ColumClickType == PELMETRAListViewColumnClickType.ComputeClickedArea)
+								if (header.ColumClickType == PELMETRAListViewImageColumnClickType.ImageOnly)
 								{
 									Rectangle imageRect;
 
@@ -988,7 +988,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 				// The first selected row is used instead of the row under the cursor.
 				if (ListStyle == PELMETRAListViewStyle.TreeListView)
 				{
-					if (SelItem != null && SelItem.HasItems && ExpandOnDoubleClick != PELMETRAListViewDoubleClickExpandBehaviour.None)
+					if (SelItem != null && SelItem.HasItems && ExpandOnDoubleClick != PELMETRAListViewDoubleClickExpandBehaviour.Never)
 					{
 						bool trigger = true;
 

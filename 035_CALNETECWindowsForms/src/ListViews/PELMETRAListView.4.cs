@@ -8,7 +8,6 @@ using System.Linq;
 
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common;
-using CALNETEC.Common.WinAPI;
 
 namespace CALNETEC.Windows.Forms.ListViews
 {

@@ -31,6 +31,21 @@ namespace CALNETEC.Windows.Forms.ListViews
             return GetItem(yItemID);
         }
 
+        void IE2KListViewBase.PELMETRARefreshList(string yReason)
+        {
+            PELMETRARefreshList(yReason);
+        }
+
+        Control IE2KListViewBase.MeAsControl
+        {
+            get { return this; }
+        }
+
+        PELMETRAListView IE2KListViewBase.MeAsPELMETRAListView
+        {
+            get { return this; }
+        }
+
         #endregion
 
         #region Declarations

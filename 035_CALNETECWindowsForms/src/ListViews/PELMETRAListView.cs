@@ -9,9 +9,7 @@ using System.Runtime.InteropServices;
 using System.Drawing.Imaging;
 using CALNETEC.Common;
 using CALNETEC.Common.Delegates;
-using CALNETEC.Windows.Forms.Common;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.ListViews.ItemContainers;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.TreeViews;
 
@@ -73,6 +71,69 @@ namespace CALNETEC.Windows.Forms.ListViews
 		private List<Guid> _listItemIDsMouseOver = new List<Guid>();
 
 		private int _lastWidthForResize = -1;
+
+		private UpdatingStack _uiUpdating;
+		private PELMETRAListViewColumnHeaderCollection _headers;
+		private ToolTip _toolTip;
+		private ImageList _stateImages;
+		private PELMETRAImageCache _imageCacheJIT;
+		private HashtableEx<FontStyle, Font> _htFonts;
+		private PELMETRAListViewItemSorter _listViewItemSorter;
+
+		private Timer timerDragging;
+		private Timer timerMouseInHeader;
+		private Timer timerSearchList;
+
+		private PELMETRAListViewStyle _listStyle = PELMETRAListViewStyle.Undefined;
+		private PELMETRAListViewDoubleClickExpandBehaviour _expandOnDoubleClick = PELMETRAListViewDoubleClickExpandBehaviour.Never;
+		private bool _showZebraLines;
+		private bool _oldZebraLines;
+		private bool _selectOnCheckboxClick;
+		private bool _selectOnItemExpand;
+		private bool _selectOnItemCollapse;
+		private bool _isInLabelEdit;
+		private bool _useOwnerDraw;
+		private bool _suppressIndexChange;
+		private bool _useBigCheckBoxItems;
+		private bool _trapRefreshItem;
+		private bool _isDiagnosticList;
+		private bool _useImageCache;
+		private bool _useMouseOverStateColumns;
+
+		/// <summary>
+		/// tree row under the mouse, whose expand glyph is shown "hot"
+		/// </summary>
+		private PELMETRAListViewItem _lastOverItem;
+
+		// Drag N Drop
+		private bool _dragDropAutoHoverItem = false;
+		private PELMETRAListViewDragDropHoverMode _dragDropHoverMode = PELMETRAListViewDragDropHoverMode.None;
+		private bool _dragDropAutoFocus = false;
+		private bool _dragDropAutoExpand = false;
+		private PELMETRAListViewItem _dragDropHoveredItem;
+		private PELMETRAListViewItem _lastDragOverItem;
+		private PELMETRAListViewItem _lastDragOverExpandedItem;
+		private ListViewItem _focusedItemBeforeDrag;
+		private ArrayList _alSelectedListViewItemsBeforeDrag;
+
+		// ListViewItem.SetItemIndex (non-public), looked up once by reflection
+		private Type _reflectedTypeListViewItem;
+		private System.Reflection.MethodInfo _reflectedMISetItemIndex;
+
+		/// <summary>
+		/// Index of the state images of a tree row (order of the images in PELMETRAChangeListStyle).
+		/// </summary>
+		private enum TV_STATEIMAGE
+		{
+			NONE = -1,
+			EXPANDED = 0,
+			COLLAPSED = 1,
+			HOT_EXPANDED = 2,
+			HOT_COLLAPSED = 3
+		}
+
+		[DllImport("user32.dll")]
+		private static extern int GetScrollPos(IntPtr hWnd, int nBar);
 
 		#endregion fields
 
@@ -140,6 +201,23 @@ namespace CALNETEC.Windows.Forms.ListViews
 		{
 			if (_uiUpdating.Enabled)
 				RaisePELMETRAListCountChanged(this, new PELMETRAIntSelectedEventArgs(this.ItemCount));
+		}
+
+		/// <summary>
+		/// No column counts as sorted, so the items keep the order in which they were added.
+		/// </summary>
+		private void InternResetSortedColumnForPELMETRAListView()
+		{
+			base.SetSortedColumn(-1);
+		}
+
+		/// <summary>
+		/// Current horizontal (X) and vertical (Y) scroll position.
+		/// </summary>
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public Point ScrollPosition
+		{
+			get { return new Point(GetScrollPos(this.Handle, 0 /*SB_HORZ*/), GetScrollPos(this.Handle, 1 /*SB_VERT*/)); }
 		}
 
 		protected override void Dispose(bool disposing)
@@ -527,7 +605,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 		}
 
 		public PELMETRAListViewColumnHeader PELMETRAAddColumnHeader(string yName, string yText, int yWidth, HorizontalAlignment yTextAlign, bool yVisible,
-			PELMETRAListAutoSizeType yAutoSize, int yMinimumWidth, int yMaximumWidth, PELMETRAListSortType ySortType, string yToolTipText, string yDescription)
+			PELMETRAListAutoSizeType yAutoSize, int yMinimumWidth, int yMaximumWidth = Int32.MaxValue / 2, PELMETRAListSortType ySortType = PELMETRAListSortType.None, string yToolTipText = null, string yDescription = null)
 		{
 			return PELMETRAColumnHeaders.Add(yName, yText, yWidth, yTextAlign, yVisible, yAutoSize, yMinimumWidth, yMaximumWidth, ySortType, yToolTipText, yDescription);
 		}
@@ -664,6 +742,50 @@ namespace CALNETEC.Windows.Forms.ListViews
 
 		#endregion diverse properties
 
+		#region IE2KGUILayoutSetAwareControl Members
+
+		private bool _GUILayoutSetEnabled = true;
+
+		[Category("E2KGUILayout")]
+		[Description("Soll das GUILayout verwenden!")]
+		[DefaultValue(true)]
+		[Browsable(true)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+		public bool E2KGUILayoutSetEnabled
+		{
+			get { return _GUILayoutSetEnabled; }
+			set
+			{
+				_GUILayoutSetEnabled = value;
+				if (value)
+					PELMETRAApplyGUILayoutSet(E2KGUILayoutSetAwareType.LayoutEnabledChanged);
+			}
+		}
+
+		public void PELMETRAApplyGUILayoutSet(E2KGUILayoutSetAwareType yRefreshType)
+		{
+			if (E2KGUILayoutSetEnabled)
+				OnPELMETRAApplyGUILayoutSet(yRefreshType);
+		}
+
+		/// <summary>
+		/// Takes the colours of selected items (with and without focus) from the current ListViews layout set.
+		/// </summary>
+		protected virtual void OnPELMETRAApplyGUILayoutSet(E2KGUILayoutSetAwareType yRefreshType)
+		{
+			if (InvokeRequired)
+			{
+				Invoke(new PELMETRAApplyGUILayoutSetDelegate(OnPELMETRAApplyGUILayoutSet), new object[] { yRefreshType });
+				return;
+			}
+
+			E2KGUILayoutSet.PELMETRAListViewLayoutSet vSet = E2KGUILayout.CurrentSet.ListViews;
+			_selectedFocusedColor = vSet.SelectedFocused;
+			_selectedNoFocusColor = vSet.SelectedNoFocus;
+		}
+
+		#endregion IE2KGUILayoutSetAwareControl Members
+
 		#region Drag N Drop Support
 
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -769,7 +891,202 @@ namespace CALNETEC.Windows.Forms.ListViews
             return Guid.Empty;
         }
 
+        /// <summary>
+        /// Returns the ID of the item before the first selected one, or Guid.Empty (see
+        /// GetNextToSelectedItemID).
+        /// </summary>
+        public Guid GetPreviousToSelectedItemID()
+        {
+            if (this.InvokeRequired)
+                return (Guid)this.Invoke(new GuidGetterDelegate(this.GetPreviousToSelectedItemID));
+
+            if (this.SelectedItems.Count > 0)
+            {
+                int index = this.SelectedItems[0].Index;
+                if ((index > 0) && (index < this.Items.Count))
+                {
+                    ListViewItem item = this.Items[index - 1];
+                    if (item.Tag is IIDTaintedObject)
+                        return (item.Tag as IIDTaintedObject).ID;
+                }
+            }
+
+            return Guid.Empty;
+        }
+
+        public Guid GetPreviousToItemID(PELMETRAListViewItem yLVI)
+        {
+            if (this.InvokeRequired)
+                return (Guid)this.Invoke(new GetItemIDByItem(this.GetPreviousToItemID), yLVI);
+
+            if ((yLVI != null) && (yLVI.ListView == this) && (yLVI.Index > 0))
+            {
+                ListViewItem item = this.Items[yLVI.Index - 1];
+                if (item.Tag is IIDTaintedObject)
+                    return (item.Tag as IIDTaintedObject).ID;
+            }
+
+            return Guid.Empty;
+        }
+
+        public Guid GetNextToItemID(PELMETRAListViewItem yLVI)
+        {
+            if (this.InvokeRequired)
+                return (Guid)this.Invoke(new GetItemIDByItem(this.GetNextToItemID), yLVI);
+
+            if ((yLVI != null) && (yLVI.ListView == this) && (yLVI.Index >= 0) && (yLVI.Index < this.Items.Count - 1))
+            {
+                ListViewItem item = this.Items[yLVI.Index + 1];
+                if (item.Tag is IIDTaintedObject)
+                    return (item.Tag as IIDTaintedObject).ID;
+            }
+
+            return Guid.Empty;
+        }
+
+        public Guid GetFirstRowItemID()
+        {
+            if (this.InvokeRequired)
+                return (Guid)this.Invoke(new GuidGetterDelegate(this.GetFirstRowItemID));
+
+            if ((this.Items.Count > 0) && (this.Items[0].Tag is IIDTaintedObject))
+                return (this.Items[0].Tag as IIDTaintedObject).ID;
+
+            return Guid.Empty;
+        }
+
+        public Guid GetLastRowItemID()
+        {
+            if (this.InvokeRequired)
+                return (Guid)this.Invoke(new GuidGetterDelegate(this.GetLastRowItemID));
+
+            if ((this.Items.Count > 0) && (this.Items[this.Items.Count - 1].Tag is IIDTaintedObject))
+                return (this.Items[this.Items.Count - 1].Tag as IIDTaintedObject).ID;
+
+            return Guid.Empty;
+        }
+
+        public ListViewItem GetFirstSelectedItem()
+        {
+            if (this.InvokeRequired)
+                return (ListViewItem)this.Invoke(new Func<ListViewItem>(this.GetFirstSelectedItem));
+
+            if (this.SelectedItems.Count > 0)
+                return this.SelectedItems[0];
+
+            return null;
+        }
+
+        /// <summary>
+        /// Index of the first selected item, or -1 when nothing is selected.
+        /// </summary>
+        public int GetFirstSelectedItemIndex()
+        {
+            if (this.InvokeRequired)
+                return (int)this.Invoke(new IntGetterDelegate(this.GetFirstSelectedItemIndex));
+
+            if (this.SelectedIndices.Count > 0)
+                return this.SelectedIndices[0];
+
+            return -1;
+        }
+
+        public bool ContainsItem(Guid yItemID)
+        {
+            return GetItem(yItemID) != null;
+        }
+
+        public Guid GetFirstSelectedItemID()
+        {
+            ListViewItem item = GetFirstSelectedItem();
+            if ((item != null) && (item.Tag is IIDTaintedObject))
+                return (item.Tag as IIDTaintedObject).ID;
+
+            return Guid.Empty;
+        }
+
         #endregion implementiert: Hilfsroutinen
+
+        #region AutoSelectItemID
+
+        /// <summary>
+        /// ID of the item that SelectAutoSelectItem selects, e.g. again after a refresh of the list.
+        /// </summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Guid AutoSelectItemID
+        {
+            get { return _autoselectItemID; }
+            set { _autoselectItemID = value; }
+        }
+
+        public void ResetAutoSelectItemID()
+        {
+            _autoselectItemID = Guid.Empty;
+        }
+
+        public void SetAutoSelectItemID(Guid yItemID)
+        {
+            _autoselectItemID = yItemID;
+        }
+
+        public void SetAutoSelectItemIDToFirstRow()
+        {
+            _autoselectItemID = GetFirstRowItemID();
+        }
+
+        public void SetAutoSelectItemIDToLastRow()
+        {
+            _autoselectItemID = GetLastRowItemID();
+        }
+
+        public void SetAutoSelectItemIDToFirstSelected()
+        {
+            _autoselectItemID = GetFirstSelectedItemID();
+        }
+
+        public void SetAutoSelectItemIDToNextToSelectedItemID()
+        {
+            _autoselectItemID = GetNextToSelectedItemID();
+        }
+
+        public void SetAutoSelectItemIDToPreviousToSelectedItemID()
+        {
+            _autoselectItemID = GetPreviousToSelectedItemID();
+        }
+
+        public void SelectAutoSelectItem()
+        {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new MethodInvoker(this.SelectAutoSelectItem));
+                return;
+            }
+            if (_autoselectItemID != Guid.Empty)
+                SelectItem(_autoselectItemID, true, true);
+        }
+
+        public void SelectFirstItem()
+        {
+            PELMETRASelectFirstItem(false);
+        }
+
+        public void SelectFirstItemIfNothingSelected()
+        {
+            if (this.SelectedCount == 0)
+                SelectFirstItem();
+        }
+
+        public void SetFocus()
+        {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new MethodInvoker(this.SetFocus));
+                return;
+            }
+            this.Focus();
+        }
+
+        #endregion AutoSelectItemID
 
         #region Player-Items
 
@@ -820,6 +1137,362 @@ namespace CALNETEC.Windows.Forms.ListViews
         private Object _eventKeyPELMETRAListViewItemExpandedChanged = new Object();
 
 		#endregion PELMETRA Event-Objects
+
+		#region PELMETRA Events
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAIntSelectedEventHandler PELMETRAListCountChanged
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListCountChanged, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListCountChanged, value); }
+		}
+		protected bool IsHookedPELMETRAListCountChanged()
+		{
+			return Events[_eventKeyPELMETRAListCountChanged] != null;
+		}
+		private void RaisePELMETRAListCountChanged(object ySender, PELMETRAIntSelectedEventArgs yArgs)
+		{
+			PELMETRAIntSelectedEventHandler handler = Events[_eventKeyPELMETRAListCountChanged] as PELMETRAIntSelectedEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event EventHandler PELMETRAColumnHeadersAfterUpdateByResize
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAColumnHeadersAfterUpdateByResize, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAColumnHeadersAfterUpdateByResize, value); }
+		}
+		protected bool IsHookedPELMETRAColumnHeadersAfterUpdateByResize()
+		{
+			return Events[_eventKeyPELMETRAColumnHeadersAfterUpdateByResize] != null;
+		}
+		private void RaisePELMETRAColumnHeadersAfterUpdateByResize(object ySender, EventArgs yArgs)
+		{
+			EventHandler handler = Events[_eventKeyPELMETRAColumnHeadersAfterUpdateByResize] as EventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event EventHandler<PELMETRAScrollEventArgs> PELMETRAListViewScrollOccurred
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewScrollOccurred, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewScrollOccurred, value); }
+		}
+		protected bool IsHookedPELMETRAListViewScrollOccurred()
+		{
+			return Events[_eventKeyPELMETRAListViewScrollOccurred] != null;
+		}
+		private void RaisePELMETRAListViewScrollOccurred(object ySender, PELMETRAScrollEventArgs yArgs)
+		{
+			EventHandler<PELMETRAScrollEventArgs> handler = Events[_eventKeyPELMETRAListViewScrollOccurred] as EventHandler<PELMETRAScrollEventArgs>;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewClickEventHandler PELMETRAListViewImageColumnClick
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewImageColumnClick, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewImageColumnClick, value); }
+		}
+		protected bool IsHookedPELMETRAListViewImageColumnClick()
+		{
+			return Events[_eventKeyPELMETRAListViewImageColumnClick] != null;
+		}
+		private void RaisePELMETRAListViewImageColumnClick(object ySender, PELMETRAListViewClickEventArgs yArgs)
+		{
+			PELMETRAListViewClickEventHandler handler = Events[_eventKeyPELMETRAListViewImageColumnClick] as PELMETRAListViewClickEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewClickEventHandler PELMETRAListViewCheckBoxColumnClick
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewCheckBoxColumnClick, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewCheckBoxColumnClick, value); }
+		}
+		protected bool IsHookedPELMETRAListViewCheckBoxColumnClick()
+		{
+			return Events[_eventKeyPELMETRAListViewCheckBoxColumnClick] != null;
+		}
+		private void RaisePELMETRAListViewCheckBoxColumnClick(object ySender, PELMETRAListViewClickEventArgs yArgs)
+		{
+			PELMETRAListViewClickEventHandler handler = Events[_eventKeyPELMETRAListViewCheckBoxColumnClick] as PELMETRAListViewClickEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event HandledEventHandler PELMETRAHandleListStyleChanged
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAHandleListStyleChanged, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAHandleListStyleChanged, value); }
+		}
+		protected bool IsHookedPELMETRAHandleListStyleChanged()
+		{
+			return Events[_eventKeyPELMETRAHandleListStyleChanged] != null;
+		}
+		private void RaisePELMETRAHandleListStyleChanged(object ySender, HandledEventArgs yArgs)
+		{
+			HandledEventHandler handler = Events[_eventKeyPELMETRAHandleListStyleChanged] as HandledEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewClearListEventHandler PELMETRAHandleClearList
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAHandleClearList, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAHandleClearList, value); }
+		}
+		protected bool IsHookedPELMETRAHandleClearList()
+		{
+			return Events[_eventKeyPELMETRAHandleClearList] != null;
+		}
+		private void RaisePELMETRAHandleClearList(object ySender, PELMETRAListViewClearListEventArgs yArgs)
+		{
+			PELMETRAListViewClearListEventHandler handler = Events[_eventKeyPELMETRAHandleClearList] as PELMETRAListViewClearListEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewRefreshListEventHandler PELMETRAHandleRefreshList
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAHandleRefreshList, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAHandleRefreshList, value); }
+		}
+		protected bool IsHookedPELMETRAHandleRefreshList()
+		{
+			return Events[_eventKeyPELMETRAHandleRefreshList] != null;
+		}
+		private void RaisePELMETRAHandleRefreshList(object ySender, PELMETRAListViewRefreshListEventArgs yArgs)
+		{
+			PELMETRAListViewRefreshListEventHandler handler = Events[_eventKeyPELMETRAHandleRefreshList] as PELMETRAListViewRefreshListEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event ColumnClickEventHandler PELMETRAColumnHeaderMouseOver
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAColumnHeaderMouseOver, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAColumnHeaderMouseOver, value); }
+		}
+		protected bool IsHookedPELMETRAColumnHeaderMouseOver()
+		{
+			return Events[_eventKeyPELMETRAColumnHeaderMouseOver] != null;
+		}
+		private void RaisePELMETRAColumnHeaderMouseOver(object ySender, ColumnClickEventArgs yArgs)
+		{
+			ColumnClickEventHandler handler = Events[_eventKeyPELMETRAColumnHeaderMouseOver] as ColumnClickEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event EventHandler PELMETRAListViewSelectedIndexChanged
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewSelectedIndexChanged, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewSelectedIndexChanged, value); }
+		}
+		protected bool IsHookedPELMETRAListViewSelectedIndexChanged()
+		{
+			return Events[_eventKeyPELMETRAListViewSelectedIndexChanged] != null;
+		}
+		private void RaisePELMETRAListViewSelectedIndexChanged(object ySender, EventArgs yArgs)
+		{
+			EventHandler handler = Events[_eventKeyPELMETRAListViewSelectedIndexChanged] as EventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewSelectedItemsEventHandler PELMETRAListViewItemsSelected
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewItemsSelected, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewItemsSelected, value); }
+		}
+		protected bool IsHookedPELMETRAListViewItemsSelected()
+		{
+			return Events[_eventKeyPELMETRAListViewItemsSelected] != null;
+		}
+		private void RaisePELMETRAListViewItemsSelected(object ySender, PELMETRAListViewSelectedItemsEventArgs yArgs)
+		{
+			PELMETRAListViewSelectedItemsEventHandler handler = Events[_eventKeyPELMETRAListViewItemsSelected] as PELMETRAListViewSelectedItemsEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event EventHandler PELMETRAListViewItemsUnSelected
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewItemsUnSelected, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewItemsUnSelected, value); }
+		}
+		protected bool IsHookedPELMETRAListViewItemsUnSelected()
+		{
+			return Events[_eventKeyPELMETRAListViewItemsUnSelected] != null;
+		}
+		private void RaisePELMETRAListViewItemsUnSelected(object ySender, EventArgs yArgs)
+		{
+			EventHandler handler = Events[_eventKeyPELMETRAListViewItemsUnSelected] as EventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewClickEventHandler PELMETRAListViewMouseDoubleClick
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewMouseDoubleClick, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewMouseDoubleClick, value); }
+		}
+		protected bool IsHookedPELMETRAListViewMouseDoubleClick()
+		{
+			return Events[_eventKeyPELMETRAListViewMouseDoubleClick] != null;
+		}
+		private void RaisePELMETRAListViewMouseDoubleClick(object ySender, PELMETRAListViewClickEventArgs yArgs)
+		{
+			PELMETRAListViewClickEventHandler handler = Events[_eventKeyPELMETRAListViewMouseDoubleClick] as PELMETRAListViewClickEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewClickEventHandler PELMETRAListViewMouseClick
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewMouseClick, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewMouseClick, value); }
+		}
+		protected bool IsHookedPELMETRAListViewMouseClick()
+		{
+			return Events[_eventKeyPELMETRAListViewMouseClick] != null;
+		}
+		private void RaisePELMETRAListViewMouseClick(object ySender, PELMETRAListViewClickEventArgs yArgs)
+		{
+			PELMETRAListViewClickEventHandler handler = Events[_eventKeyPELMETRAListViewMouseClick] as PELMETRAListViewClickEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewItemsEventHandler PELMETRAListViewItemsCheckStateChanged
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewItemsCheckStateChanged, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewItemsCheckStateChanged, value); }
+		}
+		protected bool IsHookedPELMETRAListViewItemsCheckStateChanged()
+		{
+			return Events[_eventKeyPELMETRAListViewItemsCheckStateChanged] != null;
+		}
+		private void RaisePELMETRAListViewItemsCheckStateChanged(object ySender, PELMETRAListViewItemsEventArgs yArgs)
+		{
+			PELMETRAListViewItemsEventHandler handler = Events[_eventKeyPELMETRAListViewItemsCheckStateChanged] as PELMETRAListViewItemsEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRACreateListViewItemEventHandler PELMETRACreateListViewItem
+		{
+			add { Events.AddHandler(_eventKeyPELMETRACreateListViewItem, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRACreateListViewItem, value); }
+		}
+		protected bool IsHookedPELMETRACreateListViewItem()
+		{
+			return Events[_eventKeyPELMETRACreateListViewItem] != null;
+		}
+		private void RaisePELMETRACreateListViewItem(object ySender, PELMETRACreateListViewItemEventArgs yArgs)
+		{
+			PELMETRACreateListViewItemEventHandler handler = Events[_eventKeyPELMETRACreateListViewItem] as PELMETRACreateListViewItemEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event EventHandler PELMETRAColumnHeadersInteractiveChanged
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAColumnHeadersInteractiveChanged, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAColumnHeadersInteractiveChanged, value); }
+		}
+		protected bool IsHookedPELMETRAColumnHeadersInteractiveChanged()
+		{
+			return Events[_eventKeyPELMETRAColumnHeadersInteractiveChanged] != null;
+		}
+		private void RaisePELMETRAColumnHeadersInteractiveChanged(object ySender, EventArgs yArgs)
+		{
+			EventHandler handler = Events[_eventKeyPELMETRAColumnHeadersInteractiveChanged] as EventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewColumnEventHandler PELMETRAColumHeaderSortChanged
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAColumHeaderSortChanged, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAColumHeaderSortChanged, value); }
+		}
+		protected bool IsHookedPELMETRAColumHeaderSortChanged()
+		{
+			return Events[_eventKeyPELMETRAColumHeaderSortChanged] != null;
+		}
+		private void RaisePELMETRAColumHeaderSortChanged(object ySender, PELMETRAListViewColumnEventArgs yArgs)
+		{
+			PELMETRAListViewColumnEventHandler handler = Events[_eventKeyPELMETRAColumHeaderSortChanged] as PELMETRAListViewColumnEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event EventHandler PELMETRAAfterSetAllItemsCheckState
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAAfterSetAllItemsCheckState, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAAfterSetAllItemsCheckState, value); }
+		}
+		protected bool IsHookedPELMETRAAfterSetAllItemsCheckState()
+		{
+			return Events[_eventKeyPELMETRAAfterSetAllItemsCheckState] != null;
+		}
+		private void RaisePELMETRAAfterSetAllItemsCheckState(object ySender, EventArgs yArgs)
+		{
+			EventHandler handler = Events[_eventKeyPELMETRAAfterSetAllItemsCheckState] as EventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewItemEventHandler PELMETRAAfterRefreshItem
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAAfterRefreshItem, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAAfterRefreshItem, value); }
+		}
+		protected bool IsHookedPELMETRAAfterRefreshItem()
+		{
+			return Events[_eventKeyPELMETRAAfterRefreshItem] != null;
+		}
+		private void RaisePELMETRAAfterRefreshItem(object ySender, PELMETRAListViewItemEventArgs yArgs)
+		{
+			PELMETRAListViewItemEventHandler handler = Events[_eventKeyPELMETRAAfterRefreshItem] as PELMETRAListViewItemEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewItemEventHandler PELMETRABeforeRefreshItem
+		{
+			add { Events.AddHandler(_eventKeyPELMETRABeforeRefreshItem, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRABeforeRefreshItem, value); }
+		}
+		protected bool IsHookedPELMETRABeforeRefreshItem()
+		{
+			return Events[_eventKeyPELMETRABeforeRefreshItem] != null;
+		}
+		private void RaisePELMETRABeforeRefreshItem(object ySender, PELMETRAListViewItemEventArgs yArgs)
+		{
+			PELMETRAListViewItemEventHandler handler = Events[_eventKeyPELMETRABeforeRefreshItem] as PELMETRAListViewItemEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		[Category("PELMETRAListView")]
+		public event PELMETRAListViewItemEventHandler PELMETRAListViewItemExpandedChanged
+		{
+			add { Events.AddHandler(_eventKeyPELMETRAListViewItemExpandedChanged, value); }
+			remove { Events.RemoveHandler(_eventKeyPELMETRAListViewItemExpandedChanged, value); }
+		}
+		protected bool IsHookedPELMETRAListViewItemExpandedChanged()
+		{
+			return Events[_eventKeyPELMETRAListViewItemExpandedChanged] != null;
+		}
+		private void RaisePELMETRAListViewItemExpandedChanged(object ySender, PELMETRAListViewItemEventArgs yArgs)
+		{
+			PELMETRAListViewItemEventHandler handler = Events[_eventKeyPELMETRAListViewItemExpandedChanged] as PELMETRAListViewItemEventHandler;
+			if (handler != null) handler(ySender, yArgs);
+		}
+
+		#endregion PELMETRA Events
 
 		#region Common Listview functions
 

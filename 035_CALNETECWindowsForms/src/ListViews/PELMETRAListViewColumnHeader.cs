@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Common.Collections;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.IO;
 using CALNETEC.Windows.Forms.Images;

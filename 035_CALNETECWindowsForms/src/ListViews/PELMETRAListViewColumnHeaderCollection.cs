@@ -2,6 +2,7 @@ using CALNETEC.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace CALNETEC.Windows.Forms.ListViews
@@ -635,28 +636,28 @@ namespace CALNETEC.Windows.Forms.ListViews
                             break;
                         case PELMETRAListSortType.TextCI:
                             tmpListViewExSorters.Add(new ListViewExSorter(
-                                  tmpIndex, ListViewExSortType.TextCI));
+                                  tmpIndex, ListViewExSortType.TextCaseInsensitiveSort));
                             break;
                         case PELMETRAListSortType.DateTime:
                             tmpListViewExSorters.Add(new ListViewExSorter(
-                                  tmpIndex, ListViewExSortType.DateTime));
+                                  tmpIndex, ListViewExSortType.DateTimeSort));
                             break;
                         case PELMETRAListSortType.Numeric:
                             tmpListViewExSorters.Add(new ListViewExSorter(
-                                  tmpIndex, ListViewExSortType.Numeric));
+                                  tmpIndex, ListViewExSortType.NumericSort));
                             break;
                         case PELMETRAListSortType.FileSize:
                             tmpListViewExSorters.Add(new ListViewExSorter(
-                                  tmpIndex, ListViewExSortType.FileSize));
+                                  tmpIndex, ListViewExSortType.FileSizeSort));
                             break;
                         case PELMETRAListSortType.VersionNr:
                             tmpListViewExSorters.Add(new ListViewExSorter(
-                                  tmpIndex, ListViewExSortType.VersionNr));
+                                  tmpIndex, ListViewExSortType.VersionSort));
                             break;
 
                         case PELMETRAListSortType.ListViewItem:
                             tmpListViewExSorters.Add(new ListViewExSorter(
-                                  tmpIndex, ListViewExSortType.ListViewItem));
+                                  tmpIndex, ListViewExSortType.UserDefined));
                             break;
                     }
                     tmpIndex++;
@@ -1006,7 +1007,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                             tmpHeader.ColumnHeaderEffective.Width = tmpHeader.Width;
 
                             // Effective-Index abgleichen
-                            if (tmpHeader.ColumnTyp != PELMETRAListViewColumnTyp.NoTyp)
+                            if (tmpHeader.ColumnTyp != PELMETRAListViewColumnType.Standard)
                             {
                                 tmpLs.PELMETRASetSpecialColumnTyp(tmpHeader.ColumnHeaderEffective.Index, tmpHeader.ColumnTyp);
                             }

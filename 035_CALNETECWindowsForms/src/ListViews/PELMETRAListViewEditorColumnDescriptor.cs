@@ -10,8 +10,6 @@ using CALNETEC.Windows.Forms.Labels;
 
 namespace CALNETEC.Windows.Forms.ListViews
 {
-	public delegate void PELMETRAListViewEditorColumnEventHandler(object sender, PELMETRAListViewEditorColumnEventArgs e);
-
 	/// <summary>
 	/// Describes how one column is edited in place and builds the matching edit control. It owns
 	/// that control and disposes it in Dispose.

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ListControls;
+using CALNETEC.Windows.Forms.ListNavigation;
 
 using CALNETEC.Common;
 

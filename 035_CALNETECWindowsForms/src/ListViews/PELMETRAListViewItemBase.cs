@@ -686,7 +686,7 @@ namespace CALNETEC.Windows.Forms.ListViews
     }
     public ListViewItem.ListViewSubItem AddDateTime(DateTime yValue)
     {
-      return Add(PELMETRAFormatHelpers.DateTimeFormatted(yValue));
+      return Add(PELMETRAFormatHelpers.DateTimeFormatted(yValue, false, true));
     }
 
     public ListViewItem.ListViewSubItem AddDateZ(DateTime yValue)
@@ -701,7 +701,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 
     public ListViewItem.ListViewSubItem AddDateTimeZ(DateTime yValue)
     {
-      return Add(PELMETRAFormatHelpers.DateTimeFormattedZ(yValue));
+      return Add(PELMETRAFormatHelpers.DateTimeFormattedZ(yValue, false, true));
     }
 
     public ListViewItem.ListViewSubItem AddDateTimeZ(DateTime yValue, string yEmptyValue)
@@ -714,7 +714,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 
     public ListViewItem.ListViewSubItem AddTime(TimeSpan yValue)
     {
-      return Add(PELMETRAFormatHelpers.TimeFormatted(yValue));
+      return Add(PELMETRAFormatHelpers.TimeFormatted(yValue, false, true));
     }
 
     public ListViewItem.ListViewSubItem AddTime(TimeSpan yValue, bool yShowSeconds)
@@ -729,7 +729,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 
     public ListViewItem.ListViewSubItem AddTimeZ(TimeSpan yValue)
     {
-      return Add(PELMETRAFormatHelpers.TimeFormattedZ(yValue));
+      return Add(PELMETRAFormatHelpers.TimeFormattedZ(yValue, false, true));
     }
 
     public ListViewItem.ListViewSubItem AddTimeZ(TimeSpan yValue, bool yShowSeconds)
@@ -1092,7 +1092,7 @@ namespace CALNETEC.Windows.Forms.ListViews
               {
                 flag = (PELMETRAFlagImage)newsubitem.Tag;
               }
-              newsubitem.Tag = PELMETRAFlagImages.GetImageKeyPath(flag);
+              newsubitem.Tag = PELMETRAFlagImages.GetImageKeyPath(flag, true);
               break;
             case PELMETRAListViewColumnType.CheckBox:
               if (newsubitem.Tag is bool)

@@ -10,15 +10,12 @@ using System.Linq;
 using CALNETEC.Common;
 using CALNETEC.Common.Delegates;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Attributes;
 using CALNETEC.Windows.Forms.Panels;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.ListControls.Design;
 using Timer = System.Windows.Forms.Timer;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.TextBoxes;
-using CALNETEC.Windows.Forms.TextBoxes.Dragging;
 using CALNETEC.Windows.Forms.CheckBoxes;
 using CALNETEC.Windows.Forms.DropDowns;
 using System.CodeDom;
@@ -1924,7 +1921,7 @@ namespace CALNETEC.Windows.Forms.ListViews
          {
             if (components == null)
             {
-               components = new Container();
+               components = new System.ComponentModel.Container();
             }
             // The timer is owned by components, so Dispose disposes it as well.
             timerMultiPurpose = new Timer(components);

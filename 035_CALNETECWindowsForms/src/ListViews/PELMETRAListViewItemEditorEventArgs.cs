@@ -1,5 +1,4 @@
 using System;
-using CALNETEC.Windows.Forms.Buttons;
 
 namespace CALNETEC.Windows.Forms.ListViews
 {

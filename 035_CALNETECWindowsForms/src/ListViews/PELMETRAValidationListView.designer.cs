@@ -190,22 +190,22 @@ namespace CALNETEC.Windows.Forms.ListViews
 
         switch ( pruef.Typ )
         {
-          case CALNETEC.Common.Exceptions.CheckErrorTyp.Info:    if ( _symbolSet == PELMETRAValidationListView.PELMETRASymbolSet.Small )   // das PELMETRAValidationListView.PELMETRASymbolSet. ist wegen dem .NET-2-Designer notwendig, der mit CALNETEC.Windows.Forms.ListViews.S. stolpert
-                                                                  lviRow.ImageIndex = this.ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.SmallInfo);
+          case CALNETEC.Common.Exceptions.CheckErrorTyp.None:    if ( _symbolSet == PELMETRAValidationListView.PELMETRASymbolSet.Small )   // das PELMETRAValidationListView.PELMETRASymbolSet. ist wegen dem .NET-2-Designer notwendig, der mit CALNETEC.Windows.Forms.ListViews.S. stolpert
+                                                                  lviRow.ImageIndex = ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.SmallInfo);
                                                                 else
-                                                                  lviRow.ImageIndex = this.ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.BigInfo); 
+                                                                  lviRow.ImageIndex = ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.BigInfo); 
                                                                 break;
 
           case CALNETEC.Common.Exceptions.CheckErrorTyp.Warning: if ( _symbolSet == PELMETRAValidationListView.PELMETRASymbolSet.Small ) 
-                                                                  lviRow.ImageIndex = this.ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.SmallWarning);
+                                                                  lviRow.ImageIndex = ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.SmallWarning);
                                                                 else
-                                                                  lviRow.ImageIndex = this.ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.BigWarning);
+                                                                  lviRow.ImageIndex = ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.BigWarning);
                                                                 break;
 
           case CALNETEC.Common.Exceptions.CheckErrorTyp.Error:   if ( _symbolSet == PELMETRAValidationListView.PELMETRASymbolSet.Small )   
-                                                                  lviRow.ImageIndex = this.ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.SmallError);
+                                                                  lviRow.ImageIndex = ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.SmallError);
                                                                 else
-                                                                  lviRow.ImageIndex = this.ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.BigError); 
+                                                                  lviRow.ImageIndex = ImageListStatifier.GetEnsuredImageIndex(CALNETEC.Windows.Forms.Images.PELMETRAImageNames.RESULTS.BigError); 
                                                                 break;
         }
         lviRow.AddDateTimeZ(pruef.Occurred);

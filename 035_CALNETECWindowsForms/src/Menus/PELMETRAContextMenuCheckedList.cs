@@ -5,7 +5,6 @@ using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.TreeViews;
 using System.ComponentModel;
 using CALNETEC.Common;
-using CALNETEC.Common.Persistence;
 
 namespace CALNETEC.Windows.Forms.Menus
 {

@@ -11,7 +11,6 @@ using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.ClipBoard;
 using CALNETEC.Windows.Forms.Properties;
 using CALNETEC.Windows.Forms.TextBoxes;
-using CALNETEC.Windows.Forms.Debug;
 using CALNETEC.Windows.Forms.Suche;
 
 namespace CALNETEC.Windows.Forms.Menus
@@ -745,7 +744,7 @@ namespace CALNETEC.Windows.Forms.Menus
 						case NAME_PROPER:
 							// Lower-casing first means ProperEx starts from one case. For example,
 							// "mÜLLER gmbh" is first turned into "müller gmbh".
-							lTextBox.Text = lTextBox.Text.ToLowerInvariant().ProperEx();
+							lTextBox.Text = lTextBox.Text.ToLowerInvariant().PELMETRAProperEx();
 							break;
 						case NAME_TOUPPER:
 							// With a selection only that part changes and the rest of the text is

@@ -9,7 +9,6 @@ using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.HTML;
 using CALNETEC.XML.Excel;
-using CALNETEC.WebView.Controls;
 
 namespace CALNETEC.Windows.Forms.Menus
 {
@@ -939,7 +938,7 @@ namespace CALNETEC.Windows.Forms.Menus
             return PELMETRAAddBefore(yBeforeName, item);
         }
 
-        public PELMETRAMenuItem PELMETRAAddBefore(string yBeforeName, string yName, string yText, Shortcut yShortcut, string yImageKeyPath, PELMETRASeparator ySeparator, string yToolTipText)
+        public PELMETRAMenuItem PELMETRAAddBefore(string yBeforeName, string yName, string yText, Shortcut yShortcut, string yImageKeyPath, PELMETRASeparator ySeparator, string yToolTipText = "")
         {
             PELMETRAMenuItem item = new PELMETRAMenuItem(yName, yText, yShortcut, yImageKeyPath, ySeparator, yToolTipText);
             return PELMETRAAddBefore(yBeforeName, item);
@@ -965,13 +964,13 @@ namespace CALNETEC.Windows.Forms.Menus
             return yItem;
         }
 
-        public PELMETRAMenuItem PELMETRAAddItem(string yName, string yText, Shortcut yShortcut, string yImageKeyPath, PELMETRASeparator ySeparator, string yToolTipText)
+        public PELMETRAMenuItem PELMETRAAddItem(string yName, string yText, Shortcut yShortcut, string yImageKeyPath, PELMETRASeparator ySeparator, string yToolTipText = "")
         {
             PELMETRAMenuItem item = new PELMETRAMenuItem(yName, yText, yShortcut, yImageKeyPath, ySeparator, yToolTipText);
             this.PELMETRAAddItem(item);
             return item;
         }
-        public PELMETRAMenuItem PELMETRAAddItem(string yName, string yText, Keys yShortcutKeys, string yImageKeyPath, PELMETRASeparator ySeparator, string yToolTipText)
+        public PELMETRAMenuItem PELMETRAAddItem(string yName, string yText, Keys yShortcutKeys, string yImageKeyPath, PELMETRASeparator ySeparator, string yToolTipText = "")
         {
             PELMETRAMenuItem item = new PELMETRAMenuItem(yName, yText, yShortcutKeys, yImageKeyPath, ySeparator, yToolTipText);
             this.PELMETRAAddItem(item);

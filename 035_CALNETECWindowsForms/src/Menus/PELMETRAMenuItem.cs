@@ -751,7 +751,7 @@ namespace CALNETEC.Windows.Forms.Menus {
     /// Common constructor for PELMETRAMenu alike components (not for ContextMenu)!
     /// </summary>
     public PELMETRAMenuItem(string yName, string yText, Shortcut yShortcut, string yImageKeyPath, PELMETRASeparator ySeparator,
-        string yToolTipText) :
+        string yToolTipText = "") :
       this(yName, yText, Keys.None, yImageKeyPath, ySeparator, "") {
       // shortkeys:
       if (yShortcut != Shortcut.None) {
@@ -1598,7 +1598,7 @@ namespace CALNETEC.Windows.Forms.Menus {
           // In SetEnabledToAvailable mode the mapping is crossed: this item's Enabled state
           // controls whether the button is shown.
           case PELMETRAMenuToolStripItemAvailability.CorrespondAvailAbleAndEnabled:
-          case PELMETRAMenuToolStripItemAvailability.CorrespondEnabledOnly:
+          case PELMETRAMenuToolStripItemAvailability.CorrespondEnableOnly:
             _toolStripButton.Enabled = this.Enabled; break;
           case PELMETRAMenuToolStripItemAvailability.SetEnabledToAvailable:
             _toolStripButton.Available = this.Enabled; break;

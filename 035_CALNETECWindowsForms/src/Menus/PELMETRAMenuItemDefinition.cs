@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using CALNETEC.Common.Persistence;
 using CALNETEC.Common;
 
 namespace CALNETEC.Windows.Forms.Menus

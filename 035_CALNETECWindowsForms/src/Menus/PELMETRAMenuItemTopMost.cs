@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using CALNETEC.Common;
-using CALNETEC.Common.Persistence;
 using CALNETEC.Windows.Forms.Images;
 
 namespace CALNETEC.Windows.Forms.Menus

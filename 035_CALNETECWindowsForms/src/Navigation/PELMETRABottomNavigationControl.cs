@@ -217,7 +217,7 @@ namespace CALNETEC.Windows.Forms.Navigation
                     }
                     // Panels in the overflow are not part of the scrollable content, so they are
                     // walked here as a second pass.
-                    foreach (Control control in panelContentOverflow.SELMEREXGetControlsArray())
+                    foreach (Control control in panelContentOverflow.E2XGetControlsArray())
                     {
                         PELMETRABottomNavigationPanel bnp = control as PELMETRABottomNavigationPanel;
 
@@ -909,14 +909,14 @@ namespace CALNETEC.Windows.Forms.Navigation
         {
             // ShowInOverflow decides the container; the style set here is what later hover and
             // context-menu checks read.
-            yPanel.Style = yProperties.ShowInOverflow ? PELMETRABottomNavigationPanelStyle.InOverflow : PELMETRABottomNavigationPanelStyle.NotInOverflow;
+            yPanel.Style = yProperties.ShowInOverflow ? PELMETRABottomNavigationPanelStyle.InOverflow : PELMETRABottomNavigationPanelStyle.Standard;
             yPanel.ShowCaption = yProperties.ShowCaption;
             yPanel.AutoOpenOnStartup = yProperties.AutoOpenOnStartup;
             yPanel.AutoFocus = yProperties.AutoFocus;
             yPanel.UseSmallImage = this.Settings.UseSmallImages;
             yPanel.HoverParentActive = this.Settings.HoverParentActive;
 
-            if(yPanel.Style == PELMETRABottomNavigationPanelStyle.NotInOverflow)
+            if(yPanel.Style == PELMETRABottomNavigationPanelStyle.Standard)
             {
                 panelContentScrollable.PELMETRAAddContentControl(yPanel);
 
@@ -1018,7 +1018,7 @@ namespace CALNETEC.Windows.Forms.Navigation
                 {
                     // Right-to-left only reverses the order in which panels are added; the saved
                     // order stays unchanged.
-                    panelProperties = panelProperties.Reverse().ToArray();
+                    panelProperties = Enumerable.Reverse(panelProperties).ToArray();
                 }
 
                 foreach (PELMETRABottomNavigationPanelProperties properties in panelProperties)

@@ -1,4 +1,3 @@
-using CALNETEC.Resources;
 using CALNETEC.Windows.Forms.Dialogs;
 using System.Windows.Forms;
 

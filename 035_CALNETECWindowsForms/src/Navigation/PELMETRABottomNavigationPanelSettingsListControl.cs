@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.Buttons;
-using CALNETEC.Windows.Forms.ComboBoxes;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;

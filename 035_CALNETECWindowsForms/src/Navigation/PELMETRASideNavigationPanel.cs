@@ -2,14 +2,10 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using CALNETEC.Graphic;
-using CALNETEC.Windows.Forms.Designers;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.Panels;
-using CALNETEC.Windows.Forms.Buttons;
-using CALNETEC.Core.Properties;
 
 namespace CALNETEC.Windows.Forms.Navigation
 {
@@ -474,7 +470,7 @@ namespace CALNETEC.Windows.Forms.Navigation
             lblHeader.Size =  new Size(34, (_useSmallImage  ? 20 : 32) + 2);
             lblHeader.Dock = DockStyle.Top;
             lblHeader.BorderColor = Color.Gainsboro;
-            lblHeader.Borders = CALNETEC.Windows.Forms.Buttons.PELMETRABorderStyle.All;
+            lblHeader.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.All;
             lblHeader.EnableMouseHighLighting = true;
             lblHeader.AllowDrop = true;
             lblHeader.Click += new EventHandler(lblHeader_Click);
@@ -488,8 +484,8 @@ namespace CALNETEC.Windows.Forms.Navigation
             this.lblExpand.Name = "exp" + yName;
             lblExpand.PELMETRASetImageAndText(PELMETRAImageNames.LISTVIEW.NodeCollapsed, "", ContentAlignment.MiddleCenter);
             lblExpand.BorderColor = Color.Gainsboro;
-            lblExpand.Borders = CALNETEC.Windows.Forms.Buttons.PELMETRABorderStyle.Left | 
-                CALNETEC.Windows.Forms.Buttons.PELMETRABorderStyle.Top | CALNETEC.Windows.Forms.Buttons.PELMETRABorderStyle.Bottom;
+            lblExpand.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Left | 
+                CALNETEC.Windows.Forms.PELMETRABorderStyle.Top | CALNETEC.Windows.Forms.PELMETRABorderStyle.Bottom;
             lblExpand.Size = new Size(24, (_useSmallImage ? 20 : 32) + 2);
             lblExpand.MaximumSize = new Size(24, (_useSmallImage ? 20 : 32) + 2);
             lblExpand.Dock = DockStyle.Left;
@@ -502,7 +498,7 @@ namespace CALNETEC.Windows.Forms.Navigation
             this.lblContextMenu.Name = "ctx" + yName;
             lblContextMenu.PELMETRASetImageAndText(PELMETRAImageNames.ARROWS.PopupRight, "", ContentAlignment.MiddleCenter);
             lblContextMenu.BorderColor = Color.Gainsboro;
-            lblContextMenu.Borders = CALNETEC.Windows.Forms.Buttons.PELMETRABorderStyle.Top | CALNETEC.Windows.Forms.Buttons.PELMETRABorderStyle.Right | CALNETEC.Windows.Forms.Buttons.PELMETRABorderStyle.Bottom;
+            lblContextMenu.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Top | CALNETEC.Windows.Forms.PELMETRABorderStyle.Right | CALNETEC.Windows.Forms.PELMETRABorderStyle.Bottom;
             lblContextMenu.Size = new Size(24, (_useSmallImage ? 20 : 32) + 2);
             lblContextMenu.MaximumSize = new Size(24, (_useSmallImage ? 20 : 32) + 2);
             lblContextMenu.Dock = DockStyle.Right;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using CALNETEC.Windows.Forms.Buttons;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Panels;

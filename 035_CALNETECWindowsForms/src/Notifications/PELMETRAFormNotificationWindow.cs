@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Windows.Forms.Buttons;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Labels;

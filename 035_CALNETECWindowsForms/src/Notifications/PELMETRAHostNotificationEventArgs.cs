@@ -20,7 +20,7 @@ namespace CALNETEC.Windows.Forms.Notifications
 		/// <summary>
 		/// Values are stored as given; null arguments replace the "" defaults.
 		/// </summary>
-		public PELMETRAHostNotificationEventArgs(string yText, string yToolTipText, string yImageKeyPath, object yTag) 
+		public PELMETRAHostNotificationEventArgs(string yText, string yToolTipText, string yImageKeyPath, object yTag = null) 
 		{
 			_text = yText;
 			_toolTipText = yToolTipText;

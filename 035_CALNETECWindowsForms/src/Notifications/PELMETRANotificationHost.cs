@@ -56,7 +56,7 @@ namespace CALNETEC.Windows.Forms.Notifications
 			/// </summary>
 			public void SetResult(bool yConfirmed, params string[] yAdditionalConfirmedMessageTypeNames)
 			{
-				_confirm = yConfirmed ? ThreeState.True : ThreeState.False;
+				_confirm = yConfirmed ? ThreeState.Yes : ThreeState.No;
 
 				_messageTypeNames.AddRange(yAdditionalConfirmedMessageTypeNames);
 			}

@@ -5,7 +5,6 @@ using System.Drawing;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.Messaging;
 using CALNETEC.Windows.Forms.Panels;
 
 namespace CALNETEC.Windows.Forms.Notifications

@@ -380,7 +380,7 @@ namespace CALNETEC.Windows.Forms.Notifications
             // Subscribers decide first. DontCare leaves the message untouched, even when the
             // action type contains Confirm. Yes also removes every displayed message of the listed
             // extra types. Any other value falls back to the action type's Confirm flag.
-            if (e.ConfirmResult.Confirm == ThreeState.DontCare)
+            if (e.ConfirmResult.Confirm == ThreeState.Undefined)
             {
                 return;
             }

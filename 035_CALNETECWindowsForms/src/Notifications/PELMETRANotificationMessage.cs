@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using CALNETEC.Common;
-using CALNETEC.Common.Persistence;
 using CALNETEC.Windows.Forms;
-using CALNETEC.Common.Remoting;
 using CALNETEC.Windows.Forms.Images;
 using System.Media;
 

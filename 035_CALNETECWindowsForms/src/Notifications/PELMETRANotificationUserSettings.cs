@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using CALNETEC.Windows.Forms.Messages;
 
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.XmlHelpers;

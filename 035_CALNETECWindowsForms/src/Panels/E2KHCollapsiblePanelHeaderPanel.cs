@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using CALNETEC.Windows.Forms.Misc;
 using CALNETEC.Windows.Forms.Collapsibles;
 using CALNETEC.Windows.Forms.Panels;
 using CALNETEC.Windows.Forms.Labels;

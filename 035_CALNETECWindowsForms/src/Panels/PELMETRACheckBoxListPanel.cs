@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using CALNETEC.Common.Diagnostics;
 using CALNETEC.Windows.Forms.CheckBoxes;
 using CALNETEC.Windows.Forms.UIEditors;
 

@@ -10,9 +10,7 @@ using System.Windows.Forms.Design;
 using System.Drawing.Design;
 
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.Designers;
 using CALNETEC.Windows.Forms.Drawing;
-using CALNETEC.Windows.Forms.Drawing.Design;
 using CALNETEC.Windows.Forms.UIEditors;
 
 #endregion

@@ -1,4 +1,3 @@
-using CALNETEC.Common.Extensions;
 using CALNETEC.Windows.Forms.Splitters;
 using System;
 using System.ComponentModel;

@@ -1017,7 +1017,7 @@ namespace CALNETEC.Windows.Forms.Panels
 
         private void InitializeComponent()
         {
-            this.components = new Container();
+            this.components = new System.ComponentModel.Container();
             this.contentPanel = new PELMETRAPanel();
             this.toolStrip = new PELMETRAToolStrip();
             this.contextMenu = new PELMETRAContextMenuSimpleList(this.components);

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using CALNETEC.Common.Diagnostics;
 using CALNETEC.Windows.Forms.UIEditors;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.CheckBoxes;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.ContextManager;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ListViews;
 

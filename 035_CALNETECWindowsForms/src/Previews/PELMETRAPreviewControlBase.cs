@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Actions;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Forms;
 using CALNETEC.Windows.Forms.Settings;

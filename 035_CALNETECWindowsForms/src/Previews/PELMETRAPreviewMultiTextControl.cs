@@ -9,7 +9,6 @@ using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.ClipBoard;
-using CALNETEC.Common.VB;
 using CALNETEC.Common.Delegates;
 using CALNETEC.Common.SQL.Universal;
 using DS = System.Drawing.Size;

@@ -6,7 +6,6 @@ using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.Tools;
-using CALNETEC.Windows.Forms.Actions;
 using CALNETEC.Windows.Forms.Settings;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ListViews;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Controls.Statifier;
 using CALNETEC.Windows.Forms.ClipBoard;
 using CALNETEC.Common;
 using CALNETEC.XML;
@@ -26,7 +25,7 @@ namespace CALNETEC.Windows.Forms.Previews
     private int _captionIconWidth = 22;
     private ContentAlignment _captionIconAlignment = ContentAlignment.MiddleCenter;
     private bool _gridlines = true;
-    private PELMETRAFontCache _fontCache = new CALNETEC.Windows.Forms.Previews.PELMETRAFontCache();
+    private PELMETRAFontCache _fontCache = new CALNETEC.Windows.Forms.PELMETRAFontCache();
     private int _tabsToBlanksWidth = 2;
     private string _emtptyText = "";
     private int _autoSizeColumns = 0;
@@ -594,7 +593,7 @@ namespace CALNETEC.Windows.Forms.Previews
     {
       get
       {
-        return CALNETEC.Common.PELMETRASettings.HTSettings["EXPANDSTATES"] as CALNETEC.Common.PELMETRANameValuePairCollection;
+        return PELMETRASettings.HTSettings["EXPANDSTATES"] as CALNETEC.Common.PELMETRANameValuePairCollection;
       }
     }
 
@@ -928,7 +927,7 @@ namespace CALNETEC.Windows.Forms.Previews
               {
                 // Each entry is inserted right after Open, so going through the list in reverse
                 // leaves the menu in the original list order.
-                foreach (PELMETRAPreviewOperationItem vOperation in vLVI.AdditionalOperations.Reverse())
+                foreach (PELMETRAPreviewOperationItem vOperation in Enumerable.Reverse(vLVI.AdditionalOperations))
                 {
                   PELMETRAMenuItem vMenuItem = new PELMETRAMenuItem(vOperation.TypeName, vOperation.Caption, Shortcut.None, vOperation.ImageKeyName, vOperation.Separator, vOperation.ToolTipText);
                   vMenuItem.Tag = vOperation;
@@ -1133,7 +1132,7 @@ namespace CALNETEC.Windows.Forms.Previews
     {
       return AddItem(yCaption, yText, yImageKeyPath, "", FontStyle.Regular, Color.Empty, yBackgroundColor, yStyles);
     }
-    public PELMETRAPreviewListViewItem AddItem(String yCaption, String yText, String yImageKeyPath, String yToolTipText, PELMETRAPreviewRowStyle yStyles)
+    public PELMETRAPreviewListViewItem AddItem(String yCaption, String yText, String yImageKeyPath, String yToolTipText, PELMETRAPreviewRowStyle yStyles = PELMETRAPreviewRowStyle.None)
     {
       return AddItem(yCaption, yText, yImageKeyPath, yToolTipText, FontStyle.Regular, Color.Empty, yStyles);
     }
@@ -1562,7 +1561,7 @@ namespace CALNETEC.Windows.Forms.Previews
 
       if (_listStyle == PELMETRAPreviewListViewStyle.CheckedListView)
       {
-        Image vImage = CALNETEC.Windows.Forms.Controls.Statifier.ImageListStatifier.GetEnsuredImage(vLVI.ItemCheckedImageKey);
+        Image vImage = CALNETEC.Windows.Forms.ImageListStatifier.GetEnsuredImage(vLVI.ItemCheckedImageKey);
         if (vImage != null)
         {
           // The check image is centred vertically within the row height, nudged up by one pixel.
@@ -1575,7 +1574,7 @@ namespace CALNETEC.Windows.Forms.Previews
       Boolean ImageSeen = false;
       if (vLVI.ImageKey != "")
       {
-        Image vImage = CALNETEC.Windows.Forms.Controls.Statifier.ImageListStatifier.GetEnsuredImage(vLVI.ImageKey);
+        Image vImage = CALNETEC.Windows.Forms.ImageListStatifier.GetEnsuredImage(vLVI.ImageKey);
         if (vImage != null)
         {
           // The icon column grows to the widest image drawn so far and never shrinks. All later
@@ -1607,8 +1606,8 @@ namespace CALNETEC.Windows.Forms.Previews
       {
         if (vIcon.ImageKeyPath != "")
         {
-          Image vImage = CALNETEC.Windows.Forms.Controls.Statifier.ImageListStatifier.GetEnsuredImage(vIcon.ImageKeyPath);
-          Image vImageMouseOver = CALNETEC.Windows.Forms.Controls.Statifier.ImageListStatifier.GetEnsuredImage(vIcon.ImageKeyPathMouseOver);
+          Image vImage = CALNETEC.Windows.Forms.ImageListStatifier.GetEnsuredImage(vIcon.ImageKeyPath);
+          Image vImageMouseOver = CALNETEC.Windows.Forms.ImageListStatifier.GetEnsuredImage(vIcon.ImageKeyPathMouseOver);
           if (vImage != null)
           {
             Point vPos = vIcon.GetImagePosition(vImage, vLVI.IconAlignment, new Rectangle(0, 0, vIcon.ImageWidth, this._rowHeight));

@@ -14,7 +14,7 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 	{
 		private System.ComponentModel.IContainer components;
 		private Timer timerMarquee;
-		private CALNETEC.Common.StatusStack _uiEvents = new CALNETEC.Common.StatusStack();
+		private CALNETEC.Windows.Forms.StatusStack _uiEvents = new CALNETEC.Windows.Forms.StatusStack();
 		private PELMETRAProgressBarStyle _style;
 		private int _marqueeValue;
 		private int _marqueeLength = 20;

@@ -402,11 +402,11 @@ namespace CALNETEC.Windows.Forms.ProgressBars
             {
                 if (_progressEnd == DateTime.MinValue)
                 {
-                    _progressTimeInfo = $"Start: {_progressStart.TimeFormatted(true)} Dauer: {DateTime.Now.Subtract(_progressStart).TimeFormatted(true)}";
+                    _progressTimeInfo = $"Start: {PELMETRAFormatHelpers.TimeFormatted(_progressStart, true)} Dauer: {PELMETRAFormatHelpers.TimeFormatted(DateTime.Now.Subtract(_progressStart), true)}";
                 }
                 else
                 {
-                    _progressTimeInfo = $"Start: {_progressStart.TimeFormatted(true)} Dauer: {_progressEnd.Subtract(_progressStart).TimeFormatted(true)}";
+                    _progressTimeInfo = $"Start: {PELMETRAFormatHelpers.TimeFormatted(_progressStart, true)} Dauer: {PELMETRAFormatHelpers.TimeFormatted(_progressEnd.Subtract(_progressStart), true)}";
                 }
             }
 

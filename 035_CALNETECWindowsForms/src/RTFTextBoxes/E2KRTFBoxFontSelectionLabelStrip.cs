@@ -2,6 +2,7 @@ using CALNETEC.Common;
 using CALNETEC.Common.Document;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Diagnostics;
+using CALNETEC.Windows.Forms.Fonts;
 using CALNETEC.Windows.Forms.DropDowns;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Labels;
@@ -237,7 +238,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                             if (_rtfBox.IsFormatRTFText)
                             {
                                 PELMETRADocument docTarget = new PELMETRADocument();
-                                docTarget.ImportFromRTFText(_rtfBox.Rtf);
+                                docTarget.ImportFromRTFText(_rtfBox.Rtf, '«', '»');
                                 docTarget.DocumentInfo.DefaultFont.SizeInPoints--;
                                 foreach (PELMETRADocParagraph p in docTarget.Paragraphs)
                                 {
@@ -268,7 +269,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                             if (_rtfBox.IsFormatRTFText)
                             {
                                 PELMETRADocument docTarget = new PELMETRADocument();
-                                docTarget.ImportFromRTFText(_rtfBox.Rtf);
+                                docTarget.ImportFromRTFText(_rtfBox.Rtf, '«', '»');
                                 docTarget.DocumentInfo.DefaultFont.SizeInPoints++;
                                 foreach (PELMETRADocParagraph p in docTarget.Paragraphs)
                                 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using CALNETEC.Windows.Forms.TextBoxes;
 using CALNETEC.Windows.Forms.DropDowns;
+using CALNETEC.Windows.Forms.Fonts;
 
 namespace CALNETEC.Windows.Forms.RTFTextBoxes
 {

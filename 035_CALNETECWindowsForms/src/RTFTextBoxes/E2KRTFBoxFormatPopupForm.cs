@@ -1,11 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using CALNETEC.Extensions;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.RTFTextBoxes;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.Extensions;
 using CALNETEC.Windows.Forms.ToolTips;
 using CALNETEC.Windows.Forms.Forms;
 using System.ComponentModel;

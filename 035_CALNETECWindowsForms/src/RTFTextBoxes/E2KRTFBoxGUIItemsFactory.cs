@@ -7,7 +7,6 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     using CALNETEC.Common;
-    using CALNETEC.Windows.Forms.Buttons;
     using CALNETEC.Windows.Forms.Controls;
     using CALNETEC.Windows.Forms.DropDowns;
     using CALNETEC.Windows.Forms.Images;
@@ -259,7 +258,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                     {
                         // WordWrap is set on the underlying box through DoWith, then the meta
                         // change is announced so toolbar state can refresh.
-                        yRTFBox.DoWith(baseRTF => { baseRTF.WordWrap = !baseRTF.WordWrap; });
+                        yRTFBox.DoWith<System.Windows.Forms.RichTextBox>(baseRTF => { baseRTF.WordWrap = !baseRTF.WordWrap; });
 
                         yRTFBox.E2KRTFNotifyTextMetaChangeOccurred(new E2KRTFBoxMetaTextChangeEventArgs(E2KRTFBoxMetaTextChangeReason.WordWrap));
                         e.Handled = true;

@@ -1,5 +1,4 @@
 using CALNETEC.Common;
-using CALNETEC.Common.XMLHelpers;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Labels;
 using System.Windows.Forms;

@@ -2,13 +2,11 @@ using System;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Diagnostics;
-using CALNETEC.Windows.Forms.MDI;
 using CALNETEC.Windows.Forms.Menus;
 using System.Drawing;
 using CALNETEC.Windows.Forms.RTFTextBoxes;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ToolTips;
-using CALNETEC.Extensions;
 using CALNETEC.Windows.Forms.Controls;
 
 namespace CALNETEC.Windows.Forms.RTFTextBoxes

@@ -100,7 +100,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
 			}
 		public Guid TagAsID => PELMETRATaggedObject.GetTagAsID(Tag);
 		public string TagAsString => PELMETRATaggedObject.GetTagAsString(Tag);
-		public T GetTagAs<T>() => PELMETRATaggedObject.GetTagAs<T>(Tag);
+		public T GetTagAs<T>() => PELMETRATaggedObject.GetTagAs<T>(Tag, default(T));
 		public T GetTagAs<T>(T yDefault) => PELMETRATaggedObject.GetTagAs(Tag, yDefault);
 		}
 	#endregion

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.XMLSerialization;
 
 namespace CALNETEC.Windows.Forms.RTFTextBoxes
 {

@@ -303,7 +303,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                                 {
                                     // Lower-casing first means ProperEx gets uniform input; an
                                     // all-caps word comes out with only its first letter upper.
-                                    yRTFBox.SelectedText = yRTFBox.SelectedText.ToLowerInvariant().ProperEx();
+                                    yRTFBox.SelectedText = yRTFBox.SelectedText.ToLowerInvariant().PELMETRAProperEx();
                                 }
                                 break;
                             case "TEXT_TOUPPER":

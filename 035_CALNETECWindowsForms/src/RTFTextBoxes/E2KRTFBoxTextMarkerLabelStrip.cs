@@ -61,8 +61,8 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             if (CALNETECRunMode.Active)
             {
                 PELMETRAAddLabel("MARK", "Markieren:",
-                    image: PELMETRAImageNames.FORMAT.BackColor,
-                    description: "Alle Markieren");
+                    yImageKeyName: PELMETRAImageNames.FORMAT.BackColor,
+                    yToolTipText: "Alle Markieren");
                 this.cmbMark = this.PELMETRAAddControl<CALNETEC.Windows.Forms.DropDowns.PELMETRAComboBox>(new CALNETEC.Windows.Forms.DropDowns.PELMETRAComboBox(), "CMBTEXT", 200);
                 this.cmbMark.KeyUp += cmbMark_KeyUp;
                 this.cmbMark.Leave += cmbMark_Leave;
@@ -70,13 +70,13 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                 // for Enter, the MARK label or leaving the box.
                 this.cmbMark.TextChanged += cmbMark_TextChanged;
                 this.PELMETRAAddLabel("PREVIOUS", "Zum letzten Auftreten",
-                   image: PELMETRAImageNames.ARROWS.MovePrevious,
-                   description: "Zum letzten Auftreten(Shift-F3)",
-                   displayStyle: PELMETRALabelStripDisplayStyle.ImageOnly);
+                   yImageKeyName: PELMETRAImageNames.ARROWS.MovePrevious,
+                   yToolTipText: "Zum letzten Auftreten(Shift-F3)",
+                   yDisplay: PELMETRALabelStripDisplayStyle.ImageOnly);
                 this.PELMETRAAddLabel("NEXT", "Zum nächsten Auftreten",
-                   image: PELMETRAImageNames.ARROWS.MoveNext,
-                   description: "Zum nächsten Auftreten(F3)",
-                   displayStyle: PELMETRALabelStripDisplayStyle.ImageOnly);
+                   yImageKeyName: PELMETRAImageNames.ARROWS.MoveNext,
+                   yToolTipText: "Zum nächsten Auftreten(F3)",
+                   yDisplay: PELMETRALabelStripDisplayStyle.ImageOnly);
             }
         }
         protected override void Dispose(bool disposing)

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.Layout;
 using CALNETEC.Windows.Forms.StatusStrips;
 
 namespace CALNETEC.Windows.Forms.RTFTextBoxes

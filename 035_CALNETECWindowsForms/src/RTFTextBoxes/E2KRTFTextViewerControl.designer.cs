@@ -55,7 +55,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             // 
             // E2KRTFTextViewerControl
             // 
-            this.Borders = CALNETEC.Windows.Forms.Controls.PELMETRABorderStyle.All;
+            this.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.All;
             this.Name = "E2KRTFTextViewerControl";
             this.Padding = new System.Windows.Forms.Padding(1);
             this.Size = new System.Drawing.Size(580, 156);

@@ -669,7 +669,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             // lblPortrait
             // 
             this.lblPortrait.BackColor = System.Drawing.Color.Transparent;
-            this.lblPortrait.Borders = CALNETEC.Windows.Forms.Labels.PELMETRABorderStyle.All;
+            this.lblPortrait.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.All;
             this.lblPortrait.EnableMouseHighLighting = true;
             this.lblPortrait.Image = ((System.Drawing.Image) (resources.GetObject ("lblPortrait.Image")));
             this.lblPortrait.ImageAlign = System.Drawing.ContentAlignment.TopCenter;
@@ -700,7 +700,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             // lblLandscape
             // 
             this.lblLandscape.BackColor = System.Drawing.Color.Transparent;
-            this.lblLandscape.Borders = CALNETEC.Windows.Forms.Labels.PELMETRABorderStyle.All;
+            this.lblLandscape.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.All;
             this.lblLandscape.EnableMouseHighLighting = true;
             this.lblLandscape.Image = ((System.Drawing.Image) (resources.GetObject ("lblLandscape.Image")));
             this.lblLandscape.ImageAlign = System.Drawing.ContentAlignment.TopCenter;
@@ -900,7 +900,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             // lbcDimRightMarginColor
             // 
             this.lbcDimRightMarginColor.BackColor = System.Drawing.Color.Transparent;
-            this.lbcDimRightMarginColor.Borders = CALNETEC.Windows.Forms.Labels.PELMETRABorderStyle.All;
+            this.lbcDimRightMarginColor.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.All;
             this.lbcDimRightMarginColor.EnableMouseHighLighting = true;
             this.lbcDimRightMarginColor.FrameColor = System.Drawing.Color.Gainsboro;
             this.lbcDimRightMarginColor.Location = new System.Drawing.Point (142, 144);

@@ -351,7 +351,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes {
             this.cmEventNotifier.SetEventNotification(this.ddbLineSpaceRule, true);
             this.ddbLineSpaceRule.IntegralHeight = false;
             this.ddbLineSpaceRule.ListBoxDrawMode = CALNETEC.Windows.Forms.DropDowns.PELMETRAListBoxDrawMode.Advanced;
-            this.ddbLineSpaceRule.ListBoxTextFormatTyp = CALNETEC.Common.PELMETRAListDataSourceFormatType.None;
+            this.ddbLineSpaceRule.ListBoxTextFormatTyp = CALNETEC.Common.PELMETRAListDataSourceFormatType.Name;
             this.ddbLineSpaceRule.Location = new System.Drawing.Point(188, 20);
             this.ddbLineSpaceRule.Name = "ddbLineSpaceRule";
             this.ddbLineSpaceRule.Size = new System.Drawing.Size(117, 21);
@@ -447,7 +447,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes {
             this.cmEventNotifier.SetEventNotification(this.ddbIndentType, true);
             this.ddbIndentType.IntegralHeight = false;
             this.ddbIndentType.ListBoxDrawMode = CALNETEC.Windows.Forms.DropDowns.PELMETRAListBoxDrawMode.Imaged;
-            this.ddbIndentType.ListBoxTextFormatTyp = CALNETEC.Common.PELMETRAListDataSourceFormatType.None;
+            this.ddbIndentType.ListBoxTextFormatTyp = CALNETEC.Common.PELMETRAListDataSourceFormatType.Name;
             this.ddbIndentType.Location = new System.Drawing.Point(188, 20);
             this.ddbIndentType.Name = "ddbIndentType";
             this.ddbIndentType.Size = new System.Drawing.Size(117, 22);
@@ -535,7 +535,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes {
             this.cmEventNotifier.SetEventNotification(this.ddbAlignment, true);
             this.ddbAlignment.IntegralHeight = false;
             this.ddbAlignment.ListBoxDrawMode = CALNETEC.Windows.Forms.DropDowns.PELMETRAListBoxDrawMode.Advanced;
-            this.ddbAlignment.ListBoxTextFormatTyp = CALNETEC.Common.PELMETRAListDataSourceFormatType.None;
+            this.ddbAlignment.ListBoxTextFormatTyp = CALNETEC.Common.PELMETRAListDataSourceFormatType.Name;
             this.ddbAlignment.Location = new System.Drawing.Point(102, 21);
             this.ddbAlignment.Name = "ddbAlignment";
             this.ddbAlignment.Size = new System.Drawing.Size(80, 21);

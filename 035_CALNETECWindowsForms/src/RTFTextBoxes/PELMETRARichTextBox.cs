@@ -14,12 +14,9 @@ using CALNETEC.Common;
 using CALNETEC.Common.Delegates;
 using CALNETEC.Common.Document;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.UserData;
-using CALNETEC.Common.Extensions;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.ClipBoard;
 using CALNETEC.Windows.Forms.Diagnostics;
-using CALNETEC.Windows.Forms.DynamicDataLists;
 using CALNETEC.Windows.Forms.EditForms;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.TextBoxes;
@@ -1739,7 +1736,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
         if (ContextMenuStrip == null)
           yParent.PELMETRAEditTextContextMenu.PELMETRASetContextMenuStripAndTrapEvents(this, true);
         else
-          yParent.PELMETRAEditTextContextMenu.PELMETRASetContextMenuStripAndTrapEvents(this);
+          yParent.PELMETRAEditTextContextMenu.PELMETRASetContextMenuStripAndTrapEvents(this, false);
       }
     }
     #endregion

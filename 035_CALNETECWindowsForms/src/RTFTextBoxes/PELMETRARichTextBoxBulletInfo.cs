@@ -33,6 +33,10 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
         {
         }
 
+        public PELMETRARichTextBoxBulletInfo(PELMETRARichTextBoxBulletType yBulletType) : this(yBulletType, PELMETRARichTextBoxNumberStyle.Undefined)
+        {
+        }
+
         /// <summary>
         /// Leaves the field defaults, including the 10 mm numbering tab.
         /// </summary>

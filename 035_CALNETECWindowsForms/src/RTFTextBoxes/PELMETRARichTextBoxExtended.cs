@@ -1050,7 +1050,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                 helperBox.Rtf = helperBox.SelectedRtf;
                 if (useAccessibleText)
                 {
-                    accessibleText = PELMETRARichTextBoxHelper.SELMEREXAccessibleObject(helperBox, true);
+                    accessibleText = PELMETRARichTextBoxHelper.E2XAccessibleObject(helperBox, true);
                 }
                 plainText = helperBox.Text;
                 int plainLength = plainText.Length;
@@ -1294,7 +1294,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
         {
             if (SelectionLength > 0)
             {
-                return SelectedText.SELMEREXCountLines();
+                return SelectedText.E2XCountLines();
             }
             else
                 return 0;
@@ -1339,7 +1339,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                 // otherwise the result is None.
                 if (E2KRTFBoxSelectionRange.SplitSelectionToParagraphRanges(this).Count == 1)
                 {
-                    return PELMETRARichTextBoxHelper.SELMEREXToRTFAlignment(SelectionAlignment);
+                    return PELMETRARichTextBoxHelper.E2XToRTFAlignment(SelectionAlignment);
                 }
                 return PELMETRARichTextBoxAlignmentStyles.None;
             }

@@ -1,4 +1,3 @@
-using CALNETEC.Linq;
 using CALNETEC.Windows.Forms.Diagnostics;
 using CALNETEC.Windows.Forms.Controls;
 using System;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Panels;
-using CALNETEC.Windows.Forms.Ribbons.GUIEvents;
 using CALNETEC.Windows.Forms.TabbedMDI;
 
 namespace CALNETEC.Windows.Forms.Ribbons

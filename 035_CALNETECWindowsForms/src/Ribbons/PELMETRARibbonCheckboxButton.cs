@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using CALNETEC.Windows.Forms.Panels;
-using CALNETEC.Windows.Forms.Panels.Events;
 using CALNETEC.Windows.Forms.GroupBoxes;
 using CALNETEC.Common;
 

@@ -3,10 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.Buttons;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.Extenders;
 
 namespace CALNETEC.Windows.Forms.Ribbons
 {
@@ -337,7 +335,7 @@ namespace CALNETEC.Windows.Forms.Ribbons
             this.panelMenu = new System.Windows.Forms.Panel();
             this.lblBack = new System.Windows.Forms.Label();
             this.imageList = new System.Windows.Forms.ImageList(this.components);
-            this.toolTip = new Extenders.PELMETRAToolTip(this.components);
+            this.toolTip = new PELMETRAToolTip(this.components);
             this.panelContents = new System.Windows.Forms.Panel();
             this.panelLeft.SuspendLayout();
             this.SuspendLayout();

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using CALNETEC.Windows.Forms.ComboBoxes;
 
 namespace CALNETEC.Windows.Forms.Ribbons {
   [Serializable]

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using CALNETEC.Windows.Forms;
-using CALNETEC.Windows.Forms.Layouts;
 using CALNETEC.Windows.Forms.Menus;
 
 namespace CALNETEC.Windows.Forms.Ribbons {
@@ -55,7 +54,7 @@ namespace CALNETEC.Windows.Forms.Ribbons {
       this.Name = "PELMETRARibbonTabBar";
       this.Padding = PELMETRARibbonRenderer.TAB_GROUP_PADDING_FRAME;
       this.Margin = new Padding(0);
-      PELMETRAComponents = new Container();
+      PELMETRAComponents = new System.ComponentModel.Container();
     }
 
     public PELMETRARibbonTabBar(string yName, string yCaption, PELMETRARibbonTabBarClass yClass)

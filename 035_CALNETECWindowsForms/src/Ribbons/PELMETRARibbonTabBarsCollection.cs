@@ -225,7 +225,7 @@ namespace CALNETEC.Windows.Forms.Ribbons
 
                     // Dropdown and checkbox events are subscribed only for buttons whose style or
                     // flag was set at link time. Changing them later has no effect here.
-                    if (xelement.DropDownStyle != RibbonDropDownStyle.None)
+                    if (xelement.DropDownStyle != PELMETRARibbonDropDownStyle.Button)
                     {
                         xelement.PELMETRAButtonShowDropDown += rb_PELMETRAButtonShowDropDown;
                         xelement.PELMETRAButtonDropDownItemClick += rb_PELMETRAButtonDropDownItemClick;

@@ -7,18 +7,13 @@ using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Types;
 using CALNETEC.Windows.Forms.ListViews;
-using CALNETEC.Windows.Forms.Grids;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.GroupBoxes;
-using CALNETEC.Windows.Forms.Tabs;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.TreeViews;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.ToolBars;
 using CALNETEC.Windows.Forms.DropDowns;
-using CALNETEC.Windows.Forms.WebBrowsers;
 using CALNETEC.Windows.Forms.Scheduler;
 using static CALNETEC.Common.CALNETECRunMode;
 

@@ -333,7 +333,7 @@ namespace CALNETEC.Windows.Forms.Scheduler
     [Serializable()]
     public class PELMETRASchedulerJobFilter
     {
-        private ThreeState _active = ThreeState.Don_tCare;
+        private ThreeState _active = ThreeState.Undefined;
         private Filter.PELMETRATextFilter _names = new Filter.PELMETRATextFilter(true, false);
         private Filter.PELMETRATextFilter _classes = new Filter.PELMETRATextFilter(true, false);
         private List<PELMETRASchedulerJobType> _types = new List<PELMETRASchedulerJobType>();
@@ -344,7 +344,7 @@ namespace CALNETEC.Windows.Forms.Scheduler
         /// Empty name and class strings are still added to the text filters; how an empty entry
         /// matches depends on PELMETRATextFilter.
         /// </summary>
-        public PELMETRASchedulerJobFilter(ThreeState yActive=ThreeState.Don_tCare, string yName="",string yClassName="")
+        public PELMETRASchedulerJobFilter(ThreeState yActive=ThreeState.Undefined, string yName="",string yClassName="")
         {
             _active = yActive;
             _names.Add(yName);
@@ -359,13 +359,13 @@ namespace CALNETEC.Windows.Forms.Scheduler
         /// </summary>
         public void Clear()
         {
-            _active = ThreeState.Don_tCare;
+            _active = ThreeState.Undefined;
             _names.Clear();
             _classes.Clear();
         }
         public bool IsSpecified()
         {
-            return (_active != ThreeState.Don_tCare || _names.Count > 0 || _classes.Count > 0);
+            return (_active != ThreeState.Undefined || _names.Count > 0 || _classes.Count > 0);
         }
         public bool Matches(PELMETRASchedulerJob yJob)
         {
@@ -380,13 +380,13 @@ namespace CALNETEC.Windows.Forms.Scheduler
         {
             switch(yFilter.Active)
             {
-                case ThreeState.True:
+                case ThreeState.Yes:
                     if (!yJob.Active)
                     {
                         return false;
                     }
                     break;
-                case ThreeState.False:
+                case ThreeState.No:
                     if (yJob.Active)
                     {
                         return false;

@@ -8,8 +8,6 @@ namespace CALNETEC.Windows.Forms.Scheduler
     using CALNETEC.Windows.Forms.ListControls;
     using CALNETEC.Windows.Forms.ListViews;
     using CALNETEC.Windows.Forms.Menus;
-    using CALNETEC.Windows.Forms.Tabs;
-    using CALNETEC.Windows.Forms.WebBrowsers;
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;

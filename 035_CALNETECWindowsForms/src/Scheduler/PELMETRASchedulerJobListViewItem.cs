@@ -8,7 +8,6 @@ namespace CALNETEC.Windows.Forms.Scheduler
     using System.Drawing;
     using System.Drawing.Design;
     using System.Windows.Forms;
-    using static CALNETEC.Common.Constants;
 
     /// <summary>
     /// List row for one scheduler job; the job is kept in Tag and read back through JOB.
@@ -191,10 +190,10 @@ namespace CALNETEC.Windows.Forms.Scheduler
                     AddImage(PELMETRAImageNames.RESULTS.SmallError);
                     break;
             }
-            Add(JOB.LastExecution.DateTimeFormatted(true, true));
-            Add(JOB.LastCompletion.DateTimeFormatted(true, true));
-            Add(JOB.NextExecution.DateTimeFormatted(true, true));
-            Add(JOB.NextExecutionIn.TimeFormatted(true, true));
+            Add(PELMETRAFormatHelpers.DateTimeFormatted(JOB.LastExecution, true, true));
+            Add(PELMETRAFormatHelpers.DateTimeFormatted(JOB.LastCompletion, true, true));
+            Add(PELMETRAFormatHelpers.DateTimeFormatted(JOB.NextExecution, true, true));
+            Add(PELMETRAFormatHelpers.TimeFormatted(JOB.NextExecutionIn, true, true));
 
             // Inactive jobs are drawn in grey in addition to being unchecked.
             if (!JOB.Active)

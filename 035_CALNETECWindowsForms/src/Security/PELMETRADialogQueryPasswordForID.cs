@@ -181,7 +181,7 @@ namespace CALNETEC.Windows.Forms.Security
             // 
             this.lblID.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.lblID.Borders = CALNETEC.Windows.Forms.Controls.Internals.PELMETRABorderStyle.All;
+            this.lblID.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.All;
             this.lblID.Font = new System.Drawing.Font("Consolas", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.lblID.Location = new System.Drawing.Point(80, 126);
             this.lblID.Name = "lblID";

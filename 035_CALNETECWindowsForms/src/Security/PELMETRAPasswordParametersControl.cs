@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Security;
-using CALNETEC.Windows.Forms.Controls.Internals;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.TextBoxes;
@@ -45,12 +44,12 @@ namespace CALNETEC.Windows.Forms.Security
         protected override void OnPELMETRAReadData()
         {
             base.OnPELMETRAReadData();
-            this.chkLower.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.USE_LOWER_LETTERS);
-            this.chkUpper.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.USE_UPPER_LETTERS);
-            this.chkNumerics.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.USE_NUMBERS);
-            this.chkLight.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.USE_SPECIAL_LIGHT);
-            this.chkStrong.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.USE_SPECIAL_STRONG);
-            this.chkAmbigous.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.ALLOW_AMBIGUOUS_CHARS);
+            this.chkLower.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.Lowercase);
+            this.chkUpper.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.Uppercase);
+            this.chkNumerics.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.Numerics);
+            this.chkLight.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.SpecialsLight);
+            this.chkStrong.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.SpecialsStrong);
+            this.chkAmbigous.Checked = this._parameters.Flags.HasFlag(PELMETRAPasswordFlags.AllowAmbigious);
             // Minimum is set before the maximum spinner's lower bound, so that bound follows the
             // new minimum before the maximum value is assigned.
             this.spnMinimum.Value = this._parameters.MinLength;
@@ -70,30 +69,30 @@ namespace CALNETEC.Windows.Forms.Security
             base.OnPELMETRAWriteData();
             // Flags are rebuilt from scratch, so any flag without a checkbox here is cleared on
             // write.
-            this._parameters.Flags = PELMETRAPasswordFlags.NONE;
+            this._parameters.Flags = PELMETRAPasswordFlags.None;
             if (this.chkLower.Checked)
             {
-                this._parameters.Flags |= PELMETRAPasswordFlags.USE_LOWER_LETTERS;
+                this._parameters.Flags |= PELMETRAPasswordFlags.Lowercase;
             }
             if (this.chkUpper.Checked)
             {
-                this._parameters.Flags |= PELMETRAPasswordFlags.USE_UPPER_LETTERS;
+                this._parameters.Flags |= PELMETRAPasswordFlags.Uppercase;
             }
             if (this.chkNumerics.Checked)
             {
-                this._parameters.Flags |= PELMETRAPasswordFlags.USE_NUMBERS;
+                this._parameters.Flags |= PELMETRAPasswordFlags.Numerics;
             }
             if (this.chkLight.Checked)
             {
-                this._parameters.Flags |= PELMETRAPasswordFlags.USE_SPECIAL_LIGHT;
+                this._parameters.Flags |= PELMETRAPasswordFlags.SpecialsLight;
             }
             if (this.chkStrong.Checked)
             {
-                this._parameters.Flags |= PELMETRAPasswordFlags.USE_SPECIAL_STRONG;
+                this._parameters.Flags |= PELMETRAPasswordFlags.SpecialsStrong;
             }
             if (this.chkAmbigous.Checked)
             {
-                this._parameters.Flags |= PELMETRAPasswordFlags.ALLOW_AMBIGUOUS_CHARS;
+                this._parameters.Flags |= PELMETRAPasswordFlags.AllowAmbigious;
             }
             this._parameters.MinLength = this.spnMinimum.Value;
             // When the maximum checkbox is off, the maximum spinner is kept equal to the minimum,

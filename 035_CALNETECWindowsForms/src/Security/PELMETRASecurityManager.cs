@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using CALNETEC.Common.Security;
-using CALNETEC.Windows.Forms.Controls.Internals;
 using CALNETEC.Windows.Forms.Security;
 
 namespace CALNETEC.Windows.Forms.Security
@@ -33,7 +32,7 @@ namespace CALNETEC.Windows.Forms.Security
 
         public void ShowFormCreatePasswordForID(IWin32Window yParent, string yCaption, string yMessage)
         {
-            ((Control)FormBase.CreateFormForRunAsNewApplication<PELMETRADialogCreatePasswordForID>(yCaption, yMessage)).Show();
+            ((Control)FormBase.CreateFormForRunAsNewApplication<PELMETRADialogCreatePasswordForID>(new object[] { yCaption, yMessage })).Show();
         }
 
         /// <summary>
@@ -67,7 +66,7 @@ namespace CALNETEC.Windows.Forms.Security
 
         public void ShowFormQueryPasswordForID(IWin32Window yParent, string yCaption, string yMessage)
         {
-            ((Control)FormBase.CreateFormForRunAsNewApplication<PELMETRADialogQueryPasswordForID>(yCaption, yMessage)).Show();
+            ((Control)FormBase.CreateFormForRunAsNewApplication<PELMETRADialogQueryPasswordForID>(new object[] { yCaption, yMessage })).Show();
         }
 
         /// <summary>
@@ -141,7 +140,7 @@ namespace CALNETEC.Windows.Forms.Security
         /// Temporary IDs use lowercase letters and digits with length 8; the query dialog reads
         /// these values both to generate the ID and to check the password.
         /// </summary>
-        PELMETRATemporaryPasswordConfig _tempPasswordConfig = new PELMETRATemporaryPasswordConfig(PELMETRAPasswordFlags.USE_LOWER_LETTERS | PELMETRAPasswordFlags.USE_NUMBERS, 8);
+        PELMETRATemporaryPasswordConfig _tempPasswordConfig = new PELMETRATemporaryPasswordConfig(PELMETRAPasswordFlags.Lowercase | PELMETRAPasswordFlags.Numerics, 8);
         #endregion Private Members
     }
 }

@@ -777,7 +777,7 @@ namespace CALNETEC.Windows.Forms.Selections
 		#region Vom Komponenten-Designer generierter Code
 		private void InitializeComponent()
 		{
-			this.components = new Container();
+			this.components = new System.ComponentModel.Container();
 			this.panelBase = new Panel();
 			this.panelTemplates = new Panel();
 			this.lvwNodes = new ListView();

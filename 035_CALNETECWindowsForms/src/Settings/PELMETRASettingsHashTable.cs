@@ -74,7 +74,7 @@ namespace CALNETEC.Windows.Forms.Settings
                     {
                         IXmlNodeSaveable hsv = (IXmlNodeSaveable)kvp.Value;
                         // A missing subnode leaves the self-saving value as it was.
-                        XmlNode subNode = yNode.E2XGetSubNode(kvp.Key);
+                        XmlNode subNode = yNode.SELMEREXGetSubNode(kvp.Key);
                         if (subNode != null)
                         {
                             hsv.ReadFromXmlNode(subNode);

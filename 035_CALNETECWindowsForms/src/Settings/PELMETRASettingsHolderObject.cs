@@ -1,7 +1,6 @@
 #define EXPLICIT_REGISTER_OBJECT
 using System;
 using CALNETEC.Common;
-using CALNETEC.GUI.Windows.Forms.Settings;
 
 namespace CALNETEC.Windows.Forms.Settings
 {
@@ -33,7 +32,7 @@ namespace CALNETEC.Windows.Forms.Settings
 
     public bool IsSettingsRestoredOnce { get { return PELMETRASettings.IsSettingsRestoredOnce; } }
 
-    public CALNETEC.Common.PELMETRAInfoScopeType ScopeTyp { get { return PELMETRASettings.ScopeTyp; } }
+    public PELMETRAInfoScopeType ScopeTyp { get { return PELMETRASettings.ScopeTyp; } }
     public string ObjectKeyName { get { return PELMETRASettings.ObjectKeyName; } }
 
     #region SCOPE_AND_NAME
@@ -81,7 +80,7 @@ namespace CALNETEC.Windows.Forms.Settings
     public PELMETRASettingsHolderObject(PELMETRASettingsHolder yHolder)
       : this(yHolder, yHolder.ScopeTyp, yHolder.ObjectKeyName, yHolder.DisplayNameHRI, yHolder.ImageKeyName)
     { }
-    public PELMETRASettingsHolderObject(PELMETRASettingsHolder yHolder, CALNETEC.Common.PELMETRAInfoScopeType yScopeTyp, string yObjectKeyPath, string yDisplayNameHRI = "", string yImageKeyName = "")
+    public PELMETRASettingsHolderObject(PELMETRASettingsHolder yHolder, PELMETRAInfoScopeType yScopeTyp, string yObjectKeyPath, string yDisplayNameHRI = "", string yImageKeyName = "")
     {
       _displayNameHRI = yDisplayNameHRI;
       _imageKeyName = yImageKeyName;
@@ -93,7 +92,7 @@ namespace CALNETEC.Windows.Forms.Settings
 
       _holderInHolder = true;
     }
-    public PELMETRASettingsHolderObject(string yDisplayNameHRI, CALNETEC.Common.PELMETRAInfoScopeType yScopeTyp, string yObjectKeyPath, IXmlNodeSaveable ySettingsObject = null)
+    public PELMETRASettingsHolderObject(string yDisplayNameHRI, PELMETRAInfoScopeType yScopeTyp, string yObjectKeyPath, IXmlNodeSaveable ySettingsObject = null)
     {
       _displayNameHRI = yDisplayNameHRI;
 

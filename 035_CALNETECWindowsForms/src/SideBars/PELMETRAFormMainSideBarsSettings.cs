@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
-using CALNETEC.Windows.Forms.Toolbar;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Controls;

@@ -19,7 +19,6 @@ namespace CALNETEC.Windows.Forms.SideBars
   using CALNETEC.Windows.Forms.Panels;
   using CALNETEC.Windows.Forms.Controls;
   using CALNETEC.Windows.Forms.Notifications;
-  using CALNETEC.Windows.Forms.Docking;
   using CALNETEC.Windows.Forms.Dialogs;
 
 

@@ -5,8 +5,6 @@ using CALNETEC.Windows.Forms.ToolWindows;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.Docking;
-using CALNETEC.Windows.Forms.Commandbar;
 namespace CALNETEC.Windows.Forms.SideBars
 {
 	public class PELMETRASideBarContextMenu : PELMETRAContextMenuStrip

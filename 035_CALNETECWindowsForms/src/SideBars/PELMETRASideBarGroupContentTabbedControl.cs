@@ -639,7 +639,7 @@ namespace CALNETEC.Windows.Forms.SideBars
       // panelTop
       // 
       this.panelTop.Dock = System.Windows.Forms.DockStyle.Top;
-      this.panelTop.GradientDirection = CALNETEC.Windows.Forms.Panels.PELMETRAGradientDirection.Horizontal;
+      this.panelTop.GradientDirection = CALNETEC.Windows.Forms.PELMETRAGradientDirection.Horizontal;
       this.panelTop.Location = new System.Drawing.Point(27, 0);
       this.panelTop.Name = "panelTop";
       this.panelTop.Padding = new System.Windows.Forms.Padding(2);

@@ -112,7 +112,7 @@ namespace CALNETEC.Windows.Forms.SideBars
         /// One key object per instance; add, remove and raise must all use this same key.
         /// </summary>
         private object _eventKeyChangedNotification = new object();
-        private CALNETEC.Common.StatusStack _uiEvents = new CALNETEC.Common.StatusStack();
+        private CALNETEC.Windows.Forms.StatusStack _uiEvents = new CALNETEC.Windows.Forms.StatusStack();
 
         #endregion
     }

@@ -56,10 +56,10 @@ namespace CALNETEC.Windows.Forms.SideBars
 		public	void
 		WriteToXmlNode( XmlNode yNode, XmlDocument yDocument )
 		{
-			XmlHelper.SetAttributeValue<System.String>( "Name", _name, yNode, yDocument );
-			XmlHelper.SetAttributeValue<System.Boolean>( "Expanded", _expanded, yNode, yDocument );
-			XmlHelper.SetAttributeValue<System.Int32>( "ExpandedHeight", _expandedHeight, yNode, yDocument );
-			XmlHelper.SetAttributeValue<System.Int32>( "ExpandedWidth", _expandedWidth, yNode, yDocument );
+			XmlHelper.SetAttributeValue( "Name", _name, yNode, yDocument );
+			XmlHelper.SetAttributeValue( "Expanded", _expanded, yNode, yDocument );
+			XmlHelper.SetAttributeValue( "ExpandedHeight", _expandedHeight, yNode, yDocument );
+			XmlHelper.SetAttributeValue( "ExpandedWidth", _expandedWidth, yNode, yDocument );
 		}
 
 		// ################

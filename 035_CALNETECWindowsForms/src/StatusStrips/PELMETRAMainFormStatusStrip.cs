@@ -1,6 +1,5 @@
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Notifications;
-using CALNETEC.Windows.Forms.NotifyIcons;
 using CALNETEC.Windows.Forms.StatusStrips;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Labels;

@@ -244,7 +244,7 @@ public class E2KMDIChildForm : PELMETRABaseForm, IE2KJITToolTipProvider
 
     private void InitializeComponent()
     {
-        components = new Container();
+        components = new System.ComponentModel.Container();
         timerOnLoadDelayed = new System.Windows.Forms.Timer(components);
         SuspendLayout();
         timerOnLoadDelayed.Tick += timerOnLoadDelayed_Tick;
@@ -491,7 +491,7 @@ public class E2KMDIChildForm : PELMETRABaseForm, IE2KJITToolTipProvider
                         // gets selected, and the other bars only show their tab head.
                         if (base.ContainsFocus)
                         {
-                            if (ribbonTabBar.Class == PELMETRARibbonTabBar.Classes.Master)
+                            if (ribbonTabBar.Class == PELMETRARibbonTabBarClass.Start)
                             {
                                 ribbonTabBar.PELMETRASelectTabBar();
                             }
@@ -568,7 +568,7 @@ public class E2KMDIChildForm : PELMETRABaseForm, IE2KJITToolTipProvider
                 // close and on dispose) does not fail.
                 if (tabBar != null && !tabBar.IsDisposed)
                 {
-                    tabBar.PELMETRARemoveTabBar(yDispose: true);
+                    tabBar.PELMETRARemoveTabBar(true);
                 }
             }
             _listTabBars.Clear();

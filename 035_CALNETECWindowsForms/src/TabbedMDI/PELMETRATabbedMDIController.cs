@@ -878,7 +878,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 
         if (yMDITabGroup != null)
         {
-          yMDITabGroup.PELMETRARemoveTabByMDIChildForm(yMDIChildForm, isInClosingState: false);
+          yMDITabGroup.PELMETRARemoveTabByMDIChildForm(yMDIChildForm, false);
           _htxMDIUnTabbedChildForms[yMDIChildForm] = yMDIChildForm;
 
           yMDIChildForm.MdiParent = null;
@@ -938,7 +938,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 
       if (yMITabGroup != null)
       {
-        yMITabGroup.PELMETRARemoveTabByMDIChildForm(yMDIChildForm, isInClosingState: false);
+        yMITabGroup.PELMETRARemoveTabByMDIChildForm(yMDIChildForm, false);
 
         if (yOptions == E2KMDIRemoveOptions.RemoveFromCache)
         {
@@ -1491,7 +1491,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
         {
           PELMETRATabbedMDIGroupPanel yMDITabGroup = this._htxMDITabGroupsByChildForm[yMDIChildForm];
           String yMDIChildFormID = GetMDIChildFormID(yMDIChildForm);
-          yMDITabGroup.PELMETRASelectTabByName(yMDIChildFormID, executeClickEvent: false);
+          yMDITabGroup.PELMETRASelectTabByName(yMDIChildFormID, false);
         }
         if (yMDIChildForm is ITabbedMDIChildForm)
         {

@@ -250,7 +250,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 
             _MDITabController = yMDITabController;
 
-            components = new Container();
+            components = new System.ComponentModel.Container();
 
             // The controller builds the context menu into this panel's own container, so disposing
             // the panel also disposes the menu.

@@ -130,7 +130,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 		}
 		#endregion
 		#region '  Konstruktor/Destruktor '
-		protected CALNETEC.Common.StatusStack	_uiEvents				    = new StatusStack();
+		protected CALNETEC.Windows.Forms.StatusStack	_uiEvents				    = new StatusStack();
 		public PELMETRAMaskedTextBox()
 		{
 			InitializeComponent();

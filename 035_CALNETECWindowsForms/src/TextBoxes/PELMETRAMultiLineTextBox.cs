@@ -6,11 +6,9 @@ using System.ComponentModel;
 using CALNETEC.Windows.Forms.Menus;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using CALNETEC.Windows.Forms.Runtime;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.Controls;
-using CALNETEC.Windows.Forms.Controls.Shields;
 
 namespace CALNETEC.Windows.Forms.TextBoxes
 {

@@ -1,9 +1,7 @@
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.ClipBoard;
-using CALNETEC.Windows.Forms.ContextMenu;
 using CALNETEC.Windows.Forms.DropDowns;
-using CALNETEC.Windows.Forms.Dialogs.Editors;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Menus;
@@ -1252,7 +1250,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 		internal void ReadTextFontAndSizeFromFont()
 		{
 			this.MTXControlSettings.TextFont = PELMETRAMultiLineTextHelpers.GetMultiLineTextFont(mtxTextBox.Font);
-			this.MTXControlSettings.TextFontSize = new PELMETRAFontInfo(mtxTextBox.Font).Size;
+			this.MTXControlSettings.TextFontSize = PELMETRAFontInfo.GetIntSize(new PELMETRAFontInfo(mtxTextBox.Font).Size);
 		}
 
 		internal void XApplyNewTextFont(PELMETRAMultiLineFonts yTextFont, int yFontSize, bool yFromSettings = false)
@@ -1268,7 +1266,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 			int curFontSize = yFontSize;
 			try
 			{
-				mtxTextBox.Font = E2KGUIManager.FontCache.GetFont(curFontName, curFontSize);
+				mtxTextBox.Font = E2KGUIManager.FontCache.GetFont(curFontName, curFontSize, FontStyle.Regular);
 				if (yFromSettings)
 				{
 					// The font cache may hand back a different face or size than the one asked
@@ -1664,7 +1662,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 			// lblCorrFlags
 			// 
 			this.lblCorrFlags.AutoWidthRespectImage = true;
-			this.lblCorrFlags.Borders = CALNETEC.Windows.Forms.Labels.PELMETRABorderStyle.Left;
+			this.lblCorrFlags.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Left;
 			this.lblCorrFlags.Dock = System.Windows.Forms.DockStyle.Right;
 			this.lblCorrFlags.Location = new System.Drawing.Point(113, 1);
 			this.lblCorrFlags.Name = "lblCorrFlags";
@@ -1676,7 +1674,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 			// 
 			// lblLine
 			// 
-			this.lblLine.Borders = CALNETEC.Windows.Forms.Labels.PELMETRABorderStyle.Left;
+			this.lblLine.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Left;
 			this.lblLine.Dock = System.Windows.Forms.DockStyle.Right;
 			this.lblLine.Location = new System.Drawing.Point(213, 1);
 			this.lblLine.Name = "lblLine";
@@ -1687,7 +1685,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 			// 
 			// lblColumn
 			// 
-			this.lblColumn.Borders = CALNETEC.Windows.Forms.Labels.PELMETRABorderStyle.Left;
+			this.lblColumn.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Left;
 			this.lblColumn.Dock = System.Windows.Forms.DockStyle.Right;
 			this.lblColumn.Location = new System.Drawing.Point(279, 1);
 			this.lblColumn.Name = "lblColumn";

@@ -654,7 +654,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes {
       // The stored settings are whatever CloneWithSerialize returns, not the yFormSettings
       // instance passed in. Handlers therefore edit that object, and the type must be serializable
       // for the call to work.
-      _formSettings = yFormSettings.CloneWithSerialize<PELMETRAMultiLineTextEditorFormSettings>();
+      _formSettings = DeepCloner.CloneWithSerialize<PELMETRAMultiLineTextEditorFormSettings>(yFormSettings);
     }
 
     #endregion

@@ -8,7 +8,6 @@ using CALNETEC.Windows.Forms.DocumentTags;
 using CALNETEC.Windows.Forms.EditForms;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Tooltips;
 
 namespace CALNETEC.Windows.Forms.TextBoxes
 {
@@ -302,7 +301,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             return MultiLineText.E2XFirstLine(yEllipsis);
         }
 
-        public void SetMultiLineText(string yText, CALNETEC.Common.PELMETRAMultiLineTransformOptions yOptions)
+        public void SetMultiLineText(string yText, PELMETRAMultiLineTransformOptions yOptions)
         {
             SetMultiLineText(PELMETRAMultiLineTextHelpers.TransformMultiLineText(yText, yOptions));
         }

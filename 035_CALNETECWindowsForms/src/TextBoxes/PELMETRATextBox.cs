@@ -9,9 +9,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.XML;
 using CALNETEC.Windows.Forms.ClipBoard;
-using CALNETEC.Windows.Forms.Containers.Base;
 using CALNETEC.Windows.Forms.EditForms;
 using CALNETEC.Windows.Forms.Errors;
 using CALNETEC.Windows.Forms.Images;
@@ -28,7 +26,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
     {
         #region Constructor-Region
 
-        protected IContainer _components = new Container();
+        protected IContainer _components = new System.ComponentModel.Container();
 
         public PELMETRATextBox()
         {
@@ -1646,7 +1644,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         {
             if (yDisposeCurrentAssigned == true && this.ContextMenuStrip != null)
             {
-                E2KGUIManager.DebugLog.AddIfActive("E2TextBoxes", $"{nameof(PELMETRATextBox)}.{nameof(PELMETRAAddPrivateContextMenuEditText)}: {{0}} {nameof(DebugStrings.DisposeContextMenuStrip)}",
+                E2KGUIManager.DebugLog.AddIfActive("E2TextBoxes", $"{nameof(PELMETRATextBox)}.{nameof(PELMETRAAddPrivateContextMenuEditText)}: {{0}} DisposeContextMenuStrip",
                     this.Name);
                 this.UnlinkFromPrivatePELMETRAContextTextMenuEdit();
                 this.ContextMenuStrip.Dispose();
@@ -2340,15 +2338,14 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                 var DroppedText = (String)e.Data.GetData(DataFormats.Text);
                 e.Effect = e.AllowedEffect & DragDropEffects.Copy;
 
-                // Both the text in and out start as the dropped text. Any non-empty TextOut leads
-                // to a paste, but the pasted string is the original dropped text with a leading
-                // space, not TextOut. An empty TextOut cancels the drop.
+                // Both the text in and out start as the dropped text. Any non-empty TextOut is
+                // pasted with a leading space. An empty TextOut cancels the drop.
                 var args = new PELMETRATextBoxTextTransformationEventArgs(DroppedText, DroppedText);
                 this.OnPELMETRADragDropTransformText(args);
 
                 if (args.TextOut != "")
                 {
-                    this.PasteText(" " + DroppedText, true, true, true);
+                    this.PasteText(" " + args.TextOut, true, true, true);
                     // Focus is set again after 100 ms, and only if the box is not focused by then.
                     this.StartTimerSetFocus(E2KMULTIPURPOSETIMER_DELAY_TIMERSETFOCUS);
                 }

@@ -6,7 +6,6 @@ using System.Reflection.Emit;
 #endif
 using CALNETEC.Common;
 using CALNETEC.Common.Document;
-using CALNETEC.Common.Serializing;
 
 namespace CALNETEC.Windows.Forms.TextBuilder
 {

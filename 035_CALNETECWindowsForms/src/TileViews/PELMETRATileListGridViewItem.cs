@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Drawing;
-using CALNETEC.Windows.Forms.Rendering;
 
 namespace CALNETEC.Windows.Forms.TileViews
 {

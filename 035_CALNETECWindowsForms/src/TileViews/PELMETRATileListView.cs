@@ -280,7 +280,7 @@ namespace CALNETEC.Windows.Forms.TileViews
 				//visible contextmenu
 				PELMETRASetContextMenu(OnPELMETRACreateContextMenu(this, _components));
 
-				_fontConsumer = PELMETRAFontCache.RegisterControlAndDoNotForgetToDispose(this);
+				_fontConsumer = CALNETEC.Common.Drawing.PELMETRAFontCache.RegisterControlAndDoNotForgetToDispose(this);
 			}
 		}
 

@@ -78,16 +78,16 @@ namespace CALNETEC.Windows.Forms.Timers
         /// <summary>
         /// Starts/Restart the Timer
         /// </summary>
-        public void StartTimer(int yInterval = 0, ThreeState yAutoRestart = ThreeState.Unchanged)
+        public void StartTimer(int yInterval = 0, ThreeState yAutoRestart = ThreeState.Undefined)
         {
-            // Values of zero or less keep the current interval; ThreeState.Unchanged keeps the
+            // Values of zero or less keep the current interval; ThreeState.Undefined keeps the
             // current AutoRestart value.
             if (yInterval > 0)
                 _interval = yInterval;
-            if (yAutoRestart == ThreeState.Checked)
+            if (yAutoRestart == ThreeState.Yes)
                 _autoRestart = true;
             else
-                if (yAutoRestart == ThreeState.Unchecked)
+                if (yAutoRestart == ThreeState.No)
                     _autoRestart = false;
             StartTimer();
         }

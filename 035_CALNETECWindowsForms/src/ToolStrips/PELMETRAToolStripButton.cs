@@ -1,5 +1,4 @@
 using CALNETEC.Common;
-using CALNETEC.Windows.DrawingTechnic;
 using CALNETEC.Windows.Forms.Menus;
 using System;
 using System.ComponentModel;

@@ -205,16 +205,16 @@ namespace CALNETEC.Windows.Forms.ToolStrips
         {
             base.OnPaint(e);
 
-            if (PELMETRAToolStripRenderer.DropDownArrowImage != null)
+            if (Ribbons.PELMETRARibbonRenderer.DropDownArrowImage != null)
             {
                 Rectangle _rectangle = new Rectangle();
                 // Right-aligned, 3 px past the right edge and clipped there; vertically centered,
                 // e.g. height 40 and arrow 8 gives Y 16.
-                _rectangle.X = (int)this.Width - PELMETRAToolStripRenderer.DropDownArrowImage.Width + 3;
-                _rectangle.Y = (int)(this.Height - PELMETRAToolStripRenderer.DropDownArrowImage.Height) / 2;
-                _rectangle.Width = PELMETRAToolStripRenderer.DropDownArrowImage.Width;
-                _rectangle.Height = PELMETRAToolStripRenderer.DropDownArrowImage.Height;
-                e.Graphics.DrawImageUnscaledAndClipped(PELMETRAToolStripRenderer.DropDownArrowImage, _rectangle);
+                _rectangle.X = (int)this.Width - Ribbons.PELMETRARibbonRenderer.DropDownArrowImage.Width + 3;
+                _rectangle.Y = (int)(this.Height - Ribbons.PELMETRARibbonRenderer.DropDownArrowImage.Height) / 2;
+                _rectangle.Width = Ribbons.PELMETRARibbonRenderer.DropDownArrowImage.Width;
+                _rectangle.Height = Ribbons.PELMETRARibbonRenderer.DropDownArrowImage.Height;
+                e.Graphics.DrawImageUnscaledAndClipped(Ribbons.PELMETRARibbonRenderer.DropDownArrowImage, _rectangle);
             }
         }
 

@@ -1,8 +1,6 @@
 using CALNETEC.Common;
-using CALNETEC.ErrorHandling;
 using CALNETEC.Windows.Forms.DragDrop;
 using CALNETEC.Windows.Forms.DropDowns;
-using CALNETEC.Windows.Forms.TextBoxes.PELMETRATextBoxes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -711,7 +709,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 
 		protected virtual void OnPELMETRABeforeDropDownFormClosing(PELMETRADropDownFormEventArgs e)
 		{
-			RaisePELMETRAAfterDropDownFormClosed(this, e);
+			RaisePELMETRABeforeDropDownFormClosing(this, e);
 		}
 
 		private void OnHandlePELMETRADropDownFormClosed(EventArgs e)
@@ -934,7 +932,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 
 		void IE2KDropDownBase.OnHandlePELMETRADropDownFormClosing(PELMETRADropDownFormEventArgs e)
 		{
-			OnHandlePELMETRADropDownFormClosed(e);
+			OnPELMETRABeforeDropDownFormClosing(e);
 		}
 
 		void IE2KDropDownBase.OnHandlePELMETRADropDownFormClosed(EventArgs e)

@@ -166,7 +166,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 			{
 				switch (this._timerMode)
 				{
-					case PELMETRATimerMode.Interval:
+					case PELMETRATimerMode.Accumulate:
 						if (_running)
 						{
 							return _elapsedTime + this.GetCurrentElapsed();
@@ -237,7 +237,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 		{
 			switch(this._timerMode)
 			{
-				case PELMETRATimerMode.Interval:
+				case PELMETRATimerMode.Accumulate:
 					_elapsedTime = _elapsedTime + this.GetCurrentElapsed();
 					break;
 			}
@@ -339,7 +339,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 				case PUBLISH_CURRENT_TIME:
 					switch (this._timerMode) 
 					{
-						case PELMETRATimerMode.Interval:
+						case PELMETRATimerMode.Accumulate:
 							RaisePublishCurrentTime(this, new PELMETRATimerToolStripEventArgs(this.StartTime, this.ElapsedTime));
 							break;
 						default:
@@ -404,7 +404,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 				this.ShowStopWatch();
 				switch (this._timerMode)
 				{
-					case PELMETRATimerMode.Interval:
+					case PELMETRATimerMode.Accumulate:
 						this.RaiseTimerTick(this, new PELMETRATimerToolStripEventArgs(this.StartTime, this.ElapsedTime));
 						break;
 					default:

@@ -30,7 +30,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
             {
                 case CheckErrorTyp.Error: return PELMETRAImageNames.RESULTS.SmallError;
                 case CheckErrorTyp.Warning: return PELMETRAImageNames.RESULTS.SmallWarning;
-                case CheckErrorTyp.WarningAndError: return PELMETRAImageNames.RESULTS.ErrorWarning;
+                case CheckErrorTyp.All: return PELMETRAImageNames.RESULTS.ErrorWarning;
                 default: return PELMETRAImageNames.STATES.Commit;
             }
         }

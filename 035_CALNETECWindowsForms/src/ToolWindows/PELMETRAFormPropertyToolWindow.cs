@@ -36,7 +36,7 @@ namespace CALNETEC.Windows.Forms.ToolWindows
     {
       InitializeComponent();
 
-      CALNETECRunModeIndicator runmode = CALNETECRunMode.Active;
+      bool runmode = CALNETECRunMode.Active;
     }
 
     #region Component Designer generated code

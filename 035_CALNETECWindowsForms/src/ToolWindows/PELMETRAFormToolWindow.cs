@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using CALNETEC.Common;
-using CALNETEC.Common.NameKey;
 using CALNETEC.Windows.Forms.Forms;
 
 namespace CALNETEC.Windows.Forms.ToolWindows
@@ -59,7 +58,7 @@ namespace CALNETEC.Windows.Forms.ToolWindows
             // thread through this same virtual method, so overrides also run on the UI thread.
             if (this.InvokeRequired)
             {
-                this.Invoke(new E2KGUILayout.PELMETRAApplyGUILayoutSetDelegate(this.OnPELMETRAApplyGUILayoutSet), new object[] { yRefreshType });
+                this.Invoke(new PELMETRAApplyGUILayoutSetDelegate(this.OnPELMETRAApplyGUILayoutSet), new object[] { yRefreshType });
             }
             else
             {
@@ -653,7 +652,7 @@ namespace CALNETEC.Windows.Forms.ToolWindows
 		private void InitializeComponent()
 		{
             this.components = new System.ComponentModel.Container();
-            this.toolTip = new CALNETEC.Windows.Forms.Forms.PELMETRAToolTip(this.components);
+            this.toolTip = new CALNETEC.Windows.Forms.PELMETRAToolTip(this.components);
             this.cmEventNotifier = new CALNETEC.Windows.Forms.PELMETRAEventNotificationController(this.components);
             this.panelHeader = new CALNETEC.Windows.Forms.ToolWindows.PELMETRAToolWindowHeaderControl();
             this.SuspendLayout();

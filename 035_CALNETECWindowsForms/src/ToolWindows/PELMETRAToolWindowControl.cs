@@ -65,7 +65,7 @@ namespace CALNETEC.Windows.Forms.ToolWindows
     public PELMETRAToolWindowControl()
     {
       InitializeComponent();
-      CALNETECRunModeIndicator run = CALNETECRunMode.Active;
+      bool run = CALNETECRunMode.Active;
       // Header clicks and notifications are wired only when the run mode indicator is true.
       if (run)
       {

@@ -317,7 +317,7 @@ namespace CALNETEC.Windows.Forms.ToolWindows
                 }
                 this.Controls.Add(yLabel);
                 yLabel.BringToFront();
-                yLabel.PELMETRASetImageAndText(yLabel.ImageKeyName, yLabel.Text);
+                yLabel.PELMETRASetImageAndText(yLabel.ImageKeyName, yLabel.Text, yLabel.TextAlign);
                 if (yLabel.Name != "")
                 {
                     _additionalLabelNames.Add(yLabel.Name);

@@ -9,7 +9,6 @@ using System.Drawing.Design;
 using System.Runtime.InteropServices;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Files;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.Messages;
 using CALNETEC.Windows.Forms.Menus;
 
 namespace CALNETEC.Windows.Forms.UserDefinedVariables

@@ -3,12 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using CALNETEC.Common;
-using CALNETEC.Common.Winnt;
-using CALNETEC.Data;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Messages;
 using CALNETEC.Windows.Forms.Panels;
 
 namespace CALNETEC.Windows.Forms.UserDefinedVariables

@@ -35,10 +35,10 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
 				xDefinition = (yItem as E2KUDVDefinitionTreeListViewItem).Definition;
 			}
 			else
-				if (yItem is E2KUDVDefinitionListViewItem)
+				if (yItem is E2KUDVDefinitionTreeListViewItem)
 				{
 					xShowsVariable = true;
-					xDefinition = (yItem as E2KUDVDefinitionListViewItem).Definition;
+					xDefinition = (yItem as E2KUDVDefinitionTreeListViewItem).Definition;
 				}
 				else
 					if (yItem is E2KUDVEditValueListViewItem)

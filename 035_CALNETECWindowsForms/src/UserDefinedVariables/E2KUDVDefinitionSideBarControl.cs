@@ -14,7 +14,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
 	/// </summary>
 	public class E2KUDVDefinitionSideBarControl : CALNETEC.Windows.Forms.PELMETRADataControl
 	{
-		private E2KUDVDefinitionListControl ctlDefinitions;
+		private E2KUDVDefinitionTreeListControl ctlDefinitions;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -60,7 +60,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.ctlDefinitions = new E2KUDVDefinitionListControl();
+			this.ctlDefinitions = new E2KUDVDefinitionTreeListControl();
 			((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();
 			this.SuspendLayout();
 			// 

@@ -62,7 +62,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
       ReadList();
     }
 
-    private void ReadList()
+    public void ReadList()
     {
       PELMETRAClearList();
       var objList = new List<E2KUDVDefinitionTreeListViewItem>();
@@ -70,6 +70,21 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
         objList.Add( new E2KUDVDefinitionTreeListViewItem( definition ) );
       PELMETRABulkAddItems( objList );
       PELMETRASelectFirstItemIfNothingSelected();
+    }
+
+    /// <summary>
+    /// Selects the row of the definition with the given name; nothing happens when no row has it.
+    /// </summary>
+    public void PELMETRASelectTagByName( string yName )
+    {
+      foreach ( var treeListViewItem in PELMETRAGetItems<E2KUDVDefinitionTreeListViewItem>() )
+      {
+        if ( treeListViewItem.Definition != null && treeListViewItem.Definition.Name == yName )
+        {
+          ListView.PELMETRASelectSingleItem( treeListViewItem, false );
+          break;
+        }
+      }
     }
 
     public E2KUDVDefinitionTreeListControl()
@@ -123,7 +138,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
           CorrectGroupDefinitionsStructure( treeListViewItem );
         }
       }
-      PELMETRARefreshList();
+      PELMETRARefreshList( "CORRECTSTRUCTURE" );
     }
 
     /// <summary>
@@ -446,7 +461,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
         }
         else if ( selectedItem.ParentItem is E2KUDVDefinitionTreeListViewItem parentItem )
         {
-          var itemIndex = parentItem.GetItemIndex( selectedItem );
+          var itemIndex = Array.IndexOf( parentItem.Items, selectedItem );
           parentItem.Definition.AsGroup.Insert( itemIndex, E2KUDVDefinitionBase );
           objPELMETRAListViewItemBase = parentItem.ItemInsert( itemIndex, new E2KUDVDefinitionTreeListViewItem( E2KUDVDefinitionBase ) );
         }
@@ -463,7 +478,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
       if ( yQuiet )
         return;
       PELMETRAExpandAllItems();
-      ListView.PELMETRASelectSingleItem( objPELMETRAListViewItemBase );
+      ListView.PELMETRASelectSingleItem( objPELMETRAListViewItemBase, false );
       PELMETRANotifyEventControlValueChanged();
     }
 
@@ -516,7 +531,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
       if ( yQuiet )
         return;
       PELMETRAExpandAllItems();
-      ListView.PELMETRASelectSingleItem( objPELMETRAListViewItemBase );
+      ListView.PELMETRASelectSingleItem( objPELMETRAListViewItemBase, false );
       PELMETRANotifyEventControlValueChanged();
     }
 

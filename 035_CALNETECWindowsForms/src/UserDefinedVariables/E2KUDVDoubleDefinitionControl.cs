@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Labels;
-using CALNETEC.Windows.Forms.Messages;
 using CALNETEC.Windows.Forms.Menus;
 
 namespace CALNETEC.Windows.Forms.UserDefinedVariables

@@ -272,7 +272,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
 
                 case E2KUDVDataType.MultiSelection:
                     lddDropDown.DataSource = _definition.AsMultiSelection.GetDataSource();
-                    lddDropDown.SetCheckedTags<string>(_definition.AsMultiSelection.GetValueTypeSafe());
+                    lddDropDown.SetCheckedTags(_definition.AsMultiSelection.GetValueTypeSafe());
                     _editControlToFocus = lddDropDown;
                     break;
 

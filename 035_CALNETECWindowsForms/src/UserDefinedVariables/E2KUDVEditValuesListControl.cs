@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Statifier;
 using CALNETEC.Windows.Forms.Collapsibles;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Tables;
 
 namespace CALNETEC.Windows.Forms.UserDefinedVariables
 {

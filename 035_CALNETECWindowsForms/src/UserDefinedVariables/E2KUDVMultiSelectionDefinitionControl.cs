@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using CALNETEC.Windows.Forms.ListControls;
-using CALNETEC.Windows.Forms.MVC.SelectedIndex;
 using CALNETEC.Common;
 
 namespace CALNETEC.Windows.Forms.UserDefinedVariables
@@ -110,7 +109,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
             this.lblHMultiDefault = new CALNETEC.Windows.Forms.Labels.PELMETRALabel();
             this.label1 = new System.Windows.Forms.Label();
             this.lblHSepDokument = new System.Windows.Forms.Label();
-            this.ctlSeperator = new CALNETEC.Windows.Forms.UserDefinedVariables.PELMETRASelectSeparatorControl();
+            this.ctlSeperator = new CALNETEC.Windows.Forms.PELMETRASelectSeparatorControl();
             this.panelCaption.SuspendLayout();
             this.panelContents.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using CALNETEC.Windows.Forms.ListControls;
-using CALNETEC.Windows.Forms.MVC.SelectedIndex;
 using CALNETEC.Common;
 
 namespace CALNETEC.Windows.Forms.UserDefinedVariables

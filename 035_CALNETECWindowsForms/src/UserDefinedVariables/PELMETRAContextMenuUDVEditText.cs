@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using CALNETEC.Common;
-using CALNETEC.Common.Winnt;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Menus;
@@ -60,7 +59,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
                 && _hostControl.CurrentDefinition!= null
                 && this._hostControl.CurrentDefinition.Root != null)
                 {
-                    DocumentTags.PELMETRADocumentTagDescriptor tagDescriptor = base.E2KGUIManager.DocumentTags.PELMETRAShowDialogSelectDocumentTag(this, _hostControl.CurrentDefinition.Root.ID);
+                    DocumentTags.PELMETRADocumentTagDescriptor tagDescriptor = E2KGUIManager.DocumentTags.PELMETRAShowDialogSelectDocumentTag(this, _hostControl.CurrentDefinition.Root.ID);
                     if (tagDescriptor != null)
                     {
                         // Only TextBox-derived controls receive the tag. For other controls, or

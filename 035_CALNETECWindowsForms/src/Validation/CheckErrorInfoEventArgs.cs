@@ -1,5 +1,4 @@
 using System;
-using CALNETEC.Common.Check;
 
 namespace CALNETEC.Windows.Forms.Validation
 {

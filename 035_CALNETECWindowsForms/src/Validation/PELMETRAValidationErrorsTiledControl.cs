@@ -761,7 +761,7 @@ namespace CALNETEC.Windows.Forms.Validation
             // Types other than Error and Warning are shown with the Info caption and image.
             switch (yCheckErrorInfo.Typ)
             {
-                case CheckErrorTyp.Info:
+                case CheckErrorTyp.None:
                     szCaption = @"Info:";
                     szImage = PELMETRAImageNames.RESULTS.SmallInfo;
                     break;

@@ -17,7 +17,6 @@ using CALNETEC.Windows.Forms.Printing;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.ToolStrips;
-using CALNETEC.Windows.Forms.Controls.Images;
 using CALNETEC.Windows.Forms.RTFTextBoxes;
 using CALNETEC.Windows.Forms.Documents;
 
@@ -830,7 +829,7 @@ namespace CALNETEC.Windows.Forms.Viewers
             // 
             this.panelTop.AutoSize = true;
             this.panelTop.BorderColor = System.Drawing.Color.Silver;
-            this.panelTop.Borders = CALNETEC.Windows.Forms.Forms.PELMETRABorderStyle.Bottom;
+            this.panelTop.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Bottom;
             this.panelTop.Controls.Add(this.tspStandard);
             this.panelTop.Controls.Add(this.msDocument);
             this.panelTop.Dock = System.Windows.Forms.DockStyle.Top;

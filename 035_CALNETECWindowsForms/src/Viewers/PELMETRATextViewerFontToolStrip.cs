@@ -59,8 +59,8 @@ public class PELMETRATextViewerFontToolStrip : PELMETRAToolStrip
       _rtfBox = yRTFBox;         
       GripStyle = ToolStripGripStyle.Hidden;
 
-      PELMETRAAddButton("FONT_INCREASE", "Schriftgrad vergrößern", ToolStripItemDisplayStyle.Image, PELMETRAImageNames.FORMAT.FontIncrease);
-      PELMETRAAddButton("FONT_DECREASE", "Schriftgrad verkleinern", ToolStripItemDisplayStyle.Image, PELMETRAImageNames.FORMAT.FontDecrease);
+      PELMETRAAddButton("FONT_INCREASE", "Schriftgrad vergrößern", ToolStripItemDisplayStyle.Image, PELMETRAImageNames.FORMAT.FontIncrease, "");
+      PELMETRAAddButton("FONT_DECREASE", "Schriftgrad verkleinern", ToolStripItemDisplayStyle.Image, PELMETRAImageNames.FORMAT.FontDecrease, "");
       Items.Add(new ToolStripLabel("Schriftart: "));
       tscmbFontName = new PELMETRAFontNameToolStripComboBox();
       tscmbFontName.FontSelected += new PELMETRAStringSelectedEventHandler(tscmbFontName_FontSelected);

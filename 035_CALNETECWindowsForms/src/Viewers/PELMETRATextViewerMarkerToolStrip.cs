@@ -49,15 +49,15 @@ public class PELMETRATextViewerMarkerToolStrip : PELMETRAToolStrip
    {         
       GripStyle   = ToolStripGripStyle.Hidden;
 
-      PELMETRAAddButton("MARK", "Markieren:", ToolStripItemDisplayStyle.ImageAndText, PELMETRAImageNames.FORMAT.BackColor);
+      PELMETRAAddButton("MARK", "Markieren:", ToolStripItemDisplayStyle.ImageAndText, PELMETRAImageNames.FORMAT.BackColor, "");
 
-      tscmbMark = AddComboBox("CMBTEXT", "", 200, ComboBoxStyle.DropDown);
+      tscmbMark = AddComboBox("CMBTEXT", "", 200, ComboBoxStyle.DropDown, "");
       tscmbMark.KeyUp += new KeyEventHandler(tscmbMark_KeyUp);
       tscmbMark.Leave += new EventHandler(tscmbMark_Leave);
       tscmbMark.TextChanged += new EventHandler(tscmbMark_TextChanged);
 
-      PELMETRAAddButton("PREVIOUS", "zum letzten Auftreten", ToolStripItemDisplayStyle.Image, PELMETRAImageNames.ARROWS.MovePrevious);
-      PELMETRAAddButton("NEXT", "zum nächsten Auftreten", ToolStripItemDisplayStyle.Image, PELMETRAImageNames.ARROWS.MoveNext);
+      PELMETRAAddButton("PREVIOUS", "zum letzten Auftreten", ToolStripItemDisplayStyle.Image, PELMETRAImageNames.ARROWS.MovePrevious, "");
+      PELMETRAAddButton("NEXT", "zum nächsten Auftreten", ToolStripItemDisplayStyle.Image, PELMETRAImageNames.ARROWS.MoveNext, "");
  
       SetRTFBox(yRTFBox);
    }

@@ -5,28 +5,13 @@ using System.Text;
 
 using CALNETEC.Common.Document;
 using CALNETEC.Common;
-using CALNETEC.Common.Parsers.Addons;
-using CALNETEC.Common.Tools;
-using CALNETEC.Common.Components;
 using CALNETEC.Windows.Forms;
-using CALNETEC.Windows.Shared.Forms;
-using CALNETEC.Windows.Shared.Viewers;
 
-using CALNETEC.Common.DataServices;
 
-using CALNETEC.Windows.Forms.Adapters;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.Controls;
-using CALNETEC.Windows.Forms.Dialogs.Sequences;
-using CALNETEC.Windows.Forms.Dialogs.FileDialogs;
-using CALNETEC.Windows.Forms.Dialogs.DialogGroups;
-using CALNETEC.Windows.Forms.Masks.Objects;
 
-using CALNETEC.Windows.Shared.SearchDialogs;
-using CALNETEC.Windows.Shared.ReportSearch;
-using CALNETEC.Windows.Shared.UserProfiles;
 
-using CALNETEC.Common.Documents;
 using CALNETEC.Windows.Forms.Documents;
 
 namespace CALNETEC.Windows.Forms.Viewers

@@ -53,7 +53,7 @@ namespace CALNETEC.Windows.Forms.WebBrowser
 				{
 					// The favourites group is created only on first access and reused afterwards,
 					// so a ribbon that never touches QuickLinks shows no empty favourites group.
-					rtgQuickLinks = rtbBrowser.PELMETRAAddRibbonTabGroup(NAME_RTG_QUICKLINKS, "Favoriten");
+					rtgQuickLinks = rtbBrowser.PELMETRAAddRibbonTabGroup(NAME_RTG_QUICKLINKS, "Favoriten", false);
 				}
 				return rtgQuickLinks;
 			}
@@ -65,12 +65,12 @@ namespace CALNETEC.Windows.Forms.WebBrowser
 			// The literal names here match the NAME_ constants above, so lookups by those
 			// constants find these items.
 			rtbBrowser = PELMETRAAddTabBar("RTB_BROWSER", "START", PELMETRARibbonTabBarClass.Start);
-			rtgNavigate = rtbBrowser.PELMETRAAddRibbonTabGroup("RTG_NAVIGATE", "Navigation", pShowCaptionBar: true);
+			rtgNavigate = rtbBrowser.PELMETRAAddRibbonTabGroup("RTG_NAVIGATE", "Navigation", true);
 			rtgNavigate.ToolTipHotSpotTitle = "Einstellungen";
 			rtgNavigate.ToolTipHotSpotText = "\r\nBearbeiten Sie hier die Einstellungen.";
-			ribBack = rtgNavigate.PELMETRAAddLargeButton("RIB_BACK", "Zurück", PELMETRAImageNames.ARROWS.PreviousPage, PELMETRARibbonDropDownStyle.SplitDropDown, PELMETRARibbonDropDownAlignment.Middle, "Zurück (Backspace)", "\r\nZurück");
-			ribForward = rtgNavigate.PELMETRAAddLargeButton("RIB_FORWARD", "Vorwärts", PELMETRAImageNames.ARROWS.NextPage, PELMETRARibbonDropDownStyle.Button, PELMETRARibbonDropDownAlignment.Middle, "Vorwärts", "\r\nVorwärts");
-			ribRefresh = rtgNavigate.PELMETRAAddLargeButton("RIB_REFRESH", "Aktualisieren", PELMETRAImageNames.VIEW.Refresh, PELMETRARibbonDropDownStyle.Button, PELMETRARibbonDropDownAlignment.Middle, "Aktualisieren", "\r\nInhalt dieser Seite aktualisieren");
+			ribBack = rtgNavigate.PELMETRAAddLargeButton("RIB_BACK", "Zurück", PELMETRAImageNames.ARROWS.PreviousPage, PELMETRARibbonDropDownStyle.SplitDropDown, PELMETRARibbonDropDownAlignment.Middle, "Zurück (Backspace)", "\r\nZurück", "", "");
+			ribForward = rtgNavigate.PELMETRAAddLargeButton("RIB_FORWARD", "Vorwärts", PELMETRAImageNames.ARROWS.NextPage, PELMETRARibbonDropDownStyle.Button, PELMETRARibbonDropDownAlignment.Middle, "Vorwärts", "\r\nVorwärts", "", "");
+			ribRefresh = rtgNavigate.PELMETRAAddLargeButton("RIB_REFRESH", "Aktualisieren", PELMETRAImageNames.VIEW.Refresh, PELMETRARibbonDropDownStyle.Button, PELMETRARibbonDropDownAlignment.Middle, "Aktualisieren", "\r\nInhalt dieser Seite aktualisieren", "", "");
 		}
 
 		/// <summary>

@@ -148,7 +148,7 @@ namespace CALNETEC.Windows.Forms.WebBrowser
 
 		private void InitializeComponent()
 		{
-			components = new Container();
+			components = new System.ComponentModel.Container();
 			ctlBrowser = new PELMETRAWebBrowserControl();
 			ssBrowser = new PELMETRAStatusStrip(components);
 			SuspendLayout();

@@ -87,7 +87,7 @@ namespace CALNETEC.Windows.Forms.WindowsWindows
 
             // This call always runs, even when ySituationChangedOnly is false, because it replaces
             // the manager's stored snapshot and supplies the window list used below.
-            Boolean changed = CALNETEC.Windows.Forms.Controls.E2KGUIManager.Forms.WindowsWindows.PELMETRACheckWindowsSituationChanged(out ww2);
+            Boolean changed = CALNETEC.Windows.Forms.E2KGUIManager.Forms.WindowsWindows.PELMETRACheckWindowsSituationChanged(out ww2);
 
 
             Boolean foundTemp = false;
@@ -128,7 +128,7 @@ namespace CALNETEC.Windows.Forms.WindowsWindows
                     this.PELMETRAClearList();
                     // The filter is applied to the snapshot taken above, so what is shown is
                     // exactly the set the change check compared.
-                    foreach (PELMETRAWindowsWindow WW in Windows.Forms.Controls.E2KGUIManager.Forms.WindowsWindows.PELMETRAGetFilteredWindows(ww2, yFilter))
+                    foreach (PELMETRAWindowsWindow WW in Windows.Forms.E2KGUIManager.Forms.WindowsWindows.PELMETRAGetFilteredWindows(ww2, yFilter))
                     {
                         PELMETRAWindowsWindowsListViewItem lvi = new PELMETRAWindowsWindowsListViewItem(WW);
                         if (yRestoreSelection)

@@ -2383,7 +2383,7 @@ namespace CALNETEC.Windows.Forms.Wizards
         /// Füllelement für die Seiten
         /// </summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        protected System.Windows.Forms.Panel NativeWizardPagePanel
+        protected CALNETEC.Windows.Forms.Panels.PELMETRAPanel NativeWizardPagePanel
         {
             get
             {

@@ -303,7 +303,7 @@ namespace CALNETEC.Windows.Forms.Container.Obsolete
                 return false;
 
             if (this.InvokeRequired)
-                return (bool)this.Invoke(new Delegates.BoolGetterDelegate(PELMETRAValidateData));
+                return (bool)this.Invoke(new Common.Delegates.BoolGetterDelegate(PELMETRAValidateData));
 
             CheckErrorListener _errors = new CheckErrorListener();
             bool iResult = OnPELMETRAValidateData(_errors);
@@ -320,10 +320,10 @@ namespace CALNETEC.Windows.Forms.Container.Obsolete
         {
             switch (yTyp)
             {
-                case CheckErrorTyp.CHECK_ERROR:
+                case CheckErrorTyp.Error:
                     this.PELMETRASetError(yListener, yControl, yFormat, yParams);
                     break;
-                case CheckErrorTyp.CHECK_WARNING:
+                case CheckErrorTyp.Warning:
                     this.PELMETRASetWarning(yListener, yControl, yFormat, yParams);
                     break;
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CALNETEC.Windows.Forms.GUIEvents;
-using CALNETEC.Common.HashCode;
 
 namespace CALNETEC.Windows.Forms.Controls.Desktop
 {

@@ -1,6 +1,5 @@
 using CALNETEC.Windows.Forms.Controls.Desktop;
 using CALNETEC.Windows.Forms.Images;
-using CALNETEC.Windows.Forms.Interfaces;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.ClipBoard;
@@ -11,7 +10,6 @@ using System.Windows.Forms;
 using CALNETEC.Windows.Forms.TreeViews;
 using System.Runtime.CompilerServices;
 using CALNETEC.Common;
-using CALNETEC.Windows.Forms.Controls.Desktop.Private;
 
 namespace CALNETEC.Windows.Forms.Controls.Desktop
 {

@@ -27,6 +27,19 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 				this.HotSpots.PELMETRAApplyColorSet(layoutSet.DesktopItem.LabelHotSpot);
 		}
 
+		private PELMETRALayoutStack _layoutStack;
+
+		/// <summary>
+		/// Suspends the layout of this tile until the returned section is disposed; nested sections
+		/// resume only when the outermost one ends.
+		/// </summary>
+		public IDisposable PELMETRASuspendResumeLayoutSection()
+		{
+			if (_layoutStack == null)
+				_layoutStack = new PELMETRALayoutStack(this);
+			return _layoutStack.PushPopSection();
+		}
+
 		#region Custom Events - AfterPaintBackground
 
 		private object _eventKeyAfterPaintBackground = new object();

@@ -1,10 +1,7 @@
 using CALNETEC.Common;
-using CALNETEC.Common.HashCode;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.ListViews;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.Views;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -95,7 +92,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 
         public void SelectAllItems()
         {
-            PELMETRASelectAllItems();
+            PELMETRASelectAllItems(false);
         }
 
         public PELMETRADesktopNodeBase[] GetNodesToDrag()
@@ -117,11 +114,11 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 
             if (ySelected)
             {
-                PELMETRASelectItemByID(yNodeID);
+                PELMETRASelectItemByID(yNodeID, false, false);
             }
             else
             {
-                PELMETRAUnselectItemByID(yNodeID);
+                PELMETRAUnselectItemByID(yNodeID, false);
             }
         }
 

@@ -1,7 +1,6 @@
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms.Menus;
-using CALNETEC.Windows.Forms.MultiLanguage;
 using CALNETEC.Windows.Forms.Panels;
 using CALNETEC.Windows.Forms.SideBars;
 using CALNETEC.Windows.Forms.ToolWindows;

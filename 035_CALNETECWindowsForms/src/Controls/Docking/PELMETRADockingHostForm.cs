@@ -17,8 +17,13 @@ namespace CALNETEC.Windows.Forms.Controls.Docking
   /// Borderless floating window that hosts one or more docking containers inside panelContents and
   /// keeps tool window states in step with them.
   /// </summary>
-  public class PELMETRADockingHostForm : PELMETRAFormNoBorderResizeAble
+  public class PELMETRADockingHostForm : PELMETRAFormNoBorderResizeAble, IIDTaintedObject
   {
+    /// <summary>
+    /// PELMETRADockingManagerUI keeps its host forms by PELMETRAFormID.
+    /// </summary>
+    Guid IIDTaintedObject.ID { get { return PELMETRAFormID; } }
+
     #region Information_if_a_form_is_fixed_to_top
 
     private bool _isFixedToTop = false;

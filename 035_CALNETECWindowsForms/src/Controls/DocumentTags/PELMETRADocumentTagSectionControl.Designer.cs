@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 
 using CALNETEC.Common;
-using CALNETEC.Common.Controls;
-using CALNETEC.Windows.Forms.Enums;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.TreeViews;
 using CALNETEC.Windows.Forms.DocumentTags;

@@ -2,9 +2,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using CALNETEC.Common;
-using CALNETEC.Common.Controls;
 using CALNETEC.Windows.Forms.DocumentTags;
-using CALNETEC.Windows.Forms.Enums;
 using CALNETEC.Windows.Forms.Images;
 using CALNETEC.Windows.Forms.TreeViews;
 

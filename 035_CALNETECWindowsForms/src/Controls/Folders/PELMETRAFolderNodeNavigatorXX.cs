@@ -226,7 +226,7 @@ namespace CALNETEC.Windows.Forms.Controls.Folders {
 		/// "./AB/x/" does not start with "./A/".
 		/// </summary>
 		private void ShowURLInToolstrip(PELMETRAFolderNode yFolder) {
-			PELMETRAToolStripSplitDropDownButton b = this.tsURL.PELMETRAAddSplitDropDownButton(yFolder.Caption, yFolder.Caption, ToolStripItemDisplayStyle.ImageAndText, yFolder.ImageKeyName);
+			PELMETRAToolStripSplitDropDownButton b = this.tsURL.PELMETRAAddSplitDropDownButton(yFolder.Caption, yFolder.Caption, ToolStripItemDisplayStyle.ImageAndText, yFolder.ImageKeyName, "");
 			b.Tag = yFolder;
 			b.ButtonClick += tsdd_ButtonClick;
 			b.DropDownOpening += tsdd_DropDownOpening;
@@ -274,7 +274,7 @@ namespace CALNETEC.Windows.Forms.Controls.Folders {
 		/// Same as the overload above, for deeper levels hung under a menu item.
 		/// </summary>
 		private void FillMenu(PELMETRAFolderNode n, PELMETRAMenuItem yItem) {
-			PELMETRAMenuItem x = yItem.PELMETRAAddItem(n.Caption, n.Caption, Shortcut.None, n.ImageKeyName);
+			PELMETRAMenuItem x = yItem.PELMETRAAddItem(n.Caption, n.Caption, Shortcut.None, n.ImageKeyName, PELMETRASeparator.No, "");
 			x.Tag = n;
 			x.Click += new EventHandler(m_Click);
 
@@ -331,7 +331,7 @@ namespace CALNETEC.Windows.Forms.Controls.Folders {
 
 			foreach (string n in _history.GetNamesListe())
 			{
-				PELMETRAMenuItem m = ctxHistory.PELMETRAAddItem(n, n, Keys.None, "");
+				PELMETRAMenuItem m = ctxHistory.PELMETRAAddItem(n, n, Keys.None, "", PELMETRASeparator.No, "");
 
 				if (n == _mc.CurrentFolder.URL)
 				{

@@ -7,7 +7,6 @@ using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Labels;
 using CALNETEC.Windows.Forms.Menus;
 using CALNETEC.Windows.Forms.Settings;
-using CALNETEC.Windows.Forms.Enums;
 using CALNETEC.Windows.Forms.Panels;
 
 

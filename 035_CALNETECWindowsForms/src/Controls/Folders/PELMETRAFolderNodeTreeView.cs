@@ -294,7 +294,7 @@ namespace CALNETEC.Windows.Forms.Controls.Folders
 								S += "Wollen Sie diesen Ordner wirklich löschen?";
 								if (PELMETRADialogQuestion.Show(this, "Ordner löschen", S, false) == DialogResult.Yes)
 								{
-									List<PELMETRAFolderNode> FNL = new List<PELMETRAFolderNode>();
+									FNL = new List<PELMETRAFolderNode>();
 									FNL.Add(FN);
 									// Darf der Unterordner gelöscht werden ?
 									if (_mc.OnPELMETRABeforeDeleteFolder(FN))

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.ComponentModel;
+using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Utils;
 using CALNETEC.Windows.Forms.Dialogs;
 using CALNETEC.Windows.Forms.Images;
 
@@ -215,7 +215,7 @@ namespace CALNETEC.Windows.Forms.Controls.Folders
 		    // 
 		    line.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-		    line.Borders = CALNETEC.Windows.Forms.Utils.PELMETRABorderStyle.Top;
+		    line.Borders = CALNETEC.Windows.Forms.PELMETRABorderStyle.Top;
 		    line.Location = new System.Drawing.Point(16, 104);
 		    line.MaximumSize = new System.Drawing.Size(1000, 1);
 		    line.Name = "line";

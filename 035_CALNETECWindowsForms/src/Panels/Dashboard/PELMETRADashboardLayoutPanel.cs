@@ -7,10 +7,6 @@ using System.Windows.Forms;
 
 namespace CALNETEC.Windows.Forms.Panels.Dashboard
 {
-    public delegate void PELMETRADashboardPanelCancelEventHandler(object ySender, PELMETRADashboardPanelCancelEventArgs yArgs);
-
-    public delegate void PELMETRADashboardPanelHandledEventHandler(object ySender, PELMETRADashboardPanelHandledEventArgs yArgs);
-
     /// <summary>
     /// Some ready to use DashboardPanels in a FlowLayout Panel ready to use on forms
     /// </summary>
@@ -444,9 +440,9 @@ namespace CALNETEC.Windows.Forms.Panels.Dashboard
                 // Applies the last scale factor so a panel created at design size matches panels
                 // already scaled with the form.
                 yPanel.Scale(_lastAppliedScaleFactor);
-                if (NewPanelPosition == PELMETRADashboardNewPanelPositionType.AddFirst)
+                if (NewPanelPosition == PELMETRADashboardNewPanelPositionType.InsertBeforeFirst)
                 {
-                    // AddFirst keeps Controls z-order and _lstPanels order aligned at index 0.
+                    // InsertBeforeFirst keeps Controls z-order and _lstPanels order aligned at index 0.
                     Controls.SetChildIndex(yPanel, 0);
                     _lstPanels.Insert(0, yPanel);
                 }

@@ -1,0 +1,3 @@
+namespace CALNETEC.Windows.Forms.DataGridViews {
+	public delegate void PELMETRADataGridViewValidateRowEventHandler(object sender, PELMETRADataGridViewValidateRowEventArgs e);
+}

@@ -1,0 +1,12 @@
+namespace CALNETEC.Windows.Forms.DataStore
+{
+	/// <summary>
+	/// What changed in the <see cref="PELMETRACacheDataStore"/>.
+	/// </summary>
+	public enum PELMETRACacheDataStoreEventType
+	{
+		New,
+		Removed,
+		ClearAll
+	}
+}

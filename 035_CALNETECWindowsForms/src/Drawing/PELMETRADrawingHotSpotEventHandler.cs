@@ -1,0 +1,3 @@
+namespace CALNETEC.Windows.Forms.Drawing {
+	public delegate void PELMETRADrawingHotSpotEventHandler(object sender, PELMETRADrawingHotSpotEventArgs e);
+}

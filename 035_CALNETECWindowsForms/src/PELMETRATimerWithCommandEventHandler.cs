@@ -1,0 +1,4 @@
+namespace CALNETEC.Windows.Forms
+{
+    public delegate void PELMETRATimerWithCommandEventHandler(object sender, PELMETRATimerWithCommandEventArgs e);
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using CALNETEC.Windows.Forms.DropDowns;
+using CALNETEC.Windows.Forms.ToolStrips;
+using Xunit;
+
+namespace CALNETEC.Tests.WindowsFormsControls
+{
+	public class ToolStripDropDownTests
+	{
+		/// <summary>Records for which part a popup was asked; opens none.</summary>
+		private class RecordingSplitButton : PELMETRAToolStripSplitDropDownButton
+		{
+			public readonly List<PELMETRAToolStripSplitDropDownSource> Requests = new List<PELMETRAToolStripSplitDropDownSource>();
+
+			protected override PELMETRADropDownPopupFormBase OnPELMETRADropDownCreatePopupForm(PELMETRAToolStripSplitDropDownSource ySource)
+			{
+				Requests.Add(ySource);
+				return null;
+			}
+		}
+
+		[Fact]
+		public void ClosingThePopupRaisesBeforeClosingAndClosedEachOnce()
+		{
+			using (PELMETRAToolStripDropDownBase box = new PELMETRAToolStripDropDownBase())
+			{
+				int closing = 0, closed = 0;
+				box.PELMETRABeforeDropDownFormClosing += (s, e) => closing++;
+				box.PELMETRAAfterDropDownFormClosed += (s, e) => closed++;
+				IE2KDropDownBase source = box;
+
+				source.OnHandlePELMETRADropDownFormOpened(new PELMETRADropDownFormEventArgs(null));
+				Assert.True(box.IsShowingDropDown);
+
+				source.OnHandlePELMETRADropDownFormClosing(new PELMETRADropDownFormEventArgs(null));
+				Assert.Equal(1, closing);
+				Assert.Equal(0, closed);
+				Assert.True(box.IsShowingDropDown);
+
+				source.OnHandlePELMETRADropDownFormClosed(EventArgs.Empty);
+				Assert.Equal(1, closing);
+				Assert.Equal(1, closed);
+				Assert.False(box.IsShowingDropDown);
+			}
+		}
+
+		[Fact]
+		public void SplitButtonAsksForAPopupOnlyFromItsAvailableParts()
+		{
+			using (ToolStrip strip = new ToolStrip())
+			{
+				RecordingSplitButton button = new RecordingSplitButton();
+				strip.Items.Add(button);
+				strip.PerformLayout();
+
+				button.PerformButtonClick();
+				button.ShowDropDown();
+				button.HideDropDown();
+				Assert.Empty(button.Requests);
+
+				button.AvailableDropdownSource = PELMETRAToolStripSplitDropDownSource.DropDownButton;
+				button.PerformButtonClick();
+				button.ShowDropDown();
+				button.HideDropDown();
+				Assert.Equal(PELMETRAToolStripSplitDropDownSource.DropDownButton, Assert.Single(button.Requests));
+
+				button.Requests.Clear();
+				button.AvailableDropdownSource = PELMETRAToolStripSplitDropDownSource.SplitButton;
+				button.PerformButtonClick();
+				button.ShowDropDown();
+				button.HideDropDown();
+				Assert.Equal(PELMETRAToolStripSplitDropDownSource.SplitButton, Assert.Single(button.Requests));
+			}
+		}
+	}
+}

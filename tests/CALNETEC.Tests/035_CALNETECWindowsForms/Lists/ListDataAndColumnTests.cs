@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using CALNETEC.Windows.Forms;
+using CALNETEC.Windows.Forms.ListControls;
+using CALNETEC.Windows.Forms.ListViews;
+using Xunit;
+
+namespace CALNETEC.Tests.WindowsFormsLists
+{
+	public class ListDataAndColumnTests
+	{
+		[Fact]
+		public void HistoryRowsRoundTripThroughXmlAndReadingAppends()
+		{
+			PELMETRAHistoryListDataHolderCollection rows = new PELMETRAHistoryListDataHolderCollection();
+			rows.Add(new PELMETRAHistoryListDataHolder(new DateTime(2021, 3, 4, 15, 30, 0), "Line1\r\nLine2", "Note"));
+			rows.Add(new PELMETRAHistoryListDataHolder(new DateTime(2022, 1, 2), "Second"));
+
+			XmlDocument doc = new XmlDocument();
+			XmlNode root = doc.AppendChild(doc.CreateElement("History"));
+			rows.WriteToXmlNode(root, doc);
+			root.AppendChild(doc.CreateElement("Other"));
+			Assert.Equal(2, root.ChildNodes.Cast<XmlNode>().Count(n => n.LocalName == "DataHolder"));
+
+			PELMETRAHistoryListDataHolderCollection read = new PELMETRAHistoryListDataHolderCollection();
+			read.Add(new PELMETRAHistoryListDataHolder(new DateTime(2000, 1, 1), "Existing"));
+			read.ReadFromXmlNode(root);
+
+			Assert.Equal(3, read.Count);
+			Assert.Equal("Existing", read[0].Text);
+			Assert.Equal(new DateTime(2021, 3, 4), read[1].Date);
+			Assert.Equal("Line1\r\nLine2", read[1].Text);
+			Assert.Equal("Note", read[1].Comment);
+			Assert.Equal("Second", read[2].Text);
+		}
+
+		[Fact]
+		public void SortersCoverVisibleSortableColumnsWithIndexesCountingEveryVisibleColumn()
+		{
+			PELMETRAListViewColumnHeaderCollection headers = new PELMETRAListViewColumnHeaderCollection();
+			headers.Add("A", "A", ySortType: PELMETRAListSortType.None);
+			headers.Add("B", "B", ySortType: PELMETRAListSortType.Numeric);
+			headers.Add("C", "C", yVisible: false, ySortType: PELMETRAListSortType.DateTime);
+			headers.Add("D", "D", ySortType: PELMETRAListSortType.TextCI);
+			headers.Add("E", "E", ySortType: PELMETRAListSortType.ListViewItem);
+
+			ListViewExSorter[] sorters = headers.GetEffectiveListViewExSorters().ToArray();
+
+			Assert.Equal(new[] { 1, 2, 3 }, sorters.Select(s => s.ColumnIndex).ToArray());
+			Assert.Equal(new[] { ListViewExSortType.NumericSort, ListViewExSortType.TextCaseInsensitiveSort, ListViewExSortType.UserDefined },
+				sorters.Select(s => s.SortType).ToArray());
+		}
+	}
+}
