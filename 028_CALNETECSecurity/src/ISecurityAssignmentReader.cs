@@ -1,21 +1,13 @@
 using System;
 
-using CALNETEC.Common.Log;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.Tools;
-using CALNETEC.Common.Collections;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Extensions;
 using CALNETEC.Security.Shared;
 using CALNETEC.Security.Shared.Data;
-using CALNETEC.SQL.Query;
-using CALNETEC.Env;
 using CALNETEC.FRD.Data;
 using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Admin.Users;
 using CALNETEC.Environment.Data.Session;
-using CALNETEC.Environment.Data.ObjectInstallation;
-using CALNETEC.Security.Common.Exceptions;
 
 namespace CALNETEC.Security
 {

@@ -2,25 +2,12 @@ using System;
 
 using CALNETEC.Environment.Data;
 using CALNETEC.Common.SQL;
-using CALNETEC.Env;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Security.Shared.Data;
 using CALNETEC.Security.Shared;
-using CALNETEC.SQL.Query;
-using CALNETEC.Common.Extensions;
-using CALNETEC.Common.Tools;
-using CALNETEC.Common.Collections;
-using CALNETEC.Common.Log;
 using CALNETEC.FRD.Data;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Environment.Data.Admin.Users;
-using CALNETEC.Common.Application.Logging;
-using CALNETEC.Common.ObjectExtensions;
-using CALNETEC.Environment.Data.ObjectInstallation;
-using CALNETEC.Security.Common.Exceptions;
-using EDetail.BAM.Firmenmodell.Data;
-using CALNETEC.Common.Extensions.EventHandlerEx;
-using EDetail.BAM.Environment.Data;
 
 namespace CALNETEC.Security
 {

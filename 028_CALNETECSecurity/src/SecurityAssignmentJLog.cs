@@ -89,7 +89,7 @@ namespace CALNETEC.Security
             {
                return this.RemoveAssignmentsCreateActionText(yAssignmentsGetter);
             }, 
-            exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.Critical);
+            exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.SecurityViolation);
       }
 
 	  /// <summary>
@@ -179,12 +179,12 @@ namespace CALNETEC.Security
 
             // RightsType.None writes an explicit marker rather than nothing, so every line always
             // states both granted and denied rights.
-            if (assignment.GrantedRights != RightsType.None)
+            if (assignment.GrantedRights != RightsType.Nothing)
                ySB.Append(String.Format(" Gewährt: {0}", assignment.GrantedRights));
             else
                ySB.Append(" <Keine Gewährung>");
 
-            if (assignment.DeniedRights != RightsType.None)
+            if (assignment.DeniedRights != RightsType.Nothing)
                ySB.Append(String.Format(" Verweigerung: {0}", assignment.DeniedRights));
             else
                ySB.Append(" <keine Verweigerung>");
@@ -274,7 +274,7 @@ namespace CALNETEC.Security
             {
                return this.SetAssignmentsCreateActionText(() => { return yAssignments; } );
             },
-            exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.Critical);
+            exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.SecurityViolation);
       }
 
 
@@ -393,7 +393,7 @@ namespace CALNETEC.Security
                   }
                   );
             }
-            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.Critical);
+            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.SecurityViolation);
       }
 
 
@@ -475,7 +475,7 @@ namespace CALNETEC.Security
             {
                return this.RemoveAssignmentsByItemIDsActionText(yItemIDs, () => { return yAssignmentsGetter.Invoke(); });
             }
-            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.Critical);
+            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.SecurityViolation);
       }
 
       /// <summary>
@@ -557,7 +557,7 @@ namespace CALNETEC.Security
             {
                return this.CreateAssignmentsForNewItemOfClassActionText(yOldItemID, yNewItemID, yOldEntries, null);
             }
-            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.Critical);
+            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.SecurityViolation);
       }
 
       /// <summary>
@@ -670,7 +670,7 @@ namespace CALNETEC.Security
             , exceptionListener
             , null
             , JLogEntrySuccess.Rejected
-            , JLogEntrySeverity.Critical
+            , JLogEntrySeverity.SecurityViolation
             );
       }
 
@@ -784,7 +784,7 @@ namespace CALNETEC.Security
             , exceptionListener
             , null
             , JLogEntrySuccess.Rejected
-            , JLogEntrySeverity.Critical
+            , JLogEntrySeverity.SecurityViolation
             );
       }
 
@@ -914,7 +914,7 @@ namespace CALNETEC.Security
                   yReplacedEntries,
                   yAssignments);
             }
-            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.Critical);
+            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.SecurityViolation);
       }
 
 
@@ -1063,7 +1063,7 @@ namespace CALNETEC.Security
                   yReplacedEntries,
                   yAssignments);
             }
-            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.Critical);
+            , exceptionListener, null, JLogEntrySuccess.Rejected, JLogEntrySeverity.SecurityViolation);
       }
    }
 }

@@ -9,7 +9,6 @@ using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.JLog;
 using CALNETEC.Security.Shared.Data;
 using CALNETEC.Security.Shared;
-using CALNETEC.Common.Globals;
 using System.Linq;
 using System.Threading;
 

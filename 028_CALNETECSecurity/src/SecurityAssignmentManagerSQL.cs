@@ -4,7 +4,8 @@ using System.Data;
 using System.Data.SqlClient;
 
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.DebugLog;
+using CALNETEC.Common;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.SQL;
 using CALNETEC.Security.Shared.Data;
 using CALNETEC.Environment.Data.Session;
@@ -1328,7 +1329,7 @@ namespace CALNETEC.Security
             SecurityItemAccessNode accessNode = this._securityManager.CompleteAccessNodes(classNode, ySessionContext.UserId, listener);
             listener.TryThrowIfCanThrow();
 
-            if (!accessNode.IsEffectiveGranted(RightsType.Change))
+            if (!accessNode.IsEffectiveGranted(RightsType.Write))
                 rightGranted = false;
 
             if (rightGranted == false)

@@ -1,30 +1,15 @@
 using System;
 using System.Security;
 
-using KsgAdmin.IOLib.Logger;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.Environment;
-using CALNETEC.Common.Application;
-using CALNETEC.Common.Collections;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Extensions;
 using CALNETEC.Security.Shared.Data;
-using CALNETEC.Environment.Data.ClassInstallation;
-using CALNETEC.Env;
-using CALNETEC.Common.Properties;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Environment.Data;
-using CALNETEC.FRD.Control;
 using CALNETEC.FRD.Data;
 using CALNETEC.Environment.Data.Admin.Licensing;
 using CALNETEC.Environment.Data.Admin.Users;
-using CALNETEC.Environment.Data.ObjectInstallation;
-using CALNETEC.Security.Common.Exceptions;
-using CALNETEC.Common.Log;
-using CALNETEC.Common.Configurations;
-using CALNETEC.Common.Configurations.Firm;
 using Newtonsoft.Json.Linq;
-using CALNETEC.Environment.Control.Shared;
 
 
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using CALNETEC.Common;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
 using CALNETEC.FRD.Data;
@@ -309,9 +309,9 @@ namespace CALNETEC.Security
             {
                 // Nicht-Administratoren, die nur über die Windows-SID angemeldet werden dürfen,
                 // werden hier abgewiesen.
-                if (user.ID != User.AdminUserID && _anmeldungNurUeberSID && yLayerType == SecurityLayerType.Client && user.Properties == UserProperties.SidOnly)
+                if (user.ID != User.AdminUserID && _anmeldungNurUeberSID && yLayerType == SecurityLayerType.RichClientApplication && user.Properties == UserProperties.LoginWithSID)
                 {
-                    result.ResultType = CheckUserIdentityResultType.UsernamePasswordDeactivatedUseWindowsUserAccount;
+                    result.ResultType = CheckUserIdentityResultType.InvalidLoginType;
                     DebugLog.WriteLine(_logChannel, "Der User {0}[{1}] darf sich nur mit Windows-SID \"{2}\" anmelden!!", user.Name, user.ID, user.SecurityID);
                 }
                 // Administratoren dürfen sich auch anmelden,
@@ -324,7 +324,7 @@ namespace CALNETEC.Security
                 else
                 {
                     bool pwValid = false;
-                    if (yPWTransport == SecurityPasswortTransport.PWHash || yPWTransport == SecurityPasswortTransport.PWHash2)
+                    if (yPWTransport == SecurityPasswortTransport.HashedSHA1 || yPWTransport == SecurityPasswortTransport.Hashed256_5)
                     {
                         pwValid = UserAndGroupManagerInMaster.PasswordHashIsValid(user.ID, yPassWordOrHash, yListener);
                     }
@@ -334,34 +334,34 @@ namespace CALNETEC.Security
                     }
                     if (pwValid)
                     {
-                        if (yLayerType == SecurityLayerType.Transport)
+                        if (yLayerType == SecurityLayerType.WebServiceTransport)
                         {
                             // Only members of the transport group may log in on this layer
                             if (user.MemberOf.ContainsID(SecurityPrinciples.WebServiceTransport.ID))
                             {
-                                result.ResultType = CheckUserIdentityResultType.LoginOk;
+                                result.ResultType = CheckUserIdentityResultType.Validated;
                                 result.ValidatedUserID = user.ID;
                             }
                         }
-                        else if (yLayerType == SecurityLayerType.WebService)
+                        else if (yLayerType == SecurityLayerType.WebServiceApplication)
                         {
                             // Only members of the web service users group may log in on this layer
                             if (user.MemberOf.ContainsID(SecurityPrinciples.WebServiceUsers.ID))
                             {
-                                result.ResultType = CheckUserIdentityResultType.LoginOk;
+                                result.ResultType = CheckUserIdentityResultType.Validated;
                                 result.ValidatedUserID = user.ID;
                             }
                         }
                         else
                         {
-                            result.ResultType = CheckUserIdentityResultType.LoginOk;
+                            result.ResultType = CheckUserIdentityResultType.Validated;
                             result.ValidatedUserID = user.ID;
                         }
                         UserAndGroupManagerInMaster.ResetWrongAttempts(user.ID, null);
                     }
                     else
                     {
-                        result.ResultType = CheckUserIdentityResultType.PasswordOrUsernameError;
+                        result.ResultType = CheckUserIdentityResultType.WrongUserOrPassword;
                         result.WrongAttemptsSoLong = 
                             UserAndGroupManagerInMaster.IncrementWrongAttempts(user.ID, null);
                         if (yMaximumWrongAttemptCount > 0 && result.WrongAttemptsSoLong >= yMaximumWrongAttemptCount)
@@ -379,7 +379,7 @@ namespace CALNETEC.Security
             }
             else
             {
-                result.ResultType = CheckUserIdentityResultType.PasswordOrUsernameError;
+                result.ResultType = CheckUserIdentityResultType.WrongUserOrPassword;
             }
             return  result; 
         }
@@ -398,7 +398,7 @@ namespace CALNETEC.Security
             bool yOnlyIfActivatedForSIDLogin,
             ExceptionListener yListener)
         {
-            return CheckUserIdentityByWindowsSIDAdvanced(ySID, yOnlyIfActivatedForSIDLogin, SecurityLayerType.Client, yListener);
+            return CheckUserIdentityByWindowsSIDAdvanced(ySID, yOnlyIfActivatedForSIDLogin, SecurityLayerType.RichClientApplication, yListener);
         }
 
         public CheckUserIdentityResult CheckUserIdentityByWindowsSIDAdvanced(
@@ -412,20 +412,20 @@ namespace CALNETEC.Security
                 return ParentManager.CheckUserIdentityByWindowsSIDAdvanced(ySID, yOnlyIfActivatedForSIDLogin, yListener);
             }
             CheckUserIdentityResult result = new CheckUserIdentityResult();
-            result.ResultType = CheckUserIdentityResultType.PasswordOrUsernameError;
+            result.ResultType = CheckUserIdentityResultType.WrongUserOrPassword;
             SecurityIdentity userData = UserAndGroupManagerInMaster.GetUserDataByWindowsSID(ySID, yListener);
             if (userData != null)
             {
-                if (!yOnlyIfActivatedForSIDLogin || (((UserData)userData).Properties & UserProperties.SidOnly) == UserProperties.SidOnly)
+                if (!yOnlyIfActivatedForSIDLogin || (((UserData)userData).Properties & UserProperties.LoginWithSID) == UserProperties.LoginWithSID)
                 {
                     if (!((UserData)userData).Deactivated)
                     {
                         Guid groupIdentityID = Guid.Empty;
-                        if (yLayerType == SecurityLayerType.Transport)
+                        if (yLayerType == SecurityLayerType.WebServiceTransport)
                         {
                             groupIdentityID = SecurityPrinciples.WebServiceTransport.ID;
                         }
-                        else if (yLayerType == SecurityLayerType.WebService)
+                        else if (yLayerType == SecurityLayerType.WebServiceApplication)
                         {
                             groupIdentityID = SecurityPrinciples.WebServiceUsers.ID;
                         }
@@ -435,13 +435,13 @@ namespace CALNETEC.Security
                             if (UserAndGroupManagerInMaster.GetUser(userData.ID, yListener).MemberOf.ContainsID(
                                 groupIdentityID))
                             {
-                                result.ResultType = CheckUserIdentityResultType.LoginOk;
+                                result.ResultType = CheckUserIdentityResultType.Validated;
                                 result.ValidatedUserID = userData.ID;
                             }
                         }
                         else
                         {
-                            result.ResultType = CheckUserIdentityResultType.LoginOk;
+                            result.ResultType = CheckUserIdentityResultType.Validated;
                             result.ValidatedUserID = userData.ID;
                         }
                         if (result.ValidatedUserID != Guid.Empty)
@@ -458,11 +458,11 @@ namespace CALNETEC.Security
             }
             else if (userData == null)
             {
-                result.ResultType = CheckUserIdentityResultType.PasswordOrUsernameError;
+                result.ResultType = CheckUserIdentityResultType.WrongUserOrPassword;
             }
             else
             {
-                result.ResultType = CheckUserIdentityResultType.UsernamePasswordDeactivatedUseWindowsUserAccount;
+                result.ResultType = CheckUserIdentityResultType.InvalidLoginType;
             }
             return result;
         }
@@ -521,7 +521,7 @@ namespace CALNETEC.Security
                 if (GetSessionContext(ySessionID).UserName.Trim() != yUserName.Trim())
                 {
                     // Testen, ob der Aufrufer auf die Benutzer überhaupt Zugriff hat
-                    if (RightsProbe.Contains(GetOutstandingClassRights(SecurityObjectClasses.UserAndGroups.ID, ySessionID, listener).GrantedAccessRights, RightsType.ReadContent))
+                    if (RightsProbe.Contains(GetOutstandingClassRights(SecurityObjectClasses.UserAndGroups.ID, ySessionID, listener).GrantedAccessRights, RightsType.Read))
                     {
                         // Falls nicht für andere Benutzer
                         user = UserAndGroupManagerInMaster.GetUser(yUserName, listener);
@@ -564,7 +564,7 @@ namespace CALNETEC.Security
                 }
                 return ParentManager.LoadUser(ySessionID, yID, yListener);
             }
-            IdentityLoadParameters parameters = new IdentityLoadParameters(ySessionID, IdentityLoadMode.UserWithMemberShip);
+            IdentityLoadParameters parameters = new IdentityLoadParameters(ySessionID, IdentityLoadMode.Users);
             parameters.SuchIDs = new Guid[] { yID };
             ExceptionListener listener = yListener.NewSubListener("LoadUser");
             IdentityLoadResult loadResult = LoadIdentities(parameters, listener);
@@ -587,7 +587,7 @@ namespace CALNETEC.Security
             {
                 return ParentManager.LoadGroup(ySessionID, yID, yListener);
             }
-            IdentityLoadParameters parameters = new IdentityLoadParameters(ySessionID, IdentityLoadMode.Group);
+            IdentityLoadParameters parameters = new IdentityLoadParameters(ySessionID, IdentityLoadMode.Groups);
             parameters.SuchIDs = new Guid[] { yID };
             ExceptionListener listener = yListener.NewSubListener("LoadGroup");
             IdentityLoadResult loadResult = LoadIdentities(parameters, listener);
@@ -604,7 +604,7 @@ namespace CALNETEC.Security
             {
                 return ParentManager.LoadIdentity(ySessionID, yID, yListener);
             }
-            IdentityLoadParameters parameters = new IdentityLoadParameters(ySessionID, IdentityLoadMode.IDs);
+            IdentityLoadParameters parameters = new IdentityLoadParameters(ySessionID, IdentityLoadMode.UsersAndGroups);
             parameters.SuchIDs = new Guid[] { yID };
             ExceptionListener listener = yListener.NewSubListener("LoadIdentity");
             IdentityLoadResult loadResult = LoadIdentities(parameters, listener);
@@ -627,7 +627,7 @@ namespace CALNETEC.Security
             {
                 return ParentManager.LoadIdentities(ySessionID, yListener, yIdentityIDs);
             }
-            IdentityLoadParameters parameters = new IdentityLoadParameters(ySessionID, IdentityLoadMode.IDs);
+            IdentityLoadParameters parameters = new IdentityLoadParameters(ySessionID, IdentityLoadMode.UsersAndGroups);
             parameters.SuchIDs = yIdentityIDs;
             ExceptionListener listener = yListener.NewSubListener("LoadIdentities");
             IdentityLoadResult loadResult = LoadIdentities(parameters, listener);
@@ -1189,9 +1189,9 @@ namespace CALNETEC.Security
                     right.IsGranted = false;
                 }
                 RightsType grantFlags = right.IsGranted ?
-                    RightsType.Execute : RightsType.Empty;
+                    RightsType.Execute : RightsType.Nothing;
                 RightsType denyFlags = right.IsDenied ?
-                    RightsType.Execute : RightsType.Empty;
+                    RightsType.Execute : RightsType.Nothing;
                 assignment.SetAccessRights(SecurityNodeAcessRights.FromRights(grantFlags, denyFlags));
                 alHelper.Add(assignment);
             }
@@ -1654,7 +1654,7 @@ namespace CALNETEC.Security
                 SecurityPrinciples.Everyone.ID,
                 Guid.Empty,
                 SecurityObjectClasses.SecurityRoot.ID,
-                Convert.ToInt64(RightsType.All),
+                Convert.ToInt64(RightsType.FullAccess),
                 0, 0);
             ass.SetAccessRights(SecurityNodeAcessRights.VOLLESROHR);
             _securityAssignmentManager.SetAssignments(User.AdminUserID, new SecurityAssignment[] { ass });
@@ -1734,16 +1734,16 @@ namespace CALNETEC.Security
                 {
                     yNodeToComplete.EnsureAssignmentWithRights(everyoneID, SecurityNodeAcessRights.VOLLESROHR);
                 }
-                RightsType grantFlags = RightsType.Empty;
+                RightsType grantFlags = RightsType.Nothing;
                 foreach (SecurityAssignment assignment in yNodeToComplete.GetAssignmentsForIdentityInCurrentNode(SecurityPrinciples.Everyone.ID))
                 {
-                    if ((assignment.GrantedRights & RightsType.BreakInheritance) == RightsType.BreakInheritance)
+                    if ((assignment.GrantedRights & RightsType.DoNotInherit) == RightsType.DoNotInherit)
                     {
-                        grantFlags |= RightsType.BreakInheritance;
+                        grantFlags |= RightsType.DoNotInherit;
                         break;
                     }
                 }
-                yNodeToComplete.SetAccessRights(SecurityNodeAcessRights.FromRights(grantFlags, RightsType.Empty));
+                yNodeToComplete.SetAccessRights(SecurityNodeAcessRights.FromRights(grantFlags, RightsType.Nothing));
                 yNodeToComplete.SetFilled();
             }
             foreach (SecurityItemInfoAccessNode childNode in yNodeToComplete.Childs)
@@ -1822,7 +1822,7 @@ namespace CALNETEC.Security
         public SecurityAssignment[] GetAssignmentsOfSecurityIdentity(Guid ySessionID, Guid yIdentityID, int yOffset, int yCount, ExceptionListener yListener)
         {
         	ArrayList alAssigments = new ArrayList();
-            if (CheckRightsToAssignments(RightsType.ReadContent | RightsType.Execute, ySessionID, yListener))
+            if (CheckRightsToAssignments(RightsType.Read | RightsType.Execute, ySessionID, yListener))
             {
 				int parentCount = 0;
 				if (!IsMaster)
@@ -1861,7 +1861,7 @@ namespace CALNETEC.Security
 		public SecurityAssignment[] GetResolvedAssignmentsOfSecurityIdentity(Guid ySessionID, Guid yIdentityID, int yOffset, int yCount, ExceptionListener yListener)
 		{
 			ArrayList alAssigments = new ArrayList();
-			if (CheckRightsToAssignments(RightsType.ReadContent | RightsType.Execute, ySessionID, yListener))
+			if (CheckRightsToAssignments(RightsType.Read | RightsType.Execute, ySessionID, yListener))
 			{
 				int parentCount = 0;
 				if (!IsMaster)
@@ -2121,11 +2121,11 @@ namespace CALNETEC.Security
                 SecurityItemAccessNode checkNode = DeepCloner.CloneWithSerialize<SecurityItemAccessNode>(yNode);
                 checkNode = CompleteAccessNodes(checkNode, session.UserId, listener);
                 // Nur wer alle Rechte auf dem Knoten hat, darf die Rechte zurücksetzen
-                if (!checkNode.IsEffectiveGranted(RightsType.ReadContent))
+                if (!checkNode.IsEffectiveGranted(RightsType.Read))
                 {
                     throw new SecurityViolationException(0xF0000501);
                 }
-                if (!checkNode.IsEffectiveGranted(RightsType.Insert))
+                if (!checkNode.IsEffectiveGranted(RightsType.New))
                 {
                     throw new SecurityViolationException(0xF0000502);
                 }
@@ -2133,7 +2133,7 @@ namespace CALNETEC.Security
                 {
                     throw new SecurityViolationException(0xF0000505);
                 }
-                if (!checkNode.IsEffectiveGranted(RightsType.Modify))
+                if (!checkNode.IsEffectiveGranted(RightsType.Write))
                 {
                     throw new SecurityViolationException(0xF0000504);
                 }
@@ -2169,11 +2169,11 @@ namespace CALNETEC.Security
                 SecurityItemAccessNode checkNode = DeepCloner.CloneWithSerialize<SecurityItemAccessNode>(yNode);
                 checkNode = CompleteAccessNodes(checkNode, session.UserId, listener);
                 // Nur wer alle Rechte auf dem Knoten hat, darf ihn exklusiv sperren
-                if (!checkNode.IsEffectiveGranted(RightsType.ReadContent))
+                if (!checkNode.IsEffectiveGranted(RightsType.Read))
                 {
                     throw new SecurityViolationException(0xF0000501);
                 }
-                if (!checkNode.IsEffectiveGranted(RightsType.Insert))
+                if (!checkNode.IsEffectiveGranted(RightsType.New))
                 {
                     throw new SecurityViolationException(0xF0000502);
                 }
@@ -2181,7 +2181,7 @@ namespace CALNETEC.Security
                 {
                     throw new SecurityViolationException(0xF0000505);
                 }
-                if (!checkNode.IsEffectiveGranted(RightsType.Modify))
+                if (!checkNode.IsEffectiveGranted(RightsType.Write))
                 {
                     throw new SecurityViolationException(0xF0000504);
                 }
@@ -2200,16 +2200,16 @@ namespace CALNETEC.Security
                 userAssignment.ClassID = yNode.ObjectClassID;
                 userAssignment.IdentityID = session.UserId;
                 userAssignment.ItemID = itemID;
-                userAssignment.GrantedRights = RightsType.All;
-                userAssignment.DeniedRights = RightsType.Empty;
+                userAssignment.GrantedRights = RightsType.FullAccess;
+                userAssignment.DeniedRights = RightsType.Nothing;
                 alAssignments.Add(userAssignment);
                 // Jeder erbt nichts mehr
                 SecurityAssignment everyoneAssignment = SecurityAssignment.NewAssignment();
                 everyoneAssignment.ClassID = yNode.ObjectClassID;
                 everyoneAssignment.IdentityID = SecurityPrinciples.Everyone.ID;
                 everyoneAssignment.ItemID = itemID;
-                everyoneAssignment.GrantedRights = RightsType.BreakInheritance;
-                everyoneAssignment.DeniedRights = RightsType.Empty;
+                everyoneAssignment.GrantedRights = RightsType.DoNotInherit;
+                everyoneAssignment.DeniedRights = RightsType.Nothing;
                 alAssignments.Add(everyoneAssignment);
                 isLocked = ReplaceAssignmentsForItem(itemID, yNode.ObjectClassID, ySessionID, listener,
                     alAssignments.ToArray(typeof(SecurityAssignment)) as SecurityAssignment[]);
@@ -2272,7 +2272,7 @@ namespace CALNETEC.Security
                     assignment.SetAccessRights(yAccessRights);
                     // Neue explizite Outstanding-Rechte in die Datenbank übernehmen.
                     // ZUERST PRÜFEN, ob das Recht auf die Assignments vorhanden ist
-                    if (!CheckRightsToAssignments(RightsType.Insert, ySessionID, listener))
+                    if (!CheckRightsToAssignments(RightsType.New, ySessionID, listener))
                     {
                         throw new SecurityViolationException(0xF0000001);
                     }
@@ -2334,7 +2334,7 @@ namespace CALNETEC.Security
                 // prüfen ob wir überhaupt was zu sehen bzw. zu arbeiten haben
                 if (identityID != session.UserId)
                 {
-                    if (!CheckRightsToAssignments(RightsType.ReadContent, ySessionID, listener))
+                    if (!CheckRightsToAssignments(RightsType.Read, ySessionID, listener))
                     {// Soll im Endeffekt die Möglichkeit unterbanden werden, auf remote Benutzerrechte 
                         // zugreifen und evt. verändern zu können für die dieser jenige auf gar keinen Fall die 
                         // Rechte hat.
@@ -2464,7 +2464,7 @@ namespace CALNETEC.Security
                 return ParentManager.IsLoginGranted(yMandantenInfoID, yIdentityID, yTransportLayer);
             }
             bool bIsUser = IsUserIdentity(yIdentityID);
-            bool needsWebServiceGroupTest = yTransportLayer == SecurityLayerType.Transport || yTransportLayer == SecurityLayerType.WebService;
+            bool needsWebServiceGroupTest = yTransportLayer == SecurityLayerType.WebServiceTransport || yTransportLayer == SecurityLayerType.WebServiceApplication;
             User user = null;
             if (needsWebServiceGroupTest && bIsUser)
             {
@@ -2474,13 +2474,13 @@ namespace CALNETEC.Security
             }
             switch (yTransportLayer)
             {
-                case SecurityLayerType.Transport:
+                case SecurityLayerType.WebServiceTransport:
                     if (user == null || !user.MemberOf.ContainsID(SecurityPrinciples.WebServiceTransport.ID))
                     {
                         return false;
                     }
                     break;
-                case SecurityLayerType.WebService:
+                case SecurityLayerType.WebServiceApplication:
                     if (user == null || !user.MemberOf.ContainsID(SecurityPrinciples.WebServiceUsers.ID))
                     {
                         return false;
@@ -2575,7 +2575,7 @@ namespace CALNETEC.Security
             }
             // Auf den Webservice-Schichten genügt das Supervisor-Recht nicht
             bool supervisorGenuegt = true;
-            if (yLayer == SecurityLayerType.Transport || yLayer == SecurityLayerType.WebService)
+            if (yLayer == SecurityLayerType.WebServiceTransport || yLayer == SecurityLayerType.WebServiceApplication)
             {
                 supervisorGenuegt = false;
             }
@@ -2889,8 +2889,8 @@ namespace CALNETEC.Security
                     {
                         assignment = SecurityAssignment.NewAssignment();
                         assignment.ClassID = SecurityObjectClasses.Mandanten.ID;
-                        assignment.DeniedRights = RightsType.Empty;
-                        assignment.GrantedRights = RightsType.Empty;
+                        assignment.DeniedRights = RightsType.Nothing;
+                        assignment.GrantedRights = RightsType.Nothing;
                         assignment.IdentityID = yIdentity.ID;
                         assignment.ItemID = mandant.ID;
                     }
@@ -2987,7 +2987,7 @@ namespace CALNETEC.Security
                     mandant.ID,
                     SecurityObjectClasses.Mandanten.ID,
                     0, 0, 0);
-                assignment.SetGranted(RightsType.All);
+                assignment.SetGranted(RightsType.FullAccess);
                 alAssignments.Add(assignment);
             }
             return alAssignments.ToArray(typeof(SecurityAssignment)) as SecurityAssignment[];

@@ -18,6 +18,7 @@ namespace CALNETEC.Security.Shared.Data
 		private long _effectiveRights=0;
 		private RightsType _grantedRights=RightsType.Nothing;
 		private RightsType _deniedRights=RightsType.Nothing;
+		private object _tag=null;
 
 		protected SecurityAssignment()
 		{
@@ -51,6 +52,21 @@ namespace CALNETEC.Security.Shared.Data
 			get
 			{
 				return _id;
+			}
+		}
+
+		/// <summary>
+		/// Frei belegbare Zusatzinformation, die mit der Zuweisung übertragen wird (z.B. das aufgelöste Item)
+		/// </summary>
+		public object Tag
+		{
+			get
+			{
+				return _tag;
+			}
+			set
+			{
+				_tag=value;
 			}
 		}
 
