@@ -1,6 +1,7 @@
 using System;
 
 using CALNETEC.Common;
+using Exceptions = CALNETEC.Common.Exceptions;
 using CALNETEC.Infos.Store;
 using CALNETEC.Infos.Store.Remoting;
 using CALNETEC.Environment.Data;

@@ -16,6 +16,8 @@ namespace CALNETEC.Security.Shared.Data
     UsersAndGroups    = 3,
     FetchAll          = 8,
     IncludeEveryOne   = 16,
-    ExcludeEveryOne   = 32
+    ExcludeEveryOne   = 32,
+    LoadMember        = 64,
+    LoadSubGroups     = 128
   }
 }

@@ -20,7 +20,7 @@ namespace CALNETEC.Update
 	/// Die Update-Definitionen liegen in der Main-DB (UpdateDataManager), die Updates selbst in den Assemblies des
 	/// UpdatePools, die ein PoolAssemblyInfoManager in einer eigenen AppDomain untersucht.
 	/// </summary>
-	public class UpdateManager : MarshalByRefObject
+	public class UpdateManager : MarshalByRefObject, IAssemblyImageProviderProvider
 	{
 		private static DebugLog.LogChannel _logChannel = DebugLog.LogChannel.GetLogChannel("UpdateManager");
 
@@ -56,6 +56,11 @@ namespace CALNETEC.Update
 		private Hashtable _htRunningDBs = new Hashtable();
 		private object _syncRoot = new object();
 
+		/// <summary>
+		/// benannte Erweiterungen der Update-Umgebung (z.B. die CoreAdmin-Umgebung), Schlüssel ist der Name
+		/// </summary>
+		private Hashtable _htNamedExtensions = new Hashtable();
+
 		public UpdateManager(string yMainDBUniqueName, INamedDBConnectionManager yNDBCManager, string yUpdatePoolDirectory, ITempDirProvider yTempDirProvider, IUpdateEventLogSink yEventLogSink)
 		{
 			_mainDBUniqueName = yMainDBUniqueName;
@@ -65,6 +70,70 @@ namespace CALNETEC.Update
 			_eventLogSink = yEventLogSink;
 			_mainDBConnectionData = yNDBCManager.GetDBConnectionData(yMainDBUniqueName);
 			_dataManager = new UpdateDataManager(_mainDBConnectionData, yNDBCManager);
+		}
+
+		/// <summary>
+		/// Hinterlegt eine benannte Erweiterung der Update-Umgebung; ein neuer Wert unter demselben Namen ersetzt den alten.
+		/// </summary>
+		public void AddNamedUpdateEnvironmentExtension(string yName, object yExtension)
+		{
+			lock (_syncRoot)
+			{
+				_htNamedExtensions[yName] = yExtension;
+			}
+		}
+
+		/// <summary>
+		/// Liefert die Images der Assemblies des UpdatePools (z.B. für die Aktionen der Zeitpläne)
+		/// </summary>
+		public IAssemblyImageProvider AssemblyImageProvider
+		{
+			get
+			{
+				return new PoolAssemblyImageProvider(_updatePoolDirectory);
+			}
+		}
+
+		/// <summary>
+		/// Images und Versionen der Assemblies im UpdatePool (.dll vor .exe); mit yTakeLongName nur, wenn die
+		/// Version der Datei der im Namen verlangten gleicht.
+		/// </summary>
+		private class PoolAssemblyImageProvider : MarshalByRefObject, IAssemblyImageProvider
+		{
+			private string _poolDirectory;
+
+			public PoolAssemblyImageProvider(string yPoolDirectory)
+			{
+				_poolDirectory = yPoolDirectory;
+			}
+
+			private string GetPath(string yAssemblyName, bool yTakeLongName)
+			{
+				AssemblyName wanted = new AssemblyName(yAssemblyName);
+				foreach (string ext in new string[] { ".dll", ".exe" })
+				{
+					string path = Path.Combine(_poolDirectory, wanted.Name + ext);
+					if (File.Exists(path))
+					{
+						if (yTakeLongName && wanted.Version != null && AssemblyName.GetAssemblyName(path).Version != wanted.Version)
+							return null;
+						return path;
+					}
+				}
+				return null;
+			}
+
+			public byte[] GetImage(string yAppDomainName, string yAssemblyName, bool yTakeLongName)
+			{
+				string path = GetPath(yAssemblyName, yTakeLongName);
+				return path == null ? null : File.ReadAllBytes(path);
+			}
+
+			public Version GetVersion(string yAppDomainName, string yAssemblyName, bool yTakeLongName)
+			{
+				string path = GetPath(yAssemblyName, yTakeLongName);
+				return path == null ? null : AssemblyName.GetAssemblyName(path).Version;
+			}
 		}
 
 		/// <summary>

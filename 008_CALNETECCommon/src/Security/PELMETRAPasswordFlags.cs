@@ -28,6 +28,12 @@ namespace CALNETEC.Common.Security
         /// <summary>
         /// AllStrong = 31, every bit except AllowAmbigious.
         /// </summary>
-        AllStrong = ZUpLowNumLight | SpecialsStrong
+        AllStrong = ZUpLowNumLight | SpecialsStrong,
+        /// <summary>
+        /// Vorgaben der Benutzerverwaltung: Def_1 für die Prüfung gesetzter Kennwörter, Def_2 für erzeugte
+        /// Kennwörter, die die Prüfung mit Def_1 bestehen.
+        /// </summary>
+        Def_1 = ZUpLowNum,
+        Def_2 = ZUpLowNum
     }
 }

@@ -26,32 +26,22 @@ using CALNETEC.Environment.Data.Admin.Authentication;
 using CALNETEC.Environment.Data.Admin.Users;
 using CALNETEC.Environment.Data.Admin.Licensing;
 using System.Diagnostics;
-using CALNETEC.Environment.Admin.Configuration.AutomaticSecurityMode;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Environment.Data.Admin.CACoreInfos;
 using CALNETEC.Common.Net;
 using CALNETEC.Environment.Data.CACore;
 using CALNETEC.FRD;
+using CALNETEC.FRD.Data;
 using CALNETEC.Infos.Store.Remoting;
-using CALNETEC.Scheduler.Data;
 using CALNETEC.Environment.Admin.CACore;
 using CALNETEC.Environment.Admin.Imaging;
 using CALNETEC.Environment.Infos;
-using CALNETEC.Scheduler.Remoting;
 using CALNETEC.Security;
 using CALNETEC.Common.SQL.Repositories;
-using CALNETEC.Environment.Data.Admin.Configuration;
 using CALNETEC.Environment.Data.Internet;
 using CALNETEC.Security.Shared.Data;
-using CALNETEC.Subscriptions.Intern;
-using CALNETEC.Subscriptions.Remoting;
-using CALNETEC.Environment.Data.Internet.Data;
 using CALNETEC.Security.Shared;
-using CALNETEC.Security.SecurityPolicies;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
-using CALNETEC.Scheduler.Intern;
-using CALNETEC.Subscriptions.Data;
 
 namespace CALNETEC.Environment.Environment
 {
@@ -241,7 +231,7 @@ namespace CALNETEC.Environment.Environment
 				listener.AddExceptionInfo(new ExceptionInfo(ex));
 			}
 			listener.DebugLogIfCatchedExceptions();
-			return SecurityPasswortTransport.PlainText;
+			return SecurityPasswortTransport.Plain;
 		}
 
 		/// <summary>

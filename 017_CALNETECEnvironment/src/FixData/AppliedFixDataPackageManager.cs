@@ -8,10 +8,9 @@ using CALNETEC.Environment.Data.FixData;
 using CALNETEC.Common;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.SQL.Schema;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Update.Shared;
-using CALNETEC.Common.SystemInfo;
 
 namespace CALNETEC.Environment.FixData
 {
@@ -314,22 +313,22 @@ namespace CALNETEC.Environment.FixData
 		private void InsertTableAppliedFDPs(SQLDatabaseInfo yDatabaseInfo) 
 		{
 			SQLRowSetInfo vTableInfo = yDatabaseInfo.Tables.AddTable("AppliedFDPs");
-			vTableInfo.Columns.Add("ID", SQLTypes.uniqueidentifier, SQLColumnNullable.NotNullable);
-			vTableInfo.Columns.Add("PartitionName", SQLTypes.nvarchar, 250, SQLColumnNullable.NotNullable);
+			vTableInfo.Columns.Add("ID", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
+			vTableInfo.Columns.Add("PartitionName", SQLTypes.sqlNvarchar, 250, SQLColumnNullable.NotNullable);
 			// This default lets existing rows or inserts without the column satisfy NOT NULL.
-			vTableInfo.Columns.Add("AffectedTableNames", SQLTypes.nvarchar, 1024, SQLColumnNullable.NotNullable).DefaultConstraintTag = "''";
-			vTableInfo.Columns.Add("ApplicationCulture", SQLTypes.nvarchar, 10, SQLColumnNullable.NotNullable);
+			vTableInfo.Columns.Add("AffectedTableNames", SQLTypes.sqlNvarchar, 1024, SQLColumnNullable.NotNullable).DefaultConstraintTag = "''";
+			vTableInfo.Columns.Add("ApplicationCulture", SQLTypes.sqlNvarchar, 10, SQLColumnNullable.NotNullable);
 			// Version is stored as text, at most 20 characters, and is parsed back into
 			// System.Version when read.
-			vTableInfo.Columns.Add("Version", SQLTypes.nvarchar, 20, SQLColumnNullable.NotNullable);
-			vTableInfo.Columns.Add("SessionId", SQLTypes.uniqueidentifier, SQLColumnNullable.NotNullable);
-			vTableInfo.Columns.Add("Applied", SQLTypes.datetime, SQLColumnNullable.NotNullable);
+			vTableInfo.Columns.Add("Version", SQLTypes.sqlNvarchar, 20, SQLColumnNullable.NotNullable);
+			vTableInfo.Columns.Add("SessionId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
+			vTableInfo.Columns.Add("Applied", SQLTypes.sqlDatetime, SQLColumnNullable.NotNullable);
 										
 			// ID is a fresh Guid per insert, so nothing stops the same partition, culture and
 			// version from being recorded more than once.
 			vTableInfo.Keys.SetPrimaryKey("ID");
-			vTableInfo.Keys.AddNonPrimaryKey("IX_AppliedFDP_AppCult", IndexAttributes.NonUnique, "ApplicationCulture");
-			vTableInfo.Keys.AddNonPrimaryKey("IX_AppliedFDPs_PartName", IndexAttributes.NonUnique, "PartitionName");
+			vTableInfo.Keys.AddNonPrimaryKey("IX_AppliedFDP_AppCult", IndexAttributes.Nonclustered, "ApplicationCulture");
+			vTableInfo.Keys.AddNonPrimaryKey("IX_AppliedFDPs_PartName", IndexAttributes.Nonclustered, "PartitionName");
 		}
 	}
 }

@@ -2,13 +2,10 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 
-using CALNETEC.Common.VariableManagement;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.SQL;
-using CALNETEC.Common.SQL.Utils;
 using CALNETEC.Common.SQL.Schema;
-using CALNETEC.Common.Collections;
 using CALNETEC.Common;
 
 using CALNETEC.Environment.Data.FixData;

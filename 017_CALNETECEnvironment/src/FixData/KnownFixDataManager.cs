@@ -245,7 +245,7 @@ namespace CALNETEC.Environment.FixData
                                         {
                                             foreach ( InfoNode subVersionNode in versionNode.SubNodes )
                                             {
-                                                if ( subVersionNode.Path.Name.EqualsCI( "AffectedTableNames" ) )
+                                                if ( StringHelpers.EqualsCI( subVersionNode.Path.Name, "AffectedTableNames" ) )
                                                 {
                                                     string affectedTableNamesList = subVersionNode.Content.Content as string;
                                                     if ( !affectedTableNamesList.IsNullOrEmptyTrimmed() )

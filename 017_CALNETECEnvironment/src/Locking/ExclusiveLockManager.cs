@@ -153,7 +153,7 @@ namespace CALNETEC.Environment.Locking
         }
       else
       {
-        LockException lockPolicyException = new LockException(LockErrorType.RowIDIsNotSharedLocked, 
+        LockException lockPolicyException = new LockException(LockErrorType.NotSharedLocked, 
             "Der Datensatz ist noch nicht shared gelockt!");
         lockPolicyException.LockSessionID = yRequest.LockSessionID;
         lockPolicyException.RowID         = yRequest.RowID;
@@ -183,7 +183,7 @@ namespace CALNETEC.Environment.Locking
             ticket.ID                 = ticketID;
             ticket.RowID              = yRequest.RowID;
             ticket.LockSessionID      = yRequest.LockSessionID;
-            ticket.TicketTyp          = LockTicketTyp.ExclusiveLock;
+            ticket.TicketTyp          = LockTicketTyp.ExclusiveLockTicket;
             ticket.TableName          = yRequest.TableName;
   
             result.LockOK             = true;
@@ -213,8 +213,8 @@ namespace CALNETEC.Environment.Locking
           LockException lockPolicyException = new LockException(LockErrorType.DropShareLocksError, 
                                                                 "Der ExclusivLock konnte nicht eingetragen werden!");
           // This replaces the error type passed to the constructor. The reported type is
-          // ExclusiveLockIsTaken.
-          lockPolicyException.ErrorType       = LockErrorType.ExclusiveLockIsTaken;
+          // ExclusiveLocked.
+          lockPolicyException.ErrorType       = LockErrorType.ExclusiveLocked;
           lockPolicyException.LockSessionID   = yRequest.LockSessionID;
           lockPolicyException.RowID           = yRequest.RowID;
           lockPolicyException.TableName       = yRequest.TableName;
@@ -589,7 +589,7 @@ namespace CALNETEC.Environment.Locking
               ticket.CreatedDate    = reader.GetDateTime(3);
               ticket.ExpireDate     = reader.GetDateTime(4);
               ticket.TableName      = reader.GetString(5);
-              ticket.TicketTyp      = LockTicketTyp.ExclusiveLock;
+              ticket.TicketTyp      = LockTicketTyp.ExclusiveLockTicket;
             }
           }
         }

@@ -17,7 +17,6 @@ namespace CALNETEC.Environment.Locking
 	using CALNETEC.Common ;
 	using CALNETEC.Common.SQL;
 	using CALNETEC.Common.Exceptions;
-	using CALNETEC.Common.Toolkit.CodeTimer;
 
 	/// <summary>
 	/// Der LockManager verwaltet die verschiedenen Locks. Dabei werden die Simple Locks und die Super-Locks vereint.
@@ -784,11 +783,11 @@ namespace CALNETEC.Environment.Locking
 						// in the release loop.
 						if (lockData.ExclusiveLockActive)
 						{
-							lockTicket.TicketTyp	= LockTicketTyp.ExclusiveLock;
+							lockTicket.TicketTyp	= LockTicketTyp.ExclusiveLockTicket;
 						}
 						else if (lockData.SharedLockActive)
 						{
-							lockTicket.TicketTyp	= LockTicketTyp.SharedLock;
+							lockTicket.TicketTyp	= LockTicketTyp.SharedLockTicket;
 						}
 						tickets.Add(lockTicket);
 					}
@@ -800,13 +799,13 @@ namespace CALNETEC.Environment.Locking
 				{
 					// Each ticket is released through its own worker. A release that has already
 					// run stays done, even if a later ticket fails.
-					if (ticket.TicketTyp == LockTicketTyp.ExclusiveLock)
+					if (ticket.TicketTyp == LockTicketTyp.ExclusiveLockTicket)
 					{
 						// With &&, the first release that returns false stops all later release
 						// calls in this loop. The remaining tickets are then left in place.
 						returnWert = returnWert && this.ReleaseExclusiveLock(ticket);
 					}
-					else if (ticket.TicketTyp == LockTicketTyp.SharedLock)
+					else if (ticket.TicketTyp == LockTicketTyp.SharedLockTicket)
 					{
 						returnWert = returnWert && this.ReleaseSharedLock(ticket);
 					}

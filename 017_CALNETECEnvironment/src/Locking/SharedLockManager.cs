@@ -74,8 +74,8 @@ namespace CALNETEC.Environment.Locking
                 // sub-listener rather than throwing.
                 if (lockStateEntry.Exists == true && lockStateEntry.Exclusive == true)
                 {
-                    LockException ex = new LockException(LockErrorType.EXCLUSIVELY_LOCKED, "Der Datensatz ist bereits exklusiv gelockt!");
-                    ex.ErrorType = LockErrorType.EXCLUSIVELY_LOCKED;
+                    LockException ex = new LockException(LockErrorType.ExclusiveLocked, "Der Datensatz ist bereits exklusiv gelockt!");
+                    ex.ErrorType = LockErrorType.ExclusiveLocked;
 
                     ex.LockSessionID = request.LockSessionID;
                     ex.RowID = request.RowID;
@@ -166,7 +166,7 @@ namespace CALNETEC.Environment.Locking
                     ticket.ID = id;
                     ticket.RowID = request.RowID;
                     ticket.LockSessionID = request.LockSessionID;
-                    ticket.TicketTyp = LockTicketTyp.SHARED_LOCK;
+                    ticket.TicketTyp = LockTicketTyp.SharedLockTicket;
                     ticket.TableName = request.TableName;
 
                     result.LockOK = true;
@@ -538,7 +538,7 @@ namespace CALNETEC.Environment.Locking
                             ticket.CreatedDate = dataReader.GetDateTime(3);
                             ticket.ExpireDate = dataReader.GetDateTime(4);
                             ticket.TableName = dataReader.GetString(5);
-                            ticket.TicketTyp = LockTicketTyp.SHARED_LOCK;
+                            ticket.TicketTyp = LockTicketTyp.SharedLockTicket;
                         }
                     }
                 }

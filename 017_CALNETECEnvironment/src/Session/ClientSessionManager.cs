@@ -1526,7 +1526,7 @@ namespace CALNETEC.Environment.Session
     }
 
     /// <summary>
-    /// Starts the lock session with CheckClientSessionDeactive.No, because the client session was
+    /// Starts the lock session with CheckClientSessionDeactive.Off, because the client session was
     /// just inserted in this same transaction. If the lock session cannot be created without an
     /// exception, the client session is still returned, just without a lock session.
     /// </summary>
@@ -1542,7 +1542,7 @@ namespace CALNETEC.Environment.Session
                 returnWert = new ClientSession(sessionData);
                 // Uses the id assigned by the SQL layer, so this must follow the client session
                 // insert.
-                LockSession lockSession = _managerSQL.StartNewLockSession(sessionData.SessionId, yLockSessionName, CheckClientSessionDeactive.No, yTransaction, listener);
+                LockSession lockSession = _managerSQL.StartNewLockSession(sessionData.SessionId, yLockSessionName, CheckClientSessionDeactive.Off, yTransaction, listener);
                 if (lockSession != null && !listener.HasCatchedExceptions)
                 {
                     returnWert.Add(lockSession);
@@ -1963,7 +1963,7 @@ namespace CALNETEC.Environment.Session
         {
             // Unlike the combined start, this checks that the client session is not deactivated
             // before adding a lock session.
-            ret = _managerSQL.StartNewLockSession(yClientSessionID, yLockSessionName, CheckClientSessionDeactive.Yes, yTProvider, listener);
+            ret = _managerSQL.StartNewLockSession(yClientSessionID, yLockSessionName, CheckClientSessionDeactive.On, yTProvider, listener);
         }
         catch (Exception e)
         {

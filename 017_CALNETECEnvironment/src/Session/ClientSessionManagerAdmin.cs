@@ -1,17 +1,8 @@
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Environment.Data.Common;
 using CALNETEC.Environment.Data.Session;
-using CALNETEC.Environment.Data.Session.Settings;
 using CALNETEC.Globalization;
-using CALNETEC.Infos.Data.Settings;
-using CALNETEC.Infos.Store.Texts;
-using CALNETEC.Infos.Store.Workstation;
 using CALNETEC.Security;
-using CALNETEC.Security.Data.CommandLog;
-using CALNETEC.Security.Data.Login;
-using CALNETEC.Security.Data.LoginFailure;
-using CALNETEC.Security.Data.Settings;
 using System;
 
 namespace CALNETEC.Environment.Session

@@ -11,7 +11,6 @@ using CALNETEC.Common.SQL.Universal;
 using CALNETEC.Common.SQL.Universal.QueryDef;
 using CALNETEC.Environment.Data.Session;
 using System.Collections.Generic;
-using CALNETEC.Common.HTML;
 
 namespace CALNETEC.Environment.Session
 {
@@ -679,7 +678,7 @@ namespace CALNETEC.Environment.Session
 
 			yTransaction.ApplyToSQLCommand(command);
 
-			if (yAbortedAbnormal == SessionAbortedAbnormal.Abnormal)
+			if (yAbortedAbnormal == SessionAbortedAbnormal.Yes)
 			{
 				closedAbnormal=true;
 			}
@@ -746,7 +745,7 @@ namespace CALNETEC.Environment.Session
 			SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@Deactivated", SqlDbType.Bit, true);						
 			SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@Ended", SqlDbType.DateTime, DateTime.Now);						
 
-			if (yAbortedAbnormal == SessionAbortedAbnormal.Abnormal)
+			if (yAbortedAbnormal == SessionAbortedAbnormal.Yes)
 			{
 				closedAbnormal=true;
 			}
@@ -780,7 +779,7 @@ namespace CALNETEC.Environment.Session
 }
 
 		/// <summary>
-		/// With CheckClientSessionDeactive.Yes a lock session is only created for an active client
+		/// With CheckClientSessionDeactive.On a lock session is only created for an active client
 		/// session. A missing row counts as deactivated, because deac starts out true.
 		/// </summary>
 		public LockSession StartNewLockSession(Guid yClientSessionID, string yLockSessionName, CheckClientSessionDeactive yCheck, TransactionProvider yTransaction, ExceptionListener yListener)
@@ -791,7 +790,7 @@ namespace CALNETEC.Environment.Session
 			ExceptionListener L = yListener.NewSubListener("StartNewLockSession");
 			yTransaction.ApplyToSQLCommand(command);
 
-			if (yCheck == CheckClientSessionDeactive.Yes)
+			if (yCheck == CheckClientSessionDeactive.On)
 			{
 				command.CommandText = "SELECT Deactivated FROM SessionClientSession WHERE SessionId = @SessionId";
 				SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@SessionId", SqlDbType.UniqueIdentifier, yClientSessionID);			
@@ -1460,8 +1459,8 @@ namespace CALNETEC.Environment.Session
 		public ClientSessionData[] SearchLoggedClientSession(TransactionProvider yTransaction, Guid yUserId, Guid yWorkstationId, string yUserName, string yWorkstationName, DateTime yLoggedDateVon, DateTime yLoggedDateBis, ExceptionListener yListener)
 		{
 			ExceptionListener L = yListener.NewSubListener("SearchLoggedClientSession");
-			DateTime LoggedDatumBisSql = DataHelpers.DateTimeToSql(yLoggedDateBis);
-			DateTime LoggedDatumVonSql = DataHelpers.DateTimeToSql(yLoggedDateVon);
+			DateTime LoggedDatumBisSql = DataHelpers.DateTimeToSql(yLoggedDateBis) as DateTime? ?? DataHelpers.SqlValidMinValue;
+			DateTime LoggedDatumVonSql = DataHelpers.DateTimeToSql(yLoggedDateVon) as DateTime? ?? DataHelpers.SqlValidMinValue;
 
 			ClientSessionData[] result = new ClientSessionData[0];
 
@@ -1620,8 +1619,8 @@ namespace CALNETEC.Environment.Session
 		public LockSession[] SearchLoggedLockSession(TransactionProvider yTransaction, Guid yLockSessionid, string yLockSessionName, Guid yClientSessionId, DateTime yLoggedVon, DateTime yLoggedBis, ExceptionListener yListener)
 		{
 		    ExceptionListener L = yListener.NewSubListener("SearchLoggedLockSession");
-			DateTime LoggedDatumVonSql = DataHelpers.DateTimeToSql(yLoggedVon);
-			DateTime LoggedDatumBisSql = DataHelpers.DateTimeToSql(yLoggedBis);
+			object LoggedDatumVonSql = DataHelpers.DateTimeToSql(yLoggedVon);
+			object LoggedDatumBisSql = DataHelpers.DateTimeToSql(yLoggedBis);
 
 			LockSession[] result = new LockSession[0]; 	
 

@@ -1,17 +1,13 @@
 using System;
 using CALNETEC.Subscriptions;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Infos;
 using CALNETEC.Environment.Admin.Configuration;
-using CALNETEC.Environment.Data.PropertyWindows;
-using CALNETEC.Environment.Data.Configuration.Admin;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 
 using CALNETEC.Globalization;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Xml;
-using CALNETEC.Common.Xml.Serializer;
 
 namespace CALNETEC.Environment.Test
 {

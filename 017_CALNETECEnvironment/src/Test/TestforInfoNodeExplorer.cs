@@ -1,16 +1,10 @@
 using System;
 using CALNETEC.Common.SQL;
-using CALNETEC.Collections;
 using CALNETEC.Environment.Session;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Common.Net;
 using CALNETEC.Subscriptions;
 using CALNETEC.Infos.Store;
-using CALNETEC.Infos.Packages;
-using CALNETEC.FRD.Data.Packages;
-using CALNETEC.FRD.Data.Collections;
-using CALNETEC.Infos.Data;
-using CALNETEC.Infos.Exceptions;
 using CALNETEC.Common.Exceptions;
 
 namespace CALNETEC.Environment.Test

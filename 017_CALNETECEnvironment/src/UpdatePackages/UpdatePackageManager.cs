@@ -10,7 +10,6 @@ namespace CALNETEC.Environment.UpdatePackages
 	using CALNETEC.Environment.Data;
 
 	using CALNETEC.Common;
-	using CALNETEC.Common.DataTransfer;
 	using CALNETEC.Common.Exceptions;
 	using CALNETEC.Environment.Data.FixData;
 	using CALNETEC.Environment.Data.UpdatePackages;

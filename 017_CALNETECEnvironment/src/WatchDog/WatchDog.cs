@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Security.Principal;
 
 using CALNETEC.Common;
+using Exceptions = CALNETEC.Common.Exceptions;
 
 namespace CALNETEC.Environment.WatchDog
 {

@@ -3,37 +3,25 @@ using System.Collections;
 using System.Collections.Generic;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using System.Web;
 using System.Runtime.Remoting;
 using System.Net;
 using System.Resources;
-using CALNETEC.Environment.Controller;
 using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Admin.Authentication;
-using CALNETEC.Environment.Data.Admin.Controller;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Infos;
 using CALNETEC.Infos.Store.Remoting;
-using CALNETEC.Environment.Admin.Controller;
 using CALNETEC.Common.Infos;
 using CALNETEC.Globalization;
-using CALNETEC.Common.Crypt.HashCompression;
 using CALNETEC.Environment.Session;
 using CALNETEC.Environment.Data.Session;
-using CALNETEC.Environment.Executing;
-using CALNETEC.Environment.Data.Updatesystem.VersionsManagement;
-using CALNETEC.Environment.Data.Updatesystem.VersionsManagement.ManagementUnits;
-using CALNETEC.Environment.Data.Updatesystem;
 using CALNETEC.Security.Shared;
 using CALNETEC.Security.Shared.Data;
 using CALNETEC.Environment.Admin.Configuration;
-using CALNETEC.Environment.Configuration.Dynamic;
-using CALNETEC.Environment.Data.Configuration.Old;
-using CALNETEC.Security.Data.Basic;
 using CALNETEC.Environment.Admin.Licensing;
-using CALNETEC.Environment.Admin.Licensing.Old;
 
 namespace CALNETEC.Environment.Admin.Authentication
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using System.Web;
 using System.Runtime.Remoting;
 using System.Threading;

@@ -28,7 +28,7 @@ namespace CALNETEC.Environment.Admin.Configuration
 		public void SetConfiguration(ClientDynamicConfiguration yConfig, string yCoreName, Guid ySessionId, ExceptionListener yExListener)
 		{
 			// Client settings are always saved complete, including keys that did not change.
-			InternSetConfiguration(_storePath, DynamicConfigSaveMode.CompleteConfig, yConfig,  ySessionId, yExListener);
+			InternSetConfiguration(_storePath, DynamicConfigSaveMode.FullSave, yConfig,  ySessionId, yExListener);
 		}
 
 		public void FillConfiguration(ClientDynamicConfiguration yConfigToFill, string yName, ExceptionListener yExListener)

@@ -10,7 +10,6 @@ using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 
-using Util = CALNETEC.Common.Util;
 
 namespace CALNETEC.Environment.Admin.Configuration
 {
@@ -41,7 +40,7 @@ namespace CALNETEC.Environment.Admin.Configuration
 			InfoNodePath path = _relativeCoreRootPath + new InfoNodePath(yCoreName);
 			// The stored Name always matches the core node name, whatever the config carried.
 			yConfig.Name = yCoreName;
-			InternSetConfiguration(path, DynamicConfigSaveMode.CompleteConfig, yConfig, ySessionId, yExListener);
+			InternSetConfiguration(path, DynamicConfigSaveMode.FullSave, yConfig, ySessionId, yExListener);
 		}
 
         /// <summary>
@@ -58,7 +57,7 @@ namespace CALNETEC.Environment.Admin.Configuration
             SetCacheDirtyForCore(yCoreName);
             InfoNodePath path = _relativeCoreRootPath + new InfoNodePath(yCoreName);
             yConfig.Name = yCoreName;
-            InternSetConfiguration(path, DynamicConfigSaveMode.OnlyChangedValues, yConfig, ySessionId, yExListener);
+            InternSetConfiguration(path, DynamicConfigSaveMode.SaveOnlyChanged, yConfig, ySessionId, yExListener);
         }
 
         public void FillConfiguration(CoreDynamicConfiguration yConfigToFill, string yCoreName, ExceptionListener yExListener)

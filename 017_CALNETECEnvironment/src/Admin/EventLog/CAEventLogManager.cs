@@ -320,7 +320,7 @@ namespace CALNETEC.Environment.Admin.EventLog
             string[] returnWert = new string[0];
             ExceptionListener listener = new ExceptionListener("GetCategories_InternnerListener");
 
-            returnWert = GetCategories(CAEventSourceType.keiner, string.Empty, listener);
+            returnWert = GetCategories(CAEventSourceType.Undefined, string.Empty, listener);
             if (returnWert == null || listener.HasCatchedExceptions)
             {
                 returnWert = new string[0];
@@ -353,7 +353,7 @@ namespace CALNETEC.Environment.Admin.EventLog
         {
             string[] returnWert = new string[0];
 
-            returnWert = GetCategories(CAEventSourceType.keiner, string.Empty, yListener);
+            returnWert = GetCategories(CAEventSourceType.Undefined, string.Empty, yListener);
             if (yListener.HasCatchedExceptions)
             {
                 returnWert = new string[0];
@@ -389,7 +389,7 @@ namespace CALNETEC.Environment.Admin.EventLog
                     cmd.CommandText = "SELECT DISTINCT Category FROM EventLog ";
 
                     string w = "";
-                    if (ySourceType != CAEventSourceType.keiner)
+                    if (ySourceType != CAEventSourceType.Undefined)
                     {
                         if (w != String.Empty)
                         {
@@ -786,7 +786,7 @@ namespace CALNETEC.Environment.Admin.EventLog
 
                 SqlHelpers.AddSqlParameterWithValue(yCommand.Parameters, "@SourceName", ySourceName);
             }
-            if (ySourceType != CAEventSourceType.keiner)
+            if (ySourceType != CAEventSourceType.Undefined)
             {
                 if (w != String.Empty)
                 {
@@ -973,7 +973,7 @@ namespace CALNETEC.Environment.Admin.EventLog
         // leert - in Teilen - den EventLog gemäß yClearOlderThanOrEqual
         public bool CleanupEntries(DateTime yClearOlderThanOrEqual, IProgressSink yPSink, ExceptionListener yListener)
         {
-            return CleanupEntries(yClearOlderThanOrEqual, CAEventSourceType.keiner, null, null, yPSink, yListener);
+            return CleanupEntries(yClearOlderThanOrEqual, CAEventSourceType.Undefined, null, null, yPSink, yListener);
         }
 
         /// <summary>
@@ -1127,7 +1127,7 @@ namespace CALNETEC.Environment.Admin.EventLog
         /// </summary>
         private static void AddEventLogConditions(CAEventSourceType ySourceTyp, string ySource, string yCategory, SqlCommand cmd)
         {
-            if (ySourceTyp != CAEventSourceType.keiner)
+            if (ySourceTyp != CAEventSourceType.Undefined)
             {
                 cmd.CommandText += " AND [SourceType]=@SuchSourceType";
                 cmd.Parameters.AddWithValue("@SuchSourceType", (int)ySourceTyp);

@@ -185,7 +185,7 @@ public class LizenzManager : MarshalByRefObject, ILizenzManager, ILizenzReader, 
 
 	/// <summary>
 	/// Never returns null: a failed lock attempt, whose exception went to the listener, becomes
-	/// ErrorOnTryingLock carrying the tenant ID.
+	/// LockError carrying the tenant ID.
 	/// </summary>
 	public LizenzLockResult LockMandantLizenz(Guid ySessionID, Guid yMandantID)
 	{
@@ -193,7 +193,7 @@ public class LizenzManager : MarshalByRefObject, ILizenzManager, ILizenzReader, 
 		LizenzLockResult lizenzLockResult = LockMandantLizenz(ySessionID, yMandantID, yListener);
 		if (lizenzLockResult == null)
 		{
-			lizenzLockResult = new LizenzLockResult(LizenzLockResult.ResultType.ErrorOnTryingLock, "ID: " + yMandantID.ToString());
+			lizenzLockResult = new LizenzLockResult(LizenzLockResult.ResultType.LockError, "ID: " + yMandantID.ToString());
 		}
 		return lizenzLockResult;
 	}
@@ -235,14 +235,14 @@ public class LizenzManager : MarshalByRefObject, ILizenzManager, ILizenzReader, 
 
 	/// <summary>
 	/// Walks up the item's Parent chain until an assignment for the holder is found, so a licence
-	/// on a parent item also covers its children. LizenzNotFound is returned for an invalid item or
+	/// on a parent item also covers its children. NotAssigned is returned for an invalid item or
 	/// when the root is reached without a match.
 	/// </summary>
 	public LizenzLockResult LockLizenzItem(Guid ySessionID, LizenzHolder yHolder, LizenzItem yItem, ExceptionListener yListener)
 	{
 		if (yItem.IsUngueltig)
 		{
-			return new LizenzLockResult(LizenzLockResult.ResultType.LizenzNotFound, yItem.Name);
+			return new LizenzLockResult(LizenzLockResult.ResultType.NotAssigned, yItem.Name);
 		}
 		LizenzAssignment lizenzAssignment = GetLizenzAssignment(yHolder, yItem, yListener);
 		if (lizenzAssignment == null)
@@ -251,7 +251,7 @@ public class LizenzManager : MarshalByRefObject, ILizenzManager, ILizenzReader, 
 			{
 				return LockLizenzItem(ySessionID, yHolder, yItem.Parent, yListener);
 			}
-			return new LizenzLockResult(LizenzLockResult.ResultType.LizenzNotFound, yItem.Name);
+			return new LizenzLockResult(LizenzLockResult.ResultType.NotAssigned, yItem.Name);
 		}
 		return LockLizenzAssignment(ySessionID, lizenzAssignment, yListener);
 	}
@@ -261,7 +261,7 @@ public class LizenzManager : MarshalByRefObject, ILizenzManager, ILizenzReader, 
 		LizenzAssignment lizenzAssignment = GetLizenzAssignment(yAssigmentID, yListener);
 		if (lizenzAssignment == null)
 		{
-			return new LizenzLockResult(LizenzLockResult.ResultType.LizenzNotFound, "ID: " + yAssigmentID.ToString());
+			return new LizenzLockResult(LizenzLockResult.ResultType.NotAssigned, "ID: " + yAssigmentID.ToString());
 		}
 		return LockLizenzAssignment(ySessionID, lizenzAssignment, yListener);
 	}
@@ -274,31 +274,31 @@ public class LizenzManager : MarshalByRefObject, ILizenzManager, ILizenzReader, 
 	{
 		if (yAssignment.CanDeactivate && yAssignment.Deactivated)
 		{
-			return new LizenzLockResult(LizenzLockResult.ResultType.LizenzDeactivated, yAssignment.Item.Name);
+			return new LizenzLockResult(LizenzLockResult.ResultType.IsDeactivated, yAssignment.Item.Name);
 		}
 		if (System.DateTime.Today < yAssignment.UsageFrom)
 		{
-			return new LizenzLockResult(LizenzLockResult.ResultType.LizenzNotAvailableYet, yAssignment.Item.Name);
+			return new LizenzLockResult(LizenzLockResult.ResultType.BeyondStart, yAssignment.Item.Name);
 		}
 		if (System.DateTime.Today > yAssignment.UsageUntil)
 		{
-			return new LizenzLockResult(LizenzLockResult.ResultType.LizenzAlreadyExpired, yAssignment.Item.Name);
+			return new LizenzLockResult(LizenzLockResult.ResultType.DateExpired, yAssignment.Item.Name);
 		}
 		CALNETEC.Environment.Data.Admin.Locking.SharedLockRequest yRequest = new CALNETEC.Environment.Data.Admin.Locking.SharedLockRequest(yAssignment.ID, ySessionID);
 		SharedLockResult sharedLockResult = _lockmanager.ReserveSharedLock(yRequest, yListener);
 		if (!sharedLockResult.LockOK)
 		{
-			return new LizenzLockResult(LizenzLockResult.ResultType.ErrorOnTryingLock, yAssignment.Item.Name, sharedLockResult.Ticket);
+			return new LizenzLockResult(LizenzLockResult.ResultType.LockError, yAssignment.Item.Name, sharedLockResult.Ticket);
 		}
 		// The seat is taken first and then counted, so LockCount includes this request. Example:
 		// MaxUsers 5 and four holders gives a count of 5, which is accepted; the sixth gives 6, so
 		// its lock is released again and TooManyUsers is returned.
 		if (sharedLockResult.LockCount <= yAssignment.MaxUsers)
 		{
-			return new LizenzLockResult(LizenzLockResult.ResultType.LizenzOK, yAssignment.Item.Name, sharedLockResult.Ticket);
+			return new LizenzLockResult(LizenzLockResult.ResultType.Accepted, yAssignment.Item.Name, sharedLockResult.Ticket);
 		}
 		_lockmanager.ReleaseSharedLock(sharedLockResult.Ticket);
-		return new LizenzLockResult(LizenzLockResult.ResultType.LizenzTooManyUsers, yAssignment.Item.Name);
+		return new LizenzLockResult(LizenzLockResult.ResultType.TooManyUsers, yAssignment.Item.Name);
 	}
 
 	public bool FreeLizenzItem(LockTicket yTicket)
@@ -797,6 +797,6 @@ public class LizenzManager : MarshalByRefObject, ILizenzManager, ILizenzReader, 
 
 	private LizenzLockResult CreateErrorLizenzResult(object yItemText)
 	{
-		return new LizenzLockResult(LizenzLockResult.ResultType.ErrorOnTryingLock, yItemText.ToString());
+		return new LizenzLockResult(LizenzLockResult.ResultType.LockError, yItemText.ToString());
 	}
 }

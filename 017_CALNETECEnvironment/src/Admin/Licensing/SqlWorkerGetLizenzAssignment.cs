@@ -8,7 +8,7 @@ namespace CALNETEC.Environment.Admin.Licensing
 {
 	/// <summary>
 	/// ReadCommitted worker loading one assignment by ID. A null WorkerReturnWert after successful
-	/// work means no row exists, which lock callers report as LizenzNotFound.
+	/// work means no row exists, which lock callers report as NotAssigned.
 	/// </summary>
 	class SqlWorkerGetLizenzAssignment : SqlWorkerBase
 	{

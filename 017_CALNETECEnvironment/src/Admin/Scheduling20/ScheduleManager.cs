@@ -232,7 +232,7 @@ namespace CALNETEC.Environment.Admin.Scheduling20
 						CAEventLogEntry entry = new CAEventLogEntry();
 						entry.DateTime = DateTime.Now;
 						entry.SessionID = Guid.Empty;
-						entry.Source = new CAEventLogSource(CAEventSourceType.Service, "ScheduleManager");
+						entry.Source = new CAEventLogSource(CAEventSourceType.CoreAdmin, "ScheduleManager");
 						entry.Category = _schedule.Name;
 						entry.UserID = Guid.Empty;
 						entry.UserName = "";
@@ -246,12 +246,12 @@ namespace CALNETEC.Environment.Admin.Scheduling20
 
 						if (actionSuccess)
 						{
-							entry.Type = CAEventType.None;
+							entry.Type = CAEventType.Info;
 							entry.Text = "Die geplante Aktion wurde erfolgreich durchgeführt.\r\n" + resultMessage;
 						}
 						else
 						{
-							entry.Type = CAEventType.Problem;
+							entry.Type = CAEventType.Error;
 
 							if (el.HasCatchedExceptions)
 							{

@@ -3,7 +3,6 @@
 using System;
 
 using CALNETEC.Common.Infos;
-using CALNETEC.Subscriptions.Remoting;
 #endregion
 
 namespace CALNETEC.Environment.Admin.Users

@@ -82,12 +82,12 @@ namespace CALNETEC.Environment.Admin.Users
             }
             // Only a transition of the Deactivated flag is reported; if the flag is the same
             // before and after, neither activation line is written.
-            if(OldUser.Properties.HasFlag(UserProperties.Deactivated) && !UserIdent.Properties.HasFlag(UserProperties.Deactivated))
+            if(OldUser.Properties.HasFlag(UserProperties.UserDeactivated) && !UserIdent.Properties.HasFlag(UserProperties.UserDeactivated))
             {
               X.AppendLine();
               X.Append("Benutzer wurde RE-aktiviert!");
             }
-            if(!OldUser.Properties.HasFlag(UserProperties.Deactivated) && UserIdent.Properties.HasFlag(UserProperties.Deactivated))
+            if(!OldUser.Properties.HasFlag(UserProperties.UserDeactivated) && UserIdent.Properties.HasFlag(UserProperties.UserDeactivated))
             {
               X.AppendLine();
               X.Append("Benutzer wurde DE-aktiviert!");

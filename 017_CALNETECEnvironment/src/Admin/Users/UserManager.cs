@@ -12,7 +12,6 @@ using CALNETEC.Common.SQL;
 using CALNETEC.Common.SQL.Universal.QueryDef;
 using CALNETEC.HTML;
 using CALNETEC.Common.Infos;
-using CALNETEC.Common.Infos.Attributes;
 using CALNETEC.Common.Security;
 
 using CALNETEC.Environment.Data;
@@ -910,7 +909,7 @@ namespace CALNETEC.Environment.Admin.Users
 
         public bool StrongSecurityMode
         {
-            get { return _userManagerSQL.PWPersistMode == SecurityPasswortPersistMode.Hash; }
+            get { return _userManagerSQL.PWPersistMode == SecurityPasswortPersistMode.SHA256_5; }
         }
 
 
@@ -989,10 +988,10 @@ namespace CALNETEC.Environment.Admin.Users
                 Guid lSession = this.SecurityManager.GetSessionUserID(yParameters.SessionID, lEx);
                 lEx.ThrowIfHasCatchedExceptions();
 
-                bool lAttrGroups = (yParameters.LoadMode & UserAndGroupLoadMode.LoadGroups) == UserAndGroupLoadMode.LoadGroups;
-                bool lAttrUsers = (yParameters.LoadMode & UserAndGroupLoadMode.LoadUsers) == UserAndGroupLoadMode.LoadUsers;
-                bool lAttrMembers = lAttrGroups ? (yParameters.LoadMode & UserAndGroupLoadMode.LoadMember) == UserAndGroupLoadMode.LoadMember : false;
-                bool lAttrSubGroups = lAttrGroups ? (yParameters.LoadMode & UserAndGroupLoadMode.LoadSubGroups) == UserAndGroupLoadMode.LoadSubGroups : false;
+                bool lAttrGroups = (yParameters.LoadMode & IdentityLoadMode.Groups) == IdentityLoadMode.Groups;
+                bool lAttrUsers = (yParameters.LoadMode & IdentityLoadMode.Users) == IdentityLoadMode.Users;
+                bool lAttrMembers = lAttrGroups ? (yParameters.LoadMode & IdentityLoadMode.LoadMember) == IdentityLoadMode.LoadMember : false;
+                bool lAttrSubGroups = lAttrGroups ? (yParameters.LoadMode & IdentityLoadMode.LoadSubGroups) == IdentityLoadMode.LoadSubGroups : false;
                 bool lAttrGroupsOrUsers = lAttrGroups | lAttrUsers;
 
                 bool lAllowMakeListing = false;
@@ -1010,8 +1009,8 @@ namespace CALNETEC.Environment.Admin.Users
                 }
                 else
                 {
-                    // Gesuchte IDs muss sessionUser sein und LoadMode darf kein LoadOthers aufweisen
-                    if (yParameters.SuchIDs.Length == 1 && yParameters.SuchIDs[0] == lSession && (yParameters.LoadMode & UserAndGroupLoadMode.LoadOthers) != UserAndGroupLoadMode.LoadOthers)
+                    // Gesuchte IDs muss sessionUser sein und LoadMode darf kein FetchAll aufweisen
+                    if (yParameters.SuchIDs.Length == 1 && yParameters.SuchIDs[0] == lSession && (yParameters.LoadMode & IdentityLoadMode.FetchAll) != IdentityLoadMode.FetchAll)
                     {
                         lAllowMakeListing = true;
                         lAdmin = true;
@@ -1040,7 +1039,7 @@ namespace CALNETEC.Environment.Admin.Users
                     lQDefA.Condition = lQDefA.Condition.And(new UMQDNotInListCondition("ID", yParameters.ExcludeIDs));
 
 
-                if ((yParameters.LoadMode & UserAndGroupLoadMode.LoadOthers) != UserAndGroupLoadMode.LoadOthers)
+                if ((yParameters.LoadMode & IdentityLoadMode.FetchAll) != IdentityLoadMode.FetchAll)
                 {
                     // Wenn im Mode Keine Fremden
                     ArrayList lNormIDs = new ArrayList();
@@ -1110,7 +1109,7 @@ namespace CALNETEC.Environment.Admin.Users
                     throw new SecurityViolationException(ErrorCodeGeneralViolation, "Auflistung von mehreren Identitäten verweigert.");
 
                 // Jeder der mit aufgelistet werden soll!!!
-                if ((yParameters.LoadMode & UserAndGroupLoadMode.IncludeEveryOne) == UserAndGroupLoadMode.IncludeEveryOne)
+                if ((yParameters.LoadMode & IdentityLoadMode.IncludeEveryOne) == IdentityLoadMode.IncludeEveryOne)
                 {
                     bool lEverOnFound = false;
                     Guid lEverOnGuid = SecurityPrinciples.Everyone.ID;
@@ -1145,7 +1144,7 @@ namespace CALNETEC.Environment.Admin.Users
                 }
 
                 // Gruppe Jeder rausschmeißen
-                if ((yParameters.LoadMode & UserAndGroupLoadMode.ExcludeEveryOne) == UserAndGroupLoadMode.ExcludeEveryOne)
+                if ((yParameters.LoadMode & IdentityLoadMode.ExcludeEveryOne) == IdentityLoadMode.ExcludeEveryOne)
                 {
                     SecurityIdentity lGr2Remove = null;
                     // nach Gruppe Jeder suchen

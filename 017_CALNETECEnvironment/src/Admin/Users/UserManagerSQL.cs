@@ -11,11 +11,9 @@ using CALNETEC.Common.SQL.Universal.QueryDef;
 using CALNETEC.Common.Security;
 
 using CALNETEC.FRD;
-using CALNETEC.FRD.Managed;
 using CALNETEC.FRD.Data;
 
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Properties;
 using CALNETEC.Common.Infos;
 
 using CALNETEC.Security;
@@ -52,13 +50,13 @@ namespace CALNETEC.Environment.Admin.Users
 		{
 			get
 			{
-                if (_pwPersistMode.Value == SecurityPasswortPersistMode.XPW)
+                if (_pwPersistMode.Value == SecurityPasswortPersistMode.SHA256_5)
                 {
-                  return SecurityPassword.PerformHash("dummy", SecurityPasswortPersistMode.XPW); 
+                  return SecurityPassword.PerformHash("dummy", SecurityPasswortPersistMode.SHA256_5); 
                 }
                 else
                 {
-                    return SecurityPassword.PerformHash("dummy", SecurityPasswortPersistMode.Clear);
+                    return SecurityPassword.PerformHash("dummy", SecurityPasswortPersistMode.Default);
                 }
 			}
 		}
@@ -80,7 +78,7 @@ namespace CALNETEC.Environment.Admin.Users
 			{
                 this.EnsureSecurityMode(yProvider);
                 string tAdminPWHash = null;
-                if (yActivateStrongSecurityMode || _pwPersistMode.Value == SecurityPasswortPersistMode.XPW)
+                if (yActivateStrongSecurityMode || _pwPersistMode.Value == SecurityPasswortPersistMode.SHA256_5)
                 {
                     tAdminPWHash = NewXpwRevisionStringHash;
                 }
@@ -91,7 +89,7 @@ namespace CALNETEC.Environment.Admin.Users
 
                 if (yActivateStrongSecurityMode)
                 {
-                    _pwPersistMode = SecurityPasswortPersistMode.XPW;
+                    _pwPersistMode = SecurityPasswortPersistMode.SHA256_5;
                 }
 
                 //Upsert Admin
@@ -160,7 +158,7 @@ namespace CALNETEC.Environment.Admin.Users
             bool tSysAdmInGroup = false;
 
             string tPWHash;
-            if (_pwPersistMode.Value == SecurityPasswortPersistMode.XPW)
+            if (_pwPersistMode.Value == SecurityPasswortPersistMode.SHA256_5)
             {
                 tPWHash = "D7A4A3AD9EF8542B83F9F8E814998D3B80BE918921DFDB147ABAC0B44F28E999";
             }
@@ -269,7 +267,7 @@ namespace CALNETEC.Environment.Admin.Users
                 }
                 else
                 {
-                    _pwPersistMode = SecurityPasswortPersistMode.Clear;
+                    _pwPersistMode = SecurityPasswortPersistMode.Default;
                 }
             }
         }
@@ -409,13 +407,13 @@ namespace CALNETEC.Environment.Admin.Users
 				{
 					tWert = false;
                     string tPWHash;
-                    if (_pwPersistMode.Value == SecurityPasswortPersistMode.XPW)
+                    if (_pwPersistMode.Value == SecurityPasswortPersistMode.SHA256_5)
                     {
-                        tPWHash = SecurityPassword.PerformHash("", SecurityPasswortPersistMode.XPW);
+                        tPWHash = SecurityPassword.PerformHash("", SecurityPasswortPersistMode.SHA256_5);
                     }
                     else
                     {
-                        tPWHash = SecurityPassword.PerformHash("", SecurityPasswortPersistMode.Clear);
+                        tPWHash = SecurityPassword.PerformHash("", SecurityPasswortPersistMode.Default);
                     }
 
 					tSQLStatement = "INSERT INTO SecurityUser (ID, Name, Password, PWTransport, Description, FullName, LastSession, LastModified, SID, ADID, Properties, DefaultMandantID) VALUES " +
@@ -507,9 +505,9 @@ namespace CALNETEC.Environment.Admin.Users
 			try
 			{
                 string tPasswordHash;
-                if (_pwPersistMode.Value == SecurityPasswortPersistMode.XPW)
+                if (_pwPersistMode.Value == SecurityPasswortPersistMode.SHA256_5)
                 {
-                    if (yPWT != SecurityPasswortTransport.XPW)
+                    if (yPWT != SecurityPasswortTransport.Hashed256_5)
                     {
                         throw new SecurityViolationException(0xF0009001,
                             "Der Transportmodus des Passworts ist zum aktuellen SecurityMode nicht kompatibel!");
@@ -522,11 +520,11 @@ namespace CALNETEC.Environment.Admin.Users
                         throw new SecurityViolationException(0xF0009003, tErrListener.ToString());
                     }
 
-                    tPasswordHash = SecurityPassword.PerformHash(yPassword, SecurityPasswortPersistMode.XPW);
+                    tPasswordHash = SecurityPassword.PerformHash(yPassword, SecurityPasswortPersistMode.SHA256_5);
                 }
                 else
                 {
-                    tPasswordHash = SecurityPassword.PerformHash(yPassword, SecurityPasswortPersistMode.Clear);
+                    tPasswordHash = SecurityPassword.PerformHash(yPassword, SecurityPasswortPersistMode.Default);
                 }
 
                 string tSQLStatement = "UPDATE " +
@@ -561,7 +559,7 @@ namespace CALNETEC.Environment.Admin.Users
                 // Sicherheitstest:
 
                 // Ich darf (im XPW-Modus) nur XPWs akzeptieren und verwalten
-                if (_pwPersistMode.Value == SecurityPasswortPersistMode.XPW && yPWT != SecurityPasswortTransport.XPW)
+                if (_pwPersistMode.Value == SecurityPasswortPersistMode.SHA256_5 && yPWT != SecurityPasswortTransport.Hashed256_5)
                 {
                     throw new SecurityViolationException(0xF0009001, 
                         "Der Passwort-Transportmodus ist nicht zum aktuellen SecurityMode kompatibel!");
@@ -593,7 +591,7 @@ namespace CALNETEC.Environment.Admin.Users
 		
 		public bool PasswordIsValid(Guid yUserID, string yPassword, TransactionProvider yProvider, ExceptionListener yListener)
 		{
-            return InternPasswordIsValid(yUserID, yPassword, SecurityPasswortTransport.Clear, yProvider, yListener);
+            return InternPasswordIsValid(yUserID, yPassword, SecurityPasswortTransport.Plain, yProvider, yListener);
 		}
 
         public bool PasswordHashIsValid(Guid yUserID, string yPasswordHash, SecurityPasswortTransport yPWT, TransactionProvider yProvider, ExceptionListener yListener)
@@ -606,7 +604,7 @@ namespace CALNETEC.Environment.Admin.Users
 			bool tWert = false;
 			
 			string tSrcPassword;
-			if (yPWT == SecurityPasswortTransport.XPW || yPWT == SecurityPasswortTransport.ImplicitXPW)
+			if (yPWT == SecurityPasswortTransport.Hashed256_5 || yPWT == SecurityPasswortTransport.HashedSHA1)
 			{
 				tSrcPassword = yPassword;
 			}
@@ -1301,7 +1299,7 @@ namespace CALNETEC.Environment.Admin.Users
 			try
 			{
 				string tSQLStatement = "SELECT ID, ParentID, IsPrinciple, Name, Description FROM SecurityGroup";
-				if (yFilterType == GroupFilterType.NotPrinciple)
+				if (yFilterType == GroupFilterType.SupressPrinciples)
 				{
 					tSQLStatement += " WHERE IsPrinciple=0";
 				}
@@ -1529,17 +1527,17 @@ namespace CALNETEC.Environment.Admin.Users
             {
                 switch (_pwPersistMode.Value)
                 {
-                    case SecurityPasswortPersistMode.Clear:
-                        return SecurityPasswortTransport.ImplicitXPW;
+                    case SecurityPasswortPersistMode.Default:
+                        return SecurityPasswortTransport.HashedSHA1;
                     
-                    case SecurityPasswortPersistMode.XPW:
-                        return SecurityPasswortTransport.XPW;
+                    case SecurityPasswortPersistMode.SHA256_5:
+                        return SecurityPasswortTransport.Hashed256_5;
 
                     default:
                         break;
                 }    
                 
-                return SecurityPasswortTransport.ImplicitXPW;
+                return SecurityPasswortTransport.HashedSHA1;
             }
         }
 
@@ -1552,7 +1550,7 @@ namespace CALNETEC.Environment.Admin.Users
             {
                 tConfig.Flags = PELMETRAPasswordFlags.Def_1;
                 tConfig.MaxLength = 30;
-                if (PWPersistMode == SecurityPasswortPersistMode.XPW)
+                if (PWPersistMode == SecurityPasswortPersistMode.SHA256_5)
                 {
                     tConfig.MinLength = 8;
                 }
@@ -1684,7 +1682,7 @@ namespace CALNETEC.Environment.Admin.Users
                     CALNETEC.Common.SQL.SqlHelpers.AddSqlParameterWithValue(tCmd.Parameters, "@SuchID", yUserID);
                     UserProperties tProps = (UserProperties)((int)tCmd.ExecuteScalar());
 
-                    tProps |= UserProperties.Deactivated;
+                    tProps |= UserProperties.UserDeactivated;
 
                     SqlCommand tCmd2 = tResDisposer.Add(yProvider.NewSqlCommand("UPDATE SecurityUser SET Properties = @Props WHERE ID = @SuchID "));
                     CALNETEC.Common.SQL.SqlHelpers.AddSqlParameterWithValue(tCmd2.Parameters, "@Props", (int)tProps);

@@ -1,7 +1,6 @@
 using System;
 
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.ProgressMessages;
 using CALNETEC.Common.SQL.Schema;
 
 using CALNETEC.Update.Shared;
@@ -48,11 +47,11 @@ namespace CALNETEC.Environment.UpdateActions.InfoStore
             // listener caught nothing; either failure stops the update chain.
             if (yUpdateEnvironment.DoDBStructureUpdate(databaseInfo, listener).Done && listener.HasCatchedExceptions==false)
 			{
-				return UpdateSuccessStatus.Finished;
+				return UpdateSuccessStatus.OK;
 			}
 			else
 			{
-				return UpdateSuccessStatus.StopsUpdate;
+				return UpdateSuccessStatus.Error;
 			}
 		}
 	}

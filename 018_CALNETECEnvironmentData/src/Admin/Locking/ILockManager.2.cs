@@ -34,7 +34,11 @@ namespace CALNETEC.Environment.Data.Admin.Locking
 		/// <summary>
 		/// Data inconsistency! We wanted to lock but found some locks in our internal tables. We removed the erroneously locks. Please try to lock again!
 		/// </summary>
-		Inconsistency
+		Inconsistency,
+		SQL_ERROR,
+		GENERIC_ERROR,
+		DropShareLocksError,
+		ExclusiveLockSessionNotEqual
 	}
 
 	/// <summary>

@@ -691,7 +691,7 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
         /// <summary>
         /// Verbindungen zwischen Mandanten-ID und CoreName
         /// </summary>
-        public class MandantCoreNameAssignment
+        public class MandantCoreNameAssignment : CALNETEC.Environment.Data.Admin.Licensing.IMandantCoreAssignment
         {
             public Guid MandantId
             {

@@ -92,7 +92,7 @@ namespace CALNETEC.Environment.Admin.Configuration.Old
             string[] namesToSave = null;
             // CompleteConfig writes every key; any other mode writes only the names flagged as
             // changed.
-            if (ySaveMode == DynamicConfigSaveMode.CompleteConfig)
+            if (ySaveMode == DynamicConfigSaveMode.FullSave)
             {
                 DebugLog.WriteLine("DYNAMICMANAGERBASE: SetConfiguration: Es werden alle Inhalte gespeichert.");
                 namesToSave = infoHolder.DataHolder.Keys;
