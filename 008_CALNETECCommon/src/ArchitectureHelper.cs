@@ -31,7 +31,15 @@ namespace CALNETEC.Common
     {
       NativeMethods.SystemInfoNative systeminfo = new NativeMethods.SystemInfoNative()
       ;
-      NativeMethods.GetNativeSystemInfo(ref systeminfo);
+      try
+      {
+        NativeMethods.GetNativeSystemInfo(ref systeminfo);
+      }
+      catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+      {
+        // ohne Windows (Mono) fehlt GetNativeSystemInfo: die Breite des laufenden Betriebssystems gilt
+        return System.Environment.Is64BitOperatingSystem ? NativeMethods.InternProcessorArchitecture.AMD64 : NativeMethods.InternProcessorArchitecture.Intel;
+      }
       // GetName returns null for an architecture value the enum does not define, and Enum.Parse
       // then throws. Callers other than GetPhysicalProcessorCount do not catch this.
       return (NativeMethods.InternProcessorArchitecture)Enum.Parse(

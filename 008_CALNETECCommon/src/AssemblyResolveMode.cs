@@ -12,9 +12,13 @@ namespace CALNETEC.Common
 	{
 		None								= 0,		//dont change anything
 		/// <summary>
-		/// These are flags and combine bitwise. The value 1 is not assigned to any member.
+		/// These are flags and combine bitwise. MajorMinorBuildRevision, BinaryFile and Error name the callers'
+		/// intent (exact version, image from the provider, server side) and change nothing in the lookup.
 		/// </summary>
+		MajorMinorBuildRevision				= 1,
 		DontPreferLoadFullNameDirect		= 2,
-		DontPreferLoadPartialNameDirect		= 4
+		DontPreferLoadPartialNameDirect		= 4,
+		BinaryFile							= 8,
+		Error								= 16
 	}
 }

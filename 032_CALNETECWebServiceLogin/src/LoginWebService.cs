@@ -229,14 +229,14 @@ namespace CALNETEC.WebService.Login
 
         public CALNETEC.CAClient.Web.Remoting.WebService.WSLoginResult PerformLoginHashed(Guid yMandantID, string yUserName, string yPasswordHash, string yHostName, string yLanguageCulture)
         {
-            // Hashes from this entry point are always passed on as plain SHA256.
-            return Reactor.PerformLoginHashed(yMandantID, yUserName, yPasswordHash, SecurityPasswortTransport.SHA256, yHostName, yLanguageCulture);
+            // Hashes from this entry point are SHA1, as the contract asks of its callers.
+            return Reactor.PerformLoginHashed(yMandantID, yUserName, yPasswordHash, SecurityPasswortTransport.HashedSHA1, yHostName, yLanguageCulture);
         }
 
         public CALNETEC.CAClient.Web.Remoting.WebService.WSLoginResult PerformLoginHashedSHA256_5(Guid yMandantID, string yUserName, string yPasswordHash, string yHostName, string yLanguageCulture)
         {
             // Same as PerformLoginHashed, but tells the reactor the hash uses the SHA256_5 scheme.
-            return Reactor.PerformLoginHashed(yMandantID, yUserName, yPasswordHash, SecurityPasswortTransport.SHA256_5, yHostName, yLanguageCulture);
+            return Reactor.PerformLoginHashed(yMandantID, yUserName, yPasswordHash, SecurityPasswortTransport.Hashed256_5, yHostName, yLanguageCulture);
         }
 
         public bool IsStrongSecurityMode()

@@ -1,6 +1,6 @@
 using CALNETEC.Common.Net;
 using CALNETEC.WebService.Login.LWSProxy;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using System.ServiceModel;
 using CALNETEC.Security.Shared.Data;
 using CALNETEC.CAClient.Web.Remoting;

@@ -69,14 +69,14 @@ namespace CALNETEC.CAClient.Remoting.Client
 			{
 				string result = "";
 				// from environment variable
-				string calnetecFromEnvironment = Environment.GetEnvironmentVariable("CALNETECCLIENTROOT");
+				string calnetecFromEnvironment = System.Environment.GetEnvironmentVariable("CALNETECCLIENTROOT");
 				if ((calnetecFromEnvironment != null)&&(calnetecFromEnvironment != String.Empty))
 				{
 					result = calnetecFromEnvironment;
 				}
 				else if (UseLocalApplicationFolder)
 				{
-                    result = Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "CALNETEC");
+                    result = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "CALNETEC");
 				}
 				else
 				{

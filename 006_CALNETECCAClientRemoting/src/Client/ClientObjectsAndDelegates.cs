@@ -90,6 +90,19 @@ namespace CALNETEC.CAClient.Remoting.Client
 		bool RunInteractive { get; }
 	}
 
+	/// <summary>
+	/// Stellt die Verwaltung der Subscriptions über ihre Namen bereit.
+	/// </summary>
+	public interface ISubscriptionsAndNamesProvider
+	{
+		CALNETEC.Subscriptions.ISubscriptionsAndNames SubscriptionAndNames { get; }
+	}
+
+	/// <summary>
+	/// Delegate zum (asynchronen) Weiterleiten einer Subscription an den Client.
+	/// </summary>
+	public delegate void SubscriptionEventArgsTellDelegate(CALNETEC.Subscriptions.SubscriptionActivationArgs ySubscriptionArgs);
+
 	public interface IHandleAllClientsExited
 	{
 		void HandleAllClientsExited();

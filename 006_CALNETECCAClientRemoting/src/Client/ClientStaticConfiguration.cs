@@ -48,7 +48,7 @@ namespace CALNETEC.CAClient.Remoting.Client
 
         private string[] _pelmetraExtensionsToLink = new string[] { };
 
-        private RemotingEncryptionLevel _remotingNetworkEncryptionLevel = RemotingEncryptionLevel.Plain;
+        private RemotingEncryptionLevel _remotingNetworkEncryptionLevel = RemotingEncryptionLevel.None;
 
         private bool _useUDPSubscriptionDelivery = true;
         private int _udpSubscriptionsMinPortNumber = 5210;
@@ -315,7 +315,7 @@ namespace CALNETEC.CAClient.Remoting.Client
 
 
                 bool encryptAndSignRemotingMessages = doc.GetInfo(new XmlPath(sectionName, "EncryptAndSignRemotingMessages"), false);
-                this._remotingNetworkEncryptionLevel = encryptAndSignRemotingMessages ? CALNETEC.Common.Net.RemotingEncryptionLevel.EncryptAndSign : CALNETEC.Common.Net.RemotingEncryptionLevel.Plain;
+                this._remotingNetworkEncryptionLevel = encryptAndSignRemotingMessages ? CALNETEC.Common.Net.RemotingEncryptionLevel.EncryptAndSignMessages : CALNETEC.Common.Net.RemotingEncryptionLevel.None;
 
                 try
                 {
@@ -389,7 +389,7 @@ namespace CALNETEC.CAClient.Remoting.Client
             doc.SetInfo(new XmlPath(sectionName, "MinimumLoadBalancingIndexPercentage"), _minimumLoadBalancingIndexPercentage);
             doc.SetInfo(new XmlPath(sectionName, "MaximumLoadBalancingIndexPercentage"), _maximumLoadBalancingIndexPercentage);
 
-            doc.SetInfo(new XmlPath(sectionName, "EncryptAndSignRemotingMessages"), this._remotingNetworkEncryptionLevel == CALNETEC.Common.Net.RemotingEncryptionLevel.EncryptAndSign);
+            doc.SetInfo(new XmlPath(sectionName, "EncryptAndSignRemotingMessages"), this._remotingNetworkEncryptionLevel == CALNETEC.Common.Net.RemotingEncryptionLevel.EncryptAndSignMessages);
 
             doc.SetInfo(new XmlPath(sectionName, "PELMETRAExtensionsToLink"), CommaSeparated.GetList(this.PELMETRAExtensionsToLink));
 

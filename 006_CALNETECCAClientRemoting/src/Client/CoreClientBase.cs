@@ -19,7 +19,6 @@ using CALNETEC.CAClient.Remoting.Login.Batch;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
-using CALNETEC.Common.Infos.Sys;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.BelbeDorJSON;
 using CALNETEC.Environment.Data;
@@ -29,8 +28,6 @@ using CALNETEC.Environment.Data.Admin.Locking;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Globalization.Remoting.Messages;
 using CALNETEC.Infos;
-using CALNETEC.Security.Shared.Interfaces.ADAccess;
-using CALNETEC.Security.Shared.Interfaces.AuthenticationCore;
 using CALNETEC.Subscriptions;
 using CALNETEC.Update.Shared;
 
@@ -838,11 +835,11 @@ namespace CALNETEC.CAClient.Remoting.Client {
 		private void WriteOSInfoEventEntry() {
 			try {
 				string xEventLogName = "OSInfo";
-				CAEventSourceType xCAEventSourceType = CAEventSourceType.CLIENT;
+				CAEventSourceType xCAEventSourceType = CAEventSourceType.CoreClient;
 				string EventSourceName = string.Format("{0} {1}", System.Environment.OSVersion.Platform, System.Environment.OSVersion.Version.ToString());
 				DateTime yWriteTime = DateTime.Now;
 				Guid yReferenceID = Guid.Empty;
-				CAEventType yType = CAEventType.INFO;
+				CAEventType yType = CAEventType.Info;
 				string yMachineName = System.Environment.MachineName;
 				CALNETEC.Environment.Data.Admin.EventLog.CAEventLog.WriteEntry(string.Format("HostName: {0}\r\nOS: {1} {2}\r\nAngemeldet: {3}@{4}\r\n.NET Runtime: {5}", System.Environment.MachineName, System.Environment.OSVersion.Platform, System.Environment.OSVersion.Version.ToString(), System.Environment.UserName, System.Environment.UserDomainName, System.Environment.Version), yType, EventSourceName, xCAEventSourceType, xEventLogName, Guid.Empty, "", Guid.Empty, yMachineName, yReferenceID);
 			} catch (Exception ex) {
@@ -1018,7 +1015,7 @@ namespace CALNETEC.CAClient.Remoting.Client {
 					DebugLog.WriteLine("Hole neuen EventLogWriter, UserInfo==null=={0}, WorkStationInfo==null=={1}", UserInfo == null, WorkstationInfo == null);
 					// Created lazily with the current user and workstation; both must be set by
 					// then, because their IDs and names are read directly.
-					_eventLogWriter = new CAEventLogWriter(this.ClientName, CAEventSourceType.CLIENT, UserInfo.ID, UserInfo.Name, WorkstationInfo.ID, WorkstationInfo.Name, this.ClientSessionId);
+					_eventLogWriter = new CAEventLogWriter(this.ClientName, CAEventSourceType.CoreClient, UserInfo.ID, UserInfo.Name, WorkstationInfo.ID, WorkstationInfo.Name, this.ClientSessionId);
 				}
 				return _eventLogWriter;
 			}

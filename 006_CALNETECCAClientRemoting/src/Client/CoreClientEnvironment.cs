@@ -8,7 +8,6 @@ using CALNETEC.Infos;
 
 using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Admin;
-using CALNETEC.Environment.Data.Admin.UserProvider;
 using CALNETEC.Environment.Data.Admin.Locking;
 using CALNETEC.Environment.Data.Admin.EventLog;
 using CALNETEC.Environment.Data.Session;
@@ -16,7 +15,6 @@ using CALNETEC.Environment.Data.Session;
 using CALNETEC.Globalization.Remoting;
 using CALNETEC.Globalization.Remoting.Messages;
 
-using CALNETEC.Security.Shared.Remoting;
 
 using CALNETEC.Update.Shared;
 

@@ -25,9 +25,6 @@ using CALNETEC.Common.Net;
 using CALNETEC.Common.Security;
 using CALNETEC.Common.Infos;
 using CALNETEC.CAClient.Remoting.Delivery;
-using CALNETEC.CAClient.Remoting.Update;
-using CALNETEC.CAClient.Remoting.ActionMonitor;
-using CALNETEC.CAClient.Remoting.WorkflowModule;
 
 using CALNETEC.CAClient.Remoting.Login;
 using CALNETEC.CAClient.Remoting.Login.Result;
@@ -44,12 +41,10 @@ using CALNETEC.Globalization ;
 using CALNETEC.Globalization.Remoting ;
 
 using CALNETEC.Environment.Data;
-using CALNETEC.Environment.Data.Business;
-using CALNETEC.Environment.Data.Schema;
-using CALNETEC.Environment.Data.DataSources;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Environment.Data.Admin.Locking;
 using CALNETEC.Environment.Data.Admin.Licensing;
+using CALNETEC.Environment.Data.Admin.EventLog;
 
 
 namespace CALNETEC.CAClient.Remoting.Client

@@ -223,7 +223,7 @@ namespace CALNETEC.CAClient.Remoting.Client
 			bool result = false;
 			try 
 			{
-				if (CASISSProxy.GetServiceInfos().ErfolgsStatus == ErfolgStatusTyp.Ok) 
+				if (CASISSProxy.GetServiceInfos().ErfolgsStatus == ErfolgStatusTyp.OK) 
 				{
 					result = true;
 				}						
@@ -243,7 +243,7 @@ namespace CALNETEC.CAClient.Remoting.Client
 		}
 
 		/// <summary>
-		/// Never returns null. Failures come back as HatFehlerInMeldungen with "CONNECTION" as the
+		/// Never returns null. Failures come back as Error with "CONNECTION" as the
 		/// first message. Reading CASISSProxy may start the full search.
 		/// </summary>
 		public Ergebnis GetServices() 
@@ -258,7 +258,7 @@ namespace CALNETEC.CAClient.Remoting.Client
 				}
 				catch (Exception ex) 
 				{
-					e = new Ergebnis(ErfolgStatusTyp.HatFehlerInMeldungen);
+					e = new Ergebnis(ErfolgStatusTyp.Error);
 					e.ELMeldungen.Add("CONNECTION");
 					e.ELMeldungen.Add("Konnte keine Verbindung zum Server errichten.");
 					e.ELMeldungen.Add("MESSAGE: " + ex.Message);
@@ -268,7 +268,7 @@ namespace CALNETEC.CAClient.Remoting.Client
 			}
 			else 
 			{
-				e = new Ergebnis(ErfolgStatusTyp.HatFehlerInMeldungen);
+				e = new Ergebnis(ErfolgStatusTyp.Error);
 				e.ELMeldungen.Add("CONNECTION");
 				e.ELMeldungen.Add("Konnte keine Instanz des Serverobjekts einrichten.");
 				return e;
@@ -281,7 +281,7 @@ namespace CALNETEC.CAClient.Remoting.Client
 		/// </summary>
 		public string GetUrlForServiceType(ServiceInfoTypes yServiceType)
 		{
-			if (DiensteListe.ErfolgsStatus.Equals(ErfolgStatusTyp.Ok)) 
+			if (DiensteListe.ErfolgsStatus.Equals(ErfolgStatusTyp.OK)) 
 			{
 				string result = "";
 				foreach (ServiceInfo.ServiceInfo si in DiensteListe.ELMeldungen) 
@@ -312,7 +312,7 @@ namespace CALNETEC.CAClient.Remoting.Client
 				proxy = (IServiceInfoService)Activator.GetObject(typeof(IServiceInfoService), yUrl);
 				// Vor der Rückgabe auf Funktionalität prüfen
 				Ergebnis e = proxy.GetServiceInfos();
-				if ((e == null) || (e.ErfolgsStatus != ErfolgStatusTyp.Ok)) 
+				if ((e == null) || (e.ErfolgsStatus != ErfolgStatusTyp.OK)) 
 				{
 					proxy = null;
 				}

@@ -1,9 +1,7 @@
 using System;
 using CALNETEC.FileDelivery.Remoting;
-using CALNETEC.FileDelivery.Remoting.FileDelivery;
 using System.Security.Principal;
 using CALNETEC.Environment.Data;
-using CALNETEC.Environment.Data.DeliveryData;
 using System.Runtime.Serialization;
 using System.Diagnostics;
 using System.IO;
@@ -165,7 +163,7 @@ namespace CALNETEC.CAClient.Remoting.Delivery
         protected override FileSet.FileExistsResult OnFileExists(FileSetFileInfo yFileInfo, string yDestinationPath)
         {
             // Existing files are always overwritten without asking.
-            return FileSet.FileExistsResult.OVERWRITE;
+            return FileSet.FileExistsResult.Overwrite;
         }
 
         /// <summary>
@@ -177,9 +175,9 @@ namespace CALNETEC.CAClient.Remoting.Delivery
         /// <returns>Antwort des Timings</returns>
         protected override FileSet.OverwriteErrorResult OnErrorAtFileOverwrite(FileSetFileInfo yFileInfo, string yDestinationPath, Exception yExceptionGot)
         {
-            // Forcing is the default. RETRY is returned only when that version is older than the
+            // Forcing is the default. IgnoreNotOk is returned only when that version is older than the
             // expected one.
-            FileSet.OverwriteErrorResult retval = FileSet.OverwriteErrorResult.FORCE;
+            FileSet.OverwriteErrorResult retval = FileSet.OverwriteErrorResult.IgnoreOk;
             AssemblyDeliveryFileInfo ai = (AssemblyDeliveryFileInfo)yFileInfo;
             // ai.FileName is used as given, so a relative name resolves against the process
             // working directory. An empty or unparseable FileVersion makes this throw out of the
@@ -187,7 +185,7 @@ namespace CALNETEC.CAClient.Remoting.Delivery
             Version vSource = new Version(FileVersionInfo.GetVersionInfo(ai.FileName).FileVersion);
             if (vSource.CompareTo(ai.Version) < 0)
             {
-                retval = FileSet.OverwriteErrorResult.RETRY; //NICHTFORCEN, damit der User aussteigen kann.
+                retval = FileSet.OverwriteErrorResult.IgnoreNotOk; //NICHTFORCEN, damit der User aussteigen kann.
             }
             return retval;
         }

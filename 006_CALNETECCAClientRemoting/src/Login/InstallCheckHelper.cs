@@ -60,7 +60,7 @@ namespace CALNETEC.CAClient.Remoting.Login
                         using (rk)
                         {
                             InstallCheckData instFileCheckData = new InstallCheckData(rk);
-                            if (instFileCheckData.ImagePath.EqualsCI(yFullImagePath))
+                            if (StringHelpers.EqualsCI(instFileCheckData.ImagePath, yFullImagePath))
                             {
                                 return instFileCheckData;
                             }
@@ -88,7 +88,7 @@ namespace CALNETEC.CAClient.Remoting.Login
 			string sPath, sKey;
 			if (i >= 0)
 			{
-				sPath = yKeyPath.Left(i);
+				sPath = StringHelpers.Left(yKeyPath, i);
 				sKey = yKeyPath.Substring(i + 1);
 			}
 			else
@@ -98,7 +98,7 @@ namespace CALNETEC.CAClient.Remoting.Login
 			}
 
 			RegistryKey keyParent = yParent;
-			if (sPath.IsNotNullOrEmptyTrimmed())
+			if (!sPath.IsNullOrEmptyTrimmed())
 			{
 				// ggf. zuerst den weiteren Pfad erzeugen...
 				keyParent = EnsureKey(yParent, sPath, yPermissionCheck);
@@ -171,7 +171,7 @@ namespace CALNETEC.CAClient.Remoting.Login
 						    catch
 						    {
 						    }
-						    if ((instFileCheckData != null) && (instFileCheckData.ImagePath.EqualsCI(yInstallCheckData.ImagePath)))
+						    if ((instFileCheckData != null) && (StringHelpers.EqualsCI(instFileCheckData.ImagePath, yInstallCheckData.ImagePath)))
 						    {
 							    // Overwrites the existing entry, so a path has only one subkey
 							    // when matches are found this way.

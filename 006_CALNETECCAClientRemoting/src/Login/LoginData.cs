@@ -3,8 +3,6 @@ using System.Net.NetworkInformation;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Environment.Data.Session;
-using CALNETEC.Globalization.Localization;
-using CALNETEC.Globalization.Localization.Morphological;
 using CALNETEC.Globalization.Remoting;
 using System.Runtime.Serialization;
 

@@ -2,10 +2,7 @@ using System;
 using System.IO;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Environment.Data.Mandant;
-using CALNETEC.Environment.Remoting;
 using CALNETEC.FileDelivery.Remoting;
-using CALNETEC.FileDelivery.Remoting.FileAccess;
 using CALNETEC.Subscriptions;
 
 namespace CALNETEC.CAClient.Remoting.Login

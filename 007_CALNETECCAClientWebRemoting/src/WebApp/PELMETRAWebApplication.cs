@@ -5,7 +5,6 @@ using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.Infos;
-using CALNETEC.Common.Structures;
 using CALNETEC.Subscriptions;
 using CALNETEC.CAClient.Remoting.Client;
 using CALNETEC.CAClient.Remoting.Login;

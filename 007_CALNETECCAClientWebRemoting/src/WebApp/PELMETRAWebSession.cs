@@ -1,13 +1,11 @@
 using System;
 using System.ComponentModel;
 
-using PELMETRACd = CALNETEC.Common.Data;
 using PELMETRAIf = CALNETEC.Common.Infos;
 using PELMETRAEx = CALNETEC.Common.Exceptions;
 
 using E2KCR = CALNETEC.CAClient.Remoting;
 using E2KWR = CALNETEC.CAClient.Web.Remoting;
-using E2KCHelper = CALNETEC.CAClient.Remoting.Helpers;
 using CALNETEC.Common.Net;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Subscriptions;

@@ -2,9 +2,7 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 
-using PELMETRACd = CALNETEC.Common.Data;
 using PELMETRAIf = CALNETEC.Common.Infos;
-using PELMETRACfg = CALNETEC.Common.Configuration;
 using PELMETRAEx = CALNETEC.Common.Exceptions;
 using CALNETEC.Common.WCF;
 

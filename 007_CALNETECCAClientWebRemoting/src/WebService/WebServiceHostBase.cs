@@ -140,7 +140,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 				if (yStrongHostNameCompare || !(IsQualifiedHostName(tmpHostName1) || IsQualifiedHostName(tmpHostName2))
 					|| (IsQualifiedHostName(tmpHostName1) == IsQualifiedHostName(tmpHostName2)))
 				{
-					Boolean tmpAnswer = tmpHostName1.EqualsCI(tmpHostName2);
+					Boolean tmpAnswer = tmpHostName1.PELMETRAEqualsCI(tmpHostName2);
 					DebugLogI.WriteLine(_logChannel, "IsEqualUrl(EqualsCI({0},{1}))={2}", new object[] { tmpHostName1, tmpHostName2, tmpAnswer });
 					return tmpAnswer;
 				}
@@ -180,7 +180,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 				{
 					Uri tmpUri = zWSI.GetExpandedUrlUri();
 					// Im Folgenden Liste der Protokolle, die unterstützt werden:
-					if ((tmpUri.Scheme.EqualsCI("http")) || (tmpUri.Scheme.EqualsCI("https")))
+					if ((tmpUri.Scheme.PELMETRAEqualsCI("http")) || (tmpUri.Scheme.PELMETRAEqualsCI("https")))
 					{
 						tmpListe.Add(zWSI);
 					}
@@ -198,7 +198,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 				if (tmpVia != null)
 				{
 					String tmpStr = (String)Convert.ToString(tmpVia);
-					if (tmpStr.EndsWith("/")) tmpStr = tmpStr.Left(tmpStr.Length - 1);
+					if (tmpStr.EndsWith("/")) tmpStr = tmpStr.PELMETRALeft(tmpStr.Length - 1);
 					DebugLogI.WriteLine(_logChannel, "Aufgerufene URL: {0}", new Object[] { tmpStr });
 					Uri tmpAnsw;
 					if (Uri.TryCreate(tmpStr, UriKind.Absolute, out tmpAnsw))
@@ -734,7 +734,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 					{
                         if (zIsREST)
                         {
-                            if (zUri.Scheme.EqualsCI("http"))
+                            if (zUri.Scheme.PELMETRAEqualsCI("http"))
                             {
                                 WebHttpBinding tmpWHHB = new WebHttpBinding();
                                 if (tmpAllowAnonymousLogin)
@@ -766,7 +766,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                 DebugLogI.WriteLine(_logChannel, "Url {0}({1}) wird als REST-http gebunden.", new Object[] { zUri.ToString(), zUri.AbsolutePath });
                                 tmpUris.Add(zUri);
                             }
-                            else if (zUri.Scheme.EqualsCI("https"))
+                            else if (zUri.Scheme.PELMETRAEqualsCI("https"))
                             {
                                 WebHttpBinding tmpWHHB = new WebHttpBinding();
                                 tmpWHHB.Security.Mode = WebHttpSecurityMode.Transport;
@@ -794,7 +794,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                         }
                         else
                         {
-                            if (zUri.Scheme.EqualsCI("http"))
+                            if (zUri.Scheme.PELMETRAEqualsCI("http"))
                             {
                                 BasicHttpBinding tmpBHB = new BasicHttpBinding();
                                 if (tmpAllowAnonymousLogin)
@@ -820,7 +820,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                 DebugLogI.WriteLine(_logChannel, "Url {0}({1}) wird als XML-SOAP-http gebunden.", new Object[] { zUri.ToString(), zUri.AbsolutePath });
                                 tmpUris.Add(zUri);
                             }
-                            else if (zUri.Scheme.EqualsCI("https"))
+                            else if (zUri.Scheme.PELMETRAEqualsCI("https"))
                             {
                                 BasicHttpBinding tmpBHB = new BasicHttpBinding();
                                 tmpBHB.Security.Mode = BasicHttpSecurityMode.Transport;
@@ -895,7 +895,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 			}
 			if (tmpListener.HasCatchedExceptions)
 			{
-				DebugLogE.WriteLine(_logChannel, "Fehler bei URL {0}{{{1}}}:\r\n{2}", new Object[] { tmpHostUri, tmpUris.GetList(), tmpListener });
+				DebugLogE.WriteLine(_logChannel, "Fehler bei URL {0}{{{1}}}:\r\n{2}", new Object[] { tmpHostUri, CommaSeparated.GetList(tmpUris), tmpListener });
 			}
 			return tmpSHH;
 		}
@@ -910,7 +910,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 		{
 			if (yTargetName.IsNullOrEmptyTrimmed()) return yUri;
 			String tmpUrl = yUri.ToString();
-			while (tmpUrl.EndsWith("/")) tmpUrl = tmpUrl.Left(tmpUrl.Length - 1);
+			while (tmpUrl.EndsWith("/")) tmpUrl = tmpUrl.PELMETRALeft(tmpUrl.Length - 1);
 			tmpUrl = tmpUrl + "/" + yTargetName;
 			return new Uri(tmpUrl);
 		}
@@ -996,7 +996,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 						{
                             if (zIsREST)
                             {
-                                if (zUri.Scheme.EqualsCI("http"))
+                                if (zUri.Scheme.PELMETRAEqualsCI("http"))
                                 {
                                     WebHttpBinding tmpWHHB = new WebHttpBinding();
                                     if (tmpAllowAnonymousLogin)
@@ -1025,7 +1025,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                     DebugLogI.WriteLine(_logChannel, "Url {0}({1}) wird als REST-http gebunden.", new Object[] { zUri.ToString(), zUri.AbsolutePath });
                                     tmpUris.Add(zUri);
                                 }
-                                else if (zUri.Scheme.EqualsCI("https"))
+                                else if (zUri.Scheme.PELMETRAEqualsCI("https"))
                                 {
                                     WebHttpBinding tmpWHHB = new WebHttpBinding();
                                     tmpWHHB.Security.Mode = WebHttpSecurityMode.Transport;
@@ -1050,7 +1050,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                             }
 							else
                             {
-                                if (zUri.Scheme.EqualsCI("http"))
+                                if (zUri.Scheme.PELMETRAEqualsCI("http"))
                                 {
                                     BasicHttpBinding tmpBHB = new BasicHttpBinding();
                                     if (tmpAllowAnonymousLogin)
@@ -1075,7 +1075,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                     DebugLogI.WriteLine(_logChannel, "Url {0}({1}) wird als XML-SOAP-http gebunden.", new Object[] { zUri.ToString(), zUri.AbsolutePath });
                                     tmpUris.Add(zUri);
                                 }
-                                else if (zUri.Scheme.EqualsCI("https"))
+                                else if (zUri.Scheme.PELMETRAEqualsCI("https"))
                                 {
                                     BasicHttpBinding tmpBHB = new BasicHttpBinding();
                                     tmpBHB.Security.Mode = BasicHttpSecurityMode.Transport;
@@ -1151,7 +1151,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 			}
 			if (tmpListener.HasCatchedExceptions)
 			{
-				DebugLogE.WriteLine(_logChannel, "Fehler bei URL {0}{{{1}}}:\r\n{2}", new Object[] { tmpHostUri, tmpUris.GetList(), tmpListener });
+				DebugLogE.WriteLine(_logChannel, "Fehler bei URL {0}{{{1}}}:\r\n{2}", new Object[] { tmpHostUri, CommaSeparated.GetList(tmpUris), tmpListener });
 			}
 			return tmpSHH;
 		}

@@ -10,6 +10,10 @@ namespace CALNETEC.Environment.Data.Session
 	public enum ClientSessionType
 	{
 		/// <summary>
+		/// Noch kein Typ gesetzt (z.B. von einem älteren Client, der keinen Session-Typ sendet).
+		/// </summary>
+		Nothing = -1,
+		/// <summary>
 		/// Die Standard-Session SEITE2000 vom Typ .EXE.
 		/// </summary>
 		Standard,

@@ -8,7 +8,6 @@ using CALNETEC.Environment.Data.CACore;
 using CALNETEC.Environment.Data.Admin.WebService;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Environment.Data.Admin.Db;
 using CALNETEC.CAClient.Remoting.Login;
 using CALNETEC.CAClient.Web.Remoting.WebService;
 using CALNETEC.Common;

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
@@ -456,7 +457,7 @@ namespace CALNETEC.CAClient.Remoting.Client.Agents
 
 			return null != fileSet &&
 					(fileSet.CheckExistentVersions(_runningDirectory) ||
-					 fileSet.StartDeliverFiles(_runningDirectory, null, null, FileSetDeliveryMode.UnzipIfAllFilesAreReady, 100, ExceptionLevel.NormalError));
+					 fileSet.StartDeliverFiles(_runningDirectory, null, null, FileSetDeliveryMode.Synchron, 100, 1));
 		}
 
 		#endregion

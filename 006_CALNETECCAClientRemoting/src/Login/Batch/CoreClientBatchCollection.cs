@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Environment.Remoting;
 using CALNETEC.FileDelivery.Remoting;
 
 namespace CALNETEC.CAClient.Remoting.Login.Batch

@@ -95,5 +95,16 @@ namespace CALNETEC.CAClient.Remoting.Login.Result
 		[EnumMember(Value = "LoginDeniedUserDeactivated")]
 		[WsdlDescription("Der Benutzer darf sich nicht (mehr) anmelden, weil er deaktiviert wurde.")]
 		LoginDeniedUserDeactivated = 12,
+
+		/// <summary>
+		/// The login asks for the credentials again on these two.
+		/// </summary>
+		[EnumMember(Value = "CannotPerformLogin")]
+		[WsdlDescription("Die Anmeldung konnte nicht durchgeführt werden.")]
+		CannotPerformLogin = 13,
+
+		[EnumMember(Value = "SessionDataCannotBeSet")]
+		[WsdlDescription("Die Sitzungsdaten konnten nicht gesetzt werden.")]
+		SessionDataCannotBeSet = 14,
 	}
 }
