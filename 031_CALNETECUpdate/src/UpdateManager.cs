@@ -20,7 +20,7 @@ namespace CALNETEC.Update
 	/// Die Update-Definitionen liegen in der Main-DB (UpdateDataManager), die Updates selbst in den Assemblies des
 	/// UpdatePools, die ein PoolAssemblyInfoManager in einer eigenen AppDomain untersucht.
 	/// </summary>
-	public class UpdateManager : MarshalByRefObject, IAssemblyImageProviderProvider
+	public class UpdateManager : MarshalByRefObject, IAssemblyImageProviderProvider, IPoolAssemblyInfoManagerProvider
 	{
 		private static DebugLog.LogChannel _logChannel = DebugLog.LogChannel.GetLogChannel("UpdateManager");
 
@@ -81,6 +81,54 @@ namespace CALNETEC.Update
 			{
 				_htNamedExtensions[yName] = yExtension;
 			}
+		}
+
+		/// <summary>
+		/// Verwaltung der Update-Definitionen in der Main-DB
+		/// </summary>
+		public UpdateDataManager DataManager
+		{
+			get
+			{
+				return _dataManager;
+			}
+		}
+
+		/// <summary>
+		/// Kurznamen aller Assemblies im UpdatePool
+		/// </summary>
+		public string[] AssemblyNames
+		{
+			get
+			{
+				return PxyUpdatePoolManager.GetAssemblyNamesInPool();
+			}
+		}
+
+		public ModuleDefinitionAttribute[] GetModuleDefinitionsInAssembly(string yAssemblyShortName)
+		{
+			return GetAssemblyAttributes<ModuleDefinitionAttribute>(yAssemblyShortName);
+		}
+
+		public KeyProviderDefinitionAttribute[] GetKeyProvideDefinitions(string yAssemblyShortName)
+		{
+			return GetAssemblyAttributes<KeyProviderDefinitionAttribute>(yAssemblyShortName);
+		}
+
+		public PossibleClientAttribute[] GetPossibleClientAttributesInAssembly(string yAssemblyShortName)
+		{
+			return GetAssemblyAttributes<PossibleClientAttribute>(yAssemblyShortName);
+		}
+
+		/// <summary>
+		/// Die Assembly-Attribute vom Typ T der Assembly im Pool, gelesen in der AppDomain des PoolAssemblyInfoManagers
+		/// </summary>
+		private T[] GetAssemblyAttributes<T>(string yAssemblyShortName) where T : Attribute
+		{
+			object[] attributes = PxyUpdatePoolManager.GetAssemblyAttributes(yAssemblyShortName, typeof(T));
+			T[] ret = new T[attributes.Length];
+			Array.Copy(attributes, ret, attributes.Length);
+			return ret;
 		}
 
 		/// <summary>
@@ -344,7 +392,7 @@ namespace CALNETEC.Update
 		/// <summary>
 		/// Erzeugt den PoolAssemblyInfoManager neu, wenn es ihn nicht gibt oder er nicht mehr erreichbar ist.
 		/// </summary>
-		private PoolAssemblyInfoManager PxyUpdatePoolManager
+		public PoolAssemblyInfoManager PxyUpdatePoolManager
 		{
 			get
 			{

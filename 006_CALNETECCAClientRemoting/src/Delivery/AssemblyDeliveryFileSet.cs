@@ -193,6 +193,14 @@ namespace CALNETEC.CAClient.Remoting.Delivery
          /// <summary>
         /// Constructor
         /// </summary>
+        /// <summary>
+        /// FileSet über die Assembly-Dateien yFileInfos, die yDeliverer liefert
+        /// </summary>
+        public AssemblyDeliveryFileSet(IFileChunkDeliverer yDeliverer, AssemblyDeliveryFileInfo[] yFileInfos)
+            : base(yDeliverer, yFileInfos)
+        {
+        }
+
         protected AssemblyDeliveryFileSet(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {

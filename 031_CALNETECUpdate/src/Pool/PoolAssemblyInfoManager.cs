@@ -244,6 +244,15 @@ namespace CALNETEC.Update.Pool
 		}
 
 		/// <summary>
+		/// Liefert die Assembly-Attribute vom Typ yAttributeType der Assembly (leer, wenn es sie nicht gibt).
+		/// </summary>
+		public object[] GetAssemblyAttributes(string yAssemblyShortName, Type yAttributeType)
+		{
+			Assembly assembly = GetAssemblyByShortName(yAssemblyShortName);
+			return assembly == null ? new object[0] : assembly.GetCustomAttributes(yAttributeType, false);
+		}
+
+		/// <summary>
 		/// Liefert die Klassen der Assemblies, die ySearchedType zugewiesen werden können (ableiten
 		/// bzw. implementieren).
 		/// </summary>
