@@ -12,9 +12,9 @@ using System.Security.Cryptography;
 using CALNETEC.WebService.Login;
 using CALNETEC.Common;
 using CALNETEC.Common.Net;
+using CALNETEC.Common.Net.DNS;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Delegates;
-using CALNETEC.Common.Net.Offline;
 using CALNETEC.Infos;
 using CALNETEC.Infos.Store.Remoting;
 using CALNETEC.Environment;
@@ -23,16 +23,15 @@ using CALNETEC.Environment.Data.Admin.Licensing;
 using CALNETEC.Environment.Data.Admin.EventLog;
 using CALNETEC.Environment.Data.UpdatePackages;
 
-using CAClient = CALNETEC.CAClient.Remoting;
 using CALNETEC.CAClient.Web.Remoting;
 
 using System.Xml.Serialization;
 using CALNETEC.Globalization.Remoting;
 using CALNETEC.CoreAdmin.AutoUpdate;
-using CALNETEC.CoreAdmin.Authentification;
 
 namespace CALNETEC.CoreAdmin
 {
+	using CAClient = CALNETEC.CAClient.Remoting;
 	public class InternetTrafficManager : MarshalByRefObject, IInternetTrafficManager
 	{
 		public static string DefaultWebSiteCurrentVersionInfoUrl = "http://www.vendor.example/CurrentVersion.xml";
@@ -1325,7 +1324,7 @@ namespace CALNETEC.CoreAdmin
 				LizenzAssignment[] assignments = _rtEnvironment.Environment.LizenzManager.GetLizenzAssignments(holder.ID);
 				foreach (LizenzAssignment assignment in assignments)
 				{
-					if (assignment.Item.LizenzTyp == LizenzTyp.CALNETECLizenz)
+					if (assignment.Item.LizenzTyp == LizenzTyp.Mandant)
 					{
 						abres.Add(assignment);
 					}

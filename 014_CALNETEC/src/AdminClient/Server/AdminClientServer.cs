@@ -17,7 +17,6 @@ using CALNETEC.Environment.Data.Admin;
 using CALNETEC.Environment.Environment;
 using CALNETEC.Environment.FixData;
 using CALNETEC.Environment.UpdatePackages;
-using CALNETEC.Backup.Shared;
 using CALNETEC.Update;
 using CALNETEC.Subscriptions;
 using CALNETEC.Security.Shared;

@@ -8,8 +8,6 @@ using CALNETEC.Common;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.FileDelivery;
-using CALNETEC.Environment.Data.Running;
-using CALNETEC.Environment.Data.DatabaseUpdating;
 using CALNETEC.Environment.Data.Backup;
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.Common.SQL;

@@ -11,34 +11,29 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceProcess;
 using CALNETEC.AdminClient.Remoting;
-using CALNETEC.AdminClient.Server.SubscriptionManager;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.Net;
-using CALNETEC.Common.Net.Rema;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.SQL.FileSpace;
 using CALNETEC.Common.SQL.Repositories;
 using CALNETEC.CAClient.Web.Remoting.WebService;
 using CALNETEC.CoreAdmin;
-using CALNETEC.CoreAdmin.ReMaServices;
 using CALNETEC.Environment.Admin.Configuration;
 using CALNETEC.Environment.Admin.EventLog;
-using CALNETEC.Environment.Admin.Sessions.Client;
 using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Admin.Authentication;
 using CALNETEC.Environment.Data.Admin.Locking;
+using CALNETEC.Environment.Data.Admin.EventLog;
+using CALNETEC.Environment.Data.Session;
+using CALNETEC.Common.SQL.Schema;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Environment.Data.Configuration.Static;
 using CALNETEC.Environment.Data.Internet;
 using CALNETEC.Environment.Session;
-using CALNETEC.Environment.Setup;
-using CALNETEC.Environment.Setup.MapoDb;
 using CALNETEC.FileDelivery.Remoting;
-using CALNETEC.FileDelivery.Remoting.Server;
-using CALNETEC.Globalization.Languages;
 using CALNETEC.Globalization.Remoting;
 using CALNETEC.Infos;
 using CALNETEC.Infos.Store.Remoting;
@@ -49,13 +44,9 @@ using CALNETEC.WebService.Login;
 using CALNETEC.CoreAdmin.WebService;
 using CALNETEC.Security.Shared;
 using System.Runtime.Remoting.Channels;
-using Debug = CALNETEC.Common.Debug;
-using CALNETEC.Globalization.Fonts;
 using CALNETEC.FileDelivery;
 using CALNETEC.Mime;
 using System.ServiceModel.Web;
-using CALNETEC.Environment.Data.Admin.Watchdog;
-using CALNETEC.CAClient.Remoting.Services;
 
 namespace CALNETEC.AdminClient.Server
 {
@@ -507,7 +498,7 @@ namespace CALNETEC.AdminClient.Server
             {
                 foreach (CAEventLogSource CAEntry in CASourceList)
                 {
-                    if ((ySourceType == CAEventSourceType.Unknown) || (CAEntry.Type == ySourceType))
+                    if ((ySourceType == CAEventSourceType.Undefined) || (CAEntry.Type == ySourceType))
                         if (!list.Contains(CAEntry.Name))
                             list.Add(CAEntry.Name);
                 }
@@ -604,7 +595,7 @@ namespace CALNETEC.AdminClient.Server
 			{
 				result = true;
 				foreach (SQLFullTextCatalogInfo sftCat in (SQLDatabaseObjectCollection)new SQLDatabaseInfo(yConnectionData).FullTextCatalogs)
-					result = result && SQLFullTextCatalogInfo.PerformCommandToSQLFullTextCatalog(yConnectionData, sftCat.Name, SQLFullTextCatalogCommandType.ftTotalRebuild, yListener);
+					result = result && SQLFullTextCatalogInfo.PerformCommandToSQLFullTextCatalog(yConnectionData, sftCat.Name, SQLFullTextCatalogCommandType.Rebuild, yListener);
 			}
 			catch (Exception ex)
 			{
@@ -628,7 +619,7 @@ namespace CALNETEC.AdminClient.Server
 			{
 				result = true;
 				foreach (SQLFullTextCatalogInfo sftCat in (SQLDatabaseObjectCollection)new SQLDatabaseInfo(yConnectionData).FullTextCatalogs)
-					result = result && SQLFullTextCatalogInfo.PerformCommandToSQLFullTextCatalog(yConnectionData, sftCat.Name, SQLFullTextCatalogCommandType.ftChangeTrackingPending, yListener);
+					result = result && SQLFullTextCatalogInfo.PerformCommandToSQLFullTextCatalog(yConnectionData, sftCat.Name, SQLFullTextCatalogCommandType.StartChangeTrackingAndUpdatingIndex, yListener);
 			}
 			catch (Exception ex)
 			{

@@ -106,12 +106,12 @@ namespace CALNETEC.AdminClient.Server
 			switch (_coreInstallationManager.GetCoreServiceRunningStatus(yCoreName))
 			{
 				case CoreInstallationManager.CoreServiceRunningStatus.Error:
-					cs.Type = CoreStatusType.Error;
+					cs.Type = CoreStatusType.Unknown;
 					break;
 
 
 				case CoreInstallationManager.CoreServiceRunningStatus.InstalledButNotRunning:
-					cs.Type = CoreStatusType.ExistingButNotRunning;
+					cs.Type = CoreStatusType.Installed | CoreStatusType.Stopped;
 					break;
 
 
@@ -121,17 +121,17 @@ namespace CALNETEC.AdminClient.Server
 
 
 				case CoreInstallationManager.CoreServiceRunningStatus.RunningNotStoppable:
-					cs.Type = CoreStatusType.RunningNotStoppable;
+					cs.Type = CoreStatusType.Installed | CoreStatusType.Running;
 					break;
 
 
 				case CoreInstallationManager.CoreServiceRunningStatus.RunningStoppable:
-					cs.Type = CoreStatusType.RunningStoppable;
+					cs.Type = CoreStatusType.Installed | CoreStatusType.Running | CoreStatusType.Stopable;
 					break;
 
 
 				default:
-					cs.Type = CoreStatusType.Error;
+					cs.Type = CoreStatusType.Unknown;
 					break;
 			}
 
@@ -224,7 +224,7 @@ namespace CALNETEC.AdminClient.Server
 
 			foreach (LockSession ls in _sessionManager.GetLockSessionsOfClientSessionId(ySessionId))
 			{
-				rc = _sessionManager.CloseLockSession(ls.LockSessionId, SessionAbortedAbnormal.UnknownReason);
+				rc = _sessionManager.CloseLockSession(ls.LockSessionId, SessionAbortedAbnormal.Yes);
 
 				if (!rc) break;
 			}
@@ -232,7 +232,7 @@ namespace CALNETEC.AdminClient.Server
 			if (rc)
 			{
 				var listener = new ExceptionListener("CloseClientSession");
-				rc = _sessionManager.CloseClientSession(ySessionId, SessionAbortedAbnormal.UnknownReason, listener);
+				rc = _sessionManager.CloseClientSession(ySessionId, SessionAbortedAbnormal.Yes, listener);
 
 
 				if (listener.HasCatchedExceptions)

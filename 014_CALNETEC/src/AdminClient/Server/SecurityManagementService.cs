@@ -5,7 +5,7 @@ using CALNETEC.Environment.Data.Session;
 using CALNETEC.Environment.Data.Admin.Users;
 
 using CALNETEC.Common;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.SQL;
@@ -92,7 +92,7 @@ namespace CALNETEC.AdminClient.Server
 
 		public bool IsStrongSecurityMode()
 		{
-			bool isSSM = this._caEnv.GetSuitablePWT() == SecurityPasswortTransport.StrongSecurityMode;
+			bool isSSM = this._caEnv.GetSuitablePWT() == SecurityPasswortTransport.Hashed256_5;
 			return isSSM;
 		}
 

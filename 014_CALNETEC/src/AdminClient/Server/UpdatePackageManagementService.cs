@@ -6,10 +6,9 @@ namespace CALNETEC.AdminClient.Server
 
 	using CALNETEC.Common;
 	using CALNETEC.Common.Exceptions;
-	using CALNETEC.Common.DebugLog;
+	using static CALNETEC.Common.DebugLog;
 	using CALNETEC.Common.Net;
 	using CALNETEC.Common.Packaging;
-	using CALNETEC.Common.Streams;
 
 	using CALNETEC.AdminClient.Server;
 

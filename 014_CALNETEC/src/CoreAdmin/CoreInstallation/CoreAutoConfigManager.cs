@@ -10,11 +10,10 @@ using System.Security.Cryptography.X509Certificates;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.XmlHelper;
+using static CALNETEC.Common.XmlHelper;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.WCF;
-using CALNETEC.Common.WCF.EndpointNames;
 
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 

@@ -14,16 +14,14 @@ using System.IO;
 using System.Net;
 
 using CALNETEC.Common.Net;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Common.WindowsService;
 
 using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
+using RemoteServiceDaten = CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 using CALNETEC.Environment.Data.Configuration.Static;
-using CALNETEC.Environment.Plugin;
 using CALNETEC.Environment.WatchDog;
-using CALNETEC.Environment.Data.WatchDog;
-using CALNETEC.Environment.Data.WatchDog.Data;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.CACore;
 using CALNETEC.Environment.UpdatePackages;
@@ -38,12 +36,9 @@ using CALNETEC.Common.Exceptions;
 using CALNETEC.Update;
 using CALNETEC.Update.Pool;
 using CALNETEC.Update.Pool.Data;
-using CALNETEC.Update.Pool.Remoting;
-using CALNETEC.Update.Application;
 
 using CALNETEC.CAClient.Remoting.Delivery;
 using CALNETEC.FileDelivery.Remoting;
-using CALNETEC.FileDelivery.Remoting.Publisher;
 using CALNETEC.FileDelivery;
 
 namespace CALNETEC.CoreAdmin.CoreInstallation
@@ -554,7 +549,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 								tAssemblyFilePath = Path.Combine(tCoreRunningDirectory, Path.GetFileName(tSourceFilePath));
 								tPathCollection.Add(tSourceFilePath, tAssemblyFilePath);
 
-								List<string[]> existingFiles = GetExistingAdditionalFilePathsAndPostfixes(tInfo, _logChannelCoreInstallation);
+								string[][] existingFiles = GetExistingAdditionalFilePathsAndPostfixes(tInfo, _logChannelCoreInstallation);
 								foreach (string[] tDependency in existingFiles)
 								{
 									string tDependencyFileName = Path.GetFileName(tDependency[0]);
@@ -858,7 +853,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 					DebugLog.WriteLine(_logChannelCoreInstallation, "Von Datei {0} wird Version {1} benötigt.", tFileInfo.FileName, tFileInfo.Version);
 					tFileInfos.Add(tFileInfo);
 
-                    List<string[]> existingFiles = GetExistingAdditionalFilePathsAndPostfixes(tInfo, _logChannelCoreInstallation);
+                    string[][] existingFiles = GetExistingAdditionalFilePathsAndPostfixes(tInfo, _logChannelCoreInstallation);
                     foreach (string[] tDependency in existingFiles)
 					{
 						AssemblyDeliveryFileInfo tXmlConfigFileInfo = new AssemblyDeliveryFileInfo();

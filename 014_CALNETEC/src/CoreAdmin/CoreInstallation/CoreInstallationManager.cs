@@ -10,8 +10,7 @@ using System.Threading;
 using System.Security;
 
 using CALNETEC.Common;
-using CALNETEC.Common.DataAdapter;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.Security;
@@ -20,18 +19,12 @@ using CALNETEC.Environment.Data.CACore;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Environment.Data.Configuration.Static;
-using CALNETEC.Environment.FileSpaces;
-using CALNETEC.Environment.FileSpaces.Plugin;
-using CALNETEC.Environment.QRStamp;
 using CALNETEC.Environment.UpdatePackages;
 using CALNETEC.Environment.WatchDog;
 using CALNETEC.Update;
-using CALNETEC.Update.MigrationInfo;
 using CALNETEC.Update.Pool;
-using CALNETEC.Update.Util;
 using CALNETEC.WebService.Login;
 using CALNETEC.Common.SQL;
-using CALNETEC.Update.SQL;
 using System.Runtime.CompilerServices;
 
 namespace CALNETEC.CoreAdmin.CoreInstallation
@@ -280,7 +273,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 
 
       // das erst mal auf nichts gesetzt.
-      MandantAvailability ret = MandantAvailability.Available;
+      MandantAvailability ret = MandantAvailability.Avaliable;
       // The n-prefixed flags start at different values on purpose: nTampering and nNotInstalled
       // start true and are only cleared, so true means "no core reported InstalledButNotRunning /
       // NotInstalled" respectively.
@@ -319,7 +312,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
           if (job.Working)
           {
             DebugLog.WriteLine(_logChannelCheckMandantAvailability, "GetMandantAvailability: Job für Core " + coreName + " hat WORKING-Status.");
-            ret = MandantAvailability.CurrentlyNotAvailable;
+            ret = MandantAvailability.AlreadyCheckingNotYetAvailable;
             nSomethingFailed = true;
             break;
           }
@@ -398,12 +391,12 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
         else if (nNotInstalled && nTampering)
         {
           DebugLog.WriteLine(_logChannelCheckMandantAvailability, "GetMandantAvailability: Alles läuft , daher Available.");
-          ret = MandantAvailability.Available;
+          ret = MandantAvailability.Avaliable;
         }
         else if (nNotInstalled && !nTampering)
         {
           DebugLog.WriteLine(_logChannelCheckMandantAvailability, "GetMandantAvailability: Alle Cores sind installiert, es läuft jedoch mindestens einer nicht, vermutlich war beim Login die Session nicht exclusiv, trage außerplanmäßigen CoreCheckJob ein.");
-          ret = MandantAvailability.NotAvailableWhileInitialInstall;
+          ret = MandantAvailability.NotYetAvaliable;
           int aiAddCount = 0;
           foreach (string coreWhereEntryIsNeeded in olFinishedInstallationCoreNames)
           {

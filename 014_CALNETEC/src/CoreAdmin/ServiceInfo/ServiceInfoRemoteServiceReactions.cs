@@ -58,7 +58,7 @@ namespace CALNETEC.CoreAdmin.ServiceInfo
         public static Ergebnis RequestForServiceInfos()
         {
             if (RequestForServiceInfosEvent != null) { return RequestForServiceInfosEvent(); }
-            Ergebnis tempErg = new Ergebnis(ErfolgStatusTyp.Fehler);
+            Ergebnis tempErg = new Ergebnis(ErfolgStatusTyp.Error);
             // The first message entry is the source tag, and the text lines follow it in this
             // order.
             tempErg.ELMeldungen.Add("COREADMIN");

@@ -3,7 +3,7 @@ using CALNETEC.CAClient.Remoting.Login;
 using CALNETEC.CAClient.Remoting.Login.Result;
 using CALNETEC.CoreAdmin.Login;
 using CALNETEC.Common;
-using CALNETEC.Common.Crypt;
+using static CALNETEC.Common.Crypt;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.SQL;

@@ -14,11 +14,12 @@ using System.Xml.XPath;
 using System.Xml.Xsl;
 
 using CALNETEC.Common;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.Net.DNS;
 using CALNETEC.Common.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.HTML;
 using CALNETEC.HTML.JQuery;
@@ -545,19 +546,19 @@ namespace CALNETEC.CoreAdmin.WebService
                 content.AddDiv("Diese Seite stellt die, von den jeweiligen Web-Services verwendeten SSL-Zertifikate zum Download zur Verfügung.");
                 JQDiv securityNote = content.AddObject<JQDiv>(new JQDiv());
                 securityNote.AddH3("Sicherheitshinweis !");
-                securityNote.JQAttribute.DataRole = JQDataRole.Collapsible;
-                securityNote.JQAttribute.DataCollapsedIcon = JQDataIcon.Alert;
+                securityNote.JQAttribute.DataRole = JQDataRole.collapsible;
+                securityNote.JQAttribute.DataCollapsedIcon = JQDataIcon.alert;
                 JQDiv securityNoteText = securityNote.AddObject<JQDiv>(new JQDiv());
                 securityNoteText.AddRun("Bitte laden Sie nur diejenigen Zertifikate herunter, denen Sie auch wirklich vertrauen möchten!");
                 securityNoteText.AddBR();
                 securityNoteText.AddRun("Es kann keine Garantie dafür übernommen werden, dass die jeweiligen Hosts auch wirklich diejenigen sind, deren Name angegeben ist!");
                 JQTag hostList = content.AddObject<JQTag>(new JQTag());
                 hostList.Tagname = "ul";
-                hostList.JQAttribute.DataRole = JQDataRole.ListView;
+                hostList.JQAttribute.DataRole = JQDataRole.listview;
                 hostList.JQAttribute.DataInset = XMLBoolean.True;
                 JQTag divider = hostList.AddObject<JQTag>(new JQTag());
-                divider.JQAttribute.DataRole = JQDataRole.ListDivider;
-                divider.JQAttribute.DataTheme = JQDataTheme.A;
+                divider.JQAttribute.DataRole = JQDataRole.list_divider;
+                divider.JQAttribute.DataTheme = JQDataTheme.a;
                 divider.Tagname = "li";
                 divider.AddRun("Hosts");
                 foreach (HostCertificateHolder holder in CertificateHolders)
@@ -565,7 +566,7 @@ namespace CALNETEC.CoreAdmin.WebService
                     JQTag item = hostList.AddObject<JQTag>(new JQTag());
                     item.Tagname = "li";
                     JQLink link = new JQLink();
-                    link.JQAttribute.DataTransition = JQDataTransition.Slide;
+                    link.JQAttribute.DataTransition = JQDataTransition.slide;
                     link.HRef = holder.FileName;
                     link.AddH3(holder.HostName);
                     JQDiv description = link.AddObject<JQDiv>(new JQDiv());
@@ -604,18 +605,18 @@ namespace CALNETEC.CoreAdmin.WebService
                 page.Header.JQAttribute.DataPositionFixed = true;
                 JQLink backLink = page.Header.AddObject<JQLink>(new JQLink());
                 backLink.AddRun("Zurück");
-                backLink.JQAttribute.DataRel = JQDataRel.Back;
-                backLink.JQAttribute.DataIcon = JQDataIcon.Back;
-                backLink.JQAttribute.DataTransition = JQDataTransition.Slide;
+                backLink.JQAttribute.DataRel = JQDataRel.back;
+                backLink.JQAttribute.DataIcon = JQDataIcon.back;
+                backLink.JQAttribute.DataTransition = JQDataTransition.slide;
                 JQDiv content = document.FirstPage.Content;
                 string domainName;
                 if (yHostCertHolder.ListHostCertificates.Count > 0)
                 {
                     content.AddDiv(string.Format("Diese Seite stellt die, vom Host \"{0}\" verwendeten Zertifikate zum Download zur Verfügung.", yHostCertHolder.HostName));
                     JQDiv securityNote = content.AddObject<JQDiv>(new JQDiv());
-                    securityNote.JQAttribute.DataRole = JQDataRole.Collapsible;
-                    securityNote.JQAttribute.DataExpandedIcon = JQDataIcon.ArrowDown;
-                    securityNote.JQAttribute.DataCollapsedIcon = JQDataIcon.Alert;
+                    securityNote.JQAttribute.DataRole = JQDataRole.collapsible;
+                    securityNote.JQAttribute.DataExpandedIcon = JQDataIcon.arrow_d;
+                    securityNote.JQAttribute.DataCollapsedIcon = JQDataIcon.alert;
                     securityNote.AddH3("Sicherheitshinweis !");
                     JQDiv securityNoteText = securityNote.AddObject<JQDiv>(new JQDiv());
                     securityNoteText.AddRun("Bitte laden Sie nur diejenigen Zertifikate herunter, denen Sie auch wirklich vertrauen möchten!");
@@ -670,7 +671,7 @@ namespace CALNETEC.CoreAdmin.WebService
                         }
                         writer.WriteLine("ReturnCode: {0}", queryResult.Response.ReturnCode);
                         JQDiv dnsBlock = content.AddObject<JQDiv>(new JQDiv());
-                        dnsBlock.JQAttribute.DataRole = JQDataRole.Collapsible;
+                        dnsBlock.JQAttribute.DataRole = JQDataRole.collapsible;
                         dnsBlock.AddH3("DNS - Lookup");
                         dnsBlock.AddObject<JQDiv>(new JQDiv()).AddRun(writer.ToString());
                     }
@@ -685,19 +686,19 @@ namespace CALNETEC.CoreAdmin.WebService
                 {
                     JQTag certList = content.AddObject<JQTag>(new JQTag());
                     certList.Tagname = "ul";
-                    certList.JQAttribute.DataRole = JQDataRole.ListView;
+                    certList.JQAttribute.DataRole = JQDataRole.listview;
                     certList.JQAttribute.DataInset = XMLBoolean.True;
                     JQTag divider = certList.AddObject<JQTag>(new JQTag());
                     divider.Tagname = "li";
-                    divider.JQAttribute.DataRole = JQDataRole.ListDivider;
-                    divider.JQAttribute.DataTheme = JQDataTheme.A;
+                    divider.JQAttribute.DataRole = JQDataRole.list_divider;
+                    divider.JQAttribute.DataTheme = JQDataTheme.a;
                     divider.AddRun("Zertifikate");
                     foreach (HostCertificate hostCertificate in yHostCertHolder.ListHostCertificates)
                     {
                         JQTag item = certList.AddObject<JQTag>(new JQTag());
                         item.Tagname = "li";
                         JQLink link = item.AddObject<JQLink>(new JQLink());
-                        link.JQAttribute.DataTransition = JQDataTransition.Slide;
+                        link.JQAttribute.DataTransition = JQDataTransition.slide;
                         link.HRef = hostCertificate.FileNamePage;
                         JQDiv nameLabel = link.AddObject<JQDiv>(new JQDiv());
                         nameLabel.Attributes["class"] = "ui-li-desc";
@@ -737,15 +738,15 @@ namespace CALNETEC.CoreAdmin.WebService
                 page.Header.JQAttribute.DataPositionFixed = true;
                 JQLink backLink = page.Header.AddObject<JQLink>(new JQLink());
                 backLink.AddRun("Zurück");
-                backLink.JQAttribute.DataRel = JQDataRel.Back;
-                backLink.JQAttribute.DataIcon = JQDataIcon.Back;
-                backLink.JQAttribute.DataTransition = JQDataTransition.Slide;
+                backLink.JQAttribute.DataRel = JQDataRel.back;
+                backLink.JQAttribute.DataIcon = JQDataIcon.back;
+                backLink.JQAttribute.DataTransition = JQDataTransition.slide;
                 JQDiv content = page.Content;
                 JQTag detailList = content.AddObject<JQTag>(new JQTag());
                 detailList.Tagname = "ul";
-                detailList.JQAttribute.DataRole = JQDataRole.ListView;
+                detailList.JQAttribute.DataRole = JQDataRole.listview;
                 detailList.JQAttribute.DataInset = XMLBoolean.True;
-                detailList.JQAttribute.DataTheme = JQDataTheme.D;
+                detailList.JQAttribute.DataTheme = JQDataTheme.d;
 
                 string simpleSubject = GetCertSimpleSubjectName(yHostCertificate.Certificate, false);
                 string fullSubject = "";
@@ -798,13 +799,13 @@ namespace CALNETEC.CoreAdmin.WebService
                 notAfterItem.AddH3(notAfter.ToLongDateString());
 
                 JQDiv details = content.AddObject<JQDiv>(new JQDiv());
-                details.JQAttribute.DataRole = JQDataRole.Collapsible;
-                details.JQAttribute.DataCollapsedIcon = JQDataIcon.Minus;
+                details.JQAttribute.DataRole = JQDataRole.collapsible;
+                details.JQAttribute.DataCollapsedIcon = JQDataIcon.minus;
                 details.AddH3("Details");
                 details.AddObject<JQDiv>(new JQDiv()).AddRun(yHostCertificate.Certificate.ToString(true));
 
                 JQLink downloadLink = content.AddObject<JQLink>(new JQLink());
-                downloadLink.JQAttribute.DataRole = JQDataRole.Button;
+                downloadLink.JQAttribute.DataRole = JQDataRole.button;
                 downloadLink.JQAttribute.DataAJAX = false;
                 downloadLink.AddRun("Download");
                 downloadLink.HRef = yHostCertificate.FileNameCert;

@@ -7,13 +7,11 @@ using CALNETEC.CAClient.Remoting.Login.Result;
 using CALNETEC.CAClient.Web.Remoting.WebService;
 using CALNETEC.CoreAdmin.Login;
 using CALNETEC.Common;
-using CALNETEC.Common.Crypt;
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.Crypt;
+using static CALNETEC.Common.DebugLog;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Exceptions.Login;
 using CALNETEC.Common.Infos;
 using CALNETEC.Common.Net;
-using CALNETEC.Common.Statistics;
 using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Admin.Authentication;
 using CALNETEC.Environment.Data.Admin.Licensing;
@@ -377,7 +375,7 @@ namespace CALNETEC.CoreAdmin.WebService
         }
 
 	    /// <summary>
-	    /// True for every availability except NoCoreAvailableForLogin and InMaintenanceMode. False
+	    /// True for every availability except NeverAvailable and UpdatePending. False
 	    /// when login is globally impossible or on any error.
 	    /// </summary>
 	    public bool IsLoginAnyTimeCompleted(Guid ySessionId)
@@ -391,7 +389,7 @@ namespace CALNETEC.CoreAdmin.WebService
 			    Guid myMandId = GetMandantIdFromSessionId(ySessionId);
 			    MandantAvailability myMA = this.CoreInstMan.GetMandantAvailability(myMandId, ySessionId);
 			    DebugLogI.WriteLine(_logChannel, String.Format("LoginStatus für Session {0}:{1}", ySessionId, myMA));
-			    if (myMA == MandantAvailability.NoCoreAvailableForLogin || myMA == MandantAvailability.InMaintenanceMode)
+			    if (myMA == MandantAvailability.NeverAvailable || myMA == MandantAvailability.UpdatePending)
 				    return false;
 			    return true;
 		    }
@@ -417,7 +415,7 @@ namespace CALNETEC.CoreAdmin.WebService
 			    myDat.Password = yPassword;
 			    myDat.UserName = yUserName;
 			    myDat.Workstationid = GetWorkstationID(yHostName);
-			    myDat.SessionType = ClientSessionType.WebAccess;
+			    myDat.SessionType = ClientSessionType.WebService;
 
 			    LoginResult myLoginRes = this.PrivateLoginService.PerformLogin(myDat);
 			    result = new WSLoginResult(myLoginRes.ResultType, myLoginRes.Reason, myLoginRes.SessionId);
@@ -444,7 +442,7 @@ namespace CALNETEC.CoreAdmin.WebService
 			    myDat.Password = yPasswordHashed;
 			    myDat.UserName = yUserName;
 			    myDat.Workstationid = GetWorkstationID(yHostName);
-                myDat.SessionType = ClientSessionType.WebAccess;
+                myDat.SessionType = ClientSessionType.WebService;
 
 			    LoginResult myLoginRes = this.PrivateLoginService.PerformLoginWithHash(myDat, yPWT);
 			    result = new WSLoginResult(myLoginRes.ResultType, myLoginRes.Reason, myLoginRes.SessionId);
@@ -457,14 +455,14 @@ namespace CALNETEC.CoreAdmin.WebService
 	    }
 
 	    /// <summary>
-	    /// True only when the suitable transport is MD5AndSHA512HashedAndSalted. False on error.
+	    /// True only when the suitable transport is Hashed256_5. False on error.
 	    /// </summary>
 	    public bool IsStrongSecurityMode()
 	    {
 		    bool result = false;
 		    try
 		    {
-				if (PrivateLoginService.GetSuitablePWT() == SecurityPasswortTransport.MD5AndSHA512HashedAndSalted)
+				if (PrivateLoginService.GetSuitablePWT() == SecurityPasswortTransport.Hashed256_5)
 			    {
 				    result = true;
 			    }

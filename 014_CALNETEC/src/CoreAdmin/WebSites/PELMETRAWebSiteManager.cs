@@ -8,10 +8,8 @@ using CALNETEC.Infos.Store.Remoting;
 using CALNETEC.Environment.Data.Admin.WebSites;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Infos.Store;
-using CALNETEC.Environment.Data.Tree;
 using CALNETEC.Environment.Data;
-using CALNETEC.Common.Collections;
-using CALNETEC.Common.Filter;
+using InfoNamespace = CALNETEC.Infos.IInfoNamespace;
 
 #if CADBMSSQL
 using CALNETEC.Common.SQL.Connectors;
