@@ -3,7 +3,6 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Reflection;
 using System.ComponentModel;
-using CALNETEC.Environment.Data.Admin.Management20;
 
 namespace CALNETEC.AdminClient.Client
 {

@@ -33,10 +33,10 @@ namespace CALNETEC.AdminClient.Client
 
 			// Sorter indices follow the Columns order (Name, Typ, Ab, Bis), not the display order
 			// set in the designer.
-			lvLizenzen.Sorters.Add(new ListViewExSorter(0, ListViewExSortType.String));
-			lvLizenzen.Sorters.Add(new ListViewExSorter(1, ListViewExSortType.String));
-			lvLizenzen.Sorters.Add(new ListViewExSorter(2, ListViewExSortType.Date));
-			lvLizenzen.Sorters.Add(new ListViewExSorter(3, ListViewExSortType.Date));
+			lvLizenzen.Sorters.Add(new ListViewExSorter(0, ListViewExSortType.TextCaseInsensitiveSort));
+			lvLizenzen.Sorters.Add(new ListViewExSorter(1, ListViewExSortType.TextCaseInsensitiveSort));
+			lvLizenzen.Sorters.Add(new ListViewExSorter(2, ListViewExSortType.DateTimeSort));
+			lvLizenzen.Sorters.Add(new ListViewExSorter(3, ListViewExSortType.DateTimeSort));
 
 			LoadContents();
 			

@@ -1,11 +1,7 @@
 using System;
 
-using CALNETEC.Common.Vfs;
-using CALNETEC.Common.Vfs.Client;
-using CALNETEC.Common.Vfs.FS;
-using CALNETEC.Common.Plugins;
 using CALNETEC.Common.Net;
-using CALNETEC.Common.Net.ManagerProvider;
+using static CALNETEC.Common.Net.ManagerProvider;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Infos.Store;
 using CALNETEC.Infos.Store.Remoting;

@@ -43,5 +43,28 @@ namespace CALNETEC.ConfigConsole.ConfigConsole {
 			set{_visibleInSubNode=value;}
 		}
 		#endregion
+		#region Performing
+		/// <summary>
+		/// Raises OnAction; the console calls it when the user picks the action.
+		/// </summary>
+		internal void PerformAction(object sender,ConsoleNodesPerformActionArgs e) {
+			if (OnAction!=null) {
+				OnAction(sender,e);
+			}
+		}
+		/// <summary>
+		/// True without a GetEnabled handler.
+		/// </summary>
+		internal bool IsEnabled(object sender,ConsoleNodesActionArgs e) {
+			return GetEnabled==null || GetEnabled(sender,e);
+		}
+		/// <summary>
+		/// False without a GetChecked handler.
+		/// </summary>
+		internal bool IsChecked(object sender,ConsoleNodesActionArgs e) {
+			return GetChecked!=null && GetChecked(sender,e);
+		}
+		#endregion
+
 	}
 }

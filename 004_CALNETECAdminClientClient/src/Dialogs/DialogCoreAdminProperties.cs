@@ -9,7 +9,6 @@ using CALNETEC.FileDelivery.Remoting;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 using CALNETEC.Environment.Data.Internet;
-using CALNETEC.Common.SQL.Repositories.Data;
 
 namespace CALNETEC.AdminClient.Client.Dialogs
 {

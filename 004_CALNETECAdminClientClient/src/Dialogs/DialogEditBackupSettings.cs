@@ -3,13 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using CALNETEC.AdminClient.Client.Controls;
-using CALNETEC.AdminClient.Client.Controls.Backup;
-using CALNETEC.AdminClient.Client.Controls.TaskAdministration;
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.CAClient.Remoting;
 using CALNETEC.Common;
-using CALNETEC.Common.CAClient.Remoting;
 using CALNETEC.Common.SQL.FileSpace;
 using CALNETEC.Common.SQL.Repositories;
 using CALNETEC.Environment.Data.Backup;
@@ -28,7 +24,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 	/// </summary>
 	public class DialogEditBackupSettings : FormWithCALNETECIcon
 	{
-		private CALNETEC.Common.StatusStack _uiEvents = new CALNETEC.Common.StatusStack();
+		private CALNETEC.Windows.Forms.StatusStack _uiEvents = new CALNETEC.Windows.Forms.StatusStack();
 		private CALNETEC.Environment.Data.Backup.BackupSettings _settings;
 		private System.Windows.Forms.TabControl tabControl;
 		private System.Windows.Forms.Button btOK;

@@ -11,7 +11,6 @@ using CALNETEC.Common.Exceptions;
 using CALNETEC.Windows.Forms;
 
 using CALNETEC.Environment.Data.Admin.Scheduling20;
-using CALNETEC.Environment.Data.Admin.Scheduling20.Tasks;
 
 namespace CALNETEC.AdminClient.Client.Dialogs
 {
@@ -823,12 +822,12 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			
 			// If no radio button is checked, PeriodeType keeps its previous value. For a fresh
 			// plan that is the plan's own default.
-			if(this.radOnce.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.eOnce;}
-			else if(this.radMonate.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.eMonths;}
-			else if(this.radWochen.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.eWeeks;}
-			else if(this.radTage.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.eDays;}
-			else if(this.radStunden.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.eHours;}
-			else if(this.radMinuten.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.eMinutes;}
+			if(this.radOnce.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.Once;}
+			else if(this.radMonate.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.Months;}
+			else if(this.radWochen.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.Weeks;}
+			else if(this.radTage.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.Days;}
+			else if(this.radStunden.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.Hours;}
+			else if(this.radMinuten.Checked){ySchedulePlan.PeriodeType = SchedulePeriodeType.Minutes;}
 
 			// The up-down control is limited to 0..1000 and has no decimals, so the value always
 			// fits an Int32.
@@ -862,12 +861,12 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 				this.chkSamstag.Checked						= tmpDOWs.Contains(DayOfWeek.Saturday);
 				this.chkSonntag.Checked						= tmpDOWs.Contains(DayOfWeek.Sunday);
 			
-				this.radOnce.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.eOnce;
-				this.radMonate.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.eMonths;
-				this.radWochen.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.eWeeks;
-				this.radTage.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.eDays;
-				this.radStunden.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.eHours;
-				this.radMinuten.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.eMinutes;
+				this.radOnce.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.Once;
+				this.radMonate.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.Months;
+				this.radWochen.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.Weeks;
+				this.radTage.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.Days;
+				this.radStunden.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.Hours;
+				this.radMinuten.Checked						= schedulePlan.PeriodeType == SchedulePeriodeType.Minutes;
 
 				// A one-time plan always shows 0 as the interval, whatever PeriodeCount is stored.
 				// Saving it then writes 0 back.

@@ -6,9 +6,7 @@ using CALNETEC.Common.SQL;
 using CALNETEC.Common.SQL.Repositories;
 using CALNETEC.Common.SQL.FileSpace;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Coding;
 using CALNETEC.Security.Shared;
-using CALNETEC.Windows.SmartDataKeeping;
 using CALNETEC.Windows.Forms;
 
 namespace CALNETEC.AdminClient.Client.Dialogs

@@ -36,7 +36,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 		private System.ComponentModel.IContainer components;
 
 		/// <summary>Events, die von der GUI ausgelöst wurden</summary>
-		private CALNETEC.Common.StatusStack _uiEvents = new CALNETEC.Common.StatusStack();
+		private CALNETEC.Windows.Forms.StatusStack _uiEvents = new CALNETEC.Windows.Forms.StatusStack();
 
 		/// <summary>Service zum kommunizieren</summary>
 		private IDlgEditSQLFSDirectoryService _service;

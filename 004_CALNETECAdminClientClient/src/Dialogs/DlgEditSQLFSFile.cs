@@ -4,12 +4,10 @@ using System.IO;
 
 using CALNETEC.Common;
 using CALNETEC.Common.Net;
-using CALNETEC.Common.Net.ManagerProvider;
+using static CALNETEC.Common.Net.ManagerProvider;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL.Repositories;
 using CALNETEC.Common.SQL.FileSpace;
-using CALNETEC.Common.Vfs;
-using CALNETEC.Common.Vfs.Client;
 using CALNETEC.Infos.Store;
 using CALNETEC.Infos.Store.Remoting;
 using CALNETEC.Windows.Forms;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
+using CALNETEC.Windows.Forms;
 using CALNETEC.Environment.Data.Admin.EventLog;
 using CALNETEC.Windows.Forms.DropDowns;
 
@@ -159,7 +160,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 
                 // Count and cleanup ignore the filter values outside advanced mode, but they are
                 // reset anyway so a later switch starts empty.
-                _advancedSourceTyp = CAEventSourceType.All;
+                _advancedSourceTyp = CAEventSourceType.Undefined;
                 _advancedSource = null;
                 _advancedCategory = null;
             }
@@ -334,7 +335,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
                     // whatever the fields still hold.
                     stats = _client.CoreAdminConfigurationService.CountEventLogEntries(
                         _parsedDatum,
-                        _advanced ? _advancedSourceTyp : CAEventSourceType.All,
+                        _advanced ? _advancedSourceTyp : CAEventSourceType.Undefined,
                         _advanced ? _advancedSource : null,
                         _advanced ? _advancedCategory : null,
                         mySubListener);
@@ -342,7 +343,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 
                 var text =
                     $"  Anzahl: {stats.Count:#,##0}\r\n" +
-                    $"  Größe: {stats.DataLength.FormatByteSize()}\r\n" +
+                    $"  Größe: {DataHelpers.FormatByteSize(stats.DataLength)}\r\n" +
                     $"  Ältester: {stats.OldestEntry:dd.MM.yyyy HH:mm:ss}";
                 MessageBox.Show(
                     this,
@@ -367,7 +368,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
             try
             {
                 string[] sources = _client.CoreAdminConfigurationService.GetEventLogSourceNames(
-                    CAEventSourceType.All);
+                    CAEventSourceType.Undefined);
 
                 // Cleared first, so turning the advanced mode on repeatedly does not duplicate the
                 // entries.
@@ -375,7 +376,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
                 cbFilterSource.Items.AddRange(sources);
 
                 string[] categories = _client.CoreAdminConfigurationService.GetEventLogCategories(
-                    CAEventSourceType.All,
+                    CAEventSourceType.Undefined,
                     "");
                 cbFilterCategory.Items.Clear();
                 cbFilterCategory.Items.AddRange(categories);

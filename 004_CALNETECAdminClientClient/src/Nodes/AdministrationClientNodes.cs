@@ -6,7 +6,6 @@ using CALNETEC.AdminClient.Client.Dialogs;
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.Common;
 using CALNETEC.Common.Busy;
-using CALNETEC.Common.DataTransfer.Wcf.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
 using CALNETEC.ConfigConsole.ConfigConsole;
@@ -15,7 +14,6 @@ using CALNETEC.Environment.Data.FixData;
 using CALNETEC.Environment.Data.Session;
 using CALNETEC.Environment.Data.UpdatePackages;
 using CALNETEC.Infos.Store.Remoting;
-using CALNETEC.Security.Shared.Infos;
 using CALNETEC.Security.Windows.Forms;
 using CALNETEC.Update.Data;
 using CALNETEC.Update.Shared;
@@ -91,7 +89,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 					if (e.Node != null && e.Node.ParentNode != null)
 					{
 						e.Node.ParentNode.ContentNodes.Remove(e.Node);
-						this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.SendToAllAround);
+						this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.FlowSubNodes | MessageFlowDirection.FlowParent | MessageFlowDirection.FlowContentNodes);
 					}
 				}
 				else
@@ -113,7 +111,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			{
 				case DialogResult.OK:
 					ReloadContent();
-					this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.SendToAllAround);
+					this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.FlowSubNodes | MessageFlowDirection.FlowParent | MessageFlowDirection.FlowContentNodes);
 					break;
 				case DialogResult.Abort:
 					MessageBox.Show(this.Client.AdminForm, "Es wurde keine neue Gruppe angelegt !", "Abbruch", MessageBoxButtons.OK,
@@ -153,7 +151,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 					// in one call; the group is reloaded afterwards to show the server state.
 					lSucceeded = this.Client.SecurityManager.SaveIdentity(this.Client.ClientSessionId,
 						this._group, eListener);
-					this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.SendToAllAround);
+					this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.FlowSubNodes | MessageFlowDirection.FlowParent | MessageFlowDirection.FlowContentNodes);
 					ReloadContent();
 				}
 				else
@@ -345,7 +343,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
 						// Marks the node content dirty so the console redraws the properties
 						// refreshed by ReloadContent.
-						e.NodesDirty = ConsoleNodeDirtyTypes.NodeContent;
+						e.NodesDirty = ConsoleNodeDirtyTypes.SubNodes;
 						BusyForm.HideForm();
 					};
 				}
@@ -648,7 +646,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 				if (changeMade)
 				{
 					this._schedule.EndEdit();
-					SetDirty(ConsoleNodeDirtyTypes.NodeContentAndStructure);
+					SetDirty(ConsoleNodeDirtyTypes.Full);
 					this.Refresh();
 				}
 				else

@@ -65,7 +65,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 																												Cacprovider);
 				ContentNodes.Add(ioNode);
 			}
-			this.SetDirty(ConsoleNodeDirtyTypes.Actions | ConsoleNodeDirtyTypes.DetailsTiles);
+			this.SetDirty(ConsoleNodeDirtyTypes.NodeInfo);
 			this.EndUpdate();
 		}
 

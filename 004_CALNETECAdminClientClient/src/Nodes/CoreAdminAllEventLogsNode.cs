@@ -40,27 +40,27 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			// CoreAdmin uses a single EventLogNode for local events, while the other sources use
 			// EventLogsNode groups.
 			EventLogNode aoNode = new EventLogNode(Client, "CoreAdmin", Cacprovider);
-			aoNode.FilterSourceType = CAEventSourceType.LOCAL;
+			aoNode.FilterSourceType = CAEventSourceType.CoreAdmin;
 			SubNodes.Add(aoNode);
 	
 		
 			EventLogsNode event_coresnode = new EventLogsNode(Client, "Cores", Cacprovider);
-			event_coresnode.FilterSourceType = CAEventSourceType.REMOTE;
+			event_coresnode.FilterSourceType = CAEventSourceType.Core;
 			SubNodes.Add(event_coresnode);
 
 
 			event_coresnode = new EventLogsNode(Client, "Core-Module", Cacprovider);
-			event_coresnode.FilterSourceType = CAEventSourceType.CORE_MODULE;
+			event_coresnode.FilterSourceType = CAEventSourceType.CoreModule;
 			SubNodes.Add(event_coresnode);
 
 
 			event_coresnode = new EventLogsNode(Client, "Core-Clients", Cacprovider);
-			event_coresnode.FilterSourceType = CAEventSourceType.CORE_CLIENT;
+			event_coresnode.FilterSourceType = CAEventSourceType.CoreClient;
 			SubNodes.Add(event_coresnode);
 
 			
 			event_coresnode = new EventLogsNode(Client, "Datenbanken", Cacprovider);
-			event_coresnode.FilterSourceType = CAEventSourceType.DATABASE;
+			event_coresnode.FilterSourceType = CAEventSourceType.DataBase;
 			SubNodes.Add(event_coresnode);
 
 			event_coresnode = new EventLogsNode(Client, "Test", Cacprovider);

@@ -413,7 +413,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
                                 string fileName =
                                     string.Format("{0}.zip", "Log-FilesCoreAdmin");
                                 // Cleans the suggested name so it can be used as a file name.
-                                fileName = fileName.StripToValidFileName();
+                                fileName = StringHelpers.StripToValidFileName(fileName);
                                 sfd.FileName = fileName;
                                 if (sfd.ShowDialog(this.Client.MainForm) == DialogResult.OK)
                                 {

@@ -62,7 +62,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			finally
 			{
 				ioEL.DebugLogIfCatchedExceptions();
-				SetDirty(ConsoleNodeDirtyTypes.Actions | ConsoleNodeDirtyTypes.DetailsTiles);
+				SetDirty(ConsoleNodeDirtyTypes.NodeInfo);
 				this.EndUpdate();
 			}
 		}

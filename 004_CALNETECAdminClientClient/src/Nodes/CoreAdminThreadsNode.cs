@@ -127,15 +127,15 @@ namespace CALNETEC.AdminClient.Client.Nodes
                     sessNode.Tag = ti;
                     sessNode.Properties["Name"].Value = ti.Name;
                     sessNode.Properties["Counter"].Value = i;
-                    sessNode.Properties["Counter"].SortingType = ContentPropertySortingType.SortingIsNumeric;
+                    sessNode.Properties["Counter"].SortingType = ContentPropertySortingType.NumericSort;
                     sessNode.Properties["ThreadID"].Value = ti.ManagedThreadId;
-                    sessNode.Properties["ThreadID"].SortingType = ContentPropertySortingType.SortingIsNumeric;
+                    sessNode.Properties["ThreadID"].SortingType = ContentPropertySortingType.NumericSort;
                     // Dates are stored as formatted text; the DateTime sorting type lets the
                     // column sort them as dates rather than as strings.
                     sessNode.Properties["Erzeugt"].Value = ti.Created.ToString("dd.MM.yyyy HH:mm:ss");
-                    sessNode.Properties["Erzeugt"].SortingType = ContentPropertySortingType.SortingIsDateTime;
+                    sessNode.Properties["Erzeugt"].SortingType = ContentPropertySortingType.DateTimeSort;
                     sessNode.Properties["Zuletzt gestartet"].Value = ti.LastStarted.ToString("dd.MM.yyyy HH:mm:ss");
-                    sessNode.Properties["Zuletzt gestartet"].SortingType = ContentPropertySortingType.SortingIsDateTime;
+                    sessNode.Properties["Zuletzt gestartet"].SortingType = ContentPropertySortingType.DateTimeSort;
                     sessNode.Properties["Anzahl gestartet"].Value = ti.StartedCount;
                     sessNode.Properties["Priorität"].Value = ti.Priority;
                     sessNode.Properties["State"].Value = ti.State;

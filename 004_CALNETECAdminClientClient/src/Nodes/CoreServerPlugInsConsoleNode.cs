@@ -2,7 +2,6 @@ using System;
 using CALNETEC.ConfigConsole.ConfigConsole;
 using CALNETEC.Update.Shared;
 using System.Windows.Forms;
-using CALNETEC.Update.UI;
 using CALNETEC.Common;
 using System.Collections;
 

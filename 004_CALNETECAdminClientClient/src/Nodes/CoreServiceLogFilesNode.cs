@@ -68,7 +68,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 				ioEL.DebugLogIfCatchedExceptions();
 				// Runs even on failure, so the actions and tiles are redrawn for whatever content
 				// remains.
-				SetDirty(ConsoleNodeDirtyTypes.Actions | ConsoleNodeDirtyTypes.DetailsTiles);
+				SetDirty(ConsoleNodeDirtyTypes.NodeInfo);
 				this.EndUpdate();
 			}
 		}

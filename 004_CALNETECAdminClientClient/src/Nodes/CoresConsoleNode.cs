@@ -99,7 +99,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 				SubNodes.Remove(aNodeToRemove);
 			}
 
-			SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.StructureDirty);
+			SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.SubNodes);
 			this.EndUpdate();
 		}
 
@@ -131,7 +131,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 						}
 
 						// Teile mit, dass sich was getan hat
-						this.SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.StructureDirty);
+						this.SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.SubNodes);
 						// Aktualisieren
 						ReloadCoreNodes();
 						BusyForm.HideForm();
@@ -170,7 +170,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			this.Client.CoreAdminConfigurationService.SetCoreDynamicConfiguration(this.Client.ClientSessionId, aNewConfig);
 
 			// Teile mit, dass sich was getan hat
-			this.SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.StructureDirty);
+			this.SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.SubNodes);
 			// The busy form is hidden before the reload here, whereas the template action keeps it
 			// visible until the reload has finished.
 			BusyForm.HideForm();
@@ -196,7 +196,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			if (yStringParameter == NodeMessageNames.RefreshCores)
 			{
 				this.ReloadCoreNodes();
-				return MessageFlowDirection.StopFlowHere;
+				return MessageFlowDirection.NoFurtherFlow;
 			}
 
 			return base.OnMessageReceived(yStringParameter, yParameter, sender, yOriginalIntendedDirection);

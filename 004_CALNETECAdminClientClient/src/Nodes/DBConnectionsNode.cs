@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.AdminClient.Client.Dialogs;
-using CALNETEC.AdminClient.Client.ObjectInspector;
 using CALNETEC.Common;
-using CALNETEC.Common.CoreAdmin;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.Busy;
@@ -87,7 +85,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 				this.InsertContentNodeForDBConnection(aDBUniqueName);
 			}
 
-			base.SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.StructureDirty | CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.ContentDirty);
+			base.SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.SubNodes);
 			this.EndUpdate();
 		}
 
@@ -142,7 +140,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 				// Füge der aktuellen View hinzu
 				this.InsertContentNodeForDBConnection(aDefaultDBUniqueName);
 
-				e.NodesDirty = CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.StructureDirty;
+				e.NodesDirty = CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.SubNodes;
 				BusyForm.HideForm();
 			}
 		}

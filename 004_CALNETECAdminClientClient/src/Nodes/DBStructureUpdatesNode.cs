@@ -2,13 +2,10 @@
 
 using System;
 using System.Windows.Forms;
-using CALNETEC.AdminClient.Remoting.DatabaseServices;
-using CALNETEC.CAClient.Remoting.ConfigProviders;
 using CALNETEC.Common;
 using CALNETEC.Common.Busy;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.ConfigConsole.ConfigConsole;
-using CALNETEC.Infos.Store.Data;
 using CALNETEC.Update.Data;
 
 #endregion
@@ -81,7 +78,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
         MessageBox.Show("Der Vorgang konnte nicht erfolgreich abgeschlossen werden.", "Fehler", MessageBoxButtons.OK);
       }
 
-      SetDirty(ConsoleNodeDirtyTypes.ContentDirty);
+      SetDirty(ConsoleNodeDirtyTypes.SubNodes);
       // Reload runs after both success and failure, so the list always shows what is still needed
       // once the run ends, including updates a failed run left undone.
       ReloadContent();
@@ -99,7 +96,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
     {
       // Marks the node as filled before reloading, so the list is rebuilt immediately.
       Filled = true;
-      SetDirty(ConsoleNodeDirtyTypes.ContentDirty);
+      SetDirty(ConsoleNodeDirtyTypes.SubNodes);
       ReloadContent();
     }
 
@@ -128,7 +125,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
       // leaves the list empty.
       ContentNodes.Clear();
 
-      UpdateInfoCollection vUpdateInfos = Client.UpdatePerformingManagementService.GetNeededUpdateInfosInDB(_dbName, Client.ClientSessionId);
+      UpdateInfo[] vUpdateInfos = Client.UpdatePerformingManagementService.GetNeededUpdateInfosInDB(_dbName, Client.ClientSessionId);
 
       foreach (UpdateInfo vUpInfo in vUpdateInfos)
       {

@@ -18,7 +18,6 @@ using CALNETEC.Common.SQL.FileSpace;
 using CALNETEC.Common.SQL.Repositories;
 using CALNETEC.Environment.Data.Admin.Licensing;
 using CALNETEC.Environment.Data.Configuration;
-using CALNETEC.Environment.Remoting.Managers;
 using CALNETEC.Windows.Forms.Dialogs;
 
 namespace CALNETEC.AdminClient.Client.Nodes {
@@ -39,7 +38,7 @@ namespace CALNETEC.AdminClient.Client.Nodes {
 			ImageIndex = 5;
 			DefineActions();
 			Properties["Demo ab"].Value = string.Format("{0:dd.MM.yyyy HH:mm:ss}", _holder.DemoStart);
-			Properties["Demo ab"].SortingType = ContentPropertySortingType.Date;
+			Properties["Demo ab"].SortingType = ContentPropertySortingType.DateTimeSort;
 			// A neutral demo start date marks a full license; any other value means the holder
 			// runs as a demo.
 			Properties["Typ"].Value = DataHelpers.IsNeutralBisDatum(_holder.DemoStart) ? "Lizenz" : "Demo";
@@ -75,7 +74,7 @@ namespace CALNETEC.AdminClient.Client.Nodes {
 						N.Properties["Modultyp"].Value = LA.Item.ModulTyp;
 						// Logon image and kick-out only apply to client/server licenses; kick-out
 						// is offered only to administrators.
-						if (LA.Item.LizenzTyp == LizenzTyp.ClientServer) {
+						if (LA.Item.LizenzTyp == LizenzTyp.Mandant) {
 							N.Actions.AddNewAction("Anmeldebild ändern...").OnAction += actionSelectImage_OnAction;
 							if (Client.CurrentUserIsAdministrator()) {
 								N.Actions.AddSeparator();
@@ -84,13 +83,13 @@ namespace CALNETEC.AdminClient.Client.Nodes {
 							
 						}
 						N.Properties["max. User"].Value = LA.MaxUsers;
-						N.Properties["max. User"].SortingType = ContentPropertySortingType.Numeric;
+						N.Properties["max. User"].SortingType = ContentPropertySortingType.NumericSort;
 						N.Properties["Gültig ab"].Value = LA.UsageFrom.ToString("G");
-						N.Properties["Gültig ab"].SortingType = ContentPropertySortingType.Date;
+						N.Properties["Gültig ab"].SortingType = ContentPropertySortingType.DateTimeSort;
 						N.Properties["Gültig bis"].Value = LA.UsageUntil.ToString("G");
-						N.Properties["Gültig bis"].SortingType = ContentPropertySortingType.Date;
+						N.Properties["Gültig bis"].SortingType = ContentPropertySortingType.DateTimeSort;
 						N.Properties["Parameter"].Value = LA.Parameters;
-						N.Properties["Parameter"].SortingType = ContentPropertySortingType.Text;
+						N.Properties["Parameter"].SortingType = ContentPropertySortingType.CaseInsensitiveSort;
 						// Activate and deactivate are only offered when the assignment allows
 						// deactivation; otherwise the column stays empty.
 						if (LA.CanDeactivate) {

@@ -81,32 +81,32 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			AdminConsoleNode laStatsNode = new AdminConsoleNode(this.Client, lsNodeName, this); 
 			
 			ContentProperty laPropExLocks = laStatsNode.Properties["Gesamt EX#"];
-			laPropExLocks.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.IntegerNumeric;
+			laPropExLocks.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.NumericSort;
 			laPropExLocks.Value = laStats.TotalExclusiveLocksReserved;
 
 			ContentProperty laPropShLocks = laStatsNode.Properties["Gesamt SH#"];
-			laPropShLocks.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.IntegerNumeric;
+			laPropShLocks.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.NumericSort;
 			laPropShLocks.Value = laStats.TotalSharedLocksReserved;
             #region Wartezeitenermittlungen
 
             ContentProperty laSharedLockWaitOc = laStatsNode.Properties["SH Occured #"];
-			laSharedLockWaitOc.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.IntegerNumeric;
+			laSharedLockWaitOc.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.NumericSort;
 			laSharedLockWaitOc.Value = laStats.WaitTimeSharedLockCount;
 			ContentProperty laSharedLockWaitTime = laStatsNode.Properties["SH Occured Total ms"];
-			laSharedLockWaitTime.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.IntegerNumeric;
+			laSharedLockWaitTime.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.NumericSort;
 			laSharedLockWaitTime.Value = laStats.WaitTimeSharedLockMS;
 			ContentProperty laSharedLockWaitAvgTime = laStatsNode.Properties["SH Occured Avg ms"];
-			laSharedLockWaitAvgTime.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.IntegerNumeric;
+			laSharedLockWaitAvgTime.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.NumericSort;
 			laSharedLockWaitAvgTime.Value = laStats.WaitTimeSharedLockAvgMS;
 
 			ContentProperty laExclusiveLockWaitOc = laStatsNode.Properties["EX Occured #"];
-			laExclusiveLockWaitOc.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.IntegerNumeric;
+			laExclusiveLockWaitOc.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.NumericSort;
 			laExclusiveLockWaitOc.Value = laStats.WaitTimeExclusiveLockCount;
 			ContentProperty laExclusiveLockWaitTime = laStatsNode.Properties["EX Occured Total ms"];
-			laExclusiveLockWaitTime.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.IntegerNumeric;
+			laExclusiveLockWaitTime.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.NumericSort;
 			laExclusiveLockWaitTime.Value = laStats.WaitTimeExclusiveLockMS;
 			ContentProperty laExclusiveLockWaitAvgTime = laStatsNode.Properties["EX Occured Avg ms"];
-			laExclusiveLockWaitAvgTime.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.IntegerNumeric;
+			laExclusiveLockWaitAvgTime.SortingType = CALNETEC.ConfigConsole.ConfigConsole.ContentPropertySortingType.NumericSort;
 			laExclusiveLockWaitAvgTime.Value = laStats.WaitTimeExclusiveLockAvgMS;
 			#endregion
 

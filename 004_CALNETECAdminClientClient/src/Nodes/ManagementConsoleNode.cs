@@ -1,5 +1,6 @@
 using System;
 using CALNETEC.ConfigConsole.ConfigConsole;
+using CALNETEC.Environment.Data.Admin.Licensing;
 
 
 namespace CALNETEC.AdminClient.Client.Nodes

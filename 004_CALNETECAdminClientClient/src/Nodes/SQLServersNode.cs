@@ -54,7 +54,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
                 this.InsertContentNodeForSqlServer(sqlServername);
 
             // weil das Stamm der Unterknoten ausgetauscht wurde müssen auch neue Informationen angefordert werden
-            this.SetDirty(ConsoleNodeDirtyTypes.ContentNodes | ConsoleNodeDirtyTypes.Properties);
+            this.SetDirty(ConsoleNodeDirtyTypes.SubNodes | ConsoleNodeDirtyTypes.NodeInfo);
 
             this.EndUpdate();
         }

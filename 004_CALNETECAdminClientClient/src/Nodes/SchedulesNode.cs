@@ -121,7 +121,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
             bool bolOK = Client.ScheduleManagementService.RemoveSchedule(Client.ClientSessionId, ySchedule.ID, xpl);
             if (bolOK && ! xpl.HasCatchedExceptions)
             {
-                SetDirty(ConsoleNodeDirtyTypes.Node);
+                SetDirty(ConsoleNodeDirtyTypes.NodeInfo);
                 this.Refresh();
             }
 
@@ -154,7 +154,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 						bool bolOK = Client.ScheduleManagementService.SetSchedule(Client.ClientSessionId, newSchedule, xpl);
 						if (bolOK && ! xpl.HasCatchedExceptions)
 						{
-							SetDirty(ConsoleNodeDirtyTypes.Node);
+							SetDirty(ConsoleNodeDirtyTypes.NodeInfo);
 							this.Refresh();
 						}
 						else

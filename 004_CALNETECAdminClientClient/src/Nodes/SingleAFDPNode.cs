@@ -48,7 +48,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
             Properties["Applied"].Value = AFDPInfo.Applied.ToString("G");
             // Local sorting for the applied date, whose "G" text would not sort in time order as a
             // plain string.
-            Properties["Applied"].SortingType = ContentPropertySortingType.Local;
+            Properties["Applied"].SortingType = ContentPropertySortingType.CaseInsensitiveSort;
 
             Properties["Session Applied"].Value = AFDPInfo.AppliingSession.ToString();
             Properties["DBUniqueName"].Value = AFDPInfo.DbUniqueName;

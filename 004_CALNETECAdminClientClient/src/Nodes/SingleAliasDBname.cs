@@ -5,6 +5,7 @@ using CALNETEC.AdminClient.Client.Dialogs;
 using CALNETEC.ConfigConsole.ConfigConsole;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Common;
+using CALNETEC.Common.Busy;
 
 namespace CALNETEC.AdminClient.Client.Nodes
 {

@@ -36,7 +36,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
             // The date is shown as text, so the StringDate sorting type below is what keeps the
             // column in chronological order instead of alphabetical.
             Properties["Datum"].Value = _blki.Datum.ToString("dd.MM.yyyy HH:mm:ss");
-            Properties["Datum"].SortingType = ConfigConsole.ConfigConsole.ContentPropertySortingType.StringDate;
+            Properties["Datum"].SortingType = ConfigConsole.ConfigConsole.ContentPropertySortingType.DateTimeSort;
             Properties["Erfolg"].Value = _blki.OK ? "OK" : "Fehler";
             Properties["FileName"].Value = _blki.FileName;
 

@@ -294,7 +294,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 				CoreStatus coreService = Client.CoreWindowsServiceManagementService.GetCoreStatus(Client.ClientSessionId, _coreName);
 				// The uninstall step runs only for a service the server reports as present. For an
 				// unknown or not-installed status, deletion goes straight to removing the config.
-				if (coreService.Type != CoreStatusType.UnKnownCoreStatus &&	coreService.Type != CoreStatusType.NotInstalled)
+				if (coreService.Type != CoreStatusType.Unknown &&	coreService.Type != CoreStatusType.NotInstalled)
 				{
 					doDeinstall = DoDeinstall();
 				}
@@ -321,10 +321,10 @@ namespace CALNETEC.AdminClient.Client.Nodes
 				// Kinder des Eltern (RW-W/K-Bereich) zugreifen, indem wir die gewünschte Nachricht direkt an den wirklichen Eltern-Knoten der
 				// Core-Liste senden
 
-				ParentNode.SetDirty(ConsoleNodeDirtyTypes.DirtySubNodes);
+				ParentNode.SetDirty(ConsoleNodeDirtyTypes.SubNodes);
                 // This node's parent is not the node that lists the cores. The refresh therefore
                 // travels up as a message, and the parent is only marked dirty.
-                SendInformationBasedMessage(NodeMessageNames.RefreshCores, null, MessageFlowDirection.DirectionUp);
+                SendInformationBasedMessage(NodeMessageNames.RefreshCores, null, MessageFlowDirection.FlowParent);
 			}
 		}
 
@@ -493,7 +493,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			// duplicate leaves the tree unchanged.
 			if (Client.CoreAdminConfigurationService.SetCoreDynamicConfiguration(Client.ClientSessionId, newConfig) == true)
 			{
-                SendInformationBasedMessage(NodeMessageNames.RefreshCores, null, MessageFlowDirection.DirectionUp);
+                SendInformationBasedMessage(NodeMessageNames.RefreshCores, null, MessageFlowDirection.FlowParent);
             }
 		}
 

@@ -12,7 +12,6 @@ using CALNETEC.Common.SQL.FileSpace;
 using CALNETEC.Common.SQL.Repositories;
 using CALNETEC.ConfigConsole.ConfigConsole;
 using CALNETEC.Environment.Data.Configuration;
-using CALNETEC.Environment.Remoting.Managers;
 using CALNETEC.Windows.Forms.Dialogs;
 
 namespace CALNETEC.AdminClient.Client.Nodes {
@@ -73,8 +72,8 @@ namespace CALNETEC.AdminClient.Client.Nodes {
 			Properties["Name"].Value = _alfi.Filename;
 			Properties["Größe"].DoWith(f => f.Value = DataHelpers.FormatByteSize(_alfi.SizeBytes));
 			// Integer division: 1536 bytes show as 1 KB, anything under 1024 bytes as 0.
-			Properties["Größe[KB]"].DoWith(f => { f.SortingType = ContentPropertySortingType.Numeric; f.Value = _alfi.SizeBytes / 1024; });
-			Properties["Zuletzt geändert"].DoWith(f => { f.SortingType = ContentPropertySortingType.Date; f.Value = _alfi.LastChanged; });
+			Properties["Größe[KB]"].DoWith(f => { f.SortingType = ContentPropertySortingType.NumericSort; f.Value = _alfi.SizeBytes / 1024; });
+			Properties["Zuletzt geändert"].DoWith(f => { f.SortingType = ContentPropertySortingType.DateTimeSort; f.Value = _alfi.LastChanged; });
 
 
 		}

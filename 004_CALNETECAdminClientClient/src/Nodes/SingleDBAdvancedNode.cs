@@ -125,7 +125,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
         private void cnaRefresh_OnAction(object sender, ConsoleNodesPerformActionArgs e)
         {
             // Both child and content lists are marked dirty so that Refresh rebuilds them both.
-            base.SetDirty(ConsoleNodeDirtyTypes.Childs | ConsoleNodeDirtyTypes.Content);
+            base.SetDirty(ConsoleNodeDirtyTypes.SubNodes);
             Refresh();
         }
         #endregion

@@ -5,26 +5,15 @@ using System.Windows.Forms;
 using CALNETEC.AdminClient.Client.Dialogs;
 using CALNETEC.Common;
 using CALNETEC.Common.Busy;
-using CALNETEC.Common.BusyThreads;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.SQL;
 using CALNETEC.ConfigConsole.ConfigConsole;
 using CALNETEC.Environment.Data.Admin.EventLog;
 using CALNETEC.Environment.Data.Backup;
-using CALNETEC.Environment.Data.CoreAdmin;
-using CALNETEC.Environment.Data.CoreServers;
 using CALNETEC.Environment.Data.FixData;
-using CALNETEC.Environment.Data.Install;
-using CALNETEC.Environment.Data.LicenceManament;
-using CALNETEC.Environment.Data.Security.Authorisations.Licences;
-using CALNETEC.Environment.Data.Security.Users;
-using CALNETEC.Environment.Data.Services;
-using CALNETEC.Environment.Data.Subscriptions;
-using CALNETEC.Environment.Data.Subscriptions.Actualisation;
 using CALNETEC.FileDelivery.Remoting;
 using CALNETEC.Infos;
 using CALNETEC.Update.Data;
-using CALNETEC.Update.Data.DB;
 
 namespace CALNETEC.AdminClient.Client.Nodes
 {
@@ -87,7 +76,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
             {
                 Properties["Letzte Sicherung"].Value = lastBackup.ToString("G");
             }
-            Properties["Letzte Sicherung"].SortingType = ContentPropertySortingType.DateTime;
+            Properties["Letzte Sicherung"].SortingType = ContentPropertySortingType.DateTimeSort;
 
             DateTime lastTry = this.Client.BackupManagementService.GetLastBackupTryDateTime(this.Client.
                 ClientSessionId, _dbUniqueName);
@@ -99,18 +88,18 @@ namespace CALNETEC.AdminClient.Client.Nodes
             {
                 Properties["Letzter Sich.Versuch"].Value = lastTry.ToString("G");
             }
-            Properties["Letzter Sich.Versuch"].SortingType = ContentPropertySortingType.DateTime;
+            Properties["Letzter Sich.Versuch"].SortingType = ContentPropertySortingType.DateTimeSort;
 
             string lastResult = this.Client.BackupManagementService.GetLastBackupTryResultCode(this.Client.
                 ClientSessionId, _dbUniqueName);
             Properties["LSV Res.Code"].Value = lastResult;
-            Properties["LSV Res.Code"].SortingType = ContentPropertySortingType.String;
+            Properties["LSV Res.Code"].SortingType = ContentPropertySortingType.CaseInsensitiveSort;
 
 
             BackupSettings backupSettings = this.Client.BackupManagementService.GetBackupSettings(this.Client.
                 ClientSessionId, _dbUniqueName);
             Properties["Si.Planzeit"].Value = backupSettings.PlannedBackupTime.ToString();
-            Properties["Si.Planzeit"].SortingType = ContentPropertySortingType.DateTime;
+            Properties["Si.Planzeit"].SortingType = ContentPropertySortingType.DateTimeSort;
 
 
             DateTime lastCheckOK = this.Client.BackupManagementService.GetLastCheckDBOKDateTime(this.Client.
@@ -123,7 +112,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
             {
                 Properties["Letzte Prüfung OK"].Value = lastCheckOK.ToString("G");
             }
-            Properties["Letzte Prüfung OK"].SortingType = ContentPropertySortingType.DateTime;
+            Properties["Letzte Prüfung OK"].SortingType = ContentPropertySortingType.DateTimeSort;
 
             DateTime lastCheckTry = this.Client.BackupManagementService.GetLastCheckDBTryDateTime(this.Client.
                 ClientSessionId, _dbUniqueName);
@@ -135,12 +124,12 @@ namespace CALNETEC.AdminClient.Client.Nodes
             {
                 Properties["Letzter Prüf-Versuch"].Value = lastCheckTry.ToString("G");
             }
-            Properties["Letzter Prüf-Versuch"].SortingType = ContentPropertySortingType.DateTime;
+            Properties["Letzter Prüf-Versuch"].SortingType = ContentPropertySortingType.DateTimeSort;
 
             string lastCheckResult = this.Client.BackupManagementService.GetLastCheckDBTryResultCode(this.Client.
                 ClientSessionId, _dbUniqueName);
             Properties["LPV Res.Code"].Value = lastCheckResult;
-            Properties["LPV Res.Code"].SortingType = ContentPropertySortingType.String;
+            Properties["LPV Res.Code"].SortingType = ContentPropertySortingType.CaseInsensitiveSort;
 
 
 			// Children are cleared before being re-added, so repeated reloads do not duplicate the
@@ -311,7 +300,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
                     SaveCurrentCoreAdminConfig();
 
                     e.Node.ParentNode.ContentNodes.Remove(e.Node);
-                    e.Node.SetDirty(ConsoleNodeDirtyTypes.Structure);
+                    e.Node.SetDirty(ConsoleNodeDirtyTypes.SubNodes);
                 }
                 BusyForm.HideForm();
             }
@@ -535,7 +524,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
             : base(yClient, "Event-Log", null)
         {
             this.FilterSourceName = yDBUN;
-            this.FilterSourceType = CAEventSourceType.DBConnection;
+            this.FilterSourceType = CAEventSourceType.DataBase;
         }
     }
 
@@ -582,7 +571,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 					{
 						Properties["Durchgeführt"].Value = "";
 					}
-					Properties["Durchgeführt"].SortingType = ContentPropertySortingType.DateTime;
+					Properties["Durchgeführt"].SortingType = ContentPropertySortingType.DateTimeSort;
 					return;
 				}
 			} // foreach
@@ -608,8 +597,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			BusyForm.ShowForm("Bitte warten... Status des Updates wird auf Error gesetzt!");
             this.Client.UpdatePerformingManagementService.SetUpdateAsErrorInDB(UpdateInfo.UpdateId,
 				_dbname, Client.ClientSessionId);
-			ParentNode.SetDirty(ConsoleNodeDirtyTypes.Content);
-            SendInformationBasedMessage(NodeMessageNames.StructureUpdateChanged, null, MessageFlowDirection.Up);
+			ParentNode.SetDirty(ConsoleNodeDirtyTypes.SubNodes);
+            SendInformationBasedMessage(NodeMessageNames.StructureUpdateChanged, null, MessageFlowDirection.FlowParent);
 			BusyForm.HideForm();
 		}    
 		#endregion
@@ -631,7 +620,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			
 			base.Properties["Category"].Value = yEntry.Category;
 			this.Properties["Datum/Zeit"].Value = yEntry.DateTime.ToString("G");
-			this.Properties["Datum/Zeit"].SortingType = ContentPropertySortingType.DateTime;
+			this.Properties["Datum/Zeit"].SortingType = ContentPropertySortingType.DateTimeSort;
 			// Line breaks of any style are turned into single spaces so the message fits one list
 			// row, e.g. "a\r\nb\nc" becomes "a b c"; then only the first 100 characters are kept.
 			string msg = yEntry.Text;
@@ -671,7 +660,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			// Only Information, Warning and Error set an icon; other types keep the default image.
 			switch(yEntry.Type)
 			{
-				case CAEventType.Information:
+				case CAEventType.Info:
 					this.ImageIndex = (int)ConfigurationIcons.Info;
 					break;
 				case CAEventType.Warning:
@@ -735,12 +724,12 @@ namespace CALNETEC.AdminClient.Client.Nodes
 		{
 			this.Properties["PartitionName"].Value = _packageInfo.PartitionName.Name;
 			Properties["Version"].Value = _packageInfo.Version.ToString();
-			Properties["Version"].SortingType = ContentPropertySortingType.Version;
+			Properties["Version"].SortingType = ContentPropertySortingType.VersionSort;
 			// The version date is computed from the Build and Revision parts of the package
 			// version.
 			Properties["Version-Datum"].Value = DataHelpers.GetVersionDate(_packageInfo.Version.Build,
 				_packageInfo.Version.Revision).ToString("dd.MM.yyyy HH:mm:ss");
-			Properties["Version-Datum"].SortingType = ContentPropertySortingType.DateTime;
+			Properties["Version-Datum"].SortingType = ContentPropertySortingType.DateTimeSort;
 			Properties["ApplicationCulture"].Value = _packageInfo.ApplicationCulture;
 		}
 

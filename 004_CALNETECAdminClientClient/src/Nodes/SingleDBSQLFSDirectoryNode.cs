@@ -264,24 +264,24 @@ namespace CALNETEC.AdminClient.Client.Nodes
 				this.DisplayName = this._directory.Name;
 				
 				ContentProperty laPropCrDate = base.Properties["Erstellt"];
-				laPropCrDate.SortingType = ContentPropertySortingType.DateTime;
+				laPropCrDate.SortingType = ContentPropertySortingType.DateTimeSort;
 				// Only the date is shown, even though sorting is by DateTime.
 				laPropCrDate.Value = this._directory.CreateDate.ToString("dd.MM.yyyy");
 
 				ContentProperty laPropLastWriteDate = base.Properties["Letzte Änderung"];
-				laPropLastWriteDate.SortingType = ContentPropertySortingType.DateTime;
+				laPropLastWriteDate.SortingType = ContentPropertySortingType.DateTimeSort;
 				laPropLastWriteDate.Value = ""; // wird nicht benötigt beim Verzeichnis
 				
 				ContentProperty laPropLastAccessDate = base.Properties["Letzter Zugriff"];
-				laPropLastAccessDate.SortingType = ContentPropertySortingType.DateTime;
+				laPropLastAccessDate.SortingType = ContentPropertySortingType.DateTimeSort;
 				laPropLastAccessDate.Value = ""; // wird nicht benötigt beim Verzeichnis
 
 				ContentProperty laPropContentSize = base.Properties["Dateigröße"];
-				laPropContentSize.SortingType = ContentPropertySortingType.ByteSize;
+				laPropContentSize.SortingType = ContentPropertySortingType.NumericSort;
 				laPropContentSize.Value = ""; // wird nicht benötigt beim Verzeichnis
 
 				ContentProperty laProValue = base.Properties["Verzeichnis"];
-				laProValue.SortingType = ContentPropertySortingType.NameOrTextAlphNumIc;
+				laProValue.SortingType = ContentPropertySortingType.CaseInsensitiveSort;
 				laProValue.Value = this._directory.Path;
 				
 				laProValue = base.Properties["Repo."];

@@ -120,11 +120,11 @@ namespace CALNETEC.AdminClient.Client.Nodes {
 
 			if (_file != null) {
 				DisplayName = _file.Name;
-				Properties["Erstellt"].DoWith(e => { e.SortingType = ContentPropertySortingType.Date; e.Value = _file.CreateDate.ToString("dd.MM.yyyy"); });
-				Properties["Letzte Änderung"].DoWith(e => { e.SortingType = ContentPropertySortingType.Date; e.Value = _file.ModifiedDate.ToString("dd.MM.yyyy"); });
-				Properties["Letzter Zugriff"].DoWith(e => { e.SortingType = ContentPropertySortingType.Date; e.Value = _file.LastAccessDate.ToString("dd.MM.yyyy"); });
-				Properties["Dateigröße"].DoWith(e => { e.SortingType = ContentPropertySortingType.Numeric; e.Value = DataHelpers.FormatByteSize(_file.FileSize); });
-				Properties["Verzeichnis"].DoWith(e => { e.SortingType = ContentPropertySortingType.Text; e.Value = _file.Path; });
+				Properties["Erstellt"].DoWith(e => { e.SortingType = ContentPropertySortingType.DateTimeSort; e.Value = _file.CreateDate.ToString("dd.MM.yyyy"); });
+				Properties["Letzte Änderung"].DoWith(e => { e.SortingType = ContentPropertySortingType.DateTimeSort; e.Value = _file.ModifiedDate.ToString("dd.MM.yyyy"); });
+				Properties["Letzter Zugriff"].DoWith(e => { e.SortingType = ContentPropertySortingType.DateTimeSort; e.Value = _file.LastAccessDate.ToString("dd.MM.yyyy"); });
+				Properties["Dateigröße"].DoWith(e => { e.SortingType = ContentPropertySortingType.NumericSort; e.Value = DataHelpers.FormatByteSize(_file.FileSize); });
+				Properties["Verzeichnis"].DoWith(e => { e.SortingType = ContentPropertySortingType.CaseInsensitiveSort; e.Value = _file.Path; });
 
 				// Guid.Empty means the file belongs to no repository.
 				Properties["Repo."].DoWith(e => { e.Value = _file.RepositoryID != Guid.Empty ? "Ja" : ""; });

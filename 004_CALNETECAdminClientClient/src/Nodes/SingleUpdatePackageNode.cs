@@ -43,7 +43,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
             this.Properties["Version"].Value = this._knownUpdatePackInfo.UpdatePackageVersion.ToString();
             // Sorts versions as numbers in text form, so that a version like 10 sorts after 9
             // rather than before it.
-            this.Properties["Version"].SortingType = ContentPropertySortingType.IntTextSorting;
+            this.Properties["Version"].SortingType = ContentPropertySortingType.NumericSort;
             this.Properties["Beschreibung"].Value = this._knownUpdatePackInfo.Beschreibung;
             this.Properties["Dateiname"].Value = this._knownUpdatePackInfo.FileName;
         }
@@ -77,8 +77,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
             {
                 // Applying a package can change both the update packages and the fixed data
                 // packages, so both lists are told in both directions.
-                this.SendInformationBasedMessage(NodeMessageNames.UpdatePackagesChanged, null, MessageFlowDirection.Both);
-                this.SendInformationBasedMessage(NodeMessageNames.FixDataPackagesChanged, null, MessageFlowDirection.Both);
+                this.SendInformationBasedMessage(NodeMessageNames.UpdatePackagesChanged, null, MessageFlowDirection.FlowSubNodes | MessageFlowDirection.FlowParent);
+                this.SendInformationBasedMessage(NodeMessageNames.FixDataPackagesChanged, null, MessageFlowDirection.FlowSubNodes | MessageFlowDirection.FlowParent);
             }
         }
 

@@ -306,7 +306,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
                         }
 
                         // Sent even on partial failure, because some users may already be gone.
-                        this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.Upwards);
+                        this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.FlowParent);
                     }
                 }
                 else
@@ -322,7 +322,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
                             if (e.Node != null)
                             {
                                 e.Node.ParentNode.ContentNodes.Remove(e.Node);
-                                this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.Upwards);
+                                this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.FlowParent);
                             }
                         }
                         else
@@ -349,7 +349,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
                     // The user is fetched again because the dialog saves on the server and the
                     // cached copy is out of date.
                     ReloadContent();
-                    this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.Upwards);
+                    this.SendInformationBasedMessage(NodeMessageNames.UserGroupsChanged, null, MessageFlowDirection.FlowParent);
                     break;
                 case DialogResult.Abort:
                     MessageBox.Show(this.Client.AdminForm, "Der Benutzer wurde nicht verändert !", "Abbruch", MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -2,10 +2,8 @@ using System;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
 using CALNETEC.ConfigConsole.ConfigConsole;
-using CALNETEC.Update.Remoting;
 using CALNETEC.Update.Data;
 using CALNETEC.AdminClient.Remoting;
-using CALNETEC.CAClient.Remoting.CoreServices;
 
 namespace CALNETEC.AdminClient.Client.Nodes
 {

@@ -15,7 +15,6 @@ using CALNETEC.Subscriptions;
 
 using CALNETEC.ConfigConsole.ConfigConsole;
 using CALNETEC.AdminClient.Client;
-using CALNETEC.CAClient.Remoting.CoreServices;
 
 namespace CALNETEC.AdminClient.Client.Nodes
 {
@@ -164,7 +163,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 					}
 					lNode.Properties["ErrorCount"].Value=lWork.ErrorCount;
 					lNode.Properties["LastAlive"].Value=lWork.LastAlive;
-					lNode.Properties["LastAlive"].SortingType = ContentPropertySortingType.DateTime;
+					lNode.Properties["LastAlive"].SortingType = ContentPropertySortingType.DateTimeSort;
 					lNode.Properties["ReconnectionUrls"].Value= CommaSeparated.GetList ((IEnumerable)lWork.ReconnectionUrls);
 					lNode.Properties["SessionID"].Value=lWork.SessionID;
 					lNode.Properties["SubscriptionID"].Value=lWork.SubscriptionID;

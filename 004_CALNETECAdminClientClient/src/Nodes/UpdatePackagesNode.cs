@@ -5,7 +5,6 @@ using CALNETEC.AdminClient.Client.Dialogs;
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.ConfigConsole.ConfigConsole;
 using CALNETEC.Environment.Data.UpdatePackages;
-using CALNETEC.CAClient.Remoting.CoreServices;
 
 namespace CALNETEC.AdminClient.Client.Nodes
 {
@@ -64,7 +63,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
 			if (lUPD != null)
 			{
-				SendInformationBasedMessage(NodeMessageNames.UpdatePackagesChanged,null);
+				SendInformationBasedMessage(NodeMessageNames.UpdatePackagesChanged,null, MessageFlowDirection.FlowSubNodes);
 			}
 		}
 

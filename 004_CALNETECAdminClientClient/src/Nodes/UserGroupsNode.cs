@@ -9,7 +9,6 @@ using CALNETEC.Common.Infos;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.AdminClient.Client.Dialogs;
 using CALNETEC.AdminClient.Remoting;
-using CALNETEC.CAClient.Remoting.CoreServices;
 
 namespace CALNETEC.AdminClient.Client.Nodes
 {
@@ -53,7 +52,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
 			try
 			{
-                IdentityLoadParameters ilp = new IdentityLoadParameters(Client.ClientSessionId, IdentityLoadMode.AllGroups);
+                IdentityLoadParameters ilp = new IdentityLoadParameters(Client.ClientSessionId, IdentityLoadMode.Groups);
 
 				foreach (Group g in Client.SecurityManager.LoadIdentities (ilp, exceptionListener).LoadedGroups)
 				{

@@ -4,7 +4,6 @@ using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
 using CALNETEC.ConfigConsole.ConfigConsole;
 using CALNETEC.AdminClient.Client.Dialogs;
-using CALNETEC.CAClient.Remoting.CoreServices;
 
 namespace CALNETEC.AdminClient.Client.Nodes
 {
@@ -59,7 +58,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			{
 				_usersNode.ReloadUsers();
 				_groupsNode.ReloadGroups();
-				return MessageFlowDirection.None;
+				return MessageFlowDirection.NoFurtherFlow;
 			}
 			else
 			{

@@ -9,7 +9,6 @@ using CALNETEC.Windows.Forms;
 using CALNETEC.ConfigConsole.ConfigConsole;
 using CALNETEC.AdminClient.Client.Dialogs;
 using CALNETEC.AdminClient.Remoting;
-using CALNETEC.CAClient.Remoting.CoreServices;
 
 namespace CALNETEC.AdminClient.Client.Nodes
 {
@@ -53,7 +52,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			BeginUpdate();
 			ContentNodes.Clear();
 			
-			IdentityLoadParameters ilp = new IdentityLoadParameters(Client.ClientSessionId, IdentityLoadMode.AllUsers);
+			IdentityLoadParameters ilp = new IdentityLoadParameters(Client.ClientSessionId, IdentityLoadMode.Users);
 			// DE: Load users from security manager and display them as nodes
 			ExceptionListener el = new ExceptionListener ("LoadUsers");
 			IdentityLoadResult ilr = Client.SecurityManager.LoadIdentities (ilp, el);

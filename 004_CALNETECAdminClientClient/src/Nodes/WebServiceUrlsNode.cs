@@ -194,7 +194,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
                 ContentNodes.Add(swsin);
             }
-            SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.Content);
+            SetDirty(CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.SubNodes);
             base.EndUpdate();
 
         }

@@ -10,7 +10,6 @@ using CALNETEC.Common.SQL.Repositories;
 using CALNETEC.Environment.Data.Admin.Scheduling20;
 using CALNETEC.Environment.Data.CACore;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
-using CALNETEC.Environment.Data.Security;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.Controls;
 using CALNETEC.Windows.Forms.Dialogs;

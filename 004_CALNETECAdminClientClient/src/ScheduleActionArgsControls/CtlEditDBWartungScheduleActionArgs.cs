@@ -13,7 +13,6 @@ using CALNETEC.Environment.Data.Admin.Scheduling20;
 using CALNETEC.Environment.Data.Admin.DBWartung;
 using CALNETEC.Environment.Data.CACore;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
-using CALNETEC.Environment.Data.Security;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.Dialogs;
 using DebugLog=CALNETEC.Common.DebugLog;
