@@ -1113,12 +1113,14 @@ namespace CALNETEC.Windows.Forms
 		/// </summary>
 		private void LinkNativeWebBrowserEvents()
 		{
-			if (_internalNativeWebBrowserLinked || InternalNativeWebBrowser == null)
+			if (_internalNativeWebBrowserLinked)
 			{
 				return;
 			}
 			try
 			{
+				// Under Mono there is no IE: ActiveXInstance throws instead of giving null.
+				if (InternalNativeWebBrowser == null) return;
 				_nativeEventsCookie = new AxHost.ConnectionPointCookie(InternalNativeWebBrowser, new NativeWebBrowserEventSink(this), typeof(SHDocVw.DWebBrowserEvents2));
 				_internalNativeWebBrowserLinked = true;
 			}
