@@ -8,11 +8,14 @@ INFO/ERROR tokens, ENVCHANGE, RETURNSTATUS.
 
 The statements themselves are the engine's work (tsql.py): a session object with
 batch(sql, params), rpc(name, params), begin/commit/rollback, reset() and .database; it yields
-("rows", columns, rows), ("done", rowcount or None), ("info", number, text) and
-("database", old, new), and raises tsql.SqlError.
+("rows", columns, rows), ("done", rowcount or None[, "select"]), ("info", number, text),
+("database", old, new) and, for a procedure, ("output", name, value, type, position) and
+("status", n), and raises tsql.SqlError. With SQLSTANDIN_LOG=<file> in its environment the
+stand-in appends each request and error to that file.
 """
 import datetime
 import decimal
+import os
 import re
 import socketserver
 import struct
@@ -31,6 +34,13 @@ BATCH, RPC, REPLY, ATTENTION, TRANSACTION, LOGIN7, PRELOGIN = 0x01, 0x03, 0x04, 
 # DONE status bits
 DONE_MORE, DONE_ERROR, DONE_COUNT, DONE_ATTN = 0x01, 0x02, 0x10, 0x20
 PROC_IDS = {10: "sp_executesql"}
+LOG = os.environ.get("SQLSTANDIN_LOG")  # debug: each request and error is appended to this file
+
+
+def log(text):
+    if LOG:
+        with open(LOG, "a", encoding="utf-8") as f:
+            f.write(text + "\n")
 
 
 # ---------------------------------------------------------------- small writers / readers
@@ -193,14 +203,12 @@ class Column:
 
 
 def make_columns(columns, rows):
-    """Columns from (name, sqltype or None) pairs; values arrive as tsql.Stored (declared type) or plain."""
+    """Columns from (name, sqltype or None) pairs; a column without a type takes one from its values."""
     result = []
     for i, (name, sqltype) in enumerate(columns):
         cells = [row[i] for row in rows]
-        if sqltype is None:
-            declared = [c.sqltype for c in cells if hasattr(c, "sqltype")]
-            sqltype = declared[0] if declared else infer_type(cells)
-        values = [to_python(sqltype, getattr(c, "raw", c)) for c in cells]
+        sqltype = sqltype or infer_type(cells)
+        values = [to_python(sqltype, c) for c in cells]
         for row, v in zip(rows, values):
             row[i] = v
         result.append(Column(name, sqltype, values))
@@ -276,8 +284,9 @@ def read_param_value(r):
 
 # ---------------------------------------------------------------- tokens
 
-def done_token(token, status, rowcount):
-    return struct.pack("<BHHQ", token, status | (DONE_COUNT if rowcount is not None else 0), 0, rowcount or 0)
+def done_token(token, status, rowcount, command=0):
+    """DONE, DONEPROC or DONEINPROC; command 0xC1 marks a SELECT's count, which is no count of rows changed."""
+    return struct.pack("<BHHQ", token, status | (DONE_COUNT if rowcount is not None else 0), command, rowcount or 0)
 
 
 def message_token(token, number, severity, state, text):
@@ -304,6 +313,16 @@ def result_tokens(columns, rows):
     return b"".join(out)
 
 
+def return_value(position, name, sqltype, value):
+    """RETURNVALUE: an output parameter's value after a procedure."""
+    known = sqltype in CHAR_TYPES or sqltype in INT_SIZES or sqltype in (
+        "bit", "float", "real", "decimal", "numeric", "money", "datetime", "smalldatetime", "uniqueidentifier")
+    row = [value]
+    column = make_columns([(name, sqltype if known else None)], [row])[0]
+    return struct.pack("<BH", 0xAC, position) + b_varchar(name) + struct.pack("<BIH", 1, 0, 1) + \
+        column.type_info() + column.value(row[0])
+
+
 class TokenStream:
     """Collects a reply's tokens; a DONE waits until the next token shows whether more follow."""
 
@@ -316,27 +335,34 @@ class TokenStream:
 
     def flush(self, more):
         if self.pending is not None:
-            status, count = self.pending
-            self.parts.append(done_token(self.done_kind, status | more, count))
+            status, count, command = self.pending
+            self.parts.append(done_token(self.done_kind, status | more, count, command))
             self.pending = None
 
-    def done(self, count, status=0):
+    def done(self, count, status=0, command=0):
         self.flush(DONE_MORE)
-        self.pending = (status, count)
+        self.pending = (status, count, command)
 
     def error(self, error):
+        log("  ERROR %s" % (error.messages,))
         for number, severity, state, text in error.messages:
             self.add(message_token(0xAA if severity > 10 else 0xAB, number, severity, state, text))
         self.done(None, DONE_ERROR)
 
     def run(self, items):
-        """Turns the engine's items into tokens; returns False after an error."""
+        """Turns the engine's items into tokens; returns False after an error. A procedure's
+        ("status", n) and ("output", name, value, type, position) are kept for its reply's end."""
+        self.status, self.outputs = 0, []
         try:
             for item in items:
-                if item[0] == "rows":
+                if item[0] == "status":
+                    self.status = item[1]
+                elif item[0] == "output":
+                    self.outputs.append(item[1:])
+                elif item[0] == "rows":
                     self.add(result_tokens(item[1], [list(r) for r in item[2]]))
                 elif item[0] == "done":
-                    self.done(item[1])
+                    self.done(item[1], command=0xC1 if item[2:] == ("select",) else 0)
                 elif item[0] == "info":
                     self.add(message_token(0xAB, item[1], 0, 1, item[2]))
                 elif item[0] == "database":
@@ -467,6 +493,7 @@ class Connection(socketserver.BaseRequestHandler):
             r.pos = r.unpack("I")  # skip ALL_HEADERS
         if kind == BATCH:
             out = TokenStream(0xFD)
+            log("BATCH " + data[r.pos:].decode("utf-16-le"))
             out.run(self.session.batch(data[r.pos:].decode("utf-16-le")))
         elif kind == RPC:
             out = self.rpc(r)
@@ -490,16 +517,20 @@ class Connection(socketserver.BaseRequestHandler):
             flags = r.unpack("B")
             value, sqltype = read_param_value(r)
             params.append((param_name, value, sqltype, bool(flags & 1)))
+        log("RPC %s %r" % (name, params))
         out = TokenStream(0xFF)  # DONEINPROC inside, DONEPROC at the end
         ok = out.run(self.session.rpc(name, params))
         out.flush(DONE_MORE)
         if ok:
-            out.parts.append(struct.pack("<Bi", 0x79, 0))  # RETURNSTATUS
+            out.parts.append(struct.pack("<Bi", 0x79, int(out.status)))  # RETURNSTATUS
+            for key, value, sqltype, position in out.outputs:
+                out.parts.append(return_value(position, params[position][0], sqltype, value))
         out.parts.append(done_token(0xFE, 0 if ok else DONE_ERROR, None))
         return out
 
     def transaction(self, r):
         request = r.unpack("H")
+        log("TM %d" % request)
         out = TokenStream(0xFD)
         try:
             if request == 5:  # TM_BEGIN_XACT

@@ -79,9 +79,9 @@ namespace CALNETEC.Infos.Store.UpdateActions
 			// NodeId and OrderNr are nullable, so a chunk can exist without a node or a position.
 			vTableInfoContent.Columns.Add("NodeId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.Nullable );
 			vTableInfoContent.Columns.Add("OrderNr", SQLTypes.sqlInt, SQLColumnNullable.Nullable );
-			vTableInfoContent.Columns.Add("Length", SQLTypes.sqlBigint, SQLColumnNullable.Nullable );
+			vTableInfoContent.Columns.Add("Length", SQLTypes.sqlInt, SQLColumnNullable.Nullable );
 			vTableInfoContent.Columns.Add("Content", SQLTypes.sqlImage, 2048, SQLColumnNullable.Nullable );
-			vTableInfoContent.Columns.Add("ContentType", SQLTypes.sqlBigint, SQLColumnNullable.Nullable );
+			vTableInfoContent.Columns.Add("ContentType", SQLTypes.sqlInt, SQLColumnNullable.Nullable );
 
 			vTableInfoContent.Keys.SetPrimaryKey("CntLong");
 			vTableInfoContent.Keys.AddNonPrimaryKey("IX_InfoContent_ContentId", IndexAttributes.Unique, "ContentId");
