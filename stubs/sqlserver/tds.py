@@ -179,8 +179,8 @@ class Column:
                 return b"\xff\xff"
             data = self.encode_text(value)
             if t in ("char", "nchar", "binary"):
-                data = data.ljust(self.maxlen, b"\0" if t == "binary" else " ".encode(
-                    "utf-16-le" if self.unicode else CODEPAGE))
+                fill = b"\0" if t == "binary" else " ".encode("utf-16-le" if self.unicode else CODEPAGE)
+                data += fill * ((self.maxlen - len(data)) // len(fill))
             return struct.pack("<H", len(data)) + data
         if value is None:
             return b"\0"

@@ -237,7 +237,7 @@ class Parser:
                         seen_set = True
                     elif first == "ALTER" and (u, nxt) in (("ALTER", "COLUMN"), ("DROP", "CONSTRAINT"), ("DROP", "COLUMN")):
                         pass
-                    elif prev == "ON" and u in ("DELETE", "UPDATE") or first == "GRANT":
+                    elif prev == "ON" and u in ("DELETE", "UPDATE") and first in ("CREATE", "ALTER") or first == "GRANT":
                         pass
                     else:
                         break

@@ -64,6 +64,9 @@ namespace CALNETEC.CoreAdmin
 		private LoginWebServiceHost _wsHost;
 		private LoginWebServiceReactor _loginWebServiceReactor;
 		private AdminClientServer _adminClientServer;
+		private BackupManager _backupManager;
+		private InactivityManager _inactivityManager;
+		private string _criticalStateMessage;
 
 		/// <summary>
 		/// yWatchDogController ist der Hauptdienst (oder null), der den WatchDog steuert.
@@ -79,6 +82,9 @@ namespace CALNETEC.CoreAdmin
 			_updateManager = new UpdateManager(_dbConnectionManager.MainDbName, _dbConnectionManager, _directories.UpdatePool, _directories, this);
 			_coreInstallationManager = new CoreInstallationManager(this, yEventLog, _updateManager);
 			_environment = new CoreAdminEnvironment(yStaticConfig.SqlServerDaten, this, _updateManager, _dbConnectionManager, yEventLog, this, this);
+			_backupManager = new BackupManager(this);
+			_environment.WellKnownManagers.RegisterManager(_backupManager, "BackupManager");
+			_inactivityManager = new InactivityManager(this, yWatchDogController);
 			LoadCADynamicConfig();
 			_coreAutoConfigManager = new CoreAutoConfigManager(this);
 			_internetTrafficManager = new InternetTrafficManager(this);
@@ -319,6 +325,19 @@ namespace CALNETEC.CoreAdmin
 			get { return _updatePackageManager; }
 		}
 
+		/// <summary>
+		/// Sichert und prüft die Datenbanken (IBackupPathManager, IBackupPerformer); auch in den WellKnownManagers.
+		/// </summary>
+		public BackupManager BackupManager
+		{
+			get { return _backupManager; }
+		}
+
+		public InactivityManager InactivityManager
+		{
+			get { return _inactivityManager; }
+		}
+
 		public CertPageHost CertPageHost
 		{
 			get { return _certPageHost; }
@@ -462,6 +481,42 @@ namespace CALNETEC.CoreAdmin
 				_certPageHost.Dispose();
 			}
 			_environment.StopActiveAndTimedComponents();
+		}
+
+		#endregion
+
+		#region Kritischer Status
+
+		/// <summary>
+		/// Der kritische Status (Datenbanken mit kritischem Prüf- oder Sicherungsergebnis), den das Login vor der
+		/// Anmeldung zeigt; leer, wenn keiner erreicht ist.
+		/// </summary>
+		public string CriticalStateMessage
+		{
+			get
+			{
+				if (_criticalStateMessage == null)
+				{
+					RefreshCriticalState();
+				}
+				return _criticalStateMessage ?? "";
+			}
+		}
+
+		/// <summary>
+		/// Ermittelt den kritischen Status neu und liefert ihn.
+		/// </summary>
+		public string RefreshCriticalState()
+		{
+			try
+			{
+				_criticalStateMessage = _backupManager.GetCriticalStateText();
+			}
+			catch (Exception ex)
+			{
+				DebugLog.WriteLine(_logChannel, "Fehler beim Ermitteln des kritischen Status:\r\n{0}", new ExceptionInfo(ex));
+			}
+			return _criticalStateMessage ?? "";
 		}
 
 		#endregion

@@ -1,12 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
+using CALNETEC.AdminClient.Remoting;
+using CALNETEC.AdminClient.Server;
 using CALNETEC.CAClient.Remoting.Delivery;
 using CALNETEC.CAClient.Remoting.Login;
 using CALNETEC.CAClient.Remoting.Login.Result;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
+using CALNETEC.Common.Net;
 using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Admin.Authentication;
 using CALNETEC.Environment.Data.Admin.EventLog;
@@ -19,6 +23,7 @@ using CALNETEC.Environment.Data.Session;
 using CALNETEC.Globalization.Remoting.Messages;
 using CALNETEC.Infos;
 using CALNETEC.Security.Shared.Data;
+using CALNETEC.Update;
 using CALNETEC.Update.Shared;
 using static CALNETEC.Common.Crypt;
 
@@ -697,6 +702,171 @@ namespace CALNETEC.CoreAdmin.Login
 		public Version GetVersion(string yAppDomainName, string yAssemblyName, bool yTakeLongName)
 		{
 			return RunTimeEnvironment.UpdateManager.AssemblyImageProvider.GetVersion(yAppDomainName, yAssemblyName, yTakeLongName);
+		}
+		#endregion
+
+		#region Start-Informationen
+		[Obsolete("Nur aus Gründen der Rückwärtskompatibilität vorhanden!", true)]
+		public ClientStartupInfo[] GetStartUpInfo(Guid ySessionId)
+		{
+			return GetStartUpInfo2(ySessionId);
+		}
+
+		[Obsolete("Nur aus Gründen der Rückwärtskompatibilität vorhanden!", true)]
+		public ClientStartupInfo[] GetStartUpInfo(Guid ySessionId, int yMinLBLPercentage, int yMaxLBLPercentage)
+		{
+			return GetStartUpInfo2(ySessionId, yMinLBLPercentage, yMaxLBLPercentage);
+		}
+
+		public ClientStartupInfo2[] GetStartUpInfo2(Guid ySessionId)
+		{
+			return GetStartUpInfo2(ySessionId, 0, 100);
+		}
+
+		/// <summary>
+		/// Der System-Mandant startet den AdminClient mit den Urls der Administrationsdienste, jeder andere Mandant
+		/// die Client-Startklasse jedes seiner Cores mit den Urls der Core-Module; bei einem LoadBalancing-Mandanten
+		/// nur die eines Cores, den die Belastung bestimmt.
+		/// </summary>
+		public ClientStartupInfo2[] GetStartUpInfo2(Guid ySessionId, int yMinLBLPercentage, int yMaxLBLPercentage)
+		{
+			CAServiceRunTimeEnvironment rte = RunTimeEnvironment;
+			Guid mandantId = GetMandantIdOfSession(ySessionId);
+			List<ClientStartupInfo2> result = new List<ClientStartupInfo2>();
+			if (mandantId == MandantenInfo.SystemMandant.ID)
+			{
+				ClientStartupInfo2 info = new ClientStartupInfo2();
+				info.ClientStartUpClassName = AdminClientServer.AdminClientClientClassName;
+				info.ClientStartUpClassAssemblyName = AdminClientServer.AdminClientClientAssemblyName;
+				List<ModuleUrlInfo> modules = new List<ModuleUrlInfo>();
+				foreach (string instanceName in new string[] { AdministrationServiceInstanceNames.CoreAdminConfiguration,
+					AdministrationServiceInstanceNames.LicenseManagementService, AdministrationServiceInstanceNames.CoreWindowsServiceManagement,
+					AdministrationServiceInstanceNames.UpdatePackageManagementService, AdministrationServiceInstanceNames.UpdatePerformingManagementService,
+					AdministrationServiceInstanceNames.BackupManagementService, AdministrationServiceInstanceNames.SecurityManagementService,
+					AdministrationServiceInstanceNames.ScheduleManagementService })
+				{
+					modules.Add(GetModuleUrlInfo(instanceName, "", rte.CoreAdminHostSpecification, rte.CoreAdminDynamicConfiguration.RemoteChannels, rte.CoreAdminDynamicConfiguration.ApplicationName));
+				}
+				info.ModuleUrls = modules.ToArray();
+				result.Add(info);
+			}
+			else if (mandantId != Guid.Empty)
+			{
+				foreach (string coreName in rte.CoreInstallationManager.GetCoreNamesOfMandant(mandantId))
+				{
+					CoreDynamicConfiguration coreConfig = rte.CoreInstallationManager.GetCoreConfig(coreName, new TimeSpan(0, 5, 0));
+					if (coreConfig == null || StringHelpers.IsNullOrEmptyTrimmed(coreConfig.ClientStartClassName))
+					{
+						DebugLog.WriteLine(_logChannel, "Core {0} hat keine Client-Startklasse.", coreName);
+						continue;
+					}
+					ClientStartupInfo2 info = new ClientStartupInfo2();
+					info.CoreName = coreName;
+					info.ClientStartUpClassName = coreConfig.ClientStartClassName;
+					info.ClientStartUpClassAssemblyName = coreConfig.ClientStartClassAssemblyName;
+					info.EnableLogging = coreConfig.ClientLogsEnabled;
+					foreach (string key in coreConfig.AdditionalClientAppSettings.GetAppSettingKeys())
+					{
+						info.HtexAdditionalClientAppSettings[key] = coreConfig.AdditionalClientAppSettings.GetAppSetting(key);
+					}
+					List<ModuleUrlInfo> modules = new List<ModuleUrlInfo>();
+					foreach (CoreModuleConfiguration moduleConfig in coreConfig.CoreModules)
+					{
+						modules.Add(GetModuleUrlInfo(moduleConfig.InstanzName, moduleConfig.StartClassName, coreConfig.MachineName, coreConfig.RemoteChannels, coreConfig.ApplicationName));
+					}
+					info.ModuleUrls = modules.ToArray();
+					result.Add(info);
+				}
+				if (result.Count > 1 && rte.CoreAdminDynamicConfiguration.IsLoadBalancingMandant(mandantId))
+				{
+					ClientStartupInfo2 chosen = result[rte.CoreInstallationManager.GetLoadBalancingIndex(result.Count - 1, yMinLBLPercentage, yMaxLBLPercentage)];
+					result.Clear();
+					result.Add(chosen);
+				}
+			}
+			return result.ToArray();
+		}
+
+		/// <summary>
+		/// Die Urls einer Instanz über jeden TCP-Channel: tcp://host:port/ApplicationName/Instanz.
+		/// </summary>
+		private static ModuleUrlInfo GetModuleUrlInfo(string yInstanceName, string yTypeName, string yHostName, RemoteChannelDynamicConfigurationCollection yChannels, string yApplicationName)
+		{
+			List<string> urls = new List<string>();
+			foreach (RemoteChannelDynamicConfiguration channelConfig in yChannels)
+			{
+				if (RemotingUtilities.IsTCPChannel(channelConfig.ChannelProtokoll))
+				{
+					urls.Add(channelConfig.ChannelProtokoll + "://" + yHostName + ":" + channelConfig.PortNumber + "/" + yApplicationName + "/" + yInstanceName);
+				}
+			}
+			ModuleUrlInfo info = new ModuleUrlInfo();
+			info.ModuleName = yInstanceName;
+			info.ModuleTypeName = yTypeName;
+			info.ModuleUrls = urls.ToArray();
+			return info;
+		}
+
+		/// <summary>
+		/// Lokalisierte Beschriftungen hält der CoreAdmin nicht; es gilt die mitgegebene.
+		/// </summary>
+		public string GetLocalizedCaption(string yRelPath, string yDefaultCaption)
+		{
+			return yDefaultCaption;
+		}
+
+		public string GetLocalizedCaption(string yRelPath, string yDefaultCaption, string yLangCultureInfo)
+		{
+			return yDefaultCaption;
+		}
+
+		public string GetCriticalStateMessage()
+		{
+			return RunTimeEnvironment.CriticalStateMessage;
+		}
+
+		/// <summary>
+		/// Version des CoreAdmins und Stand der Client-Auslieferung.
+		/// </summary>
+		public string[] GetVersionsInfoText(Guid ySessionID)
+		{
+			CAServiceRunTimeEnvironment rte = RunTimeEnvironment;
+			return new string[] {
+				string.Format("CoreAdmin {0} auf {1}", rte.GetCoreAdminEntryAssemblyVersion(), rte.CoreAdminHostSpecification),
+				string.Format("Client-Auslieferung vom {0}", rte.CoreInstallationManager.GetLastFileDateTimeInUpdatePool()) };
+		}
+
+		/// <summary>
+		/// Name und Version jeder im CoreAdmin geladenen CALNETEC-Assembly.
+		/// </summary>
+		public string[] GetCoreAdminVersionen()
+		{
+			List<string> result = new List<string>();
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				AssemblyName name = assembly.GetName();
+				if (name.Name.StartsWith("CALNETEC", StringComparison.OrdinalIgnoreCase) || assembly == Assembly.GetEntryAssembly())
+				{
+					result.Add(name.Name + " " + name.Version);
+				}
+			}
+			result.Sort();
+			return result.ToArray();
+		}
+
+		/// <summary>
+		/// Name und Version jeder Assembly im UpdatePool.
+		/// </summary>
+		public string[] GetUpdatePoolVersionen()
+		{
+			UpdateManager updateManager = RunTimeEnvironment.UpdateManager;
+			List<string> result = new List<string>();
+			foreach (string assemblyName in updateManager.AssemblyNames)
+			{
+				result.Add(assemblyName + " " + updateManager.AssemblyImageProvider.GetVersion("", assemblyName, false));
+			}
+			result.Sort();
+			return result.ToArray();
 		}
 		#endregion
 
