@@ -17,10 +17,14 @@ namespace CALNETEC.Common
 		ProgramDirectoryBasedGlobalConfigFile,
 		GlobalOrProgramDirectoryBasedConfigFile,
 		/// <summary>
+		/// Die statische Konfiguration des CoreAdmin-Dienstes: die Global.config in seinem Programmverzeichnis, die der
+		/// Installer schreibt und der ProjectInstaller liest.
+		/// </summary>
+		STATIC = ProgramDirectoryBasedGlobalConfigFile,
+		/// <summary>
 		/// Die folgenden Arten haben keinen eigenen Fall und ergeben "&lt;Programmverzeichnis&gt;\&lt;Name&gt;.e2kconfig".
 		/// </summary>
-		STATIC,
-		LocalCoreAdmin,
+		LocalCoreAdmin = GlobalOrProgramDirectoryBasedConfigFile + 1,
 		CoreAdminEnvironmentconfig,
 		ClientStaticConfiguration
 	}

@@ -202,7 +202,8 @@ namespace CALNETEC.Common.Daemons
                         arguments.Append(" \"").Append(parameter).Append('"');
                     }
                 }
-                ProcessStartInfo startInfo = new ProcessStartInfo(yExeFilePath, arguments.ToString());
+                // a path relative to the current folder is made absolute, since the process starts without one
+                ProcessStartInfo startInfo = new ProcessStartInfo(Path.GetFullPath(yExeFilePath), arguments.ToString());
                 startInfo.WorkingDirectory = Path.GetDirectoryName(yExeFilePath);
                 startInfo.UseShellExecute = false;
                 using (Process.Start(startInfo))

@@ -23,7 +23,7 @@ namespace CALNETEC.Environment.UpdatePackages
 				{
 					_stream = new FileStream(_filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None, 1, FileOptions.DeleteOnClose);
 				}
-				catch (IOException)
+				catch (IOException ex) when (!(ex is DirectoryNotFoundException))
 				{
 					Thread.Sleep(100);
 				}
