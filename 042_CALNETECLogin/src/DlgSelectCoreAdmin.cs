@@ -13,7 +13,8 @@ using CALNETEC.Common.Net.HostSeeking.Helpers;
 using CALNETEC.Common.Net.HostSeeking;
 using CALNETEC.Common.Threading;
 
-using CALNETEC.Common.DebugLog;
+using static CALNETEC.Common.DebugLog;
+using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
 
 namespace CALNETEC.Login

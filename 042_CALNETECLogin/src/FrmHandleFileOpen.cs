@@ -464,7 +464,7 @@ namespace CALNETEC.Login
                     }
                     else
                     {
-                        MessageBox.Show(this,"Die Datei \""+this._filePathToOpen+"\" konnte nicht geöffnet werden!\r\n"+listener.GetMessagesLinesOfCatchedExceptions(),
+                        MessageBox.Show(this,"Die Datei \""+this._filePathToOpen+"\" konnte nicht geöffnet werden!\r\n"+listener.GetMessagesLinesOfCatchedExceptions(true),
                             "Fehle beim Öffnen der Datei",MessageBoxButtons.OK,MessageBoxIcon.Error);
                     }
                 }

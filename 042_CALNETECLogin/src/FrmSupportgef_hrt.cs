@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using CALNETEC.Common.ProcessHelpers;
 
 namespace CALNETEC.Login
 {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Configuration.Install;
 using System.Windows.Forms;
 using CALNETEC.Common;
-using CALNETEC.Common.ProcessHelpers;
 
 namespace CALNETEC.Login
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Common.Barcodes.QRCodes;
-using CALNETEC.Common.ProcessHelpers;
 
 namespace CALNETEC.Login
 {
@@ -63,6 +62,8 @@ namespace CALNETEC.Login
         {
             if (disposing)
             {
+                // Mono's NotifyIcon joins no container, so it is disposed here itself.
+                notifyIcon.Dispose();
                 if (components != null)
                 {
                     components.Dispose();
@@ -253,7 +254,7 @@ namespace CALNETEC.Login
                     if (clipBoardText.Length > maxLength)
                     {
                         inputDescription = string.Format("Text aus Zwischenablage (Erste {0} von {1} Zeichen)", maxLength, clipBoardText.Length);
-                        clipBoardText = clipBoardText.Left(maxLength);
+                        clipBoardText = clipBoardText.PELMETRALeft(maxLength);
                     }
                     ShowQRCode.ShowQRCodeFor(inputDescription, clipBoardText);
                 }

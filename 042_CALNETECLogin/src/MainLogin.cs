@@ -16,7 +16,6 @@ using CALNETEC.CAClient.Remoting.KeepAlive;
 using CALNETEC.CAClient.Remoting.Login;
 using CALNETEC.CAClient.Remoting.Login.Batch;
 using CALNETEC.CAClient.Remoting.Login.Result;
-using CALNETEC.CAClient.Remoting.Login.Validate;
 
 using CALNETEC.CopyHook;
 
@@ -31,7 +30,6 @@ using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Admin.EventLog;
 using CALNETEC.Environment.Data.Admin.Licensing;
 using CALNETEC.Environment.Data.Admin.Locking;
-using CALNETEC.Environment.Data.Admin.Messages;
 using CALNETEC.Environment.Data.Session;
 
 using CALNETEC.FileDelivery.Remoting;
@@ -1201,7 +1199,7 @@ zum Server passende Clientsoftware installiert ist.",
                 DebugLog.WriteLine("VISTA erkannt!!!");
             }
             ClientEnvironment retValue = ClientEnvironment.CreateClientEnvironment(_staticConfig,directories); 
-            retValue.UseHostTeller = UseHostFinderState.Never;
+            retValue.UseHostTeller = UseHostFinderState.DontUseHostFinder;
             retValue.RequestForCoreAdminAuswahl += new System.ComponentModel.CancelEventHandler(this.myEnvironment_RequestForCoreAdminAuswahl);
             // The local service is checked only when a local service name is configured, and
             // always before the login client connects.
@@ -1389,7 +1387,7 @@ zum Server passende Clientsoftware installiert ist.",
 
 			// Only ConfirmationPending and CompletelyPerformed continue. Every other result type
 			// is shown with the server's reason text and denied.
-			if(lr.ResultType == LoginResultType.ConfirmationPending || lr.ResultType == LoginResultType.CompletelyPerformed)
+			if(lr.ResultType == LoginResultType.WaitForAvailability || lr.ResultType == LoginResultType.LoginPerformed)
 			{
                 if(yWindowsSID != "")
                 {
@@ -1411,7 +1409,7 @@ zum Server passende Clientsoftware installiert ist.",
 				this.LoginServiceClient.ClientEnvironment.ApplicationInfo = this.GetApplicationInfo(lr.SessionId);
 
                 bool waitedSuccessfully=false;
-                if(lr.ResultType == LoginResultType.ConfirmationPending)
+                if(lr.ResultType == LoginResultType.WaitForAvailability)
                 {
                     // A pending confirmation is accepted only if the server reports the login as
                     // completed within WaitForAvailability's five-minute window.
@@ -1437,7 +1435,7 @@ zum Server passende Clientsoftware installiert ist.",
                     }
                 }
 
-                if(lr.ResultType == LoginResultType.CompletelyPerformed || waitedSuccessfully)
+                if(lr.ResultType == LoginResultType.LoginPerformed || waitedSuccessfully)
                 {
                     // The keep-alive client is created before the startup infos are fetched. If
                     // fetching fails, it still exists, and PerformShutDown closes it.
@@ -1474,7 +1472,7 @@ zum Server passende Clientsoftware installiert ist.",
                         retValue.Result = Login.MainLogin.Result.LoginDenied;
                     }
                 }
-                else if(lr.ResultType == LoginResultType.ConfirmationPending)
+                else if(lr.ResultType == LoginResultType.WaitForAvailability)
                 {
                     // A confirmation that does not arrive in time only shows this notice. Result
                     // stays at its default LoginDenied and ResultType stays ConfirmationPending,
@@ -1760,7 +1758,7 @@ zum Server passende Clientsoftware installiert ist.",
                                 this.LoginServiceClient.ClientEnvironment.Directories.ClientClientBinDirectory,
                                 new FileSetDeliveryProgressDelegate(CallBackShowDownloadProgress),
                                 new FileSetDeliveryProgressDelegate(CallBackDownloadCompleted),
-                                FileSetDeliveryMode.Replace,
+                                FileSetDeliveryMode.Asynchron,
                                 512,1);
                             DateTime endWaitTime = DateTime.Now.AddMinutes(5);
                             // The wait polls the event every 100 ms and pumps Windows messages in
@@ -1909,7 +1907,7 @@ zum Server passende Clientsoftware installiert ist.",
                                     this.LoginServiceClient.ClientEnvironment.Directories.LoginHookPoolDirectory,
                                     new FileSetDeliveryProgressDelegate(CallbackLoginDeliveryProgress),
                                     new FileSetDeliveryProgressDelegate(CallbackLoginDeliveryCompleted),
-                                    FileSetDeliveryMode.Set,
+                                    FileSetDeliveryMode.Synchron,
                                     100,1);
                                 // Only DeliveryNeeded leads on to the CopyHook. Every other
                                 // outcome, including an exception, is returned unchanged.
@@ -1988,7 +1986,7 @@ zum Server passende Clientsoftware installiert ist.",
                             this.LoginServiceClient.ClientEnvironment.Directories.LoginHookDirectory,
                             new FileSetDeliveryProgressDelegate(this.CallbackCopyHookDeliveryProgress),
                             new FileSetDeliveryProgressDelegate(this.CallbackCopyHookDeliveryCompleted),
-                            FileSetDeliveryMode.Set,
+                            FileSetDeliveryMode.Synchron,
                             100,1))
                         {
                             DebugLog.WriteLine("MainLogin: CopyHook wurde fertig ausgeliefert.");
@@ -2038,7 +2036,7 @@ zum Server passende Clientsoftware installiert ist.",
                             agentDirectory,
                             new FileSetDeliveryProgressDelegate(this.CallbackAgentDeliveryProgress),
                             new FileSetDeliveryProgressDelegate(this.CallbackAgentDeliveryCompleted),
-                            FileSetDeliveryMode.Set,
+                            FileSetDeliveryMode.Synchron,
                             100,1))
                         {
                             DebugLog.WriteLine("MainLogin: Agent für {0} wurde fertig ausgeliefert.", yArchitecture);
