@@ -13,14 +13,11 @@ using CALNETEC.Common.Net;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.SQL.Schema;
 using CALNETEC.Common.Delegates;
-using CALNETEC.Common.SQL.TableDefinitions;
 using CALNETEC.Common.WindowsService;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Environment.Data;
-using CALNETEC.Environment.Data.ActiveDirectory;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Environment.Data.Configuration.Static;
-using CALNETEC.Environment.Data.ADOProvider;
 using CALNETEC.Environment;
 using CALNETEC.Environment.WatchDog;
 using CALNETEC.CoreAdmin;
@@ -128,7 +125,7 @@ namespace CoreAdminService
 					// unreachable server repeats the loop without asking.
 					while (!bDBConnectionTrialSucceeded)
 					{
-						SQLDatabaseState daba = SQLDatabaseState.AvailableAndFull;
+						SQLDatabaseState daba = SQLDatabaseState.Online;
 						bool bServerReachable = true;
 						if (_runTimeEnvironment.StaticConfiguration.WaitForAvailableDBs)
 						{
@@ -137,7 +134,7 @@ namespace CoreAdminService
 							exList.DebugLogIfCatchedExceptions();
 						}
 
-						if (bServerReachable || daba == SQLDatabaseState.CurrentlyBeeingRestored)
+						if (bServerReachable || daba == SQLDatabaseState.Restoring)
 						{
 							// Works on a clone so that switching off pooling and blanking the
 							// database name never changes the stored static configuration.

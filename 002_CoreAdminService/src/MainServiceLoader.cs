@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 // *** ServiceHelpers ***
 using CALNETEC.Common.WindowsService;
-using CALNETEC.Environment.Data.Configuration.Main;
 using CALNETEC.Common;
 
 using CALNETEC.Environment.Data.Configuration.Static;

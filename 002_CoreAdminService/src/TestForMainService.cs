@@ -1,6 +1,5 @@
 using System;
 using CALNETEC.Common.WindowsService;
-using CALNETEC.Environment.Data.Configuration.Main;
 using CALNETEC.Environment.Data.Configuration.Static;
 using CALNETEC.Common;
 

@@ -9,8 +9,6 @@ using System.Threading;
 using CALNETEC.Common;
 using CALNETEC.Common.WindowsService;
 using CALNETEC.Common.ParameterHandling;
-using CALNETEC.Common.Processes;
-using CALNETEC.Common.Configuration;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.Daemons;

@@ -185,8 +185,8 @@ namespace CALNETEC.Update
 		}
 
 		/// <summary>
-		/// Startet den PoolAssemblyInfoManager, der den UpdatePool überwacht (falls er noch nicht läuft), und prüft die
-		/// Struktur der Main-DB.
+		/// Startet den PoolAssemblyInfoManager, der den UpdatePool überwacht (falls er noch nicht läuft), prüft die
+		/// Struktur der Main-DB und führt dort die Updates der in ihr gebrauchten Assemblies aus (SetAssembliesNeededInDB).
 		/// </summary>
 		public void StartActiveComponentsAndCheckMainDBStructure()
 		{
@@ -198,6 +198,7 @@ namespace CALNETEC.Update
 				}
 			}
 			UpdateManagerStructureChecker.CheckDatabaseStructureMainDB(_mainDBConnectionData);
+			PerformUpdateForDB(_mainDBUniqueName);
 		}
 
 		/// <summary>

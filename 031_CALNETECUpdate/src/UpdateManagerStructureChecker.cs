@@ -356,15 +356,15 @@ namespace CALNETEC.Update
             definitions.Keys.SetPrimaryKey(new string[] { "UpdateId" });
             // Within one module each FolgeNr may occur only once.
             definitions.Keys.AddNonPrimaryKey("UpdateDefinitions_Modul_FolgeNr_Key", IndexAttributes.Unique, new string[] { "ModulId", "FolgeNr" });
-            definitions.Keys.AddNonPrimaryKey("UpdateDefinitions_AssemblyName_Key", IndexAttributes.Unique, new string[] { "AssemblyName" });
+            definitions.Keys.AddNonPrimaryKey("UpdateDefinitions_AssemblyName_Key", IndexAttributes.Nonclustered, new string[] { "AssemblyName" });
 
             SQLRowSetInfo dependencies = sollStructure.Tables.AddTable("UpdateDependencies");
             dependencies.Columns.Add("DepId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
             dependencies.Columns.Add("UpdateId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
             dependencies.Columns.Add("NeededUpdateId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
             dependencies.Keys.SetPrimaryKey(new string[] { "DepId" });
-            // This key is unique, so each update can have only one dependency row.
-            dependencies.Keys.AddNonPrimaryKey("UpdateDependencies_UpdateId_Key", IndexAttributes.Unique, new string[] { "UpdateId" });
+            // An update may depend on several others, one row each.
+            dependencies.Keys.AddNonPrimaryKey("UpdateDependencies_UpdateId_Key", IndexAttributes.Nonclustered, new string[] { "UpdateId" });
 
             SQLRowSetInfo log = sollStructure.Tables.AddTable("UpdateLog");
             log.Columns.Add("LogId", SQLTypes.sqlUniqueidentifier, SQLColumnNullable.NotNullable);
@@ -373,8 +373,7 @@ namespace CALNETEC.Update
             log.Columns.Add("Success", SQLTypes.sqlBit);
             log.Columns.Add("Datum", SQLTypes.sqlDatetime);
             log.Keys.SetPrimaryKey(new string[] { "LogId" });
-            // Unique on Datum, so two log entries cannot share the same timestamp.
-            log.Keys.AddNonPrimaryKey("UpdateLog_Datum_Key", IndexAttributes.Unique, new string[] { "Datum" });
+            log.Keys.AddNonPrimaryKey("UpdateLog_Datum_Key", IndexAttributes.Nonclustered, new string[] { "Datum" });
 
             BehebeUnterschiede(istStructure, sollStructure, yConnData);
             CheckDatabaseStructureWorkDBIntern(yConnData);
@@ -458,8 +457,7 @@ namespace CALNETEC.Update
                 success.Columns.Add("Success", SQLTypes.sqlBit);
                 success.Columns.Add("Latest", SQLTypes.sqlDatetime);
                 success.Keys.SetPrimaryKey(new string[] { "UpdateId" });
-                // Unique on Latest, so two rows cannot share the same timestamp.
-                success.Keys.AddNonPrimaryKey("UpdateSuccess_Latest_Key", IndexAttributes.Unique, new string[] { "Latest" });
+                success.Keys.AddNonPrimaryKey("UpdateSuccess_Latest_Key", IndexAttributes.Nonclustered, new string[] { "Latest" });
                 BehebeUnterschiede(istStructure, sollStructure, yConnectionData);
                 return;
             }

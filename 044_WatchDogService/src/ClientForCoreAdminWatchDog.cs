@@ -244,7 +244,7 @@ namespace WatchDogService
                     DebugLog.WriteLine(_logChannelConnection, "Fehler beim Abrufen der ServiceInfos:\r\n" + new ExceptionInfo(yEx));
                 }
 
-                if (cf != null && cf.ErfolgsStatus == ErfolgStatusTyp.ERG_OK)
+                if (cf != null && cf.ErfolgsStatus == ErfolgStatusTyp.OK)
                 {
                     DebugLog.WriteLine("Dienstinformationen für {0} Dienste ermittelt.", ((System.Collections.ArrayList)cf.ELMeldungen).Count);
                     string wkUrl = "";
@@ -255,7 +255,7 @@ namespace WatchDogService
                             ServiceInfo si = (ServiceInfo)o;
                             string url = si.GetWellKnownServiceUrl();
                             DebugLog.WriteLine("Dienst {0} -> {1}", si.SType, url);
-                            if (si.SType == ServiceInfoTypes.WatchDog)
+                            if (si.SType == ServiceInfoTypes.WatchDogService)
                             {
                                 wkUrl = url;
                             }

@@ -8,7 +8,6 @@ using CALNETEC.CoreAdmin.ServiceInfo;
 using CALNETEC.CAClient.Remoting.ServiceInfo;
 using CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
-using CALNETEC.Environment.Data.Configuration.Dynamic.RemoteChannelDaten;
 using CALNETEC.Common;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.WindowsService;
@@ -66,7 +65,7 @@ namespace CoreAdminService.Server
         /// </summary>
         public Ergebnis ServerRequestForInfosReaction()
         {
-            Ergebnis yResult = new Ergebnis(ErfolgStatusTyp.Erfolgreich);
+            Ergebnis yResult = new Ergebnis(ErfolgStatusTyp.OK);
             string myApplicationName = _runTimeEnvironment.CoreAdminDynamicConfiguration.ApplicationName;
             string myMachineName = this._runTimeEnvironment.CoreAdminHostSpecification;
             if (_runTimeEnvironment.CoreAdminDynamicConfiguration.RemoteChannels.Count > 0)

@@ -376,12 +376,14 @@ namespace CALNETEC.CoreAdmin
 		#region Start und Ende
 
 		/// <summary>
-		/// Meldet das CoreAdminEnvironment als Erweiterung beim UpdateManager an, damit dessen Updates
-		/// schon bei der Strukturprüfung der Hauptdatenbank darauf zugreifen können.
+		/// Meldet das CoreAdminEnvironment als Erweiterung beim UpdateManager an und trägt den CoreAdminService
+		/// als in der Hauptdatenbank gebraucht ein, damit die Strukturprüfung der Hauptdatenbank dessen Updates
+		/// (und die der Assemblies, die er braucht) ausführt.
 		/// </summary>
 		public void InitAdditionalUpdateManagerStructures()
 		{
 			_updateManager.AddNamedUpdateEnvironmentExtension("CoreAdminEnvironment", _environment);
+			_updateManager.SetAssembliesNeededInDB("", _dbConnectionManager.MainDbName, new string[] { "CoreAdminService" });
 		}
 
 		/// <summary>
