@@ -52,7 +52,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
 			try
 			{
-                IdentityLoadParameters ilp = new IdentityLoadParameters(Client.ClientSessionId, IdentityLoadMode.Groups);
+                IdentityLoadParameters ilp = new IdentityLoadParameters(Client.ClientSessionId, IdentityLoadMode.Groups | IdentityLoadMode.FetchAll);
 
 				foreach (Group g in Client.SecurityManager.LoadIdentities (ilp, exceptionListener).LoadedGroups)
 				{

@@ -52,7 +52,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			BeginUpdate();
 			ContentNodes.Clear();
 			
-			IdentityLoadParameters ilp = new IdentityLoadParameters(Client.ClientSessionId, IdentityLoadMode.Users);
+			IdentityLoadParameters ilp = new IdentityLoadParameters(Client.ClientSessionId, IdentityLoadMode.Users | IdentityLoadMode.FetchAll);
 			// DE: Load users from security manager and display them as nodes
 			ExceptionListener el = new ExceptionListener ("LoadUsers");
 			IdentityLoadResult ilr = Client.SecurityManager.LoadIdentities (ilp, el);

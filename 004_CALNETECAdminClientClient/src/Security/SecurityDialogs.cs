@@ -236,7 +236,7 @@ namespace CALNETEC.Security.Windows.Forms
 		public static User[] SelectUsers(IWin32Window yOwner, Guid ySessionID, Guid[] yExceptIDs, ExceptionListener yListener)
 		{
 			AdministrationClient client = GetClient(yOwner);
-			IdentityLoadResult result = client.SecurityManager.LoadIdentities(new IdentityLoadParameters(ySessionID, IdentityLoadMode.Users), yListener);
+			IdentityLoadResult result = client.SecurityManager.LoadIdentities(new IdentityLoadParameters(ySessionID, IdentityLoadMode.Users | IdentityLoadMode.FetchAll), yListener);
 			List<User> selectable = new List<User>();
 			foreach (User user in result.LoadedUsers)
 			{
