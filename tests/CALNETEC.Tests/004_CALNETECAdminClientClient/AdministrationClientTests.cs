@@ -61,20 +61,10 @@ namespace CALNETEC.Tests.AdminClient
 			Directory.Delete(_root, true);
 		}
 
-		/// <summary>A domain whose entry assembly is a start program in the test's folder, as LoginTests makes it.</summary>
+		/// <summary>A domain whose entry assembly is a start program in the test's folder, made by LoginTests.</summary>
 		private AdminClientRun NewLoginDomain()
 		{
-			AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("LoginStart"), AssemblyBuilderAccess.Save, _root);
-			TypeBuilder type = builder.DefineDynamicModule("LoginStart", "LoginStart.exe").DefineType("Start");
-			MethodBuilder main = type.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), new[] { typeof(string[]) });
-			main.GetILGenerator().Emit(OpCodes.Ret);
-			type.CreateType();
-			builder.SetEntryPoint(main);
-			builder.Save("LoginStart.exe");
-			AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
-			setup.ShadowCopyFiles = "false";
-			_domain = AppDomain.CreateDomain("Login", null, setup);
-			_domain.ExecuteAssembly(Path.Combine(_root, "LoginStart.exe"));
+			_domain = CALNETEC.Tests.Login.LoginTests.CreateLoginDomain(_root);
 			AdminClientRun run = (AdminClientRun)_domain.CreateInstanceAndUnwrap(typeof(AdminClientRun).Assembly.FullName, typeof(AdminClientRun).FullName);
 			run.WriteSettings(_coreAdmin.ServiceInfoUrl);
 			return run;

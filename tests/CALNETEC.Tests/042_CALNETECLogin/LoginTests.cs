@@ -87,7 +87,16 @@ namespace CALNETEC.Tests.Login
 		/// </summary>
 		private LoginRun NewLoginDomain(string yServiceInfoUrl)
 		{
-			AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("LoginStart"), AssemblyBuilderAccess.Save, _root);
+			_domain = CreateLoginDomain(_root);
+			_login = (LoginRun)_domain.CreateInstanceAndUnwrap(typeof(LoginRun).Assembly.FullName, typeof(LoginRun).FullName);
+			_login.WriteSettings(yServiceInfoUrl);
+			return _login;
+		}
+
+		/// <summary>A domain without shadow copies whose entry assembly is an empty start program in yRoot.</summary>
+		internal static AppDomain CreateLoginDomain(string yRoot)
+		{
+			AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("LoginStart"), AssemblyBuilderAccess.Save, yRoot);
 			TypeBuilder type = builder.DefineDynamicModule("LoginStart", "LoginStart.exe").DefineType("Start");
 			MethodBuilder main = type.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), new[] { typeof(string[]) });
 			main.GetILGenerator().Emit(OpCodes.Ret);
@@ -96,11 +105,9 @@ namespace CALNETEC.Tests.Login
 			builder.Save("LoginStart.exe");
 			AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
 			setup.ShadowCopyFiles = "false";
-			_domain = AppDomain.CreateDomain("Login", null, setup);
-			_domain.ExecuteAssembly(Path.Combine(_root, "LoginStart.exe"));
-			_login = (LoginRun)_domain.CreateInstanceAndUnwrap(typeof(LoginRun).Assembly.FullName, typeof(LoginRun).FullName);
-			_login.WriteSettings(yServiceInfoUrl);
-			return _login;
+			AppDomain domain = AppDomain.CreateDomain("Login", null, setup);
+			domain.ExecuteAssembly(Path.Combine(yRoot, "LoginStart.exe"));
+			return domain;
 		}
 
 		private string WriteBatchFile(string yPassword)
