@@ -54,6 +54,7 @@ namespace CALNETEC.Login
         MarshalByRefObject,
         ISponsor,
         ILocalizedCaptionManager,
+        IMessageManager,
         IRemoteManager,
         IHandleAllClientsExited,
         IClientPlugInManager,
@@ -498,7 +499,7 @@ zum Server passende Clientsoftware installiert ist.",
                     var cip = new MainLoginClientInfoProvider(this,yResultInfo.SessionId, bF);
 
                     state.ClientInfosProvider = cip;
-                    ClientConnectionParameters cCP = new ClientConnectionParameters(yResultInfo, this, this.LoginServiceClient.LoginServiceProxy, state, this, this, this, this, 
+                    ClientConnectionParameters cCP = new ClientConnectionParameters(yResultInfo, this, this, state, this, this, this, this, 
                                                                                     cip, this, this, this);
                     state.SetConnectionParameters(cCP);
                     
@@ -809,6 +810,18 @@ zum Server passende Clientsoftware installiert ist.",
         public string GetLocalizedCaption(string yRelPath, string yDefaultCaption, string yLangCultureInfo)
         {
             return this.LoginServiceClient.GetLocalizedCaption(yRelPath, yDefaultCaption, yLangCultureInfo);
+        }
+        #endregion
+
+        #region IMessageManager-Implementation
+        /// <summary>
+        /// Die Meldungen des CoreAdmins für die Clients, über den Login weitergereicht wie dessen andere Dienste:
+        /// der per URL geholte Proxy des Login-Service geht unter Mono nicht mit den ClientConnectionParameters in
+        /// die AppDomain der Clients über (dort wird er nach IObjectReference.GetRealObject gefragt).
+        /// </summary>
+        public MessageBaseInfoHolder GetMessageBaseInfoHolder(string yCultureName, string yMessageId, ExceptionListener yExceptionListener)
+        {
+            return this.LoginServiceClient.LoginServiceProxy.GetMessageBaseInfoHolder(yCultureName, yMessageId, yExceptionListener);
         }
         #endregion
 

@@ -58,6 +58,27 @@ namespace CALNETEC.CAClient.Remoting.Client
             _caWatcher = yCAWatcher;
 		}
 
+        /// <summary>
+        /// Mono's proxies that come with this bundle into a client's domain answer only the interfaces that
+        /// they were cast to, and deserialization sets the fields without a cast: each is cast once here.
+        /// </summary>
+        [System.Runtime.Serialization.OnDeserialized]
+        private void CastProxiesToTheirInterfaces(System.Runtime.Serialization.StreamingContext yContext)
+        {
+            _namespaceproviderprovider = (ILoginToClientInfoNamespaceProviderProvider)(object)_namespaceproviderprovider;
+            _captionManager = (ILocalizedCaptionManager)(object)_captionManager;
+            _messageManager = (IMessageManager)(object)_messageManager;
+            _subscriptionNames = (ISubscriptionsAndNames)(object)_subscriptionNames;
+            _clientPlugIns = (IClientPlugInManager)(object)_clientPlugIns;
+            _lockManagerProvider = (ILockManagerProvider)(object)_lockManagerProvider;
+            _lockSessionManagerProvider = (ILockSessionManagerProvider)(object)_lockSessionManagerProvider;
+            _eventLogManagerProvider = (ICAEventlogManagerProvider)(object)_eventLogManagerProvider;
+            _clientInfosProvider = (IClientInfosProvider)(object)_clientInfosProvider;
+            _namedClassesManagerProvider = (INamedClassesManagerProvider)(object)_namedClassesManagerProvider;
+            _assemblyImageProvider = (IAssemblyImageProvider)(object)_assemblyImageProvider;
+            _caWatcher = (ICAWatcher)(object)_caWatcher;
+        }
+
         public ILoginToClientInfoNamespaceProviderProvider LoginToClientNamespaceProviderProvider { get { return _namespaceproviderprovider; } }
         public ILocalizedCaptionManager CaptionManager { get { return _captionManager; } }
         public ICAWatcher CAWatcher { get { return _caWatcher; } }

@@ -93,6 +93,9 @@ namespace CALNETEC.Tests.AdminClient
 			Assert.False(seen.SecondAdded);
 			Assert.True(seen.ManagersFound);
 			Assert.Equal("Das Neuanlegen/Speichern eines Benutzers oder einer Gruppe konnte nicht durchgeführt werden, da ein gleicher Name existiert.", seen.SecondError);
+			// The login's own start: the client delivered from the CoreAdmin's pool into its folder, loaded into its domain, its window opened.
+			Assert.Equal(1, seen.ClientsStarted);
+			Assert.True(File.Exists(Path.Combine(_root, "Client", "bin", "CALNETEC.AdminClient.Client.dll")));
 		}
 	}
 
@@ -110,6 +113,7 @@ namespace CALNETEC.Tests.AdminClient
 			public bool SecondAdded;
 			public string SecondError;
 			public bool ManagersFound;
+			public int ClientsStarted;
 		}
 
 		public Seen StartClientAndRead(string yBatchFile, string yNewUser)
@@ -176,6 +180,13 @@ namespace CALNETEC.Tests.AdminClient
 				IManagerProvider managers = client.AdminManagersProviderProvider.ManagerProvider;
 				seen.ManagersFound = managers.GetManagerByClass(typeof(AdministrationClient)) == client && managers.GetManagerByClass(typeof(ICoreAdminConfigurationService)) != null;
 				managers.Dispose();
+
+				login.StartUpApplication(result, batchFile);
+				// Started and still running once its window is up: a client whose window failed ends at once.
+				System.Threading.Thread.Sleep(2000);
+				CollectionBaseMarshalByRef started = (CollectionBaseMarshalByRef)typeof(MainLogin).GetField("_coreClientStateCollection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login);
+				seen.ClientsStarted = started.Cast<CoreClientState>().Count(s => !s.Exited);
+				login.DoExitAllClients();
 			}
 			catch (Exception ex)
 			{

@@ -174,7 +174,9 @@ namespace CALNETEC.Tests.Login
 		{
 			ClientStaticConfiguration config = new ClientStaticConfiguration();
 			config.CoreAdminRemoteServiceUrl = yServiceInfoUrl;
-			config.MinPortNumber = config.MaxPortNumber = CoreAdminDaemonProcess.FreePort();
+			// The login's channel and those of the clients that it starts.
+			config.MinPortNumber = CoreAdminDaemonProcess.FreePort();
+			config.MaxPortNumber = config.MinPortNumber + 20;
 			config.UseHostFinder = false;
 			config.UseActiveDirectory = false;
 			config.UseHostNames = false;
