@@ -210,6 +210,8 @@ namespace CALNETEC.Tests.CoreAdminService
 						Assert.True(environment.ServiceInfoClient.IsConnectionOk(), coreAdmin.Log);
 						Assert.Equal("tcp://127.0.0.1:" + coreAdmin.Port + "/CALNETECCoreAdmin/Login", environment.LoginServiceUrl);
 						LoginServiceClient login = new LoginServiceClient(environment);
+						// The subscription manager answers at the URL that the login service tells.
+						Assert.True(login.SubscriptionManager.CheckConnection(), coreAdmin.Log);
 						foreach (string given in new[] { password, "falsch" })
 						{
 							LoginData data = new LoginData();

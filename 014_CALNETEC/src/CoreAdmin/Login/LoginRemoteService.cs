@@ -464,9 +464,13 @@ namespace CALNETEC.CoreAdmin.Login
 			return RunTimeEnvironment.Environment.LizenzManager.GetApplicationInfo(GetMandantIdOfSession(ySessionId));
 		}
 
+		/// <summary>
+		/// Die URL, unter der der CoreAdmin seinen SubscriptionManager bereitstellt (die Einstellung nennt nur dessen
+		/// Instanznamen); der Client setzt den Host seiner Einstellungen ein.
+		/// </summary>
 		public string SubscriptionManagerUrl
 		{
-			get { return RunTimeEnvironment.CoreAdminDynamicConfiguration.SubscriptionManager.SubscriptionManagerUrl; }
+			get { return System.Runtime.Remoting.Channels.ChannelServices.GetUrlsForObject(RunTimeEnvironment.Environment.SubscriptionManager)[0]; }
 		}
 
 		ILockManager ILockManagerProvider.LockManager
