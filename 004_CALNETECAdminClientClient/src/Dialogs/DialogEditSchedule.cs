@@ -39,15 +39,18 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.StartPosition = FormStartPosition.CenterParent;
 			lbName.SetBounds(8, 11, 90, 13);
+			lbName.AutoSize = true;
 			lbName.Text = "Name:";
 			txtName.SetBounds(100, 8, 312, 21);
 			lbDescription.SetBounds(8, 41, 90, 13);
+			lbDescription.AutoSize = true;
 			lbDescription.Text = "Beschreibung:";
 			txtDescription.SetBounds(100, 38, 312, 21);
 			btAction.SetBounds(100, 68, 120, 23);
 			btAction.Text = "Aktion...";
 			btAction.Click += btAction_Click;
 			lbPlans.SetBounds(8, 101, 90, 13);
+			lbPlans.AutoSize = true;
 			lbPlans.Text = "Zeitpläne:";
 			lbxPlans.SetBounds(100, 98, 312, 160);
 			btNewPlan.SetBounds(100, 264, 75, 23);

@@ -21,9 +21,11 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.StartPosition = FormStartPosition.CenterParent;
 			lbName.SetBounds(8, 11, 90, 13);
+			lbName.AutoSize = true;
 			lbName.Text = "SQL-Server:";
 			txtName.SetBounds(100, 8, 292, 21);
 			lbBackupPath.SetBounds(8, 41, 90, 13);
+			lbBackupPath.AutoSize = true;
 			lbBackupPath.Text = "Backup-Pfad:";
 			txtBackupPath.SetBounds(100, 38, 292, 21);
 			btOK.SetBounds(236, 78, 75, 23);

@@ -26,11 +26,13 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.StartPosition = FormStartPosition.CenterParent;
 			lbMandant.SetBounds(8, 11, 70, 13);
+			lbMandant.AutoSize = true;
 			lbMandant.Text = "Mandant:";
 			cbMandant.SetBounds(80, 8, 272, 21);
 			cbMandant.DropDownStyle = ComboBoxStyle.DropDownList;
 			cbMandant.Items.AddRange(yMandanten);
 			lbCore.SetBounds(8, 41, 70, 13);
+			lbCore.AutoSize = true;
 			lbCore.Text = "Core:";
 			cbCore.SetBounds(80, 38, 272, 21);
 			cbCore.DropDownStyle = ComboBoxStyle.DropDownList;

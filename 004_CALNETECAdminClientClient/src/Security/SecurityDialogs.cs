@@ -40,6 +40,7 @@ namespace CALNETEC.Security.Windows.Forms
 			{
 				Label label = new Label();
 				label.SetBounds(8, _top + 3, 120, 13);
+				label.AutoSize = true;
 				label.Text = yLabel;
 				yControl.SetBounds(130, _top, 262, yControl is ListBox ? 200 : 21);
 				this.Controls.Add(label);
