@@ -8,6 +8,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 	/// <summary>
 	/// Haltet Informationen über die gefundenen Applikations-WebServices
 	/// </summary>
+	[Serializable]
 	[DataContract(Name="WSApplicationInfos", Namespace="http://www.vendor.example/WebServices/Login")]
 	[CALNETEC.Common.WCF.WsdlDescription("Stellt Informationen über alle Applikations-WebServices eines Cores (des CALNETEC Engine Applikationsdienstes) bereit.")]
 	public class WSApplicationInfos
@@ -60,6 +61,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 	/// <summary>
 	/// Hält Informationen über ein eventuelles WebService. - Gefunden oder nicht, das steht in IsAvailable.
 	/// </summary>
+	[Serializable]
 	[DataContract(Name="WSAppServiceInfo", Namespace="http://www.vendor.example/WebServices/Login")]
 	[CALNETEC.Common.WCF.WsdlDescription("Stellt Informationen über ein Applikations-WebService bereit.")]
 	public class WSAppServiceInfo

@@ -8,6 +8,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 	/// <summary>
 	/// Haltet Informationen über das Ergebnis eines Verbindungsversuchs mit der Engine über des WebServiceServer.
 	/// </summary>
+	[Serializable]
 	[DataContract(Name="WSLoginResult", Namespace="http://www.vendor.example/WebServices/Login")]
 	[CALNETEC.Common.WCF.WsdlDescription("Stellt das Ergebnis einer initialen Sitzungsanmeldung beim Hauptdienst/Portal dar. Beschreibt auch Verzögerungen.")]
 	public class WSLoginResult

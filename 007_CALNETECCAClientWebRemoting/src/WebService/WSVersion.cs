@@ -8,6 +8,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 	/// <summary>
 	/// Hält Versionsinformationen.
 	/// </summary>
+	[Serializable]
 	[DataContract(Name="WSVersion", Namespace="http://www.vendor.example/WebServices/Login")]
 	[CALNETEC.Common.WCF.WsdlDescription("Stellt Versionsinformationen dar.")]
 	public class WSVersion

@@ -6,6 +6,9 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
+using System.ServiceModel.Dispatcher;
+using System.Runtime.Serialization.Json;
+using System.Xml;
 using System.IdentityModel.Selectors;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Environment.Data;
@@ -756,7 +759,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 								SetConfigLimits(tmpWHHB);
 
 	                            ServiceEndpoint tmpSE = tmpHost.AddServiceEndpoint(yContractInterfaceType, tmpWHHB, zUri);
-                                WebHttpBehavior tmpWHB = new WebHttpBehavior();
+                                WebHttpBehavior tmpWHB = new WrappedJsonWebHttpBehavior();
                                 tmpWHB.HelpEnabled = true;
                                 tmpWHB.DefaultOutgoingRequestFormat = WebMessageFormat.Json;
                                 tmpWHB.DefaultOutgoingResponseFormat = WebMessageFormat.Json;
@@ -781,7 +784,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                     tmpWHHB.Namespace = tmpNamespace;
                                 }
                                 ServiceEndpoint tmpSE = tmpHost.AddServiceEndpoint(yContractInterfaceType, tmpWHHB, zUri);
-                                WebHttpBehavior tmpWHB = new WebHttpBehavior();
+                                WebHttpBehavior tmpWHB = new WrappedJsonWebHttpBehavior();
                                 tmpWHB.HelpEnabled = true;
                                 tmpWHB.DefaultOutgoingRequestFormat = WebMessageFormat.Json;
                                 tmpWHB.DefaultOutgoingResponseFormat = WebMessageFormat.Json;
@@ -1015,7 +1018,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                         tmpWHHB.Namespace = tmpNamespace;
                                     }
                                     ServiceEndpoint tmpSE = tmpHost.AddServiceEndpoint(yContractInterfaceType, tmpWHHB, zUri);
-                                    WebHttpBehavior tmpWHB = new WebHttpBehavior();
+                                    WebHttpBehavior tmpWHB = new WrappedJsonWebHttpBehavior();
                                     tmpWHB.HelpEnabled = true;
                                     tmpWHB.DefaultOutgoingRequestFormat = WebMessageFormat.Json;
                                     tmpWHB.DefaultOutgoingResponseFormat = WebMessageFormat.Json;
@@ -1037,7 +1040,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                         tmpWHHB.Namespace = tmpNamespace;
                                     }
                                     ServiceEndpoint tmpSE = tmpHost.AddServiceEndpoint(yContractInterfaceType, tmpWHHB, zUri);
-                                    WebHttpBehavior tmpWHB = new WebHttpBehavior();
+                                    WebHttpBehavior tmpWHB = new WrappedJsonWebHttpBehavior();
                                     tmpWHB.HelpEnabled = true;
                                     tmpWHB.DefaultOutgoingRequestFormat = WebMessageFormat.Json;
                                     tmpWHB.DefaultOutgoingResponseFormat = WebMessageFormat.Json;
@@ -1337,6 +1340,58 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 					throw new System.IdentityModel.Tokens.SecurityTokenException("Der Benutzer ist unbekannt oder das Passwort ist nicht korrekt!");
 				}
 				DebugLogI.WriteLine(_logChannel, "Zugriff für Benutzer {0} wurde erlaubt!", new object[] { yUserName });
+			}
+		}
+
+		/// <summary>
+		/// WebHttpBehavior, dessen Request-Formatter einen gewrappten JSON-Body mit mehreren Parametern liest:
+		/// Monos Formatter liest den Body für jeden Parameter neu und findet so nur den ersten.
+		/// </summary>
+		private class WrappedJsonWebHttpBehavior : WebHttpBehavior
+		{
+			protected override IDispatchMessageFormatter GetRequestDispatchFormatter(OperationDescription yOperation, ServiceEndpoint yEndpoint)
+			{
+				IDispatchMessageFormatter tmpFormatter = base.GetRequestDispatchFormatter(yOperation, yEndpoint);
+				MessageDescription tmpRequest = yOperation.Messages.First(zMD => zMD.Direction == MessageDirection.Input);
+				return tmpRequest.Body.Parts.Count > 1 ? new WrappedJsonRequestFormatter(tmpRequest, tmpFormatter) : tmpFormatter;
+			}
+		}
+
+		private class WrappedJsonRequestFormatter : IDispatchMessageFormatter
+		{
+			private MessageDescription _request;
+			private IDispatchMessageFormatter _formatter;
+
+			public WrappedJsonRequestFormatter(MessageDescription yRequest, IDispatchMessageFormatter yFormatter)
+			{
+				_request = yRequest;
+				_formatter = yFormatter;
+			}
+
+			public void DeserializeRequest(Message yMessage, Object[] yParameters)
+			{
+				Object tmpFormat;
+				if (!yMessage.Properties.TryGetValue(WebBodyFormatMessageProperty.Name, out tmpFormat) || ((WebBodyFormatMessageProperty)tmpFormat).Format != WebContentFormat.Json)
+				{
+					_formatter.DeserializeRequest(yMessage, yParameters);
+					return;
+				}
+				// {"yA":..,"yB":..} kommt als <root><yA/><yB/></root>; jeder Parameter wird über seinen Namen gelesen.
+				XmlDictionaryReader tmpReader = yMessage.GetReaderAtBodyContents();
+				tmpReader.ReadStartElement("root", "");
+				while (tmpReader.IsStartElement())
+				{
+					MessagePartDescription tmpPart = _request.Body.Parts.FirstOrDefault(zPart => zPart.Name == tmpReader.LocalName);
+					if (tmpPart == null)
+						tmpReader.Skip();
+					else
+						yParameters[tmpPart.Index] = new DataContractJsonSerializer(tmpPart.Type, tmpPart.Name).ReadObject(tmpReader, true);
+				}
+			}
+
+			public Message SerializeReply(MessageVersion yMessageVersion, Object[] yParameters, Object yResult)
+			{
+				return _formatter.SerializeReply(yMessageVersion, yParameters, yResult);
 			}
 		}
 

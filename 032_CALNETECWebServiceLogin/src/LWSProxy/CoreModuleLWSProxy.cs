@@ -139,6 +139,8 @@ namespace CALNETEC.WebService.Login.LWSProxy
                 // Start can run more than once; the service is wired up only when no host exists
                 // yet.
                 LoginWebService.ConnectToReactorProvider(this, _lwsHost);
+                // Opens the portal's URLs that GetWSIsToHost names.
+                _lwsHost.HandleConfigChanged();
             }
         }
 

@@ -25,6 +25,8 @@ using CALNETEC.Infos;
 using CALNETEC.Security.Shared.Data;
 using CALNETEC.Update;
 using CALNETEC.Update.Shared;
+using CALNETEC.Environment.Data.Admin.WebService;
+using CALNETEC.WebService.Login;
 using static CALNETEC.Common.Crypt;
 
 namespace CALNETEC.CoreAdmin.Login
@@ -35,7 +37,7 @@ namespace CALNETEC.CoreAdmin.Login
 	/// (ICoreLoginManager) die Anmeldung mit signierter Parole. Die Laufzeitumgebung liefert
 	/// LoginRemoteServiceReactions.
 	/// </summary>
-	public class LoginRemoteService : MarshalByRefObject, ILoginManager, ICoreLoginManager
+	public class LoginRemoteService : MarshalByRefObject, ILoginManager, ICoreLoginManager, ILoginWebServiceReactorProvider, IWebServiceAnchor
 	{
 		private static DebugLog.LogChannel _logChannel = DebugLog.LogChannel.GetLogChannel("LoginRemoteService");
 
@@ -706,6 +708,27 @@ namespace CALNETEC.CoreAdmin.Login
 		public Version GetVersion(string yAppDomainName, string yAssemblyName, bool yTakeLongName)
 		{
 			return RunTimeEnvironment.UpdateManager.AssemblyImageProvider.GetVersion(yAppDomainName, yAssemblyName, yTakeLongName);
+		}
+		#endregion
+
+		#region Login-WebService eines Cores
+		/// <summary>
+		/// Ein Core, der das Login-Portal hostet (CoreModuleLWSProxy), holt sich unter dieser Url den Reaktor des
+		/// CoreAdmins und dessen Anker und reicht ihnen jeden Aufruf weiter.
+		/// </summary>
+		public ILoginWebServiceReactor LoginWSReactor
+		{
+			get { return LoginWebService.Reactor; }
+		}
+
+		public WebServiceInfo[] GetWSIsToHost()
+		{
+			return ((IWebServiceAnchorProvider)RunTimeEnvironment).WebServiceAnchor.GetWSIsToHost();
+		}
+
+		public bool ValidateUserNamePasswordWebServiceTransport(string yUserName, string yPassword, WebServiceInfo yCalledWebService)
+		{
+			return ((IWebServiceAnchorProvider)RunTimeEnvironment).WebServiceAnchor.ValidateUserNamePasswordWebServiceTransport(yUserName, yPassword, yCalledWebService);
 		}
 		#endregion
 
