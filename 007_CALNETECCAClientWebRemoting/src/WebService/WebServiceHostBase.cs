@@ -882,7 +882,10 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 
 					tmpHost.Description.Behaviors.Add(tmpSMB);
 				}
+				System.Transactions.Transaction tmpAmbient = System.Transactions.Transaction.Current;
 				tmpHost.Open();
+				// Monos WCF lässt beim Öffnen einen TransactionScope auf dem Thread stehen, dem sonst jede weitere SQL-Verbindung des Threads beiträte.
+				System.Transactions.Transaction.Current = tmpAmbient;
 				DebugLogI.WriteLine(_logChannel, "ServiceHost erfolgreich geöffnet.");
 			}
 			catch (Exception ex)
@@ -1137,7 +1140,10 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 
 						tmpHost.Description.Behaviors.Add(tmpSMB);
 					}
+					System.Transactions.Transaction tmpAmbient = System.Transactions.Transaction.Current;
 					tmpHost.Open();
+					// Monos WCF lässt beim Öffnen einen TransactionScope auf dem Thread stehen, dem sonst jede weitere SQL-Verbindung des Threads beiträte.
+					System.Transactions.Transaction.Current = tmpAmbient;
 					DebugLogI.WriteLine(_logChannel, "ServiceHost erfolgreich geöffnet.");
 				}
 			}
