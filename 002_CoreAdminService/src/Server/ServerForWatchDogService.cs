@@ -15,6 +15,7 @@ using System.Data.Odbc;
 using System.Data.OleDb;
 using System.IO;
 using CALNETEC.CoreAdmin;
+using CALNETEC.Common.Daemons;
 
 namespace CoreAdminService.Server
 {
@@ -224,6 +225,13 @@ namespace CoreAdminService.Server
             DebugLog.WriteLine(_logChannel, "Versuche Dienst {0} zu stoppen...", WatchDogServiceName);
             try
             {
+                // Ohne Dienststeuerung (Daemon-Modus) läuft der WatchDog als Daemon, der über seine Pipe gestoppt wird.
+                if (_caConfigProvider is CAServiceRunTimeEnvironment runTimeEnvironment && runTimeEnvironment.DaemonMode)
+                {
+                    DebugLog.WriteLine(_logChannel, "Daemon {0} gestoppt: {1}", WatchDogServiceName,
+                        PELMETRADaemonBase.StopDaemon(WatchDogServiceName, null, new ExceptionListener("StopWatchDogDaemon")));
+                    return;
+                }
                 ServiceController watchDogServiceController = new ServiceController();
                 watchDogServiceController.ServiceName = WatchDogServiceName;
 

@@ -424,13 +424,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
 		
 		private bool actionStart_GetEnabled(object sender, ConsoleNodesActionArgs e)
 		{
-			// Nur, wenn nicht installiert
-			if ((Client.CoreWindowsServiceManagementService.GetCoreStatus(Client.ClientSessionId, _coreName).Type & CoreStatusType.Installed) == CoreStatusType.Installed)
-			{
-				return false;
-			}
-			// sonst geht es immer
-			return true;
+			// Nur, wenn installiert und gestoppt
+			return (Client.CoreWindowsServiceManagementService.GetCoreStatus(Client.ClientSessionId, _coreName).Type & CoreStatusType.Stopped) == CoreStatusType.Stopped;
 		}
 
 		private bool actionStop_GetEnabled(object sender, ConsoleNodesActionArgs e)

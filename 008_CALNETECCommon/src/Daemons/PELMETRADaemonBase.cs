@@ -220,14 +220,26 @@ namespace CALNETEC.Common.Daemons
 
         private static bool SendCommand(string yHostName, string yDaemonName, string yCommand)
         {
-            using (NamedPipeClientStream pipe = new NamedPipeClientStream(yHostName, PIPE_PREFIX + yDaemonName, PipeDirection.InOut))
+            // Eine Verbindung, die die Pipe des Daemons noch annahm, während sie nach dem letzten Kommando schloss,
+            // wird zurückgesetzt: sie wird, solange das Timeout reicht, neu aufgebaut.
+            DateTime end = DateTime.Now.AddMilliseconds(PIPE_CONNECT_TIMEOUT_MS);
+            while (true)
             {
-                pipe.Connect(PIPE_CONNECT_TIMEOUT_MS);
-                StreamWriter writer = new StreamWriter(pipe, new UTF8Encoding(false));
-                StreamReader reader = new StreamReader(pipe, Encoding.UTF8);
-                writer.WriteLine(yCommand);
-                writer.Flush();
-                return reader.ReadLine() == ANSWER_OK;
+                try
+                {
+                    using (NamedPipeClientStream pipe = new NamedPipeClientStream(yHostName, PIPE_PREFIX + yDaemonName, PipeDirection.InOut))
+                    {
+                        pipe.Connect(PIPE_CONNECT_TIMEOUT_MS);
+                        StreamWriter writer = new StreamWriter(pipe, new UTF8Encoding(false));
+                        StreamReader reader = new StreamReader(pipe, Encoding.UTF8);
+                        writer.WriteLine(yCommand);
+                        writer.Flush();
+                        return reader.ReadLine() == ANSWER_OK;
+                    }
+                }
+                catch (IOException) when (DateTime.Now < end)
+                {
+                }
             }
         }
 

@@ -41,9 +41,9 @@ namespace CALNETEC.Tests.CoreAdminService
 			foreach (string file in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe")))
 			{
 				File.Copy(file, Path.Combine(Folder, Path.GetFileName(file)));
-				// The UpdatePool (with its AdminPool) beside it holds the CoreAdmin's assemblies and the administration client's with their references, as the build makes bin/UpdatePool.
+				// The UpdatePool (with its AdminPool) beside it holds the CoreAdmin's assemblies, the administration client's with their references and the cores' exes, as the build makes bin/UpdatePool.
 				string name = Path.GetFileName(file);
-				if (name == "CoreAdminService.exe" || (name.EndsWith(".dll") && !name.StartsWith("xunit") && !name.StartsWith("Microsoft.") && name != "CALNETEC.Tests.dll"))
+				if (name == "CoreAdminService.exe" || name.StartsWith("CoreService") || name.StartsWith("WatchDogService") || (name.EndsWith(".dll") && !name.StartsWith("xunit") && !name.StartsWith("Microsoft.") && name != "CALNETEC.Tests.dll"))
 					File.Copy(file, Path.Combine(Folder, "UpdatePool", Path.GetFileName(file)));
 			}
 			File.WriteAllText(Path.Combine(Folder, "Global.config"),

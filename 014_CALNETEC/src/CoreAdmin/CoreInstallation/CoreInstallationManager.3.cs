@@ -252,7 +252,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 						yCoreConfig.LocalExecutablePath = Path.Combine(tLocalCoreRunningDirectory, GetCoreStartClassAssemblyName(yCoreConfig) + ".EXE");
 					}
 
-					tCoreConfigPath = Path.Combine(tCoreConfigPath, GetCoreStartClassAssemblyName(yCoreConfig) + ".EXE.CONFIG");
+					tCoreConfigPath = Path.Combine(tCoreConfigPath, GetCoreStartClassAssemblyName(yCoreConfig) + ".exe.config");
 
 					CoreStaticConfiguration tStaticConfig = yCoreConfig.CoreStaticConfiguration;
 
@@ -363,6 +363,12 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 
 			// serverplugins
 			tTopAssembliesAL.AddRange(yConfig.GetServerPlugInAssemblyNames());
+
+			// KeyProvider, den der Core aus seinem Verzeichnis lädt
+			if (!StringHelpers.IsNullOrEmptyTrimmed(yConfig.KeyProviderAssemblyName))
+			{
+				tTopAssembliesAL.Add(yConfig.KeyProviderAssemblyName);
+			}
 
 			if (tTopAssembliesAL.Count > 0)
 			{
@@ -597,10 +603,10 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 		{
 			// A .DLL in the directory is preferred over an .EXE of the same name; if neither
 			// exists the result is an empty string, which callers test for.
-			string tFileName = yAssemblyName + ".DLL";
+			string tFileName = yAssemblyName + ".dll";
 			if (!File.Exists(Path.Combine(ySearchDirectoryName, tFileName)))
 			{
-				tFileName = yAssemblyName + ".EXE";
+				tFileName = yAssemblyName + ".exe";
 			}
 			tFileName = Path.Combine(ySearchDirectoryName, tFileName);
 		

@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CALNETEC.AdminClient.Remoting;
+using CALNETEC.Common;
+using CALNETEC.Common.Daemons;
+using CALNETEC.Common.Exceptions;
+using CALNETEC.Environment.Data.Configuration.Dynamic;
+using Xunit;
+
+namespace CALNETEC.Tests.CoreAdminService
+{
+	/// <summary>
+	/// The CoreAdmin daemon installs, starts, stops and removes a core from its pool as the administration client asks,
+	/// and with WatchDogEnabled starts the dedicated watchdog from its pool at its start.
+	/// </summary>
+	public class CoreInstallationTests
+	{
+		private static bool WaitFor(Func<bool> yCondition, int ySeconds)
+		{
+			DateTime end = DateTime.Now.AddSeconds(ySeconds);
+			while (!yCondition() && DateTime.Now < end)
+				Thread.Sleep(500);
+			return yCondition();
+		}
+
+		[Fact]
+		public void InstallStartStop_RunTheCoreAsDaemonThatLogsIn_AndWatchDogEnabledStartsTheWatchDog()
+		{
+			using (SqlServerStandIn sql = new SqlServerStandIn())
+			using (CoreAdminDaemonProcess coreAdmin = new CoreAdminDaemonProcess(sql))
+			{
+				string coreName = "Kern48", watchDogName = "WatchDog" + coreAdmin.DaemonName;
+				string coreFolder = Path.Combine(coreAdmin.Folder, "CoreServices", coreName);
+				try
+				{
+					Assert.True(coreAdmin.WaitForRunning(240), coreAdmin.Log);
+					// The core's key beside the CoreAdmin, as README tells.
+					Crypt.CreateRandomPrivateKey().ExportToFile(Path.Combine(coreAdmin.Folder, "CoreService.pk"));
+					ICoreAdminConfigurationService configuration = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration);
+					CoreDynamicConfiguration core = new CoreDynamicConfiguration();
+					core.Name = coreName;
+					core.ServiceName = "Core" + coreAdmin.DaemonName;
+					core.StartClassAssemblyName = core.KeyProviderAssemblyName = "CoreService";
+					core.KeyProviderClassName = "CoreService.CoreKeyProvider";
+					core.ClientSideMinPortNumber = core.ClientSideMaxPortNumber = CoreAdminDaemonProcess.FreePort();
+					Assert.True(configuration.SetCoreDynamicConfiguration(Guid.Empty, core));
+
+					ICoreWindowsServiceManagementService cores = coreAdmin.Service<ICoreWindowsServiceManagementService>(AdministrationServiceInstanceNames.CoreWindowsServiceManagement);
+					Assert.True(cores.InstallCore(Guid.Empty, coreName), coreAdmin.Log);
+					Assert.True(PELMETRADaemonBase.PingDaemon(core.ServiceName, new ExceptionListener("Ping")));
+					Assert.True(WaitFor(() => CoreLog(coreFolder).Contains("Core-Parole erhalten"), 60), CoreLog(coreFolder));
+					Assert.DoesNotContain("Login Denied", CoreLog(coreFolder));
+					Assert.True(cores.StopCore(Guid.Empty, coreName, true));
+					Assert.Equal(CoreStatusType.Installed | CoreStatusType.Stopped, cores.GetCoreStatus(Guid.Empty, coreName).Type);
+					Assert.True(cores.StartCore(Guid.Empty, coreName));
+					Assert.True(cores.UninstallCore(Guid.Empty, coreName, true));
+					Assert.False(PELMETRADaemonBase.PingDaemon(core.ServiceName, new ExceptionListener("Ping")));
+					Assert.Empty(Directory.GetFiles(coreFolder, "*.exe"));
+
+					// WatchDogEnabled (the CoreAdmin node's properties): its next start installs and starts the watchdog.
+					CoreAdminDynamicConfiguration settings = configuration.GetCoreAdminDynamicConfiguration(Guid.Empty);
+					settings.WatchDogEnabled = true;
+					Assert.True(configuration.SetCoreAdminDynamicConfiguration(Guid.Empty, settings));
+					Assert.True(coreAdmin.Stop(), coreAdmin.Log);
+					string globalConfig = Path.Combine(coreAdmin.Folder, "Global.config");
+					File.WriteAllText(globalConfig, File.ReadAllText(globalConfig).Replace("<ServerLogsEnabled", "<WatchDogServiceName InfoWert=\"" + watchDogName + "\" /><ServerLogsEnabled"));
+					coreAdmin.Start();
+					Assert.True(coreAdmin.WaitForRunning(240), coreAdmin.Log);
+					Assert.True(WaitFor(() => PELMETRADaemonBase.PingDaemon(watchDogName, new ExceptionListener("Ping")), 120), coreAdmin.Log);
+				}
+				finally
+				{
+					// The daemons that the CoreAdmin started from its folder end with it.
+					PELMETRADaemonBase.StopDaemon(watchDogName, null, new ExceptionListener("StopWatchDog"));
+					coreAdmin.Stop();
+					foreach (string process in Directory.GetDirectories("/proc").Where(p => File.Exists(p + "/cmdline") && File.ReadAllText(p + "/cmdline").Contains(coreAdmin.Folder)))
+						try { System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(process))).Kill(); } catch (Exception) { }
+				}
+			}
+		}
+
+		private static string CoreLog(string yCoreFolder)
+		{
+			string file = Directory.GetFiles(yCoreFolder, "CoreService*.log").FirstOrDefault(f => !f.Contains(".Remoting") && !f.Contains(".Unhandled"));
+			if (file == null)
+				return "";
+			using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				return new StreamReader(stream).ReadToEnd();
+		}
+	}
+}
