@@ -1352,14 +1352,38 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 		/// <summary>
 		/// WebHttpBehavior, dessen Request-Formatter einen gewrappten JSON-Body mit mehreren Parametern liest:
 		/// Monos Formatter liest den Body für jeden Parameter neu und findet so nur den ersten.
+		/// Als Error-Handler beantwortet es einen Request, dessen Parameter oder Operation scheitern, mit einem leeren
+		/// HTTP-Fehler (400 für einen unlesbaren Body, sonst 500): Monos WCF scheitert am Schreiben des Faults in die
+		/// Web-Antwort, und diese Exception beendet den ganzen Prozess.
 		/// </summary>
-		private class WrappedJsonWebHttpBehavior : WebHttpBehavior
+		private class WrappedJsonWebHttpBehavior : WebHttpBehavior, IErrorHandler
 		{
 			protected override IDispatchMessageFormatter GetRequestDispatchFormatter(OperationDescription yOperation, ServiceEndpoint yEndpoint)
 			{
 				IDispatchMessageFormatter tmpFormatter = base.GetRequestDispatchFormatter(yOperation, yEndpoint);
 				MessageDescription tmpRequest = yOperation.Messages.First(zMD => zMD.Direction == MessageDirection.Input);
 				return tmpRequest.Body.Parts.Count > 1 ? new WrappedJsonRequestFormatter(tmpRequest, tmpFormatter) : tmpFormatter;
+			}
+
+			protected override void AddServerErrorHandlers(ServiceEndpoint yEndpoint, EndpointDispatcher yEndpointDispatcher)
+			{
+				base.AddServerErrorHandlers(yEndpoint, yEndpointDispatcher);
+				yEndpointDispatcher.ChannelDispatcher.ErrorHandlers.Add(this);
+			}
+
+			public Boolean HandleError(Exception yError)
+			{
+				return false;
+			}
+
+			public void ProvideFault(Exception yError, MessageVersion yVersion, ref Message yFault)
+			{
+				if (yFault == null)
+				{
+					yFault = Message.CreateMessage(yVersion, (String)null);
+					yFault.Properties.Add(HttpResponseMessageProperty.Name, new HttpResponseMessageProperty { SuppressEntityBody = true,
+						StatusCode = yError is System.Runtime.Serialization.SerializationException ? System.Net.HttpStatusCode.BadRequest : System.Net.HttpStatusCode.InternalServerError });
+				}
 			}
 		}
 

@@ -70,6 +70,10 @@ namespace CALNETEC.Tests.CoreAdmin
 				coreConfig.SetCoreAdminUrls("tcp://127.0.0.1:" + coreAdmin.Port + "/CALNETECCoreAdmin/Login");
 				Assert.True(service.SetCoreDynamicConfiguration(Guid.Empty, coreConfig), coreAdmin.Log);
 
+				// A request whose parameters cannot be read answers an HTTP error, and the CoreAdmin goes on serving.
+				WebException malformed = Assert.Throws<WebException>(() => Post(url + "/PerformLoginBasic", "{\"yMandantID\":\"kein-guid\",\"yUserName\":\"Administrator\",\"yPassword\":\"x\",\"yHostName\":\"pc49\",\"yLanguageCulture\":\"\"}"));
+				Assert.Equal(HttpStatusCode.BadRequest, ((HttpWebResponse)malformed.Response).StatusCode);
+
 				string answer = Login(url, password);
 				Match performed = Regex.Match(answer, "\"ResultType\":1,\"SessionID\":\"([0-9a-f-]{36})\"");
 				Assert.True(performed.Success, answer + "\r\n" + coreAdmin.Log);
