@@ -352,7 +352,6 @@ public class DialogEditWebServiceInfo : FormWithCALNETECIcon {
         // 
         // panButtons
         // 
-        this.panButtons.AutoSize = true;
         this.panButtons.Controls.Add(this.btnCancel);
         this.panButtons.Controls.Add(this.btnOK);
         this.panButtons.Dock = System.Windows.Forms.DockStyle.Right;

@@ -250,6 +250,7 @@ namespace CALNETEC.Security.Windows.Forms
 			{
 				CheckedListBox clbUsers = form.AddField("Benutzer:", new CheckedListBox());
 				clbUsers.CheckOnClick = true;
+				clbUsers.DisplayMember = "Name";
 				clbUsers.Items.AddRange(selectable.ToArray());
 				List<User> selected = new List<User>();
 				if (form.ShowWithButtons(yOwner) == DialogResult.OK)
