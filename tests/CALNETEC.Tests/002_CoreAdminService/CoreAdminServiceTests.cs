@@ -212,15 +212,23 @@ namespace CALNETEC.Tests.CoreAdminService
 						LoginServiceClient login = new LoginServiceClient(environment);
 						// The subscription manager answers at the URL that the login service tells.
 						Assert.True(login.SubscriptionManager.CheckConnection(), coreAdmin.Log);
-						foreach (string given in new[] { password, "falsch" })
+						// The login stop ("Anmeldestopp setzen") refuses with the administrator's message; removed, the login goes through.
+						ICoreAdminConfigurationService configService = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration);
+						configService.SetExternalReasonNotPossible(Guid.Empty, "Wartung bis 20 Uhr");
+						foreach (string given in new[] { "stopped", password, "falsch" })
 						{
 							LoginData data = new LoginData();
 							data.UserName = "Administrator";
-							data.Password = given;
+							data.Password = given == "stopped" ? password : given;
 							data.MandantId = MandantenInfo.SystemMandant.ID;
 							data.LangCulture = "de-DE";
 							LoginResult result = login.PerformLogin(data, new ExceptionListener("Login"));
-							if (given == password)
+							if (given == "stopped")
+							{
+								Assert.Equal("Wartung bis 20 Uhr", result.Reason);
+								configService.ClearExternalReasonNotPossible(Guid.Empty);
+							}
+							else if (given == password)
 							{
 								Assert.True(result is LoginResultLoginCompletelyPerformed, result + "\r\n" + coreAdmin.Log);
 								Assert.NotEqual(Guid.Empty, result.SessionId);

@@ -255,7 +255,8 @@ namespace CALNETEC.CoreAdmin.Login
 				CAServiceRunTimeEnvironment rte = RunTimeEnvironment;
 				if (!rte.Environment.AuthenticationManager.LoginIsPossible)
 				{
-					return new LoginResultError("Die Anmeldung ist derzeit nicht möglich.", "Login/Results/CannotPerformLogin");
+					string reason = rte.Environment.AuthenticationManager.LoginNotPossibleReason;
+					return new LoginResultError(StringHelpers.IsNullOrEmptyTrimmed(reason) ? "Die Anmeldung ist derzeit nicht möglich." : reason, "Login/Results/CannotPerformLogin");
 				}
 
 				SecurityLayerType layer = GetLayer(yLoginData);
