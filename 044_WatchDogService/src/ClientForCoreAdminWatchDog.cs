@@ -38,7 +38,8 @@ namespace WatchDogService
         string _coreAdminMachineName = "";
 		
         string _coreAdminBinNewPath = string.Empty;
-        string _coreAdminBinPath = string.Empty;
+        // The CoreAdmin's folder, written by the CoreAdmin that installed this watchdog; else the current folder.
+        string _coreAdminBinPath = System.Configuration.ConfigurationManager.AppSettings["CoreAdminBinPath"] ?? string.Empty;
         string _coreAdminBinOldPath = string.Empty;
 
         LogChannel _logChannelCheck = LogChannel.GetLogChannel("Checking");

@@ -69,6 +69,13 @@ namespace CALNETEC.Tests.CoreAdminService
 					coreAdmin.Start();
 					Assert.True(coreAdmin.WaitForRunning(240), coreAdmin.Log);
 					Assert.True(WaitFor(() => PELMETRADaemonBase.PingDaemon(watchDogName, new ExceptionListener("Ping")), 120), coreAdmin.Log);
+
+					// Once the watchdog that it installed has seen it running, a killed CoreAdmin is started again from its folder.
+					string watchDogFolder = Path.Combine(coreAdmin.Folder, "CoreServices", watchDogName);
+					Assert.True(WaitFor(() => CoreLog(watchDogFolder, "WatchDogService*.log").Contains("zu Running"), 60), CoreLog(watchDogFolder, "WatchDogService*.log"));
+					int killed = CoreAdminPids(coreAdmin).Single();
+					System.Diagnostics.Process.GetProcessById(killed).Kill();
+					Assert.True(WaitFor(() => CoreAdminPids(coreAdmin).Any(p => p != killed) && PELMETRADaemonBase.PingDaemon(coreAdmin.DaemonName, new ExceptionListener("Ping")), 150), CoreLog(watchDogFolder, "WatchDogService*.log"));
 				}
 				finally
 				{
@@ -81,9 +88,14 @@ namespace CALNETEC.Tests.CoreAdminService
 			}
 		}
 
-		private static string CoreLog(string yCoreFolder)
+		private static int[] CoreAdminPids(CoreAdminDaemonProcess yCoreAdmin)
 		{
-			string file = Directory.GetFiles(yCoreFolder, "CoreService*.log").FirstOrDefault(f => !f.Contains(".Remoting") && !f.Contains(".Unhandled"));
+			return Directory.GetDirectories("/proc").Where(p => File.Exists(p + "/cmdline") && File.ReadAllText(p + "/cmdline").Contains(Path.Combine(yCoreAdmin.Folder, "CoreAdminService"))).Select(p => int.Parse(Path.GetFileName(p))).ToArray();
+		}
+
+		private static string CoreLog(string yCoreFolder, string yPattern = "CoreService*.log")
+		{
+			string file = Directory.GetFiles(yCoreFolder, yPattern).FirstOrDefault(f => !Path.GetFileNameWithoutExtension(f).Contains("."));
 			if (file == null)
 				return "";
 			using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))

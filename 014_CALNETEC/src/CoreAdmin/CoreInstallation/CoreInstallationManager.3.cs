@@ -266,6 +266,8 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 					}
 
 					tStaticConfig.LogsEnabled = _runtimeEnvironment.StaticConfiguration.ServerLogsEnabled;
+					// The watchdog daemon starts the CoreAdmin again from the CoreAdmin's own folder.
+					tStaticConfig.SetAdditionalAppSetting("CoreAdminBinPath", _runtimeEnvironment.Directories.CoreAdminServiceExeDirectory);
 
 					if (tStaticConfig != null)
 					{
