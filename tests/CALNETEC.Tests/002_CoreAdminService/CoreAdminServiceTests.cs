@@ -215,18 +215,20 @@ namespace CALNETEC.Tests.CoreAdminService
 						// The login stop ("Anmeldestopp setzen") refuses with the administrator's message; removed, the login goes through.
 						ICoreAdminConfigurationService configService = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration);
 						configService.SetExternalReasonNotPossible(Guid.Empty, "Wartung bis 20 Uhr");
-						foreach (string given in new[] { "stopped", password, "falsch" })
+						bool stopped = true;
+						foreach (string given in new[] { password, password, "falsch" })
 						{
 							LoginData data = new LoginData();
 							data.UserName = "Administrator";
-							data.Password = given == "stopped" ? password : given;
+							data.Password = given;
 							data.MandantId = MandantenInfo.SystemMandant.ID;
 							data.LangCulture = "de-DE";
 							LoginResult result = login.PerformLogin(data, new ExceptionListener("Login"));
-							if (given == "stopped")
+							if (stopped)
 							{
 								Assert.Equal("Wartung bis 20 Uhr", result.Reason);
 								configService.ClearExternalReasonNotPossible(Guid.Empty);
+								stopped = false;
 							}
 							else if (given == password)
 							{
