@@ -59,9 +59,10 @@ namespace CoreAdminService
                 }
                 catch (Exception ex)
                 {
-                    // A start failure is only debug-logged; the info entry below is still written
-                    // and MainService may be null.
+                    // A start failure is debug-logged and passed on to the outer handler, which
+                    // writes it to the event log; MainService may be null.
                     DebugLog.WriteLine("Fehler beim Starten des CoreAdmins:\r\n" + new ExceptionInfo(ex));
+                    throw;
                 }
                 EventLogWriter.WriteInfo(_serviceEventLog, "CoreAdmin-MainService gestartet.");
             }
