@@ -30,8 +30,8 @@ namespace CoreAdminService
 		private EventLog myEventlog = new EventLog();	
 
 		/// <summary>
-		/// Any exception in this constructor is only written to the debug log, so the installer can
-		/// come out with no child installers registered.
+		/// Any exception in this constructor is written to the debug log and then passed on to the
+		/// caller.
 		/// </summary>
 		public ProjectInstaller()
 		{
@@ -116,6 +116,7 @@ namespace CoreAdminService
 			catch(Exception ex)
 			{
 				DebugLog.WriteLine("Fehler:\r\n{0}", new ExceptionInfo(ex));
+				throw;
 			}
 		}
 
@@ -123,12 +124,13 @@ namespace CoreAdminService
 		{
 			try
 			{
-				// Errors from the base install are written to the event log and not rethrown.
+				// Errors from the base install are written to the event log and rethrown.
 				base.Install (stateSaver);
 			}
 			catch(Exception ex)
 			{
 				EventLogWriter.WriteError(myEventlog, new ExceptionInfo(ex).ToString());
+				throw;
 			}
 		}
 
