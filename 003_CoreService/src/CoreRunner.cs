@@ -529,8 +529,8 @@ namespace CoreService
 				{
 					if(_loginManagerProxy == null)
 						lIsConnect = true;
-					if(_loginManagerProxy != null && _loginManagerProxy.CheckConnection())
-						lIsConnect = false;
+					if(_loginManagerProxy != null && !_loginManagerProxy.CheckConnection())
+						lIsConnect = true;
 				}
 				catch(Exception eX)
 				{
