@@ -401,8 +401,8 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			string oldName = cbLimitedName.Tag as string;
 			if (oldName != null)
 			{
-				string aName = cbLimitedName.Text;
-				if (aName != oldName)
+				string aName = cbLimitedName.SelectedItem as string;
+				if (aName != null && aName != oldName)
 				{
 					// Choosing a name that is already used puts the old name back, so no existing
 					// entry is overwritten.
@@ -428,9 +428,15 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			string oldName = txtFreeName.Tag as string;
 			if (oldName != null)
 			{
-				string aValue = Parameters[oldName, ""];
-				Parameters.Remove(oldName);
-				Parameters[txtFreeName.Text.Trim()] = aValue;
+				string newName = txtFreeName.Text.Trim();
+				if (newName != oldName && Array.IndexOf(Parameters.Names, newName) >= 0)
+					txtFreeName.Text = oldName;
+				else
+				{
+					string aValue = Parameters[oldName, ""];
+					Parameters.Remove(oldName);
+					Parameters[newName] = aValue;
+				}
 				ShowParameters();
 			}
 		}
