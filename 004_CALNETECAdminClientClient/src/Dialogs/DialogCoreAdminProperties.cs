@@ -1807,6 +1807,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 				Close();
 			} catch (System.Exception ex) {
 				MessageBox.Show(this, ex.Message);
+				this.DialogResult = System.Windows.Forms.DialogResult.None;
 				// The full exception info goes to the debug log, while the user sees only the
 				// message text.
 				CALNETEC.Common.DebugLog.WriteLine("Fehler Schließen der CoreAdmin-Eigenschaften-GUI:\r\n" + new ExceptionInfo(ex).ToString());
