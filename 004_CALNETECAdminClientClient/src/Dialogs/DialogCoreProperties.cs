@@ -1985,8 +1985,10 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 					break;
 			}
 			_currentCoreConfig.GCCollectorActive = this.chkGCCollectorAktiv.Checked;
-			_currentCoreConfig.GCCollectorIntervallMinutes = Convert.ToDouble(
-				this.txtIntervalGCCollector.Text);
+			double gcIntervalMinutes;
+			_currentCoreConfig.GCCollectorIntervallMinutes = double.TryParse(
+				this.txtIntervalGCCollector.Text, out gcIntervalMinutes)
+				? gcIntervalMinutes : _currentCoreConfig.GCCollectorIntervallMinutes;
 			// 12288 is passed here as the second argument. The SQL, log and pool fields pass 120,
 			// 3, 5120 and 100. 5120 is also the designer's initial text of txtLogFileSize.
 			_currentCoreConfig.GCCollectorThresholdKBytes =
