@@ -514,7 +514,22 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 
 		private void btOK_Click(object sender, System.EventArgs e)
 		{
+			if(!InputIsValid())
+			{
+				MessageBox.Show(this, "Bitte gültige Zahlen und eine gültige Plan-Zeit eingeben.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				this.DialogResult = DialogResult.None;
+				return;
+			}
 			WriteSettings();
+		}
+
+		private bool InputIsValid()
+		{
+			int number;
+			TimeSpan time;
+			return int.TryParse(txtEnsureBackupHours.Text, out number)
+				&& TimeSpan.TryParse(txtPlanZeit.Text, out time)
+				&& int.TryParse(txtSimpleBackupCount.Text, out number);
 		}
 
 		private void chkEnsureBackupTime_CheckedChanged(object sender, System.EventArgs e)
@@ -684,7 +699,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 		{
 			// Only an OK result copies the controls into _settings; Cancel or the close box leaves
 			// it untouched.
-			if(this.DialogResult == DialogResult.OK)
+			if(this.DialogResult == DialogResult.OK && InputIsValid())
 			{
 				WriteSettings();
 			}
