@@ -513,7 +513,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 					// cannot be resolved falls back to the base ScheduleActionArgs below.
 					thencType = Type.GetType( fullClassname, false, true );
 				}
-				if (thencType==null)
+				if (thencType==null || !typeof(CALNETEC.Environment.Data.Admin.Scheduling20.ScheduleActionArgs).IsAssignableFrom( thencType ))
 				{
 					thencType = typeof(CALNETEC.Environment.Data.Admin.Scheduling20.ScheduleActionArgs);
 				}
@@ -522,8 +522,8 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			// the current action keeps the parameters already entered.
 			if (this.ArgsHolder.Parameters.GetType()!=thencType)
 			{
-				// The cast yields null if the chosen type does not derive from ScheduleActionArgs;
-				// the next SetGUIFromScheduleArgs then reads a null Parameters.
+				// A user-defined type that does not derive from ScheduleActionArgs has already been
+				// replaced by the base ScheduleActionArgs above, so the cast does not yield null.
 				this.ArgsHolder.Parameters = Activator.CreateInstance( thencType ) as ScheduleActionArgs;
 				// Writing back into the GUI runs inside a suppressed section, so setting the radio
 				// buttons here does not re-enter SetScheduleArgsFromGUI.
