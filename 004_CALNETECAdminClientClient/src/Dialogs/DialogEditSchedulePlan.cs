@@ -1036,7 +1036,10 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 
 		private void BeginCalcNextOccurance()
 		{
-			MethodInvoker mi = new MethodInvoker(CalcNextOccurance);
+			// The controls are read here on the UI thread; only the calculation runs on the pool.
+			SchedulePlan tempSchedulePlan = new SchedulePlan();
+			WriteData(ref tempSchedulePlan);
+			MethodInvoker mi = delegate { CalcNextOccurance(tempSchedulePlan); };
 			// BeginInvoke runs the calculation on a thread-pool thread, so a slow
 			// GetNextOccurrance never blocks the dialog. The result only reaches the screen
 			// through _nextOccDirty and timerShowNextOcc_Tick.
@@ -1061,6 +1064,19 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 				// The flag is set only after _nextPlanOcc is assigned. The timer therefore never
 				// shows a result that is still being written. When the calculation throws, the
 				// flag stays false and the old text remains.
+				_nextOccDirty = true;
+			}
+			catch (Exception ex)
+			{
+				DebugLogE.WriteLine("Fehler:\r\n{0}", new ExceptionInfo(ex));
+			}
+		}
+
+		private void CalcNextOccurance(SchedulePlan yPlan)
+		{
+			try
+			{
+				_nextPlanOcc = yPlan.GetNextOccurrance(yPlan.FirstOccurance);
 				_nextOccDirty = true;
 			}
 			catch (Exception ex)
