@@ -488,20 +488,23 @@ public class DialogEditWebServiceInfo : FormWithCALNETECIcon {
         // the same applies to the metric.
         yWSI.Group = System.Convert.ToInt32(itbGruppe.IntegerValue);
 
-        // Only a selected list item is written. Text typed into the combo box without a selection
-        // gives an empty type name.
+        // A selected list item is written; without a selection the text shown in the combo box
+        // is written.
         if (cbTypName.SelectedItem != null) {
             yWSI.WebServiceTypeName = cbTypName.SelectedItem.ToString();
         }
         else {
-            yWSI.WebServiceTypeName = "";
+            yWSI.WebServiceTypeName = cbTypName.Text;
         }
         yWSI.Metrik = System.Convert.ToInt32(itbMetrik.IntegerValue);
     }
 
 
     private void btnOK_Click(object sender, EventArgs e) {
-        if (!CheckUrl()) return;
+        if (!CheckUrl()) {
+            this.DialogResult = DialogResult.None;
+            return;
+        }
         WriteData(_webServiceInfo);
         this.Close();
     }

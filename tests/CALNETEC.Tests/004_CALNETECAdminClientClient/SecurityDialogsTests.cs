@@ -23,7 +23,7 @@ namespace CALNETEC.Tests.AdminClient
 {
 	/// <summary>
 	/// The labels of the small input dialogs written in code are as large as their texts, so that Mono draws them;
-	/// the user selection shows the users' names; the WebService Definition shows its buttons under Mono.
+	/// the user selection shows the users' names; the WebService Definition shows its buttons under Mono and keeps an unlisted type name.
 	/// </summary>
 	public class SecurityDialogsTests
 	{
@@ -115,6 +115,21 @@ namespace CALNETEC.Tests.AdminClient
 					shown.Intersect(form.ClientRectangle);
 					Assert.True(!shown.IsEmpty && shown.Size == button.Size, button.Text + ": " + shown + " of " + button.Bounds);
 				}
+		}
+
+		[Fact]
+		public void TheWebServiceDefinitionKeepsATypeNameThatIsNotListed_OnOK()
+		{
+			WebServiceInfo info = new WebServiceInfo();
+			info.Url = "http://localhost/CALNETEC/Login";
+			info.WebServiceTypeName = "Eigener Dienst";
+			IWebServiceURlsProviderNode provider = (IWebServiceURlsProviderNode)new Stub(typeof(IWebServiceURlsProviderNode), method => method == "GetVisibleWSTypName" ? (object)true : "").GetTransparentProxy();
+			using (DialogEditWebServiceInfo form = new DialogEditWebServiceInfo(info, provider))
+			{
+				form.Show();
+				((Button)form.AcceptButton).PerformClick();
+			}
+			Assert.Equal("Eigener Dienst", info.WebServiceTypeName);
 		}
 	}
 }
