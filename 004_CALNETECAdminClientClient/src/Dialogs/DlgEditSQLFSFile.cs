@@ -597,6 +597,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			{
 				WriteToFile();
 				ReadFromFile();
+				IsDataChanged = true;
 			}
 		}
 
@@ -606,6 +607,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			{
 				WriteToFile();
 				ReadFromFile();
+				IsDataChanged = true;
 			}
 		}
 	}
