@@ -200,6 +200,10 @@ namespace CALNETEC.AdminClient.Client.Dialogs
         {
             //Bevor wir starten, parametermäßig noch aufräumen
             SaveParameters();
+            if (!_datumOK)
+            {
+                return;
+            }
 
             //Starten wir einen anderen Thread, damit die Form beim progress reporten nicht
             //hängt...
