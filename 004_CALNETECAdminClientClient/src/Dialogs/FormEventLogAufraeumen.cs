@@ -200,10 +200,12 @@ namespace CALNETEC.AdminClient.Client.Dialogs
         {
             //Bevor wir starten, parametermäßig noch aufräumen
             SaveParameters();
-            if (!_datumOK)
+            if (!_datumOK || _running)
             {
                 return;
             }
+            _running = true;
+            XAbleControls();
 
             //Starten wir einen anderen Thread, damit die Form beim progress reporten nicht
             //hängt...

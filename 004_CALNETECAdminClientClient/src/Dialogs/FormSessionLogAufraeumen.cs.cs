@@ -113,6 +113,11 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 		/// </summary>
 		private void btAufraeumen_Click(object sender, EventArgs e)
 		{
+			if (_running)
+				return;
+			_running = true;
+			XAbleControls();
+
 			// Runs on a thread-pool thread so the UI thread stays free for the progress timer.
 			new MethodInvoker(this.PerformAufraeumen).BeginInvoke(null, null);
 		}
