@@ -451,6 +451,8 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			CAEventLogEntry aEntry = new CAEventLogEntry();
 			if (_currentNode != null)
 				aEntry = _currentNode.Tag as CAEventLogEntry;
+			if (aEntry == null)
+				return;
 			WriteEventLogEntry(aWriter, aEntry);
 			aWriter.Flush();
 			Clipboard.SetDataObject(aWriter.ToString());
