@@ -401,12 +401,17 @@ namespace CALNETEC.AdminClient.Client
 			cbAssemblyName.Enabled = !chkAll.Checked;
 			if (chkAll.Checked)
 			{
-				FillListWithClasses(_adminClient.GetShortAssemblyNamesInUpdatePool(_adminClient.ClientSessionId));
-				// The busy form is hidden only on this path. If the fill throws, the busy form
-				// stays visible.
-				if (busyShown)
+				try
 				{
-					CALNETEC.Common.Busy.BusyForm.HideForm();
+					FillListWithClasses(_adminClient.GetShortAssemblyNamesInUpdatePool(_adminClient.ClientSessionId));
+				}
+				finally
+				{
+					// The busy form is hidden even if fetching the names or the fill throws.
+					if (busyShown)
+					{
+						CALNETEC.Common.Busy.BusyForm.HideForm();
+					}
 				}
 			}
 		}
