@@ -295,14 +295,6 @@ namespace CALNETEC.AdminClient.Client
 						if (bitmap != null)
 						{
 
-							// The previous image is disposed only after the new file has opened,
-							// so a failed open keeps the old one.
-							if (_imageToShow != null)
-							{
-								_imageToShow.Dispose();
-								_imageToShow	= null;
-							}
-
 							System.IO.MemoryStream	stream = new System.IO.MemoryStream();
 							bitmap.Save(stream,System.Drawing.Imaging.ImageFormat.Tiff);
 							CALNETEC.Common.StreamHelper.Rewind(stream);
@@ -324,11 +316,19 @@ namespace CALNETEC.AdminClient.Client
 									resWidth	= Convert.ToInt32(resHeight / ratio);
 								}
 
-								// The scaled bitmap keeps the source pixel format.
-								Bitmap	resBitmap	= new Bitmap(resWidth,resHeight,resImage.PixelFormat);
+								// The scaled bitmap uses a 32 bit ARGB pixel format.
+								Bitmap	resBitmap	= new Bitmap(resWidth,resHeight,System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 								System.Drawing.Graphics.FromImage(resBitmap).DrawImage(resImage,new Rectangle(0,0,resWidth,resHeight));
 								resImage.Dispose();
 								resImage		= resBitmap;
+							}
+
+							// The previous image is disposed only after the new file has opened,
+							// so a failed open keeps the old one.
+							if (_imageToShow != null)
+							{
+								_imageToShow.Dispose();
+								_imageToShow	= null;
 							}
 							_imageToShow	= resImage;
 
