@@ -51,10 +51,13 @@ namespace CALNETEC.AdminClient.Client.Nodes
 		#region ICurrentCoreAdminConfigProviderNode implementation
 		/// <summary>
 		/// Clearing the provider before fetching means every later read and save on this node goes
-		/// straight to the service instead of being delegated.
+		/// straight to the service instead of being delegated. A core configuration not yet loaded
+		/// locally is taken over from the provider first.
 		/// </summary>
 		public virtual void ReLoadCoreAdminConfig()
 		{
+			if ((_cacprovider != null) && (_coreDynamicConfig == null))
+				_coreDynamicConfig = _cacprovider.CurrentCoreConfig;
 			_cacprovider = null;
 			_coreAdminConfig = Client.CoreAdminConfigurationService.GetCoreAdminDynamicConfiguration(Client.ClientSessionId);
 		}
