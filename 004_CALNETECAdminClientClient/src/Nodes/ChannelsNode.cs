@@ -86,8 +86,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
 
 		/// <summary>
-		/// Always returns false, even when the rename was saved. The tree is not reloaded here, so
-		/// node captions keep the old name.
+		/// Returns true when the rename was saved. The tree is not reloaded here; the renamed
+		/// node takes the new name from this result.
 		/// </summary>
 		public bool RenameChannelAt(int yIndex, string yNewName)
 		{
@@ -99,6 +99,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			{
 				ioChannel.ChannelName = yNewName;
 				_providerNode.SaveConfig();
+				returnValue = true;
 			}
 			CALNETEC.Common.Busy.BusyForm.HideForm();
 			return returnValue;
