@@ -190,8 +190,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
 
         /// <summary>
-        /// Failures are only written to the debug log, so the user gets no error message when
-        /// clearing fails.
+        /// Failures are written to the debug log and reported to the user in a message box.
         /// </summary>
         private void actionClearAnmeldeStopp_OnAction(object sender, ConsoleNodesPerformActionArgs e)
         {
@@ -209,6 +208,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
             catch (Exception ex)
             {
                 listener.AddExceptionInfo(new ExceptionInfo(ex));
+                MessageBox.Show(Client.AdminForm, "Anmeldestopp konnte NICHT entfernt werden!\r\n" + ex.Message,
+                                "NICHT Erfolgreich", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
@@ -243,6 +244,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
             catch (Exception ex)
             {
                 listener.AddExceptionInfo(new ExceptionInfo(ex));
+                MessageBox.Show(Client.AdminForm, "Anmeldestopp konnte NICHT aktiviert werden!\r\n" + ex.Message,
+                                "NICHT Erfolgreich", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
@@ -344,9 +347,10 @@ namespace CALNETEC.AdminClient.Client.Nodes
             {
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
-                    // If any save call throws, HideForm is never reached and the busy form stays
-                    // visible.
+                    // The busy form is hidden in the finally block, also when a save call throws.
                     BusyForm.ShowForm("Bitte warten! Die geänderte Konfiguration wird gespeichert!");
+                    try
+                    {
                     // The core admin configuration is saved before the separate settings;
                     // afterwards the child nodes are rebuilt so that a change to WebServiceEnabled
                     // adds or removes the WebServices node.
@@ -361,7 +365,17 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
                     Client.CoreAdminConfigurationService.SetUpdateAutoDownloadSettings(Client.ClientSessionId,
                                                                                        currentUpdateAutoDownloadSettings);
-                    BusyForm.HideForm();
+                    }
+                    catch (Exception ex)
+                    {
+                        BusyForm.HideForm();
+                        MessageBox.Show(Client.AdminForm, "Speichern NICHT erfolgreich!\r\n" + ex.Message,
+                                        "NICHT Erfolgreich", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
+                    finally
+                    {
+                        BusyForm.HideForm();
+                    }
                     ReloadSubNodes();
                 }
             }
