@@ -474,6 +474,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
             catch (Exception ex)
             {
                 listener.AddExceptionInfo(new ExceptionInfo(ex));
+                BusyForm.HideForm();
+                MessageBox.Show(string.Format("Bei der Prüfung der Datenbankverbindung {0} ist ein Fehler aufgetreten:\r\n{1}", _dbUniqueName, ex.Message), "Prüfung fehlgeschlagen", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
