@@ -262,8 +262,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
         private void actionDelete_OnAction(object sender, ConsoleNodesPerformActionArgs e)
         {
-            // Only the clicked node is checked for being the admin; in a multi-selection, admin
-            // nodes among the others are still sent to RemoveUser.
+            // The clicked node is checked for being the admin here; in a multi-selection, admin
+            // nodes among the others are skipped when removing.
             if (this._user.ID != User.AdminUserID)
             {
                 // With several nodes, one confirmation covers all of them and each removal is
@@ -290,7 +290,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
                         {
                             var user = node as SingleUserNode;
 
-                            if (user != null && user._user != null)
+                            if (user != null && user._user != null && user._user.ID != User.AdminUserID)
                             {
                                 if (!this.Client.SecurityManager.RemoveUser(this.Client.ClientSessionId, user._user.ID, el))
                                     allOk = false;
