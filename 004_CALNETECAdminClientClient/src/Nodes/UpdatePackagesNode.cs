@@ -111,18 +111,24 @@ namespace CALNETEC.AdminClient.Client.Nodes
 		#region ReloadContentNodes
 
 		/// <summary>
-		/// No try/catch here. A service failure leaves BeginUpdate without its EndUpdate.
+		/// No try/catch here. A service failure still reaches EndUpdate through the finally block.
 		/// </summary>
 		private void ReloadContentNodes ()
 		{
 			BeginUpdate();
+			try
+			{
 			ContentNodes.Clear();
             foreach (KnownUpdatePackageInfo kupdi in Client.UpdatePackageManagement.GetNotYetProcessedUpdatePackages(Client.ClientSessionId))
             {
                 SingleKnownUpdatePackageNode lNode = new SingleKnownUpdatePackageNode(Client, kupdi, kupdi.PackageName, this);
                 ContentNodes.Add(lNode);
             }
-			EndUpdate();
+			}
+			finally
+			{
+				EndUpdate();
+			}
 		}
 
 		private void actionAktualisierenUPD_OnAction(object sender, ConsoleNodesPerformActionArgs e)
@@ -154,18 +160,29 @@ namespace CALNETEC.AdminClient.Client.Nodes
 		protected override void  Refresh ()
 		{
 			BeginUpdate();
+			try
+			{
 			ContentNodes.Clear();
-            // The busy form is hidden only if the loop finishes without an exception.
+            // The busy form is hidden whether or not the loop finishes without an exception.
             BusyForm.ShowForm("Bitte warten... Eingespielte Update Packages werden ermittelt...");
+            try
+            {
             foreach (KnownUpdatePackageInfo kupdi in Client.UpdatePackageManagement.GetProcessedUpdatePackages(Client.ClientSessionId))
 			{
 				SingleProcessedUpdatePackageNode lNode = new SingleProcessedUpdatePackageNode(Client, kupdi, kupdi.PackageName, this);
 				ContentNodes.Add (lNode);
 			}
-			
+            }
+            finally
+            {
 			BusyForm.HideForm();
+            }
 			base.Refresh ();
-			EndUpdate();
+			}
+			finally
+			{
+				EndUpdate();
+			}
 		}
 		#endregion
 		#region Actions
