@@ -60,13 +60,15 @@ namespace CALNETEC.AdminClient.Client.Nodes
 					ContentNodes.Add (lNode);
 				}
 
-				// EndUpdate is reached only on success. After an exception the update bracket
-				// stays open.
-				EndUpdate();
 			}
 			catch (Exception exp)
 			{
 				exceptionListener.AddExceptionInfo (new ExceptionInfo (exp));
+			}
+			finally
+			{
+				// EndUpdate closes the update bracket on success and after an exception.
+				EndUpdate();
 			}
 
 			SecurityDialogs.ShowSecurityViolationDialogIfNeeded (Client.AdminForm, exceptionListener);
@@ -80,8 +82,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 		/// </summary>
 		private void _newGroupAction_OnAction(object sender, ConsoleNodesPerformActionArgs e)
 		{
-			// This BeginUpdate has no matching EndUpdate here. Only the reload after OK calls
-			// EndUpdate.
+			// This BeginUpdate is matched by the EndUpdate after the switch.
 			BeginUpdate();
 			DialogResult dr = SecurityDialogs.ShowGroupCreateDialog(Client.AdminForm);
 
@@ -95,6 +96,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 					MessageBox.Show (Client.AdminForm, "Es wurde keine neue Gruppe angelegt !", "Abbruch", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					break;
 			}
+			EndUpdate();
 		}
 		#endregion
 		
