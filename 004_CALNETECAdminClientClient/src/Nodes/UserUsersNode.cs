@@ -74,7 +74,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 		
 		private void _newUserAction_OnAction(object sender, ConsoleNodesPerformActionArgs e)
 		{
-			// This BeginUpdate is matched only when OK leads to ReloadUsers.
+			// This BeginUpdate is matched by the EndUpdate after the dialog result is handled.
 			BeginUpdate();
 			DialogResult dr = SecurityDialogs.ShowUserCreateDialog(Client.AdminForm);
 
@@ -88,6 +88,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 					MessageBox.Show (Client.AdminForm, "Es wurde kein neuer Benutzer angelegt !", "Abbruch", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					break;
 			}
+			EndUpdate();
 		}
 		#endregion
 		
