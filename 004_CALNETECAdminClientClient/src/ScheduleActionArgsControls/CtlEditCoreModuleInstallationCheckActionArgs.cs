@@ -290,8 +290,9 @@ namespace CALNETEC.AdminClient.Client.ScheduleActionArgsControls {
 		private void cbCore_SelectionChangeCommitted(object sender, EventArgs e) {
 			if (_uiEvents.Enabled) {
 				ActionParameters.CoreName = SelectedCoreName;
-				// The saved module name is kept even when the new core does not list it.
+				// The saved module name follows the module combo for the new core.
 				FillCoreModuleNames();
+				ActionParameters.CoreModuleName = SelectedCoreModuleName;
 				//
 				OnChangedNotification();
 			}

@@ -375,10 +375,10 @@ namespace CALNETEC.AdminClient.Client.ScheduleActionArgsControls {
 		private void cbCore_SelectionChangeCommitted(object sender, EventArgs e) {
 			if (_uiEvents.Enabled) {
 				ActionParameters.CoreName = SelectedCoreName;
-				// The module list is rebuilt for the new core; a module name missing from it loses
-				// its selection, but ActionParameters.CoreModuleName stays unchanged until the
-				// user picks again.
+				// The module list is rebuilt for the new core; the saved module name follows the
+				// module combo.
 				FillCoreModuleNames();
+				ActionParameters.CoreModuleName = SelectedCoreModuleName;
 				//
 				OnChangedNotification();
 			}
