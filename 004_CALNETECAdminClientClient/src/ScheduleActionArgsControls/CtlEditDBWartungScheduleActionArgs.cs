@@ -275,14 +275,14 @@ namespace CALNETEC.AdminClient.Client.ScheduleActionArgsControls {
 		#region UI-Event-Handler:
 
 		/// <summary>
-		/// The checked items are written back only on validation, so a "??" entry that stays
-		/// checked is saved with its prefix.
+		/// The checked items are written back only on validation; a "??" entry that stays
+		/// checked is saved without its prefix.
 		/// </summary>
 		private void chkLvDBs_Validated(object sender, EventArgs e) {
 			if (_uiEvents.Enabled) {
 				ArrayList selectedDBs = new ArrayList();
 				foreach (string selectedDb in chkLvDBs.CheckedItems) {
-					selectedDBs.Add(selectedDb);
+					selectedDBs.Add(selectedDb.StartsWith("??", StringComparison.Ordinal) ? selectedDb.Substring(2) : selectedDb);
 				}
 
 				DBWartungParameters.DBUNNames = selectedDBs.ToArray(typeof (string)) as string[];
