@@ -284,9 +284,9 @@ namespace CALNETEC.CAClient.Remoting.Client {
 
 		public bool IsRunning {
 			get {
-				// Running is tested as a flag, so a thread that is, for example, also a background
-				// thread still counts.
-				return (_applicationRunningThread != null && (_applicationRunningThread.ThreadState & System.Threading.ThreadState.Running) == System.Threading.ThreadState.Running);
+				// Running means neither unstarted nor stopped, so a thread that is, for example, also
+				// a background thread still counts.
+				return (_applicationRunningThread != null && (_applicationRunningThread.ThreadState & (System.Threading.ThreadState.Unstarted | System.Threading.ThreadState.Stopped | System.Threading.ThreadState.Aborted)) == 0);
 			}
 		}
 
