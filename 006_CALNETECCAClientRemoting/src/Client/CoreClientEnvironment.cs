@@ -120,8 +120,7 @@ namespace CALNETEC.CAClient.Remoting.Client
             get
             {
                 // The cached provider is fetched for the current OrganizationalUnitID; changing
-                // that ID later does not clear the cache, so a stale unit can be served for up to
-                // the cache age.
+                // that ID through the setter clears the cache.
                 if (_cachedInfoNamespaceProvider == null)
                 {
                     _cachedInfoNamespaceProvider = ConnectionParameters.LoginToClientNamespaceProviderProvider.GetInfos(OrganizationalUnitID);
@@ -262,6 +261,7 @@ namespace CALNETEC.CAClient.Remoting.Client
                 // The setter writes through to the shared ClientInfosProvider, so it changes the
                 // unit for every consumer of those parameters, not just this environment.
                 ConnectionParameters.ClientInfosProvider.OrganizationalUnitID = value;
+                _cachedInfoNamespaceProvider = null;
             }
         }
 
