@@ -386,17 +386,18 @@ namespace CALNETEC.CAClient.Remoting.Client
 			{
 				DebugLog.WriteLine("CoreClientState: Habe einen Client, teile diesem das Beenden mit.");
 				// The client may refuse to exit, for example when the user cancels. The listener
-				// is closed and _alive is cleared even then.
+				// then stays open and _alive stays set.
 				doExitOk = _coreClient.Exit();
 			}
 			else
 			{
 				DebugLog.WriteLine("CoreClientState: Habe KEINEN Client, brauche daher nicht beenden.");
 			}
-			if (_subscriptionListener != null)
+			if (doExitOk && _subscriptionListener != null)
 			{_subscriptionListener.CloseAll();}
 			DebugLog.WriteLine("CoreClientState: Beenden abgeschlossen, ErgebnisOK={0}", doExitOk);
-			_alive = false;
+			if (doExitOk)
+			{_alive = false;}
 			return doExitOk;
 		}
 
