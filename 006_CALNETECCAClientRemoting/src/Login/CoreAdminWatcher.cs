@@ -38,6 +38,7 @@ namespace CALNETEC.CAClient.Remoting.Login
         private bool _onceStopInitiated = false;
         private string _currentMessage = "";
         private bool _restartPossible = false;
+        private volatile bool _closed = false;
 
         /// <summary>
         /// Static and shared by every instance, and closed when any instance is disposed, while the
@@ -74,13 +75,29 @@ namespace CALNETEC.CAClient.Remoting.Login
         {
             base.OnLoad(e);
 
+            _closed = false;
             _timer.Start();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            _closed = true;
+            _timer.Stop();
+            _timerNotfall.Stop();
+
+            base.OnFormClosed(e);
         }
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                _closed = true;
+                _timer.Dispose();
+                _timerNotfall.Dispose();
             }
             if (_serviceController != null)
             {
@@ -166,22 +183,22 @@ namespace CALNETEC.CAClient.Remoting.Login
             }
             else
             {
-                // Status values are compared as flags, so several branches can match and the last
-                // match sets the message.
-                if ((tempStatus & ServiceControllerStatus.ContinuePending) == ServiceControllerStatus.ContinuePending)
+                // Status values are compared for equality, so only the matching branch sets the
+                // message.
+                if (tempStatus == ServiceControllerStatus.ContinuePending)
                 {
                     _timerNotfall.Stop();
                     _currentMessage = "Der Dienst befindet sich gerade in einem Fortsetzungsszenario.";
                 }
-                if ((tempStatus & ServiceControllerStatus.Paused) == ServiceControllerStatus.Paused)
+                if (tempStatus == ServiceControllerStatus.Paused)
                 {
                     _timerNotfall.Start();
                     _currentMessage = "Der Dienst pausiert gerade.";
                 }
-                if ((tempStatus & ServiceControllerStatus.PausePending) == ServiceControllerStatus.PausePending)
+                if (tempStatus == ServiceControllerStatus.PausePending)
                     _currentMessage = "Der Dienst wird gerade in eine Pausierung versetzt.";
 
-                if ((tempStatus & ServiceControllerStatus.Running) == ServiceControllerStatus.Running)
+                if (tempStatus == ServiceControllerStatus.Running)
                 {
                     _timerNotfall.Stop();
 
@@ -193,7 +210,7 @@ namespace CALNETEC.CAClient.Remoting.Login
                     else
                         _currentMessage = "Der Dienst prüft gerade Aktualisierungsinformationen.";
                 }
-                if ((tempStatus & ServiceControllerStatus.StartPending) == ServiceControllerStatus.StartPending)
+                if (tempStatus == ServiceControllerStatus.StartPending)
                 {
                     _timerNotfall.Stop();
 
@@ -204,14 +221,14 @@ namespace CALNETEC.CAClient.Remoting.Login
                 }
                 // A stop marks that the update has begun; only after this does Running count as
                 // ready for a new login.
-                if ((tempStatus & ServiceControllerStatus.Stopped) == ServiceControllerStatus.Stopped)
+                if (tempStatus == ServiceControllerStatus.Stopped)
                 {
                     _onceStopInitiated = true;
                     _currentMessage = "Die Programmdateien des Dienstes werden aktualisiert.";
 
                     _timerNotfall.Start();
                 }
-                if ((tempStatus & ServiceControllerStatus.StopPending) == ServiceControllerStatus.StopPending)
+                if (tempStatus == ServiceControllerStatus.StopPending)
                 {
                     _onceStopInitiated = true;
                     _currentMessage = "Die Aktualisierung wird initialisiert.";
@@ -250,7 +267,8 @@ namespace CALNETEC.CAClient.Remoting.Login
         {
             HandleServiceState();
 
-            _timer.Start();
+            if (!_closed)
+                _timer.Start();
         }
 
         private void btCancel_Click(object sender, EventArgs e)
