@@ -255,7 +255,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebApp
 					}
 				}
 				FileInfo fi = new FileInfo (yFilePath);
-				if ((fi.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+				if (fi.Exists && ((fi.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
 				{
 					fi.Attributes &= ~FileAttributes.ReadOnly;
 				}
@@ -270,6 +270,8 @@ namespace CALNETEC.CAClient.Web.Remoting.WebApp
 		}
 		public static PELMETRAWebSession GetWebSession(Guid ySessionID)
 		{
+			lock (_htWebSessionHoldersBySessionID.SyncRoot)
+			{
 			PELMETRAWebApplication.SessionHolder sessionHolder = _htWebSessionHoldersBySessionID[ySessionID] as PELMETRAWebApplication.SessionHolder;
 
 			if (sessionHolder == null)
@@ -278,6 +280,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebApp
 				_htWebSessionHoldersBySessionID[ySessionID] = sessionHolder;
 			}
 			return sessionHolder.WebSession;
+			}
 		}
 		public static void EndApplication()
 		{
