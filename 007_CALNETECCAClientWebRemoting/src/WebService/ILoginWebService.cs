@@ -82,6 +82,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 		/// PerformLoginHashedSHA256_5.
 		/// </summary>
 		[WsdlDescription("Ermittelt, ob das System im Starken Security Mode läuft.")]
+		[OperationContract]
 		[WebInvoke(UriTemplate = "IsStrongSecurityMode", RequestFormat = WebMessageFormat.Json, ResponseFormat = WebMessageFormat.Json)]
 		[return: WsdlParamDescription("Ein einfaches Boolean. Bei true läuft das System im Starken SecurityMode. ")]
 		bool IsStrongSecurityMode();
