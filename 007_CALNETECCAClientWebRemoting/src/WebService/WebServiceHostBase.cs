@@ -934,6 +934,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 				foreach (String zTargetName in tmpTargetNames)
 				{
 					Object tmpObj = yWSGetter.Invoke(zTargetName);
+					if (tmpObj == null) continue;
 					Uri tmpHostUriz = ExpandUriWithTargetName(tmpHostUri, zTargetName);
 					ServiceHost tmpHost = new ServiceHost(tmpObj, tmpHostUriz);
 					DebugLogI.WriteLine(_logChannel, String.Format("Stelle Multitarget WebService bereit, Target={0}, Target-URI={1}...", zTargetName, tmpHostUriz));
