@@ -370,11 +370,9 @@ namespace CALNETEC.Common
         {
             for (int i = 0; i < Count; i++)
             {
-                // GetTagAs returns default(T) when the tag is not a T, so for a reference type T
-                // an item with a mismatched or null tag makes Equals throw a
-                // NullReferenceException; for value types such an item compares as default(T) and
-                // can match a search for e.g. 0.
-                if (this[i].GetTagAs<T>().Equals(yValue))
+                // Only items whose tag is a T are compared; an item with a mismatched or null tag
+                // never matches.
+                if (this[i].Tag is T && object.Equals(this[i].Tag, yValue))
                     return i;
             }
             return -1;
@@ -660,10 +658,10 @@ namespace CALNETEC.Common
         /// <returns></returns>
         public PELMETRAListDataItem GetItemByTag(object yTag)
         {
-            // x.Tag.Equals is called on the stored tag, so any item with a null tag (as created by
-            // LoadFromArray or GetCheckedDataItemShort) throws before a match is found; the first
+            // Tags are compared with object.Equals, so items with a null tag (as created by
+            // LoadFromArray or GetCheckedDataItemShort) are handled; the first
             // matching item in list order wins.
-            var find = this.Find(x => x.Tag.Equals(yTag));
+            var find = this.Find(x => object.Equals(x.Tag, yTag));
             // Find already returns null when nothing matches, so both branches return the same
             // value as Find.
             if (find != null)
@@ -701,7 +699,7 @@ namespace CALNETEC.Common
         /// <returns></returns>
         public string GetNameByTag (object yTag)
         {
-            var find = this.Find(x => x.Tag.Equals(yTag));
+            var find = this.Find(x => object.Equals(x.Tag, yTag));
             if (find != null)
                 return find.Name;
             else
@@ -712,7 +710,7 @@ namespace CALNETEC.Common
         /// <returns></returns>
         public string GetDescriptionByTag(object yTag)
         {
-            var find = this.Find(x => x.Tag.Equals(yTag));
+            var find = this.Find(x => object.Equals(x.Tag, yTag));
             if (find != null)
                 return find.Description;
             else
@@ -724,7 +722,7 @@ namespace CALNETEC.Common
         /// <returns></returns>
         public string GetNameDescriptionByTag(object yTag)
         {
-            var find = this.Find(x => x.Tag.Equals(yTag));
+            var find = this.Find(x => object.Equals(x.Tag, yTag));
             if (find != null)
                 return find.NameDescription;
             else
@@ -866,8 +864,7 @@ namespace CALNETEC.Common
         /// <returns></returns>
         public static PELMETRAListDataItem GetCheckedDataItemShort(string yKey, string yName, bool yChecked)
         {
-            // Description and image key are empty and the tag is null, so lookups by tag throw on
-            // such an item.
+            // Description and image key are empty and the tag is null.
             return new PELMETRAListDataItem(yKey, yName, "", "", null, yChecked );
         }
         /// <summary> get a empty PELMETRAListDataItem</summary>

@@ -141,14 +141,14 @@ namespace CALNETEC.Windows.Forms
 			return (yIndex >= 0 && yIndex < this.Count);
 		}
 		/// <summary>
-		/// Returns the first item whose tag equals the value, or -1. A null converted tag makes the
-		/// Equals call throw.
+		/// Returns the first item whose tag is a T equal to the value, or -1. An item with a null or
+		/// other-typed tag never matches.
 		/// </summary>
 		public int IndexOfTag<T>(T yValue)
 		{
 			for (int i = 0; i < this.Count; i++)
 			{
-				if (this[i].GetTagAs<T>().Equals(yValue))
+				if (this[i].Tag is T && object.Equals(this[i].Tag, yValue))
 					return i;
 			}
 			return -1;

@@ -871,11 +871,11 @@ namespace CALNETEC.Windows.Forms.DropDowns
             if (ListDataSource != null && ListDataSource.Count > 0)
             {
                 // The index counts items in enumeration order, which has to match the list
-                // positions. An item with a null Tag throws here.
+                // positions. An item with a null Tag never matches.
                 foreach (PELMETRAListDataItem yDH in ListDataSource)
                 {
                     yResIndex++;
-                    if (yDH.Tag.Equals(yTag))
+                    if (yDH.Tag != null && yDH.Tag.Equals(yTag))
                     {
                         SelectedIndex = yResIndex;
                         return yResIndex;

@@ -895,7 +895,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
                 {
                     lhnRetIndex++;
 
-                    if (lhsItem.Tag.Equals(yTag))
+                    if (lhsItem.Tag != null && lhsItem.Tag.Equals(yTag))
                     {
                         SingleSelectItem(lhnRetIndex, false);
                         return lhnRetIndex;

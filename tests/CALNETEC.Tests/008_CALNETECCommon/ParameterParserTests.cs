@@ -1,3 +1,4 @@
+using CALNETEC.Common;
 using CALNETEC.Common.ParameterHandling;
 using Xunit;
 
@@ -79,6 +80,23 @@ namespace CALNETEC.Tests.Common
 		{
 			Assert.Equal("X [<ServerName>] <BackupFilePath> <NewDatabaseName> [UserName=<Wert>] [InstanceName=<Wert>] [ReplaceDB]!",
 				CreateRestoreLayout().GetUsage("X", "!"));
+		}
+	}
+
+	public class ListDataSourceTests
+	{
+		[Fact]
+		public void LookupsByTagPassOverAnItemWithoutTag()
+		{
+			PELMETRAListDataSource list = new PELMETRAListDataSource();
+			list.AddItem(PELMETRAListDataItem.GetCheckedDataItemShort("k", "Keiner", false));
+			list.AddItem("Zwei", "die zweite", 2);
+			list.AddItem("Be", "", "b");
+
+			Assert.Equal("Zwei", list.GetNameByTag(2));
+			Assert.Equal("die zweite", list.GetDescriptionByTag(2));
+			Assert.Null(list.GetItemByTag(5));
+			Assert.Equal(2, list.IndexOfTag("b"));
 		}
 	}
 }
