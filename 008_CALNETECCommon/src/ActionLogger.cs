@@ -33,8 +33,10 @@ namespace CALNETEC.Common
 		/// </summary>
 		~ActionLogger()
 		{
-			swDatei.Close();
-			fsDatei.Close();
+			if (swDatei != null)
+				swDatei.Close();
+			if (fsDatei != null)
+				fsDatei.Close();
 		}
 
 		public void WriteLog(string Typ, int FehlerCode, string Message)
