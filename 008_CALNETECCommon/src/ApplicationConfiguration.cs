@@ -64,8 +64,8 @@ namespace CALNETEC.Common
     {
       get
       {
-        // The file is read once and then kept; later edits to the file on disk are not seen
-        // through this object.
+        // The file is read once and then kept; later edits to the file on disk are seen only
+        // once a Set reads it again.
         if (_appConfigFile == null)
         {
           _appConfigFile = new ApplicationConfigurationFile(AppConfigFilePath);
@@ -130,9 +130,8 @@ namespace CALNETEC.Common
         Guid result = yDefaultWert;
         try
         {
-          // The "E" format is not a Guid format specifier, so ToString throws and the caught
-          // exception returns the default unchanged.
-          string a = yDefaultWert.ToString("E");
+          // The "D" format gives the hyphenated form, which the Guid constructor reads back.
+          string a = yDefaultWert.ToString("D");
           string aValue = GetConfigurationString(yName, a);
           result = new Guid(aValue);
         }
@@ -216,7 +215,7 @@ namespace CALNETEC.Common
     }
     public void Set(string yName, Guid yWert)
     {
-      SetConfigurationString(yName, yWert.ToString("E"));
+      SetConfigurationString(yName, yWert.ToString("D"));
     }
     public void Set(string yName, Boolean yWert)
     {
@@ -279,6 +278,7 @@ namespace CALNETEC.Common
       anEntry.Key = realkey;
       anEntry.Value = yWert;
       // Add replaces any entry with the same key, so repeated Set calls never produce duplicates.
+      AppConfigFile.ReadFrom(AppConfigFilePath);
       AppConfigFile.Entries.Add(anEntry);
       AppConfigFile.SaveTo(AppConfigFilePath);
     }
@@ -485,10 +485,13 @@ namespace CALNETEC.Common
         try
         {
           XmlDocument theDocument = new XmlDocument();
+          if (System.IO.File.Exists(yFilePath))
+          {
+            theDocument.Load(yFilePath);
+          }
           this.SaveTo(theDocument);
-          // SaveTo builds a fresh document that holds only configuration/appSettings. Any other
-          // sections of the original file are lost when the file is overwritten. Write errors are
-          // swallowed.
+          // SaveTo updates the existing document, so other sections of the file are kept. Read
+          // and write errors are swallowed.
           theDocument.Save(yFilePath);
         }
         catch

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Xml;
 using CALNETEC.Common;
 using CALNETEC.Common.ParameterHandling;
 using Xunit;
@@ -97,6 +99,32 @@ namespace CALNETEC.Tests.Common
 			Assert.Equal("die zweite", list.GetDescriptionByTag(2));
 			Assert.Null(list.GetItemByTag(5));
 			Assert.Equal(2, list.IndexOfTag("b"));
+		}
+	}
+
+	public class ApplicationConfigurationFileTests
+	{
+		[Fact]
+		public void SavingTheAppSettingsKeepsTheOtherSectionsOfTheFile()
+		{
+			string path = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllText(path, "<?xml version=\"1.0\"?><configuration><connectionStrings><add name=\"Db\" connectionString=\"Server=srv\" /></connectionStrings>"
+					+ "<appSettings><add key=\"CoreName\" value=\"Core1\" /></appSettings></configuration>");
+				ApplicationConfiguration.ApplicationConfigurationFile file = new ApplicationConfiguration.ApplicationConfigurationFile(path);
+				file.Entries.Add(new ApplicationConfiguration.ApplicationConfigurationFileEntry { Key = "ServiceName", Value = "Svc" });
+				file.SaveTo(path);
+
+				XmlDocument saved = new XmlDocument();
+				saved.Load(path);
+				Assert.NotNull(saved.SelectSingleNode("/configuration/connectionStrings/add[@name='Db']"));
+				Assert.Equal(2, saved.SelectNodes("/configuration/appSettings/add").Count);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
 		}
 	}
 }
