@@ -386,10 +386,14 @@ namespace CALNETEC.Common
           // yFillStdIn closes it.
           yFillStdIn(pr.StandardInput);
         }
-        // Stdout is read to its end before stderr. A child that fills the stderr pipe buffer first
-        // can block both processes.
+        // Stderr is read on a separate thread while stdout is read here, so neither pipe can fill up
+        // and block both processes.
+        string aError = "";
+        var aErrorReader = new System.Threading.Thread(() => { aError = pr.StandardError.ReadToEnd(); });
+        aErrorReader.Start();
         yOutput = pr.StandardOutput.ReadToEnd();
-        yError = pr.StandardError.ReadToEnd();
+        aErrorReader.Join();
+        yError = aError;
         pr.WaitForExit();
         result = pr.ExitCode;
       }
