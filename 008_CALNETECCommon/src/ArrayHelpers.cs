@@ -13,9 +13,9 @@ namespace CALNETEC.Common
 		// Rueckgabe: Den linearen Index des Elements in Zeile yRow und Spalte yColumn
 		public static int Element(string [,] yArray, int yRow, int yColumn)
 		{
-			// The row count is used as the stride: in a 3x2 array, row 1 and column 1 give 1*3+1 =
-			// 4.
-			return (yRow * yArray.GetLength(0) + yColumn);
+			// The column count is used as the stride: in a 3x2 array, row 1 and column 1 give 1*2+1 =
+			// 3.
+			return (yRow * yArray.GetLength(1) + yColumn);
 		}
 
 		//=========================
