@@ -288,7 +288,7 @@ namespace CALNETEC.Common
                             fResult = GetAlreadyLoadedAssembly(nameInfo.ShortName);
                         }
 
-                        fResult = GetAssemblyFromCache(yAssemblyName);
+                        if (fResult == null) fResult = GetAssemblyFromCache(yAssemblyName);
                         if (fResult == null)
                         {
                             fResult = GetAssemblyFromCache(nameInfo.ShortName);
