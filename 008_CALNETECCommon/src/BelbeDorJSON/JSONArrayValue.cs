@@ -48,6 +48,10 @@ namespace CALNETEC.Common.BelbeDorJSON
                     {
                         bEnd = true;
                     }
+                    else if (yProxy.EndOfInput)
+                    {
+                        throw new JsonReaderException("Unexpected end of content while reading an array.");
+                    }
                 }
             }
             finally

@@ -21,6 +21,7 @@ namespace CALNETEC.Common.BelbeDorJSON
 
         bool _autoClose = false;
         int _currentDepth = -1;
+        bool _endOfInput = false;
         TextReader _textReader = null;
         JsonTextReader _jsonReader = null;
         StreamWrapper _wrappy = null;
@@ -137,6 +138,10 @@ namespace CALNETEC.Common.BelbeDorJSON
                     _currentDepth--;
                 }
             }
+            else
+            {
+                _endOfInput = true;
+            }
             return null;
         }
 
@@ -167,6 +172,17 @@ namespace CALNETEC.Common.BelbeDorJSON
             get
             {
                 return _jsonReader;
+            }
+        }
+
+        /// <summary>
+        /// Set once a read finds no more input; the token type can still show the last token then.
+        /// </summary>
+        internal bool EndOfInput
+        {
+            get
+            {
+                return _endOfInput;
             }
         }
 

@@ -1,7 +1,16 @@
+using CALNETEC.Common.BelbeDorJSON;
+using CALNETEC.Common.Document;
+using CALNETEC.Common.FileCopy;
+using CALNETEC.Common.Net;
+using CALNETEC.Common.SQL.Universal.QueryDef;
 using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
 using System.Xml;
 using CALNETEC.Common;
 using CALNETEC.Common.ParameterHandling;
+using System;
 using Xunit;
 
 namespace CALNETEC.Tests.Common
@@ -125,6 +134,25 @@ namespace CALNETEC.Tests.Common
 			{
 				File.Delete(path);
 			}
+		}
+	}
+
+	public class JSONReaderProxyTests
+	{
+		[Theory]
+		[InlineData("[1,")]
+		public void InputEndingInsideAContainerEndsWithAnErrorInsteadOfHanging(string yJson)
+		{
+			Task<Exception> lRead = Task.Run(() => Record.Exception(() =>
+			{
+				using (JSONReaderProxy lProxy = new JSONReaderProxy(new MemoryStream(Encoding.UTF8.GetBytes(yJson)), true))
+				{
+					lProxy.ReadNextToken();
+				}
+			}));
+
+			Assert.True(lRead.Wait(10000), "Reading hangs.");
+			Assert.NotNull(lRead.Result);
 		}
 	}
 }
