@@ -24,7 +24,11 @@ namespace CALNETEC.Common.BelbeDorJSON
                     _tokens.Add(token);
                 }
                 // If the input ends before the matching EndObject, ReadNextToken keeps returning
-                // null and this loop never ends.
+                // null, so reading stops with an exception.
+                if(token == null && yProxy.EndOfInput)
+                {
+                    throw new JsonReaderException("Unexpected end of JSON while reading an object.");
+                }
                 if(yProxy.CurrentDepth == this.Depth - 1 && yProxy.JsonReaderTokenType == JsonToken.EndObject)
                 {
                     bEnd = true;

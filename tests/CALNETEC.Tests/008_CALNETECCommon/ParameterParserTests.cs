@@ -141,6 +141,7 @@ namespace CALNETEC.Tests.Common
 	{
 		[Theory]
 		[InlineData("[1,")]
+		[InlineData("{\"a\":1")]
 		public void InputEndingInsideAContainerEndsWithAnErrorInsteadOfHanging(string yJson)
 		{
 			Task<Exception> lRead = Task.Run(() => Record.Exception(() =>
