@@ -196,6 +196,9 @@ namespace CALNETEC.Common.Busy
                 // it resumes.
                 _form = null;
                 Application.DoEvents();
+                // Cleared only after the window is gone, so the next InitForm starts a fresh thread
+                // instead of returning early.
+                _formCreationThread = null;
                 _formCreationThreadEndedEvent.Set();
             }
             catch (Exception e)
@@ -219,11 +222,9 @@ namespace CALNETEC.Common.Busy
                     }
                 }
                 _form = null;
+                _formCreationThread = null;
                 _formCreationThreadEndedEvent.Set();
             }
-            // Cleared only after the window is gone, so the next InitForm starts a fresh thread
-            // instead of returning early.
-            _formCreationThread = null;
         }
 
 
