@@ -47,6 +47,7 @@ namespace CALNETEC.Common
 		{
 			// Alle Ressourcen freigeben, auch Managed Objects
 			this.Dispose(true);
+			GC.SuppressFinalize(this);
 		}
 
 		///<summary>Der Intervall, in dem neue Werte angezeigt werden.</summary>
