@@ -691,10 +691,10 @@ namespace CALNETEC.Common
 
 			// A line ending right after a separator leaves the builder null, so no empty last
 			// column is added.
-			if (currentColumnValue != null)
+			if (currentColumnValue != null || _htCurrentLineDataByIndex.ContainsKey(nColumnIndex))
 			{
 				// der letzte Wert wird noch nicht per delimiter abgeschlossen und kommt so hierher
-				string columnValue = currentColumnValue.ToString();
+				string columnValue = currentColumnValue != null ? currentColumnValue.ToString() : "";
 				if(_autoTrim)
 					columnValue = columnValue.Trim();
 				_htCurrentLineDataByIndex[nColumnIndex] = columnValue;
