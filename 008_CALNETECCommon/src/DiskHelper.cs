@@ -75,9 +75,9 @@ namespace CALNETEC.Common
                 long TotalNumberOfBytes = -1;
                 long TotalNumberOfFreeBytes = -1;
 
-                // The argument is passed unchanged here, while GetDiskDriveType uses only its
-                // first character.
-                bool success = NativeMethods.GetDiskFreeSpaceEx(yLaufwerk,
+                // A bare drive letter is extended to its root here, while GetDiskDriveType uses
+                // only its first character.
+                bool success = NativeMethods.GetDiskFreeSpaceEx(yLaufwerk.Length == 1 ? yLaufwerk + @":\" : yLaufwerk,
                                                   out FreeBytesAvailableToCaller, 
                                                   out TotalNumberOfBytes, 
                                                   out TotalNumberOfFreeBytes);    
@@ -118,7 +118,7 @@ namespace CALNETEC.Common
                 long TotalNumberOfBytes = -1;
                 long TotalNumberOfFreeBytes = -1;
 
-                bool success = NativeMethods.GetDiskFreeSpaceEx(yLaufwerk,
+                bool success = NativeMethods.GetDiskFreeSpaceEx(yLaufwerk.Length == 1 ? yLaufwerk + @":\" : yLaufwerk,
                                                   out FreeBytesAvailableToCaller, 
                                                   out TotalNumberOfBytes, 
                                                   out TotalNumberOfFreeBytes);    
