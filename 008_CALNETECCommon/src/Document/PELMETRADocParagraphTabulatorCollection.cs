@@ -250,7 +250,7 @@ namespace CALNETEC.Common.Document
 
         /// <summary>
         /// Writes only fixed tabs; the default stops that GetNextTabulatorAt makes are never
-        /// emitted. Center writes no alignment keyword here.
+        /// emitted.
         /// </summary>
         public void WriteRTFText(PELMETRADocumentState yPELMETRADocumentState, out bool yAnyThingWritten, System.IO.TextWriter yWriter)
         {
@@ -263,7 +263,7 @@ namespace CALNETEC.Common.Document
                     switch (tab.Type)
                     {
                         case PELMETRADocParagraphTabulatorType.Center:
-                            // nothing specific
+                            yWriter.Write(@"\tqc ");
                             break;
                         case PELMETRADocParagraphTabulatorType.Left:
                             yWriter.Write(@"\tql ");

@@ -816,6 +816,10 @@ namespace CALNETEC.Common.Document
 							if(newTabulator == null) newTabulator = new PELMETRADocParagraphTabulator();
 							newTabulator.Type = PELMETRADocParagraphTabulatorType.Left;
 							break;
+						case "tqc":
+							if(newTabulator == null) newTabulator = new PELMETRADocParagraphTabulator();
+							newTabulator.Type = PELMETRADocParagraphTabulatorType.Center;
+							break;
 
 						case "line":
 							currentText += "\r\n";
