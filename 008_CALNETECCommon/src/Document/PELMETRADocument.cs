@@ -551,6 +551,7 @@ namespace CALNETEC.Common.Document
 
 			RTFTreeNode subnode = new RTFTreeNode();
 			int uclength = yUCLength;
+			int ucskip = 0;
 			bool ignorefollowingchars = false;
 			for(int i = yStartWithNode; i < yNode.ChildNodes.Count; i++)
 			{
@@ -563,12 +564,15 @@ namespace CALNETEC.Common.Document
 				subnode = (RTFTreeNode)yNode.ChildNodes[i];
 				if(subnode.NodeType == RTFNodeType.Group)
 				{
+					// Text gathered before the group is flushed with the formatting in effect now,
+					// before the child group changes the shared state.
+					HandleFlushCurrentText();
 					// The child group reuses the same state object, and it inherits the current uc
 					// length through the parameter.
 					ArrayList rekursivRunsOderParagraphs = BuildRunsOrParagraphsFromRTFText(subnode, 0, yPELMETRADocumentState,
 						uclength);
-					// Text gathered before the group is flushed only when the group gave back
-					// something, so that it stays in front of the group's output.
+					// Text gathered before the group has already been flushed, so it stays in
+					// front of the group's output.
 					if(rekursivRunsOderParagraphs.Count > 0)
 					{
 						HandleFlushCurrentText();
@@ -607,7 +611,14 @@ namespace CALNETEC.Common.Document
 							// parameter outside 0..255 makes Convert throw, and the character is
 							// then dropped and logged rather than stopping the import.
 							Byte thebyte = Convert.ToByte(subnode.Parameter);
-							currentText += yPELMETRADocumentState.Encoding.GetString(new byte[] { thebyte });
+							if(ucskip > 0)
+							{
+								ucskip--;
+							}
+							else
+							{
+								currentText += yPELMETRADocumentState.Encoding.GetString(new byte[] { thebyte });
+							}
 						}
 						catch(Exception ex)
 						{
@@ -709,6 +720,7 @@ namespace CALNETEC.Common.Document
 								//Für Unicode-Zeichen, die bestimmte ASCII-Zeichen überschreiben!
 								UInt32 n = (UInt32)(subnode.Parameter);
 								currentText += ((Char)n).ToString();
+								ucskip = uclength;
 							}
 							else if(!subnode.HasParameter || subnode.Parameter == 1)
 							{
@@ -916,7 +928,14 @@ namespace CALNETEC.Common.Document
 				}
 				else if(subnode.NodeType == RTFNodeType.Text)
 				{
-					currentText += subnode.NodeKey;
+					string sText = subnode.NodeKey;
+					if(ucskip > 0)
+					{
+						int nSkip = Math.Min(ucskip, sText.Length);
+						sText = sText.Substring(nSkip);
+						ucskip -= nSkip;
+					}
+					currentText += sText;
 				}
 
 				// Committing the font and tag flag only after the node has been handled is what

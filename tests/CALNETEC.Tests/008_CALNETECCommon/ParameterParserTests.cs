@@ -156,4 +156,16 @@ namespace CALNETEC.Tests.Common
 			Assert.NotNull(lRead.Result);
 		}
 	}
+
+	public class PELMETRADocumentRTFTests
+	{
+		[Fact]
+		public void UnicodeCharacterWithItsFallbackCharacterIsImportedOnce()
+		{
+			PELMETRADocument lDocument = new PELMETRADocument();
+			lDocument.ImportFromRTFText(@"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard\f0 A\u937?B\par}", '[', ']');
+
+			Assert.Equal("A\u03A9B", lDocument.ToPlainText().TrimEnd());
+		}
+	}
 }
