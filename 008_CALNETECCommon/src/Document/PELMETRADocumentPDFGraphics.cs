@@ -80,9 +80,9 @@ namespace CALNETEC.Common.Document
 
             PDFSimpleFontType lFontType = lText.Font.FontType;
 
-            // The vertical LineAlignment is mapped onto horizontal alignment, and the vertical
+            // The horizontal Alignment is mapped onto horizontal alignment, and the vertical
             // position is always Top.
-            switch (yFormat.LineAlignment)
+            switch (yFormat.Alignment)
             {
                 case StringAlignment.Near: lText.Alignment = ContentAlignment.TopLeft; break;
                 case StringAlignment.Center: lText.Alignment = ContentAlignment.TopCenter; break;
