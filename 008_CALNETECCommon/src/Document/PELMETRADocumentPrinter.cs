@@ -174,10 +174,14 @@ namespace CALNETEC.Common.Document
                     if (yReallyPrint)
                     {
                         lParagraphPrinter.PerformPrint(yArgs, lBounds, yArgs.BoundsUnit, lIsFirstParagraph);
-                        lParagraphPrinter.SetLineCountAlreadyPrinted(lParagraphPrinter.LastPrintedLineCount,
-
-                            State.PageNumber);
                     }
+                    else
+                    {
+                        lParagraphPrinter.PerformLayout(yArgs, lBounds, yArgs.BoundsUnit, lIsFirstParagraph);
+                    }
+                    lParagraphPrinter.SetLineCountAlreadyPrinted(lParagraphPrinter.LastPrintedLineCount,
+
+                        State.PageNumber);
 
                     lTop += lParagraphPrinter.LastPrintedBounds.Height;
                     lHeight -= lParagraphPrinter.LastPrintedBounds.Height;
