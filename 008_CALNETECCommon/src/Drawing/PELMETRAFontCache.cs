@@ -104,7 +104,7 @@ namespace CALNETEC.Common.Drawing
         {
             // Sizes are converted to points so keys match whatever unit is given. Document units
             // are 1/300 inch, so 300 units give 72 pt. Pixel and Display use the Graphics object's
-            // DpiY, or 96 dpi without one, so 12 px gives 9 pt. World is treated as millimetres,
+            // DpiY, or the screen's DpiY without one; at 96 dpi 12 px gives 9 pt. World is treated as millimetres,
             // so 25.4 mm gives 72 pt. Point and any other unit pass through unchanged.
             float sizeInPt;
             switch (yUnit)
@@ -121,7 +121,10 @@ namespace CALNETEC.Common.Drawing
                     }
                     else
                     {
-                        sizeInPt = yFontSizeInUnits * 72f / 96f;
+                        using (Graphics screenGraphics = Graphics.FromHwnd(IntPtr.Zero))
+                        {
+                            sizeInPt = yFontSizeInUnits * 72f / screenGraphics.DpiY;
+                        }
                     }
                     break;
                 case GraphicsUnit.World:
