@@ -75,9 +75,8 @@ namespace CALNETEC.Common.Duplication
         /// </summary>
         ~DuplicationTransformationTable()
         {
-            // This also runs CheckAllRegistrations, so pending callbacks can run on the finalizer
-            // thread if Dispose was never called. After Dispose, _disposed is true and this does
-            // nothing.
+            // Pending callbacks and holders are not run or told here; only the maps are cleared.
+            // After Dispose, _disposed is true and this does nothing.
             Dispose(false);
         }
         /// <summary>
@@ -93,7 +92,7 @@ namespace CALNETEC.Common.Duplication
             if (!_disposed)
             {
                 //Letzter Versuch, noch nicht gemeldete Registrierungen zu erkennen.
-                CheckAllRegistrations();
+                if (yInDispose) { CheckAllRegistrations(); }
                 //Persist-Zeugs rausknallen
                 _persistObjects.Clear();
                 _htexNewByNewID.Clear();
@@ -122,7 +121,7 @@ namespace CALNETEC.Common.Duplication
                 {
                     // Holders still waiting here never saw their old ID become known. They are
                     // disposed without being told a new ID.
-                    holder.Dispose();
+                    if (yInDispose) { holder.Dispose(); }
                 }
                 _htexWaitingHoldersByOldID.Clear();
 
@@ -140,6 +139,7 @@ namespace CALNETEC.Common.Duplication
         public void Dispose()
         {
             Dispose(true);
+            GC.SuppressFinalize(this);
         }
         #endregion
 
