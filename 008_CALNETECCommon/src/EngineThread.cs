@@ -270,7 +270,10 @@ namespace CALNETEC.Common
             {
                 // After removal, GetCurrentThreadInfosInAllAppDomains no longer calls into this
                 // domain.
-                _htexAppDomainProxies.Remove(sender as AppDomain);
+                lock (_htexAppDomainProxies.SyncRoot)
+                {
+                    _htexAppDomainProxies.Remove(sender as AppDomain);
+                }
                 ad.DomainUnload -= yOtherAppDomain_DomainUnload;
             }
             catch
