@@ -326,7 +326,7 @@ namespace CALNETEC.Common.Exceptions
 							}
 						}
 						// Die normalen Ausnahmen
-						else if ( info.IsRealException )
+						else if ( info.IsRealException && _htExceptionInfosByID.ContainsKey( info.ID ) == false )
 						{
 							_listExceptionInfos.Add( info );
 							_htExceptionInfosByID[ info.ID ] = info ;
