@@ -258,10 +258,15 @@ namespace CALNETEC.Common.Exceptions
 
             // InnerException is excluded here because it is added below as a nested ExceptionInfo
             // under "InnerExceptionInfo", not as the raw exception.
+            Hashtable earlierEntries = _otherEntries;
             _otherEntries = PropertyGetter.GetPropertyValues(yEx
                 , PropertyGetter.PropertyFilter.OnlySystemAndCALNETECTypes
                 , null
                 , new string[] { "InnerException" });
+            foreach (DictionaryEntry earlierEntry in earlierEntries)
+            {
+                _otherEntries[earlierEntry.Key] = earlierEntry.Value;
+            }
             // Property values are cleaned before anything else is added. The entries set below are
             // plain ints or ExceptionInfo objects.
             this.SaeubereHashtablesFromNotSerializables(_otherEntries, new Hashtable());
@@ -325,11 +330,8 @@ namespace CALNETEC.Common.Exceptions
                 {
                     foreach (Exception sEX in this.DereferenceAggregateException(aggregateEX, yHandledExen))
                     {
-                        if (!yHandledExen.ContainsKey(sEX))
-                        {
-                            yHandledExen[sEX] = null;
-                            yield return sEX;
-                        }
+                        yHandledExen[sEX] = null;
+                        yield return sEX;
                     }
                 }
                 else
