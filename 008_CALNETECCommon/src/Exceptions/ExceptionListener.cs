@@ -414,8 +414,8 @@ namespace CALNETEC.Common.Exceptions
         /// <returns>true falls insgesamt oder in mind. einem ExceptionListener Exceptions aufgetreten sind</returns>
         public bool HasCatchedExceptionsToLevel(int yLevel, bool yOnlyRealExceptions)
         {
-            // When this listener has any slot, the sublisteners are never checked, even if none of
-            // the own slots is a real exception; yLevel 0 checks only this listener.
+            // Sublisteners are only checked when none of the own slots counted as a caught
+            // exception; yLevel 0 checks only this listener.
             bool lReturn = false;
 
             //bis yLevel in der Hierarchie nachschauen
@@ -438,7 +438,7 @@ namespace CALNETEC.Common.Exceptions
 
                 ((IExceptionListenerParent)this).ActivateForRenewal();
             }
-            else if (yLevel > 0)
+            if (!lReturn && yLevel > 0)
             {
                 foreach (object lObj in _listenerCollection)
                     lReturn = ((ExceptionListener)lObj).HasCatchedExceptionsToLevel(yLevel - 1, yOnlyRealExceptions) || lReturn;
@@ -670,6 +670,8 @@ namespace CALNETEC.Common.Exceptions
             if (_sponsor == null)
             {
                 _sponsor = new SponsorSubClass(this._name);
+                if (_lease == null)
+                    _lease = GetLifetimeService() as ILease;
                 if (_lease != null && !_leaseSponsorRegistered)
                 {
                     try
@@ -711,7 +713,7 @@ namespace CALNETEC.Common.Exceptions
         }
         /// <summary>
         /// The count never drops below zero; at zero the sponsor is unregistered and the lease
-        /// reference dropped, so a later start creates a new sponsor and waits for a new lease.
+        /// reference dropped, so a later start creates a new sponsor and fetches the lease again.
         /// </summary>
         internal void InternStopSponsoring()
         {
@@ -1243,11 +1245,13 @@ namespace CALNETEC.Common.Exceptions
             finally
             {
                 // Runs on every path, including the early return for an empty listener and the
-                // case with no remote listener, so this listener is always cleared and its
-                // sponsoring fully stopped when yClearAndStopSponsoringAfterwards is ignored; the
-                // parameter is not read.
-                Clear();
-                EnsureStoppedSponsoring();
+                // case with no remote listener, so this listener is cleared and its
+                // sponsoring fully stopped whenever yClearAndStopSponsoringAfterwards is set.
+                if (yClearAndStopSponsoringAfterwards)
+                {
+                    Clear();
+                    EnsureStoppedSponsoring();
+                }
             }
         }
 
