@@ -197,7 +197,7 @@ namespace CALNETEC.Common
 			{
 				if (Version.TryParse(versionString, out ver))
 				{
-					updateEexePerVersion = _myOwnVersion.CompareTo(ver) > 0;
+					updateEexePerVersion = _myOwnVersion.CompareTo(ver) >= 0;
 				}
 			}
 			if (updateEexePerVersion)
