@@ -50,11 +50,12 @@ namespace CALNETEC.Common.FileCopy {
           }
         } finally {
           // A failed run deletes the partial temporary file, so an incomplete archive never takes
-          // the destination name. File.Move throws if the destination already exists, which lands
-          // in the outer catch and yields false.
+          // the destination name. An existing destination is deleted before the move, so a rerun
+          // replaces it.
           if (!wasOK) {
             File.Delete(tempFilePath);
           } else {
+            File.Delete(yArgs.DestinationFilePath);
             File.Move(tempFilePath, yArgs.DestinationFilePath);
           }
         }
@@ -266,8 +267,8 @@ namespace CALNETEC.Common.FileCopy {
             crc32.Reset();
             bool descriptorWritten = false;
             // The loop is driven by the length known at enumeration time, not by end of stream. A
-            // file that shrinks meanwhile makes Read return 0, and the loop then sleeps 100 ms per
-            // pass and never ends.
+            // file that shrinks meanwhile makes Read return 0, which aborts this file with an
+            // IOException.
             long lastLength = yFI.Length;
             while (lastLength>0) {
               int wantRead = buffer.Length;
@@ -275,6 +276,9 @@ namespace CALNETEC.Common.FileCopy {
                 wantRead = (int)lastLength;
               }
               int readedBytes = streamSource.Read(buffer, 0, wantRead);
+              if (readedBytes <= 0) {
+                throw new IOException("Datei wurde während des Lesens verkürzt.");
+              }
               if (yArgs.UseCRC && (readedBytes>0)) {
                 crc32.Update(buffer, 0, readedBytes);
               }
@@ -294,6 +298,14 @@ namespace CALNETEC.Common.FileCopy {
               if (readedBytes<=0) {
                 EngineThread.Sleep(100);
               }
+            }
+            if (!descriptorWritten) {
+              if (yArgs.UseCRC) {
+                descriptor.SetCRC(crc32.Value);
+                useCRC = true;
+              }
+              descriptor.WriteTo(yDestinationStream);
+              descriptorWritten = true;
             }
             yState.CountBytes += (ulong)yFI.Length;
             yState.CountFiles += 1;
