@@ -58,6 +58,11 @@ namespace CALNETEC.Common.FileCopy
         {
             // Am Ende der Datei hinzufuegen
             _stream.Seek(0, SeekOrigin.End);
+            int pad = PELMETRACatalogDescriptor.DescriptorLength - (int)_stream.Position;
+            if (pad > 0)
+            {
+                _stream.Write(new byte[pad], 0, pad);
+            }
             yFDesc.WriteTo(_stream);
         }
         public void Rewind()
@@ -131,14 +136,14 @@ namespace CALNETEC.Common.FileCopy
         #endregion
 
         /// <summary>
-        /// The last 8 bytes hold a little-endian value used as the start offset. The bytes between
-        /// that offset and the trailer are appended to the catalog. With length 1000 and offset
-        /// 700, 292 bytes are read.
+        /// The last 8 bytes hold the catalog length as a little-endian value, which gives the start
+        /// offset. The bytes between that offset and the trailer are appended to the catalog. With
+        /// length 1000 and value 292, the start offset is 700 and 292 bytes are read.
         /// </summary>
         public void ReadFrom(Stream yStream)
         {
             yStream.Seek(-8, SeekOrigin.End);
-            long offset = (long)ReadULong(yStream);
+            long offset = yStream.Length - 8 - (long)ReadULong(yStream);
             yStream.Seek(offset, SeekOrigin.Begin);
             long rest = yStream.Length - offset - 8;
             byte[] transferBuffer = new byte[84999];
@@ -153,6 +158,8 @@ namespace CALNETEC.Common.FileCopy
                 _stream.Write(transferBuffer, 0, countRead);
                 rest -= countRead;
             }
+            _stream.Seek(0, SeekOrigin.Begin);
+            _catalogDescriptor.ReadFrom(_stream);
             _stream.Rewind();
         }
         /// <summary>
@@ -234,9 +241,9 @@ namespace CALNETEC.Common.FileCopy
             PELMETRAFileDescriptor descriptor=null;
             while ((descriptor = this._catalog.GetNextDescriptor()) != null)
             {
-                if (Path.GetDirectoryName(this._directoryRelative) == this._directoryRelative)
+                if (descriptor.FileDirectoryRelative.Length > 0 && Path.GetDirectoryName(descriptor.FileDirectoryRelative) == this._directoryRelative)
                 {
-                    string dirNameUpper = this._directoryRelative.ToUpperInvariant();
+                    string dirNameUpper = descriptor.FileDirectoryRelative.ToUpperInvariant();
                     if (!directoryHash.ContainsKey(dirNameUpper))
                     {
                         directoryHash[dirNameUpper] = null;

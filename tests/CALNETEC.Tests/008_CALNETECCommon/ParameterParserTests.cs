@@ -168,4 +168,27 @@ namespace CALNETEC.Tests.Common
 			Assert.Equal("A\u03A9B", lDocument.ToPlainText().TrimEnd());
 		}
 	}
+
+	public class PELMETRACatalogTests
+	{
+		[Fact]
+		public void CatalogAppendedToAnArchiveIsReadBackWithItsFiles()
+		{
+			MemoryStream lArchive = new MemoryStream();
+			// the file data come before the catalog
+			lArchive.Write(new byte[100], 0, 100);
+			using (PELMETRACatalog lCatalog = new PELMETRACatalog())
+			{
+				lCatalog.AddFileDescriptor(new PELMETRAFileDescriptor() { FileName = "a.txt" });
+				lCatalog.AddFileDescriptor(new PELMETRAFileDescriptor() { FileName = "b.txt" });
+				lCatalog.WriteTo(lArchive);
+			}
+
+			using (PELMETRACatalog lCatalog = new PELMETRACatalog())
+			{
+				lCatalog.ReadFrom(lArchive);
+				Assert.Equal(new[] { "a.txt", "b.txt" }, lCatalog.GetTopLevelDirectory().GetFiles().Select(f => f.FileName));
+			}
+		}
+	}
 }
