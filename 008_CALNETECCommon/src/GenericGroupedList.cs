@@ -317,6 +317,10 @@ namespace CALNETEC.Common
 			{
 				group.Remove(yObject);
 				this._htexGroupByObject.Remove(yObject);
+				if (group.GroupHeader == null)
+				{
+					_groups.Remove(group);
+				}
 			}
 		}
 		/// <summary>
