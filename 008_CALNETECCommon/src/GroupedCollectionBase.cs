@@ -95,6 +95,10 @@ namespace CALNETEC.Common
 			{
 				group.Remove(yObject);
 				this._htGroupByObject.Remove(yObject);
+				if (group.GroupHeader == null)
+				{
+					_groups.Remove(group);
+				}
 			}
 		}
 		/// <summary>
