@@ -313,7 +313,8 @@ namespace CALNETEC.Common.Helpers
             // Relies on the modulo in GetDayOfWeek(int), so Sonntag (6) + 1 gives 7 % 7 = 0, which
             // is Montag. An Undefined input (-1) with a non-negative offset is treated as one day
             // before Montag.
-            return GetDayOfWeek(vInt + yDays);
+            // The offset is first brought into 0..6, so going back one day from Montag gives Sonntag.
+            return GetDayOfWeek(vInt + (yDays % 7 + 7) % 7);
         }
 
         /// <summary>
