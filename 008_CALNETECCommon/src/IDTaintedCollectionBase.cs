@@ -422,12 +422,12 @@ namespace CALNETEC.Common
         #endregion
 
         /// <summary>
-        /// Reverses InnerList without refreshing the index cache, so IndexOfID reports old
-        /// positions until RefreshCaches is called.
+        /// Reverses InnerList and then rebuilds the index cache, because no hooks fire.
         /// </summary>
         public void Reverse(int yStartIndex, int yCount)
         {
             this.InnerList.Reverse(yStartIndex, yCount);
+            RefreshIndexCache();
         }
 
         public void Reverse()
@@ -604,9 +604,9 @@ namespace CALNETEC.Common
         }
 
         /// <summary>
-        /// Removes up to yObjects.Length items from the target index, then inserts each new item at
-        /// that same index. As a result they end up in reverse order: setting a,b at 0 gives
-        /// b,a,...
+        /// Removes up to yObjects.Length items from the target index, then inserts each new item
+        /// after the previous one. As a result they keep their order: setting a,b at 0 gives
+        /// a,b,...
         /// </summary>
         protected void InternSetRange(int yZielStartIndex, params IIDTaintedObject[] yObjects)
         {
@@ -618,12 +618,14 @@ namespace CALNETEC.Common
             {
                 this.List.RemoveAt(yZielStartIndex);
             }
+            int t_pos = yZielStartIndex;
             foreach (IIDTaintedObject obj in yObjects)
             {
-                if (yZielStartIndex >= this.List.Count)
+                if (t_pos >= this.List.Count)
                     this.List.Add(obj);
                 else
-                    this.List.Insert(yZielStartIndex, obj);
+                    this.List.Insert(t_pos, obj);
+                t_pos++;
             }
         }
         #endregion
@@ -852,12 +854,12 @@ namespace CALNETEC.Common
         /// <summary>
         /// A duplicate ID removes the older copy first. That nested removal re-enters the hooks,
         /// and yIndex is moved down one when the old copy was before it. The new item is then
-        /// cached and the entries from yIndex up shift by one. A non-IIDTaintedObject value makes
-        /// the cast throw.
+        /// cached and the entries from yIndex up shift by one. A non-IIDTaintedObject value skips
+        /// the caches.
         /// </summary>
         protected internal virtual void HandleAddOrInsert(int yIndex, object yValue, bool yHandleIndex, bool yAlreadyAdded)
         {
-            IIDTaintedObject aobj = (IIDTaintedObject)yValue;
+            IIDTaintedObject aobj = yValue as IIDTaintedObject;
             if (aobj != null)
             {
                 //added for handling double adds without possibilitiy of Insert(at, value)
@@ -945,11 +947,10 @@ namespace CALNETEC.Common
                         this._alNewIDs.Add(tainted.ID);
                     if (this._alRemovedIDs.Contains(tainted.ID))
                         this._alRemovedIDs.Remove(tainted.ID);
-                    // Linking only happens here when MonitorChanges is true. Otherwise new items
-                    // are linked only through EnsureLinkedDataHolders.
-                    this.VerlinkeDataHolder(yValue);
                 }
             }
+
+            this.VerlinkeDataHolder(yValue);
         }
         #endregion
 
@@ -1045,8 +1046,8 @@ namespace CALNETEC.Common
             return DeepCloner.CloneWithSerialize(this);
         }
         /// <summary>
-        /// Appends the clone's items to InnerList without clearing it first, and no insert hooks
-        /// fire. The caches are then rebuilt and the change lists copied over.
+        /// Replaces the items in InnerList with the clone's items, and no insert hooks fire. The
+        /// caches are then rebuilt and the change lists copied over.
         /// </summary>
         public virtual void ImportFromClone(object yClone)
         {
@@ -1061,6 +1062,7 @@ namespace CALNETEC.Common
                     _alNewIDs.Add(g);
                 foreach (Guid g in t_clone._alRemovedIDs)
                     _alRemovedIDs.Add(g);
+                this.InnerList.Clear();
                 this.InnerList.AddRange(t_clone.InnerList);
                 this.RefreshCaches();
             }
@@ -1200,8 +1202,8 @@ namespace CALNETEC.Common
         }
 
         /// <summary>
-        /// A repeated BeginEdit does nothing. The ID snapshots start empty, so cancelling leaves
-        /// the new and removed lists empty rather than as they were before the edit.
+        /// A repeated BeginEdit does nothing. The ID snapshots copy the current lists, so
+        /// cancelling restores the new and removed lists as they were before the edit.
         /// </summary>
         public virtual void BeginEdit()
         {
@@ -1210,8 +1212,8 @@ namespace CALNETEC.Common
                 if (this._alObjectsBeforeEditMode == null)
                 {
                     this._alObjectsBeforeEditMode = new ArrayList(InnerList);
-                    this._alNewIDsBeforeEditMode = new List<Guid>();
-                    this._alRemovedIDsBeforeEditMode = new List<Guid>();
+                    this._alNewIDsBeforeEditMode = new List<Guid>(_alNewIDs);
+                    this._alRemovedIDsBeforeEditMode = new List<Guid>(_alRemovedIDs);
                     foreach (object obj in InnerList)
                     {
                         UniversalDataHolderBase udhb = obj as UniversalDataHolderBase;
