@@ -344,6 +344,7 @@ namespace CALNETEC.Common
 		{
 			// Disposing the returned object pops one level. Later disposals of the same object do
 			// nothing.
+			this.PushDisableMonitorChanges();
 			return new MyOwnStackedPushPopDisabler(this);
 		}
 
