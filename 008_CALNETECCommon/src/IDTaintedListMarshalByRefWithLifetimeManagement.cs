@@ -378,7 +378,7 @@ namespace CALNETEC.Common
 		/// </summary>
 		public IEnumerator<T> GetEnumerator()
 		{
-			return new CollectionEnumeratorMarshalByRefWithLifetimeManagement<T>(this);
+			return new CollectionEnumeratorMarshalByRefWithLifetimeManagement<T>((IList<T>)this._innerList);
 		}
 		#region IList<T> Members
 
