@@ -68,16 +68,16 @@ namespace CALNETEC.Common.IFilters
         }
         /// <summary>
         /// The order of the list decides which filter wins, because the first CLSID with an
-        /// InprocServer32 entry is taken. The Windows Data PDF filter is therefore always tried
-        /// before FoxIt.
+        /// InprocServer32 entry is taken. FoxIt is therefore tried before the Windows Data PDF
+        /// filter unless it is suppressed or not preferred.
         /// </summary>
         private static System.Guid[] GetPREFERRED_CLSIDs(bool ySuppressFoxitIFilter)
         {
             List<Guid> g = new List<Guid>();
 
-            g.Add(CLSID_WindowsDataPdf);
             if (!ySuppressFoxitIFilter && USE_CLSID_FOXIT_IFILTER_AS_PREFERRED)
                 g.Add(CLSID_FoxItIFilter);
+            g.Add(CLSID_WindowsDataPdf);
             return g.ToArray();
         }
 
@@ -393,8 +393,7 @@ namespace CALNETEC.Common.IFilters
                 if (fILE.Exists)
                 {
                     yTooBigForFoxit = fILE.Length > THRESHOLD_SUPPRESS_FOXIT_FILES_SIZE_BYTES;
-                    if (fILE.Length > THRESHOLD_BIG_FILES_SIZE_BYTES)
-                        return true;
+                    return fILE.Length > THRESHOLD_BIG_FILES_SIZE_BYTES;
                 }
             }
             catch { }
@@ -545,7 +544,7 @@ namespace CALNETEC.Common.IFilters
             {
                 // Only for PDF is an installed preferred filter looked up before the extension's
                 // persistent handler.
-                if (yExt == ".pdf")
+                if (String.Equals(yExt, ".pdf", StringComparison.OrdinalIgnoreCase))
                 {
                     Guid prefCLSID;
                     String prefClassName;
