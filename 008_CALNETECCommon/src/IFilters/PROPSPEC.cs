@@ -4,16 +4,18 @@ namespace CALNETEC.Common.IFilters
 	using System.Runtime.InteropServices;
 
 	/// <summary>
-	/// propid and lpwstr share offset 4; ulKind decides which one holds the value.
+	/// propid and lpwstr share the union slot after ulKind; ulKind decides which one holds the value.
 	/// </summary>
-	[StructLayout(LayoutKind.Explicit)]
+	[StructLayout(LayoutKind.Sequential)]
 	internal struct PROPSPEC
 	{
-		[FieldOffset(0)]
 		public int ulKind;
-		[FieldOffset(4)]
-		public int propid;
-		[FieldOffset(4)]
 		public IntPtr lpwstr;
+
+		public int propid
+		{
+			get { return unchecked((int)lpwstr.ToInt64()); }
+			set { lpwstr = new IntPtr(value); }
+		}
 	}
 }
