@@ -70,6 +70,7 @@ namespace CALNETEC.Common.IO
 		{
 			// Aufruf im Vorgänger
 			base.Dispose (yInDispose);
+			StopWatching();
 			// Holders are unhooked from a copy of the keys, because EntlinkeHolder removes entries
 			// from the same table.
 			if(_htexLinkedHolders != null) 
@@ -77,6 +78,7 @@ namespace CALNETEC.Common.IO
 				foreach(WatchedDirectoryHolder wdholder in _htexLinkedHolders.KeysToArray())
 				{
 					EntlinkeHolder(wdholder);
+					wdholder.Dispose();
 				}
 			}
 			_htexLinkedHolders = null;
@@ -346,10 +348,10 @@ namespace CALNETEC.Common.IO
 				}
 				_htexFilesSystemEventArgsByTimeStamp[aTimeStamp] = yArgs;
 				_htexHolderByFileSystemEventArgs[yArgs] = yHolder;
+				// The event is null while watching is stopped; queued entries then wait until the next
+				// start.
+				if(_mevSomethingHasHappened!= null) _mevSomethingHasHappened.Set();
 			}
-			// The event is null while watching is stopped; queued entries then wait until the next
-			// start.
-			if(_mevSomethingHasHappened!= null) _mevSomethingHasHappened.Set();
 		}
 
 		/// <summary>
@@ -450,11 +452,13 @@ namespace CALNETEC.Common.IO
 					string dirName = System.IO.Path.GetDirectoryName(fullPath);
 					System.IO.WatcherChangeTypes changeType = htablePathsWithChangeTypes[mapKey];
 					WatchedDirectoryHolder wdHolder = htHolderByRootedPath[mapKey];
+					WatchedDirectory wDir = wdHolder.WDir;
+					if (wDir == null) continue;
 					// A RenamedEventArgs is rebuilt as a plain FileSystemEventArgs, so listeners
 					// never see the old name of a renamed file.
 					FileSystemEventArgs fsArgs = new FileSystemEventArgs(changeType, dirName, fileName);
 					//Kreiere die EventArgs
-					WatchedDirectoryFileEventArgs eventargs = new WatchedDirectoryFileEventArgs(wdHolder.WDir, fsArgs);
+					WatchedDirectoryFileEventArgs eventargs = new WatchedDirectoryFileEventArgs(wDir, fsArgs);
 					alFireEvents.Add(eventargs);
 				}
 				return alFireEvents.ToArray(); // Ergebnis zurückliefern
@@ -471,13 +475,20 @@ namespace CALNETEC.Common.IO
 				while(_enabled)
 				{
 					//Auswertbare FEs ermitteln und feuern
-					TimeSpan delay;
-					WatchedDirectoryFileEventArgs[] fireEvents = PopFSEventsToFire(out delay);
-					if (fireEvents.Length>0) 
+					TimeSpan delay = TimeSpan.Zero;
+					try
 					{
-						//alle Feuern
-						foreach(WatchedDirectoryFileEventArgs yArgs in fireEvents)
-							OnFileEventOccured(yArgs);
+						WatchedDirectoryFileEventArgs[] fireEvents = PopFSEventsToFire(out delay);
+						if (fireEvents.Length>0) 
+						{
+							//alle Feuern
+							foreach(WatchedDirectoryFileEventArgs yArgs in fireEvents)
+								OnFileEventOccured(yArgs);
+						}
+					}
+					catch(Exception exc)
+					{
+						DebugLogE.WriteLine(_logChannel, "Fehler:\r\n{0}", new ExceptionInfo(exc));
 					}
 					//Wartezeit bis zum nächsten Durchlauf, höchstens 2 Sekunden
 					if (delay==TimeSpan.Zero || delay > TimeSpan.FromSeconds(2)) 
@@ -530,7 +541,7 @@ namespace CALNETEC.Common.IO
 			if (aHolder != null) 
 			{
 				// The holder's watcher is stopped and unhooked before disposal, so no more events
-				// reach the queue for this directory. Events already queued for it still fire.
+				// reach the queue for this directory. Events already queued for it are dropped.
 				aHolder.CloseWatcher();
 				EntlinkeHolder(aHolder);
 				aHolder.Dispose();
@@ -693,6 +704,7 @@ namespace CALNETEC.Common.IO
 						if (_fsWatcher == null) 
 						{
 							_fsWatcher = new FileSystemWatcher();
+							_fsWatcher.IncludeSubdirectories = true;
 							_fsWatcher.Changed+=new FileSystemEventHandler(_fsWatcher_Changed);
 							_fsWatcher.Created+=new FileSystemEventHandler(_fsWatcher_Created);
 							_fsWatcher.Renamed+=new RenamedEventHandler(_fsWatcher_Renamed);
@@ -1038,11 +1050,13 @@ namespace CALNETEC.Common.IO
 		{
 			base.OnClearComplete ();
 			_htDirectoriesByFullPath.Clear();
+			_htFullPathsByWDirectory.Clear();
 			//Entlinken aller im Speicher vorhandenen Objekte
 			ArrayList list = new ArrayList(_htLinkedDirectories.Keys);
 			foreach(WatchedDirectory wDir in list)
 			{
 				EntlinkeDirectory(wDir);
+				OnWatchedDirectoryRemoved(wDir);
 			}
 		}
 		/// <summary>
