@@ -316,6 +316,16 @@ namespace CALNETEC.Common.Infos
             {
                 return principle;
             }
+            principle = WebServiceTransport;
+            if (principle.ID == id)
+            {
+                return principle;
+            }
+            principle = WebServiceUsers;
+            if (principle.ID == id)
+            {
+                return principle;
+            }
             return null;
         }
     }
