@@ -101,6 +101,8 @@ namespace CALNETEC.Common
                     {
                         DebugLogE.WriteLine ( "Fehler beim JIT-Deserialisieren des Feldes:\r\n{0}",
                             new ExceptionInfo ( ex ) );
+
+                        throw;
                     }
                 }
 
@@ -138,6 +140,8 @@ namespace CALNETEC.Common
                 {
                     DebugLogE.WriteLine ( "Fehler beim JIT-Deserialisieren des Feldes:\r\n{0}",
                         new ExceptionInfo ( ex ) );
+
+                    throw;
                 }
             }
         }
