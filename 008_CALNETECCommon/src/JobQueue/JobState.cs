@@ -190,7 +190,7 @@ namespace CALNETEC.Common.JobQueue
 		/// <returns>true, falls der Zustand gleich ist, ansonsten false.</returns>
 		public override bool Equals(object obj)
 		{
-			if (obj is JobState)
+			if (obj is JobState && _id != null)
 			{
 				return (_id.CompareTo(((JobState)obj)._id) == 0);
 			}
@@ -214,7 +214,7 @@ namespace CALNETEC.Common.JobQueue
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return _id.GetHashCode ();		
+			return _id != null ? _id.GetHashCode () : base.GetHashCode ();		
 		}
 
 		#endregion
