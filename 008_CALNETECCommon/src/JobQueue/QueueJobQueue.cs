@@ -197,6 +197,8 @@ namespace CALNETEC.Common.JobQueue
 				//Vor dem Lösen des Locks wird per SetNextStateChange der neue Startzeitpunkt gesetzt.
 				lock(p.Job)	
 				{
+					// The state changed since dispatch, so another worker has already handled it.
+					if ((p.Job.CurrentState!=p.State) || (!p.Job.IsRunning)) return;
 					bool nextStateSet=false;
 
 					//Welcher StateChanger ist zuständig?
@@ -244,7 +246,7 @@ namespace CALNETEC.Common.JobQueue
 								if (p.Job.IsRunning)
 								{
 									//Job ist noch nicht fertig, NextStateChange setzen:
-									SetNextStateChange(nextState.ShouldLeave);
+									SetEarliestNextChange();
 								}
 								nextStateSet=true;
 							}
@@ -417,9 +419,18 @@ namespace CALNETEC.Common.JobQueue
 		private class StateChangeThreadParameters
 		{
 			private QueueJobBase _job;
+			private JobState _state;
 			public StateChangeThreadParameters(QueueJobBase yJob)
 			{
 				_job=yJob;
+				_state=yJob.CurrentState;
+			}
+			public JobState State
+			{
+				get
+				{
+					return _state;
+				}
 			}
 			public QueueJobBase Job
 			{
