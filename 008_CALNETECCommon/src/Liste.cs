@@ -70,8 +70,8 @@ namespace CALNETEC.Common
 		}
 
 		/// <summary>
-		/// This constructor adds no column names, so name-based lookups never match and AddZeile()
-		/// creates empty rows.
+		/// This constructor adds null column names, so name-based lookups only match after
+		/// SetSpaltenName().
 		/// </summary>
 		public Liste(int AnzahlZeilen, int AnzahlSpalten)
 		{
@@ -79,6 +79,7 @@ namespace CALNETEC.Common
 			{
 				Add(new Zeile(AnzahlSpalten));
 			}
+			spaltennamen.AddRange(new string[AnzahlSpalten]);
 		}
 
 		public Liste(string ListenName,
