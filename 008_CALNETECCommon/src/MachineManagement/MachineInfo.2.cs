@@ -597,7 +597,7 @@ namespace CALNETEC.Common.MachineManagement
 				if (res == 0)
 				{
 					IntPtr iPtr = new IntPtr((Int64)buffer);
-					Int32 iptr2 = iPtr.ToInt32();
+					Int64 iptr2 = iPtr.ToInt64();
 
 					for (int i=0; i<(int)entriesRead; i++)
 					{
