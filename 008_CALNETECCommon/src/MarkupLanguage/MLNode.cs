@@ -37,6 +37,7 @@ namespace CALNETEC.Common.MarkupLanguage
 			bool blnTagNameMode = false;
 			bool blnDoubleQuote = false;
 			bool blnTicShortQuote = false;
+			bool blnUnquotedValue = false;
 			bool blCDATASection = false;
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			// Alle Zeichen durchgehen
@@ -143,6 +144,9 @@ namespace CALNETEC.Common.MarkupLanguage
 										blnNameMode = false;
 										blnOpenTag = false;
 										mlnCurrent.TagName = sb.ToString().Trim();
+										// A slash glued to the name, as in "br/", marks a self-closing tag.
+										if (mlnCurrent.TagName.Length > 1 && mlnCurrent.TagName.EndsWith("/"))
+											mlnCurrent.TagName = mlnCurrent.TagName.Substring(0, mlnCurrent.TagName.Length - 1);
 										sb.Clear();
 										// This covers a tag closed right after its name, including
 										// an end tag such as "/div".
@@ -211,6 +215,8 @@ namespace CALNETEC.Common.MarkupLanguage
 											mlDocument.Attributes.Add(mlAttr);
 										}
 										mlAttr.TagName = sb.ToString().Trim();
+										sb.Clear();
+										blnUnquotedValue = false;
 									}
 									else
 									{
@@ -282,6 +288,17 @@ namespace CALNETEC.Common.MarkupLanguage
 												{
 													sb.Clear();
 													blnTicShortQuote = true;
+												}
+												else if (!char.IsWhiteSpace(chr))
+												{
+													blnUnquotedValue = true;
+												}
+												else if (blnUnquotedValue)
+												{
+													// An unquoted value ends at whitespace; the next attribute name follows.
+													blnUnquotedValue = false;
+													blnTagNameMode = true;
+													mlAttr = null;
 												}
 											}
 										}
@@ -413,6 +430,14 @@ namespace CALNETEC.Common.MarkupLanguage
 						yNode = null;
 					else
 						yNode = mlparent.Parent;
+				}
+				else
+				{
+					// Without a matching start tag, the end tag's parent becomes current again.
+					if (yNode.Document == yNode.Parent)
+						yNode = null;
+					else
+						yNode = yNode.Parent;
 				}
 			}
 		}
@@ -795,6 +820,13 @@ namespace CALNETEC.Common.MarkupLanguage
 				{
 					this.InternSelectNodes(yListToFill, child, yCurrentNode);
 				}
+				if (this.NodeIsAttribute)
+				{
+					foreach (MLAttribute attr in yNode.Attributes)
+					{
+						this.InternSelectNodes(yListToFill, attr, yCurrentNode);
+					}
+				}
 			}
 			private bool NodePasstZuFilter(MLNode yNode, MLNode yCurrentNode)
 			{
@@ -814,7 +846,26 @@ namespace CALNETEC.Common.MarkupLanguage
 				// Each earlier step must match the immediate parent, so no levels are skipped.
 				if (this.ParentPath != null && !this.ParentPath.NodePasstZuFilter(yNode.Parent, yCurrentNode))
 					return false;
+				if (!this.PasstZuPredicate(yNode))
+					return false;
 				return true;
+			}
+			/// <summary>
+			/// Checks conditions of the form @name or @name=value; other conditions are not evaluated.
+			/// </summary>
+			private bool PasstZuPredicate(MLNode yNode)
+			{
+				string pred = this.Predicate.Trim();
+				if (pred.Length == 0 || !pred.StartsWith("@"))
+					return true;
+				int pos = pred.IndexOf('=');
+				string name = (pos < 0 ? pred.Substring(1) : pred.Substring(1, pos - 1)).Trim();
+				foreach (MLAttribute attr in yNode.Attributes)
+				{
+					if (attr.TagName == name)
+						return pos < 0 || (attr.Value ?? "") == pred.Substring(pos + 1).Trim();
+				}
+				return false;
 			}
 			/// <summary>
 			/// Erstellt Navi-Pfad
@@ -1148,7 +1199,7 @@ namespace CALNETEC.Common.MarkupLanguage
 					// A value may list alternatives split by '|'. "a|b" matches an attribute value
 					// of "a" or "b" after trimming that value. Only the whole string is trimmed,
 					// not each alternative. A null required value throws at Split, and a found
-					// attribute with a null value throws at Trim.
+					// attribute with a null value counts as empty.
 					string atr_wert = yNeededAttributes[atr_name];
 					if (atr_wert != null)
 						atr_wert = atr_wert.Trim();
@@ -1178,7 +1229,7 @@ namespace CALNETEC.Common.MarkupLanguage
 							bool is_correct_wert = false;
 							foreach (string wert_search in atr_werte)
 							{
-								if (attr_found.Value.Trim() == wert_search)
+								if ((attr_found.Value ?? "").Trim() == wert_search)
 								{
 									is_correct_wert = true;
 									break;
