@@ -328,7 +328,7 @@ public class ActiveDirectoryHelper
             // ends in the catch block with an empty result.
             DebugLogI.WriteLine(_logChannel, "Suche nun im bzw. unter dem Knoten {0} mit folgendem Filter: {1}", ySearchRoot.Path, yFilterString);
             using DirectorySearcher ds = new(ySearchRoot, yFilterString);
-            SearchResultCollection rc = ds.FindAll();
+            using SearchResultCollection rc = ds.FindAll();
             DebugLogI.WriteLine(_logChannel, "{0} Einträge gefunden.", rc.Count);
             // Each hit is turned into its own DirectoryEntry; if an exception occurs part way
             // through, the entries added before it are still returned.
