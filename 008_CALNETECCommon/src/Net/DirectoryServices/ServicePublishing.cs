@@ -216,12 +216,12 @@ namespace CALNETEC.Common.Net.DirectoryServices
 				{
 					string			DSearchString	= string.Format("(objectClass=serviceConnectionPoint)");
 
-					// The root node is only needed for the search and is disposed right after it;
-					// the returned entries are separate objects.
+					// The search runs below the host entry; the root node is disposed right after
+					// it, and the returned entries are separate objects.
 					DirectoryEntry	deRootNode		= ActiveDirectoryHelper.GetNamingContextROOT();
 					try
 					{
-						DirectoryEntry[]	deServices		= ActiveDirectoryHelper.SearchEntries(deRootNode, DSearchString, uListener);
+						DirectoryEntry[]	deServices		= ActiveDirectoryHelper.SearchEntries(yHostEntry, DSearchString, uListener);
 						alServices.AddRange(deServices);
 					}
 					finally
