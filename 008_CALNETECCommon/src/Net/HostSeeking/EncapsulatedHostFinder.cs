@@ -143,7 +143,12 @@ namespace CALNETEC.Common.Net.HostSeeking
 		public string GetServerUrl()
 		{
 			string result = string.Empty;
-			foreach(HostFinderKnownService service in this.FoundServices)
+			HostFinderKnownServiceCollection services = this.FoundServices;
+			if(services == null)
+			{
+				return result;
+			}
+			foreach(HostFinderKnownService service in services)
 			{
 				if(service.Name == HostFinderServiceNames.InfoServiceServerUrl)
 				{
