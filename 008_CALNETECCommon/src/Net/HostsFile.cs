@@ -161,6 +161,7 @@ namespace CALNETEC.Common.Net
 			if(_changed)
 			{
 				WriteOutHostsFile();
+				_changed = false;
 			}
 		}
 
@@ -186,7 +187,7 @@ namespace CALNETEC.Common.Net
 			if(_entries == null)
 			{
 				// Entries are parsed before Add sets their Parent, so OnChanged in ParseLine
-				// reaches no collection and reading never marks the file changed.
+				// reaches no collection, and the flag set by Add is cleared after reading.
 				_entries = new HostFileEntryCollection(this);
 			}
 			_entries.Clear();
@@ -198,6 +199,7 @@ namespace CALNETEC.Common.Net
 			{
 				_entries.Add(entry);
 			}
+			_changed = false;
 		}
 	}
 
@@ -214,9 +216,10 @@ namespace CALNETEC.Common.Net
 		public void Add(HostFileEntry yEntry)
 		{
 			// Parent is set after adding, so later edits through the entry's setters call
-			// HandleChanged. The add itself does not mark the file changed.
+			// HandleChanged. The add itself also marks the file changed.
 			List.Add(yEntry);
 			yEntry.Parent = this;
+			HandleChanged();
 		}
 
 		internal void HandleChanged()
@@ -246,7 +249,7 @@ namespace CALNETEC.Common.Net
 				{
 					// Both leading fields are optional. Comment captures from a '#' to the end of
 					// the line.
-					__regExHostFileLine = new Regex(@"\s*(?<IPText>\S+)?\s*(?<HostName>\S+)?\s*(?<Comment>#.*)", RegexOptions.Compiled | RegexOptions.Singleline);
+					__regExHostFileLine = new Regex(@"^\s*(?<IPText>[^\s#]+)?\s*(?<HostName>[^\s#]+)?\s*(?<Comment>#.*)?", RegexOptions.Compiled | RegexOptions.Singleline);
 				}
 				return HostFileEntry.__regExHostFileLine;
 			}

@@ -191,4 +191,30 @@ namespace CALNETEC.Tests.Common
 			}
 		}
 	}
+
+	public class HostsFileTests
+	{
+		[Fact]
+		public void EditingOneEntryKeepsTheOtherMappings()
+		{
+			string path = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllText(path, "127.0.0.1 localhost\n10.0.0.1 server\n");
+				using (HostsFile hosts = new HostsFile(path))
+				{
+					((HostFileEntry)hosts.Entries[1]).HostName = "server2";
+				}
+
+				string text = File.ReadAllText(path);
+				Assert.Contains("127.0.0.1", text);
+				Assert.Contains("localhost", text);
+				Assert.Contains("server2", text);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+	}
 }
