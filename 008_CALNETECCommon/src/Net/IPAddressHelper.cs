@@ -97,7 +97,7 @@ namespace CALNETEC.Common.Net
 				}
 				long[] ipas = erg.ToArray(typeof(long)) as long[];
 				bool maskoverflow = false;
-				for(int i = 0; i < 8; i++)
+				for(int i = 0; i < 8 && !maskoverflow; i++)
 				{
 					for(int j = 7; j >= 0; j--)
 					{
@@ -410,7 +410,7 @@ namespace CALNETEC.Common.Net
 			{
 				Int64 mask = Convert.ToInt64(255) << (wIndex*8);
 				Int64 Unter = yWert & mask;
-				erg += (Unter >> (wIndex*8)) << ((7 - wIndex) * 8);
+				erg += ((Unter >> (wIndex*8)) & 255) << ((7 - wIndex) * 8);
 			}
 			return erg;
 		}
@@ -434,7 +434,7 @@ namespace CALNETEC.Common.Net
 			{
 				Int32 mask = Convert.ToInt32(255) << (wIndex*8);
 				Int32 Unter = yWert & mask;
-				erg += (Unter >> (wIndex*8)) << ((3 - wIndex) * 8);
+				erg += ((Unter >> (wIndex*8)) & 255) << ((3 - wIndex) * 8);
 			}
 			return erg;
 		}
@@ -462,7 +462,7 @@ namespace CALNETEC.Common.Net
 				Int32 Unter = Kl & mask;
 				erg += (Unter >> (wIndex*8)) << ((1 - wIndex) * 8);
 			}
-			return Convert.ToInt16(erg);
+			return unchecked((Int16)erg);
 		}
 
 		public static UInt64 HostToNetworkOrder(UInt64 yWert)
@@ -484,7 +484,7 @@ namespace CALNETEC.Common.Net
 			{
 				Int64 mask = Convert.ToInt64(255) << (wIndex*8);
 				Int64 Unter = yWert & mask;
-				erg += (Unter >> (wIndex*8)) << ((7 - wIndex) * 8);
+				erg += ((Unter >> (wIndex*8)) & 255) << ((7 - wIndex) * 8);
 			}
 			return erg;
 		}
@@ -508,7 +508,7 @@ namespace CALNETEC.Common.Net
 			{
 				Int32 mask = Convert.ToInt32(255) << (wIndex*8);
 				Int32 Unter = yWert & mask;
-				erg += (Unter >> (wIndex*8)) << ((3 - wIndex) * 8);
+				erg += ((Unter >> (wIndex*8)) & 255) << ((3 - wIndex) * 8);
 			}
 			return erg;
 		}
@@ -536,7 +536,7 @@ namespace CALNETEC.Common.Net
 				Int32 Unter = Kl & mask;
 				erg += (Unter >> (wIndex*8)) << ((1 - wIndex) * 8);
 			}
-			return Convert.ToInt16(erg);
+			return unchecked((Int16)erg);
 		}
 	}
 }
