@@ -397,11 +397,9 @@ namespace CALNETEC.Common.MachineManagement
 		/// <param name="yServerInfo">Server-Info Label 102.</param>
 		private void FillInSI102(NativeMethods.SERVER_INFO_102 yServerInfo)
 		{
-			_level102loaded = true;
-
 			_announceTimeDeltaMilliseconds = Convert.ToInt32(yServerInfo.sv102_anndelta);
 			_announceTimeSeconds = Convert.ToInt32(yServerInfo.sv102_announce);
-			_autodisconnectTimeMinutes = Convert.ToInt32(yServerInfo.sv102_disc);
+			_autodisconnectTimeMinutes = unchecked((int)yServerInfo.sv102_disc);
 			_hidden = yServerInfo.sv102_hidden;
 			_licenseCount = Convert.ToInt32(yServerInfo.sv102_licenses);
 			_maxUsers = Convert.ToInt64(yServerInfo.sv102_users);
@@ -410,6 +408,8 @@ namespace CALNETEC.Common.MachineManagement
 			{
 				_userPath = yServerInfo.sv102_userpath;
 			}
+
+			_level102loaded = true;
 		}
 
 		/// <summary>

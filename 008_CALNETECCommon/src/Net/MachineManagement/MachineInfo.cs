@@ -478,12 +478,10 @@ namespace CALNETEC.Common.Net.MachineManagement
 
         private void FillInSI102(SERVER_INFO_102 yServerInfo)
         {
-             _level102loaded = true;
-
             // Convert.ToInt32 throws OverflowException if a field is greater than int.MaxValue.
             _announceTimeDeltaMilliseconds = Convert.ToInt32(yServerInfo.sv102_anndelta);
             _announceTimeSeconds = Convert.ToInt32(yServerInfo.sv102_announce);
-            _autodisconnectTimeMinutes = Convert.ToInt32(yServerInfo.sv102_disc);
+            _autodisconnectTimeMinutes = unchecked((int)yServerInfo.sv102_disc);
             _hidden = yServerInfo.sv102_hidden;
             _licenseCount = Convert.ToInt32(yServerInfo.sv102_licenses);
             _maxUsers = Convert.ToInt64(yServerInfo.sv102_users);
@@ -491,6 +489,8 @@ namespace CALNETEC.Common.Net.MachineManagement
             {
                 _userPath = yServerInfo.sv102_userpath;
             }
+
+            _level102loaded = true;
         }
 
         private static MachineInfo GetMachineInfoFromSI101(SERVER_INFO_101 yServerInfo)
