@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Runtime.Serialization;
 using CALNETEC.Common.Net.MachineManagement.API;
 using Runtime = System.Runtime.InteropServices;
 
@@ -10,8 +11,14 @@ namespace CALNETEC.Common.Net.MachineManagement
     /// Thrown when the network enumeration reports that no computer acts as browser for the domain.
     /// The message is built here because the base is given an empty text.
     /// </summary>
+    [Serializable]
     public class MachineInfoNoBrowserServersFoundException: MachineInfoException
     {
+        protected MachineInfoNoBrowserServersFoundException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+        }
+
         public MachineInfoNoBrowserServersFoundException(string yDomainName, uint yApiResultCode)
             : base(yDomainName, yApiResultCode, "")
         {
@@ -34,8 +41,14 @@ namespace CALNETEC.Common.Net.MachineManagement
         }
     }
 
+    [Serializable]
     public class MachineInfoNetworkBusyException: MachineInfoException
     {
+        protected MachineInfoNetworkBusyException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+        }
+
         public MachineInfoNetworkBusyException(string yDomainName, uint yApiResultCode)
             : base(yDomainName, yApiResultCode, "")
         {
@@ -60,9 +73,22 @@ namespace CALNETEC.Common.Net.MachineManagement
     /// Carries the machine name that was queried, in addition to the domain and API code held by
     /// the base.
     /// </summary>
+    [Serializable]
     public class MachineInfoBadNetpathException: MachineInfoException
     {
         string _name = String.Empty;
+        protected MachineInfoBadNetpathException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            _name = info.GetString("MachineInfoName");
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("MachineInfoName", _name);
+        }
+
         public MachineInfoBadNetpathException(string yDomainName, string yName, uint yApiResultCode)
             : base(yDomainName, yApiResultCode, "")
         {
@@ -94,9 +120,22 @@ namespace CALNETEC.Common.Net.MachineManagement
     /// <summary>
     /// Raised for NetAPI result 2351, when the given name is not accepted as a computer name.
     /// </summary>
+    [Serializable]
     public class MachineInfoComputerNameInvalidException: MachineInfoException
     {
         string _name = String.Empty;
+        protected MachineInfoComputerNameInvalidException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            _name = info.GetString("MachineInfoName");
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("MachineInfoName", _name);
+        }
+
         public MachineInfoComputerNameInvalidException(string yDomainName, string yName, uint yApiResultCode)
             : base(yDomainName, yApiResultCode, "")
         {

@@ -1,10 +1,12 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CALNETEC.Common.Net.MachineManagement
 {
 	/// <summary>
 	/// Exception, die die Maschinenabfrage weitergereicht werden kann (z.B. selbst per SOAP durch Serialisierung)
 	/// </summary>
+	[Serializable]
 	public class MachineInfoException : Exception
 	{
 		/// <summary>
@@ -36,6 +38,26 @@ namespace CALNETEC.Common.Net.MachineManagement
 			_domainName	= yDomainName;
 			_apiCode	= yApiResultCode;
 			_message	= yMessage;
+		}
+		/// <summary>
+		/// erstellt diese Instanz aus serialisierten Daten
+		/// </summary>
+		/// <param name="info"></param>
+		/// <param name="context"></param>
+		protected MachineInfoException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+			_domainName	= info.GetString("MachineInfoDomainName");
+			_apiCode	= info.GetUInt32("MachineInfoApiCode");
+			_message	= info.GetString("MachineInfoMessage");
+		}
+		///<inheritdoc />
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("MachineInfoDomainName", _domainName);
+			info.AddValue("MachineInfoApiCode", _apiCode);
+			info.AddValue("MachineInfoMessage", _message);
 		}
 		///<inheritdoc />
 		public override string Message
