@@ -197,7 +197,7 @@ namespace CALNETEC.Common.Net
 			get
 			{
 				// if the worker-thread is active the listener is "working"
-				return _threadListening != null;
+				return _threadListening != null && _shouldListen;
 			}
 		}
 
@@ -212,7 +212,7 @@ namespace CALNETEC.Common.Net
 			lock (_syncRoot)
 			{
 				// nur starten wenn noch nicht gelauscht wird
-				if (_threadListening != null)
+				if (_threadListening != null && _shouldListen)
 				{
 					// A second start while already running is ignored and records nothing into the
 					// new listener.
@@ -222,6 +222,10 @@ namespace CALNETEC.Common.Net
 				// This unbound client serves only SendData. Receiving uses the separate socket
 				// bound in the worker thread, so sends leave from a different port than
 				// PortListenTo.
+				if (_client != null)
+				{
+					_client.Close();
+				}
 				_client            = new UdpClient();
 				_shouldListen = true;
 				// am ersten Mal muss die Verbindung für Outgoing schon offen sein!
@@ -344,7 +348,7 @@ namespace CALNETEC.Common.Net
 					s.Blocking = true;
 					s.Bind(localEndPoint);
 				}
-				catch(SocketException e)
+				catch(Exception e)
 				{
 					// The bind error must be recorded before the start event is set, because
 					// StartListening drops its reference to the listener right after the wait.
@@ -449,6 +453,7 @@ namespace CALNETEC.Common.Net
 					OnErrorOccured(e);
 				}
 				s = null;
+				_shouldListen = false;
 			}
 		}
         #endregion
