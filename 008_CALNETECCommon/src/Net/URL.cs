@@ -95,7 +95,7 @@ namespace CALNETEC.Common.Net
 
 						start = pathStart + 1;
 
-						if (start < yUrl.Length - 1)
+						if (start < yUrl.Length)
 						{
 							_path = yUrl.Substring(start);
 						}
