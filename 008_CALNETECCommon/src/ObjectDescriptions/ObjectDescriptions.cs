@@ -135,7 +135,7 @@ namespace CALNETEC.Common.ObjectDescriptions
                        "[Description] TEXT";
        
 
-        sql = String.Format("CREATE TABLE {0} ({1})\r\n",
+        sql += String.Format("CREATE TABLE {0} ({1})\r\n",
                             tbName,
                             tbDef);
 
@@ -170,7 +170,7 @@ namespace CALNETEC.Common.ObjectDescriptions
         TransactionProvider.DisposeIfNotNull(cmd);
         cmd = new SqlCommand();
         yTProvider.ApplyToSQLCommand(cmd);
-        cmd.CommandText = String.Format("SELECT ID,ObjektTyp,Name,Beschreibung FROM {0}\r\n", tbName);
+        cmd.CommandText = String.Format("SELECT ID,ObjektTyp,Name,Description FROM {0}\r\n", tbName);
 
 
         // The reader stays open while rows are read, so this section keeps the transaction
