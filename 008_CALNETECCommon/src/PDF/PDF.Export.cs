@@ -521,8 +521,8 @@ namespace CALNETEC.Common.PDF
 				fHeight=-fHeight;
 			}
 			// If exactly one axis was swapped the line runs the other way; if both were swapped
-			// the direction is the same as before, yet this still switches diagonals.
-			if(bInvertDiagTLRBX|bInvertDiagTLRBY)
+			// the direction is the same as before and the diagonal is kept.
+			if(bInvertDiagTLRBX^bInvertDiagTLRBY)
 			{
 				newRectangle.DrawDiagTLRB=false;
 				newRectangle.DrawDiagBLRT=true;
@@ -546,13 +546,6 @@ namespace CALNETEC.Common.PDF
 			newRectangle.Y_MM=fY1;
 			newRectangle.WidthMM=fWidth;
 			newRectangle.HeightMM=fHeight;
-			//Zeichnung zurücksetzen
-			newRectangle.Drawbottom=false;
-			newRectangle.DrawLeft=false;
-			newRectangle.DrawRight=false;
-			newRectangle.DrawTop=false;
-			newRectangle.DrawDiagBLRT=false;
-			newRectangle.DrawDiagTLRB=true;
 			return newRectangle;
 		}
 
