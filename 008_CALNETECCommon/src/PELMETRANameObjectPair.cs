@@ -128,10 +128,10 @@ namespace CALNETEC.Common
                 return PELMETRAFormatHelpers.FormatBinary(((UInt16)(Int16)this.Value), yMaxLen <= 0 ? 16 : yMaxLen);
             if (this.Value is Int32)
                 return PELMETRAFormatHelpers.FormatBinary(((UInt32)(Int32)this.Value), yMaxLen <= 0 ? 32 : yMaxLen);
-            // The Int64 branch casts to UInt32, so only the low 32 bits reach the formatter
-            // although 64 is the default width.
+            // The Int64 branch passes all 64 bits to the formatter
+            // and 64 is the default width.
             if (this.Value is Int64)
-                return PELMETRAFormatHelpers.FormatBinary(((UInt32)(Int64)this.Value), yMaxLen <= 0 ? 64 : yMaxLen);
+                return PELMETRAFormatHelpers.FormatBinary(((Int64)this.Value), yMaxLen <= 0 ? 64 : yMaxLen);
             return "";
         }
 

@@ -300,7 +300,7 @@ namespace CALNETEC.Windows.Forms.DataImport
             }
             else if (this._value is long)
             {
-                return PELMETRAFormatHelpers.FormatBinary(((uint)this.Value), yMaxLen <= 0 ? 64 : yMaxLen);
+                return PELMETRAFormatHelpers.FormatBinary(((long)this.Value), yMaxLen <= 0 ? 64 : yMaxLen);
             }
             else
             {
