@@ -667,9 +667,12 @@ namespace CALNETEC.Common.ParameterHandling
 			if (this.GetOptional(1) && !onlyOptionalParas)
 			{
 				int iTemp = temp.Count - 1;
-				for (int i = this.List.Count; i >= 1; i--)
+				for (int i = this.MaxPosition(); i >= 1; i--)
 				{
 					PositionDependendParameter para = this.GetParameterAt(i);
+
+					if (para == null)
+						continue;
 
 					if (iTemp < 0)
 						break;
@@ -703,6 +706,17 @@ namespace CALNETEC.Common.ParameterHandling
 				}
 			}
 			return success;
+		}
+		//----------------------
+		private int MaxPosition()
+		{
+			int max = 0;
+			foreach (PositionDependendParameter p in this.List)
+			{
+				if (p.Position > max)
+					max = p.Position;
+			}
+			return max;
 		}
 		//----------------------
 		public bool GetOptional(int yPosition)

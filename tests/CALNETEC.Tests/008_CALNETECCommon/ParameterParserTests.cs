@@ -59,6 +59,18 @@ namespace CALNETEC.Tests.Common
 		}
 
 		[Fact]
+		public void PositionalValuesSkipAGapInThePositions()
+		{
+			ParameterParser parser = new ParameterParser();
+			parser.PositionDependendParameters.Add("ServerName", 1, ".", true);
+			parser.PositionDependendParameters.Add("Target", 3, "", false);
+
+			Assert.True(parser.Parse(new[] { "out" }));
+			Assert.Equal(".", parser.PositionDependendParameters[1]);
+			Assert.Equal("out", parser.PositionDependendParameters[3]);
+		}
+
+		[Fact]
 		public void SwitchesAndNamedValuesMatchWithoutCaseAndResetOnEachParse()
 		{
 			ParameterParser parser = CreateRestoreLayout();
