@@ -401,8 +401,7 @@ namespace CALNETEC.Common.Performance
 				if (DataHelpers.IsNonNeutralBisDatum(Stopped) && DataHelpers.IsNonNeutralBisDatum(Started) && (Started < Stopped))
 					timeElapsed = Stopped - Started;
 
-				// _elapsed accumulates across rounds; ResetCounter does not clear it, so a reset
-				// counter keeps its earlier total.
+				// _elapsed accumulates across rounds until ResetCounter clears it.
 				_elapsed = _elapsed + timeElapsed;
 
 				// ToString is called inside the lock, so an automatic log line always shows a
@@ -439,6 +438,7 @@ namespace CALNETEC.Common.Performance
 				_stop = DateTime.MinValue;
 				_running = false;
 				_countStarts = 0;
+				_elapsed = TimeSpan.Zero;
 			}
 		}
 
