@@ -188,11 +188,12 @@ namespace CALNETEC.Common.Printing
 				if (!PrinterHelpers.ArePrinterSettingsEqual(originalPrinterSettings, _printDialog.PrinterSettings))
 				{
 					bool savePrinterDefaultSettings = false;
-					// A handler sets Handled to skip the message boxes; its Result is not read
-					// back, so result stays OK and nothing is saved.
+					// A handler sets Handled to skip the message boxes; its Result then becomes
+					// the returned result, and nothing is saved.
 					var tArgs = new PELMETRAPrintDialogDecisionRequestEventArgs(result);
 					
 					RaiseSaveSettingsDecisionRequested(tArgs);
+					if (tArgs.Handled) result = tArgs.Result;
 					if (!tArgs.Handled)
 					{
 						bool loop = true;
