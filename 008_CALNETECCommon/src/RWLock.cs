@@ -394,7 +394,9 @@ namespace CALNETEC.Common
             {
                 if (_lockObject != null)
                 {
-                    Monitor.Exit(_lockObject);
+                    // Only the owning thread can exit the monitor; the finalizer thread just unregisters.
+                    if (yInDispose)
+                        Monitor.Exit(_lockObject);
                     _state = SimpleLockState.NoLock;
                     // Unregistering uses LockObject.GetHashCode() to find the bucket, so
                     // _lockObject may only be cleared afterwards. Because it is cleared, a second
@@ -485,12 +487,17 @@ namespace CALNETEC.Common
             private SimpleLock GetDeadLockOtherSideWaitingLockInThread(int yManagedThreadID, object[] yLockedLockObjects)
             {
                 SimpleLock simplelockWaitingInYManagedThreadId = GetWaitingLockInThread(yManagedThreadID);
+                List<long> listVisitedLockIDs = new List<long>();
                 // This walks the waits-for chain. It starts from a lock waiting in the holder's
                 // thread; if that lock waits for one of my held objects, the cycle is closed.
                 // Otherwise it moves on to the thread holding what that lock waits for, and it
                 // stops when a step finds no waiter or no holder.
                 while (simplelockWaitingInYManagedThreadId != null)
                 {
+                    // A chain that returns to an already visited lock is a cycle without my objects.
+                    if (listVisitedLockIDs.Contains(simplelockWaitingInYManagedThreadId._id))
+                        return null;
+                    listVisitedLockIDs.Add(simplelockWaitingInYManagedThreadId._id);
                     // Liste wird immer reinrekursiv geholt und bei Fehlschlag wieder rausrekursiv abgearbeitet.
                     // Durch diese Schleife kann nie ein Localwert auf dem Stack zur Rekursion "verloren" gehen.
                     if (simplelockWaitingInYManagedThreadId.IsWaitingForOneOfLockObjects(yLockedLockObjects))
@@ -660,8 +667,14 @@ namespace CALNETEC.Common
                         if (_thread.ManagedThreadId != Thread.CurrentThread.ManagedThreadId)
                         {
                             _thread.Suspend();
-                            stackTrace = (new System.Diagnostics.StackTrace(_thread, true)).ToString();
-                            _thread.Resume();
+                            try
+                            {
+                                stackTrace = (new System.Diagnostics.StackTrace(_thread, true)).ToString();
+                            }
+                            finally
+                            {
+                                _thread.Resume();
+                            }
                         }
                     }
                     catch
@@ -1062,7 +1075,14 @@ namespace CALNETEC.Common
             lock(_lockObjectSimpleLocks)
                 al.AddRange(_htSimpleLocksByID.Values);
             foreach (var o in al)
-                ((SimpleLock)o).Dispose();
+            {
+                SimpleLock sl = (SimpleLock)o;
+                // Monitors held by other threads can only be released by those threads.
+                if (sl.ManagedThreadID == Thread.CurrentThread.ManagedThreadId)
+                    sl.Dispose();
+                else
+                    UnregisterLock(sl);
+            }
         }
 
         private static void UnregisterLock(SimpleLock yLock)
