@@ -132,6 +132,11 @@ namespace CALNETEC.Common
 							result = Formatter.Deserialize(deserializeSourceStream);
 						}
 					}
+					else
+					{
+						// Längenangabe erneut lesen, sobald das Objekt vollständig vorliegt.
+						_currentFileOffset -= 4;
+					}
 				}
 			}
 			return result;

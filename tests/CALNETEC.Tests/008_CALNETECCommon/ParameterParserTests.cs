@@ -229,4 +229,24 @@ namespace CALNETEC.Tests.Common
 			}
 		}
 	}
+
+	public class ResultReaderTests
+	{
+		[Fact]
+		public void AnObjectNotYetFullyWrittenIsReadOnceItsLastBytesArrive()
+		{
+			MemoryStream written = new MemoryStream();
+			new ResultWriter(written, false).WriteSerializableObject("Kunde 1");
+			byte[] bytes = written.ToArray();
+
+			MemoryStream stream = new MemoryStream();
+			stream.Write(bytes, 0, bytes.Length - 3);
+			ResultReader reader = new ResultReader(stream, false);
+			Assert.Null(reader.ReadSerializableObject());
+
+			stream.Seek(0, SeekOrigin.End);
+			stream.Write(bytes, bytes.Length - 3, 3);
+			Assert.Equal("Kunde 1", reader.ReadSerializableObject());
+		}
+	}
 }
