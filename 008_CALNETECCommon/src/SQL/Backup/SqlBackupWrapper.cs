@@ -522,7 +522,7 @@ namespace CALNETEC.Common.SQL.Backup
                 localListener.ThrowIfHasCatchedExceptions();
 
                 // The log is backed up before the database. If the log backup fails, the database
-                // backup is skipped and the result is false.
+                // backup still runs, but the result is false.
                 if (dbRecoveryMode != "SIMPLE")
                 {
                     DebugLogP.WriteLine("Wiederherstellungsmodus ist {0}, sichere Transaktionsprotokoll der DB {1}...",
@@ -548,14 +548,17 @@ namespace CALNETEC.Common.SQL.Backup
                     result = true;
                 }
 
-                if (result)
+                var logBackupOk = result;
+
+                // The database backup also runs after a failed log backup, since a log backup
+                // needs an existing full backup as its base.
                 {
                     DebugLogP.WriteLine("Sichere Datenbank {0} ...", _databaseName);
 
                     if (PerformBackupDatabase(yBakFileNameWithoutExtension, localListener))
                     {
                         DebugLogP.WriteLine("Datenbank {0} gesichert.", _databaseName);
-                        result = true;
+                        result = logBackupOk;
                     }
                     else
                     {
