@@ -223,6 +223,7 @@ namespace CALNETEC.Common.SQL
                 finally
                 {
                     _eventDisabled--;
+                    btOK.Enabled = (lvDatabaseNames.SelectedItems.Count > 0);
                 }
             }
             // Returns the first selected non-empty tag, or "" when nothing is selected.
@@ -281,9 +282,10 @@ namespace CALNETEC.Common.SQL
             }
             finally
             {
-                // Events were suppressed while filling, so btOK.Enabled is not updated from this
+                // Events were suppressed while filling, so btOK.Enabled is updated here from this
                 // selection.
                 _eventDisabled--;
+                btOK.Enabled = (lvDatabaseNames.SelectedItems.Count > 0);
             }
         }
 
