@@ -192,11 +192,10 @@ namespace CALNETEC.Common.SQL.Schema
                         myDatabaseInfo = dbinfo;
                     }
                 }
-                // A lookup that finds no entry adds a new one, built from the connection's
-                // database, so this path needs a collection created with connection data.
+                // A lookup that finds no entry adds a new one for the requested database.
                 if (myDatabaseInfo == null)
                 {
-                    myDatabaseInfo = new SQLDatabaseInfo(this._connectionData.Database);
+                    myDatabaseInfo = new SQLDatabaseInfo(yDatabaseName);
                     Add(myDatabaseInfo);
                 }
                 return myDatabaseInfo;
@@ -397,7 +396,7 @@ namespace CALNETEC.Common.SQL.Schema
         {
             // The tag is copied by reference, so the clone and the source share the same tag
             // object.
-            yNewObject.databaseInfo = databaseInfo;
+            yNewObject.databaseInfo = yNewObject.databaseInfo ?? databaseInfo;
             yNewObject._tag = _tag;
             yNewObject._tagNotice = _tagNotice;
             yNewObject.id = id;
@@ -570,7 +569,7 @@ namespace CALNETEC.Common.SQL.Schema
         /// <param name="yNewCollection">die Ziel-Collection</param>
         protected virtual void CloneIntern(SQLDatabaseObjectCollection yNewCollection)
         {
-            yNewCollection.databaseInfo = databaseInfo;
+            yNewCollection.databaseInfo = yNewCollection.databaseInfo ?? databaseInfo;
 
             // The source is loaded first, so the clone holds the server contents and not an
             // unloaded, empty list.
