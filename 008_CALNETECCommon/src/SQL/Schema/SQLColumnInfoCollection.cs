@@ -271,6 +271,7 @@ namespace CALNETEC.Common.SQL.Schema
 					SqlDataReader dRDesc = dbCmdDesc.E2XExecuteReader();
 					try {
 						while(dRDesc.Read()) {
+							if (dRDesc["ColumnName"] == DBNull.Value) continue;
 							string sColName = dRDesc["ColumnName"].ToString();
 							string sColDesc = dRDesc["Beschreibung"].ToString();
 							this[sColName].Description=sColDesc;
