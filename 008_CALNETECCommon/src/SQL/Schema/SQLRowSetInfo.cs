@@ -449,11 +449,12 @@ namespace CALNETEC.Common.SQL.Schema
 				cmd.Parameters.AddWithValue("@rs_name", (object)yRSName ?? DBNull.Value);
 
 				SqlDataReader dr = cmd.E2XExecuteReader();
+				yRSI._klartexte="";
 				try
 				{
 					while(dr.Read())
 					{
-						yRSI._klartexte=dr["Klartexte"].ToString();
+						yRSI._klartexte+=dr["Klartexte"].ToString();
 						yRSI._tableDatabaseName = yProvider.Connection.Database;
 					}
 				}
@@ -478,11 +479,12 @@ namespace CALNETEC.Common.SQL.Schema
 				cmd.Parameters.AddWithValue("@rs_name", (object)yRSName ?? DBNull.Value);
 
 				SqlDataReader dr = cmd.E2XExecuteReader();
+				yRSI._klartexte="";
 				try
 				{
 					while(dr.Read())
 					{
-						yRSI._klartexte=dr["Klartexte"].ToString();
+						yRSI._klartexte+=dr["Klartexte"].ToString();
 						yRSI._tableDatabaseName = yProvider.Connection.Database;
 					}
 				}
@@ -507,11 +509,12 @@ namespace CALNETEC.Common.SQL.Schema
 				cmd.Parameters.AddWithValue("@rs_name", (object)yRSName ?? DBNull.Value);
 
 				SqlDataReader dr = cmd.E2XExecuteReader();
+				yRSI._klartexte="";
 				try
 				{
 					while(dr.Read())
 					{
-						yRSI._klartexte=dr["Klartexte"].ToString();
+						yRSI._klartexte+=dr["Klartexte"].ToString();
 						yRSI._tableDatabaseName = yProvider.Connection.Database;
 					}
 				}
