@@ -68,7 +68,7 @@ namespace CALNETEC.Common.SQL.Schema
 
                 // Left joins keep a procedure with no parameters as a single row whose parameter
                 // columns are null. objectproperty limits matches to procedures.
-                C.CommandText = "select so.name AS SPName, sc.name AS ParaName, st.name AS TypName, sco.text as Klartexte, sc.isoutparam from sysobjects so left join syscolumns sc on sc.id=so.id left join systypes st on sc.xusertype=st.xusertype left join syscomments sco on so.id = sco.id WHERE objectproperty (so.id,'isProcedure') = 1 AND so.name = @SPName";
+                C.CommandText = "select so.name AS SPName, sc.name AS ParaName, st.name AS TypName, sco.text as Klartexte, sc.isoutparam from sysobjects so left join syscolumns sc on sc.id=so.id left join systypes st on sc.xusertype=st.xusertype left join syscomments sco on so.id = sco.id and sco.colid = 1 WHERE objectproperty (so.id,'isProcedure') = 1 AND so.name = @SPName";
 
                 // The name is passed as a parameter, not pasted into the SQL text.
                 SqlHelpers.AddSqlParameterWithValue(C.Parameters, "@SPName", _rowSetName);
