@@ -69,7 +69,7 @@ namespace CALNETEC.Common.SQL.Schema
 
         // Same catalog query as for stored procedures, but restricted to scalar functions by
         // IsScalarFunction.
-        C.CommandText = "select so.name AS UDFName, sc.name AS ParaName, st.name AS TypName, sco.text as Klartexte, sc.isoutparam from sysobjects so left join syscolumns sc on sc.id=so.id left join systypes st on sc.xusertype=st.xusertype left join syscomments sco on so.id = sco.id WHERE objectproperty (so.id,'IsScalarFunction') = 1 AND so.name = @UDFName";
+        C.CommandText = "select so.name AS UDFName, sc.name AS ParaName, st.name AS TypName, sco.text as Klartexte, sc.isoutparam from sysobjects so left join syscolumns sc on sc.id=so.id left join systypes st on sc.xusertype=st.xusertype left join syscomments sco on so.id = sco.id and sco.colid = 1 WHERE objectproperty (so.id,'IsScalarFunction') = 1 AND so.name = @UDFName";
 
                 SqlHelpers.AddSqlParameterWithValue(C.Parameters, "@UDFName", _rowSetName);
 
