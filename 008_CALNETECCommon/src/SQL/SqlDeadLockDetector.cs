@@ -105,7 +105,8 @@ namespace CALNETEC.Common.SQL
             int maxValue = stateForWorker.DeadLockWarnLevel * SqlDeadLockDetector.EscalatingReprobationIntervalDeltaMS;
             // Random is not thread-safe, and several threads may call Next here while holding only
             // read locks.
-            num2 = SqlDeadLockDetector._randy.Next(maxValue);
+            lock (SqlDeadLockDetector._randy)
+              num2 = SqlDeadLockDetector._randy.Next(maxValue);
           }
           num1 = yWorker.TimeInMSBetweenRetries + num2;
         }
