@@ -174,7 +174,15 @@ namespace CALNETEC.Common.SQL
 							// The two commits are separate, not distributed. If the source commit
 							// fails after the destination commit succeeded, the destination
 							// changes stay.
-							_tman.IfTrueCommitElseRollback(destinationTProv, bReturn);
+							try
+							{
+								_tman.IfTrueCommitElseRollback(destinationTProv, bReturn);
+							}
+							catch
+							{
+								bReturn = false;
+								throw;
+							}
 						}							
 					}
 					finally

@@ -679,7 +679,10 @@ namespace CALNETEC.Common.SQL
                             {
                                 if (bReturn)
                                 {
+                                    // A commit that throws makes the attempt a failure.
+                                    bReturn = false;
                                     _tman.Commit(tprov);
+                                    bReturn = true;
                                 }
                                 else
                                 {
