@@ -224,9 +224,11 @@ namespace CALNETEC.Common.SQL
 				if ( myConnection != null )
 				{
 					//Kann auch bereits offen sein, je nach Verwendung!
-					myConnection.Open();
-					// Opening a connection that is already open throws, which ends in the catch
-					// below and yields an empty result.
+					if ( myConnection.State != ConnectionState.Open )
+					{
+						myConnection.Open();
+					}
+					// A connection that is already open is used as it is.
 					myDoneOK = true;
 				}
 				//Wir verwenden nun die TA
