@@ -277,6 +277,7 @@ namespace CALNETEC.Common.SQL
 					//Dateinamen ermitteln, bei Bedarf auch mit neuem Namen
 					var		myNewFilePaths		= new String[ myDBFiles.Length ];
 					var		myFileIndex			= 0;
+					bool	myMoveFailed		= false;
 
 					foreach ( LogicalFileInfo myFile in myDBFiles )
 					{
@@ -292,9 +293,20 @@ namespace CALNETEC.Common.SQL
 							// extension, e.g. D:\Data\Sales.mdf as file 0 for "Shop" becomes
 							// D:\Data\Shop_File0.mdf.
 							myFilePath = System.IO.Path.Combine( myDir, yNewDBName ) + "_File" + myFileIndex + myExtension;
-							// A failing move throws out of this method after the detach, leaving
-							// the database detached.
-							System.IO.File.Move( myOldFilePath, myFilePath );
+							// If a move fails, the file keeps its old path and the database is
+							// reattached under its old name.
+							try
+							{
+								System.IO.File.Move( myOldFilePath, myFilePath );
+							}
+							catch ( Exception E )
+							{
+								DebugLogE.WriteLine(String.Format( "SQLMANAGING: RenameDB: Fehler beim Verschieben der Datei:\r\n{0}",
+								                                   new ExceptionInfo( E )));
+								myListenerCutAndAttach.AddExceptionInfo(new ExceptionInfo( E ));
+								myFilePath = myOldFilePath;
+								myMoveFailed = true;
+							}
 						}
 
 						myNewFilePaths[myFileIndex] = myFilePath;
@@ -302,7 +314,7 @@ namespace CALNETEC.Common.SQL
 					}
 
 					//Datenbank unter neuem Namen attachen
-					if ( AttachDB( yNewDBName, myNewFilePaths,
+					if ( AttachDB( myMoveFailed ? yOldDBName : yNewDBName, myNewFilePaths,
 					               myConnectionData, myListenerCutAndAttach ) &&
 					     false == myListenerCutAndAttach.HasCatchedExceptions )
 					{
