@@ -844,7 +844,7 @@ namespace CALNETEC.Common.SQL
                 
                 // The alias is stored on the provider only when one was given. Providers for the
                 // default connection keep their own Alias value.
-                if ((yAlias != null) && (yAlias != string.Empty))
+                if ((result != null) && (yAlias != null) && (yAlias != string.Empty))
                 {
                     result.Alias = yAlias;
                 }
