@@ -249,4 +249,22 @@ namespace CALNETEC.Tests.Common
 			Assert.Equal("Kunde 1", reader.ReadSerializableObject());
 		}
 	}
+
+	public class UniversalQueryDefTests
+	{
+		[Fact]
+		public void JoinConditionThatIsNoColumnPairIsReadBackAsWritten()
+		{
+			UMQDJoinDefinition written = new UMQDJoinDefinition();
+			written.JoinedTableName = "Child";
+			written.JoinCondition = new UMQDEqualCondition("Child", "Kind", 1);
+			XmlDocument document = new XmlDocument();
+			XmlNode node = document.AppendChild(document.CreateElement("Join"));
+			written.WriteToXmlNode(node, document);
+
+			UMQDJoinDefinition read = UMQDJoinDefinition.CreateFromXmlNode(node);
+			Assert.NotNull(read.JoinCondition);
+			Assert.Equal(written.JoinCondition.GetConditionExpression("Main"), read.JoinCondition.GetConditionExpression("Main"));
+		}
+	}
 }

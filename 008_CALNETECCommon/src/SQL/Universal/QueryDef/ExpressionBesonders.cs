@@ -990,17 +990,17 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
         }
         public void ReadFromXmlNode(XmlNode yNode)
         {
-            // Fields are assigned directly, bypassing the property setters, so the condition's and
-            // sub-query's parameters are not added to Parameters while reading. FunctionBasedTable
-            // is neither written nor read.
+            // Except for the join condition, fields are assigned directly, bypassing the property
+            // setters, so the sub-query's parameters are not added to Parameters while reading.
+            // FunctionBasedTable is neither written nor read.
             _joinedTableName = XmlHelper.GetAttributeValue("TableName", "", yNode);
             _joinedTableAlias = XmlHelper.GetAttributeValue("TableAlias", "", yNode);
             _subQueryTableName = XmlHelper.GetAttributeValue("SubQueryTableName", "", yNode);
             _joinType = (UMQDJoinType)XmlHelper.GetAttributeValue("JoinType", (System.Enum)UMQDJoinType.Inner, yNode);
             XmlNode joinConditionNode = XmlHelper.GetSubNode("JoinCondition", yNode);
-            // Any condition that is not a UMQDCrossTablesEqualsCondition is turned into null by
-            // "as". A missing JoinCondition node is handed on to CreateFromXmlNode as null.
-            _joinCondition = UMQDConditionBase.CreateFromXmlNode(joinConditionNode) as UMQDCrossTablesEqualsCondition;
+            // The condition is set through the JoinCondition property, so its parameters are
+            // registered. A missing JoinCondition node is handed on to CreateFromXmlNode as null.
+            this.JoinCondition = UMQDConditionBase.CreateFromXmlNode(joinConditionNode);
             XmlNode subJoinNode = XmlHelper.GetSubNode("SubJoins", yNode);
             if (subJoinNode != null)
             {
