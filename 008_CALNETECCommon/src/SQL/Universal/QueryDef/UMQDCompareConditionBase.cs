@@ -208,12 +208,13 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 			// expression or replacement.
 			_leftExpression = UMQDExpressionBase.CreateFromXmlNode(lLeftExpressionNode);
 			_rightExpression = UMQDExpressionBase.CreateFromXmlNode(lRightExpressionNode);
-			_replacementCondition = UMQDConditionBase.CreateFromXmlNode(lReplacementNode);
+			_replacementCondition = null;
 
 			// Both fields were already overwritten above, so SetExpressions sees identical
 			// references, skips unlinking and only adds the parameter subcollections. Old
 			// expressions' collections are not removed here.
 			SetExpressions(_leftExpression, _rightExpression);
+			_replacementCondition = UMQDConditionBase.CreateFromXmlNode(lReplacementNode);
 		}
 
 		public override void SetStandardTableName(string yTableName)
