@@ -266,5 +266,15 @@ namespace CALNETEC.Tests.Common
 			Assert.NotNull(read.JoinCondition);
 			Assert.Equal(written.JoinCondition.GetConditionExpression("Main"), read.JoinCondition.GetConditionExpression("Main"));
 		}
+
+		[Fact]
+		public void SubtractingFromNoConditionKeepsEverythingButTheSubtracted()
+		{
+			UMQDConditionBase noCondition = null;
+			UMQDConditionBase excluded = new UMQDEqualCondition("Name", "x");
+
+			Assert.Equal((new UMQDTautologyCondition() - excluded).GetConditionExpression("T"),
+				(noCondition - excluded).GetConditionExpression("T"));
+		}
 	}
 }

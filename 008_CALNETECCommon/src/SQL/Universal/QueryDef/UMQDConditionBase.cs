@@ -155,7 +155,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 		{
 			if (yCnd1 == null)
 			{
-				return yCnd2;
+				return (yCnd2 == null) ? null : new UMQDNotCondition(yCnd2);
 			}
 			
 			if (yCnd2 == null)
