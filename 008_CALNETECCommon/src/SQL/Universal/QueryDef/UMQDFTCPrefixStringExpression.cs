@@ -45,7 +45,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 		{
 			// Only the first element of the base result is used; the base always returns exactly
 			// one.
-			return new string[] { "\"" + base.ToLikeStringSyntax()[0] + "\"" };
+			return new string[] { base.ToLikeStringSyntax()[0] };
 		}
 
 	}
