@@ -192,10 +192,11 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 			{
 				if (xn.LocalName=="InnerExpression")
 				{
-					// An argument whose type cannot be rebuilt comes back as null and still takes
-					// its place in the array.
+					// An argument whose type cannot be rebuilt comes back as null and is left
+					// out of the array.
 					UMQDExpressionBase innerExpr=UMQDExpressionBase.CreateFromXmlNode(xn);
-					arr.Add(innerExpr);
+					if (innerExpr!=null)
+						arr.Add(innerExpr);
 				}
 			}
 			_innerExpressions=arr.ToArray(typeof(UMQDExpressionBase)) as UMQDExpressionBase[];
