@@ -210,9 +210,9 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
         /// <returns>True, wenn unter dem angegebenen Alias schon ein Join Definition mit dem angegebenen Tabellenname existiert, ansonsten False</returns>
         public bool Occures(string yAliasName, string yTableName)
         {
-            // Needs a parent query definition, because _parentQD is dereferenced here. A match on
+            // The main table alias is only checked when a parent query definition is set. A match on
             // the main table alias counts as occurring whatever the table name is.
-            bool tReturner = StringHelpers.EqualsCI(_parentQD.MainTableAlias, yAliasName);
+            bool tReturner = _parentQD != null && StringHelpers.EqualsCI(_parentQD.MainTableAlias, yAliasName);
             if (!tReturner)
             {
                 string[] tAliases = GetAliasesFromTableName(yTableName);
