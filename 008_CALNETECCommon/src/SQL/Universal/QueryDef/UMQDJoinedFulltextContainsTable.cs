@@ -82,8 +82,11 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 			// The table and each column are bracketed so that reserved words and spaces in names
 			// stay valid.
 			lStringBuilder.Append(UniversalManagerSqlBuilder.EnsureSquareBrackets(_fulltextTableName));
-			foreach (var column in _fulltextColumns)
-				lStringBuilder.Append("," + UniversalManagerSqlBuilder.EnsureSquareBrackets(column));
+			lStringBuilder.Append(_fulltextColumns.Length == 0 ? ",*" : ",(");
+			for (int i = 0; i < _fulltextColumns.Length; i++)
+				lStringBuilder.Append((i > 0 ? "," : "") + UniversalManagerSqlBuilder.EnsureSquareBrackets(_fulltextColumns[i]));
+			if (_fulltextColumns.Length > 0)
+				lStringBuilder.Append(")");
 			lStringBuilder.Append("," + _fullTextExpression.ToWhereSyntax());
 			// The language value is written as it stands; the default 1031 is passed straight to
 			// the LANGUAGE clause.
