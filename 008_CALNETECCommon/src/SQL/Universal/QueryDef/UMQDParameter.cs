@@ -77,7 +77,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
             else if (_value is bool)
                 tReturner = ((bool)_value) ? "TRUE" : "FALSE";
             else
-                tReturner = _value.ToString();
+                tReturner = (_value == null) ? "NULL" : _value.ToString();
             return tReturner;
         }
         public override string GetDebugString(int yIndentLevel)
