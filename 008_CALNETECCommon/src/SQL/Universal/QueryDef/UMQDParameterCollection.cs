@@ -257,6 +257,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
                 if (tSubNode.Name == "UMQDParameterCollection")
                 {
                     UMQDParameterCollection tSubCollection = new UMQDParameterCollection();
+                    tSubCollection._parentCollection = this;
                     tSubCollection.ReadFromXmlNode(tSubNode);
                     _subCollections.Add(tSubCollection);
                 }
