@@ -248,7 +248,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 				int end = index+yOldName.Length;
 				// Only the character after the match is checked; a name preceded by other
 				// characters is still replaced.
-				if (end<result.Length && Char.IsLetterOrDigit(result,end))
+				if (end<result.Length && (Char.IsLetterOrDigit(result,end) || result[end]=='_'))
 				{
 					// yOldName is substring of another substring without a special char
 					valid=false;
