@@ -113,10 +113,12 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 		{
 			base.WriteToXmlNode (yNode, yDocument);
 
-			XmlNode lInnerNode = XmlHelper.EnsureSubNode("InnerCondition", yNode, yDocument);
-			// _innerCondition must be set before this runs, because it is dereferenced without a
-			// null check.
-			_innerCondition.WriteToXmlNode(lInnerNode, yDocument);
+			// The InnerCondition node is written only when an inner condition is set.
+			if (_innerCondition != null)
+			{
+				XmlNode lInnerNode = XmlHelper.EnsureSubNode("InnerCondition", yNode, yDocument);
+				_innerCondition.WriteToXmlNode(lInnerNode, yDocument);
+			}
 		}
 
 		public override void ReadFromXmlNode(System.Xml.XmlNode yNode)
