@@ -1,16 +1,16 @@
-using CALNETEC.Common.BelbeDorJSON;
-using CALNETEC.Common.Document;
-using CALNETEC.Common.FileCopy;
-using CALNETEC.Common.Net;
-using CALNETEC.Common.SQL.Universal.QueryDef;
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
 using CALNETEC.Common;
+using CALNETEC.Common.BelbeDorJSON;
+using CALNETEC.Common.Document;
+using CALNETEC.Common.FileCopy;
+using CALNETEC.Common.Net;
 using CALNETEC.Common.ParameterHandling;
-using System;
+using CALNETEC.Common.SQL.Universal.QueryDef;
 using Xunit;
 
 namespace CALNETEC.Tests.Common
@@ -275,6 +275,20 @@ namespace CALNETEC.Tests.Common
 
 			Assert.Equal((new UMQDTautologyCondition() - excluded).GetConditionExpression("T"),
 				(noCondition - excluded).GetConditionExpression("T"));
+		}
+
+		[Fact]
+		public void DistinctSelectIsReadBackAsWritten()
+		{
+			UniversalManagerQueryBody written = new UniversalManagerQueryBody();
+			written.DistinctSelect = true;
+			XmlDocument document = new XmlDocument();
+			XmlNode node = document.AppendChild(document.CreateElement("Query"));
+			written.WriteToXmlNode(node, document);
+
+			UniversalManagerQueryBody read = new UniversalManagerQueryBody();
+			read.ReadFromXmlNode(node);
+			Assert.True(read.DistinctSelect);
 		}
 	}
 }

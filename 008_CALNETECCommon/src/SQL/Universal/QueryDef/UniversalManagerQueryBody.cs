@@ -98,7 +98,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
             // and additional columns are read. Offset, Count, lock hints and OnlyAdditionalColumns
             // keep their current values.
             _orderByFieldNames = XmlHelper.GetAttributeValue<string[]>("OrderByFieldNames", new string[] { }, yNode);
-            _distinctSelect = XmlHelper.GetAttributeValue("DistinctSelect", "false", yNode) == "true";
+            _distinctSelect = string.Equals(XmlHelper.GetAttributeValue("DistinctSelect", "false", yNode), "true", StringComparison.OrdinalIgnoreCase);
             XmlNode tQueryConditionNode = XmlHelper.GetSubNode("QueryCondition", yNode);
             // The condition is replaced here, so its parameters get relinked by the
             // InitializeParameterCollections call at the end.
