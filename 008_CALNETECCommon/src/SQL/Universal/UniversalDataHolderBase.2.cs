@@ -93,9 +93,18 @@ public class UniversalDataHolderBaseCollection : CollectionBase
         array = null;
         if (a.Count > 0)
         {
-            // The array is created with the element type of the first match, so a later match of
-            // an incompatible type makes CopyTo throw.
-            array = (UniversalDataHolderBase[])Array.CreateInstance(a[0].GetType(), a.Count);
+            // The array is created with the element type of the matches when they all share one
+            // type, otherwise with the base holder type.
+            Type elementType = a[0].GetType();
+            foreach (object match in a)
+            {
+                if (match.GetType() != elementType)
+                {
+                    elementType = typeof(UniversalDataHolderBase);
+                    break;
+                }
+            }
+            array = (UniversalDataHolderBase[])Array.CreateInstance(elementType, a.Count);
             a.CopyTo(array);
         }
 
