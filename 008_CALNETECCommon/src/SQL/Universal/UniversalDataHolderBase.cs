@@ -223,7 +223,7 @@ namespace CALNETEC.Common.SQL.Universal
         #region KAND: Schreibfunktionen
         public virtual void SetFieldChanging(object yNewValue, string yFieldName)
         {
-            OnDataChanging(yNewValue, yFieldName);
+            OnDataChanging(BaseGet(yFieldName), yNewValue, yFieldName);
         }
 
         /// <summary>
