@@ -77,6 +77,7 @@ namespace CALNETEC.Common.SQL.Universal
 
         private object _lockObjectEventThread = new object() ;
         private DateTime _lastDataHolderReceived = DateTime.MinValue ;
+        private DateTime _sicherheitsAbbruchStart = DateTime.MaxValue ;
 
         /// <summary>
         /// Default Konstruktor: Buffersize ist 200
@@ -367,6 +368,7 @@ namespace CALNETEC.Common.SQL.Universal
 
                 bool zSignalAbbruch = false ;
                 DateTime zSicherheitsAbbruchStart = System.DateTime.Now.AddMinutes(15) ;
+                _sicherheitsAbbruchStart = zSicherheitsAbbruchStart ;
 
                 // In the safety condition && binds tighter than ||. The loop therefore stops 5
                 // minutes after the last delivery (only once a delivery has happened), or 15
@@ -457,6 +459,10 @@ namespace CALNETEC.Common.SQL.Universal
                     }
 
                 if (_abortRequested)
+                    break ;
+
+                // Leave the wait when the safety timeout of the receive loop is due, so it is checked there.
+                if ((_lastDataHolderReceived > DateTime.MinValue) && (System.DateTime.Now > _lastDataHolderReceived.AddMinutes(5)) || (System.DateTime.Now > _sicherheitsAbbruchStart))
                     break ;
                 }
             }
@@ -597,20 +603,31 @@ namespace CALNETEC.Common.SQL.Universal
                 _aborted = false ;
                _alBuffer.Clear() ;
                 _dataHolderHasBeenReadCount = 0 ;
+                // A new run starts without a delivery, so an earlier run's last delivery does not end it at once.
+                _lastDataHolderReceived = DateTime.MinValue ;
                 }
 
-            if (_receivingNeeded != null)
-                _receivingNeeded.Reset() ;
-            if (_serverSideEndedEvent != null)
-                _serverSideEndedEvent.Reset() ;
+            if (_receivingNeeded == null)
+                _receivingNeeded = new ManualResetEvent(false) ;
+            _receivingNeeded.Reset() ;
+            if (_serverSideEndedEvent == null)
+                _serverSideEndedEvent = new ManualResetEvent(false) ;
+            _serverSideEndedEvent.Reset() ;
 
             // Stays false until the thread is started, so WaitForReadyDelivered returns false
             // instead of waiting on a run that has not begun.
             _begun = false ;
             // Reset before the start, so a wait covers this run's last package and not an earlier
             // signal.
-            if (_clientSideEndedEvent != null)
-                _clientSideEndedEvent.Reset() ;    // Warte immer auf Transport des zuletzt gesendeten Pakets zum Client
+            if (_clientSideEndedEvent == null)
+                _clientSideEndedEvent = new ManualResetEvent(false) ;
+            _clientSideEndedEvent.Reset() ;    // Warte immer auf Transport des zuletzt gesendeten Pakets zum Client
+            if (_receiveDataHolderThread.ThreadState != System.Threading.ThreadState.Unstarted)
+                {
+                _receiveDataHolderThread = new EngineThread(new ThreadStart(ThreadedReceiveDataHolders)) ;
+                _receiveDataHolderThread.IsBackground = true ;
+                _receiveDataHolderThread.Name = "ReceiveDataHolders" ;
+                }
             _receiveDataHolderThread.Start() ;
 
             _begun = true ;
