@@ -297,8 +297,17 @@ namespace CALNETEC.Common.SQL.Universal
             {
             // The last partial package is sent before commit or rollback, so it is still part of
             // the transaction.
-            if (_alBuffer.Count > 0)
-                DoSend() ;
+            try
+                {
+                if (_alBuffer.Count > 0)
+                    DoSend() ;
+                }
+            catch
+                {
+                // Ein fehlgeschlagenes letztes Paket beendet den Sendevorgang ohne Bestätigung.
+                EndSend(false) ;
+                throw ;
+                }
 
             try
                 {
