@@ -76,9 +76,9 @@ namespace CALNETEC.Common
 				if (yProgress != null)
 				{
 					yProgress.Count = 0;
-					// Convert.ToInt32 throws OverflowException on sources longer than
-					// int.MaxValue, about 2 GB, before any byte is copied.
-					yProgress.MaxCount = Convert.ToInt32(count);
+					// Sources longer than int.MaxValue, about 2 GB, report int.MaxValue as
+					// MaxCount.
+					yProgress.MaxCount = (int)Math.Min(count, int.MaxValue);
 				}
 
 				if (doNibble)
@@ -237,7 +237,7 @@ namespace CALNETEC.Common
 
 				if (yProgressTellCallback != null && yProgress != null && doNibble)
 				{
-					yProgress.MaxCount = Convert.ToInt32(count);
+					yProgress.MaxCount = (int)Math.Min(count, int.MaxValue);
 					yProgress.Count = 0;
 
 					yProgressTellCallback(ySourceStream, yProgress);
@@ -352,9 +352,9 @@ namespace CALNETEC.Common
 
 					if (yProgressTellCallback != null && yProgress != null && doNibble)
 					{
-						// Convert.ToInt32 overflows past int.MaxValue bytes, as MaxCount does
+						// Past int.MaxValue bytes the count stays at int.MaxValue, as MaxCount does
 						// above.
-						yProgress.Count = Convert.ToInt32(gelesenInsgesamt);
+						yProgress.Count = (int)Math.Min(gelesenInsgesamt, int.MaxValue);
 						yProgressTellCallback(ySourceStream, yProgress);
 					}
 
@@ -401,7 +401,8 @@ namespace CALNETEC.Common
 				// The destination is rewound and truncated first, so its earlier content is
 				// replaced and not appended to.
 				Rewind(yDestinationStream);
-				yDestinationStream.SetLength(0);
+				if (yDestinationStream.CanSeek)
+					yDestinationStream.SetLength(0);
 				StreamHelper.WriteStreamToStream(fs, yDestinationStream, yProgressTellCallback, yProgress,
 					false, default
 					);
