@@ -264,7 +264,7 @@ namespace CALNETEC.Common
 
         public static bool PELMETRAIsANSI(this string yInput)
         {
-            return (yInput != StringHelpers.GetANSIText(yInput));
+            return (yInput == StringHelpers.GetANSIText(yInput));
         }
 
 
