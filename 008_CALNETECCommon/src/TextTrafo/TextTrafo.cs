@@ -370,22 +370,23 @@ namespace CALNETEC.Common.TextTrafo
                     // store new text for later
                     string sNewImportText = yZeile.ImportText;
                     // restore old name for fiddling
+                    yZeile.SetParent(null);
                     yZeile.ImportText = sOldImportText;
 
                     // get index for later insert
-                    int index = (int)_htZeilenIndexByZeile[obsoleteZeile];
+                    int index = (int)_htZeilenIndexByZeile[yZeile];
 
                     // remove old record from TextTrafoTable
-                    HandleRemove(obsoleteZeile);
+                    HandleRemove(yZeile);
 
                     // restore new name for TextTrafoTable
                     yZeile.ImportText = sNewImportText;
 
                     // add record to TextTrafoTable again
-                    HandleAdd(obsoleteZeile, index);
+                    HandleAdd(yZeile, index);
 
                     // raise event
-                    this.OnZeileChanged(obsoleteZeile);
+                    this.OnZeileChanged(yZeile);
                 }
             }
         }
@@ -520,7 +521,7 @@ namespace CALNETEC.Common.TextTrafo
             {
                 this._htImportTextByZeile.Remove(yZeile);
             }
-            if (this._htZeileByUpperImportText.ContainsKey(yKeyName))
+            if (this._htZeileByUpperImportText[yKeyName] == zeile)
             {
                 this._htZeileByUpperImportText.Remove(yKeyName);
             }
