@@ -52,6 +52,16 @@ namespace CALNETEC.Common.Threading
             {
                 try
                 {
+                    // An idle worker notices IsDisposed within its wait period and raises Disposal
+                    // on its own thread before any abort is sent.
+                    _workerThread.Join(1000);
+                }
+                catch
+                {
+                }
+
+                try
+                {
                     // The abort reaches the worker as a ThreadAbortException, which skips the
                     // Disposal event. The exceptions are swallowed because the thread may already
                     // have ended.
@@ -336,14 +346,15 @@ namespace CALNETEC.Common.Threading
 
         #region Private ctrl-support-things
         /// <summary>
-        /// Not synchronized. Callers race only where they themselves hold the _listJobsToDo lock,
-        /// as on the timeout path.
+        /// Serialized on the _listJobsToDo lock, which the timeout path already holds when it
+        /// calls in.
         /// </summary>
         private void EnsureWorkerThread()
         {
             //
             // create worker thread unless worker thread exists already
             //
+            lock (_listJobsToDo)
             if (_workerThread == null)
             {
                 //
@@ -503,6 +514,7 @@ namespace CALNETEC.Common.Threading
                 }
 
                 // only reset thread, if its the right thread
+                lock (_listJobsToDo)
                 if (_workerThread != null)
                 {
                     // Compared by thread id, so a stale generation never clears the reference to
