@@ -260,13 +260,12 @@ namespace CALNETEC.Common.Threading
         /// return, so check InvokeRequired first.
         /// </summary>
         public Object Invoke (Delegate yDelegate , Object [] yParameters) {
-            EnsureWorkerThread ();
-
             // Disposing the job after the wait closes its MevReady handle; the worker has already
             // set it by then.
             using (CallBackPerformer calljob = new CallBackPerformer (yDelegate , yParameters)) {
                 // den Aufruf in die Liste aufnehmen
                 lock (_listJobsToDo) {
+                    EnsureWorkerThread ();
                     _listJobsToDo.Add (calljob);
                 }
 
@@ -292,12 +291,14 @@ namespace CALNETEC.Common.Threading
         #region Arbeitsthreadsteuerung
 
         private void EnsureWorkerThread () {
-            if (_workerThread == null) {
-                _workerThread = new EngineThread (new ThreadStart (WorkerThreadPerformWorker));
-                _workerThread.Name = "SingleThreadWorkerThread";
-                _workerThread.SetApartmentState (ApartmentState.STA);
-                _workerThread.IsBackground = true;
-                _workerThread.Start ();
+            lock (_listJobsToDo) {
+                if (_workerThread == null) {
+                    _workerThread = new EngineThread (new ThreadStart (WorkerThreadPerformWorker));
+                    _workerThread.Name = "SingleThreadWorkerThread";
+                    _workerThread.SetApartmentState (ApartmentState.STA);
+                    _workerThread.IsBackground = true;
+                    _workerThread.Start ();
+                }
             }
         }
 
@@ -365,7 +366,15 @@ namespace CALNETEC.Common.Threading
                     // Beim vorzeitigen Abbrechen aus Schleife auch die Dispose-Methoden aufrufen...
                     OnDisposal (this , new SingleThreadWorkerEventArgs (this));
                 } catch {}
-                _workerThread = null;
+                lock (_listJobsToDo) {
+                    // Jobs still queued when the loop ended are run here so their callers wake.
+                    while (_listJobsToDo.Count > 0) {
+                        workJob = _listJobsToDo [0];
+                        _listJobsToDo.RemoveAt (0);
+                        workJob.Perform ();
+                    }
+                    _workerThread = null;
+                }
             }
         }
 
