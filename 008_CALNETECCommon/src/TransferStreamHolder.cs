@@ -135,10 +135,9 @@ public sealed class TransferStreamHolder : ISerializable, IDisposable
       {
       get
          {
-         if ( this._transferStream == null )
+         if ( this._transferStream == null || this._transferStream.IsClosed )
             return false;
-         // Length throws ObjectDisposedException if a closed stream was assigned through the
-         // setter.
+         // A closed stream counts as no stream, since Length would throw ObjectDisposedException.
          return this._transferStream.Length != 0;
          }
       }
