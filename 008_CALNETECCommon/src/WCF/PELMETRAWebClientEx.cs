@@ -36,6 +36,7 @@ namespace CALNETEC.Common.WCF
         /// OnDownloadDataCompleted sets it.
         /// </summary>
         private ManualResetEvent _mevDownloadComplete = new ManualResetEvent(false);
+        private DownloadState _currentState = null;
 
         /// <summary>
         /// Used twice: as the wait limit in DownloadToStream and, doubled, as the copy limit for
@@ -355,7 +356,11 @@ namespace CALNETEC.Common.WCF
                 yResultToFill.TransferStream.ClearContent();
 
                 // ManualResetEvent zurücksetzen, so dass wir warten können.
-                _mevDownloadComplete.Reset();
+                lock (_syncRoot)
+                {
+                    _currentState = state;
+                    _mevDownloadComplete.Reset();
+                }
 
 
                 #region PELMETRAWebClinet-Properties kopieren
@@ -565,7 +570,11 @@ namespace CALNETEC.Common.WCF
             }
 
             // Die Mittelung, dass der Download vorbei ist.
-            _mevDownloadComplete.Set();
+            lock (_syncRoot)
+            {
+                if (state == _currentState)
+                    _mevDownloadComplete.Set();
+            }
             try
             {
                 // Das Ereignis DownloadCompleted auslösen. Hat jemand ein Detail auszuwerten? 
