@@ -627,14 +627,15 @@ namespace CALNETEC.Common.WCF
       XmlDocument opXmlDoc = yOperation.DocumentationElement.OwnerDocument;
 
       // Benutzerdefinierte Attribute-Flags zur OperationDescription-Definition holen
-      DescriptionText opDesc = ExtractDescriptionFromAttributes(yOperationDescription.SyncMethod);
+      MethodInfo operationMethod = yOperationDescription.SyncMethod ?? yOperationDescription.TaskMethod;
+      DescriptionText opDesc = ExtractDescriptionFromAttributes(operationMethod);
 
       // wsdl:operation/wsdl:documentation/prg2wsdl:summary
       // Anhängen
       opDesc.WriteToSubNodeContent(@"summary", yOperation.DocumentationElement, opXmlDoc, new NameValueCollection());
 
       // Return-Value-Attribute holen
-      object[] attributes = yOperationDescription.SyncMethod.ReturnParameter.GetCustomAttributes(typeof(WsdlParamDescriptionAttribute), false);
+      object[] attributes = operationMethod.ReturnParameter.GetCustomAttributes(typeof(WsdlParamDescriptionAttribute), false);
       // A returns element is written only when the return value carries a parameter description.
       if (attributes.Length > 0)
       {
@@ -644,7 +645,7 @@ namespace CALNETEC.Common.WCF
       }
 
       // Für jeden Parameter:
-      ParameterInfo[] parInfos = yOperationDescription.SyncMethod.GetParameters();
+      ParameterInfo[] parInfos = operationMethod.GetParameters();
       // Keys are upper-cased and trimmed, so the parameter elements in the wrapper sequence are
       // matched case-insensitively by name.
       HashtableEx<string, DescriptionText> textsByParameter = new HashtableEx<string, DescriptionText>();
