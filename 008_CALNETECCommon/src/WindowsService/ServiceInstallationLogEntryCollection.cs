@@ -47,12 +47,18 @@ namespace CALNETEC.Common.WindowsService
 		{
 			// Removes every match. The index steps back after RemoveAt so the element shifted into
 			// position i is checked too.
+			ServiceInstallationLogEntry probe = new ServiceInstallationLogEntry();
+			probe.ServiceName = yServiceName;
+			probe.MachineName = yMachineName;
 			for( int i = 0; i < this.List.Count; ++i )
 			{
 				ServiceInstallationLogEntry service = ((ServiceInstallationLogEntry)List[i]);
-				// ToUpper is called on both arguments, so neither may be null.
-				if ( service.ServiceName.ToUpper() == yServiceName.ToUpper() &&
-					service.MachineName.ToUpper() == yMachineName.ToUpper() )
+				// A name read from the file bypasses the setter, so it is brought into the same form too.
+				ServiceInstallationLogEntry stored = new ServiceInstallationLogEntry();
+				stored.MachineName = service.MachineName;
+				// The arguments are compared in the same form Add stores them.
+				if ( service.ServiceName.ToUpper() == probe.ServiceName.ToUpper() &&
+					stored.MachineName.ToUpper() == probe.MachineName.ToUpper() )
 				{
 					List.RemoveAt(i);
 					i--;
