@@ -86,7 +86,7 @@ namespace CALNETEC.Common.WindowsService
 						TypeHelper.SetFieldValue("status", typeof(ServiceBase), yService, status);
 						// A negative ySeconds makes Convert.ToUInt32 throw. The exception is
 						// caught below, and false is returned.
-						serviceStatus.dwWaitHint					= Convert.ToUInt32(ySeconds);
+						serviceStatus.dwWaitHint					= Convert.ToUInt32(ySeconds) * 1000;
 
 						// Setzen 
 						bRetVal = WindowsServiceAPI.SetServiceStatus(statusHandle, ref serviceStatus);
