@@ -867,6 +867,10 @@ namespace CALNETEC.Common.WindowsStorage
             // Parsing starts at the first htmltag group, so nothing before it, including the RTF
             // header, is emitted.
             int pos = yRTFBody.IndexOf(@"{\*\htmltag");
+            if (pos < 0)
+            {
+                return null;
+            }
             int level = 0;
 
             while (pos < len)
