@@ -345,13 +345,13 @@ namespace CALNETEC.Common
 		public string SaveToString() 
 		{
 			MemoryStream mmstream = new MemoryStream();
-			// ASCII encoding turns characters above 127 into '?' in the result, unless the writer
-			// escapes them.
-			XmlTextWriter uneLexiWri = new XmlTextWriter(mmstream, new System.Text.ASCIIEncoding());
+			// UTF-8 without a byte order mark keeps all characters intact in the result.
+			XmlTextWriter uneLexiWri = new XmlTextWriter(mmstream, new System.Text.UTF8Encoding(false));
 			xdDocument.WriteTo(uneLexiWri);
-			// The buffer is read before Close. The writer is not flushed first, so output still in
-			// its buffer may be missing from the string.
-			string rsTmp = System.Text.Encoding.ASCII.GetString(mmstream.ToArray());
+			// The buffer is read before Close. The writer is flushed first, so all output
+			// reaches the string.
+			uneLexiWri.Flush();
+			string rsTmp = System.Text.Encoding.UTF8.GetString(mmstream.ToArray());
 			uneLexiWri.Close();
 			mmstream.Close();
 			return rsTmp;
