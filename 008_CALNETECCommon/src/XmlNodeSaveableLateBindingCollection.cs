@@ -146,7 +146,7 @@ namespace CALNETEC.Common
 
                     XmlNode tempNode = XmlHelper.CreateSubNode ( yNodeLocalName, tempDoc, tempDoc );
 
-                    tempNode.InnerText = subNodeContent;
+                    tempNode.InnerXml = subNodeContent;
 
                     value.ReadFromXmlNode ( tempNode );
                 }
@@ -201,7 +201,7 @@ namespace CALNETEC.Common
 
                 if ( ! StringHelpers.IsNullOrEmptyTrimmed ( nodeLocalName ) )
                 {
-                    _htexSubNodeContentByNodeLocalName [ nodeLocalName ] = subNode.InnerText;
+                    _htexSubNodeContentByNodeLocalName [ nodeLocalName ] = subNode.InnerXml;
                 }
 
                 if ( ! addedAlready.ContainsKey ( nodeLocalName ) )
@@ -245,7 +245,7 @@ namespace CALNETEC.Common
 
                     if ( ! StringHelpers.IsNullOrEmptyTrimmed ( subNodeContent ) )
                     {
-                        XmlHelper.CreateSubNode ( nodeLocalName, yNode, yDocument ).InnerText =
+                        XmlHelper.CreateSubNode ( nodeLocalName, yNode, yDocument ).InnerXml =
                             subNodeContent;
                     }
                 }
