@@ -70,6 +70,10 @@ namespace CALNETEC.Common
 
 					if (yReader.NodeType == XmlNodeType.Element)
 					{
+						// Position and emptiness of the child before the handler runs, to tell whether the handler moved on
+						var aLineInfo = yReader as IXmlLineInfo;
+						bool aWasEmpty = yReader.IsEmptyElement;
+						int aLine = aLineInfo?.LineNumber ?? 0, aPos = aLineInfo?.LinePosition ?? 0;
 						// Aufgrund Rückgabewert wird entschieden, wie mit einem delegierten Elementelement zu verfahren ist
 						if (yDeserializable == null || !yDeserializable.DeserializeElement(yReader, CreateQName()))  //shall one element be skipped? (the handler didn't proceed while returning false)
 						{
@@ -80,6 +84,11 @@ namespace CALNETEC.Common
 						else if ((yReader.NodeType == XmlNodeType.EndElement) || yReader.IsEmptyElement)
 						{
 							if (yReader.Depth <= aRecursionSlot) //> LatG-Kontext Element
+							{
+								aWorkOnStartElement = true;
+							}
+							else if (yReader.IsEmptyElement && yReader.Depth == aRecursionSlot + 1
+								&& (!aWasEmpty || aLine != (aLineInfo?.LineNumber ?? 0) || aPos != (aLineInfo?.LinePosition ?? 0))) //empty sibling reached by the handler
 							{
 								aWorkOnStartElement = true;
 							}
@@ -136,6 +145,10 @@ namespace CALNETEC.Common
 
 					if (yReader.NodeType == XmlNodeType.Element)
 					{
+						// Position and emptiness of the child before the handler runs, to tell whether the handler moved on
+						var aLineInfo = yReader as IXmlLineInfo;
+						bool aWasEmpty = yReader.IsEmptyElement;
+						int aLine = aLineInfo?.LineNumber ?? 0, aPos = aLineInfo?.LinePosition ?? 0;
 						if ((yElementHandler == null) || (!yElementHandler(yReader.LocalName)))   //shall one element be skipped? (the handler didn't proceed while returning false)
 						{
 							// The handler that always returns false makes the recursion skip every
@@ -145,6 +158,11 @@ namespace CALNETEC.Common
 						else if ((yReader.NodeType == XmlNodeType.EndElement) || yReader.IsEmptyElement)
 						{
 							if (yReader.Depth <= aRecursionSlot) //> LatG-Kontext Element
+							{
+								aWorkOnElement = true;
+							}
+							else if (yReader.IsEmptyElement && yReader.Depth == aRecursionSlot + 1
+								&& (!aWasEmpty || aLine != (aLineInfo?.LineNumber ?? 0) || aPos != (aLineInfo?.LinePosition ?? 0))) //empty sibling reached by the handler
 							{
 								aWorkOnElement = true;
 							}
