@@ -106,8 +106,8 @@ namespace CALNETEC.Common.SQL.FileSpace.Repositories {
       }
 
       // Up to four attempts with 200 ms pauses to ride out transient locks; if every attempt
-      // fails, no exception is raised and _anGeloescht stays false, so commit and rollback do
-      // nothing.
+      // fails while the file still exists, an IOException is raised. A missing file leaves
+      // _anGeloescht false, so commit and rollback do nothing.
       for (int i = 0; i <= 3; i++) {
         try {
           System.IO.File.Move(_oriFilePath, _tmpFilePath);
@@ -118,6 +118,9 @@ namespace CALNETEC.Common.SQL.FileSpace.Repositories {
           continue;
         }
         break;
+      }
+      if (!_anGeloescht && System.IO.File.Exists(_oriFilePath)) {
+        throw new IOException("Das File \"" + _oriFilePath + "\" konnte nicht gelöscht werden.");
       }
     }
 
@@ -301,8 +304,8 @@ namespace CALNETEC.Common.SQL.FileSpace.Repositories {
       _filePath = yFilePath;
       _fileMode = yFileMode;
 
-      // FileMode.OpenOrCreate falls through with no case, so writes made through it are not backed
-      // up.
+      // FileMode.OpenOrCreate is tracked as a creation when the file is missing and as a
+      // modification otherwise.
       if ((yFileAccess == FileAccess.Write) | (yFileAccess == FileAccess.ReadWrite)) {
         switch (_fileMode) {
           case FileMode.Create:
@@ -312,6 +315,13 @@ namespace CALNETEC.Common.SQL.FileSpace.Repositories {
           case FileMode.CreateNew:
           _creationHandler = new FileCreationTransactionHandler(yFilePath, false);
           break;
+
+          case FileMode.OpenOrCreate:
+          if (!System.IO.File.Exists(yFilePath)) {
+            _creationHandler = new FileCreationTransactionHandler(yFilePath, false);
+            break;
+          }
+          goto case FileMode.Open;
 
           case FileMode.Open:
           case FileMode.Truncate:
@@ -325,8 +335,8 @@ namespace CALNETEC.Common.SQL.FileSpace.Repositories {
               }
               for (int i = 0; i <= 3; i++) {
                 try {
-                  // If all four copy attempts fail, _tmpFilePath already holds the path, so commit
-                  // and rollback will still act on a backup file that was never created.
+                  // If all four copy attempts fail, _tmpFilePath is cleared below, so commit
+                  // and rollback do not act on a backup file that was never created.
                   System.IO.File.Copy(_filePath, _tmpFilePath);
                 } catch (Exception ex) {
                   DebugLog.WriteLine("Fehler beim wegsichern des Files \"{0}\":\r\n{1}", _filePath, new ExceptionInfo(ex));
@@ -334,6 +344,9 @@ namespace CALNETEC.Common.SQL.FileSpace.Repositories {
                   continue;
                 }
                 break;
+              }
+              if (!System.IO.File.Exists(_tmpFilePath)) {
+                _tmpFilePath = "";
               }
             }
           break;

@@ -106,6 +106,18 @@ namespace CALNETEC.Tests.SQLFileSpace
 		}
 
 		[Fact]
+		public void FileOpenedOrCreatedForWritingIsUndoneOnRollback()
+		{
+			string path = NewFile("a.txt", "alt");
+			TransactionProvider tp = NewTransaction();
+			Write(_m.FileOpenAbsolute(path, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, tp, null), "X");
+			Write(_m.FileOpenAbsolute(Path.Combine(_dir, "b.txt"), FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, tp, null), "neu");
+			tp.Rollback();
+			Assert.Equal("alt", File.ReadAllText(path));
+			Assert.Equal(new[] { path }, Directory.GetFileSystemEntries(_dir));
+		}
+
+		[Fact]
 		public void OnlyADirectoryThisTransactionCreatedIsRemovedOnRollback()
 		{
 			string created = Path.Combine(_dir, "neu");
