@@ -56,13 +56,13 @@ namespace CALNETEC.Common.SQL.FileSpace
 		{
 			// The null checks allow Dispose when the events were never set, and allow repeated
 			// calls.
-			if (_stopEvent != null)
+			if (yInDispose && _stopEvent != null)
 			{
 				_stopEvent.Close();
 			}
 			_stopEvent = null;
 
-			if (_stoppedEvent != null)
+			if (yInDispose && _stoppedEvent != null)
 			{
 				_stoppedEvent.Close();
 			}
