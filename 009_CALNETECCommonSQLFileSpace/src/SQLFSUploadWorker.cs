@@ -177,6 +177,11 @@ namespace CALNETEC.Common.SQL.FileSpace
                     {
                         foreach (FileInfo file in vFile)
                         {
+                            if (StopEvent.WaitOne(0, true))
+                            {
+                                StoppedEvent.Set();
+                                return;
+                            }//if
                             if (file.Exists)
                             {
                                 bool vExists = _fileSpace.FileExists(ySqlFSDirectory.ID, file.Name, vListener);
@@ -192,13 +197,18 @@ namespace CALNETEC.Common.SQL.FileSpace
                             }//if
                         }//foreach
                     }//if
-                    // This loop never checks StopEvent. A stop request only cuts short the file
-                    // that is uploading at the time, and the rest of the tree continues.
+                    // Both loops check StopEvent before each entry, so a stop request ends the
+                    // upload of the rest of the tree.
                     vDirectorys = yDirectoryInfo.GetDirectories();
                     if (vDirectorys != null)
                     {
                         foreach (DirectoryInfo subDirectory in vDirectorys)
                         {
+                            if (StopEvent.WaitOne(0, true))
+                            {
+                                StoppedEvent.Set();
+                                return;
+                            }//if
                             SqlFSDirectory vDirectory = _fileSpace.CreateDirectory(ySqlFSDirectory.ID, subDirectory.Name, vListener);
                             vListener.ThrowIfHasCatchedExceptions();
                             if (vDirectory != null)
