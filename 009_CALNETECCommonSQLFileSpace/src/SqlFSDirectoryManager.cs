@@ -392,10 +392,10 @@ namespace CALNETEC.Common.SQL.FileSpace
             {
                 doRefreshCache = true;
             }
-            if (doRefreshCache == false)
+            if (yTProviderOptional != null)
             {
-                // The alias is compared only when the cache would otherwise be used. A provider
-                // for another file space must not receive this file space's cached root.
+                // The alias is compared whether or not the cache is due for a reload. A provider
+                // for another file space must neither receive nor fill this file space's cached root.
                 if (yTProviderOptional != null && !StringHelpers.EqualsCI(this._fileSpace.Alias, yTProviderOptional.Alias))
                 {
                     doPreventCache = true;
@@ -938,7 +938,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 		/// <summary>
 		/// Resolves a full path, creating each missing level under the root. Only the last level
 		/// gets yDefaultRepositoryID; levels created on the way get Guid.Empty. Returns null if
-		/// yListener holds any error at the end.
+		/// yListener holds any error at the end or a level could not be created.
 		/// </summary>
 		public SqlFSDirectory EnsureDirectoryExists(string yDirectoryFullPath, Guid yDefaultRepositoryID, TransactionProvider yProvider, ExceptionListener yListener)
 		{
@@ -978,8 +978,10 @@ namespace CALNETEC.Common.SQL.FileSpace
 					if (!exist)
 					{
 						lastDir = this.CreateDirectory(rootDirID, allDirNames[0], lastDefRepID, yProvider, yListener);	
-						// If CreateDirectory returned null, this line throws a
-						// NullReferenceException. It is not caught in this method.
+						if (lastDir == null)
+						{
+							return null;
+						}
 						exC[lastDir.ID] = lastDir;
 					}
 					else
@@ -1007,6 +1009,10 @@ namespace CALNETEC.Common.SQL.FileSpace
 						if (!exist)
 						{
 							lastDir = this.CreateDirectory(lastDir.ID, allDirNames[i], actDefaultRepositoryID, yProvider, yListener);	
+							if (lastDir == null)
+							{
+								break;
+							}
 							exC[lastDir.ID] = lastDir;
 						}
 						else
@@ -1082,12 +1088,19 @@ namespace CALNETEC.Common.SQL.FileSpace
 							//Jetzt hängen wir von woanders kommende Dirs schnell noch hier rein um
 							bool create = true;
 							SqlFSDirectory bMoved = this.GetDirectory(yDirectoryID, SqlFSLockHint.EnsureXLock, yProvider, yListener, exC);
-							// Moves the folder only when its parent differs. If the ID is unknown,
-							// or the folder is already under the root, create stays true.
-							if (bMoved != null && bMoved.ParentID != rootDirID)
+							// Moves the folder when its parent differs and renames it when its
+							// name differs. Only if the ID is unknown does create stay true.
+							if (bMoved != null)
 							{
 								create = false;
-								this.MoveDirectory(bMoved.ID, rootDirID, yProvider, yListener);
+								if (bMoved.ParentID != rootDirID)
+								{
+									this.MoveDirectory(bMoved.ID, rootDirID, yProvider, yListener);
+								}
+								if (StringHelpers.EqualsCI(bMoved.Name, allDirNames[0]) == false)
+								{
+									this.RenameDirectory(bMoved.ID, allDirNames[0], yProvider, yListener);
+								}
 								bMoved = this.GetDirectory(yDirectoryID, SqlFSLockHint.EnsureXLock, yProvider, yListener, exC);
 								lastDir = bMoved;
 							}
@@ -1101,6 +1114,10 @@ namespace CALNETEC.Common.SQL.FileSpace
 						{
 							lastDir = this.CreateDirectory(rootDirID, allDirNames[0], Guid.Empty, yProvider, yListener);	
 						}
+					if (lastDir == null)
+					{
+						return null;
+					}
 					exC[lastDir.ID] = lastDir;
 					}
 					else
@@ -1130,10 +1147,17 @@ namespace CALNETEC.Common.SQL.FileSpace
 								//Jetzt hängen wir von woanders kommende Dirs schnell noch hier rein um
 								bool create = true;
 								SqlFSDirectory bMoved = this.GetDirectory(yDirectoryID, SqlFSLockHint.EnsureXLock, yProvider, yListener, exC);
-								if (bMoved != null && bMoved.ParentID != lastDir.ID)
+								if (bMoved != null)
 								{
 									create = false;
-									this.MoveDirectory(bMoved.ID, lastDir.ID, yProvider, yListener);
+									if (bMoved.ParentID != lastDir.ID)
+									{
+										this.MoveDirectory(bMoved.ID, lastDir.ID, yProvider, yListener);
+									}
+									if (StringHelpers.EqualsCI(bMoved.Name, allDirNames[i]) == false)
+									{
+										this.RenameDirectory(bMoved.ID, allDirNames[i], yProvider, yListener);
+									}
 									bMoved = this.GetDirectory(yDirectoryID, SqlFSLockHint.EnsureXLock, yProvider, yListener, exC);
 									lastDir = bMoved;
 								}
@@ -1146,6 +1170,10 @@ namespace CALNETEC.Common.SQL.FileSpace
 							else
 							{
 								lastDir = this.CreateDirectory(lastDir.ID, allDirNames[i], Guid.Empty, yProvider, yListener);	
+							}
+							if (lastDir == null)
+							{
+								break;
 							}
 							exC[lastDir.ID] = lastDir;
 						}
@@ -2024,10 +2052,12 @@ namespace CALNETEC.Common.SQL.FileSpace
 				selectCommand.CommandTimeout = this._sqlCommandTimeOut;
 				SqlHelpers.AddSqlParameterWithValue(selectCommand.Parameters, "@DirID", yDirectoryID);
 				Guid parentID = Guid.Empty;
+				Dictionary<Guid, Guid> parentIDs = new Dictionary<Guid, Guid>();
 				using(SqlDataReader rdr = selectCommand.ExecuteReader())
 				{
 					while (rdr.Read())
 					{
+						parentID = Guid.Empty;
 						if (! rdr.IsDBNull(1))
 						{
 							parentID = rdr.GetGuid(1);
@@ -2035,6 +2065,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 						SqlFSDirectory sqlFSChildDir = new SqlFSDirectory(rdr.GetGuid(0), null, rdr.GetString(2), string.Empty, rdr.GetDateTime(3), rdr.GetBoolean(4), rdr.GetGuid(5));
 						if (sqlFSChildDir.ID != yDirectoryID)
 						{
+							parentIDs[sqlFSChildDir.ID] = parentID;
 							subDirs.Add(sqlFSChildDir);
 						}
 					}
@@ -2052,11 +2083,11 @@ namespace CALNETEC.Common.SQL.FileSpace
 				//Eltern/Vater suchen
 				foreach(SqlFSDirectory dir in subDirs)
 				{
-					this.CompleteParentDirectory(dir, parentID, SqlFSLockHint.NoHint, false, yProvider, yListener, yHTEXCachedDirectories);
+					this.CompleteParentDirectory(dir, parentIDs[dir.ID], SqlFSLockHint.NoHint, false, yProvider, yListener, yHTEXCachedDirectories);
 				}
-				// "Lost and Found" is added only to the root's children, and only after the parent
-				// resolution, because it has no row.
-				if (yDirectoryID == this.GetRootDirectoryID(yProvider, yListener))
+				// "Lost and Found" is added only to the root's direct children (level 0), and only
+				// after the parent resolution, because it has no row.
+				if (yLevel == 0 && yDirectoryID == this.GetRootDirectoryID(yProvider, yListener))
 				{
 					subDirs.Add(this._fakedDirectoryVerwaisteDirectories);
 				}
@@ -2573,12 +2604,13 @@ namespace CALNETEC.Common.SQL.FileSpace
 		/// <summary>
 		/// For each duplicated name under yParentID, keeps the first child met in name order. All
 		/// other children with that name, compared case-insensitively, hand over their children and
-		/// files to it and are then deleted. Returns true if the parent could be loaded and no
-		/// error occurred.
+		/// files to it and are then deleted. Returns true if at least one duplicate was merged and
+		/// no error occurred.
 		/// </summary>
 		private bool CorrectDuplicateDirsInDirectory(Guid yParentID, NameParentIDHolder[] yHolders, IProgressSink ySink, Progress yProgress, TransactionProvider yTProvider, ExceptionListener yListener)
 		{
 			bool erg = false;
+			bool merged = false;
 			string parentDir = string.Format("<Dir{0}>", yParentID);
 			ExceptionListener exL = new ExceptionListener("CorrectDuplicateDirsInDirectory");
 			try
@@ -2628,6 +2660,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 									this.DeleteDirectory(child.ID, yTProvider, exL);
 									exL.ThrowIfHasCatchedExceptions();
 									TellStatus(ySink, yProgress, string.Format("Duplikat \"{0}\"({1}) bereinigt und entfernt.", child.FullName, child.ID));
+									merged = true;
 								}
 								else
 								{
@@ -2662,7 +2695,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 			{
 				TellStatus (ySink, yProgress, string.Format("Duplikate im Verzeichnis {0} nicht bereinigt, es sind Fehler aufgetreten!\r\n{1}", parentDir, exL.GetMessagesLinesOfCatchedExceptions(true)));
 			}
-			return erg;
+			return erg && merged;
 		}
 
 		private bool SpecialCorrectVerwaistesDirectory(SqlFSDirectory yDirectory, ExceptionListener yListener)
