@@ -186,6 +186,11 @@ namespace CALNETEC.Common.SQL.FileSpace
                                 vListener.ThrowIfHasCatchedExceptions();
                             }//if
                         }//if
+                        if (StopEvent.WaitOne(0, true))
+                        {
+                            StoppedEvent.Set();
+                            return;
+                        }//if
                     }//foreach
                 }//if
                 // Any errors left over from the file loop are only logged here. The ThrowIf calls
@@ -197,8 +202,13 @@ namespace CALNETEC.Common.SQL.FileSpace
                 {
                     foreach (SqlFSDirectory subSqlFSDirectory in vDirectorys)
                     {
-                        // Subfolders are created even when they end up holding no files. The
-                        // download loop never checks StopEvent between folders.
+                        if (StopEvent.WaitOne(0, true))
+                        {
+                            StoppedEvent.Set();
+                            break;
+                        }//if
+                        // Subfolders are created even when they end up holding no files. A
+                        // stop request is checked before each folder.
                         DirectoryInfo vDirInfo = Directory.CreateDirectory(Path.Combine(yDirectoryInfo.FullName, subSqlFSDirectory.Name));
                         if (vDirInfo != null && vDirInfo.Exists)
                         {
@@ -243,8 +253,8 @@ namespace CALNETEC.Common.SQL.FileSpace
             try
             {
                 // Create opens the local file so that it starts empty, before the database data is
-                // read. If reading fails, an empty or partial local file is left behind, and later
-                // runs skip it because it exists.
+                // read. If reading fails or a stop is requested, the local file is removed again.
+                bool vStopped = false;
                 using (FileStream stream = yFileInfo.Create())
                 {
                     using (System.IO.Stream sqlStream = ManagedResourceDisposer.Create<System.IO.Stream>(() =>
@@ -272,20 +282,26 @@ namespace CALNETEC.Common.SQL.FileSpace
                         byte[] buffer = new byte[BufferSize];
                         bytesReadCount = sqlStream.Read(buffer, 0, BufferSize);
                         stream.Write(buffer, 0, bytesReadCount);
-                        // Same loop as the upload: a short read ends the copy, and a stop request
-                        // leaves a partial local file.
-                        while (bytesReadCount == BufferSize)
+                        // The copy runs until the source stream reports its end; a stop request
+                        // ends the copy and the partial local file is removed.
+                        while (bytesReadCount > 0)
                         {
                             buffer.Initialize();
                             bytesReadCount = sqlStream.Read(buffer, 0, BufferSize);
                             stream.Write(buffer, 0, bytesReadCount);
                             if (StopEvent.WaitOne(0, true))
                             {
+                                vStopped = true;
                                 break;
                             }//if
                         }//while
                     }//using
                 }//using
+                if (vStopped)
+                {
+                    yFileInfo.Delete();
+                    return;
+                }//if
                 if (yDownloadFile.WriteProtected)
                 {
                     // The read-only attribute is set only after the file's streams are closed,
@@ -297,6 +313,17 @@ namespace CALNETEC.Common.SQL.FileSpace
             catch (Exception e)
             {
                 listener.AddExceptionInfo(new ExceptionInfo(e));
+                try
+                {
+                    yFileInfo.Refresh();
+                    if (yFileInfo.Exists)
+                    {
+                        yFileInfo.Delete();
+                    }//if
+                }
+                catch (Exception)
+                {
+                }//try
             }
             finally
             {
