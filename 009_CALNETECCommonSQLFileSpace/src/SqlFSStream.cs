@@ -40,14 +40,23 @@ namespace CALNETEC.Common.SQL.FileSpace
 			this._useInternalProvider = (yProvider == null);
 
 			// Any other access value leaves CanRead and CanWrite false and opens no transaction.
-			switch (this._access)
+			try
 			{
-				case SqlFSFileAccess.Read:
-					this.InitializeReadMode();
-					break;
-				case SqlFSFileAccess.Write:
-					this.InitializeWriteMode();
-					break;
+				switch (this._access)
+				{
+					case SqlFSFileAccess.Read:
+						this.InitializeReadMode();
+						break;
+					case SqlFSFileAccess.Write:
+						this.InitializeWriteMode();
+						break;
+				}
+			}
+			catch
+			{
+				this._rollbackInternalProvider = true;
+				this.Close();
+				throw;
 			}
 		}
 
@@ -62,6 +71,8 @@ namespace CALNETEC.Common.SQL.FileSpace
 
 			if (!this._closed)
 			{
+				try
+				{
                 // Flushing must come before the size update and the commit, or the last buffered
                 // chunk would be neither stored nor counted.
                 FlushWriteBuffer();
@@ -76,6 +87,9 @@ namespace CALNETEC.Common.SQL.FileSpace
                 }
 
 
+				}
+				finally
+				{
 				if (this._sqlReader != null)
 				{
 					ManagedResourceDisposer.DisposeIDisp(this._sqlReader);
@@ -110,6 +124,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 				}
 
 				this._closed = true;
+				}
 			}
 		}
 
