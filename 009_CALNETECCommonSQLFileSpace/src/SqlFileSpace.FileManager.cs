@@ -383,8 +383,8 @@ namespace CALNETEC.Common.SQL.FileSpace
                             }
                         }
 
-                        // An empty source skips the upload, and the method returns Guid.Empty even
-                        // though the new file row was already created.
+                        // An empty source skips the upload, since the new file row already starts
+                        // with empty content, and its ID is returned directly.
                         if (_transferStream.Length > 0)
                         {
                             bool _success = _fileSpace.UploadFileFromStream(_newFile.ID, _transferStream, yProvider, _listener);
@@ -395,6 +395,10 @@ namespace CALNETEC.Common.SQL.FileSpace
                             {
                                 _newFileID = _newFile.ID;
                             }
+                        }
+                        else
+                        {
+                            _newFileID = _newFile.ID;
                         }
                     }
                 }
