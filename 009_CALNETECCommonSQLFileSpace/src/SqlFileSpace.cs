@@ -1869,9 +1869,8 @@ namespace CALNETEC.Common.SQL.FileSpace
 		}
 
 		/// <summary>
-		/// The directory is resolved without read locks. The out parameter, the parent of that
-		/// directory, is passed where the other CreateFile overloads take a repository ID. Whatever
-		/// CreateFile does with it applies here as well.
+		/// The directory is resolved without read locks. The out parameter is that directory's
+		/// default repository, and the file is created in it.
 		/// </summary>
 		public SqlFSFile CreateFile(string yDirectoryPath, string yFileName, bool yEnsuredNew,
 										  TransactionProvider yProvider,
@@ -2093,8 +2092,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 			return sWork.DoWork(yListener) && sWork.WorkerReturnWert;
 		}
 		/// <summary>
-		/// The ID is resolved inside the caller's transaction. The delete itself then runs through
-		/// the worker overload in a separate Serializable transaction, not inside yProvider. A path
+		/// The ID is resolved and the file is deleted inside the caller's transaction. A path
 		/// that is not found resolves to Guid.Empty.
 		/// </summary>
 		public bool DeleteFile(string yFileFullName,
@@ -2102,7 +2100,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 						CALNETEC.Common.Exceptions.ExceptionListener yListener)
 		{
 			Guid yFileID = _fileManager.GetFileID(yFileFullName, SqlFSLockHint.NoHint, yProvider, yListener);
-			return DeleteFile(yFileID, yListener);
+			return DeleteFile(yFileID, yProvider, yListener);
 		}
 
 
@@ -3603,7 +3601,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 						if(rep == null)
 							throw new SQLFSRepositoryNotFoundException(file.RepositoryID);
 						string fileIDinRepo = rep.GetRelativeItemPathByName(file.CreateDate, file.ID, file.Name);
-						ret = rep.Manipulation.FileOpen(fileIDinRepo, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None, yProvider, this.TransactionManager);
+						ret = rep.Manipulation.FileOpen(fileIDinRepo, FileMode.Create, FileAccess.ReadWrite, FileShare.None, yProvider, this.TransactionManager);
 					}
 
 					if(ret == null)
@@ -3989,18 +3987,17 @@ namespace CALNETEC.Common.SQL.FileSpace
 						}
 
 						// Only the first zip entry is read. A compressed file whose archive has no
-						// entry yields the still-open base stream. ret keeps strmBase, but
-						// strmBase is disposed in the finally block because useZip is true.
+						// entry yields an empty stream.
 						if (file.Compressed && !yNoUnzip)
 						{
 							useZip = true;
 							using (ZipInputStream zis = new ZipInputStream(strmBase))
 							{
+								TransferStream tranStrm = TransferStream.CreateInstance();
+								ret = tranStrm;
 								ZipEntry zeInfo = zis.GetNextEntry();
 								if (zeInfo != null)
 								{
-									TransferStream tranStrm = TransferStream.CreateInstance();
-									ret = tranStrm;
 									// The whole entry is buffered, so the returned stream does not
 									// depend on the zip or base stream, and both can be closed
 									// here.
@@ -4103,8 +4100,8 @@ namespace CALNETEC.Common.SQL.FileSpace
 		/// <summary>
 		/// Writes yStream into the file's current storage: the repository if RepositoryID is set,
 		/// otherwise the database. For a compressed file, unless yNoZip is set, the data is wrapped
-		/// as a single zip entry named after the file. ret starts as true, so a file that does not
-		/// exist, or an exception, still returns true. Callers must inspect the listener.
+		/// as a single zip entry named after the file. Returns false when the file does not exist
+		/// or an exception occurs.
 		/// </summary>
 		public bool UploadFileFromStream(Guid yFileID,
 										 Stream yStream,
@@ -4112,7 +4109,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 										 TransactionProvider yProvider,
 										 CALNETEC.Common.Exceptions.ExceptionListener yListener)
 		{
-			bool ret = true;
+			bool ret = false;
 			ExceptionListener subListener = new ExceptionListener("UploadFileFromStream");
 			try
 			{
@@ -4130,7 +4127,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 							if (rep == null)
 								throw new SQLFSRepositoryNotFoundException(file.RepositoryID);
 							string fileIDinRepo = rep.GetRelativeItemPathByName(file.CreateDate, file.ID, file.Name);
-							strmBase = rep.Manipulation.FileOpen(fileIDinRepo, FileMode.OpenOrCreate, FileAccess.Write, yProvider, this.TransactionManager);
+							strmBase = rep.Manipulation.FileOpen(fileIDinRepo, FileMode.Create, FileAccess.Write, yProvider, this.TransactionManager);
 						}
 
 						if (strmBase == null)
@@ -4182,6 +4179,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 			catch (Exception ex)
 			{
 				subListener.AddExceptionInfo(new ExceptionInfo(ex));
+				ret = false;
 			}
 			finally
 			{
