@@ -385,13 +385,16 @@ namespace CALNETEC.Common.SQL.Repositories
 
 		public void ClearCache()
 		{
-			// Unlike the other public methods, this clears without taking the SyncRoot lock.
-			this._htLastUsedByTMIDs.Clear();
-			foreach (HashtableEx<Guid, Repository> hashTable in this._htexRepoHashtablesByTMIDs.Values)
+			// Like the other public methods, this clears under the SyncRoot lock.
+			lock (this._htexRepoHashtablesByTMIDs.SyncRoot)
 			{
-				hashTable.Clear();
+				this._htLastUsedByTMIDs.Clear();
+				foreach (HashtableEx<Guid, Repository> hashTable in this._htexRepoHashtablesByTMIDs.Values)
+				{
+					hashTable.Clear();
+				}
+				this._htexRepoHashtablesByTMIDs.Clear();
 			}
-			this._htexRepoHashtablesByTMIDs.Clear();
 		}
 		#endregion
 
