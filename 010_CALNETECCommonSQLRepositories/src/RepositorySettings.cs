@@ -87,7 +87,7 @@ namespace CALNETEC.Common.SQL.Repositories
 		public DayOfWeek FirstDayOfWeek
 		{
 			get { return _firstDayOfWeek; }
-			set { _firstDayOfWeek = value; }
+			set { if (_firstDayOfWeek!=value) { _firstDayOfWeek = value; OnPropertyChanged("FirstDayOfWeek"); } }
 		}
 		public string PathSeparator
 		{
@@ -119,7 +119,7 @@ namespace CALNETEC.Common.SQL.Repositories
 			get { return _type; }
 			set
 			{
-					_type = value;
+					if (_type!=value) { _type = value; OnPropertyChanged("Type"); }
 			}
 		}
 		/// <summary>

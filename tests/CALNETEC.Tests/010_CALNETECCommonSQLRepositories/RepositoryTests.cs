@@ -107,6 +107,20 @@ namespace CALNETEC.Tests.SQLRepositories
 		}
 
 		[Fact]
+		public void ChangingTypeOrFirstDayOfWeekOfLoadedSettingsRewritesTheXmlContent()
+		{
+			Repository saved = new Repository();
+			saved.Settings.RootPath = @"\\srv\repo";
+			Repository repo = new Repository(saved.ID, saved.Name, saved.XmlContent);
+			repo.Settings.Type = RepositoryType.SQLFSRepository;
+			repo.Settings.FirstDayOfWeek = DayOfWeek.Sunday;
+
+			Repository loaded = new Repository(repo.ID, repo.Name, repo.XmlContent);
+			Assert.Equal(RepositoryType.SQLFSRepository, loaded.Settings.Type);
+			Assert.Equal(DayOfWeek.Sunday, loaded.Settings.FirstDayOfWeek);
+		}
+
+		[Fact]
 		public void BrokenXmlContentLeavesDefaultSettings()
 		{
 			Repository repo = new Repository(Guid.NewGuid(), "Alt", "<RepositorySettings RootPath=");
