@@ -375,7 +375,7 @@ namespace CALNETEC.Common.Threading
                     object yInstance = _info.Holder.Data[0];
                     string yMethodName = (string)_info.Holder.Data[1];
                     object[] yParameters = (object[])_info.Holder.Data[2];
-                    // Always false, so the completion callback in this path never runs.
+                    // Always false; no abort is signalled on this path.
                     const bool _doAbort = false;
                     object[] _parameters = new object[]{};
                     if (yParameters != null) {
@@ -383,9 +383,8 @@ namespace CALNETEC.Common.Threading
                     }
                     CallMethodWithReflection(yInstance, yMethodName, _parameters);
 
-                    // The non-short-circuit & evaluates both sides, but the result is always
-                    // false.
-                    if (_info.CompletedCallback != null & _doAbort) {
+                    // The non-short-circuit & evaluates both sides.
+                    if (_info.CompletedCallback != null & !_doAbort) {
                         ThreadCompleteArgs yArgs = new ThreadCompleteArgs(Thread.CurrentThread, _info.Holder.Data);
                         _info.CompletedCallback(yArgs);
                     }
