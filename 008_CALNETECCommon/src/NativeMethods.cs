@@ -70,8 +70,8 @@ namespace CALNETEC.Common
             Owner = 1, Group = 2, DACL = 4, SACL = 8
         }
 
-        [DllImport("advapi32.dll", CharSet = CharSet.Auto, SetLastError = true, EntryPoint = "GetNamedSecurityInfo")]
-        private static extern uint GetNamedSecurityInfoNative(
+        [DllImport("advapi32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        internal static extern uint GetNamedSecurityInfo(
             string pObjectName,
             SeObjectType ObjectType,
             SecurityInformation SecurityInfo,
@@ -80,20 +80,6 @@ namespace CALNETEC.Common
             out IntPtr ppDacl,
             out IntPtr ppSacl,
             out IntPtr ppSecurityDescriptor);
-
-        internal static bool GetNamedSecurityInfo(
-            string pObjectName,
-            SeObjectType ObjectType,
-            SecurityInformation SecurityInfo,
-            out IntPtr ppsidOwner,
-            out IntPtr ppsidGroup,
-            out IntPtr ppDacl,
-            out IntPtr ppSacl,
-            out IntPtr ppSecurityDescriptor)
-        {
-            return GetNamedSecurityInfoNative(pObjectName, ObjectType, SecurityInfo, out ppsidOwner,
-                out ppsidGroup, out ppDacl, out ppSacl, out ppSecurityDescriptor) == 0;
-        }
 
         [DllImport("kernel32.dll")]
         internal static extern uint GetLogicalDrives();
