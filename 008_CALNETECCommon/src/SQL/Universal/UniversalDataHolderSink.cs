@@ -367,8 +367,7 @@ namespace CALNETEC.Common.SQL.Universal
                 RaiseOnBegin(this) ;
 
                 bool zSignalAbbruch = false ;
-                DateTime zSicherheitsAbbruchStart = System.DateTime.Now.AddMinutes(15) ;
-                _sicherheitsAbbruchStart = zSicherheitsAbbruchStart ;
+                _sicherheitsAbbruchStart = System.DateTime.Now.AddMinutes(15) ;
 
                 // In the safety condition && binds tighter than ||. The loop therefore stops 5
                 // minutes after the last delivery (only once a delivery has happened), or 15
@@ -390,7 +389,7 @@ namespace CALNETEC.Common.SQL.Universal
                     // Daten gesendet werden oder insgesamt 15 Minuten vergangen sind.
                     //  Hintergrund: stirbt die Serverseite während des Gesamtablaufs weg, würde der Client
                     //  sonst für immer auf weitere Daten warten.
-                    if ((_lastDataHolderReceived > DateTime.MinValue) && (System.DateTime.Now > _lastDataHolderReceived.AddMinutes(5)) || (System.DateTime.Now > zSicherheitsAbbruchStart))
+                    if (SicherheitsAbbruchFaellig)
                         break ;
                     }
 
@@ -462,8 +461,20 @@ namespace CALNETEC.Common.SQL.Universal
                     break ;
 
                 // Leave the wait when the safety timeout of the receive loop is due, so it is checked there.
-                if ((_lastDataHolderReceived > DateTime.MinValue) && (System.DateTime.Now > _lastDataHolderReceived.AddMinutes(5)) || (System.DateTime.Now > _sicherheitsAbbruchStart))
+                if (SicherheitsAbbruchFaellig)
                     break ;
+                }
+            }
+
+        /// <summary>
+        /// The receive loop's safety condition: && binds tighter than ||, so it is due 5 minutes
+        /// after the last delivery (only once one happened) or at the loop's start plus 15 minutes.
+        /// </summary>
+        private bool SicherheitsAbbruchFaellig
+            {
+            get
+                {
+                return (_lastDataHolderReceived > DateTime.MinValue) && (System.DateTime.Now > _lastDataHolderReceived.AddMinutes(5)) || (System.DateTime.Now > _sicherheitsAbbruchStart) ;
                 }
             }
 
