@@ -1055,16 +1055,7 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 				// unchanged until OK is pressed.
 				SchedulePlan tempSchedulePlan = new SchedulePlan();
 				WriteData(ref tempSchedulePlan);
-			
-				// The search starts at the plan's own FirstOccurance, not at the current time. A
-				// start in the past can therefore yield a date before now, which ShowNextOccurance
-				// shows as "sofort!".
-				_nextPlanOcc = tempSchedulePlan.GetNextOccurrance(tempSchedulePlan.FirstOccurance);
-
-				// The flag is set only after _nextPlanOcc is assigned. The timer therefore never
-				// shows a result that is still being written. When the calculation throws, the
-				// flag stays false and the old text remains.
-				_nextOccDirty = true;
+				CalcNextOccurance(tempSchedulePlan);
 			}
 			catch (Exception ex)
 			{
@@ -1076,7 +1067,14 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 		{
 			try
 			{
+				// The search starts at the plan's own FirstOccurance, not at the current time. A
+				// start in the past can therefore yield a date before now, which ShowNextOccurance
+				// shows as "sofort!".
 				_nextPlanOcc = yPlan.GetNextOccurrance(yPlan.FirstOccurance);
+
+				// The flag is set only after _nextPlanOcc is assigned. The timer therefore never
+				// shows a result that is still being written. When the calculation throws, the
+				// flag stays false and the old text remains.
 				_nextOccDirty = true;
 			}
 			catch (Exception ex)
