@@ -71,9 +71,8 @@ namespace CALNETEC.Common
 					if (yReader.NodeType == XmlNodeType.Element)
 					{
 						// Position and emptiness of the child before the handler runs, to tell whether the handler moved on
-						var aLineInfo = yReader as IXmlLineInfo;
 						bool aWasEmpty = yReader.IsEmptyElement;
-						int aLine = aLineInfo?.LineNumber ?? 0, aPos = aLineInfo?.LinePosition ?? 0;
+						long aPosition = GetLinePosition(yReader);
 						// Aufgrund Rückgabewert wird entschieden, wie mit einem delegierten Elementelement zu verfahren ist
 						if (yDeserializable == null || !yDeserializable.DeserializeElement(yReader, CreateQName()))  //shall one element be skipped? (the handler didn't proceed while returning false)
 						{
@@ -88,7 +87,7 @@ namespace CALNETEC.Common
 								aWorkOnStartElement = true;
 							}
 							else if (yReader.IsEmptyElement && yReader.Depth == aRecursionSlot + 1
-								&& (!aWasEmpty || aLine != (aLineInfo?.LineNumber ?? 0) || aPos != (aLineInfo?.LinePosition ?? 0))) //empty sibling reached by the handler
+								&& (!aWasEmpty || aPosition != GetLinePosition(yReader))) //empty sibling reached by the handler
 							{
 								aWorkOnStartElement = true;
 							}
@@ -146,9 +145,8 @@ namespace CALNETEC.Common
 					if (yReader.NodeType == XmlNodeType.Element)
 					{
 						// Position and emptiness of the child before the handler runs, to tell whether the handler moved on
-						var aLineInfo = yReader as IXmlLineInfo;
 						bool aWasEmpty = yReader.IsEmptyElement;
-						int aLine = aLineInfo?.LineNumber ?? 0, aPos = aLineInfo?.LinePosition ?? 0;
+						long aPosition = GetLinePosition(yReader);
 						if ((yElementHandler == null) || (!yElementHandler(yReader.LocalName)))   //shall one element be skipped? (the handler didn't proceed while returning false)
 						{
 							// The handler that always returns false makes the recursion skip every
@@ -162,7 +160,7 @@ namespace CALNETEC.Common
 								aWorkOnElement = true;
 							}
 							else if (yReader.IsEmptyElement && yReader.Depth == aRecursionSlot + 1
-								&& (!aWasEmpty || aLine != (aLineInfo?.LineNumber ?? 0) || aPos != (aLineInfo?.LinePosition ?? 0))) //empty sibling reached by the handler
+								&& (!aWasEmpty || aPosition != GetLinePosition(yReader))) //empty sibling reached by the handler
 							{
 								aWorkOnElement = true;
 							}
@@ -179,6 +177,15 @@ namespace CALNETEC.Common
 				} //while aWorkOnStartElements
 			} //while
 		} //PELMETRAPerformReadDaten
+
+		/// <summary>
+		/// Line and column of the reader in one value, 0 for a reader without line info.
+		/// </summary>
+		private static long GetLinePosition(XmlReader yReader)
+		{
+			IXmlLineInfo aLineInfo = yReader as IXmlLineInfo;
+			return aLineInfo == null ? 0 : ((long)aLineInfo.LineNumber << 32) | (uint)aLineInfo.LinePosition;
+		}
 
 		public static Double? PELMETRAReadDouble_(this XmlReader yRdr)
 		{

@@ -396,7 +396,7 @@ namespace CALNETEC.Common.SQL.FileSpace
             {
                 // The alias is compared whether or not the cache is due for a reload. A provider
                 // for another file space must neither receive nor fill this file space's cached root.
-                if (yTProviderOptional != null && !StringHelpers.EqualsCI(this._fileSpace.Alias, yTProviderOptional.Alias))
+                if (!StringHelpers.EqualsCI(this._fileSpace.Alias, yTProviderOptional.Alias))
                 {
                     doPreventCache = true;
                     DebugLogE.WriteLine("ACHTUNG!!! Falscher Alias (SQLFS:{0} TP:{1})!!!\r\n{2}", this._fileSpace.Alias, yTProviderOptional.Alias, ExceptionInfo.GetStackTrace());
