@@ -882,6 +882,10 @@ namespace CopyHook
 			for (int i = 0; i < _assemblyFileNames.Length; i++) 
 			{
 				string fileName = _assemblyFileNames[i];
+				if (fileName == string.Empty)
+				{
+					continue;
+				}
 				SetStatus("Update: Datei " + fileName + " (" + (i + 1) + " von " + _assemblyFileNames.Length + ")...");
 
 				string sourceFileName		= System.IO.Path.Combine(_sourceDirectory, fileName);
