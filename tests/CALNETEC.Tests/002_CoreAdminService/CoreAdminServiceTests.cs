@@ -109,6 +109,25 @@ namespace CALNETEC.Tests.CoreAdminService
 			return (T)Activator.GetObject(typeof(T), "tcp://127.0.0.1:" + Port + "/CALNETECCoreAdmin/" + yInstance);
 		}
 
+		/// <summary>
+		/// A session of the Administrator at the system mandant (his password set to yPassword, as the tests set it), as the
+		/// administration client's login opens it; the administration services take its id.
+		/// </summary>
+		public Guid AdminSession(SqlServerStandIn ySql, string yPassword)
+		{
+			string mode = ySql.Rows("CALNETECAdmin", "SELECT PWTransport FROM SecurityUser WHERE Name='Administrator'").Single();
+			ySql.Execute("CALNETECAdmin", "UPDATE SecurityUser SET Password=@Password WHERE Name='Administrator'",
+				"@Password", mode == "2" ? Crypt.CalcSHA256NTimes(5, yPassword) : Crypt.EncodePasswort(yPassword));
+			LoginData data = new LoginData();
+			data.UserName = "Administrator";
+			data.Password = yPassword;
+			data.MandantId = MandantenInfo.SystemMandant.ID;
+			data.LangCulture = "de-DE";
+			LoginResult result = Service<ILoginManager>("Login").PerformLogin(data);
+			Assert.True(result is LoginResultLoginCompletelyPerformed, result + "\r\n" + Log);
+			return result.SessionId;
+		}
+
 		/// <summary>True once the CoreAdmin is through its start: it has written RUNNING.TXT (it deletes it when it stops).</summary>
 		public bool WaitForRunning(int ySeconds)
 		{
@@ -214,7 +233,8 @@ namespace CALNETEC.Tests.CoreAdminService
 						Assert.True(login.SubscriptionManager.CheckConnection(), coreAdmin.Log);
 						// The login stop ("Anmeldestopp setzen") refuses with the administrator's message; removed, the login goes through.
 						ICoreAdminConfigurationService configService = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration);
-						configService.SetExternalReasonNotPossible(Guid.Empty, "Wartung bis 20 Uhr");
+						Guid session = coreAdmin.AdminSession(sql, password);
+						configService.SetExternalReasonNotPossible(session, "Wartung bis 20 Uhr");
 						bool stopped = true;
 						foreach (string given in new[] { password, password, "falsch" })
 						{
@@ -227,7 +247,7 @@ namespace CALNETEC.Tests.CoreAdminService
 							if (stopped)
 							{
 								Assert.Equal("Wartung bis 20 Uhr", result.Reason);
-								configService.ClearExternalReasonNotPossible(Guid.Empty);
+								configService.ClearExternalReasonNotPossible(session);
 								stopped = false;
 							}
 							else if (given == password)
@@ -252,13 +272,13 @@ namespace CALNETEC.Tests.CoreAdminService
 				CoreDynamicConfiguration coreConfig = new CoreDynamicConfiguration();
 				coreConfig.Name = "Kern39";
 				coreConfig.CorePublicKey = Crypt.CreateRandomPrivateKey().ExportPublicKey();
-				Assert.True(coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration).SetCoreDynamicConfiguration(Guid.Empty, coreConfig), coreAdmin.Log);
+				Assert.True(coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration).SetCoreDynamicConfiguration(coreAdmin.AdminSession(sql, password), coreConfig), coreAdmin.Log);
 
 				Assert.True(coreAdmin.Stop(), coreAdmin.Log);
 				coreAdmin.Start();
 				Assert.True(coreAdmin.WaitForRunning(240), coreAdmin.Log);
 
-				CoreDynamicConfiguration read = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration).GetCoreDynamicConfiguration(Guid.Empty, "Kern39");
+				CoreDynamicConfiguration read = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration).GetCoreDynamicConfiguration(coreAdmin.AdminSession(sql, password), "Kern39");
 				Assert.NotNull(read);
 				Assert.Equal(coreConfig.CorePublicKey.ExportToBytes(), read.CorePublicKey.ExportToBytes());
 				Assert.True(coreAdmin.Stop(), coreAdmin.Log);

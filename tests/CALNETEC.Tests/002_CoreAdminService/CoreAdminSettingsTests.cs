@@ -21,16 +21,17 @@ namespace CALNETEC.Tests.CoreAdminService
 			{
 				Assert.True(coreAdmin.WaitForRunning(240), coreAdmin.Log);
 				ICoreAdminConfigurationService service = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration);
-				CoreAdminDynamicConfiguration settings = service.GetCoreAdminDynamicConfiguration(Guid.Empty);
+				Guid session = coreAdmin.AdminSession(sql, "Geheim-51");
+				CoreAdminDynamicConfiguration settings = service.GetCoreAdminDynamicConfiguration(session);
 				settings.WebServiceEnabled = true;
 				settings.WebServiceInfos = new[] { new WebServiceInfo { Url = "http://localhost:" + CoreAdminDaemonProcess.FreePort() + "/CALNETEC/Login/rest", WebServiceTypeName = "CALNETEC Engine Login Portal", Enabled = true } };
-				Assert.True(service.SetCoreAdminDynamicConfiguration(Guid.Empty, settings), coreAdmin.Log);
+				Assert.True(service.SetCoreAdminDynamicConfiguration(session, settings), coreAdmin.Log);
 
 				CoreDynamicConfiguration coreConfig = new CoreDynamicConfiguration();
 				coreConfig.Name = "Kern51";
 				coreConfig.CorePublicKey = Crypt.CreateRandomPrivateKey().ExportPublicKey();
-				Assert.True(service.SetCoreDynamicConfiguration(Guid.Empty, coreConfig), coreAdmin.Log);
-				CoreDynamicConfiguration read = service.GetCoreDynamicConfiguration(Guid.Empty, "Kern51");
+				Assert.True(service.SetCoreDynamicConfiguration(session, coreConfig), coreAdmin.Log);
+				CoreDynamicConfiguration read = service.GetCoreDynamicConfiguration(session, "Kern51");
 				Assert.Equal(coreConfig.CorePublicKey.ExportToBytes(), read.CorePublicKey.ExportToBytes());
 				Assert.True(coreAdmin.Stop(), coreAdmin.Log);
 			}

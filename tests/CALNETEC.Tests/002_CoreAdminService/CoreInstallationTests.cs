@@ -39,13 +39,14 @@ namespace CALNETEC.Tests.CoreAdminService
 					// The core's key beside the CoreAdmin, as README tells.
 					Crypt.CreateRandomPrivateKey().ExportToFile(Path.Combine(coreAdmin.Folder, "CoreService.pk"));
 					ICoreAdminConfigurationService configuration = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration);
+					Guid session = coreAdmin.AdminSession(sql, "Geheim-48");
 					CoreDynamicConfiguration core = new CoreDynamicConfiguration();
 					core.Name = coreName;
 					core.ServiceName = "Core" + coreAdmin.DaemonName;
 					core.StartClassAssemblyName = core.KeyProviderAssemblyName = "CoreService";
 					core.KeyProviderClassName = "CoreService.CoreKeyProvider";
 					core.ClientSideMinPortNumber = core.ClientSideMaxPortNumber = CoreAdminDaemonProcess.FreePort();
-					Assert.True(configuration.SetCoreDynamicConfiguration(Guid.Empty, core));
+					Assert.True(configuration.SetCoreDynamicConfiguration(session, core));
 
 					ICoreWindowsServiceManagementService cores = coreAdmin.Service<ICoreWindowsServiceManagementService>(AdministrationServiceInstanceNames.CoreWindowsServiceManagement);
 					Assert.True(cores.InstallCore(Guid.Empty, coreName), coreAdmin.Log);
@@ -60,9 +61,9 @@ namespace CALNETEC.Tests.CoreAdminService
 					Assert.Empty(Directory.GetFiles(coreFolder, "*.exe"));
 
 					// WatchDogEnabled (the CoreAdmin node's properties): its next start installs and starts the watchdog.
-					CoreAdminDynamicConfiguration settings = configuration.GetCoreAdminDynamicConfiguration(Guid.Empty);
+					CoreAdminDynamicConfiguration settings = configuration.GetCoreAdminDynamicConfiguration(session);
 					settings.WatchDogEnabled = true;
-					Assert.True(configuration.SetCoreAdminDynamicConfiguration(Guid.Empty, settings));
+					Assert.True(configuration.SetCoreAdminDynamicConfiguration(session, settings));
 					Assert.True(coreAdmin.Stop(), coreAdmin.Log);
 					string globalConfig = Path.Combine(coreAdmin.Folder, "Global.config");
 					File.WriteAllText(globalConfig, File.ReadAllText(globalConfig).Replace("<ServerLogsEnabled", "<WatchDogServiceName InfoWert=\"" + watchDogName + "\" /><ServerLogsEnabled"));

@@ -134,7 +134,7 @@ namespace CALNETEC.Tests.CoreService
 				CoreDynamicConfiguration coreConfig = new CoreDynamicConfiguration();
 				coreConfig.Name = "TestCore";
 				coreConfig.CorePublicKey = installedKey.ExportPublicKey();
-				Assert.True(configService.SetCoreDynamicConfiguration(Guid.Empty, coreConfig), coreAdmin.Log);
+				Assert.True(configService.SetCoreDynamicConfiguration(coreAdmin.AdminSession(sql, "Geheim-3"), coreConfig), coreAdmin.Log);
 
 				using (CoreDaemonProcess core = new CoreDaemonProcess(application + "Login", installedKey))
 				{

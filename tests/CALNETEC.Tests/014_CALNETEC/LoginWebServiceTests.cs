@@ -45,10 +45,14 @@ namespace CALNETEC.Tests.CoreAdmin
 				Assert.True(coreAdmin.WaitForRunning(240), coreAdmin.Log);
 				string url = "http://localhost:" + CoreAdminDaemonProcess.FreePort() + "/CALNETEC/Login/rest";
 				ICoreAdminConfigurationService service = coreAdmin.Service<ICoreAdminConfigurationService>(AdministrationServiceInstanceNames.CoreAdminConfiguration);
-				CoreAdminDynamicConfiguration config = service.GetCoreAdminDynamicConfiguration(Guid.Empty);
+				// The configuration answers the Administrator's session at the system mandant, and no session it does not know.
+				Guid session = coreAdmin.AdminSession(sql, password);
+				Assert.Null(service.GetCoreAdminDynamicConfiguration(Guid.NewGuid()));
+				CoreAdminDynamicConfiguration config = service.GetCoreAdminDynamicConfiguration(session);
 				config.WebServiceEnabled = true;
 				config.WebServiceInfos = new[] { new WebServiceInfo { Url = url, WebServiceTypeName = "CALNETEC Engine Login Portal", Enabled = true } };
-				Assert.True(service.SetCoreAdminDynamicConfiguration(Guid.Empty, config), coreAdmin.Log);
+				Assert.False(service.SetCoreAdminDynamicConfiguration(Guid.NewGuid(), config));
+				Assert.True(service.SetCoreAdminDynamicConfiguration(session, config), coreAdmin.Log);
 
 				// Only members of "WebService-Benutzer" log in through a web service; the CoreAdmin reads the
 				// Administrator's groups again at its start, and the start gives him the product's password.
@@ -68,7 +72,7 @@ namespace CALNETEC.Tests.CoreAdmin
 				coreConfig.CorePublicKey = coreKey.ExportPublicKey();
 				coreConfig.WebServiceInfos = new[] { new WebServiceInfo { Url = coreUrl, WebServiceTypeName = "CALNETEC Engine Login Portal", Enabled = true } };
 				coreConfig.SetCoreAdminUrls("tcp://127.0.0.1:" + coreAdmin.Port + "/CALNETECCoreAdmin/Login");
-				Assert.True(service.SetCoreDynamicConfiguration(Guid.Empty, coreConfig), coreAdmin.Log);
+				Assert.True(service.SetCoreDynamicConfiguration(coreAdmin.AdminSession(sql, password), coreConfig), coreAdmin.Log);
 
 				// A request whose parameters cannot be read answers an HTTP error, and the CoreAdmin goes on serving.
 				WebException malformed = Assert.Throws<WebException>(() => Post(url + "/PerformLoginBasic", "{\"yMandantID\":\"kein-guid\",\"yUserName\":\"Administrator\",\"yPassword\":\"x\",\"yHostName\":\"pc49\",\"yLanguageCulture\":\"\"}"));

@@ -815,7 +815,7 @@ namespace CALNETEC.AdminClient.Server
         /// <summary>Prüft, ob Lese-Rechte gegeben sind - Mandant ist ausreichend zur Berechtigung!</summary>
         private bool CheckSessionRightsRead(Guid ySessionId)
         {
-            bool bResult = true;
+            bool bResult = false;
             if (!bResult)
             {
                 bResult = CheckForSystemMandant(ySessionId);
@@ -827,7 +827,7 @@ namespace CALNETEC.AdminClient.Server
         {
             bool bResult = true;
             ClientSessionData csd = _clientSessionmanager.GetClientSessionDataFromId(ySessionId);
-            if (csd.Context.MandantenId != Guid.Empty)
+            if (csd == null || csd.Context.MandantenId != MandantenInfo.SystemMandant.ID)
             {
                 bResult = false;
             }
@@ -838,7 +838,7 @@ namespace CALNETEC.AdminClient.Server
 		/// <summary>Prüft, ob Schreib-Rechte gegeben sind - Mandant ist ausreichend zur Berechtigung!</summary>
         private bool CheckSessionRightsWrite(Guid ySessionId)
         {
-            bool bResult = true;
+            bool bResult = false;
 			if (!bResult)
 			{
 				bResult = CheckForSystemMandant(ySessionId);
