@@ -66,7 +66,7 @@ namespace CALNETEC.AdminClient.Server
 		{
 			try
 			{
-				CheckRightSchedule(ySessionID, Guid.Empty, RightsType.Delete, 0xf0000504, yListener);
+				CheckRightSchedule(ySessionID, Guid.Empty, RightsType.Read, 0xf0000504, yListener);
 
 				return _schedMan.GetAllSchedules(yListener);
 			}
