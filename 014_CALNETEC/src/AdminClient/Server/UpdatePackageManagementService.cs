@@ -445,6 +445,9 @@ namespace CALNETEC.AdminClient.Server
 			else
 				DebugLog.WriteLine ("UpdatePackageManagementService: Der UpdatePackage Stream ist NULL!!! Ist File vielleicht nicht zugreifbar?");
 
+			if(wNewStream != null)
+				wNewStream.Close();
+
 			return rKupi;
 
 		}
