@@ -429,6 +429,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
       foreach (string CoreName in CoreNames)
       {
         CoreDynamicConfiguration DConfig = GetCoreConfig(CoreName, TimeSpan.FromHours(1));
+        if (DConfig == null) continue;
         // Attributes are merged across all cores of the tenant by name, compared
         // case-insensitively. When names collide, the first core's attribute wins.
         foreach (ClientAttribute ClA in DConfig.PossibleClientAttributes)
