@@ -615,8 +615,8 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 
       CoreServiceRunningStatus crss = GetCoreServiceRunningStatus(currentCoreConfig);
 
-      // NotInstalled, RunningNotStoppable and Error are reported as success without deinstalling;
-      // the running directory is then cleaned for them too, since retOk is true.
+      // NotInstalled and Error are reported as success without deinstalling, RunningNotStoppable as
+      // failure; the running directory is then cleaned only where retOk is true.
       switch (crss)
       {
         // Alles OK , nix zu deinstallieren.
@@ -624,7 +624,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
         case CoreServiceRunningStatus.RunningNotStoppable:
         case CoreServiceRunningStatus.Error:
           DebugLog.WriteLine(_logChannelCoreDeInstallation,"Der Core {0} wird bzw. kann nicht deinstalliert erden, da sein Status {1} ist.", yCoreName,crss.ToString());
-          retOk = true;
+          retOk = crss != CoreServiceRunningStatus.RunningNotStoppable;
         break;
 
         default:
