@@ -1188,7 +1188,15 @@ namespace CALNETEC.CoreAdmin
 		}
 		private void EndInternDownloadUpdateAndProcess(IAsyncResult yResult)
 		{
-			bool abres = this._startUpdateDownloadDelegate.EndInvoke(yResult);
+			bool abres = false;
+			try
+			{
+				abres = this._startUpdateDownloadDelegate.EndInvoke(yResult);
+			}
+			catch (Exception ex)
+			{
+				DebugLog.WriteLine(this._logChannelAU, "Fehler beim Downloaden und Behandeln von UpdatePackages:\r\n{0}", new ExceptionInfo(ex));
+			}
 			this.LastCheckForDownloads = DateTime.Now;
 			if (abres)
 			{
