@@ -45,7 +45,10 @@ namespace CALNETEC.DataTransfer.Actors {
 		//Description:		the reader from which the EDT-Packages should be read
 		public EDTDataReader(TextReader yReader, bool yAutoClose) {
 			_autoClose = yAutoClose;
-			_reader = new XmlTextReader(yReader);
+			XmlTextReader textReader = new XmlTextReader(yReader);
+			textReader.DtdProcessing = DtdProcessing.Prohibit;
+			textReader.XmlResolver = null;
+			_reader = textReader;
 			Init();
 		}
 		
