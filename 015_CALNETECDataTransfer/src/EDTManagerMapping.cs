@@ -50,7 +50,8 @@ namespace CALNETEC.DataTransfer
 
 		/// <summary>
 		/// Returns the upper-cased original names in Hashtable order, which is unspecified. The
-		/// list is empty when nothing is mapped and is cached until the indexer's setter runs.
+		/// list is empty when nothing is mapped and is cached until the indexer's setter runs or
+		/// mappings are read from XML.
 		/// </summary>
 		public string[] MappedColumnNames
 		{
@@ -87,6 +88,7 @@ namespace CALNETEC.DataTransfer
 			// A missing attribute gives an empty table name.
 			_newTableName = XmlHelper.GetAttributeValue("NewTableName", "", yNode);
 			_htMappings.Clear();
+			_mappedColumnNames = null;
 			XmlNode subNode = XmlHelper.GetSubNode("ColumnMappings", yNode);
 			if (subNode != null)
 			{
