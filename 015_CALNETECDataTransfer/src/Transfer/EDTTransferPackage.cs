@@ -40,11 +40,12 @@ namespace CALNETEC.DataTransfer.Transfer
                 Int32 yBuild = (int)this.Settings["PackageCreatedClientVersionBuild", 0];
                 Int32 yRevision = (int)this.Settings["PackageCreatedClientVersionRevision", 0];
 
+                if (yBuild < 0) return new Version(yMajor, yMinor);
+                if (yRevision < 0) return new Version(yMajor, yMinor, yBuild);
                 return new Version(yMajor, yMinor, yBuild, yRevision);
             }
             // A Version built with fewer parts has -1 for Build and Revision. Those values are
-            // stored as they are, and the Version constructor used in the getter throws on
-            // negative parts.
+            // stored as they are, and the getter builds a Version with as many parts again.
             set
             {
                 this.Settings["PackageCreatedClientVersionMajor"] = value.Major;
@@ -63,6 +64,8 @@ namespace CALNETEC.DataTransfer.Transfer
                 Int32 yBuild = (int)this.Settings["PackageCreatedServerVersionBuild", 0];
                 Int32 yRevision = (int)this.Settings["PackageCreatedServerVersionRevision", 0];
 
+                if (yBuild < 0) return new Version(yMajor, yMinor);
+                if (yRevision < 0) return new Version(yMajor, yMinor, yBuild);
                 return new Version(yMajor, yMinor, yBuild, yRevision);
             }
             set
