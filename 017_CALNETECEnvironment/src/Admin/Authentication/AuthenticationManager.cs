@@ -338,6 +338,10 @@ namespace CALNETEC.Environment.Admin.Authentication
           {
             // Eine mögliche SubstitutionGroup suchen (prüfung muß hier schon geschehen sein)
             string isAliasName = settingsWSList[hostName, null] as string;
+            if (isAliasName != null && isAliasName.StartsWith("ALIAS:"))
+            {
+              isAliasName = isAliasName.Substring("ALIAS:".Length);
+            }
             if (! StringHelpers.IsNullOrEmpty(isAliasName))
             {
               ExceptionListener excListenSub = yListener.NewExceptionListenerNotLinked("SearchForAlias");
@@ -425,6 +429,10 @@ namespace CALNETEC.Environment.Admin.Authentication
         InfoSettingsCollection settingsReturn = new InfoSettingsCollection();
         ExceptionListener excListen = new ExceptionListener("GetWorkstationListe");
         InfoSettingsCollection settingsWSList = this.ConfigurationInfoNamespace.GetInfo(new InfoNodePath("WorkstationIds"), settingsReturn, excListen);
+        if (excListen.HasCatchedExceptions || settingsWSList == null)
+        {
+          throw new InvalidOperationException("Workstation-Liste konnte nicht gelesen werden.");
+        }
         this._cachedWorkstationListe = settingsWSList;
         return settingsWSList;
       }
