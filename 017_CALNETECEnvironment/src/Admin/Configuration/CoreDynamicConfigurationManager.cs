@@ -73,10 +73,13 @@ namespace CALNETEC.Environment.Admin.Configuration
                 // The created sub listener is discarded; read errors go to the caller's listener.
                 yExListener.NewSubListener("FillCoreConfiguration");
                 InfoNodePath path = _relativeCoreRootPath + new InfoNodePath(yCoreName);
+                object lastExBefore = yExListener.LastExceptionInfo;
                 InternFillConfiguration(path, yConfigToFill, yExListener);
-                // The result is cached even when reading failed, so an empty configuration can be
-                // served until the cache is invalidated.
-                _cache[yCoreName.ToUpper()] = yConfigToFill.Clone();
+                // The result is cached only when reading recorded no new exception.
+                if (ReferenceEquals(yExListener.LastExceptionInfo, lastExBefore))
+                {
+                    _cache[yCoreName.ToUpper()] = yConfigToFill.Clone();
+                }
             }
             // Refinement applies after caching, so the cached copy stays unrefined.
             _refiner?.RefineConfig(yConfigToFill);
