@@ -131,8 +131,11 @@ namespace CALNETEC.Environment.Admin.Scheduling20
 				// Priority and culture come from the action definition chosen by
 				// GetParametersToTake. The culture is created with useUserOverride false, so it
 				// ignores the machine user's regional settings.
-				et.Priority = args.ActionDefintion.ThreadPriority;
-				et.CurrentCulture = new CultureInfo(args.ActionDefintion.ThreadCulture, false);
+				if (args != null)
+				{
+					et.Priority = args.ActionDefintion.ThreadPriority;
+					et.CurrentCulture = new CultureInfo(args.ActionDefintion.ThreadCulture, false);
+				}
 
 				// The holder is registered before the thread starts. This lets IsScheduleRunning
 				// report the schedule as running at once, and the main loop will not start it a
@@ -892,12 +895,12 @@ namespace CALNETEC.Environment.Admin.Scheduling20
 		/// <returns></returns>
 		public Schedule GetSchedule(Guid yID, ExceptionListener yListener)
 		{
-			// The ID is appended to the schedules root to make this schedule's path. The cache
-			// entry is replaced only by a loaded schedule whose ID matches.
-			InfoNodePath schedulePath = this._schedulesPath + yID.ToString("N");
+			// GetSchedulesFromPath loads the schedules below a path, not the one stored at it, so the
+			// schedules root is read and the schedule with this ID is picked. The cache entry is
+			// replaced only by a loaded schedule whose ID matches.
 			try
 			{
-				Schedule[] schedules = GetSchedulesFromPath(schedulePath, yListener);
+				Schedule[] schedules = GetSchedulesFromPath(this._schedulesPath, yListener);
 				if (schedules != null)
 				{
 					foreach (Schedule sched in schedules)
