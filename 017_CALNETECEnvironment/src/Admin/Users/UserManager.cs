@@ -1425,6 +1425,7 @@ namespace CALNETEC.Environment.Admin.Users
             catch (Exception ex)
             {
                 lEx.AddExceptionInfo(new ExceptionInfo(ex));
+                lRetVal = false;
             }
 
             return lRetVal;
