@@ -109,6 +109,8 @@ namespace CALNETEC.Environment.FixData
 			ReadCommittedTProvider vAccessProvider = new ReadCommittedTProvider(_dbConnectionManager.GetDBConnectionData(yDBUniqueName), IsolationLevel.ReadCommitted);
 			//In diesen HashTable werden PN, AC und Version abgelegt, so daß die Versionen vorangegangener AFDPIs verglichen werden können.
 			Hashtable vMaximumVersion = new Hashtable();
+			Hashtable vMaximumInfo = new Hashtable();
+			ArrayList vMaximumKeys = new ArrayList();
 			bool vTransactionCommitted = false;
 			SqlCommand vSQLCommand = new SqlCommand();
 			try 
@@ -139,8 +141,8 @@ namespace CALNETEC.Environment.FixData
 				if (vCommandWhereList.Length > 0)
 					vSQLCommand.CommandText += " WHERE " + vCommandWhereList.ToString();
 				// The ordering groups rows of one culture and partition together, but it does not
-				// sort by Version, so the maximum filter below depends on the order the rows
-				// arrive in.
+				// sort by Version, so the maximum filter below keeps the highest version seen per
+				// key, whatever order the rows arrive in.
 				vSQLCommand.CommandText += " ORDER BY ApplicationCulture,PartitionName";
 				SqlDataReader vDataReader = vSQLCommand.ExecuteReader();
 				try 
@@ -175,21 +177,24 @@ namespace CALNETEC.Environment.FixData
 								// here, unlike the ToUpper match in FixDataManager.
 								string vKeyString = string.Format("PN={0};AC={1};", vPartitionName, vApplicationCulture);
 								Version vMaxVersion = vMaximumVersion[vKeyString] as Version;
-								// The first row seen for a key sets its maximum, and that stored
-								// value is never raised afterwards.
+								// The first row seen for a key sets its maximum, and a later
+								// row raises it only when its version is higher.
 								if (vMaxVersion == null) 
 								{
 									vMaximumVersion[vKeyString] = vVersion;
 								} 
 								else 
 								{
-									// A row is skipped only when it is lower than the first
-									// version seen for its key, so rows that are equal or higher
-									// are all added. With arrival order 1.0, 2.0, 1.5, all three
-									// rows are returned.
-									if (vMaxVersion.CompareTo(vVersion) > 0) 
+									// A row is skipped when it is not higher than the highest
+									// version seen so far for its key; a higher row replaces the
+									// previously kept one.
+									if (vMaxVersion.CompareTo(vVersion) >= 0) 
 									{
 										yAdd = false;
+									}
+									else
+									{
+										vMaximumVersion[vKeyString] = vVersion;
 									}
 								}
 							}
@@ -218,7 +223,17 @@ namespace CALNETEC.Environment.FixData
 								}
 								if (yAdd) 
 								{
-									vReturn.Add(vNewInfo);
+									if (ySelectMaximumVersions) 
+									{
+										string vInfoKey = string.Format("PN={0};AC={1};", vPartitionName, vApplicationCulture);
+										if (!vMaximumInfo.ContainsKey(vInfoKey))
+											vMaximumKeys.Add(vInfoKey);
+										vMaximumInfo[vInfoKey] = vNewInfo;
+									}
+									else
+									{
+										vReturn.Add(vNewInfo);
+									}
 								}
 							}
 						}
@@ -232,6 +247,8 @@ namespace CALNETEC.Environment.FixData
 				{
 					vDataReader.Close();
 				}
+				foreach (string vKey in vMaximumKeys)
+					vReturn.Add((AppliedFixDataPackInfo)vMaximumInfo[vKey]);
 				vTransactionCommitted = true ;
 			} 
 			catch (Exception e) 
