@@ -461,7 +461,7 @@ namespace CALNETEC.Environment.Locking
     {
       SharedLockData sld = Array.Find(existentSharedLocks, delegate(SharedLockData slData)
                            {
-                             return slData.RowID == rowID && slData.LockID != exceptSharedLockID;
+                             return slData.RowID == rowID && slData.LockID != exceptSharedLockID && slData.SharedLockActive;
                            });
       if (sld != null && sld.SharedLockActive)
         return true;
