@@ -603,7 +603,7 @@ namespace CALNETEC.Environment.Locking
 		/// <exception cref="ObjectDisposedException">Wenn die LockManager-Instanz schon disposed sind!</exception>
 		public ExclusiveLockResult ReserveExclusiveLock(ExclusiveLockRequest yRequest, TransactionProvider yTProvider, ExceptionListener yListener)
 		{
-			ExceptionListener exListener = new ExceptionListener("ReserveExclusiveLock");
+			ExceptionListener exListener = yListener.NewSubListener("ReserveExclusiveLock");
 
 			if (IsDisposed)
 			{
@@ -801,13 +801,13 @@ namespace CALNETEC.Environment.Locking
 					// run stays done, even if a later ticket fails.
 					if (ticket.TicketTyp == LockTicketTyp.ExclusiveLockTicket)
 					{
-						// With &&, the first release that returns false stops all later release
-						// calls in this loop. The remaining tickets are then left in place.
-						returnWert = returnWert && this.ReleaseExclusiveLock(ticket);
+						// The release call comes first, so a release that returns false does not
+						// stop the later release calls in this loop.
+						returnWert = this.ReleaseExclusiveLock(ticket) && returnWert;
 					}
 					else if (ticket.TicketTyp == LockTicketTyp.SharedLockTicket)
 					{
-						returnWert = returnWert && this.ReleaseSharedLock(ticket);
+						returnWert = this.ReleaseSharedLock(ticket) && returnWert;
 					}
 				}
 			}
