@@ -291,8 +291,12 @@ namespace CALNETEC.Environment.Locking
                     }
                 }
 
-                // Nach ermitteln der Rows, LockState für alle betroffenen Rows zurücksetzen
+                // Nach ermitteln der Rows, LockState für betroffene Rows ohne fremde Locks zurücksetzen
                 sqlStr = "UPDATE LockState SET SharedLock=0 WHERE RowID=@RowID";
+                if (lockSessionID != Guid.Empty)
+                {
+                    sqlStr += " AND NOT EXISTS (SELECT 1 FROM LockSharedLock WHERE LockSharedLock.RowID=@RowID AND LockSharedLock.LockSessionID<>@LockSessionID)";
+                }
 
                 using (SqlCommand sqlCommand = yTProvider.NewSqlCommand(sqlStr))
                 {
@@ -300,6 +304,10 @@ namespace CALNETEC.Environment.Locking
                     // One prepared parameter is reused and only its value changes per row,
                     // avoiding a new command for each ID.
                     SqlParameter rowParam = sqlCommand.Parameters.Add("@RowID", SqlDbType.UniqueIdentifier);
+                    if (lockSessionID != Guid.Empty)
+                    {
+                        SqlHelpers.AddSqlParameterWithValue(sqlCommand.Parameters, "@LockSessionID", lockSessionID);
+                    }
 
                     foreach (Guid rowID in affectedRowIDs)
                     {
