@@ -784,7 +784,7 @@ namespace CALNETEC.Environment.Session
 		/// </summary>
 		public LockSession StartNewLockSession(Guid yClientSessionID, string yLockSessionName, CheckClientSessionDeactive yCheck, TransactionProvider yTransaction, ExceptionListener yListener)
 		{
-			LockSession result = new LockSession();
+			LockSession result = null;
 
 			SqlCommand command = new SqlCommand();
 			ExceptionListener L = yListener.NewSubListener("StartNewLockSession");
@@ -1182,6 +1182,7 @@ namespace CALNETEC.Environment.Session
 			SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@SessionId", SqlDbType.UniqueIdentifier, yClientSessionId);
 
 			ClientSessionData ClientSessionData = new ClientSessionData();
+			bool found = false;
 			try
 			{
 				using (SqlDataReader reader = command.ExecuteReader())
@@ -1190,6 +1191,7 @@ namespace CALNETEC.Environment.Session
 					{
 						if (reader.Read())
 						{
+							found = true;
 							FillSessionDataFromReader(reader, ClientSessionData, L);
 						}
 					}
@@ -1221,7 +1223,7 @@ namespace CALNETEC.Environment.Session
 				SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@MandantenId", SqlDbType.UniqueIdentifier, ClientSessionData.Context.MandantenId);		
 				SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@LTicketID", SqlDbType.UniqueIdentifier, ClientSessionData.LizenzTicketId);		
 
-				if (command.ExecuteNonQuery() > 0)
+				if (found && command.ExecuteNonQuery() > 0)
 				{
 					command = new SqlCommand();
 					yTransaction.ApplyToSQLCommand(command);
@@ -1271,6 +1273,7 @@ namespace CALNETEC.Environment.Session
 			SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@LockSessionid", SqlDbType.UniqueIdentifier, yLockSessionId);
 			
 			LockSession LockSessionData = new LockSession();
+			bool found = false;
 			try
 			{
 				using (SqlDataReader reader = command.ExecuteReader())
@@ -1279,6 +1282,7 @@ namespace CALNETEC.Environment.Session
 					{
 						if (reader.Read())
 						{
+							found = true;
 							FillLockSessionFromReader(reader, LockSessionData, L);
 						}
 					}
@@ -1301,7 +1305,7 @@ namespace CALNETEC.Environment.Session
 				SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@Logged", SqlDbType.DateTime, DataHelpers.DateTimeToSql(DateTime.Now));						
 				SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@AbortedAbnormal", SqlDbType.Bit, LockSessionData.AbortedAbnormal);		
 				SqlHelpers.AddSqlParameterWithTypeAndValue(command.Parameters, "@LastKeepAlive", SqlDbType.DateTime, DataHelpers.DateTimeToSql(LockSessionData.LastKeepAlive));			
-				if (command.ExecuteNonQuery() > 0)
+				if (found && command.ExecuteNonQuery() > 0)
 				{
 					command = new SqlCommand();
 					curTransaction.ApplyToSQLCommand(command);
