@@ -138,11 +138,10 @@ namespace CALNETEC.Environment.UpdatePackages
 				else if( package.IsValid )
 				{
 					//Daten verarbeiten
-					ProcessUpdatePoolFiles(yKnownUpdatepackageInfo,package );
-					// The results of both processing steps are ignored here, so a failed pool or
-					// fix-data install still moves the package to the processed directory and
-					// returns true.
-					ProcessFixDataFiles(yKnownUpdatepackageInfo,package,ySessionId);
+					bool poolFilesOk = ProcessUpdatePoolFiles(yKnownUpdatepackageInfo,package );
+					// A failed pool or fix-data install keeps the package where it is and
+					// returns false.
+					bool fixDataOk = ProcessFixDataFiles(yKnownUpdatepackageInfo,package,ySessionId);
 
 					foreach( FilePackageFile file in package.GetCoreConfigFiles() )
 					{
@@ -153,7 +152,13 @@ namespace CALNETEC.Environment.UpdatePackages
 					}
 
 					//File verschieben nach "processed"
-					if(! allreadyProcessed )
+					if(! poolFilesOk || ! fixDataOk )
+					{
+						anyError = false;
+						DebugLog.WriteLine(_logChannel,"Fehler beim Einspielen der Dateien des UpdatePackages {0}."
+							,yKnownUpdatepackageInfo.FileName);
+					}
+					else if(! allreadyProcessed )
 					{
 						try
 						{
@@ -336,6 +341,7 @@ namespace CALNETEC.Environment.UpdatePackages
 								,new ExceptionInfo(ex));
 						}
 					}
+					package.Close();
 				}
 				catch(Exception ex)
 				{
@@ -492,6 +498,7 @@ namespace CALNETEC.Environment.UpdatePackages
 													"Fehler beim Überschreiben der vohandenen Datei {0}:\r\n{1}"
 													,fullUpdatepoolLocationPath
 													,new ExceptionInfo(ex));
+												retVal = false;
 											}
 										}
 									}
@@ -508,6 +515,7 @@ namespace CALNETEC.Environment.UpdatePackages
 									// The temporary file is always removed, both after a skip and
 									// after a failed rename. After a successful rename it no
 									// longer exists.
+									transitionFileList.Remove(transitionPath);
 									try
 									{
 										if( System.IO.File.Exists(transitionPath) )
