@@ -26,7 +26,7 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 				Type tBase = typeof(ActionArgs);
 
 				// A missing attribute falls back to ActionArgs in its own assembly. The cast below
-				// then gives null for it, so the fallback path is taken.
+				// then keeps it as a plain ActionArgs and reads its parameters.
 				string argsClassName = XmlHelper.GetAttributeValue("ArgsClassName", tBase.FullName, yNode);
 				string argsAssemblyName = XmlHelper.GetAttributeValue("ArgsAssemblyName", tBase.Assembly.GetName().Name, yNode);
 
@@ -43,10 +43,10 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 					DebugLog.WriteLine("Laden des Typs {0}, {1} erfolgreich.", argsClassName, argsAssemblyName);
 				}
 
-				// Only ScheduleActionArgs and its subclasses survive this cast. Any other
-				// ActionArgs type is dropped and replaced by the plain fallback without reading
+				// ActionArgs and all its subclasses survive this cast. Any type that is not an
+				// ActionArgs is dropped and replaced by the plain fallback without reading
 				// its parameters.
-				ret = Activator.CreateInstance(tArgs) as ScheduleActionArgs;
+				ret = Activator.CreateInstance(tArgs) as ActionArgs;
 
 				if (ret != null)
 				{
