@@ -111,7 +111,7 @@ namespace CALNETEC.Environment.Data.CACore
             try
             {
                 if ((ModuleEnvironment.ModuleConfig.InstanzName != string.Empty) &&
-                    !InternRegisterWellKnownService(yServiceType))
+                    !(success = InternRegisterWellKnownService(yServiceType)))
                 {
                     TryToRegisterLater();
                 }
