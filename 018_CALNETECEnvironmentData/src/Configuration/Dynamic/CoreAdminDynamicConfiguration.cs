@@ -34,7 +34,7 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
         {
             // Defaults to true when the setting is absent.
             get => (bool)(this[nameof(AutoPerformUpdatePackages), true]);
-            set => this["AutoPerformUpDatePackages"] = value;
+            set => this[nameof(AutoPerformUpdatePackages)] = value;
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
         public double WatchDogInterval
         {
             // Reads 0 when the setting is absent. InitDefaultSettings writes 2 instead.
-            get => (double)this["WatchDogInterval", 0];
+            get => (double)this["WatchDogInterval", 0.0];
             set => this["WatchDogInterval"] = value;
         }
 
