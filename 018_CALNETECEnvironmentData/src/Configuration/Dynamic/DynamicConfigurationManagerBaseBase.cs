@@ -257,7 +257,7 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
 			yNamespace.DeleteInfoContentAndPath(yNodePath, lSpecialEL);
 
 			// Only the "sub-nodes exist" error leads to deleting children; any other error on the
-			// first attempt is dropped.
+			// first attempt is reported by repeating the attempt on the caller's listener.
 			if (lSpecialEL.LastExceptionInfo != null && lSpecialEL.LastExceptionInfo.TypeName == typeof(InfoNodeSubNodesExistException).FullName)
 			{
 				InfoNodeInfo[] nodeInfos = yNamespace.GetSubNodesFromInfoNode(yNodePath, lExL);
@@ -280,6 +280,10 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
 					if (lMyExL.LastExceptionInfo==null)
 						yNamespace.DeleteInfoContentAndPath(yNodePath, lExL);
 				}
+			}
+			else if (lSpecialEL.LastExceptionInfo != null)
+			{
+				yNamespace.DeleteInfoContentAndPath(yNodePath, lExL);
 			}
 
 		}
