@@ -96,6 +96,7 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
 		public void SetDataHolder(DynamicConfigurationDataHolder yDataHolder)
 		{
 			_dataHolder = yDataHolder;
+			_dataHolder.SetCallBackForConfigDataWasChanged(new DynamicInfoWasChangedDelegate(_dataHolder_InfoWasChanged));
 		}
 
 		public void ImportFromSelfStoringDynamicConfig(SelfStoringDynamicConfigurationBase yOtherConfig)
