@@ -209,9 +209,12 @@ namespace CALNETEC.Environment.Data.Session
 		/// <summary>See <see cref="ICollection.CopyTo"/>.</summary>
 		public void CopyTo(Array array, int index)
 		{
-			// Copies every entry regardless of EnumerationFilter, so more items than Count may be
-			// written.
-			InnerList.CopyTo(array, index);
+			// Copies only the entries that EnumerationFilter lets through, so exactly Count items
+			// are written.
+			foreach(object oLS in this)
+			{
+				array.SetValue(oLS, index++);
+			}
 		}
 		
 		/// <summary>See <see cref="ICollection.IsSynchronized"/>.</summary>
