@@ -126,12 +126,12 @@ namespace CALNETEC.Environment.Data.UpdatePackages
 			}
 			set
 			{
-				// Build and Revision are -1 on a Version made with only two or three parts, and -1
-				// makes the getter's new Version(...) throw.
+				// Build and Revision are -1 on a Version made with only two or three parts; they are
+				// stored as 0, because the getter's new Version(...) rejects -1.
 				Settings["PackageVersionMajor"] = value.Major;
 				Settings["PackageVersionMinor"] = value.Minor;
-				Settings["PackageVersionBuild"] = value.Build;
-				Settings["PackageVersionRevision"] = value.Revision;
+				Settings["PackageVersionBuild"] = Math.Max(0, value.Build);
+				Settings["PackageVersionRevision"] = Math.Max(0, value.Revision);
 			}
 		}
 
