@@ -90,21 +90,28 @@ namespace CALNETEC.Environment.Data.UpdatePackages
 			}
 		}
 		/// <summary>
-		/// Expects exactly one matching name: with none, writing at index Length-1 throws; with
-		/// several, the indices go wrong.
+		/// Removes every entry with a matching name; with none, the entries are kept as copies.
 		/// </summary>
 		public void RemoveVersionPartition(String yUDPVersionPartitionName)
 		{
 			try
 			{
 				UDPVersionPartition[] current = this._versionPartitions;
-				UDPVersionPartition[] newpart = new UDPVersionPartition[current.Length - 1];
+				int count = 0;
+				for(int i = 0; i < current.Length; i++)
+				{
+					if (yUDPVersionPartitionName == current[i].Name)
+					{
+						count++;
+					}
+				}
+				UDPVersionPartition[] newpart = new UDPVersionPartition[current.Length - count];
 				int deladd = 0;
 				for(int i = 0; i < current.Length; i++)
 				{
 					if (yUDPVersionPartitionName == current[i].Name)
 					{
-						deladd = 1;
+						deladd++;
 					}
 					else
 					{
