@@ -423,6 +423,7 @@ namespace CALNETEC.FileDelivery.Remoting
 							fileStream = null;
 							DebugLog.WriteLine(_logChannel, "Fehler beim Erstellen der Datei {0} (Versuch {1}):\r\n{2}",
 								target, tryCount, new ExceptionInfo(e));
+							if (tryCount >= FILE_RETRY_COUNT) { throw; }
 							yListener.AddExceptionInfo( new ExceptionInfo(e) );
 						}
 					}
@@ -482,8 +483,9 @@ namespace CALNETEC.FileDelivery.Remoting
 			yDeliveryProgressState.CurrentFileLength = -1;
 			try
 			{
-				yDeliveryProgressState.CurrentFileLength = _deliverer.GetFileLength(yFileInfo, yListener);
-				if (yListener.HasCatchedExceptions) { yDeliveryProgressState.CurrentFileLength = -1; }
+				ExceptionListener lengthListener = yListener.NewSubListener("GetFileLength");
+				yDeliveryProgressState.CurrentFileLength = _deliverer.GetFileLength(yFileInfo, lengthListener);
+				if (lengthListener.HasCatchedExceptions) { yDeliveryProgressState.CurrentFileLength = -1; }
 			}
 			catch (Exception e)
 			{
@@ -495,7 +497,7 @@ namespace CALNETEC.FileDelivery.Remoting
 			if (yDeliveryProgressState.CurrentFileLength >= 0)
 			{
 				int defaultChunkLength = yDeliveryProgressState.DeltaBytes/2; // Wir wollen 2 Chunks pro progress Call
-				if (defaultChunkLength > yDeliveryProgressState.MaximumChunkSizeBytes)
+				if (defaultChunkLength <= 0 || defaultChunkLength > yDeliveryProgressState.MaximumChunkSizeBytes)
 				{ defaultChunkLength = yDeliveryProgressState.MaximumChunkSizeBytes; }
 				int chunkCount = System.Convert.ToInt32 (yDeliveryProgressState.CurrentFileLength/defaultChunkLength);
 				if (System.Convert.ToInt32(yDeliveryProgressState.CurrentFileLength - chunkCount*defaultChunkLength)>0) { chunkCount++; }
