@@ -27,6 +27,6 @@ namespace CALNETEC.FileDelivery.Remoting
 		}
 		public override int
 		GetHashCode ()
-		{ return base.GetHashCode (); }
+		{ return _fileName == null ? 0 : _fileName.ToUpper().GetHashCode (); }
 	}
 }
