@@ -71,7 +71,7 @@ namespace CALNETEC.Globalization.Remoting.Messages
                 s = System.Convert.ToString(_value);
                 break;
               case MessageBaseInfoHolder.MessageBaseParameterTypes.MessageBase:
-                s = System.Convert.ToString(_value);
+                s = ((MessageBase)_value).Message;
                 break;
               case MessageBaseInfoHolder.MessageBaseParameterTypes.String:
                 s = System.Convert.ToString(_value);
@@ -300,7 +300,7 @@ namespace CALNETEC.Globalization.Remoting.Messages
       {
         obj = mp.Value;
       }
-      if (obj == null || obj.GetType() != yDefault.GetType())
+      if (obj == null || (yDefault != null && obj.GetType() != yDefault.GetType()))
       {
         obj = yDefault;
       }
