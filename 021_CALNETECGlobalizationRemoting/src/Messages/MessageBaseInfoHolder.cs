@@ -291,7 +291,15 @@ namespace CALNETEC.Globalization.Remoting.Messages
 			else
 			{
 				// gibt's schon: vorher löschen:
-				DeleteParameter(yParameterInfo.Name.Trim().ToUpper());
+				for (int i = 0; i < _ParameterInfos.Count; i++)
+				{
+					MessageBaseParameterInfo mbpi = (MessageBaseParameterInfo)_ParameterInfos[i];
+					if (mbpi.Name.Trim().ToUpper().Equals(yParameterInfo.Name.Trim().ToUpper()))
+					{
+						_ParameterInfos.RemoveAt(i);
+						break;
+					}
+				}
 				_ParameterInfos.Add(yParameterInfo);
 			}
 		}

@@ -101,16 +101,17 @@ namespace CALNETEC.Tests.GlobalizationRemoting
 			holder.AddParameterInfo(new MessageBaseInfoHolder.MessageBaseParameterInfo(" N ", MessageBaseInfoHolder.MessageBaseParameterTypes.Double));
 			Assert.Single(holder.Parameters);
 			Assert.Equal(MessageBaseInfoHolder.MessageBaseParameterTypes.Double, holder.Parameters[0].Typ);
+			Assert.True(holder.Blocks[1].IsParameter);
 
 			holder.AddParameterBlock("n");
 			Assert.True(holder.RenameParameter("N", "anzahl"));
 			Assert.Equal("anzahl", holder.Parameters[0].Name);
 			Assert.Equal(MessageBaseInfoHolder.MessageBaseParameterTypes.Double, holder.Parameters[0].Typ);
-			Assert.Equal("anzahl", holder.Blocks[4].Inhalt);
+			Assert.Equal("anzahl", holder.Blocks[1].Inhalt);
 
 			Assert.True(holder.DeleteParameter("ANZAHL"));
 			Assert.False(holder.ParameterExists("anzahl"));
-			Assert.False(holder.Blocks[4].IsParameter);
+			Assert.False(holder.Blocks[1].IsParameter);
 			Assert.False(holder.DeleteParameter("anzahl"));
 		}
 
