@@ -174,7 +174,8 @@ namespace CALNETEC.HTML.Data
 			// Fill colom names (header names)
 			for (int i = 0; i < colIndex; i++)
 			{
-				int lvIndex = (int)_htListViewColumnIndexByVisibleColumnIndex[i];
+				object mappedIndex = _htListViewColumnIndexByVisibleColumnIndex[i];
+				int lvIndex = mappedIndex != null ? (int)mappedIndex : -1;
 				if (lvIndex >= 0)
 				{
 					converterArgs =
@@ -374,7 +375,8 @@ namespace CALNETEC.HTML.Data
 				// The HTML therefore only carries fonts that deviate from the list's own font.
 				bool bold = yArgs.Item.Font.Bold;
 				string fontStyle = yArgs.Item.Font.Name;
-				if (!yArgs.Item.UseItemStyleForSubItems)
+				if (!yArgs.Item.UseItemStyleForSubItems
+				    && yArgs.ColumnIndex >= 0 && yArgs.ColumnIndex < yArgs.Item.SubItems.Count)
 				{
 					// An item that styles its sub items separately takes the font of the cell's
 					// own sub item.
