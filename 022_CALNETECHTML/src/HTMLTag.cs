@@ -181,7 +181,7 @@ namespace CALNETEC.HTML
             }
 
             HTMLFont effectiveFont = EffectiveFont;
-            if (!effectiveFont.UseStyles)
+            if ((!effectiveFont.UseStyles) && (TagHasContent()))
             {
                 if (effectiveFont.Strike)
                     yWriter.Write("</strike>");
@@ -478,7 +478,8 @@ namespace CALNETEC.HTML
                 string valueString = StringHelpers.Left(textIndentString, iBeginOfUnit + 1).Trim();
                 unit = StringHelpers.Substring(textIndentString, iBeginOfUnit + 1);
                 yUnit = unit;
-                if (float.TryParse(valueString, System.Globalization.NumberStyles.AllowDecimalPoint,
+                if (float.TryParse(valueString,
+                        System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign,
                         System.Globalization.CultureInfo.InvariantCulture, out float value))
                 {
                     yTextIndentFromAbove = value;
@@ -880,8 +881,7 @@ namespace CALNETEC.HTML
                         yOldEffectiveParentFontOptional.UnderlineSet, fontToInsert.Underline);
                 }
 
-                if (yErsatzParentFontOptional.IsSizeSpecified && !fontToInsert.IsSizeSpecified &&
-                    fontToInsert.IsSizeSpecified)
+                if (yErsatzParentFontOptional.IsSizeSpecified && !fontToInsert.IsSizeSpecified)
                 {
                     if (!yOldEffectiveParentFontOptional.IsRelativeSize ||
                         yOldEffectiveParentFontOptional.Size != 0)
