@@ -160,9 +160,10 @@ namespace CALNETEC.HTML.JQuery
         public JQDataTheme GetAttributeValue(string yAttributeName, JQDataTheme yDefault)
         {
             string attrValue = _parent.Attributes[yAttributeName];
-            // Enum.Parse throws on a missing or unknown name instead of returning yDefault, so
-            // callers should only read attributes known to hold a valid theme.
-            object result    = Enum.Parse(typeof(JQDataTheme), attrValue, true);
+            // A missing or unknown name returns yDefault.
+            object result;
+            try { result = Enum.Parse(typeof(JQDataTheme), attrValue, true); }
+            catch (ArgumentException) { return yDefault; }
 
             if (result is JQDataTheme) return (JQDataTheme)result;
             return yDefault;
@@ -173,17 +174,19 @@ namespace CALNETEC.HTML.JQuery
             string attrValue = _parent.Attributes[yAttributeName];
             // Attribute values use hyphens and enum names use underscores, so "-" is changed to
             // "_" before parsing, the reverse of the setter.
+            if (attrValue == null) return yDefault;
             attrValue = attrValue.Replace("-", "_");
             object result    = Enum.Parse(typeof(JQDataRole), attrValue, true);
 
             if (result is JQDataRole) return (JQDataRole)result;
-            // yDefault is not used here; a result that is not a role gives JQDataRole.none.
+            // A missing attribute gives yDefault; a result that is not a role gives JQDataRole.none.
             return JQDataRole.none;
         }
 
         public JQDataIcon GetAttributeValue(string yAttributeName, JQDataIcon yDefault)
         {
             string attrValue = _parent.Attributes[yAttributeName];
+            if (attrValue == null) return yDefault;
             attrValue = attrValue.Replace("-", "_");
             object result = Enum.Parse(typeof(JQDataIcon), attrValue, true);
 
@@ -194,6 +197,7 @@ namespace CALNETEC.HTML.JQuery
         public JQDataIconPos GetAttributeValue(string yAttributeName, JQDataIconPos yDefault)
         {
             string attrValue = _parent.Attributes[yAttributeName];
+            if (attrValue == null) return yDefault;
             attrValue = attrValue.Replace("-", "_");
 
             object result = Enum.Parse(typeof(JQDataIconPos), attrValue, true);
@@ -206,6 +210,7 @@ namespace CALNETEC.HTML.JQuery
         {
             string attrValue = _parent.Attributes[yAttributeName];
             
+            if (attrValue == null) return yDefault;
             object result = Enum.Parse(typeof(JQDataRel), attrValue, true);
 
             if (result is JQDataRel) return (JQDataRel)result;
@@ -216,6 +221,7 @@ namespace CALNETEC.HTML.JQuery
         {
             string attrValue = _parent.Attributes[yAttributeName];
 
+            if (attrValue == null) return yDefault;
             object result    = Enum.Parse(typeof(JQDataTransition), attrValue, true);
 
             if (result is JQDataTransition) return (JQDataTransition)result;
