@@ -351,7 +351,8 @@ namespace CALNETEC.Infos
 							if (entry.Value is string && ((string)entry.Value).ToUpper() == newApplicationInfoDirectoryBaseName.ToUpper())
 							{
 								foundInIndex = true;
-								if (entry.Key is Guid && ((Guid) entry.Key) == yApplicationInfo.ID)
+								if ((entry.Key is Guid && ((Guid) entry.Key) == yApplicationInfo.ID) ||
+									(entry.Key is string && (string) entry.Key == yApplicationInfo.ID.ToString()))
 								{
 									appInfoDirectoryName = (string)entry.Value;
 									exists = true;
@@ -376,7 +377,7 @@ namespace CALNETEC.Infos
 					}
 
 					// create is true only when the scan ended without a match. When the scan
-					// stopped on this ID's own entry, an empty string is returned instead.
+					// stopped on this ID's own entry, that entry's name is returned.
 					if (create)
 					{
 						appInfoIndex.Add(yApplicationInfo.ID.ToString(),newApplicationInfoDirectoryBaseName);
@@ -385,10 +386,6 @@ namespace CALNETEC.Infos
 						// under the Serializable worker, so two creators cannot both pick the same
 						// free name.
 						yInfoStore.SetInfo(_configurationRoot+_ApplicationInfosRelative,appInfoIndex,ySessionId,yListener,yTransactionProvider);
-					}
-					else
-					{
-						appInfoDirectoryName = string.Empty;
 					}
 					subListener.RemoveIfNotLinked();
 				}
@@ -575,7 +572,8 @@ namespace CALNETEC.Infos
 							{
 								foundInIndex = true;
 
-								if (entry.Key is Guid && ((Guid) entry.Key) == yMandanten.ID)
+								if ((entry.Key is Guid && ((Guid) entry.Key) == yMandanten.ID) ||
+									(entry.Key is string && (string) entry.Key == yMandanten.ID.ToString()))
 								{
 									mandantenDirectoryName = (string)entry.Value;
 									exists = true;
@@ -605,10 +603,6 @@ namespace CALNETEC.Infos
 						// The updated Mandanten index is stored under
 						// \\Configuration\Organizations\Mandanten in the given transaction.
 						yInfoStore.SetInfo(_configurationRoot+_organizationsRelative+_mandantenRelative,mandantenIndex,ySessionId,yListener,yTransactionProvider);
-					}
-					else
-					{
-						mandantenDirectoryName = string.Empty;
 					}
 				}
 				else
@@ -771,7 +765,10 @@ namespace CALNETEC.Infos
 				if (subListener.LastExceptionInfo == null || subListener.ContainsExceptionInfosForExceptionTypes(new Type[] {typeof(InfoNodeNoContentException),
 					typeof(InfoNodeNotFoundException),typeof(InfoNodeDeserializationException)}))
 				{
-					bool scanning = false;
+					// An entry of this workstation's own ID, written by a creator that ran before, gives
+					// its name again; the scan and the new entry are skipped then.
+					string ownWorkstationDirectoryName = workstationIndex[yWorkstation.ID.ToString(),null] as string;
+					bool scanning = ownWorkstationDirectoryName != null;
 					int number = 0;
 					string newWorkstationDirectoryBaseName = string.Empty;
 					// Workstation names get a number suffix instead of ".1". "PC" is tried first,
@@ -804,11 +801,18 @@ namespace CALNETEC.Infos
 							scanning = true;
 						}
 					}
-					// The new entry is keyed by the ID's string form, the same form the lookup
-					// uses with workstationIndex[workstationId,null].
-					workstationIndex.Add(yWorkstation.ID.ToString(),newWorkstationDirectoryBaseName);
-					workstationDirectoryName = newWorkstationDirectoryBaseName;
-					yInfoStore.SetInfo(yWorkstationsPath,workstationIndex,ySessionId,yListener,yTransactionProvider);
+					if (ownWorkstationDirectoryName != null)
+					{
+						workstationDirectoryName = ownWorkstationDirectoryName;
+					}
+					else
+					{
+						// The new entry is keyed by the ID's string form, the same form the lookup
+						// uses with workstationIndex[workstationId,null].
+						workstationIndex.Add(yWorkstation.ID.ToString(),newWorkstationDirectoryBaseName);
+						workstationDirectoryName = newWorkstationDirectoryBaseName;
+						yInfoStore.SetInfo(yWorkstationsPath,workstationIndex,ySessionId,yListener,yTransactionProvider);
+					}
 				}
 				else
 				{
