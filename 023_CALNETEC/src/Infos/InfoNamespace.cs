@@ -60,20 +60,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result = KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result = KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 		
@@ -92,20 +94,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 				   result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result = KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 			return result;
@@ -122,20 +126,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 			return result;
@@ -152,20 +158,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 
@@ -184,20 +192,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 			return result;
@@ -214,20 +224,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 			return result;
@@ -244,20 +256,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo != null && localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result = KonfigurationInfo.GetInfo(
 								  GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								  localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								  subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo != null && localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo != null && localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 			return result;
@@ -274,20 +288,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo != null && localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result = KonfigurationInfo.GetInfo(
 								  GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								  localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								  subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo != null && localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo != null && localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 			return result;
@@ -304,20 +320,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result = KonfigurationInfo.GetInfo(
 								  GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								  localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								  subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 
-				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result =  KonfigurationInfo.GetInfo(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath), yDefaultValue,
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = yDefaultValue;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = yDefaultValue;
 				}
 			}		
 			return result;
@@ -360,20 +378,22 @@ namespace CALNETEC.Infos
 			{
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result = ((IInfoStoreAdditionalFunctions)KonfigurationInfo).GetInfoNode(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath),
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = null;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = null;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = null;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = null;
 				}
 
-				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
+				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
+					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
 					result = ((IInfoStoreAdditionalFunctions)KonfigurationInfo).GetInfoNode(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath),
-								 localListener);
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = null;
-					if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = null;
+								 subListener);
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = null;
+					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName)) result = null;
 				}
 			}
 
