@@ -239,15 +239,18 @@ namespace CALNETEC.Infos.Store{
       System.Guid tGuid = this.myInfos.GetNodeIdFromFullPath(ySource, yTransactionProvider, extListener);
       if(tGuid != System.Guid.Empty && extListener.LastExceptionInfo == null){
         InfoNodeContentType tNodeContentType = this.myInfos.GetNodeContentType(tGuid, yTransactionProvider, extListener);
-        if(tNodeContentType != InfoNodeContentTypes.NoContent){
-          byte[] tNodeContent = this.myInfos.GetNodeContent(tGuid, tNodeContentType, yTransactionProvider, extListener);
+        if(extListener.LastExceptionInfo == null){
+          byte[] tNodeContent = null;
+          if(tNodeContentType != InfoNodeContentTypes.NoContent)
+            tNodeContent = this.myInfos.GetNodeContent(tGuid, tNodeContentType, yTransactionProvider, extListener);
 
 
           // den Knoten erneuern damit manche Elternknoten auch neu werden.
           System.Guid tNewGuid = this.myInfos.CreateNode(yDestination, ySessionId, SQL.CheckIfExists.On, yTransactionProvider, extListener);
 
           if(tNewGuid != System.Guid.Empty){
-            this.myInfos.SetNodeContent(tNewGuid, tNodeContent, tNodeContentType, yTransactionProvider, extListener);
+            if(tNodeContentType != InfoNodeContentTypes.NoContent)
+              this.myInfos.SetNodeContent(tNewGuid, tNodeContent, tNodeContentType, yTransactionProvider, extListener);
           
             InfoNodeShortInfo[] mySubNodes = this.myInfos.GetSubNodeShortInfos(tGuid, yTransactionProvider, extListener);
             tReturn = true;
@@ -1600,7 +1603,7 @@ namespace CALNETEC.Infos.Store{
     /// </summary>
     public bool SetInfoNodes(Guid ySessionID, CALNETEC.Infos.Store.Remoting.InfoNodePath yRootPath, CALNETEC.Infos.Store.Remoting.InfoNode[] yNodesToSet, TransactionProvider yTProvider, ExceptionListener yListener){
       bool tReturn = false;
-      ExceptionListener myListener = new ExceptionListener("SetInfoNodes");
+      ExceptionListener myListener = yListener.NewSubListener("SetInfoNodes");
 
       try{
         ArrayList tNodesToRemove = new ArrayList();
@@ -1629,7 +1632,7 @@ namespace CALNETEC.Infos.Store{
           CALNETEC.Infos.Store.Remoting.InfoNodePath tPath = aNode.Path;
           if(yRootPath != null)
             tPath = yRootPath + tPath;
-          this.SetInfoNode(tPath, aNode, ySessionID, yTProvider, myListener);
+          tReturn = this.SetInfoNode(tPath, aNode, ySessionID, yTProvider, myListener) && tReturn;
         }
       }catch(Exception ex){
         myListener.AddExceptionInfo(new ExceptionInfo(ex));
@@ -1681,7 +1684,8 @@ namespace CALNETEC.Infos.Store{
             tNodeId = Guid.Empty;
         }
 
-        if(tNodeId != Guid.Empty && this.myInfos.SetNodeContent(tNodeId, yValue, yContentType, yTransactionProvider, myListener))
+        // A node without content (no bytes) is only created; there is nothing to write into it.
+        if(tNodeId != Guid.Empty && (yValue == null || this.myInfos.SetNodeContent(tNodeId, yValue, yContentType, yTransactionProvider, myListener)))
           tReturn = true;
       }catch(Exception ex){
         tReturn = false;
