@@ -357,10 +357,9 @@ namespace CALNETEC.Infos.Store.SQL
       InfoNodeShortInfo lo_nodeShortInfo = null;
             try
             {
-                // Both LEFT JOINs start from the same node, so every content row is paired with
-                // every child row. COUNT and SUM therefore come out multiplied: a node with 3
-                // chunks and 2 children gives 6 for both counts.
-                SqlCommand lo_Cmd = new SqlCommand("SELECT A.InfoId,A.Name,COUNT(C.OrderNr) as AnzahlCont,COUNT(B.Name) as AnzahlSub,SUM(C.Length) as SumSize FROM InfoStructure A LEFT JOIN InfoContent C ON A.InfoId=C.NodeId LEFT JOIN InfoStructure B ON A.InfoId=B.ParentId WHERE A.InfoId=@SuchId GROUP BY A.InfoId,A.Name", yTransactionProvider.Transaction.Connection, yTransactionProvider.Transaction);
+                // Each count and the size sum come from their own subquery, so content rows and
+                // child rows are never paired with each other.
+                SqlCommand lo_Cmd = new SqlCommand("SELECT A.InfoId,A.Name,(SELECT COUNT(C.OrderNr) FROM InfoContent C WHERE C.NodeId=A.InfoId) as AnzahlCont,(SELECT COUNT(B.Name) FROM InfoStructure B WHERE B.ParentId=A.InfoId) as AnzahlSub,(SELECT SUM(C.Length) FROM InfoContent C WHERE C.NodeId=A.InfoId) as SumSize FROM InfoStructure A WHERE A.InfoId=@SuchId", yTransactionProvider.Transaction.Connection, yTransactionProvider.Transaction);
                 SqlHelpers.AddSqlParameterWithValue(lo_Cmd.Parameters, "@SuchId", yNodeId);
 
                 // Action erzeugen:
@@ -441,14 +440,14 @@ namespace CALNETEC.Infos.Store.SQL
                 // parameter.
                 if (yParentID != Guid.Empty)
                 {
-                    // The two LEFT JOINs multiply each other's rows per node, so the counts and
-                    // the size sum share the same multiplication noted in GetNodeShortInfo.
-                    lo_Cmd = new SqlCommand("SELECT A.InfoId,A.Name,COUNT(C.OrderNr) as AnzahlCont,COUNT(B.Name) as AnzahlSub,SUM(C.Length) as SumSize FROM InfoStructure A LEFT JOIN InfoContent C ON A.InfoId=C.NodeId LEFT JOIN InfoStructure B ON A.InfoId=B.ParentId WHERE A.ParentID=@SuchParentId GROUP BY A.InfoId,A.Name", yTransactionProvider.Transaction.Connection, yTransactionProvider.Transaction);
+                    // The counts and the size sum are taken in separate subqueries per node, as in
+                    // GetNodeShortInfo.
+                    lo_Cmd = new SqlCommand("SELECT A.InfoId,A.Name,(SELECT COUNT(C.OrderNr) FROM InfoContent C WHERE C.NodeId=A.InfoId) as AnzahlCont,(SELECT COUNT(B.Name) FROM InfoStructure B WHERE B.ParentId=A.InfoId) as AnzahlSub,(SELECT SUM(C.Length) FROM InfoContent C WHERE C.NodeId=A.InfoId) as SumSize FROM InfoStructure A WHERE A.ParentID=@SuchParentId", yTransactionProvider.Transaction.Connection, yTransactionProvider.Transaction);
                     SqlHelpers.AddSqlParameterWithValue(lo_Cmd.Parameters, "@SuchParentID", yParentID);
                 }
                 else
                 {
-                    lo_Cmd = new SqlCommand("SELECT A.InfoId,A.Name,COUNT(C.OrderNr) as AnzahlCont,COUNT(B.Name) as AnzahlSub,SUM(C.Length) as SumSize FROM InfoStructure A LEFT JOIN InfoContent C ON A.InfoId=C.NodeId LEFT JOIN InfoStructure B ON A.InfoId=B.ParentId WHERE A.ParentID IS Null GROUP BY A.InfoId,A.Name", yTransactionProvider.Transaction.Connection, yTransactionProvider.Transaction);
+                    lo_Cmd = new SqlCommand("SELECT A.InfoId,A.Name,(SELECT COUNT(C.OrderNr) FROM InfoContent C WHERE C.NodeId=A.InfoId) as AnzahlCont,(SELECT COUNT(B.Name) FROM InfoStructure B WHERE B.ParentId=A.InfoId) as AnzahlSub,(SELECT SUM(C.Length) FROM InfoContent C WHERE C.NodeId=A.InfoId) as SumSize FROM InfoStructure A WHERE A.ParentID IS Null", yTransactionProvider.Transaction.Connection, yTransactionProvider.Transaction);
                 }
 
                 // Action erzeugen:
@@ -1234,8 +1233,8 @@ namespace CALNETEC.Infos.Store.SQL
     }
 
     /// <summary>
-    /// With an id the entry with that id is removed; with only a path the entry for that path is
-    /// removed. A parameter that is not these args clears the whole cache. Args holding neither do
+    /// With an id the entries with that id are removed; with only a path the entries for that path
+    /// are removed. A parameter that is not these args clears the whole cache. Args holding neither do
     /// nothing.
     /// </summary>
     private void _subListener_SubscriptionRaised(SubscriptionActivationArgs ySubscriptionArgs) {
@@ -1311,7 +1310,7 @@ namespace CALNETEC.Infos.Store.SQL
                   NodeInfoWithContent lo_node = this.GetNodeInfoWithContent(lo_DataReader);
                   // With a real node id, a failure on the first row leaves lo_retVal null, and
                   // every later row is then skipped.
-                  if (firstResult) {
+                  if (firstResult && yNodeId != Guid.Empty) {
                     lo_retVal = lo_node;
                   }
                   else if (lo_retVal != null) {
@@ -1320,7 +1319,7 @@ namespace CALNETEC.Infos.Store.SQL
                 }
                 else {
                   CALNETEC.Infos.Store.Remoting.SQL.NodeInfo lo_node = this.GetNodeInfo(lo_DataReader);
-                  if (firstResult) {
+                  if (firstResult && yNodeId != Guid.Empty) {
                     lo_retVal = lo_node;
                   }
                   else if (lo_retVal != null) {
@@ -1453,15 +1452,14 @@ namespace CALNETEC.Infos.Store.SQL
       }
 
       /// <summary>
-      /// Removes only the first entry matching the path. Add does not check for duplicates, so a
-      /// second entry for the same path can stay.
+      /// Removes every entry matching the path. Add does not check for duplicates, so there can be
+      /// more than one entry for the same path.
       /// </summary>
       public void SetCacheDirty(InfoNodePath yPath) {
         lock (cachedNodeIds.SyncRoot) {
-          for (int i = 0; i < cachedNodeIds.Count; i++) {
+          for (int i = cachedNodeIds.Count - 1; i >= 0; i--) {
             if (((KNICacheItem)cachedNodeIds[i]).Path.NodePath.Equals(yPath.NodePath)) {
               cachedNodeIds.RemoveAt(i);
-              return;
             }
           }
         }
@@ -1474,10 +1472,9 @@ namespace CALNETEC.Infos.Store.SQL
 
       public void SetCacheDirty(Guid yId) {
         lock (cachedNodeIds.SyncRoot) {
-          for (int i = 0; i < cachedNodeIds.Count; i++) {
+          for (int i = cachedNodeIds.Count - 1; i >= 0; i--) {
             if (((KNICacheItem)cachedNodeIds[i]).Id.Equals(yId)) {
               cachedNodeIds.RemoveAt(i);
-              return;
             }
           }
         }
