@@ -108,8 +108,10 @@ namespace CALNETEC.Infos.Store.Remoting
             XmlHelper.SetAttributeValue("NodeId", _nodeId, yNode, yDocument);
             XmlHelper.SetAttributeValue("RemoveNode", _removeNode, yNode, yDocument);
 
-            XmlNode lhelpContent = XmlHelper.EnsureSubNode("Content", yNode, yDocument);
-			_content.WriteToXmlNode(lhelpContent, yDocument);
+			if (_content != null) {
+				XmlNode lhelpContent = XmlHelper.EnsureSubNode("Content", yNode, yDocument);
+				_content.WriteToXmlNode(lhelpContent, yDocument);
+			}
 
             XmlNode lhelpPath = XmlHelper.EnsureSubNode("Path", yNode, yDocument);
             _path.WriteToXmlNode(lhelpPath, yDocument);
