@@ -33,6 +33,7 @@ namespace CALNETEC.Infos.Store.Remoting
 					if (lLengthOfAssemblyName >= 0) {
 						lAssemblyName = assemblyName.Substring(0, lLengthOfAssemblyName);
 					}
+					lAssemblyName = System.IO.Path.GetFileName(lAssemblyName.Trim());
 					string lAssemblyPathToLoad = System.IO.Path.Combine(lAssemblyDirectoryOfExecuting, lAssemblyName + ".dll");
 					if (!System.IO.File.Exists(lAssemblyPathToLoad)) {
 						lAssemblyPathToLoad = System.IO.Path.Combine(lAssemblyDirectoryOfExecuting, lAssemblyName + ".exe");
