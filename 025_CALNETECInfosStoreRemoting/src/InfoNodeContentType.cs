@@ -44,7 +44,7 @@ namespace CALNETEC.Infos.Store.Remoting
 				return true;
 			}
 
-			if (!ReferenceEquals(a, null) && ReferenceEquals(b, null)) {
+			if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) {
 				return false;
 			}
 
@@ -57,7 +57,7 @@ namespace CALNETEC.Infos.Store.Remoting
 				return false;
 			}
 
-			if (!ReferenceEquals(a, null) && ReferenceEquals(b, null)) {
+			if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) {
 				return true;
 			}
 
