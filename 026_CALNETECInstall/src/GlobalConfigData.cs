@@ -285,15 +285,11 @@ namespace CALNETEC.Install
 				try
 				{
 					FileStream fs		= File.OpenRead(this._fileName); 
-					// The file is decoded with the system ANSI code page, not from any encoding
-					// declared in the XML, so non-ASCII values depend on the machine's locale.
-					StreamReader sr		= new StreamReader(fs, Encoding.Default);
-					string strXML		= sr.ReadToEnd();
-					sr.Close();
-					fs.Close();
-
+					// The file is decoded from its byte order mark or the encoding declared in
+					// the XML, so non-ASCII values do not depend on the machine's locale.
 					XmlDocument doc		= new XmlDocument();
-					doc.LoadXml(strXML);
+					doc.Load(fs);
+					fs.Close();
 
 					// Daten des Exportparameter-Knotens lesen
 					XmlNode nodeExportDaten		= doc.SelectSingleNode("InfoDocument/Konfiguration/CoreAdminConfig/CoreAdminService");
@@ -385,13 +381,9 @@ namespace CALNETEC.Install
 					// overwritten, so every other part of the document is preserved; Save cannot
 					// create a file that does not exist yet.
 					FileStream fs		= File.OpenRead(this._fileName); 
-					StreamReader sr		= new StreamReader(fs, Encoding.Default);
-					string strXML		= sr.ReadToEnd();
-					sr.Close();
-					fs.Close();
-
 					XmlDocument doc		= new XmlDocument();
-					doc.LoadXml(strXML);
+					doc.Load(fs);
+					fs.Close();
 
 					// Daten des Exportparameter-Knotens lesen
 					XmlNode nodeExportDaten		= doc.SelectSingleNode("InfoDocument/Konfiguration/CoreAdminConfig/CoreAdminService");
