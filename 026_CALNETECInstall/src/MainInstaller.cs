@@ -69,6 +69,7 @@ namespace CALNETEC.Install
 				// OK or has already thrown.
 				throw new System.SystemException("Fehler beim Abfragen der Setup-Informationen.");
 			}
+			base.Install(stateSaver);
 		}
 		
 		public override void Commit(System.Collections.IDictionary savedState)
