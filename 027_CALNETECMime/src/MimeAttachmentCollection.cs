@@ -127,7 +127,10 @@ namespace CALNETEC.Mime
             // still be used afterwards.
             foreach (MimeAttachment att in _innerList)
             {
-                att.Dispose();
+                if (att != null)
+                {
+                    att.Dispose();
+                }
             }
             _innerList.Clear();
         }
