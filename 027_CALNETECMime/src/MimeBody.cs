@@ -212,12 +212,13 @@ namespace CALNETEC.Mime
 
         /// <summary>
         /// Handles a body that is not multipart. Text with subtype plain, html or rtf becomes a
-        /// view; anything else becomes an attachment of the decoded text, encoded back to bytes
-        /// with the declared charset.
+        /// view; anything else becomes an attachment. Base64 content keeps its decoded bytes;
+        /// other content is encoded back to bytes with the declared charset.
         /// </summary>
         private string CreateSingleAttachment(MimeHeadersCollection yHeaders, string curContent)
         {
             // If TransferEncoding equals Base64 or QuotedPrintable then decode it
+            string rawContent = curContent;
             curContent = DecodeContent(curContent, yHeaders);
             if (yHeaders.Mime.ContentType.MediaType == MimeMediaType.text
                 && (
@@ -236,7 +237,9 @@ namespace CALNETEC.Mime
             else
             {
                 MimeAttachment att = new MimeAttachment();
-                att.SetBinaryContent(yHeaders.Mime.ContentType.CharsetEncoding.GetBytes(curContent));
+                att.SetBinaryContent(yHeaders.Mime.ContentTransferEncoding.TransferEncoding == ContentTransferEncodingType.Base64
+                                         ? Convert.FromBase64String(rawContent)
+                                         : yHeaders.Mime.ContentType.CharsetEncoding.GetBytes(curContent));
                 _attachments.AddAttachment(att);
             }
             return curContent;
@@ -514,9 +517,12 @@ namespace CALNETEC.Mime
                     att.Headers         = part.Headers;
                     att.OriginalHeaders = part.OriginalHeaders;
                     string myBody       = DecodeContent(part.ContentNonDecoded, part.Headers);
-                    // Both the decoded text and its bytes in the part's charset are stored.
+                    // Both the decoded text and its bytes are stored; Base64 content keeps its
+                    // decoded bytes, other content is encoded with the part's charset.
                     att.SetTextContent(myBody);
-                    att.SetBinaryContent(part.Headers.Mime.ContentType.CharsetEncoding.GetBytes(myBody));
+                    att.SetBinaryContent(part.Headers.Mime.ContentTransferEncoding.TransferEncoding == ContentTransferEncodingType.Base64
+                                             ? Convert.FromBase64String(part.ContentNonDecoded)
+                                             : part.Headers.Mime.ContentType.CharsetEncoding.GetBytes(myBody));
                     _attachments.AddAttachment(att);
                     part.IsUsedForResult = true;
                 }

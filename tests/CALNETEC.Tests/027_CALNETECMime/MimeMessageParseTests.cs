@@ -114,5 +114,26 @@ namespace CALNETEC.Tests.Mime
 			Assert.True(MimeHelpers.IsZipFileContentType("application/x-zip-compressed"));
 			Assert.True(MimeHelpers.IsPDFFileContentType("application/x-pdf"));
 		}
+
+		[Fact]
+		public void Base64AttachmentKeepsItsBytes()
+		{
+			byte[] bytes = Enumerable.Range(0, 256).Select(i => (byte)i).ToArray();
+			MimeMessage message = MimeMessage.ParseMessageFromText(Lines(
+				"Content-Type: multipart/mixed; boundary=\"outer\"",
+				"",
+				"--outer",
+				"Content-Type: text/plain; charset=utf-8",
+				"",
+				"Hallo",
+				"--outer",
+				"Content-Type: application/octet-stream; name=\"a.bin\"; charset=utf-8",
+				"Content-Transfer-Encoding: base64",
+				"",
+				Convert.ToBase64String(bytes),
+				"--outer--"));
+
+			Assert.Equal(bytes, message.Body.Attachments.Single().AttachmentBinaryContent);
+		}
 	}
 }
