@@ -307,6 +307,11 @@ namespace CALNETEC.Mime
         {
             string curType ;
             _pos = _content.IndexOf('/');
+            if (_content.IndexOf(';') != -1 && _content.IndexOf(';') < _pos)
+            {
+                // A '/' after the first ';' belongs to a parameter, not to the type.
+                _pos = -1;
+            }
             if (_pos == -1)
             {
                 // Without a '/', the type ends at the first ';'; for example "text; charset=x"
