@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 using CALNETEC.Common.Exceptions;
@@ -132,8 +133,7 @@ namespace CALNETEC.Mime
 		/// <summary>
 		/// Splits one unfolded line at ':' and stores the cleaned value. The order of the steps
 		/// matters. Decoding must come first, because encoded words can hide parentheses and
-		/// underscores. Comments are then stripped, address fields tidied, whitespace collapsed and
-		/// underscores replaced.
+		/// underscores. Comments are then stripped, address fields tidied and whitespace collapsed.
 		/// </summary>
 		private void WriteHeaderToList(string yLastLine)
 		{
@@ -161,12 +161,6 @@ namespace CALNETEC.Mime
 			// space. For example, "a\t\tb\nc" becomes "a b c".
 			decodedHeader = Regex.Replace(decodedHeader, @"\s{2,}", " ");
 			decodedHeader = ReplaceWhitespaces(decodedHeader);
-
-			// Underscores are kept in address fields and Content-Type, where they can be part of
-			// names, boundaries or parameters.
-			if (_adressFields.BinarySearch(key, StringComparer.InvariantCultureIgnoreCase) < 0 &&
-				String.Compare(key.ToLower(), "content-type") != 0)
-				decodedHeader = RemoveUnderlines(decodedHeader);
 
 			// Address values keep their quotes and backslashes so that the address parser still
 			// sees quoted display names.
@@ -256,7 +250,7 @@ namespace CALNETEC.Mime
 						}
 						else
 						{
-							sb.Append(encodedText.DecodeQuotedPrintable(enc));
+							sb.Append(encodedText.Replace('_', ' ').DecodeQuotedPrintable(enc));
 						}
 
 						// Resumes after the matched word. The loop ends when no further match is
@@ -348,7 +342,7 @@ namespace CALNETEC.Mime
 
 			yHeaderContent = yHeaderContent.RemoveComments();
 
-			if (DateTime.TryParse(yHeaderContent, out date))
+			if (DateTime.TryParse(yHeaderContent, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
 				result = date;
 
 			return result;
