@@ -578,9 +578,13 @@ namespace CALNETEC.Mime
 									{
 										numBytes = buffer.Length;
 									}
-									yEncodedContentStream.Read(buffer, 0, (int) numBytes);
-									totalBytes -= numBytes;
-									int n = Convert.ToInt32(methodDecodeBytes.Invoke(encoderObj, new object[] {buffer, 0, (int) numBytes}));
+									int read = yEncodedContentStream.Read(buffer, 0, (int) numBytes);
+									if (read <= 0)
+									{
+										break;
+									}
+									totalBytes -= read;
+									int n = Convert.ToInt32(methodDecodeBytes.Invoke(encoderObj, new object[] {buffer, 0, read}));
 									yDecodedContentStream.Write(buffer, 0, n);
 									Array.Clear(buffer, 0, buffer.Length);
 								}
