@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using CALNETEC.Mime;
@@ -356,10 +357,11 @@ namespace CALNETEC.Mime
                 {
                     if (!mma.DisplayName.Equals(String.Empty))
                     {
-                        // Encoding runs before quoting, so an encoded word ends up inside the
-                        // quotes.
-                        mma.DisplayName = EncodeStringIfNeeded(mma.DisplayName);
-                        mma.DisplayName = AddDoubleQuotes(mma.DisplayName);
+                        // Only a display name that needs no encoding, or one that holds an address
+                        // separator such as a comma, is put in quotes.
+                        var encodedName = EncodeStringIfNeeded(mma.DisplayName);
+                        mma.DisplayName = encodedName.Equals(mma.DisplayName) || mma.DisplayName.IndexOfAny(",;:<>@()[]".ToCharArray()) >= 0
+                                              ? AddDoubleQuotes(encodedName) : encodedName;
                     }
                     mma.Address = AddBrackets(mma.Address);
                     // A separator is added only after the first entry.
@@ -381,8 +383,9 @@ namespace CALNETEC.Mime
             {
                 if (!yAddress.DisplayName.Equals(String.Empty))
                 {
-                    yAddress.DisplayName = EncodeStringIfNeeded(yAddress.DisplayName);
-                    yAddress.DisplayName = AddDoubleQuotes(yAddress.DisplayName);
+                    var encodedName = EncodeStringIfNeeded(yAddress.DisplayName);
+                    yAddress.DisplayName = encodedName.Equals(yAddress.DisplayName) || yAddress.DisplayName.IndexOfAny(",;:<>@()[]".ToCharArray()) >= 0
+                                               ? AddDoubleQuotes(encodedName) : encodedName;
                 }
                 yAddress.Address = AddBrackets(yAddress.Address);
                 adr = yAddress.DisplayName + " " + yAddress.Address;
@@ -410,7 +413,15 @@ namespace CALNETEC.Mime
             var attachments = yMessage.Body.Attachments == null ? 0 : yMessage.Body.Attachments.Count;
             var submessages = yMessage.Body.SubMessages == null ? 0 : yMessage.Body.SubMessages.Count;
 
-            strBuilder.Append(Environment.NewLine);
+            if (altViews == 1 && (attachments + submessages) == 0)
+            {
+                strBuilder.Append("Content-Transfer-Encoding: quoted-printable" + Environment.NewLine);
+            }
+            // A single attachment writes its own encoding header and the separating blank line.
+            if (attachments != 1 || (altViews + submessages) > 0)
+            {
+                strBuilder.Append(Environment.NewLine);
+            }
 
             // A single view with no other parts is written as plain encoded content without part
             // headers.
@@ -459,10 +470,10 @@ namespace CALNETEC.Mime
                     strBuilder.Append(RFC1521.EncodeQuotedPrintable(0, altView.Content, QuotedPrintableEncodingTarget.MailBody,
                                                                     altView.CharSetEncoding) + Environment.NewLine);
                 }
-                if ((attachments + submessages) > 0)
+                if (altViews > 1 || (attachments + submessages) > 0)
                 {
-                    // The closing delimiter for the nested alternative is written only when
-                    // attachments or sub-messages follow.
+                    // The closing delimiter for the nested alternative is written whenever the
+                    // views are nested.
                     strBuilder.Append("--" + boundary + "--" + Environment.NewLine);
                     strBuilder.Append(Environment.NewLine);
                 }
@@ -503,13 +514,13 @@ namespace CALNETEC.Mime
                         }
                     }
 
-                    // Binary content is written as one base64 line. Otherwise the text content is
-                    // written as quoted-printable.
+                    // Binary content is written as base64 in lines of 76 characters. Otherwise the
+                    // text content is written as quoted-printable.
                     if (attachment.AttachmentBinaryContent != null)
                     {
                         strBuilder.Append("Content-Transfer-Encoding: base64" + Environment.NewLine);
                         strBuilder.Append(Environment.NewLine);
-                        strBuilder.Append(Convert.ToBase64String(attachment.AttachmentBinaryContent) + Environment.NewLine);
+                        strBuilder.Append(Convert.ToBase64String(attachment.AttachmentBinaryContent, Base64FormattingOptions.InsertLineBreaks) + Environment.NewLine);
                     }
                     else
                     {
@@ -537,12 +548,14 @@ namespace CALNETEC.Mime
 
                         strBuilder.Append("--" + yMessage.Headers.Mime.ContentType.Boundary + Environment.NewLine);
                         strBuilder.Append("Content-Type: " + attType + Environment.NewLine);
-                        strBuilder.Append("Content-Transfer-Encoding: quoted-printable" + Environment.NewLine);
+                        strBuilder.Append("Content-Transfer-Encoding: 8bit" + Environment.NewLine);
                         strBuilder.Append(Environment.NewLine);
                     }
 
-                    strBuilder.Append(RFC1521.EncodeQuotedPrintable(0, submessage.MessageMimeContent, QuotedPrintableEncodingTarget.MailBody,
-                                                                    submessage.Headers.Mime.ContentType.CharsetEncoding) + Environment.NewLine);
+                    strBuilder.Append((submessages > 1 || altViews > 0 || attachments > 0
+                                       ? submessage.MessageMimeContent
+                                       : RFC1521.EncodeQuotedPrintable(0, submessage.MessageMimeContent, QuotedPrintableEncodingTarget.MailBody,
+                                                                       submessage.Headers.Mime.ContentType.CharsetEncoding)) + Environment.NewLine);
                 }
             }
 
@@ -663,8 +676,8 @@ namespace CALNETEC.Mime
             int hours = minutes / 60;
             minutes = minutes - (hours * 60);
             string sign = totalMinutes < 0 ? "-" : "+";
-            sign += string.Format("{0:D2}{1:D2}", hours, minutes);
-            return string.Format("{0:F} {1}", date, sign);
+            sign += string.Format("{0:D2}{1:D2}", Math.Abs(hours), Math.Abs(minutes));
+            return string.Format(CultureInfo.InvariantCulture, "{0:ddd, dd MMM yyyy HH:mm:ss} {1}", date, sign);
         }
 
         /// <summary>

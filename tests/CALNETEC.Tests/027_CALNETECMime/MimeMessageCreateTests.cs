@@ -35,5 +35,23 @@ namespace CALNETEC.Tests.Mime
 			Assert.Equal("Grüße", message.Body.AlternativeViews.Single().Content.TrimEnd());
 			Assert.Equal(new byte[] { 1, 2, 3 }, message.Body.Attachments.Single().AttachmentBinaryContent);
 		}
+
+		[Fact]
+		public void MessageOfOneAttachmentOnlyParsesBackToItsBytes()
+		{
+			MimeHeaderExtContentType contentType = new MimeHeaderExtContentType();
+			contentType.ParseFromString("application/octet-stream");
+			MimeAttachment attachment = new MimeAttachment();
+			attachment.SetBinaryContent(new byte[] { 1, 2, 3 });
+			MimeAttachmentCollection attachments = new MimeAttachmentCollection();
+			attachments.AddAttachment(attachment);
+
+			string text = MimeMessage.CreateMessage(new DateTime(2019, 1, 1), new MimeMailAddress("Jörg", "joerg@example.com"), null, null, null, null,
+			                                        "Beleg", null, null, "id2@example.com", contentType,
+			                                        new MimeAlternativeViewCollection(), attachments, new MimeSubMessageCollection(), null);
+			MimeMessage message = MimeMessage.ParseMessageFromText(text);
+
+			Assert.Equal(new byte[] { 1, 2, 3 }, message.Body.Attachments.Single().AttachmentBinaryContent);
+		}
 	}
 }
