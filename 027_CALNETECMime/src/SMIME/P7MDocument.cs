@@ -370,6 +370,8 @@ namespace CALNETEC.Mime.SMIME
                                 tmpWriter.Write(tmpText);
                                 tmpWriter.Flush();
                             }
+
+                            tfs.Rewind();
                         }
                     }
                 }
