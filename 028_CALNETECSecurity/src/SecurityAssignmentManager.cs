@@ -670,6 +670,12 @@ namespace CALNETEC.Security
 					// these keys that the database no longer returned.
 					SecurityAssignment[] SAsFetchedArray	= SAsFetched.ToArray(typeof(SecurityAssignment)) as SecurityAssignment[];
 					AddCompleteCombinationToCache(SAsFetchedArray, ItemIDsToFetch, IdentityIDsToFetch, ClassIDsToFetch);
+					if (KeysOfMissingEntries.GesamtTyp == FetchKeyTyp.ItemsUndIdentities)
+					{
+						// Only pairs that were missing go to the result; the others came from the cache already.
+						FetchKey[] MissingKeys			= KeysOfMissingEntries.ToArray();
+						SAsFetchedArray					= SAsFetchedArray.Where(SA => MissingKeys.Contains(new FetchKey(SA.IdentityID, SA.ItemID, Guid.Empty))).ToArray();
+					}
 					ResultList.AddRange(SAsFetchedArray);
 				}
 
@@ -747,8 +753,12 @@ namespace CALNETEC.Security
 						break;
 
 					case FetchKeyTyp.ItemsUndIdentities:
-						CountOfMissingMore				= _nonCachedSecurityAssignmentManager.GetAssignmentCountForItemAndIdentity(ItemIDsToFetch, IdentityIDsToFetch);
-						CountOfMissing					+= CountOfMissingMore;
+						// One count query per missing pair, added up.
+						foreach(FetchKey MissingKey in KeysOfMissingEntries)
+						{
+							CountOfMissingMore			= _nonCachedSecurityAssignmentManager.GetAssignmentCountForItemAndIdentity(new Guid[]{MissingKey.ItemID}, new Guid[]{MissingKey.IdentityID});
+							CountOfMissing				+= CountOfMissingMore;
+						}
 						break;
 
 					case FetchKeyTyp.ItemsUndIdentitiesUndClasses:
