@@ -514,11 +514,9 @@ namespace CALNETEC.Security
 			{
 				try
 				{
-					// This passes ItemID as a third column with an empty list.
-					// InternGetAssignmentCountWithoutSqlWorker reports that as an error, so this
-					// count always comes back as 0.
+					// No third column is passed, as in GetAssignmentsForClassItemAndIdentity.
 					retValue = this.InternGetAssignmentCountWithSqlWorker(StaticStrings.ClassID, new Guid[] { yClassID }, 
-                        StaticStrings.IdentityID, yIdentityIDs, StaticStrings.ItemID, new Guid[] { }, listener);
+                        StaticStrings.IdentityID, yIdentityIDs, String.Empty, new Guid[] { }, listener);
 					listener.ThrowIfHasCatchedExceptions();
 				}
 				catch (Exception ex)
@@ -571,9 +569,10 @@ namespace CALNETEC.Security
             ExceptionListener listener=new ExceptionListener("RemoveAssignments");
 			
 			bool retValue=false;
+			TransactionProvider tProvider = null;
 			try
 			{
-				TransactionProvider tProvider = this._securityManager.TransactionManagerAssignments.GetTransactionProviderWithDescription(IsolationLevel.Serializable, "RemoveAssignments");
+				tProvider = this._securityManager.TransactionManagerAssignments.GetTransactionProviderWithDescription(IsolationLevel.Serializable, "RemoveAssignments");
 
 				// The affected IDs are read inside the same serializable transaction before the
 				// delete, so the events after commit name exactly the rows that were removed.
@@ -590,6 +589,7 @@ namespace CALNETEC.Security
 					// Events are raised only after the commit, so listeners never see changes that
 					// could still be rolled back.
 					tProvider.Commit();
+					tProvider = null;
 					this.OnRequestForSecurityAssignmentIDsChanged(yAssignmentIDs);
 					this.OnRequestForItemIDsChanged(betrItemIDs);
 					this.OnRequestForIdentityIDsChanged(betrIdentityIDs);
@@ -604,6 +604,8 @@ namespace CALNETEC.Security
 			catch(Exception ex)
 			{
 				listener.AddExceptionInfo(new ExceptionInfo(ex));
+				if (tProvider != null)
+					tProvider.Rollback();
 			}
 
 			if (listener.HasCatchedExceptions)
@@ -620,10 +622,11 @@ namespace CALNETEC.Security
 
             ExceptionListener listener=new ExceptionListener("RemoveAssignmentsForIdentities");
 			bool retValue=false;
+			TransactionProvider tProvider = null;
 
 			try
 			{
-				TransactionProvider tProvider = this._securityManager.TransactionManagerAssignments.GetTransactionProviderWithDescription(IsolationLevel.Serializable, "RemoveAssignmentsForIdentities");
+				tProvider = this._securityManager.TransactionManagerAssignments.GetTransactionProviderWithDescription(IsolationLevel.Serializable, "RemoveAssignmentsForIdentities");
 				Guid[] betrItemIDs = this.ErmittleBetroffeneIds(StaticStrings.ItemID, StaticStrings.IdentityID, yIdentityIDs, "", null, tProvider, listener);
 				listener.ThrowIfHasCatchedExceptions();
 
@@ -634,6 +637,7 @@ namespace CALNETEC.Security
 				if (retValue)
 				{
 					tProvider.Commit();
+					tProvider = null;
 					this.OnRequestForSecurityAssignmentIDsChanged(betrAssignmentIDs);
 					this.OnRequestForIdentityIDsChanged(yIdentityIDs);
 					this.OnRequestForItemIDsChanged(betrItemIDs);
@@ -646,6 +650,8 @@ namespace CALNETEC.Security
 			catch(Exception ex)
 			{
 				listener.AddExceptionInfo(new ExceptionInfo(ex));
+				if (tProvider != null)
+					tProvider.Rollback();
 			}
 
 			if(listener.HasCatchedExceptions)
@@ -709,10 +715,11 @@ namespace CALNETEC.Security
 
             ExceptionListener listener=new ExceptionListener("RemoveAssignmentsForItemsOfClasses");
 			bool retValue=false;
+			TransactionProvider tProvider = null;
 
 			try
 			{
-				TransactionProvider tProvider = this._securityManager.TransactionManagerAssignments.GetTransactionProviderWithDescription(IsolationLevel.Serializable, "RemoveAssignmentsForItemsOfClasses");
+				tProvider = this._securityManager.TransactionManagerAssignments.GetTransactionProviderWithDescription(IsolationLevel.Serializable, "RemoveAssignmentsForItemsOfClasses");
 
 				Guid[] betrIdentityIDs = this.ErmittleBetroffeneIds(StaticStrings.IdentityID, StaticStrings.ClassID, yClassIds, "", null, tProvider, listener);
 				listener.ThrowIfHasCatchedExceptions();
@@ -727,6 +734,7 @@ namespace CALNETEC.Security
 				if (retValue)
 				{
 					tProvider.Commit();
+					tProvider = null;
 					this.OnRequestForIdentityIDsChanged(betrIdentityIDs);
 					this.OnRequestForSecurityAssignmentIDsChanged(betrAssignmentIDs);
 					this.OnRequestForItemIDsChanged(betrItemIDs);
@@ -740,6 +748,8 @@ namespace CALNETEC.Security
 			catch(Exception ex)
 			{
 				listener.AddExceptionInfo(new ExceptionInfo(ex));
+				if (tProvider != null)
+					tProvider.Rollback();
 			}
 
 			// Errors end up only in the listener. This method neither logs them nor returns them
