@@ -96,6 +96,16 @@ namespace CALNETEC.Security.Shared.Data
 		/// </summary>
 		public  Guid[] GetRelevantDependendIdentityIDs (Guid yIdentityID, bool yEnsureEveryOne) 
 		{
+			return GetRelevantDependendIdentityIDs(yIdentityID, yEnsureEveryOne, new System.Collections.ArrayList());
+		}
+
+		private Guid[] GetRelevantDependendIdentityIDs (Guid yIdentityID, bool yEnsureEveryOne, System.Collections.ArrayList yVisited) 
+		{
+			if (yVisited.Contains(yIdentityID)) 
+			{
+				return new Guid[]{};
+			}
+			yVisited.Add(yIdentityID);
 			System.Collections.ArrayList list=new System.Collections.ArrayList();
 			list.Add(yIdentityID);
 			
@@ -108,7 +118,7 @@ namespace CALNETEC.Security.Shared.Data
 			{
 				foreach (GroupData item in user.MemberOf) 
 				{
-					list.AddRange(GetRelevantDependendIdentityIDs(item.ID, yEnsureEveryOne));
+					list.AddRange(GetRelevantDependendIdentityIDs(item.ID, yEnsureEveryOne, yVisited));
 				}
 			}
 			if (group != null) 
@@ -116,13 +126,13 @@ namespace CALNETEC.Security.Shared.Data
 				//Parent
 				if (group.ParentID != Guid.Empty) 
 				{
-					list.AddRange(GetRelevantDependendIdentityIDs(group.ParentID, yEnsureEveryOne));
+					list.AddRange(GetRelevantDependendIdentityIDs(group.ParentID, yEnsureEveryOne, yVisited));
 				}
 
 				//Subs
 				foreach (GroupData item in group.SubGroupData) 
 				{
-					list.AddRange(GetRelevantDependendIdentityIDs(item.ID, yEnsureEveryOne));
+					list.AddRange(GetRelevantDependendIdentityIDs(item.ID, yEnsureEveryOne, yVisited));
 				}
 			}
 
