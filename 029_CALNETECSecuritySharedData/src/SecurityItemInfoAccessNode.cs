@@ -336,7 +336,7 @@ namespace CALNETEC.Security.Shared.Data
 
 		/// <summary>
 		/// Restores the array saved at BeginEdit, then cancels each restored assignment; the
-		/// snapshot is kept, so the node stays in edit mode afterwards.
+		/// snapshot is cleared, so the node leaves edit mode afterwards.
 		/// </summary>
 		public void CancelEdit() {
 			if (this.InEditMode) 
@@ -346,6 +346,7 @@ namespace CALNETEC.Security.Shared.Data
 				{
 					item.CancelEdit();
 				}
+				_oldAssignments=null;
 			}
 		}
 
