@@ -38,7 +38,7 @@ namespace CALNETEC.Security.Shared.Data
 
 		/// <summary>
 		/// Reads every user node below yEntry, taking login, full name and description from
-		/// sAMAccountName, name and description. Errors go into a local listener, and the users
+		/// sAMAccountName, name and description. Errors are reported to yListener, and the users
 		/// read before a failure are still returned.
 		/// </summary>
 		public static UserPhysicalData[] CreateFromDirectoryEntry(System.DirectoryServices.DirectoryEntry yEntry, ExceptionListener yListener)
@@ -79,7 +79,10 @@ namespace CALNETEC.Security.Shared.Data
 			}
 			catch(Exception e)
 			{
-				lListener.AddExceptionInfo(new ExceptionInfo(e));
+				if(yListener != null)
+				{
+					yListener.AddExceptionInfo(new ExceptionInfo(e));
+				}
 			}
 
 			return lAllUsers.ToArray(typeof(UserPhysicalData)) as UserPhysicalData[];
