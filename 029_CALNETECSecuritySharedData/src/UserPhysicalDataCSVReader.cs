@@ -164,6 +164,7 @@ namespace CALNETEC.Security.Shared.Data
 					MappingEntry lMapEntry = new MappingEntry();
 					lMapEntry.OriginalName = lColumnNameInFile;
 					lMapping.Add(lMapEntry);
+					lColumnMaxLength[lColumnNameInFile] = 0;
 				}
 
 				// Columnweise längster Wert 
