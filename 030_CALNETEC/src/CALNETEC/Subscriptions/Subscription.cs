@@ -121,7 +121,10 @@ namespace CALNETEC.Subscriptions
 				{
 					SubscriptionActivationArgs myArgs = new SubscriptionActivationArgs(_name);
 					myArgs.SetParameters(yParameters);
-					Activated.BeginInvoke(myArgs, new AsyncCallback(EndActivateSubscription), null);
+					foreach (SubscriptionRaisedDelegate myHandler in Activated.GetInvocationList())
+					{
+						myHandler.BeginInvoke(myArgs, new AsyncCallback(EndActivateSubscription), myHandler);
+					}
 				}
 			}
 			catch (Exception ex)
@@ -134,9 +137,10 @@ namespace CALNETEC.Subscriptions
 		{
 			try
 			{
-				if (Activated != null)
+				SubscriptionRaisedDelegate myHandler = yResult.AsyncState as SubscriptionRaisedDelegate;
+				if (myHandler != null)
 				{
-					Activated.EndInvoke(yResult);
+					myHandler.EndInvoke(yResult);
 				}
 			}
 			catch {}
