@@ -206,15 +206,18 @@ namespace CALNETEC.Subscriptions
             /// </summary>
             public void ClearSubscriptions()
                 {
-                // The client is closed but not set to null, so later calls keep using the closed
-                // instance, and EnsureSubscriptionManagerClient will not rebuild it.
+                // The client is closed and set to null, so the next handler registration or
+                // broadcast lets EnsureSubscriptionManagerClient build a fresh one.
                 lock (_alRegisteredSubscriptionNames.SyncRoot)
                     {
                     _alRegisteredSubscriptionNames.Clear();
                     }
 
                 if (this.__subscriptionManagerClient != null)
+                    {
                     this.__subscriptionManagerClient.Close();
+                    this.__subscriptionManagerClient = null;
+                    }
                 }
 
             /// <summary>
