@@ -199,6 +199,15 @@ namespace CALNETEC.Subscriptions
                 _checkSubscriptionsTimer.Dispose();
             }
             _checkSubscriptionsTimer = null;
+            if (_udpClient != null)
+            {
+                _udpClient.ActivationsReceived -= new SubscriptionUDPActivationsReceivedEventHandler(_udpClient_ActivationsReceived);
+                IDisposable udpDisposable = _udpClient as IDisposable;
+                if (udpDisposable != null)
+                {
+                    udpDisposable.Dispose();
+                }
+            }
             SubsDebugLogP.WriteLine(_logChannel, "SubscriptionManagerClient: Alle Subscriptions geschlossen.");
         }
 
