@@ -213,7 +213,7 @@ namespace CALNETEC.Subscriptions
 			}
 			if (yIsBusyTooLong)
 			{
-				if (BusyDurationEffektive >= yMaxBusyDuration)
+				if (BusyDurationEffektive < yMaxBusyDuration)
 				{
 					yIsBusyTooLong = false;
 				}
