@@ -342,11 +342,14 @@ namespace CALNETEC.Subscriptions
 			// Matches the caller by managed thread ID. A caller that is not a worker thread gets a
 			// no-op disposable, so a using block works either way.
 			int iMTID = Thread.CurrentThread.ManagedThreadId;
-			foreach (SubscriptionReactor sr in this._listWorkers)
+			lock (_syncRoot)
 			{
-				if (sr.ManagedThreadID >= 0 && sr.ManagedThreadID == iMTID)
+				foreach (SubscriptionReactor sr in this._listWorkers)
 				{
-					return sr.GetForceAliveSection();
+					if (sr.ManagedThreadID >= 0 && sr.ManagedThreadID == iMTID)
+					{
+						return sr.GetForceAliveSection();
+					}
 				}
 			}
 			return new MyOwnDummyDisposer();
