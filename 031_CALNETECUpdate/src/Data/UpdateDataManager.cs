@@ -492,17 +492,17 @@ namespace CALNETEC.Update.Data
         }
 
         /// <summary>
-        /// The second check catches an update whose id is already present as a different object;
-        /// with Contains above it relies on UpdateInfo equality.
+        /// An update whose id is already present is replaced by the given object; otherwise the
+        /// given object is added.
         /// </summary>
         private void SetUpdateDefinitionAndDependenciesToCache (UpdateInfo yInfo)
         {
-            if (!_alUpdateBuffer.Contains(yInfo))
+            int iIndex = _alUpdateBuffer.FindIndex (delegate (UpdateInfo aInfo) { return aInfo.UpdateId == yInfo.UpdateId; });
+            if (iIndex >= 0)
             {
-                _alUpdateBuffer.Add (yInfo);
+                _alUpdateBuffer [iIndex] = yInfo;
             }
-
-            if (GetUpdateInfo (yInfo.UpdateId) == null)
+            else
             {
                 _alUpdateBuffer.Add (yInfo);
             }
