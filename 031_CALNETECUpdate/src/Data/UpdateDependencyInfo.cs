@@ -62,12 +62,15 @@ namespace CALNETEC.Update.Data
 		}
 
 		/// <summary>
-		/// Hash codes are per instance, so two equal infos usually hash differently and hash-based
-		/// containers will not find them.
+		/// Hash codes are derived from the id and the name, so two equal infos hash alike and
+		/// hash-based containers will find them.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			int hash = _neededUpdateId.GetHashCode();
+			if(_neededUpdateName != null)
+				hash ^= _neededUpdateName.GetHashCode();
+			return hash;
 		}
 	}
 }
