@@ -26,7 +26,7 @@ namespace CALNETEC.Update.Pool
 		public HashTableValueEnumerator ( Hashtable yTable )
 		{
 			// Keys are copied at construction. Removing or adding entries later leaves stale keys
-			// or misses new ones, while bounds still use the live Count.
+			// or misses new ones; bounds use the copied keys.
 			_keys=new object[yTable.Count];
 			int count=0;
 			foreach (DictionaryEntry dictEntry in yTable)
@@ -56,7 +56,7 @@ namespace CALNETEC.Update.Pool
 			{
 				// Before the first MoveNext or past the end, Current returns null instead of
 				// throwing.
-				if ( (_count >= 0 && _count < _table.Count ) )
+				if ( (_count >= 0 && _count < _keys.Length ) )
 				{
 					object key=_keys[_count];
 					if (key==null)
@@ -79,7 +79,7 @@ namespace CALNETEC.Update.Pool
 		{
 			_count++;
 
-			if ( (_count >= 0 && _count < _table.Count ) )
+			if ( (_count >= 0 && _count < _keys.Length ) )
 				return true;
 			else
 				return false;
