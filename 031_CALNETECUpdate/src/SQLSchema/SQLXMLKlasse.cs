@@ -862,7 +862,10 @@ namespace CALNETEC.Update.SQLSchema
 						{
 							FS_Script         = FS_Script + ("NOT NULL, ");
 							FS_CreateTable    = FS_CreateTable + ("NOT NULL ");
-							FS_AlterColumn    = FS_AlterColumn + ("NOT NULL ");
+							if (!FS_AlterColumn.Equals(string.Empty))
+							{
+								FS_AlterColumn    = FS_AlterColumn + ("NOT NULL ");
+							}
 						}
 						FS_CreateTable    = FS_CreateTable + "\r\nGO\r\n";
 						FS_AlterColumn    = FS_AlterColumn + "\r\nGO\r\n";
@@ -871,15 +874,13 @@ namespace CALNETEC.Update.SQLSchema
 					case "IsIdentityColumn":
 						if (sqlx.xml_element_value.Equals("True"))
 						{
-							FS_Script      = FS_Script + "IDENTITY, ";
+							FS_Script      = FS_Script + "IDENTITY ";
 							FS_CreateTable = FS_CreateTable + "IDENTITY ";
 							if (!FS_AlterColumn.Equals(string.Empty))
 							{
 								FS_AlterColumn    = FS_AlterColumn + "IDENTITY ";
 							}
 						}
-						FS_CreateTable = FS_CreateTable + "\r\nGO\r\n";
-						FS_AlterColumn = FS_AlterColumn + "\r\nGO\r\n";
 						break;
 					case "Ende":
 						//Zeichen Komma und Space am ende der Zeile löschen  
@@ -917,15 +918,13 @@ namespace CALNETEC.Update.SQLSchema
 						break;
 					case "PrimaryKey":
 						FS_Script = FS_Script + "IF Exists (SELECT * FROM sysobjects WHERE id = object_id(N'[" + sqlx.xml_element_value + "]') and OBJECTPROPERTY(id, N'IsPrimaryKey') = 1)  ALTER TABLE " + TabelleName+ " DROP CONSTRAINT " + sqlx.xml_element_value + "\r\nGO\r\n";
-						FS_Script = FS_Script + "ALTER TABLE " + TabelleName+ " WITH CHECK ADD CONSTRAINT [" + sqlx.xml_element_value + "] PRIMARY KEY, CLUSTERED ( ";
+						FS_Script = FS_Script + "ALTER TABLE " + TabelleName+ " WITH CHECK ADD CONSTRAINT [" + sqlx.xml_element_value + "] PRIMARY KEY CLUSTERED ( ";
 						break;
 					case "kSpalten":
 						IntSPZ++;
 						if (IntSPZ == AnzahlSpalten || AnzahlSpalten == 1)
 						{
 							FS_Script = FS_Script + "[" + sqlx.xml_element_value + "]) ON [PRIMARY] \r\nGO\r\n";
-							FS_Script += FK_Abschiss;
-							FK_Abschiss = string.Empty;
 						}
 						else
 						{
@@ -1009,6 +1008,8 @@ namespace CALNETEC.Update.SQLSchema
 						break;
 				}
 			}
+			FS_Script += FK_Abschiss;
+			FK_Abschiss = string.Empty;
 			FileStream myFileStrem = new FileStream(@"C:\" + DbName + ".sql", FileMode.Create, FileAccess.Write);
 			StreamWriter myStreamWriter = new StreamWriter(myFileStrem); 
 			myStreamWriter.WriteLine( FS_Script );
