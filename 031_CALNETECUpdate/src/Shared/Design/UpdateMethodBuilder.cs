@@ -76,7 +76,7 @@ namespace CALNETEC.Update.Shared.Design
                 sbCommands.AppendFormat(innerTab+"\r\n");
                 sbCommands.AppendFormat(innerTab+"newTableInfo=newFTCatalogInfo.FTTables.AddNew(\"{0}\");\r\n",ftctInfo.Name);
                 sbCommands.AppendFormat(innerTab+"newTableInfo.FullTextCatalogName=newFTCatalogInfo.Name;\r\n");
-                // A bool formats as True or False, which the C# compiler accepts as true or false.
+                // The flag is an int and is written as a number.
                 sbCommands.AppendFormat(innerTab+"newTableInfo.FullTextIndexActive={0};\r\n",ftctInfo.FullTextIndexActive);
                 sbCommands.AppendFormat(innerTab+"newTableInfo.FullTextKeyColID={0};\r\n",ftctInfo.FullTextKeyColID);
                 sbCommands.AppendFormat(innerTab+"newTableInfo.FullTextKeyIndexName=\"{0}\";\r\n",ftctInfo.FullTextKeyIndexName);
@@ -269,17 +269,16 @@ namespace CALNETEC.Update.Shared.Design
 
                 }
 
-                // Only non-empty defaults and descriptions are emitted. They are written between
-                // quotes without escaping, so a value holding a quote or a backslash changes the
-                // generated literal.
+                // Only non-empty defaults and descriptions are emitted. They are escaped for a C#
+                // string and written between quotes.
                 if (colInfo.ColumnDefaultWert != string.Empty)
                 {
-                    sbCommands.AppendFormat(innerTab+"cln{0}.ColumnDefaultWert=\"{1}\";\r\n",colInfo.ColumnName,colInfo.ColumnDefaultWert);
+                    sbCommands.AppendFormat(innerTab+"cln{0}.ColumnDefaultWert=\"{1}\";\r\n",colInfo.ColumnName,StringHelpers.ConvertForQuotedUseInCSharp(colInfo.ColumnDefaultWert));
                 }
 
                 if (colInfo.Description!=string.Empty)
                 {
-                    sbCommands.AppendFormat(innerTab+"cln{0}.Description=\"{1}\";\r\n",colInfo.ColumnName,colInfo.Description);
+                    sbCommands.AppendFormat(innerTab+"cln{0}.Description=\"{1}\";\r\n",colInfo.ColumnName,StringHelpers.ConvertForQuotedUseInCSharp(colInfo.Description));
                 }
 
                 if (colInfo.IsIdentityColumn)
@@ -369,9 +368,8 @@ namespace CALNETEC.Update.Shared.Design
                     }
 
                     string indexAttributeString=string.Empty;
-                    // Only three attribute combinations are emitted: Unique, Unique | Clustered,
-                    // or Nonclustered. A clustered index that is not unique is written as
-                    // Nonclustered.
+                    // Four attribute combinations are emitted: Unique, Unique | Clustered,
+                    // Clustered, or Nonclustered.
                     if ((keyInfo.Attributes & IndexAttributes.Unique) == IndexAttributes.Unique)
                     {
                         indexAttributeString=indexAttributeString+"IndexAttributes.Unique";
@@ -383,6 +381,10 @@ namespace CALNETEC.Update.Shared.Design
                     else
                     {
                         indexAttributeString=indexAttributeString+"IndexAttributes.Nonclustered";
+                        if ((keyInfo.Attributes & IndexAttributes.Clustered) == IndexAttributes.Clustered)
+                        {
+                            indexAttributeString="IndexAttributes.Clustered";
+                        }
                     }
 
                     sbCommands.Append(innerTab+"//Index "+keyName+" auf Spalten "+allColsInKeyString+ " setzen\r\n");
@@ -488,14 +490,13 @@ namespace CALNETEC.Update.Shared.Design
             // Change the tab level
             string innsides=innerTab+"\t";
 
-            // Each source line becomes its own quoted fragment after escaping for a C# string. The
-            // line breaks themselves are not put into the literal, so the joined text has no
-            // separators between lines.
+            // Each source line becomes its own quoted fragment after escaping for a C# string. Each
+            // fragment ends with a line break, so the lines stay separate in the joined text.
             string[] viewLines=StringHelpers.SplitToLines(viewInfo.KlarTexte);
 
             foreach (string line in viewLines)
             {
-                sbCommands.AppendFormat(innsides+"+\"{0}\"\r\n",StringHelpers.ConvertForQuotedUseInCSharp(line));
+                sbCommands.AppendFormat(innsides+"+\"{0}\\r\\n\"\r\n",StringHelpers.ConvertForQuotedUseInCSharp(line));
             }
 
             sbCommands.Append(innsides+";\r\n");
