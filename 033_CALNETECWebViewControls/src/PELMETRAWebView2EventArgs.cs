@@ -393,8 +393,8 @@ namespace CALNETEC.WebView.Controls
 							}
 						}
 						_urlIsFilePath = true;
-						// The path keeps AbsoluteUri escaping, so a space stays "%20" in FilePath.
-						_filePath = yAppUrl.Replace(Io.Path.AltDirectorySeparatorChar, Io.Path.DirectorySeparatorChar);
+						// For a file URI the unescaped local path is used, which keeps a share prefix.
+						_filePath = yUri.IsFile ? yUri.LocalPath : yAppUrl.Replace(Io.Path.AltDirectorySeparatorChar, Io.Path.DirectorySeparatorChar);
 					}
 				}
 			}
