@@ -36,7 +36,7 @@ namespace CALNETEC.Windows.Forms
         #endregion
 
         #region Win32 API Consts
-        private const int EM_SETEVENTMASK = 1073;
+        private const int EM_SETEVENTMASK = 1093;
         public const int EM_GETPARAFORMAT = 1085;
         public const int EM_SETPARAFORMAT = 1095;
         private const int EM_SETTYPOGRAPHYOPTIONS = 1226;
