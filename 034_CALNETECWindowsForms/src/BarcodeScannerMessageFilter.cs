@@ -184,6 +184,7 @@ namespace CALNETEC.Windows.Forms
         #region IDisposable Interface
         public void Dispose()
         {
+            Enabled = false;
             Events.Dispose();
         }
         #endregion
