@@ -1022,7 +1022,8 @@ namespace CALNETEC.Windows.Forms
 		/// Rebuilds the list while keeping the user's selection. The host refills the items from
 		/// its ItemsReload handler, and the items are matched back by the keys that ExtractItemKey
 		/// supplies. The whole rebuild runs inside a _uiEvents section, so the selection changes
-		/// made by clearing and reselecting do not reach lvProfile_SelectedIndexChanged.
+		/// made by clearing and reselecting do not reach lvProfile_SelectedIndexChanged; buttons
+		/// and SelectedIndexChanged are updated once afterwards.
 		/// </summary>
 		public void ReloadList()
 		{
@@ -1037,6 +1038,8 @@ namespace CALNETEC.Windows.Forms
 				// merken reaktivieren
 				SelectFormerSelectedKeys(lMerkeHT);
 			}
+			XAbleControls();
+			OnSelectedIndexChanged(this, System.EventArgs.Empty);
 	}
 
 		/// <summary>
