@@ -174,7 +174,7 @@ namespace CALNETEC.Windows.Forms
                             myOpenedKeys.Add (myCurrentVersion);
 
                 RegistryKey myWindows = myCurrentVersion.OpenSubKey ("Windows",true);
-                myWindows.SetValue ("GDIProcessHandleQuota",Convert.ToUInt16(yMaxHandleCount));
+                myWindows.SetValue ("GDIProcessHandleQuota",Convert.ToUInt16(yMaxHandleCount),RegistryValueKind.DWord);
                 myWindows.Close();
 
                 myReturnWert = true;
