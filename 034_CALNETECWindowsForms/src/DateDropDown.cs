@@ -152,9 +152,10 @@ namespace CALNETEC.Windows.Forms
 				if (_dateParser != null)
 					_dateParser.Dispose ();
          	_dateParser = null;
-            Events.Dispose();
          }
          base.Dispose(disposing);
+         if (disposing)
+            Events.Dispose();
       }
 		#endregion
 		

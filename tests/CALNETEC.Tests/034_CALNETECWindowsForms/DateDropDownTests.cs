@@ -49,5 +49,17 @@ namespace CALNETEC.Tests.WindowsForms
 				Assert.Equal(DateTime.MinValue, box.DateValue);
 			}
 		}
+
+		[Fact]
+		public void DisposingRaisesDisposed()
+		{
+			DateDropDown box = new DateDropDown();
+			bool disposedRaised = false;
+			box.Disposed += delegate { disposedRaised = true; };
+
+			box.Dispose();
+
+			Assert.True(disposedRaised);
+		}
 	}
 }
