@@ -350,6 +350,7 @@ namespace CALNETEC.Windows.Forms.Design {
         this.SelectedKey = selectedKey;
         if ( this.SelectedKey == "" && firstItem != null ) {
           firstItem.Selected = true;
+          _selectedKey = firstItem.Tag as string;
         }
       }
       finally {
