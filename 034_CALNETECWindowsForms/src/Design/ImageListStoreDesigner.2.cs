@@ -600,9 +600,9 @@ namespace CALNETEC.Windows.Forms.Design
 				// from firing a further rename round when the names already match.
 				if ((p != null) && (e.NewName != p.Name))
 				{
-					RaiseComponentChanging(GetPropertyDescriptor(e.Component, "Name"));
+					IComponentChangeService.OnComponentChanging(p, GetPropertyDescriptor(e.Component, "Name"));
 					p.Name = e.NewName;
-					RaiseComponentChanged(GetPropertyDescriptor(e.Component, "Name"), e.OldName, e.NewName);
+					IComponentChangeService.OnComponentChanged(p, GetPropertyDescriptor(e.Component, "Name"), e.OldName, e.NewName);
 				}
 			}
 			catch (Exception e1)
