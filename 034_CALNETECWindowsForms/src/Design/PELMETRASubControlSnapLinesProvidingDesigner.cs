@@ -168,7 +168,7 @@ namespace CALNETEC.Windows.Forms.Design
                     yOffSet += yControl.Top;
                     break;
                 case SnapLineType.Horizontal:
-                    yOffSet += yControl.Left;
+                    yOffSet += yControl.Top;
                     break;
                 case SnapLineType.Left:
                     yOffSet += yControl.Left;
