@@ -252,6 +252,7 @@ namespace CALNETEC.Windows.Forms.DirectoryServices
         yNodes.Clear();
         foreach (DirectoryEntry de in yEntries)
         {
+          this._htDirectoryEntriesToDispose[de] = null;
           bool display = true;
           
           // Entries flagged for the advanced view are hidden unless AdvancedView is on; a missing
