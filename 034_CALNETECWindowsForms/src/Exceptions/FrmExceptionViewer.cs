@@ -23,6 +23,11 @@ namespace CALNETEC.Windows.Forms.Exceptions
 
 		private StatusStack _uiEvents = new StatusStack(true);
 
+		/// <summary>
+		/// Serializes list refreshes so that clearing and refilling are not interleaved.
+		/// </summary>
+		private readonly object _refreshLock = new object();
+
 		private System.Windows.Forms.Panel panListe;
 		private XPCollapsibleGroupBox grpDetails;
 		private System.Windows.Forms.TextBox txtInfos;
@@ -353,10 +358,13 @@ namespace CALNETEC.Windows.Forms.Exceptions
 		{
 			try
 			{
-				ClearList();
-				foreach (CALNETEC.Common.Exceptions.ExceptionInfo yInfo in CALNETEC.Common.Exceptions.ExceptionCollector.GetAllNotAcknowledgedExceptions())
+				lock (this._refreshLock)
 				{
-					this.AddExceptionInfo(yInfo);
+					ClearList();
+					foreach (CALNETEC.Common.Exceptions.ExceptionInfo yInfo in CALNETEC.Common.Exceptions.ExceptionCollector.GetAllNotAcknowledgedExceptions())
+					{
+						this.AddExceptionInfo(yInfo);
+					}
 				}
 			}
 			catch (Exception ex)
