@@ -375,9 +375,10 @@ namespace CALNETEC.Windows.Forms.FlowLayout
 		{
 			if (_flowLayoutItemsTagTypes.Count > 0)
 			{
-				foreach (Type type in yTypes)
+				List<Type> acceptedTypes = new List<Type>(yTypes);
+				foreach (Type type in _flowLayoutItemsTagTypes)
 				{
-					if (!_flowLayoutItemsTagTypes.Contains(type))
+					if (!acceptedTypes.Contains(type))
 					{
 						return false;
 					}
