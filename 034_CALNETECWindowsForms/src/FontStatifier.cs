@@ -211,16 +211,16 @@ namespace CALNETEC.Windows.Forms
 				_htStateByControl[yControl] = state;
 			}
 
-			// Linking also runs the parent walk once, so the control is applied immediately when
-			// parent tracking is on.
-			VerlinkeControlForEvents(yControl);
-
 			// Changing the style here does not reapply the font; it takes effect on the next
 			// parent change.
 			if (state.AssignedStyle != yFontStyle)
 			{
 				state.AssignedStyle = yFontStyle;
 			}
+
+			// Linking also runs the parent walk once, so the control is applied immediately when
+			// parent tracking is on.
+			VerlinkeControlForEvents(yControl);
 		}
 
 		private void SetStatifiedFontByControl(Control yControl, bool yCheckForm, bool yReapplyParentFont)
@@ -506,6 +506,8 @@ namespace CALNETEC.Windows.Forms
 				return;
 			}
 
+			_htParentsByControl.Remove(yControl);
+
 			System.Collections.Generic.List<Control> controlList = _htControlListByParent[yParent] as System.Collections.Generic.List<Control>;
 
 			if (controlList != null)
@@ -544,6 +546,8 @@ namespace CALNETEC.Windows.Forms
 			{
 				return;
 			}
+
+			_htParentsByControl[yControl] = yParent;
 
 			// Parents are linked for events too, so moving any ancestor retriggers the walk.
 			VerlinkeControlForEvents(yParent);
