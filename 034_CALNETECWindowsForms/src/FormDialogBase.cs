@@ -1475,7 +1475,7 @@ namespace CALNETEC.Windows.Forms
 
 		private bool ShouldSerializeSaveVisible()
 		{
-			return (_saveVisible != SaveVisible);
+			return (_saveVisible != true);
 		}
 		private void ResetSaveVisible()
 		{
