@@ -65,8 +65,9 @@ namespace CALNETEC.Windows.Forms {
             // Header clicks drive sorting; only left clicks on row 0 with a column index above 0
             // reach SortCol.
             _gridControl.CellClick += new GridCellClickEventHandler(HandleAClick);
-            // _readOnly mirrors the grid's ReadOnly only after this event fires, so it starts
-            // false until the first change.
+            // _readOnly starts from the grid's current ReadOnly and follows it whenever this
+            // event fires.
+            _readOnly = _gridControl.ReadOnly;
             _gridControl.ReadOnlyChanged += new EventHandler(_gridControl_ReadOnlyChanged);
         }
 
