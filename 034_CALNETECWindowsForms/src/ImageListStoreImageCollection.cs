@@ -313,12 +313,12 @@ namespace CALNETEC.Windows.Forms
 		#endregion Methods added for supporting Design Surrogates 
 
 		/// <summary>
-		/// Replaces the list with clones of the other collection's holders; old keys stay in the
-		/// hashtable, only overwritten where a key repeats.
+		/// Replaces the list and the key table with clones of the other collection's holders.
 		/// </summary>
 		internal void ImportForm(ImageListStoreImageCollection yOther)
 		{
 			this._alImageHolders.Clear();
+			this._htImageHoldersByKey.Clear();
 			foreach(var item in yOther._alImageHolders)
 			{
 				var itemClone = (item as ImageHolder).Clone() as ImageHolder;
@@ -372,7 +372,7 @@ namespace CALNETEC.Windows.Forms
 
 			var destinationIndex = yDestIndex;
 			if(yHolder.Index > destinationIndex)
-				iReindexStartIndex = destinationIndex;
+				iReindexStartIndex = Math.Max(destinationIndex, 0);
 
 			this._alImageHolders.RemoveAt(yHolder.Index);
 			if(destinationIndex < 0)
