@@ -67,7 +67,8 @@ namespace CALNETEC.Windows.Forms
 					components.Dispose();
 				}
 
-				this._images.Dispose();
+				if (this._images != null)
+					this._images.Dispose();
 			}
 			base.Dispose(disposing);
 		}
