@@ -106,7 +106,7 @@ namespace CALNETEC.Windows.Forms
         public LABColor(Color yColor)
         {
             ConvertRGBToXYZ(yColor, out double x, out double y, out double z);
-            ConvertXYZToLAB(x, y, z, out _l, out _a, out _b);
+            ConvertXYZToLAB(x * 100d, y * 100d, z * 100d, out _l, out _a, out _b);
         }
 
         public LABColor(double yL, double yA, double yB)
@@ -261,7 +261,7 @@ namespace CALNETEC.Windows.Forms
             }
 
             ConvertLABtoXYZ(_l, _a, _b, out double x, out double y, out double z);
-            ConvertXYZ2RGB(x, y, z, out double r, out double g, out double b);
+            ConvertXYZ2RGB(x / 100d, y / 100d, z / 100d, out double r, out double g, out double b);
             return Color.FromArgb(InByteRange(r * 255), InByteRange(g * 255), InByteRange(b * 255));
         }
     }
