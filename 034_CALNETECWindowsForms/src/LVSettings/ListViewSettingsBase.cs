@@ -115,15 +115,15 @@ namespace CALNETEC.Windows.Forms.LVSettings
 
         ArrayList ar = new ArrayList(_columns);
         ar.Sort(GetColumnSortOrderOrderComparer());
-        // Columns ahead of the new one in comparer order are numbered 1, 2, 3..., while the new
-        // column keeps 0; the loop stops at the first unsorted column or the new one.
+        // The other sorted columns are numbered 1, 2, 3... in comparer order, while the new
+        // column keeps 0; unsorted columns and the new one are skipped.
         int aktOrder = 1;
         for (int i = 0; i < ar.Count; i++)
         {
           ColumnSettingsBase aCol = ar[i] as ColumnSettingsBase;
           if (aCol.SortOrder == SortOrder.None || aCol == column)
           {
-            break;
+            continue;
           }
           aCol.SortOrderOrder = aktOrder;
           aktOrder++;

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms;
+using CALNETEC.Windows.Forms.LVSettings;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsForms
@@ -75,6 +76,28 @@ namespace CALNETEC.Tests.WindowsForms
 				Assert.Equal(-1, list.SortedColumn);
 				Assert.Equal(SortOrder.None, list.GetColumnSortOrder(1));
 			}
+		}
+
+		[Fact]
+		public void AddedSortColumnComesFirstAndTheOthersMoveDown()
+		{
+			ListViewSettingsBase settings = new ListViewSettingsBase();
+			for (int i = 0; i < 3; i++)
+			{
+				settings.Columns[i].PhysicalIndex = i;
+			}
+			settings.Columns[1].Sorted = true;
+			settings.Columns[1].SortOrder = SortOrder.Ascending;
+			settings.Columns[1].SortOrderOrder = 0;
+			settings.Columns[2].Sorted = true;
+			settings.Columns[2].SortOrder = SortOrder.Descending;
+			settings.Columns[2].SortOrderOrder = 1;
+
+			settings.AddSortedColumn(0, SortOrder.Ascending);
+
+			Assert.Equal(0, settings.Columns[0].SortOrderOrder);
+			Assert.Equal(1, settings.Columns[1].SortOrderOrder);
+			Assert.Equal(2, settings.Columns[2].SortOrderOrder);
 		}
 
 		[Fact]
