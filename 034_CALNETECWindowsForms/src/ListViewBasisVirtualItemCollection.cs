@@ -273,6 +273,7 @@ namespace CALNETEC.Windows.Forms
 				{
 					foreach (var lvi in lvis)
 					{
+						if (lviOld == null) lviOld = lvi;
 						if (lvi == value)
 						{
 							lviOld = lvi;
@@ -326,6 +327,7 @@ namespace CALNETEC.Windows.Forms
 				{
 					foreach (var lvi in lvis)
 					{
+						if (lviOld == null) lviOld = lvi;
 						if (lvi == value)
 						{
 							lviOld = lvi;
@@ -1216,13 +1218,13 @@ namespace CALNETEC.Windows.Forms
 						{
 							for (int j = 0; j < lvi.SubItems.Count; j++)
 							{
-								if (e.IsPrefixSearch && lvi.Text.StartsWith(e.Text))
+								if (e.IsPrefixSearch && lvi.SubItems[j].Text.StartsWith(e.Text))
 								{
 									e.Index = i;
 									found = true;
 									break;
 								}
-								else if (!e.IsPrefixSearch && lvi.Text == e.Text)
+								else if (!e.IsPrefixSearch && lvi.SubItems[j].Text == e.Text)
 								{
 									e.Index = i;
 									found = true;

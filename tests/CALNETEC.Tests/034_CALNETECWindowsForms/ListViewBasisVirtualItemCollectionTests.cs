@@ -52,6 +52,24 @@ namespace CALNETEC.Tests.WindowsForms
 		}
 
 		[Fact]
+		public void AssigningANewItemByIDReplacesTheRow()
+		{
+			Guid idA = Guid.NewGuid();
+			using (ListViewBasisVirtualItemCollection items = new ListViewBasisVirtualItemCollection())
+			{
+				items.Add(Item("a", idA));
+				items.Add(Item("b", Guid.NewGuid()));
+				ListViewItem replacement = Item("a", idA);
+
+				items[idA] = replacement;
+
+				Assert.Equal(2, items.Count);
+				Assert.Same(replacement, items[0]);
+				Assert.Same(replacement, items[idA]);
+			}
+		}
+
+		[Fact]
 		public void SortKeepsItemsWithEqualKeysInTheirOrder()
 		{
 			using (ListViewBasisVirtualItemCollection items = new ListViewBasisVirtualItemCollection())
