@@ -181,6 +181,7 @@ namespace CALNETEC.Windows.Forms {
                 // Without a data source there are no items to rebuild, so only the key is recorded
                 // so that the next fill matches.
                 if (DataSource != null) {
+                    this._datasourcechanged = true;
                     FillListViewWithData(false);
                 } else {
                     this._fontKeyFilledLVIs = fontKey;
@@ -1610,11 +1611,14 @@ namespace CALNETEC.Windows.Forms {
         /// </summary>
         void _timerProcessCmdKey_Elapsed(object sender, ElapsedEventArgs e) {
 
-            if (ReadOnly) { return; }
+            if (ReadOnly || this._selection != ListViewSelectStyle.SingleLine) { return; }
 
             AnnotatedList yDataSource = this.DataSource;
             if (yDataSource != null) {
                 int ySelectedIndex = GetSelectedIndex();
+                if (this._nothingSelectedItemVisible) {
+                    ySelectedIndex--;
+                }
                 // Any negative index, meaning no selection, is normalised to -1 so that the
                 // increment below starts the scan at index 0.
                 if(ySelectedIndex<0) {
@@ -1633,7 +1637,7 @@ namespace CALNETEC.Windows.Forms {
                         // grey markers are stripped first so that "\bAbc" and "(Abc)" both match a
                         // key typed as "A".
                         if (yFormatRemovedText.ToUpper().StartsWith(this._matchKey)) {
-                            this.SetSelectedText(yFormatRemovedText);
+                            this.SetSelectedText(item.Name);
                             this.FillListViewWithData(false);
                             yIsFound = true;
                             break;
