@@ -771,6 +771,21 @@ namespace CALNETEC.Windows.Forms {
 		}
 
 		/// <summary>
+		/// Stops the timer and releases the timer and the icons of the animation.
+		/// </summary>
+		protected override void Dispose(bool disposing) {
+			if(disposing) {
+				_animationTimer.Enabled = false;
+				_isRunning = false;
+				_isPaused = true;
+				_animationTimer.Elapsed -= AnimationTimer_Elapsed;
+				_animationTimer.Dispose();
+				_animationIcons.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		/// <summary>
 		/// Time in ms that defines how often the icon changes.
 		/// </summary>
 		/// <remarks>250 ms (4 times a second) is the default value.</remarks>
@@ -809,6 +824,8 @@ namespace CALNETEC.Windows.Forms {
 		#region Animation Methods
 
 		private void AnimationTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e) {
+			if(!_isRunning || _isPaused)
+				return;
 			if(_animationIcons != null) {
 				// Wraps around to frame 0. This also covers a list that shrank after a new image
 				// list was set.
@@ -826,6 +843,7 @@ namespace CALNETEC.Windows.Forms {
 			// Starting needs an owner icon, which is set when the animation is added to the
 			// collection. A second start while running is ignored.
 			if(_notifyIcon != null && !_isRunning) {
+				_animationTimer.SynchronizingObject = Control.FromHandle(_notifyIcon.Handle);
 				_animationTimer.Enabled = true;
 				_isRunning = true;
 				_isPaused = false;
@@ -982,7 +1000,7 @@ namespace CALNETEC.Windows.Forms {
 		public void StartAnimation(int index) {
 			if(index >= 0 && index < Count) {
 				// Only one animation runs at a time. The current one is stopped before switching.
-				if(this[_currentAnimation].IsRunning) {
+				if((_currentAnimation < Count) && this[_currentAnimation].IsRunning) {
 					this[_currentAnimation].StopAnimation();
 				}
 				_currentAnimation = index;
