@@ -147,6 +147,11 @@ namespace CALNETEC.Windows.Forms
                 }
                 _hiddenTabPagesControl = null;
             }
+            if (_hiddenTabPagesControl != null)
+            {
+                _hiddenTabPagesControl.Dispose();
+                _hiddenTabPagesControl = null;
+            }
             base.Dispose(disposing);
         }
 
@@ -563,9 +568,9 @@ namespace CALNETEC.Windows.Forms
             {
                 if (isCurrVisible)
                 {   // Tabpage soll ausblendet werden
-                    if (_allTabPages == null)
+                    if ((_allTabPages == null) || (!_allTabPages.Contains(yJob.TabPage)))
                     {
-                        // The first hide captures the current page order, so later shows can
+                        // Hiding a page not yet listed merges in the current page order, so later shows can
                         // restore each page to its original position.
                         RefreshAllTabPageList();
                     }
