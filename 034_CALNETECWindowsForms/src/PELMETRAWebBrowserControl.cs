@@ -929,6 +929,13 @@ namespace CALNETEC.Windows.Forms
 				if (lWin != yWindow)
 				{
 					ExtractElementsByID(lWin, yParameters);
+					try
+					{
+						ExtractElementsByID(lWin.Document?.Body, yParameters);
+					}
+					catch (UnauthorizedAccessException)
+					{
+					}
 				}
 			}
 			ExtractElementsByID(yWindow.WindowFrameElement, yParameters);
@@ -1559,10 +1566,11 @@ namespace CALNETEC.Windows.Forms
 				}
 				else
 				{
-					string lWebBrowserURL = WindowsWebBrowser.Url?.ToString() ?? "";
-					// The browser reports a URL string while the field holds a file path; when the
-					// two strings differ, this branch navigates again instead of refreshing.
-					if (!Equals(_currentTemporaryFileName, lWebBrowserURL))
+					Uri lWebBrowserUri = WindowsWebBrowser.Url;
+					string lWebBrowserURL = (lWebBrowserUri != null && lWebBrowserUri.IsFile) ? lWebBrowserUri.LocalPath : "";
+					// The browser's URL is compared by its local file path; when the two paths
+					// differ, this branch navigates again instead of refreshing.
+					if (!string.Equals(_currentTemporaryFileName, lWebBrowserURL, StringComparison.OrdinalIgnoreCase))
 					{
 						_currentNavigatedURL = _currentTemporaryFileName;
 						WindowsWebBrowser.Navigate(_currentNavigatedURL);
