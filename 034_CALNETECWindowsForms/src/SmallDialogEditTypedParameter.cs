@@ -533,11 +533,11 @@ namespace CALNETEC.Windows.Forms
 
 		private void XAbleSpecialParameterProperties(bool ySpecialSet)
 		{
-			lstddParameterValues.Visible=ySpecialSet;
-			txtString.Visible=!ySpecialSet;
 			// Choice values are stored as text through txtString, so the type is forced to String
 			// and locked while a choice list is shown.
-			cboTyp.SelectedIndex=6;
+			if (ySpecialSet) {cboTyp.SelectedIndex=6;}
+			lstddParameterValues.Visible=ySpecialSet;
+			txtString.Visible=!ySpecialSet && cboTyp.SelectedIndex>=3;
 			cboTyp.Enabled = !ySpecialSet;
 		}
 
