@@ -683,19 +683,19 @@ namespace CALNETEC.Windows.Forms.Suche
 					{
 						MessageBox.Show(yArgs.GetMessageboxParent(yTextBox.FindForm()), "Der angegebene Suchausdruck konnte nicht interpretiert werden !", "Suchausdruck ungültig", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					}
-					else if(((yArgs.IsReverseSearch) && (selectiostart < (yTextBox.Text.Length - 1)))
+					else if(((yArgs.IsReverseSearch) && (selectiostart < yTextBox.Text.Length))
 						|| ((!yArgs.IsReverseSearch) && ((selectiostart + selectionlength) > 0)))
 					{
 						//nicht in der Mitte angefangen, Frage: von Beginn wiederholen ?
 						if(MessageBox.Show(yArgs.GetMessageboxParent(yTextBox.FindForm()), "Der angegebene Text konnte nicht gefunden werden !\r\nSoll die Suche vom " + ((yArgs.IsReverseSearch) ? "Ende" : "Beginn") + " an fortgesetzt werden?", "Nicht gefunden", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 						{
-							// Resets the caret to the text start, or to the last character when
+							// Resets the caret to the text start, or to the text end when
 							// searching in reverse, then searches again. Declining leaves the
 							// selection at the trimmed start.
 							selectiostart = 0;
 							if(yArgs.IsReverseSearch)
 							{
-								selectiostart = yTextBox.Text.Length - 1;
+								selectiostart = yTextBox.Text.Length;
 							}
 							selectionlength = 0;
 							yTextBox.Select(selectiostart, selectionlength);
@@ -755,9 +755,9 @@ namespace CALNETEC.Windows.Forms.Suche
 				if(yArgs.IsReverseSearch)
 				{
 					suchbereichstart = 0;
-					// The reverse window includes the character at the caret. Example: caret 4
-					// gives chars 0..4, length 5.
-					suchbereichende = yCurrentSelectionStart;
+					// The reverse window ends before the character at the caret. Example: caret 4
+					// gives chars 0..3, length 4.
+					suchbereichende = yCurrentSelectionStart - 1;
 				}
 				else
 				{
