@@ -441,7 +441,11 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 			{
 				_selectedItem = null;
 				_lastSelectedItem = null;
-				Controls.Clear();
+				lock (_lockObjectForCachedListOfItems)
+				{
+					_cachedListOfItems = null;
+					Controls.Clear();
+				}
 			}
 		}
 
