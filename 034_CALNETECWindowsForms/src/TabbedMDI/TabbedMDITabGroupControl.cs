@@ -397,7 +397,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
             {
                 // Failures are logged, not rethrown.
                 DebugLogE.WriteLine(new CALNETEC.Common.Exceptions.ExceptionInfo(ex));
-                return true;
+                return false;
             }
             finally
             {
