@@ -458,8 +458,12 @@ namespace CALNETEC.Windows.Forms.Test
 
 			// Guards on the column list first and re-reads it below so the SELECT matches the
 			// current table layout.
-			if (_listColumnNames.Count <= 0) return;
-			if (_tableName == "") return;
+			if (_listColumnNames.Count <= 0 || _tableName == "")
+			{
+				_threadLoading = null;
+				XAbleControls();
+				return;
+			}
 
 			// Begin: Nochmal aktuelle Spaltennamen holen
 			LoadColumnNames();
