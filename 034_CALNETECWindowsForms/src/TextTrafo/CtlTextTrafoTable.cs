@@ -541,7 +541,7 @@ namespace CALNETEC.Windows.Forms.TextTrafo
     /// <param name="yTable">Quellobjekt</param>
     public void ReadData(TextTrafoTable yTable)
     {
-      VerlinkeTable(yTable);
+      this.Table = yTable;
     }
 
     #endregion
@@ -711,6 +711,7 @@ namespace CALNETEC.Windows.Forms.TextTrafo
 
       llExport.Enabled    = _table != null;
       llImport.Enabled    = _table != null && !_readOnly;
+      llImportUpdate.Enabled = _table != null && !_readOnly;
 
       // Only one of the text box and the drop-down is visible, chosen by whether a value domain is
       // set.
