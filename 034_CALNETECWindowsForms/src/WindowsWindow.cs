@@ -324,7 +324,7 @@ namespace CALNETEC.Windows.Forms
 
                 // SendMessage waits until the window has handled the message, while PostMessage
                 // only queues it and returns.
-                if (yWait) ret = APIsUser32.SendMessage(this.HWnd, msg, lParam, ref wParam);
+                if (yWait) { APIsUser32.SendMessage(this.HWnd, msg, lParam, ref wParam); ret = true; }
                 else ret = APIsUser32.PostMessage(this.HWnd, msg, lParam, ref wParam);
 
                 if (!ret) DebugLog.WriteLine("Fehler beim Scließen(SendMessage(WM_CLOSE)) des Fensters {0}!", this);
