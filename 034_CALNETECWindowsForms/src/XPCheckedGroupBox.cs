@@ -212,6 +212,7 @@ namespace CALNETEC.Windows.Forms
 		protected override void OnHandleCreated(EventArgs e)
 		{
 			base.OnHandleCreated (e);
+			ShowEnabledDisabled();
 		}
 
 		protected override void OnHandleDestroyed(EventArgs e)
