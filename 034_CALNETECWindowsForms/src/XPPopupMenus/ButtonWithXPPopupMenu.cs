@@ -407,7 +407,8 @@ namespace CALNETEC.Windows.Forms.XPPopupMenus
 				case XPPopupMenuOperationTyp.BarItemClicked:
 					string tBarItemID = e.ItemID;
 					SetSelectItemByItemID(tBarItemID);
-					RaiseSelectionChangedCommitted (this, EventArgs.Empty);
+					if (this.DefaultItem == null)
+						RaiseSelectionChangedCommitted (this, EventArgs.Empty);
 					break;
 			}
 		}
