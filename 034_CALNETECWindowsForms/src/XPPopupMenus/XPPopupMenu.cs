@@ -96,6 +96,7 @@ namespace CALNETEC.Windows.Forms.XPPopupMenus
                             // A nested parent is emptied depth-first before its own handlers are
                             // detached and it is disposed.
                             RemoveAllItemsFromParentBarItemAndDispose(bic);
+                            yParentBarItem.Items.Remove(bic);
                             bic.BeforePopup -= new System.ComponentModel.CancelEventHandler(pbi_BeforePopup);
                             bic.PopupClosed -= new EventHandler(pbi_PopupClosed);
                             bic.Click -= new EventHandler(pbi_Click);
