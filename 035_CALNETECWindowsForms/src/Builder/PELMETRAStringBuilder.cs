@@ -61,7 +61,7 @@ namespace CALNETEC.Windows.Forms.Builder
             try
             {
                 string theformat = PELMETRAStringHelpers.Format(format, args);
-                _sb.AppendFormat(theformat);
+                _sb.Append(theformat);
                 this._isNewLine = theformat.EndsWith("\r\n");
             }
             catch(Exception yEx)

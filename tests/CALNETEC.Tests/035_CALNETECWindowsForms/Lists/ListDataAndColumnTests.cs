@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using CALNETEC.Windows.Forms;
+using CALNETEC.Windows.Forms.DataTables;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.ListViews;
 using Xunit;
@@ -51,6 +52,17 @@ namespace CALNETEC.Tests.WindowsFormsLists
 			Assert.Equal(new[] { 1, 2, 3 }, sorters.Select(s => s.ColumnIndex).ToArray());
 			Assert.Equal(new[] { ListViewExSortType.NumericSort, ListViewExSortType.TextCaseInsensitiveSort, ListViewExSortType.UserDefined },
 				sorters.Select(s => s.SortType).ToArray());
+		}
+
+		[Fact]
+		public void TableTextKeepsCellsWithCurlyBraces()
+		{
+			PELMETRADataTable table = new PELMETRADataTable();
+			table.AddColumn("Name", "Name", "");
+			table.AddColumn("Note", "Note", "");
+			PELMETRADataTableRow row = table.AddNewRow(new[] { "A", "{x}" });
+
+			Assert.Equal("A,{x}", table.GetRowValueList(row));
 		}
 	}
 }
