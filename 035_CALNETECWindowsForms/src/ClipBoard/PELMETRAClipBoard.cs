@@ -356,6 +356,7 @@ namespace CALNETEC.Windows.Forms.ClipBoard
                 if (CLIPBOARDENABLED)
                 {
                     System.Windows.Forms.Clipboard.SetData(format, data);
+                    HandleClearCacheNow();
                 }
             }
             catch (Exception exc)
@@ -386,6 +387,7 @@ namespace CALNETEC.Windows.Forms.ClipBoard
                 if (CLIPBOARDENABLED)
                 {
                     System.Windows.Forms.Clipboard.SetDataObject(data);
+                    HandleClearCacheNow();
                 }
             }
             catch (Exception exc)
@@ -400,6 +402,7 @@ namespace CALNETEC.Windows.Forms.ClipBoard
                 if (CLIPBOARDENABLED)
                 {
                     System.Windows.Forms.Clipboard.SetDataObject(data, copy);
+                    HandleClearCacheNow();
                 }
             }
             catch (Exception exc)
@@ -448,6 +451,7 @@ namespace CALNETEC.Windows.Forms.ClipBoard
                 if (CLIPBOARDENABLED)
                 {
                     System.Windows.Forms.Clipboard.SetText(text);
+                    HandleClearCacheNow();
                 }
             }
             catch (Exception exc)
@@ -462,6 +466,7 @@ namespace CALNETEC.Windows.Forms.ClipBoard
                 if (CLIPBOARDENABLED)
                 {
                     System.Windows.Forms.Clipboard.SetText(text, format);
+                    HandleClearCacheNow();
                 }
             }
             catch (Exception exc)
@@ -493,6 +498,7 @@ namespace CALNETEC.Windows.Forms.ClipBoard
                 if (CLIPBOARDENABLED)
                 {
                     System.Windows.Forms.Clipboard.SetImage(image);
+                    HandleClearCacheNow();
                 }
             }
             catch (Exception exc)
@@ -507,6 +513,7 @@ namespace CALNETEC.Windows.Forms.ClipBoard
                 if (CLIPBOARDENABLED)
                 {
                     System.Windows.Forms.Clipboard.Clear();
+                    HandleClearCacheNow();
                 }
             }
             catch (Exception exc)
