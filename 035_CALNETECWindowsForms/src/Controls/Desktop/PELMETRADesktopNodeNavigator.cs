@@ -162,6 +162,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
                     // New visits go to the front of the MRU list (limit 30 here), which is why
                     // index 0 is the newest and back increases _historyIndex.
                     _history.MRUList.AddItem(new CALNETEC.Windows.Forms.Settings.E2KMRUNamesCollection.MRUInfo(yFolder.URL, ""), 30);
+                    _historyIndex = 0;
                 }
                 _mc.SetCurrentFolderOnlyForNavigationControl(yFolder);
                 _mc.PELMETRARefreshCurrentFolder();
@@ -293,8 +294,8 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
             if (_history.MRUList.InnerList.Count > 1
                 && _historyIndex < _history.MRUList.InnerList.Count-1)
             { 
-                // Back moves to an older entry; the index is not reset by a new visit, so after
-                // PELMETRASelectNode it still points into the shifted list.
+                // Back moves to an older entry; a new visit resets the index to the newest
+                // entry at 0.
                 _historyIndex++;
                 this.SelectURLOhneHistory(_history.MRUList.InnerList[_historyIndex].Name);
             }
