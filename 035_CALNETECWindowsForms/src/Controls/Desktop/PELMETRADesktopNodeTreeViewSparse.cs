@@ -98,6 +98,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
         {
             if (yFolder != null)
             {
+                _currentFolder = yFolder;
                 using (_uiEvents.PushPopSection())
                 {
                     // The event below fires even when the folder has no tree node, such as before

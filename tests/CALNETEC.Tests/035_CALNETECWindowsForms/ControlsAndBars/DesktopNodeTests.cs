@@ -132,5 +132,23 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			Assert.Equal(folderID, e.SendToDesktopFolderID);
 			Assert.Equal(new object[] { "a", 2 }, e.ObjectsToSendToDesktop);
 		}
+
+		[Fact]
+		public void FolderSelectedFromCodeStaysCurrentAcrossARefresh()
+		{
+			PELMETRADesktopRootNode root = new PELMETRADesktopRootNode("");
+			PELMETRADesktopFolderNode a = root.PELMETRAAddFolder("A");
+			using (PELMETRADesktopNodeTreeViewSparse tree = new PELMETRADesktopNodeTreeViewSparse())
+			{
+				tree.PELMETRASetDesktopRootNode(root);
+				tree.PELMETRARefreshFromRootNode();
+
+				tree.PELMETRASelectURL("./A");
+				tree.PELMETRARefreshFromRootNode();
+
+				Assert.Equal(a.ID, tree.CurrentFolder.ID);
+				Assert.Equal(a.ID, ((PELMETRADesktopFolderNode)tree.SelectedNode.Tag).ID);
+			}
+		}
 	}
 }
