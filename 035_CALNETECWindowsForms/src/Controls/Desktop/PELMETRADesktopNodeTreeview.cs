@@ -270,7 +270,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
                     // Runs only while the tree has focus, so the Ctrl+Del shortcut does not delete
                     // a folder when another control is active.
                     case PELMETRADesktopNodeTreeviewContextMenu.NAME_DELETE:
-                        if (Focused == true)
+                        if (Focused == true && yNode.Parent != null)
                         {
                             if (PELMETRADialogQuestion.ShowAndLog(this, "Arbeitsplatz-Ordner löschen", string.Format("Wollen sie den ausgewählten Ordner: '{0}'\r\nwirklich vom Arbeitsplatz löschen?\r\n\r\nAchtung - diese Aktion kann nicht rückgängig gemacht werden!", yNode.Caption), false, PELMETRADialogIcon.Warning) == DialogResult.Yes)
                             {
