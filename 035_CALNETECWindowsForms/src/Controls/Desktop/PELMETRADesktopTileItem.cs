@@ -187,22 +187,25 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 		}
 
 		/// <summary>
-		/// Owned resources are released whether or not disposing is true. The menu is disposed here
+		/// Owned resources are released only when disposing is true. The menu is disposed here
 		/// as well as by the base when it is still assigned as ContextMenuStrip.
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
-			if (_contextMenuStrip != null)
-				_contextMenuStrip.Dispose();
-			_contextMenuStrip = null;
+			if (disposing)
+			{
+				if (_contextMenuStrip != null)
+					_contextMenuStrip.Dispose();
+				_contextMenuStrip = null;
 
-			if (_bold != null)
-				_bold.Dispose();
-			_bold = null;
+				if (_bold != null)
+					_bold.Dispose();
+				_bold = null;
 
-			if (_image != null)
-				_image.Dispose();
-			_image = null;
+				if (_image != null)
+					_image.Dispose();
+				_image = null;
+			}
 
 			base.Dispose(disposing);
 		}
