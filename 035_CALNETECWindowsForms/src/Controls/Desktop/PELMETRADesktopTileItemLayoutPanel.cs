@@ -726,10 +726,9 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 				HideItems(lItemsDragged.ToArray());
 			    var dragArgs = new PELMETRATileItemDragEventArgs(itemOver, lItemsDragged.ToArray(), e);
 				OnItemDragOver(dragArgs);
-				// Tile drags may only move; external data may only copy. OnItemDragOver may narrow
-				// this further for folders.
+				// Tile drags may only move, and only onto a folder; external data may only copy.
 				if (!dragArgs.Cancel)
-					e.Effect = e.AllowedEffect & DragDropEffects.Move;
+					e.Effect = itemOver.IsFolder ? e.AllowedEffect & DragDropEffects.Move : DragDropEffects.None;
 			}
 			else
 			{
@@ -750,7 +749,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 				var lItemsDragged = new List<PELMETRADesktopTileItem>(e.Data.GetData(typeof (PELMETRADesktopTileItem[])) as PELMETRADesktopTileItem[]);
 			    var dragArgs = new PELMETRATileItemDragEventArgs(itemOver, lItemsDragged.ToArray(), e);
 				OnItemDragDrop(dragArgs);
-				if (!dragArgs.Cancel)
+				if (!dragArgs.Cancel && itemOver.IsFolder)
 				{
 					// Removes the tiles recorded by tile_Move when the drag started, not the list
 					// carried in the drag data.
