@@ -137,6 +137,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
             base.OnPELMETRAMultiPurposeTimerElapsed(e);
             if (e.Command == "REFRESH")
             {
+                ctlTreeView.PELMETRASetDesktopRootNode(RootNode);
                 ctlTreeView.PELMETRARefreshFromRootNode();
             }
         }
@@ -149,8 +150,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
                 // Drops cached settings and refreshes after 250 ms so bursts of change events lead
                 // to a single rebuild.
                 _settings = null;
-                // The refresh still uses the tree's earlier copy of the root, since only RootNode
-                // re-reads the store.
+                // The refresh hands the tree the root that RootNode re-reads from the store.
                 PELMETRAStartMultiPurposeTimer("REFRESH", 250);
             }
         }
