@@ -107,7 +107,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 
 		protected override void OnPELMETRAWriteData ()
 		{
-			base.OnPELMETRAReadData ();
+			base.OnPELMETRAWriteData ();
 			// Non-folder nodes are never written back, because their fields are read-only in this
 			// dialog.
 			if(_node.IsFolder)
