@@ -443,7 +443,7 @@ namespace CALNETEC.Windows.Forms.Controls.Docking
                     // main docking form. Pinning to top is hidden on the main form.
                     ctxPosition.biUnDock.Enabled = IsMainDockingContainer || ParentIsMainDockingForm;
                     ctxPosition.biTopMost.Available = !ParentIsMainDockingForm;
-                    ctxPosition.biTopMost.Checked = ParentHostForm.TopMost;
+                    ctxPosition.biTopMost.Checked = ParentHostForm != null && ParentHostForm.TopMost;
                     break;
                 case PELMETRAContextMenuHandleOperationEventArgs.PELMETRAOperationTyp.MenuItemClick:
                     if (ParentHostForm != null)
@@ -454,12 +454,12 @@ namespace CALNETEC.Windows.Forms.Controls.Docking
                             switch (e.ClickedMenuItem.Name)
                             {
                                 case "UNDOCK":
-                                    // With a single window, the control's parent is removed from
-                                    // panelContents before the control is handed to a new docking
+                                    // With a single window, this container is removed from its
+                                    // parent before the control is handed to a new docking
                                     // form.
                                     if (panelContents.Controls.Count < 2)
                                     {
-                                        panelContents.Controls.Remove(yControl.Parent);
+                                        Parent.Controls.Remove(this);
                                     }
                                     E2KGUIManager.Docking.PELMETRAAddAndShowNewDockingForm(yControl);
                                     break;
@@ -571,7 +571,7 @@ namespace CALNETEC.Windows.Forms.Controls.Docking
             if (e.Data.PELMETRAGetDataPresent(typeof(PELMETRADockingDragDropDescriptor)))
             {
                 PELMETRADockingDragDropDescriptor yDescriptor = e.Data.GetData(typeof(PELMETRADockingDragDropDescriptor)) as PELMETRADockingDragDropDescriptor;
-                if (yDescriptor.TabLabel != yLabel)
+                if (yDescriptor.TabLabel != null && yDescriptor.TabLabel != yLabel && panelBottom.Controls.Contains(yDescriptor.TabLabel))
                 {
                     // The dragged label takes the target label's child index. The label order in
                     // panelBottom is also the order ContentControls reports.
