@@ -297,9 +297,17 @@ namespace CALNETEC.Windows.Forms.Controls.Docking
       if (panelContents.Controls.Contains(e.Control))
       {
         // Suppresses the ControlRemoved handler, which would otherwise reset states, unhook events
-        // and schedule its own close. The flag is never set back to true.
+        // and schedule its own close. The flag is set back to true right after the removal.
         this.handleControlRemoved = false;
         panelContents.Controls.Remove(e.Control);
+        this.handleControlRemoved = true;
+
+        this.panelHeader.Visible = panelContents.Controls.Count >= 2;
+        if (panelContents.Controls.Count == 1)
+        {
+          this.FirstContainer.Dock = DockStyle.Fill;
+          this.FirstContainer.SplitterActive = false;
+        }
 
         PELMETRADockingHostContainer container = e.Control as PELMETRADockingHostContainer;
         foreach (var window in container.ContentControls)
