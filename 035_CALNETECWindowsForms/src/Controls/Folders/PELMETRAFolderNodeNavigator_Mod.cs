@@ -163,6 +163,7 @@ namespace CALNETEC.Windows.Forms.Controls.Folders
 				if(yInHistory)
 				{
 					_history.MRUList.AddItem(new E2KMRUNamesCollection.MRUInfo(yFolder.URL, ""), 30);
+					_historyIndex = 0;
 				}
 				_mc.PELMETRASetCurrentFolder(yFolder, false, false);
 				_mc.PELMETRARefreshCurrentFolder();
