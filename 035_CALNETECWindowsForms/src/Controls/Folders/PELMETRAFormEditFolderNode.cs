@@ -85,6 +85,7 @@ namespace CALNETEC.Windows.Forms.Controls.Folders
 			this.txtName.Text = _node.Caption;
 			// System folders show their name but cannot be renamed.
 			this.txtName.ReadOnly = _node.IsSystem;
+			this.lblSystem.Visible = _node.IsSystem;
 			this.lblIcon.Image = PELMETRAImageListStatifier.GetImage32x32(_node.ImageKeyName);
 			this.lblID.Text = _node.ID.ToString();
 			this.lblTypeNameHRI.Text = _node.GetTypeNameHRI();
@@ -94,7 +95,7 @@ namespace CALNETEC.Windows.Forms.Controls.Folders
 
 		protected override void OnPELMETRAWriteData()
 		{
-			base.OnPELMETRAReadData();
+			base.OnPELMETRAWriteData();
 			// The name is stored trimmed, the same value the validation checks.
 			_node.Caption = this.txtName.Text.Trim();
 		}
