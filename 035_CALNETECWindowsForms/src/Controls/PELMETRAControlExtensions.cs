@@ -517,13 +517,16 @@ namespace CALNETEC.Windows.Forms.Controls
         }
 
         /// <summary>
-        /// The marshalled call only removes the control. Execution then continues on the calling
-        /// thread, which also disposes yControl there.
+        /// The whole call is marshalled to the UI thread, which removes and disposes yControl
+        /// there.
         /// </summary>
         public static void E2XControlRemoveAndDispose(this Control c, Control yControl)
         {
             if (c.InvokeRequired)
-                c.Invoke(new ControlRemoveDelegate(E2XControlRemove), c, yControl);
+            {
+                c.Invoke(new Action<Control, Control>(E2XControlRemoveAndDispose), c, yControl);
+                return;
+            }
 
             if (yControl != null)
             {
