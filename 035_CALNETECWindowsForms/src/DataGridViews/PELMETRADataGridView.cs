@@ -85,7 +85,11 @@ namespace CALNETEC.Windows.Forms.DataGridViews
 
         private void SetNextTabableControl()
         {
-            this.SelectNextControl(this, true, true, true, true);
+            Form form = this.FindForm();
+            if (form != null)
+            {
+                form.SelectNextControl(this, true, true, true, true);
+            }
         }
 
         private delegate void SetColumnAndRowOnGrid(DataGridView grid, int i, int o);
