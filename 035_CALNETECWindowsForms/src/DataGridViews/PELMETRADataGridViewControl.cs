@@ -282,8 +282,7 @@ namespace CALNETEC.Windows.Forms.DataGridViews
 
                 // The designer-created menu is replaced here; PELMETRASetContextMenu unhooks and
                 // disposes it, clears the toolbar and imports the new menu's items.
-                contextMenu = new PELMETRAContextMenuSimpleList(components);
-                PELMETRASetContextMenu(contextMenu);
+                PELMETRASetContextMenu(new PELMETRAContextMenuSimpleList(components));
             }
         }
 
@@ -335,6 +334,7 @@ namespace CALNETEC.Windows.Forms.DataGridViews
         {
             // The old menu is unhooked and disposed only when a different one is passed; the
             // toolbar is cleared first so it holds no items of the disposed menu.
+            if (contextMenu == yContextMenu) return;
             if (contextMenu != yContextMenu)
             {
                 if (contextMenu != null)
@@ -345,7 +345,7 @@ namespace CALNETEC.Windows.Forms.DataGridViews
                     contextMenu.Dispose();
                 }
             }
-            // Hooking, grid assignment and toolbar import follow for every call, so the toolbar
+            // Hooking, grid assignment and toolbar import follow for every new menu, so the toolbar
             // always mirrors the menu now held.
             contextMenu = yContextMenu;
 
@@ -1274,8 +1274,8 @@ namespace CALNETEC.Windows.Forms.DataGridViews
             tColumn.HeaderText = yHeaderText;
             tColumn.Name = yName;
             tColumn.Width = yWidth;
-            // The sequence is added as a single item, not item by item.
-            tColumn.Items.Add(yDataSource);
+            // The sequence is added item by item.
+            foreach (string tItem in yDataSource) tColumn.Items.Add(tItem);
             tColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             tColumn.ValueType = yValueType;
             yGrid.Columns.Add(tColumn);

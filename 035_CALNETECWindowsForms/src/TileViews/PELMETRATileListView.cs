@@ -1513,6 +1513,8 @@ namespace CALNETEC.Windows.Forms.TileViews
 		}
 		public void PELMETRASetContextMenu(PELMETRAContextMenuStrip yContextMenu)
 		{
+			if (ReferenceEquals(_contextMenu, yContextMenu))
+				return;
 			// The old menu is unhooked and disposed only when it is replaced by a different one.
 			if (!ReferenceEquals(_contextMenu, yContextMenu) && _contextMenu != null)
 			{
