@@ -76,7 +76,7 @@ namespace CALNETEC.Windows.Forms.DataGridViews {
                 // Here the decimal is read from Value rather than from the formatted value,
                 // although both are checked as decimal.
                 decimalValue = (decimal)Value;
-            } else if (initialFormattedValue is string) {
+            } else if (initialFormattedValue is string && ((string)initialFormattedValue).Replace("%", "").Trim().Length > 0) {
                 // Convert.ToDecimal follows the current culture and throws on text that is not a
                 // number.
                 decimalValue = Convert.ToDecimal(((string)initialFormattedValue).Replace("%", "").Trim());
@@ -239,14 +239,13 @@ namespace CALNETEC.Windows.Forms.DataGridViews {
             }
 
             /// <summary>
-            /// Every change in value marks the cell dirty and writes the decimal straight into the
-            /// current cell. Both calls assume the control is hosted in a grid with a current cell.
+            /// Every change in value marks the cell dirty; the grid stores the value when the edit is
+            /// committed. The call assumes the control is hosted in a grid.
             /// </summary>
             protected override void OnDecimalValueChanged(PELMETRADecimalTextBoxEventArgs e) {
                 valueChanged = true;
                 // Notify the DataGridView that the contents of the cell have changed.
                 EditingControlDataGridView.NotifyCurrentCellDirty(true);
-                EditingControlDataGridView.CurrentCell.Value = e.DecimalValue;
                 base.OnDecimalValueChanged(e);
             }
         }
