@@ -105,9 +105,9 @@ namespace CALNETEC.Windows.Forms.DataImport
                             {
 
                                 Action _actionAfterUpdateDataTable = null;
-                                // No callback is passed when no table was shown yet, so a first
-                                // file load leaves the selection empty.
-                                if (yApplySelectedDefinitions && this.ctlRawDataTable.DataTable != null)
+                                // The callback runs after the table is filled, including the
+                                // first file load.
+                                if (yApplySelectedDefinitions)
                                 {
                                     _actionAfterUpdateDataTable = () =>
                                     {
