@@ -18,8 +18,8 @@ namespace CALNETEC.Windows.Forms.DataImport
 
 
         /// <summary>
-        /// Two definitions are equal when instance, namespace and field name all match, while
-        /// GetHashCode stays per instance.
+        /// Two definitions are equal when instance, namespace and field name all match, and
+        /// GetHashCode is derived from the same full name.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -35,7 +35,7 @@ namespace CALNETEC.Windows.Forms.DataImport
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return FullName.GetHashCode();
         }
 
         public Guid ID => _id;
