@@ -23,10 +23,10 @@ namespace CALNETEC.Windows.Forms.DataObjects
 		public const string CH_CAPTION = "CAPTION";
 		public const string CH_NAME = "NAME";
 		/// <summary>
-		/// CH_ID has the same key as CH_NAME, so two columns are registered under one key and
-		/// sorting by this column goes to the Name case.
+		/// CH_ID has its own key, so the ObjectID column is registered separately and sorts by the
+		/// object ID.
 		/// </summary>
-		public const string CH_ID = "NAME";
+		public const string CH_ID = "ID";
 		public const string CH_DATA_TYPENAME = "DATA_TYPENAME";
 		public const string CH_EDITOR_TYPENAME = "EDITOR_TYPENAME";
 		public const string CH_DEBUGINFO = "DEBUGINFO";
@@ -138,11 +138,11 @@ namespace CALNETEC.Windows.Forms.DataObjects
 					// value is null.
 					case CH_CAPTION: cRet = string.Compare(lDOD.Caption, lDOD2.Caption); break;
 					case CH_NAME: cRet = string.Compare(lDOD.Name, lDOD2.Name); break;
+					case CH_ID: cRet = lDOD.ID.CompareTo(lDOD2.ID); break;
 					case CH_DATA_TYPENAME: cRet = lDOD.DataTypeName.CompareTo(lDOD2.DataTypeName); break;
 					case CH_EDITOR_TYPENAME: cRet = lDOD.EditorTypeName.CompareTo(lDOD2.EditorTypeName); break;
 					case CH_DEBUGINFO: cRet = lDOD.DebugInfo.CompareTo(lDOD2.DebugInfo); break;
-					// The ObjectID column never matches a case of its own, since CH_ID equals
-					// CH_NAME.
+					// Unknown column names leave the items unordered.
 					default: break;
 				}
 			}
