@@ -422,9 +422,11 @@ namespace CALNETEC.Windows.Forms.DataObjects
             {
                 this.SuspendLayout();
 
-                // The loop runs over the live Controls collection; closing a form synchronously
-                // can remove its panel during the loop.
-                foreach (PELMETRAFormPreviewPanelObsolete preview in this.Controls)
+                // The loop runs over a copy of the Controls collection, because closing a form
+                // synchronously can remove its panel during the loop.
+                Control[] controls = new Control[this.Controls.Count];
+                this.Controls.CopyTo(controls, 0);
+                foreach (PELMETRAFormPreviewPanelObsolete preview in controls)
                 {
                     Form form = preview.Form;
                     FormDialogBase dlg = form as FormDialogBase;
