@@ -15,12 +15,23 @@ namespace CALNETEC.Windows.Forms.DataObjects
         public class FormPreviewInfo : IDisposable
         {
             private readonly Object _eventKeyFormInfoCollected = new Object();
+            private readonly Object _syncCollected = new Object();
+            private bool _infoCollected;
             private System.ComponentModel.EventHandlerList _events = new System.ComponentModel.EventHandlerList();
 
             public event EventHandler FormInfoCollected
             {
-                add { Events.AddHandler(_eventKeyFormInfoCollected, value); }
-                remove { Events.RemoveHandler(_eventKeyFormInfoCollected, value); }
+                add
+                {
+                    bool collected;
+                    lock (_syncCollected)
+                    {
+                        Events.AddHandler(_eventKeyFormInfoCollected, value);
+                        collected = _infoCollected;
+                    }
+                    if (collected) value?.Invoke(this, EventArgs.Empty);
+                }
+                remove { lock (_syncCollected) { Events.RemoveHandler(_eventKeyFormInfoCollected, value); } }
             }
 
             protected bool IsHookedFormInfoCollected()
@@ -31,7 +42,13 @@ namespace CALNETEC.Windows.Forms.DataObjects
 
             private void RaiseFormInfoCollected(object ySender, EventArgs yArgs)
             {
-                if (Events[_eventKeyFormInfoCollected] is EventHandler handler)
+                EventHandler handler;
+                lock (_syncCollected)
+                {
+                    _infoCollected = true;
+                    handler = Events[_eventKeyFormInfoCollected] as EventHandler;
+                }
+                if (handler != null)
                 {
                     handler(ySender, yArgs);
                 }
