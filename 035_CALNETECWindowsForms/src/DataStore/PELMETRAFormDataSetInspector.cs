@@ -214,6 +214,8 @@ namespace CALNETEC.Windows.Forms.DataStore
       this.ctlContents.PELMETRAClearList();
       this.ctlTablesList.PELMETRAClearList();
       this.cmbDataSets.Items.Clear();
+      this._htDataSets = new();
+      this._dataSet = null;
 
       PELMETRACacheDataStore.ClearAllObjects();
 
