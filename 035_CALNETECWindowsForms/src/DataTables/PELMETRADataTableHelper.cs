@@ -179,11 +179,11 @@ namespace CALNETEC.Windows.Forms.DataTables
                     }
                     else
                     {
-                        foreach (PELMETRADataTableColumn xColumn in yDataTable.Columns)
+                        foreach (DataGridViewCell xCell in xRow.Cells)
                         {
-                            // ColumnIndex is used as the grid cell index, so it must line up with
-                            // the grid column order.
-                            DataGridViewCell xCell = xRow.Cells[xColumn.ColumnIndex];
+                            // Only cells of defined grid columns are copied, in grid column order,
+                            // matching the columns added above.
+                            if (!(xCell.OwningColumn.Tag is PELMETRADataImportFieldDefinition)) { continue; }
                             xPELMETRADataTableRow.AddCellByText(Convert.ToString(xCell.Value));
                         }
                     }
