@@ -227,7 +227,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
          if (e.ContextMenu != lstStructure.PELMETRASimpleListContextMenu) return;
 
          Common.PELMETRANameValuePairTagged nvp = lstStructure.PELMETRAGetFirstSelectedListViewItemTag<Common.PELMETRANameValuePairTagged>();
-         Control c = nvp.TagAs<Control>();
+         Control c = nvp != null ? nvp.TagAs<Control>() : null;
 
          e.ContextMenu["ENUMERATE"].Enabled = lstStructure.SelectedCount > 0;
          e.ContextMenu["BACK2PARENT"].Enabled = c != null ? c.Parent != null : false;
