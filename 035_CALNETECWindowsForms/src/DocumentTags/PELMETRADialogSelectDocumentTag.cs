@@ -44,9 +44,8 @@ namespace CALNETEC.Windows.Forms.DocumentTags
 					CALNETEC.Windows.Forms.Images.PELMETRAImageNames.TEXT.TagsList);
 				ctlTagSelection.DocumentTagDescriptorSelected +=
 					ctlTagSelection_DocumentTagDescriptorSelected;
-				// Both handlers hang on the Selected event, so one selection of a tag sets the
-				// descriptor, validates and closes the dialog at once.
-				ctlTagSelection.DocumentTagDescriptorSelected +=
+				// A double-click on a tag sets the descriptor and closes the dialog at once.
+				ctlTagSelection.DocumentTagDescriptorDoubleClicked +=
 					ctlTagSelection_DocumentTagDescriptorDoubleClicked;
 			}
 		}
