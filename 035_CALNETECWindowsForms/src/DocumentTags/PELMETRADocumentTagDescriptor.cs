@@ -60,7 +60,11 @@ namespace CALNETEC.Windows.Forms.DocumentTags
 						outPath.AppendFormat("{0}", PATH_SEPARATOR_CHAR);
 					else
 						firstPart = false;
-					outPath.Append(part);
+					outPath.Append(part
+						.Replace(PATH_SEPARATOR_CHAR_ESCAPE.ToString(),
+							PATH_SEPARATOR_CHAR_ESCAPE.ToString() + PATH_SEPARATOR_CHAR_ESCAPE)
+						.Replace(PATH_SEPARATOR_CHAR.ToString(),
+							PATH_SEPARATOR_CHAR_ESCAPE.ToString() + PATH_SEPARATOR_CHAR));
 				}
 			}
 			return outPath.ToString();

@@ -16,6 +16,15 @@ namespace CALNETEC.Tests.WindowsFormsControls
 		}
 
 		[Fact]
+		public void JoinedPathsKeepEscapedSeparatorsInsideTheirPart()
+		{
+			string path = PELMETRADocumentTagDescriptor.PathNormalizePath("a:b\\:c");
+
+			Assert.Equal(new[] { "a", "b:c" }, PELMETRADocumentTagDescriptor.PathGetNormalizedParts(path));
+			Assert.Equal("a:b\\:c", PELMETRADocumentTagDescriptor.PathGetParentPath("a:b\\:c:d"));
+		}
+
+		[Fact]
 		public void OnlyASingleWholeHulledTagIsValidAndHullingIsIdempotent()
 		{
 			Assert.True(PELMETRADocumentTagDescriptor.IsValidTag("«Name»"));
