@@ -333,14 +333,23 @@ namespace CALNETEC.Windows.Forms.DocumentTags
         if (nodeTag != null)
         {
           List<PELMETRADocumentTagListViewItem> items = new List<PELMETRADocumentTagListViewItem>();
-          // The holder of each node collects the variables of the node and of every node below it,
-          // so selecting a parent shows the whole subtree.
-          foreach (PELMETRADocumentTagDescriptor tagDescriptor in nodeTag.Items)
-            items.Add(new PELMETRADocumentTagListViewItem(tagDescriptor));
+          // The variables of the node and of every node below it are collected, so selecting a
+          // parent shows the whole subtree.
+          AddSubtreeItems(e.Node, items);
 
           ctlTagListe.PELMETRABulkAddItems(items);
         }
       }
+    }
+
+    private void AddSubtreeItems(TreeNode yNode, List<PELMETRADocumentTagListViewItem> yItems)
+    {
+      NodeTagDescriptorHolder nodeTag = yNode.Tag as NodeTagDescriptorHolder;
+      if (nodeTag != null)
+        foreach (PELMETRADocumentTagDescriptor tagDescriptor in nodeTag.Items)
+          yItems.Add(new PELMETRADocumentTagListViewItem(tagDescriptor));
+      foreach (TreeNode childNode in yNode.Nodes)
+        AddSubtreeItems(childNode, yItems);
     }
 
     /// <summary>
