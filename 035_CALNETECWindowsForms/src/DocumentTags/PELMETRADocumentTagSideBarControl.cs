@@ -168,9 +168,9 @@ namespace CALNETEC.Windows.Forms.DocumentTags
       PELMETRADocumentTagListViewItem anItem = e.GetFirstItem<PELMETRADocumentTagListViewItem>();
       if (anItem.Descriptor != null)
       {
-        // Unlike the base class, no tag context check is made: the editor's context and its merger
-        // are expected to exist whenever MergeAsText is set.
-        if (MergeAsText)
+        // Without an edit control or tag context the plain tag name is dragged; the merger is
+        // expected to exist whenever the editor's context does.
+        if (MergeAsText && _editControl != null && _editControl.PELMETRADocumentTagContext != null)
         {
           string tagName = anItem.Descriptor.TagNameHulled;
           PELMETRADocMerger docMerger = _editControl.PELMETRADocumentTagContext.PELMETRAGetDocMerger(anItem.Descriptor);
