@@ -201,8 +201,8 @@ namespace CALNETEC.Windows.Forms.Documents
 
 
         /// <summary>
-        /// Decides validity by category, in order: line breaks, blank, tab, letters, numbers,
-        /// digits, separators, punctuation, and finally the symbol list. The first category that
+        /// Decides validity by category, in order: line breaks, blank, tab, letters, digits,
+        /// numbers, separators, punctuation, and finally the symbol list. The first category that
         /// matches decides, so the symbol list is consulted only for characters outside all the
         /// earlier categories.
         /// </summary>
@@ -240,13 +240,13 @@ namespace CALNETEC.Windows.Forms.Documents
                                 }
                             }                            
                         }
-                        else if (char.IsNumber(c))
-                        {
-                            yValid = Numbers;
-                        }
                         else if (char.IsDigit(c))
                         {
                             yValid = Digits;
+                        }
+                        else if (char.IsNumber(c))
+                        {
+                            yValid = Numbers;
                         }
                         else if (char.IsSeparator(c))
                         {

@@ -44,5 +44,15 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			charset.AddSymbolChar('!');
 			Assert.True(charset.IsValid('!'));
 		}
+
+		[Fact]
+		public void DigitsFollowTheDigitsSetting()
+		{
+			PELMETRADocumentCharset charset = new PELMETRADocumentCharset();
+			charset.Digits = false;
+
+			Assert.False(charset.IsValid('5'));
+			Assert.False(charset.CheckCharset("a5", new PELMETRADocumentCheckErrorListener()));
+		}
 	}
 }
