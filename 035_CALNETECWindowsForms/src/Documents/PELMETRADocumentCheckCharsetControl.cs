@@ -345,6 +345,7 @@ namespace CALNETEC.Windows.Forms.Documents
         {
             UseWaitCursor = true;
             tsTop.Enabled = false;
+            tsBottom.Enabled = false;
             ctlProgress.Visible = true;
             ctlProgress.PELMETRAShowMarquee();
             lblChecking.Visible = true;
@@ -404,6 +405,7 @@ namespace CALNETEC.Windows.Forms.Documents
                     tsBottom.Visible = false;
                 }
                 tsTop.Enabled = true;
+                tsBottom.Enabled = true;
                 UseWaitCursor = false;
             }
         }
