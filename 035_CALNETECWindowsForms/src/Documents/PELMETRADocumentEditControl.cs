@@ -1519,10 +1519,11 @@ namespace CALNETEC.Windows.Forms.Documents
             this.rtfBox.BeginUpdate();
 
             int yCurrentIndex = this.rtfBox.SelectionStart;
-            int yCurrentLine = this.rtfBox.GetLineFromCharIndex(yCurrentIndex);
-            int yFirstCharIndex = this.rtfBox.GetFirstCharIndexFromLine(yCurrentLine);
-            // Lines is indexed by logical line, while GetLineFromCharIndex counts wrapped display
-            // lines. The two agree only while lines do not wrap.
+            string yText = this.rtfBox.Text;
+            int yCurrentLine = yText.Substring(0, yCurrentIndex).Split('\n').Length - 1;
+            int yFirstCharIndex = (yCurrentIndex > 0) ? yText.LastIndexOf('\n', yCurrentIndex - 1) + 1 : 0;
+            // Lines is indexed by logical line, so the line index and start are taken from the
+            // line breaks in the text, not from wrapped display lines.
             int yLineLength = this.rtfBox.Lines[yCurrentLine].Length;
             int ySelectLength = 1;
 
@@ -1889,6 +1890,15 @@ namespace CALNETEC.Windows.Forms.Documents
                if(this._documentTagContext.IsDirty)
                   this._documentTagContext.PELMETRASetupTagSectionsAndDescriptors();
 
+               PELMETRADocumentTagSelectedEventArgs yeArgs = new PELMETRADocumentTagSelectedEventArgs();
+               yeArgs.MergeTag = true;
+               yeArgs.TagDescriptor = this._documentTagContext.PELMETRAGetTagDescriptor(yTagName, null);
+               if (yeArgs.TagDescriptor == null)
+               {
+                  this.PELMETRAShowStatusMessage(String.Format("Die Variable: {0} ist nicht bekannt!", PELMETRADocumentTagDescriptor.HullTagName(yTagName)));
+                  return;
+               }
+
                if (this.TagsProtectionActive)
                {
                   //an den Tags befindliche Protection-markers erstmal aufheben, sonst wird das evtl. nicht gefunden
@@ -1898,9 +1908,6 @@ namespace CALNETEC.Windows.Forms.Documents
                // Removes the selected tag, marks included, so the merged content replaces it.
                this.rtfBox.SelectedText = "";
 
-               PELMETRADocumentTagSelectedEventArgs yeArgs = new PELMETRADocumentTagSelectedEventArgs();
-               yeArgs.MergeTag = true;
-               yeArgs.TagDescriptor = this._documentTagContext.PELMETRAGetTagDescriptor(yTagName, null);
                this.InsertPELMETRADocumentTagAtCurrentPosition(yeArgs);
             }
             else
@@ -2291,7 +2298,7 @@ namespace CALNETEC.Windows.Forms.Documents
             if (def != null)
             {
                // With Shift held, the dialog opens modeless and reuses an already open instance.
-               // Its result is applied in f_FormClosed, whatever the close reason.
+               // Its result is applied in f_FormClosed when the dialog closes with OK.
                if (E2KGUIManager.IsShiftPressed)
                {
                   var dlg = E2KGUIManager.FormsWatchDog.PELMETRAGetFirstFormByType<PELMETRADialogEditUDVDefinition>();
@@ -2336,6 +2343,11 @@ namespace CALNETEC.Windows.Forms.Documents
          var yDlg = (sender as PELMETRADialogEditUDVDefinition);
          // Unsubscribes first, so a reused dialog cannot run the handler twice.
          yDlg.FormClosed -= this.f_FormClosed;
+
+         if (yDlg.DialogResult != DialogResult.OK)
+         {
+            return;
+         }
 
          E2KUDVDefinitionBase def = yDlg.CurrentDefinition;
 
@@ -2504,13 +2516,20 @@ namespace CALNETEC.Windows.Forms.Documents
       private void tscmbFontSize_FontSizeSelected(object sender, PELMETRAIntSelectedEventArgs e)
       {
          FontStyle yStyle = FontStyle.Regular;
+         string yFontName = this.rtfBox.Font.Name;
 
          if (this.rtfBox.SelectionFont != null)
          {
             yStyle = this.rtfBox.SelectionFont.Style;
+            yFontName = this.rtfBox.SelectionFont.Name;
          }
 
-         this.rtfBox.SelectionFont = this._fontCache.GetFont(tscmbFontName.SelectedFont, this.tscmbFontSize.SelectedSize, yStyle);
+         if (this.tscmbFontName != null)
+         {
+            yFontName = tscmbFontName.SelectedFont;
+         }
+
+         this.rtfBox.SelectionFont = this._fontCache.GetFont(yFontName, this.tscmbFontSize.SelectedSize, yStyle);
 
          this.ShowControlsForCurrentSelectionAndFocus(true);
          this.OnPELMETRAEventDataChanged();
@@ -3283,11 +3302,12 @@ namespace CALNETEC.Windows.Forms.Documents
       public void PELMETRAHideAllTextErrorMarks()
       {
          Color yBackColor = this.rtfBox.BackColor;
+         bool yWasReadOnly = this.rtfBox.ReadOnly;
 
          try
          {
-            // The box is made read-only during recoloring. It ends writable whatever its state
-            // before.
+            // The box is made read-only during recoloring. Its previous state is restored
+            // afterwards.
             this.rtfBox.ReadOnly = true;
             this.rtfBox.BeginUpdate();
 
@@ -3309,7 +3329,7 @@ namespace CALNETEC.Windows.Forms.Documents
             // Protection is reapplied in finally, even after a failure.
             this.SetProtectedSectionsProtected();
             this.rtfBox.EndUpdate();
-            this.rtfBox.ReadOnly = false;
+            this.rtfBox.ReadOnly = yWasReadOnly;
          }
       }
 
