@@ -77,7 +77,7 @@ namespace CALNETEC.Windows.Forms.DragDrop
                 }
                 else
                 {
-                    if (_tfhOffline.HasTransferStream)
+                    if (IsMSGStorage && _tfhOffline.HasTransferStream)
                     {
                         // The stream is rewound first because earlier reads or writes may have
                         // left its position at the end.
