@@ -127,14 +127,15 @@ namespace CALNETEC.Windows.Forms.DragDrop
         public Boolean ContainsOnlyExtensions(params String[] yExtensions)
         {
             List<string> myExtensions = Extensions;
-            foreach (String myExtension in yExtensions)
+            foreach (String myExtension in myExtensions)
             {
-                if (!myExtensions.Contains(myExtension))
+                if (Array.IndexOf(yExtensions, myExtension) < 0)
                 {
                     return false;
                 }
             }
-            return true;
+            // A drop without files contains none of the extensions, as before.
+            return myExtensions.Count > 0;
         }
         public void SetEffectsByAnyExtensions(params String[] yExtensions)
         {
