@@ -1549,9 +1549,10 @@ namespace CALNETEC.Windows.Forms.DragDrop
 						}
 						if (endDrag)
 						{
-							// Clearing the start point after a drag means the next movement is
-							// measured from the origin until a new MouseDown.
+							// Clearing the start point and button state after a drag means the
+							// next left MouseDown takes a fresh start point.
 							descriptor.LastMousePosition = System.Drawing.Point.Empty;
+							descriptor.LeftButtonStatus = false;
 						}
 					}
 				}
