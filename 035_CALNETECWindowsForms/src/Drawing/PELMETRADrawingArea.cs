@@ -283,7 +283,7 @@ public class PELMETRADrawingArea : IDisposable
     {
         get
         {
-            Point p = new Point(Scope.Right, Scope.Height / 2);
+            Point p = new Point(Scope.Width, Scope.Height / 2);
             p.Offset(Scope.Location);
             return p;
         }
@@ -303,7 +303,7 @@ public class PELMETRADrawingArea : IDisposable
     {
         get
         {
-            Point p = new Point(Scope.Width / 2, Scope.Bottom);
+            Point p = new Point(Scope.Width / 2, Scope.Height);
             p.Offset(Scope.Location);
             return p;
         }
@@ -511,8 +511,8 @@ public class PELMETRADrawingArea : IDisposable
              // The height is forced to h, so vertical centring depends on h rather than on the
              // measured text.
              size.Height = h;
-             var scope = new Rectangle(new Point(0, y), new Size(Scope.Width, h));
-             scope = PELMETRAGraphics.CenterInRectangle(size, Scope);
+             var scope = new Rectangle(new Point(Scope.X, Scope.Y + y), new Size(Scope.Width, h));
+             scope = PELMETRAGraphics.CenterInRectangle(size, scope);
              // The background is the parent control's back colour, not the state colour pair.
              TextRenderer.DrawText(Graphics, user_text, font, scope, CurrentTextColor.ForeColor, Parent.BackColor);
          }
@@ -640,7 +640,7 @@ public class PELMETRADrawingArea : IDisposable
         Rectangle scope = ShiftShrink(Shrink(Scope, padding.Size), pt);
         // The height comes from measuring against yMaxSize, not against the width of the padded
         // scope.
-        scope.Height = TextRenderer.MeasureText(yText, f, yMaxSize, TextFormatFlags.WordBreak).Height;
+        scope.Height = TextRenderer.MeasureText(yText.Format(args), f, yMaxSize, TextFormatFlags.WordBreak).Height;
         PELMETRAGraphics.FillRectangle(Graphics, c.BackColor, scope);
         TextRenderer.DrawText(Graphics, yText.Format(args), f, scope, c.ForeColor, c.BackColor,
                               TXF.FormatFlags | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
