@@ -101,16 +101,16 @@ namespace CALNETEC.Windows.Forms.Drawing
                 var TextOrigin = yOffset.Shift(yImgRect.Width, 0);
                 // Width -1 stretches the text to the right edge of Bounds, and the text takes the
                 // image's height so both share one baseline box.
-                var textrect = GetRect(ContentAlignment.BottomLeft, TextOrigin, -1, yImgRect.Height);
+                var textrect = GetRect(yAlign, TextOrigin, -1, yImgRect.Height);
                 DrawText(textrect, yText, yColor.ForeColor, yColor.BackColor, TextFormatFlags.Default);
             }
             else if (yAlign == ContentAlignment.TopRight || yAlign == ContentAlignment.BottomRight)
             {
                 var yImgRect = DrawImage(yAlign, yOffset, yImageKeyName, yPreferLargeImage);
                 var TextOrigin = yOffset;
-                // For right alignments the offset is moved left by the image width, so the text
-                // ends where the image begins.
-                var textrect = GetRect(yAlign, TextOrigin.Shift(-yImgRect.Width, 0), -1, yHeight);
+                // Right offsets count in from the right edge, so adding the image width makes the
+                // text end where the image begins.
+                var textrect = GetRect(yAlign, TextOrigin.Shift(yImgRect.Width, 0), -1, yHeight);
                 var tflags = PELMETRADrawingHelper.GetTextFlags(yAlign);
                 DrawText(textrect, yText, yColor.ForeColor, yColor.BackColor, tflags);
             }
