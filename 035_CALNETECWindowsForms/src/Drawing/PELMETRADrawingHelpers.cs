@@ -7,7 +7,7 @@ namespace CALNETEC.Windows.Forms.Drawing
     public static class PELMETRADrawingHelpers
     {
         /// <summary>
-        /// Positions here come from the paint clip rectangle, so they shift when only part of the
+        /// Positions here come from the control's client area, so they stay put when only part of the
         /// control is repainted.
         /// </summary>
         public static void XXXDrawImageAndText(this Control c, PaintEventArgs e, ContentAlignment yAlign, Point yOffset, string yImageKeyName, string yText, PELMETRAColorPair yColor = null, int yHeight = 16)
@@ -17,9 +17,11 @@ namespace CALNETEC.Windows.Forms.Drawing
                 yColor = new PELMETRAColorPair(c.ForeColor, c.BackColor);
             }
 
-            var ImageOrigin = GetImageRect(e, yAlign, yOffset, yHeight);
+            var area = new PaintEventArgs(e.Graphics, c.ClientRectangle);
 
-            var TextOrigin = GetTextRect(e, yAlign, yOffset, yHeight);
+            var ImageOrigin = GetImageRect(area, yAlign, yOffset, yHeight);
+
+            var TextOrigin = GetTextRect(area, yAlign, yOffset, yHeight);
 
             var tflags = PELMETRADrawingHelper.GetTextFlags(yAlign);
 
@@ -39,7 +41,7 @@ namespace CALNETEC.Windows.Forms.Drawing
 
         public static void XXXDrawImage(this Control c, PaintEventArgs e, ContentAlignment yAlign, Point yOffset, string yImageKeyName, int yHeight = 16)
         {
-            DrawImage(e, yAlign, yOffset, yImageKeyName, yHeight);
+            DrawImage(new PaintEventArgs(e.Graphics, c.ClientRectangle), yAlign, yOffset, yImageKeyName, yHeight);
         }
         public static void XXXDrawText(this Control c, PaintEventArgs e, ContentAlignment yAlign, Point yOffset, string yText, PELMETRAColorPair yColor = null, int yHeight = 16)
         {
@@ -48,7 +50,7 @@ namespace CALNETEC.Windows.Forms.Drawing
                 yColor = new PELMETRAColorPair(c.ForeColor, c.BackColor);
             }
 
-            DrawText(e, yAlign, yOffset, yText, c.Font, yColor, yHeight);
+            DrawText(new PaintEventArgs(e.Graphics, c.ClientRectangle), yAlign, yOffset, yText, c.Font, yColor, yHeight);
         }
 
         static void DrawImage(PaintEventArgs e, ContentAlignment yAlign, Point yOffset, string yImageKeyName, int yHeight = 16)
@@ -113,7 +115,7 @@ namespace CALNETEC.Windows.Forms.Drawing
                     r = new Rectangle(yOffset.X + yHeight, e.ClipRectangle.Bottom - yOffset.Y - yHeight, e.ClipRectangle.Right - yOffset.X - yHeight, yHeight);
                     break;
                 case System.Drawing.ContentAlignment.BottomRight:
-                    r = new Rectangle(yOffset.X, e.ClipRectangle.Bottom - yOffset.Y, e.ClipRectangle.Right - yOffset.X - yHeight, yHeight);
+                    r = new Rectangle(yOffset.X, e.ClipRectangle.Bottom - yOffset.Y - yHeight, e.ClipRectangle.Right - yOffset.X - yHeight, yHeight);
                     break;
 
             }
