@@ -355,18 +355,9 @@ namespace CALNETEC.Mime
             {
                 foreach (MimeMailAddress mma in yColl.InnerList)
                 {
-                    if (!mma.DisplayName.Equals(String.Empty))
-                    {
-                        // Only a display name that needs no encoding, or one that holds an address
-                        // separator such as a comma, is put in quotes.
-                        var encodedName = EncodeStringIfNeeded(mma.DisplayName);
-                        mma.DisplayName = encodedName.Equals(mma.DisplayName) || mma.DisplayName.IndexOfAny(",;:<>@()[]".ToCharArray()) >= 0
-                                              ? AddDoubleQuotes(encodedName) : encodedName;
-                    }
-                    mma.Address = AddBrackets(mma.Address);
                     // A separator is added only after the first entry.
                     strBuilder.Append(strBuilder.Length > 0 ? ", " : String.Empty);
-                    strBuilder.Append(mma.DisplayName + " " + mma.Address);
+                    strBuilder.Append(PrepareMimeMailAddressForHeader(mma));
                 }
             }
             return strBuilder.ToString();
@@ -383,6 +374,8 @@ namespace CALNETEC.Mime
             {
                 if (!yAddress.DisplayName.Equals(String.Empty))
                 {
+                    // Only a display name that needs no encoding, or one that holds an address
+                    // separator such as a comma, is put in quotes.
                     var encodedName = EncodeStringIfNeeded(yAddress.DisplayName);
                     yAddress.DisplayName = encodedName.Equals(yAddress.DisplayName) || yAddress.DisplayName.IndexOfAny(",;:<>@()[]".ToCharArray()) >= 0
                                                ? AddDoubleQuotes(encodedName) : encodedName;
