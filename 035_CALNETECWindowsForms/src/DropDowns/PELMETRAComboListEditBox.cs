@@ -228,7 +228,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 				// Escape discards the typed text and keeps the previous value, but still removes
 				// the box.
 				if (!_cancelEdit) {
-					if (tb.Text.Trim() == "") {
+					if (tb.Text.Trim() == "" || tb.Text.Trim() == this.ListDataSourceJIT[_useFreeEditForIndex].Description.Trim()) {
 						_freeEditText = "";
 					}
 					else {
