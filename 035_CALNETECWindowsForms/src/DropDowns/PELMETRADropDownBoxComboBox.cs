@@ -37,6 +37,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
             {
                 if (value == null) { this.Items.Clear(); }
                 else { this.Items.SetRange(value.Cast<object>()); }
+                this.SingleSelectItem(-1, true);
             }
         }
 
