@@ -127,8 +127,11 @@ namespace CALNETEC.Windows.Forms.DropDowns
 
 		protected override void OnSetFocus()
 		{
-			// Move focus to display textbox instead of combo
-			txtInput.Focus();
+			// Move focus to display textbox instead of combo, unless it is hidden for list style
+			if (_dropDownStyle != ComboBoxStyle.DropDownList)
+				txtInput.Focus();
+			else
+				base.OnSetFocus();
 		}
 
 		protected override void OnHandleKeyDown(KeyEventArgs e)
@@ -278,7 +281,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 		[DefaultValue("")]
 		public override string Text
 		{
-			get { return base.Text; }
+			get { return (txtInput != null) ? txtInput.Text : base.Text; }
 			set
 			{
 				// Update base
