@@ -792,6 +792,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
                 }
                 else
                 {
+                    OnPELMETRAReReadDataSourceAfterChanged();
                     Items.SetRange(_listDataSource.ToArray());
                 }
             }
