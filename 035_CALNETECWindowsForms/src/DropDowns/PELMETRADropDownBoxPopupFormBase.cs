@@ -235,11 +235,10 @@ namespace CALNETEC.Windows.Forms.DropDowns
         }
 
         /// <summary>
-        /// This constructor does not call InitializeComponent, so a popup made this way keeps the
-        /// default form settings (border, taskbar entry, start position) unless a derived class
-        /// sets them.
+        /// This constructor runs InitializeComponent through the parameterless constructor and
+        /// then stores the owning drop-down.
         /// </summary>
-        public PELMETRADropDownBoxPopupFormBase(PELMETRADropDownBoxBaseBase ySourceDropDownBase)
+        public PELMETRADropDownBoxPopupFormBase(PELMETRADropDownBoxBaseBase ySourceDropDownBase) : this()
         {
             _sourceDropDown = ySourceDropDownBase;
         }
