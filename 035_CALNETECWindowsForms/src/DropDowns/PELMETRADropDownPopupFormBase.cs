@@ -333,7 +333,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
                 else
                 {
                     // Width
-                    if (yListView.Columns.Count > 1)
+                    if (yListView.Columns.Count > 1 && _sourceDropDown != null)
                     {
                         var xVScrollBarWidth = SystemInformation.VerticalScrollBarWidth;
 
