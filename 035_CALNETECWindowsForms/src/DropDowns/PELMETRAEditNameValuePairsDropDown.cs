@@ -202,7 +202,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
             else if (
                 (e.KeyCode != Keys.ShiftKey) &&
                 (e.KeyCode != Keys.ControlKey) &&
-                (e.KeyCode != Keys.Alt) &&
+                (e.KeyCode != Keys.Menu) &&
                 (e.KeyCode != Keys.Left) &&
                 (e.KeyCode != Keys.Right) &&
                 (e.KeyCode != Keys.Home) &&
