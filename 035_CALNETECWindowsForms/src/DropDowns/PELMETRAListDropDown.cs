@@ -842,12 +842,11 @@ namespace CALNETEC.Windows.Forms.DropDowns
 		public T GetCheckedItemFlagsEnumTags<T>()
 		{
 			ulong uflags = 0;
-			// Checked flags are combined by addition, not by bitwise OR. This gives the same
-			// result only while each checked value is a distinct single bit. For example, checking
-			// 1 and 4 gives 5.
+			// Checked flags are combined by bitwise OR, so composite members add no bits twice.
+			// For example, checking 1 and 4 gives 5.
 			foreach (T oTag in GetCheckedTags(typeof(T)))
 			{				
-				uflags += Convert.ToUInt64(oTag);
+				uflags |= Convert.ToUInt64(oTag);
 			}
 			return (T)Enum.ToObject(typeof(T), uflags);
 		}
@@ -1000,7 +999,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 							bFound = true;
 					}
 					//falls ende der selectedlist wird von vorne angefangen
-				} while(_wrapOnKeyUpOrDown);
+				} while(_wrapOnKeyUpOrDown && bFound && (oAL.Count > 0));
 			}
 			return false;
 		}
@@ -1013,7 +1012,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 			if (DataSource != null)
 			{
 				bool bFound;
-				bFound = (_selectedItem == null);
+				bFound = (_selectedItem == null || IsNothingSelectedItem(_selectedItem));
 				do
 				{
 					foreach (AnnotatedListItem oALI in DataSource)
@@ -1044,7 +1043,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 						}
 					}
 					//falls ende der selectedlist wird von vorne angefangen
-				} while(_wrapOnKeyUpOrDown);
+				} while(_wrapOnKeyUpOrDown && bFound && (DataSource.Count > 0));
             }
             return false;
 		}
