@@ -65,8 +65,8 @@ namespace CALNETEC.Windows.Forms.DropDowns
 
 		public bool IsMultiLineText()
 		{
-			// Tests the displayed combo text, not the stored multi-line text.
-			return Text != "" && Text.Contains("\n");
+			// Tests the stored multi-line text, not the displayed combo text.
+			return !string.IsNullOrEmpty(_multiLineText) && _multiLineText.Contains("\n");
 		}
 
 		public string GetFirstLineOfMultiLineText(bool yEllipsis = false)
@@ -250,7 +250,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 				SetMultiLineText("");
 				e.SuppressKeyPress = true;
 			}
-			else if (e.KeyCode != Keys.ShiftKey && e.KeyCode != Keys.ControlKey && e.KeyCode != Keys.Alt
+			else if (e.KeyCode != Keys.ShiftKey && e.KeyCode != Keys.ControlKey && e.KeyCode != Keys.Menu
 					&& e.KeyCode != Keys.Left && e.KeyCode != Keys.Right && e.KeyCode != Keys.Up
 					&& e.KeyCode != Keys.Down && e.KeyCode != Keys.Tab && e.KeyCode != Keys.Home
 					&& e.KeyCode != Keys.End)
