@@ -1037,6 +1037,7 @@ namespace CALNETEC.Windows.Forms
         /// Navigation bar fonts and colours. Fonts are stored as font info values, name plus size
         /// plus style, not as Font objects.
         /// </summary>
+        [Serializable()]
         public class PELMETRANavigationBarLayoutSet : E2KGUILayoutSetBase, IE2KGUILayoutSetDictionary, IXmlNodeSaveable
         {
             public void InitializeProperties()

@@ -7,6 +7,7 @@ namespace CALNETEC.Windows.Forms
     /// Each layout part is stored under a fixed key in the base dictionary; the property names and
     /// XML node names must match these keys.
     /// </summary>
+    [System.Serializable]
     public class PELMETRASideBarLayoutSet : E2KGUILayoutSetBase, IE2KGUILayoutSetDictionary, IXmlNodeSaveable
     {
         //

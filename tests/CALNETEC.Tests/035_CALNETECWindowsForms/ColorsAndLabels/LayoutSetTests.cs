@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Xml;
+using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
 using Xunit;
 
@@ -25,6 +26,18 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			Assert.Equal(Color.Navy.ToArgb(), loaded.CommonColors.LabelFlowPanels.SectionLabels.Normal.ForeColor.ToArgb());
 			Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), loaded.CommonColors.LabelFlowPanels.SectionLabels.Normal.BackColor.ToArgb());
 			Assert.Equal(Color.Green.ToArgb(), loaded.Dashboard.PanelActiveCaption.BackColor.ToArgb());
+		}
+
+		[Fact]
+		public void AThemeWithItsNavigationBarAndSideBarsCanBeClonedBinary()
+		{
+			E2KGUILayoutSet set = new E2KGUILayoutSet();
+			set.NavigationBar.SmallFont = new PELMETRAFontInfo("Arial", 10, FontStyle.Bold);
+
+			E2KGUILayoutSet clone = DeepCloner.CloneWithSerialize(set);
+
+			Assert.Equal("Arial", clone.NavigationBar.SmallFont.Name);
+			Assert.NotNull(clone.SideBars);
 		}
 	}
 }
