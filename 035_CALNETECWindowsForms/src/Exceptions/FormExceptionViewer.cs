@@ -43,6 +43,7 @@ namespace CALNETEC.Windows.Forms.Exceptions {
 		#region local Variable
 
 		bool _linked = false;
+		readonly object _refreshLock = new object();
 		#endregion
 		
 		#region Konstruktor [2] 
@@ -309,6 +310,7 @@ namespace CALNETEC.Windows.Forms.Exceptions {
 		/// Any failure is only logged, so the list may stay partly filled.
 		/// </summary>
 		void RefreshListSync() {
+			lock(_refreshLock) {
 			try {
 				ClearList();
 				ExceptionInfo[] aeis = ExceptionCollector.GetAllNotAcknowledgedExceptions();
@@ -318,6 +320,7 @@ namespace CALNETEC.Windows.Forms.Exceptions {
 			} catch(Exception ex) {
 				DebugLog.WriteLine("Fehler:\r\n{0}", new ExceptionInfo(ex));
 			} // try..catch
+			} // lock
 		} // RefreshListSync()
 
 		/// <summary>
