@@ -68,9 +68,8 @@ namespace CALNETEC.Windows.Forms.Filter
                 }
             }
 
-            // Also reached when only negated terms were given and none hit, so such a filter never
-            // matches.
-            return false;
+            // Reached when no term hit; a filter made only of negated terms then matches.
+            return _searchTextList.All(t => t.StartsWith("~"));
         }
 
         public bool IsSpecified

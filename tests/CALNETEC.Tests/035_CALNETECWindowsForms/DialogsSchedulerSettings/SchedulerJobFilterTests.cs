@@ -34,6 +34,16 @@ namespace CALNETEC.Tests.WindowsFormsControls
 		}
 
 		[Fact]
+		public void ANameFilterOfOnlyNegatedTermsPassesEveryOtherName()
+		{
+			PELMETRASchedulerJobFilter filter = new PELMETRASchedulerJobFilter();
+			filter.Names.Add("~Inact");
+
+			Assert.True(filter.Matches(Active));
+			Assert.False(filter.Matches(Inactive));
+		}
+
+		[Fact]
 		public void TypeListRestrictsOnlyWhenFilled()
 		{
 			PELMETRASchedulerJobFilter filter = new PELMETRASchedulerJobFilter();
