@@ -68,8 +68,8 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
             // 16 + 8/2 = 20.
             myPB.Width += Style.IconPadding.Width / 2;//圖示邊界(Width)
 
-            // Centres the icon vertically using the state image height, e.g. (24 - 16 - 4)/2 = 2.
-            myPB.Height += (Height - (StateImage != null ? StateImage.Height : 0) - Style.IconPadding.Height) / 2;//圖示邊界(Height)
+            // Centres the icon vertically using the icon height, e.g. (24 - 16 - 4)/2 = 2.
+            myPB.Height += (Height - Image.Height - Style.IconPadding.Height) / 2;//圖示邊界(Height)
 
             e.Graphics.DrawImage(Image, myPB.Width, myPB.Height);
 
