@@ -190,8 +190,8 @@ namespace CALNETEC.Windows.Forms.Fonts {
 
     protected override void OnSelectionChangeCommitted(EventArgs e) {
       base.OnSelectionChangeCommitted(e);
-      // Text already reflects the committed item at this point and becomes the new selection.
-      _selectedFont = Text;
+      // SelectedItem holds the committed item at this point and becomes the new selection.
+      _selectedFont = Convert.ToString(SelectedItem);
 
       RaiseFontSelected(this, new PELMETRAStringSelectedEventArgs(_selectedFont));
     } // OnSelectionChangeCommitted()
@@ -313,8 +313,8 @@ namespace CALNETEC.Windows.Forms.Fonts {
 		protected override void OnSelectionChangeCommitted(EventArgs e) {
       base.OnSelectionChangeCommitted(e);
 			
-      // Items are integers written as strings, so converting Text back gives the selected size.
-      _selectedSize = Common.DataHelpers.ConvertToInt(Text);
+      // Items are integers written as strings, so converting SelectedItem back gives the selected size.
+      _selectedSize = Common.DataHelpers.ConvertToInt(Convert.ToString(SelectedItem));
       RaiseFontSizeSelected(this, new PELMETRAIntSelectedEventArgs(_selectedSize));
     } // OnSelectionChangeCommitted()
 
