@@ -161,7 +161,8 @@ namespace CALNETEC.Windows.Forms.Gendering
         /// </summary>
         public static string GenderRTFText(string yRTF, PELMETRAGenderingDataStore yDataStore, IEnumerable<PELMETRARoleChange> yRoleChanges, PELMETRAGenderingOptions yOptions)
         {
-            PELMETRARichTextBox baseTextBox = new PELMETRARichTextBox();
+            using (PELMETRARichTextBox baseTextBox = new PELMETRARichTextBox())
+            {
             baseTextBox.Rtf = yRTF;
             List<PELMETRATermInstance> instancesReverse = new List<PELMETRATermInstance>(yDataStore.InstanceDictionary.GetInstancesReverse());
             foreach (PELMETRATermInstance tiLoop in instancesReverse)
@@ -219,6 +220,7 @@ namespace CALNETEC.Windows.Forms.Gendering
                 baseTextBox.SelectionBackColor = Color.White;
             }
             return baseTextBox.Rtf;
+            }
         }
 
 
