@@ -21,6 +21,7 @@ namespace CALNETEC.Windows.Forms.Gendering
         private PELMETRAGenderingDataStore _dataStore;
         private PELMETRARoleDefinition _roleDefinition;
         private PELMETRATermScopeType _initialScopeType;
+        private Action _restoreTermID;
 
         private IContainer components;
         private PELMETRATextBox txtHelptext;
@@ -64,6 +65,10 @@ namespace CALNETEC.Windows.Forms.Gendering
             // writes straight into the role definition, so afterwards the original value would be
             // lost.
             _initialScopeType = yRoleDefinition.ScopeType;
+            // The term is also written straight into the role definition on selection, so the
+            // original term and scope are put back when the dialog is not confirmed.
+            var loInitialTermID = yRoleDefinition.TermID;
+            _restoreTermID = () => yRoleDefinition.TermID = loInitialTermID;
             _roleDefinition = yRoleDefinition;
             _dataStore = yDataStore;
 
@@ -142,6 +147,16 @@ namespace CALNETEC.Windows.Forms.Gendering
             _roleDefinition.TermID = ctlRoleTerm.SelectedTermID;
             // Hilfetext
             _roleDefinition.HelpText = txtHelptext.Text.Trim();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (DialogResult != DialogResult.OK && _roleDefinition != null)
+            {
+                _restoreTermID();
+                _roleDefinition.ScopeType = _initialScopeType;
+            }
+            base.OnFormClosed(e);
         }
 
         private void lddScopeType_PELMETRADropDownSelectionChanged(object sender, EventArgs e)
