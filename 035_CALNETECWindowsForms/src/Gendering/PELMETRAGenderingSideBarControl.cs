@@ -164,16 +164,17 @@ namespace CALNETEC.Windows.Forms.Gendering
 
         /// <summary>
         /// Creates an instance from the editor selection. Surrounding whitespace is trimmed and the
-        /// selection length is shrunk to match. Note that Index is kept as SelectionStart, so
-        /// leading spaces are not skipped.
+        /// selection is moved and shrunk to match. Index points past any leading spaces.
         /// </summary>
         public void ReplaceSelectionByGenderingInstance()
         {
             PELMETRATermInstance anInstance = new PELMETRATermInstance();
 
-            anInstance.Index = this._parent.SelectionStart;
-            anInstance.Text = this._parent.SelectedText.Trim();
-            _parent.SelectionLength = anInstance.Text.Length;
+            string aSelected = this._parent.SelectedText;
+            string aTrimmedStart = aSelected.TrimStart();
+            anInstance.Index = this._parent.SelectionStart + (aSelected.Length - aTrimmedStart.Length);
+            anInstance.Text = aTrimmedStart.TrimEnd();
+            this.SetSelection(anInstance.Index, anInstance.Text.Length);
 
             // A role is preset only when exactly one role is selected.
             if (ctlRoleDefinitions.SelectedCount == 1)
