@@ -166,12 +166,12 @@ namespace CALNETEC.Windows.Forms.Gendering
 				this.ImageKeyPath = PELMETRARoleDefinition.GetImageKeyPath(RoleChange.Role);
 				// The int value of ScopeType picks the state image, so it must equal one of the
 				// keys 1, 2, 4 or 8 registered for the scope column in ApplyColumnHeaders.
-				this.AddImageStateImage((int)this.RoleChange.Role.ScopeType);
+				this.AddImageStateImage(this.RoleChange.Role != null ? (int)this.RoleChange.Role.ScopeType : 0);
 				this.AddColor(this.RoleChange.RoleColor);
 				// The Add calls must keep the column order set in ApplyColumnHeaders (scope,
 				// colour, name, class, sex, number), or values appear under the wrong headers.
-				this.Add(this.RoleChange.Role.Name);
-				this.Add(this.RoleChange.Role.TermClassTypeName);
+				this.Add(this.RoleChange.Role?.Name ?? "");
+				this.Add(this.RoleChange.Role?.TermClassTypeName ?? "");
 				this.Add(PELMETRATermSexed.FormattedLong(this.RoleChange.ChangeTo.Sex));
 				this.Add(this.RoleChange.ChangeTo.Number.ToString());
 				yClearInternalSubItemsAfterwards = true;
