@@ -172,6 +172,14 @@ namespace CALNETEC.Windows.Forms.Gendering
     }
 
 
+    private static Color ColorFromSavedName(string yName)
+    {
+      int argb;
+      if (yName != null && yName.Length == 8 && int.TryParse(yName, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out argb))
+        return Color.FromArgb(argb);
+      return Color.FromName(yName);
+    }
+
     #region IXmlNodeSaveable Member
     public virtual void ReadFromXmlNode(System.Xml.XmlNode  yNode)
 		{
@@ -180,9 +188,9 @@ namespace CALNETEC.Windows.Forms.Gendering
       PELMETRARoleDefinition rd = new PELMETRARoleDefinition();
       _id = CALNETEC.Common.XmlHelper.GetAttributeValue("ID", rd._id, yNode);
       _termID = CALNETEC.Common.XmlHelper.GetAttributeValue("TermID", rd._termID, yNode);
-      // Color is stored by Name only; Color.FromName on an unknown name yields a color with all
-      // components zero.
-      _color = Color.FromName(CALNETEC.Common.XmlHelper.GetAttributeValue("Color", rd._color.Name, yNode));
+      // Color is stored by Name only; a hex ARGB name is read back as its value, and Color.FromName
+      // on any other unknown name yields a color with all components zero.
+      _color = ColorFromSavedName(CALNETEC.Common.XmlHelper.GetAttributeValue("Color", rd._color.Name, yNode));
       _name = CALNETEC.Common.XmlHelper.GetAttributeValue("Name", rd._name, yNode);
       _description = CALNETEC.Common.XmlHelper.GetAttributeValue("Description", rd._description, yNode);
       _helpText = CALNETEC.Common.XmlHelper.GetAttributeValue("HelpText", rd._helpText, yNode);
