@@ -93,9 +93,9 @@ namespace CALNETEC.Windows.Forms.Gendering
       System.Xml.XmlNode child;
       foreach (PELMETRARoleDefinition d in _liste)
       {
-        // The element is named after the role's name, which must therefore be a valid XML element
+        // The element is named after the role's name, encoded so that it is a valid XML element
         // name.
-        child = CALNETEC.Common.XmlHelper.CreateSubNode(d.Name, yNode, yDocument);
+        child = CALNETEC.Common.XmlHelper.CreateSubNode(System.Xml.XmlConvert.EncodeLocalName(d.Name), yNode, yDocument);
         d.WriteToXmlNode(child, yDocument);
       }
     }

@@ -1,9 +1,11 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.DataTables;
+using CALNETEC.Windows.Forms.Gendering;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.ListViews;
 using Xunit;
@@ -35,6 +37,33 @@ namespace CALNETEC.Tests.WindowsFormsLists
 			Assert.Equal("Line1\r\nLine2", read[1].Text);
 			Assert.Equal("Note", read[1].Comment);
 			Assert.Equal("Second", read[2].Text);
+		}
+
+		[Fact]
+		public void GenderingListsSaveNamesWithSpacesAndReadThemBack()
+		{
+			XmlDocument doc = new XmlDocument();
+			XmlNode root = doc.AppendChild(doc.CreateElement("Gendering"));
+			PELMETRARoleDefinitionCollection roles = new PELMETRARoleDefinitionCollection();
+			roles.Add(new PELMETRARoleDefinition("Frau Meier", Color.Red, Guid.Empty));
+			PELMETRATermDefinitionCollection terms = new PELMETRATermDefinitionCollection();
+			terms.Add(new PELMETRATermDefinitePronounDefinition());
+			PELMETRATermInstanceCollection instances = new PELMETRATermInstanceCollection();
+			instances.Add(new PELMETRATermInstance { Text = "der Kunde" });
+
+			roles.WriteToXmlNode(root.AppendChild(doc.CreateElement("Roles")), doc);
+			terms.WriteToXmlNode(root.AppendChild(doc.CreateElement("Terms")), doc);
+			instances.WriteToXmlNode(root.AppendChild(doc.CreateElement("Instances")), doc);
+
+			XmlDocument reread = new XmlDocument();
+			reread.LoadXml(doc.OuterXml);
+			PELMETRARoleDefinitionCollection readRoles = new PELMETRARoleDefinitionCollection();
+			readRoles.ReadFromXmlNode(reread.DocumentElement["Roles"]);
+			PELMETRATermInstanceCollection readInstances = new PELMETRATermInstanceCollection();
+			readInstances.ReadFromXmlNode(reread.DocumentElement["Instances"]);
+			Assert.Equal("Frau Meier", readRoles.GetList().Single().Name);
+			Assert.Equal("der Kunde", readInstances.GetList().Single().Text);
+			Assert.Single(reread.DocumentElement["Terms"].ChildNodes);
 		}
 
 		[Fact]
