@@ -418,7 +418,7 @@ namespace CALNETEC.Windows.Forms.Gendering
             {
                 int Erg = 0;
 
-                // Only null tags are ordered; two non-null roles always compare equal, whatever
+                // Null tags are ordered first; two non-null roles are compared by the value of
                 // the sorting column.
                 if (ySortOrder != SortOrder.None)
                 {
@@ -428,6 +428,21 @@ namespace CALNETEC.Windows.Forms.Gendering
                     // A missing role sorts before any existing one.
                     if (c1 == null && c2 != null) return -1;
                     if (c1 != null && c2 == null) return 1;
+                    switch (yColumnName)
+                    {
+                        case CH_COLOR:
+                            Erg = c1.Color.ToArgb().CompareTo(c2.Color.ToArgb());
+                            break;
+                        case CH_NAME:
+                            Erg = string.Compare(Convert.ToString(c1.Name), Convert.ToString(c2.Name), StringComparison.CurrentCultureIgnoreCase);
+                            break;
+                        case CH_ROLECLASS:
+                            Erg = string.Compare(Convert.ToString(c1.TermClassName), Convert.ToString(c2.TermClassName), StringComparison.CurrentCultureIgnoreCase);
+                            break;
+                        case CH_ROLENAME:
+                            Erg = string.Compare(Convert.ToString(c1.TermName), Convert.ToString(c2.TermName), StringComparison.CurrentCultureIgnoreCase);
+                            break;
+                    }
                 }
                 return Erg;
             }

@@ -246,7 +246,8 @@ namespace CALNETEC.Windows.Forms.Gendering
             }
 
             /// <summary>
-            /// Under any sort order, an item without an instance sorts before one with an instance.
+            /// Under any sort order, an item without an instance sorts before one with an instance;
+            /// two instances are compared by the value of the sorting column.
             /// </summary>
             public override int OnPELMETRACompareTo(PELMETRAListViewItem yItem, SortOrder ySortOrder, string yColumnName)
             {
@@ -266,6 +267,24 @@ namespace CALNETEC.Windows.Forms.Gendering
                     else if (x != null && y == null)
                     {
                         return 1;
+                    }
+                    switch (yColumnName)
+                    {
+                        case CH_COLOR:
+                            xReturnValue = (x.Role?.Color.ToArgb() ?? 0).CompareTo(y.Role?.Color.ToArgb() ?? 0);
+                            break;
+                        case CH_INDEX:
+                            xReturnValue = x.Index.CompareTo(y.Index);
+                            break;
+                        case CH_TEXT:
+                            xReturnValue = string.Compare(x.Text, y.Text, StringComparison.CurrentCultureIgnoreCase);
+                            break;
+                        case CH_INSTANCE:
+                            xReturnValue = string.Compare(x.InstanceFormatted, y.InstanceFormatted, StringComparison.CurrentCultureIgnoreCase);
+                            break;
+                        case CH_ROLETYPE:
+                            xReturnValue = string.Compare(x.Role?.Name, y.Role?.Name, StringComparison.CurrentCultureIgnoreCase);
+                            break;
                     }
                 }
                 return xReturnValue;

@@ -67,6 +67,21 @@ namespace CALNETEC.Tests.WindowsFormsLists
 		}
 
 		[Fact]
+		public void GenderingListsSortByTheClickedColumnInBothDirections()
+		{
+			PELMETRAListViewItemSorter sorter = new PELMETRAListViewItemSorter { ColumnName = "NAME", SortOrder = SortOrder.Descending };
+			PELMETRAListViewItem anna = new PELMETRARoleDefinitionListControl.PELMETRARoleDefinitionListViewItem(new PELMETRARoleDefinition("Anna"));
+			PELMETRAListViewItem bert = new PELMETRARoleDefinitionListControl.PELMETRARoleDefinitionListViewItem(new PELMETRARoleDefinition("Bert"));
+			Assert.True(sorter.Compare(anna, bert) > 0);
+
+			sorter.ColumnName = "TEXT";
+			sorter.SortOrder = SortOrder.Ascending;
+			PELMETRAListViewItem kunde = new PELMETRATermInstanceListControl.PELMETRATermInstanceListViewItem(new PELMETRATermInstance { Text = "Kunde" });
+			PELMETRAListViewItem arzt = new PELMETRATermInstanceListControl.PELMETRATermInstanceListViewItem(new PELMETRATermInstance { Text = "Arzt" });
+			Assert.True(sorter.Compare(kunde, arzt) > 0);
+		}
+
+		[Fact]
 		public void SortersCoverVisibleSortableColumnsWithIndexesCountingEveryVisibleColumn()
 		{
 			PELMETRAListViewColumnHeaderCollection headers = new PELMETRAListViewColumnHeaderCollection();
