@@ -860,12 +860,12 @@ namespace CALNETEC.Windows.Forms.Gendering {
     }
 
     /// <summary>
-    /// The element name is taken from the definition Name, so names must be valid XML element
-    /// names. Reading ignores that name and relies on the ClassID attribute.
+    /// The element name is taken from the definition Name, encoded as a valid XML element name.
+    /// Reading ignores that name and relies on the ClassID attribute.
     /// </summary>
     public void WriteToXmlNode(XmlNode yNode, XmlDocument yDocument) {
       foreach(PELMETRATermDefinition definition in _liste) {
-        XmlNode node = XmlHelper.CreateSubNode(definition.Name, yNode, yDocument);
+        XmlNode node = XmlHelper.CreateSubNode(XmlConvert.EncodeLocalName(definition.Name), yNode, yDocument);
         definition.WriteToXmlNode(node, yDocument);
       }
     }
