@@ -137,9 +137,9 @@ namespace CALNETEC.Windows.Forms.Gendering
 		{
 			foreach (PELMETRATermInstance pelmeTraTermInstance in this._liste)
 			{
-				// The child element is named after the occurrence text, so the text has to be a
+				// The child element is named after the occurrence text, encoded so that it forms a
 				// valid XML name.
-				XmlNode yNode2 = XmlHelper.CreateSubNode(pelmeTraTermInstance.Text, yNode, yDocument);
+				XmlNode yNode2 = XmlHelper.CreateSubNode(XmlConvert.EncodeLocalName(pelmeTraTermInstance.Text), yNode, yDocument);
 				pelmeTraTermInstance.WriteToXmlNode(yNode2, yDocument);
 			}
 		}
