@@ -338,7 +338,7 @@ namespace CALNETEC.Windows.Forms.Gendering
             base.OnPELMETRAListViewDeleteSelectedItems(e);
             foreach (var xInstance in PELMETRAGetSelectedItemTags<PELMETRATermInstance>())
             {
-                if (xInstance != null)
+                if (xInstance != null && this.DataStore != null)
                 {
                     this.DataStore.InstanceDictionary.Remove(xInstance);
                 }
