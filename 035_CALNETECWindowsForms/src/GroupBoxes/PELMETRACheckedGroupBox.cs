@@ -265,28 +265,28 @@ namespace CALNETEC.Windows.Forms.GroupBoxes
         }
 
         /// <summary>
-        /// Sets a child's own read-only wish; the group lock still wins. A child that has no entry
-        /// but is in Controls makes the indexer lookup run on a missing key.
+        /// Sets a child's own read-only wish; the group lock still wins. A child in Controls that
+        /// has no entry yet gets one, except the caption check box.
         /// </summary>
         public void PELMETRASetReadOnly(Control c, bool yReadOnly)
         {
-            if (_htxWasReadOnly.ContainsKey(c))
+            if (c != this.chkBox && (_htxWasReadOnly.ContainsKey(c) || this.Controls.Contains(c)))
                 _htxWasReadOnly[c] = yReadOnly;
 
             if (this.Controls.Contains(c))
             {
-                bool readOnly = _readOnlyEffective || _htxWasReadOnly[c];
+                bool readOnly = (c == this.chkBox ? _readOnly : _readOnlyEffective) || yReadOnly;
                 PELMETRAControlHelpers.SetReadOnly(c, readOnly);
             }
         }
 
         /// <summary>
-        /// Both locals receive the new value, so oldReadOnly always equals yReadOnly and the branch
-        /// below runs whenever ReadOnly is set to true.
+        /// oldReadOnly keeps the previous value, so the branch below runs only when ReadOnly was
+        /// already true and is set to true again.
         /// </summary>
         public void PELMETRASetReadOnly(bool yReadOnly)
         {
-            bool oldReadOnly = _readOnly = yReadOnly;
+            bool oldReadOnly = _readOnly;
 
             _readOnly = yReadOnly;
 
