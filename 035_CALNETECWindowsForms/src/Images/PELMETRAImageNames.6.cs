@@ -35,7 +35,7 @@ namespace CALNETEC.Windows.Forms.Images
 			public string DeleteGray => GetPrefix("TABLE") + "DeleteGray";
 			public string DeleteCell => GetPrefix("TABLE") + "DeleteCell";
 			public string DeleteColumn => GetPrefix("TABLE") + "DeleteColumn";
-			public string DeleteRow => GetPrefix("TABLE") + "DeleteCell";
+			public string DeleteRow => GetPrefix("TABLE") + "DeleteRow";
 			public string DeleteTable => GetPrefix("TABLE") + "DeleteTable";
 			public string DevideCells => GetPrefix("TABLE") + "DevideCells";
 			/// <summary>
@@ -184,7 +184,7 @@ namespace CALNETEC.Windows.Forms.Images
 			public string NewBlue => GetPrefix("NOTES") + "NewBlue";
 			public string NewGray => GetPrefix("NOTES") + "NewGray";
 			public string NewGreen => GetPrefix("NOTES") + "NewGreen";
-			public string NewMagenta => GetPrefix("NOTES") + "NewNote";
+			public string NewMagenta => GetPrefix("NOTES") + "NewMagenta";
 			public string NewNote => GetPrefix("NOTES") + "NewNote";
 			public string NewPeach => GetPrefix("NOTES") + "NewPeach";
 			public string NewRose => GetPrefix("NOTES") + "NewRose";
