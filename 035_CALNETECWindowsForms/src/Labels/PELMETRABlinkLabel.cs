@@ -249,9 +249,11 @@ namespace CALNETEC.Windows.Forms.Labels
 			// call does nothing and Active stays false.
 			if (this._imageKeyPathListe.Count > 0 || this._blinkBackColor != Color.Empty)
 			{
-                // Saved so StopBlink can restore it; calling StartBlink twice overwrites it with
-                // the current blink image.
-                this._standardImage = this.Image;
+                // Saved so StopBlink can restore it; a repeated call while blinking keeps it.
+                if (!this._active)
+                {
+                    this._standardImage = this.Image;
+                }
                 // _blinkstate is not reset, so blinking resumes at the last index; the bound check
                 // keeps a shrunken list from being indexed out of range.
                 if (this._blinkstate < this._imageKeyPathListe.Count)
@@ -294,10 +296,12 @@ namespace CALNETEC.Windows.Forms.Labels
 			}
 
 			this.timerBlink.Stop();
+			// Restores the image saved by StartBlink, only when blinking was actually started.
+			if (this._active)
+			{
+				this.Image = this._standardImage;
+			}
 			this._active = false;
-			// Restores the image saved by StartBlink, which is null if StartBlink never got past
-			// its guard.
-			this.Image = this._standardImage;
 			this.OnShowColorsByMouseState();
 		} // End Sub StopBlink
         #endregion public void StopBlink()
