@@ -58,10 +58,9 @@ namespace CALNETEC.Windows.Forms.Labels {
 		BorderHighLighting	= 0x00000010,
 		AdditionalWidthForAutoRespect = 0x00000020,
 		/// <summary>
-		/// 0x30 is 0x20 | 0x10. A HasFlag test for this member is therefore true whenever both
-		/// AdditionalWidthForAutoRespect and BorderHighLighting are set.
+		/// 0x40 is a bit of its own, so a HasFlag test for this member is true only when it is set.
 		/// </summary>
-		AdditionalWidthForImageOnly = 0x00000030,
+		AdditionalWidthForImageOnly = 0x00000040,
 	}
 
 }
