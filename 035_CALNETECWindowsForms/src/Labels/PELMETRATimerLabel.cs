@@ -15,11 +15,11 @@ namespace CALNETEC.Windows.Forms.Labels {
         }
 
         /// <summary>
-        /// The finalizer calls the public Dispose, which ends in Dispose(true) and touches the
-        /// timer from the finalizer thread.
+        /// The finalizer calls Dispose(false), so the timer is not touched from the finalizer
+        /// thread.
         /// </summary>
         ~PELMETRATimerLabel() {
-            Dispose();
+            Dispose(false);
         }
         protected override void Dispose(bool disposing) {
             if (disposing) {
