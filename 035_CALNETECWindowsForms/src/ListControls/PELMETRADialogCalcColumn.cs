@@ -212,13 +212,13 @@ namespace CALNETEC.Windows.Forms.ListControls
                                     // 8 characters, so "5:07" becomes "00:05:07" and "1:02:03"
                                     // becomes "01:02:03"; values longer than 8 characters lose
                                     // their leading digits.
-                                    s = StringHelpers.Right("00:00:00:" + s.Trim(), 8);
+                                    s = StringHelpers.Right("00:00:00:" + PadTimeFields(s.Trim()), 8);
                                     break;
                                 case "HH:MM":
                                     // An HH:MM value gets a ":00" seconds field appended before
                                     // padding, so "2:30" becomes "02:30:00"; any other format text
                                     // leaves the cell unchanged.
-                                    s = StringHelpers.Right("00:00:00:" + s.Trim() + ":00", 8);
+                                    s = StringHelpers.Right("00:00:00:" + PadTimeFields(s.Trim() + ":00"), 8);
                                     break;
                             }
                             var ts = TimeSpan.Zero;
@@ -346,6 +346,11 @@ namespace CALNETEC.Windows.Forms.ListControls
                     }
                     break;
             }
+        }
+
+        private static string PadTimeFields(string yText)
+        {
+            return string.Join(":", Array.ConvertAll(yText.Split(':'), p => p.PadLeft(2, '0')));
         }
 
         protected override void Dispose(bool disposing)
