@@ -280,7 +280,7 @@ namespace CALNETEC.Windows.Forms.ListControls
           IsDirty = true;
           break;
         case "CheckNone":
-          foreach (PELMETRAListViewColumnHeader h in this._header) h.Visible = false;
+          foreach (PELMETRAListViewColumnHeader h in this._header) h.Visible = (h.Index == 0);
           PELMETRARefreshList("OnPELMETRAContextMenuItemClicked('CheckNone')", new PELMETRANameObjectPair[] { });
           IsDirty = true;
           break;
