@@ -75,6 +75,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 									// backslash added for a quote would be doubled again.
 									outstr = outstr.Replace(@"\", @"\\");
 									outstr = outstr.Replace(@"""", @"\""");
+									outstr = EscapeControlChars(outstr);
 									outstr = @"""" + outstr + @"""";
 								}
 								tw.Write(outstr);
@@ -101,6 +102,17 @@ namespace CALNETEC.Windows.Forms.ListControls
 				// Passes any collected error to the caller's listener instead of rethrowing it.
 				el.WriteToRemoteSubListenerIfHasExceptions(yListener, true);
 			}
+		}
+
+		private static string EscapeControlChars(string s)
+		{
+			StringBuilder sb = new StringBuilder(s.Length);
+			foreach (char c in s)
+			{
+				if (c < 0x20) sb.Append(@"\u").Append(((int)c).ToString("x4"));
+				else sb.Append(c);
+			}
+			return sb.ToString();
 		}
 	}
 }
