@@ -88,10 +88,10 @@ namespace CALNETEC.Windows.Forms.ListControls
                                     isNegative = true;
                                     ts = ts.Negate();
                                 }
-                                // Whole days come from the "d" format and are turned into hours,
+                                // Whole days are taken from the Days property and turned into hours,
                                 // e.g. 1 day 2:05:09 gives "26:5:9"; minutes and seconds are not
                                 // zero-padded.
-                                int totalHours = DataHelpers.ConvertToInt(ts.ToString("d")) * 24 + ts.Hours;
+                                int totalHours = ts.Days * 24 + ts.Hours;
 
                                 dout = $"{(isNegative ? "-" : "")}{totalHours}:{ts.Minutes}:{ts.Seconds}";
                                 quotationRequired = false;
