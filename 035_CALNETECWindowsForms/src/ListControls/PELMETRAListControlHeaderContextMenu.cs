@@ -311,8 +311,10 @@ namespace CALNETEC.Windows.Forms.ListControls
 			this.SuspendLayout();
 			
 			base.OnPELMETRABeforePopup (e);
-			XAbleMenuBase(_parentListControl);
-			SetColumnsVisible();
+			if (_parentListControl != null) {
+				XAbleMenuBase(_parentListControl);
+				SetColumnsVisible();
+			}
 		  }
 		  finally {
 			 this.ResumeLayout();
