@@ -180,16 +180,22 @@ namespace CALNETEC.Windows.Forms.ListControls
 
       if (this._listControl == null)
       {
-        // The placeholder label is removed and disposed here, so this block runs at most once;
-        // later calls find _listControl set and do nothing.
+        // The placeholder label is removed and disposed here, so this block runs once; later
+        // calls find _listControl set and do nothing, unless the creation hook returned null.
         this.Controls.Clear();
-        this.labelName.Dispose();
+        if (this.labelName != null)
+        {
+          this.labelName.Dispose();
+        }
         this.labelName = null;
         this.OnPELMETRABeforeCreateListControl(EventArgs.Empty);
         // The Before event fires before the subclass creates the list, and the After event fires
         // before the list is sized, docked and added.
         this._listControl = this.OnPELMETRACreateListControl();        
-        this._listControl.OnPELMETRACustomizeListControl();
+        if (this._listControl != null)
+        {
+          this._listControl.OnPELMETRACustomizeListControl();
+        }
         OnPELMETRAAfterCreateListControl(EventArgs.Empty);        
         if (this._listControl != null)
         {
