@@ -165,7 +165,7 @@ namespace CALNETEC.Windows.Forms.ListControls
             PELMETRAAddItem(NAME_CHECKALL,
                 "Alle &markieren", Shortcut.CtrlM, PELMETRAImageNames.LISTVIEW.Checked, PELMETRASeparator.No, "");
             PELMETRAAddItem(NAME_CHECKNONE,
-                "Kei&ne markieren", Shortcut.CtrlN, PELMETRAImageNames.LISTVIEW.Unchecked, PELMETRASeparator.No, "");
+                "Kei&ne markieren", Shortcut.None, PELMETRAImageNames.LISTVIEW.Unchecked, PELMETRASeparator.No, "");
             PELMETRAAddItem(NAME_EXPAND_ITEMS,
                 "Zeile aufklappen", Shortcut.None, PELMETRAImageNames.VIEW.DetailsPlus, PELMETRASeparator.No, "Alle markierten Zeilen aufklappen");
             PELMETRAAddItem(NAME_COLLAPSE_ITEMS,
