@@ -379,6 +379,9 @@ namespace CALNETEC.Windows.Forms.ListControls {
             if(yClearList) { this.ctlSelection.PELMETRAClearList(); }
             if(this._removeSelectedItems) {
                 this.ctlSource.PELMETRABulkRemoveItems(yItems);
+            } else {
+                this.PELMETRABulkAddItemsSelection(yItems);
+                return;
             }
 
             this.ctlSelection.PELMETRABulkAddItems(yItems);
