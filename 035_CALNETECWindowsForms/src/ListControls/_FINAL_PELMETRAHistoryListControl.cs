@@ -603,8 +603,8 @@ namespace CALNETEC.Windows.Forms.ListControls
 
         /// <summary>
         /// Forces the editor to validate first so a pending inline edit reaches the list item
-        /// before values are copied back. Only date and text are copied; the comment is not written
-        /// back here.
+        /// before values are copied back. Date and text are copied, and the comment too when the
+        /// comment column is used.
         /// </summary>
         public void PELMETRAWriteListViewData()
         {
@@ -613,6 +613,7 @@ namespace CALNETEC.Windows.Forms.ListControls
             {
                 yItem.History.Date = yItem.GetDateValue();
                 yItem.History.Text = yItem.GetTextValue();
+                if (_useComment) yItem.History.Comment = yItem.GetCommentValue();
             }
         }
 
@@ -633,6 +634,7 @@ namespace CALNETEC.Windows.Forms.ListControls
                 PELMETRAHistoryListViewItem yCurrentItem = e.SelectedItem as PELMETRAHistoryListViewItem;
                 yCurrentItem.History.Date = yCurrentItem.GetDateValue();
                 yCurrentItem.History.Text = yCurrentItem.GetTextValue();
+                if (_useComment) yCurrentItem.History.Comment = yCurrentItem.GetCommentValue();
             }
         }
 
