@@ -491,7 +491,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 
 			public bool ShowManipulationWarning(IWin32Window yParent, int yItemsCount, PELMETRAListViewItemOperationType yType)
 			{
-				string sOperationItemName = OperationItem.OperationItemName(yType);
+				string sOperationItemName = this[yType].OperationName;
 				PELMETRADialogIcon iicIcon = OperationItem.OperationItemIcon(yType);
 				return ShowManipulationWarning(yParent, yItemsCount, sOperationItemName, iicIcon);
 			}
