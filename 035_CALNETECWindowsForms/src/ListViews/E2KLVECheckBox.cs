@@ -35,11 +35,12 @@ namespace CALNETEC.Windows.Forms.ListViews
         private object _eventKeyE2KLVEValueControlChanged = new object();
 
     	/// <summary>
-    	/// Only the two-state branch of LVEText updates this, so a three-state box compares Checked
-    	/// against whatever was last stored.
+    	/// Only the two-state branch of LVEText updates this; a three-state box compares its
+    	/// CheckState against _originalState instead.
     	/// </summary>
     	bool _original = false;
-		private bool _changed {get{return _original != Checked;}}
+		CheckState _originalState = CheckState.Unchecked;
+		private bool _changed {get{return this.ThreeState ? _originalState != CheckState : _original != Checked;}}
 
 		Color IE2KListViewEditorControl.LVEBackColor
 		{
@@ -97,6 +98,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 						this.CheckState = CheckState.Unchecked;
 					else
 						this.CheckState = CheckState.Indeterminate;
+					_originalState = CheckState;
 				}
 				else
 				{
