@@ -103,15 +103,19 @@ namespace CALNETEC.Windows.Forms.ListViews
                 // so that handling cannot leave it changed.
                 yItem1.StateImageIndex = yItem.StateImageIndex;
                 // Children of an expanded parent are added right after it, recursively, each one
-                // indent deeper. The recursive call passes no index, so the children are appended
-                // at the end even when the parent was inserted at yInsertAtIndex. Example: a
+                // indent deeper. When the parent was inserted at yInsertAtIndex, the children are
+                // inserted directly below it, otherwise they are appended. Example: a
                 // parent at indent 0 gets children at indent 1 and grandchildren at indent 2.
                 if (yItem1.HasItems && yItem1.Expanded)
                 {
+                    int yChildIndex = yInsertAtIndex < 0 ? -1 : yInsertAtIndex + 1;
                     foreach (PELMETRAListViewItem yItem2 in yItem1.Items)
                     {
                         yItem2.IndentCount = yItem.IndentCount + 1;
-                        this.PELMETRAAddListViewItem((PELMETRAListViewItemBase)yItem2);
+                        int yCountBefore = this.Items.Count;
+                        this.PELMETRAAddListViewItem((PELMETRAListViewItemBase)yItem2, yChildIndex);
+                        if (yChildIndex >= 0)
+                            yChildIndex += this.Items.Count - yCountBefore;
                     }
                 }
             }
@@ -149,8 +153,10 @@ namespace CALNETEC.Windows.Forms.ListViews
         public void PELMETRARemoveItems(PELMETRAListViewItemBase[] yItems, bool yFocus = false)
         {
             // The index is taken before any removal, because removing shifts later rows and
-            // yItems[0].Index becomes -1 once that item is gone. An empty array throws here, so
-            // callers must pass at least one item, for example at least one selected row.
+            // yItems[0].Index becomes -1 once that item is gone. An empty array removes nothing
+            // and leaves the selection as it is.
+            if (yItems.Length == 0)
+                return;
             int num = yItems[0].Index - 1;
             foreach (PELMETRAListViewItem yItem in yItems)
                 this.Items.Remove((ListViewItem)yItem);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using CALNETEC.Windows.Forms;
 using CALNETEC.Windows.Forms.ListNavigation;
 using CALNETEC.Windows.Forms.ListViews;
@@ -73,6 +74,24 @@ namespace CALNETEC.Tests.WindowsFormsLists
 				// At the end there is no next row: the selection stays.
 				PELMETRAListViewHelpers.Navigate(list, PELMETRANavigationDirection.Next);
 				Assert.Equal(new[] { 3 }, Indices(list));
+			}
+		}
+
+		[Fact]
+		public void InsertedExpandedParentKeepsItsChildrenBelowAndRemovingNoRowsKeepsTheList()
+		{
+			using (PELMETRAListView list = new PELMETRAListView())
+			{
+				list.CreateControl();
+				list.PELMETRAAddListViewItem(new PELMETRAListViewItem("last"));
+				PELMETRAListViewItem parent = new PELMETRAListViewItem("parent");
+				parent.ItemAdd(new PELMETRAListViewItem("child"));
+				parent.SetExpandedSimple(true);
+
+				list.PELMETRAAddListViewItem(parent, 0);
+				list.PELMETRARemoveSelectedItems();
+
+				Assert.Equal(new[] { "parent", "child", "last" }, list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
 			}
 		}
 
