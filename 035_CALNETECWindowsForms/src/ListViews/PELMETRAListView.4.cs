@@ -571,8 +571,8 @@ namespace CALNETEC.Windows.Forms.ListViews
                 {
                     using (Graphics g = Graphics.FromHwnd(Handle))
                     {
-                        Point location = new Point(Bounds.X + InProgress.Location.X,
-                            Bounds.Y + InProgress.Location.Y + ColumnHeaderHeight);
+                        Point location = new Point(InProgress.Location.X,
+                            InProgress.Location.Y + ColumnHeaderHeight);
                         Size size = TextRenderer.MeasureText(InProgress.Text, Font);
                         Rectangle rect = new Rectangle(location, size);
                         rect.Size += InProgress.Padding.Size;
@@ -586,8 +586,8 @@ namespace CALNETEC.Windows.Forms.ListViews
                 {
                     using (Graphics g = Graphics.FromHwnd(Handle))
                     {
-                        Point location = new Point(Bounds.X + NoElements.Location.X,
-                            Bounds.Y + NoElements.Location.Y + ColumnHeaderHeight);
+                        Point location = new Point(NoElements.Location.X,
+                            NoElements.Location.Y + ColumnHeaderHeight);
                         Size size = TextRenderer.MeasureText(NoElements.Text, Font);
                         Rectangle rect = new Rectangle(location, size);
                         rect.Size += NoElements.Padding.Size;
