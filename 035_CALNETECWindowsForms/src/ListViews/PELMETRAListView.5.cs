@@ -273,7 +273,7 @@ namespace CALNETEC.Windows.Forms.ListViews
             try
             {
                 _uiEvents.PushDisable();
-                if (_alSelectedListViewItemsBeforeDrag != null && _alSelectedListViewItemsBeforeDrag.Count > 0)
+                if (_alSelectedListViewItemsBeforeDrag != null)
                 {
 
                     if (IsDiagnosticList == false)
