@@ -711,7 +711,7 @@ public partial class PELMETRAListView : ListViewEx, IE2KGUILayoutSetAwareControl
         PELMETRAListViewItem[] ea = this.PELMETRAGetItems(0);
         foreach (PELMETRAListViewItem item in ea)
         {
-            if (item.Tag.Equals(yTag))
+            if (item.Tag != null && item.Tag.Equals(yTag))
             {
                 return item as T;
             }
