@@ -407,6 +407,9 @@ namespace CALNETEC.Windows.Forms.ListViews
 
     private List<ListViewItem.ListViewSubItem> _internalSubItems = new List<ListViewSubItem>();
 
+    // Per subitem: the raw Tag value and the key that replaced it on the last refresh.
+    private Dictionary<ListViewSubItem, object[]> _rawSubItemTags = new Dictionary<ListViewSubItem, object[]>();
+
     public PELMETRAListViewItemBase()
       : base()
     {
@@ -1049,8 +1052,12 @@ namespace CALNETEC.Windows.Forms.ListViews
           var newsubitem = yItem._internalSubItems[i - 1];
 
           // Image columns carry a raw value in Tag that is turned into the key the header uses for
-          // drawing. The raw value is overwritten, so a later pass on the same subitem no longer
-          // finds the int, bool, flag or CheckState it was filled with.
+          // drawing. The raw value is remembered, so a later pass on the same subitem starts again
+          // from the int, bool, flag or CheckState it was filled with.
+          object[] savedTag;
+          if (yItem._rawSubItemTags.TryGetValue(newsubitem, out savedTag) && ReferenceEquals(savedTag[1], newsubitem.Tag))
+            newsubitem.Tag = savedTag[0];
+          object rawTag = newsubitem.Tag;
           switch (header.ColumnTyp)
           {
             case PELMETRAListViewColumnType.ImageKeyPath:
@@ -1103,6 +1110,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                 newsubitem.Tag = "";
               break;
           }
+          yItem._rawSubItemTags[newsubitem] = new object[] { rawTag, newsubitem.Tag };
           newSubItems.Add(newsubitem);
         }
       }
@@ -1126,6 +1134,7 @@ namespace CALNETEC.Windows.Forms.ListViews
       if (clearInternalSubItemsAfterwards)
       {
         yItem._internalSubItems.Clear();
+        yItem._rawSubItemTags.Clear();
       }
     }
 

@@ -99,6 +99,21 @@ namespace CALNETEC.Tests.WindowsFormsLists
 		}
 
 		[Fact]
+		public void RefreshingAnItemAgainKeepsItsCheckBoxImage()
+		{
+			PELMETRAListViewColumnHeaderCollection headers = new PELMETRAListViewColumnHeaderCollection();
+			headers.Add("Name", "Name");
+			headers.Add("Done", "Done").ColumnTyp = PELMETRAListViewColumnType.CheckBox;
+			PELMETRAListViewItem item = new PELMETRAListViewItem("Row");
+			item.AddImageCheckBox(true);
+
+			item.RefreshEffective(headers, true);
+			item.RefreshEffective(headers, true);
+
+			Assert.Equal(headers[1].GetCheckBoxImageName(true), item.SubItems[1].Tag);
+		}
+
+		[Fact]
 		public void TableTextKeepsCellsWithCurlyBraces()
 		{
 			PELMETRADataTable table = new PELMETRADataTable();
