@@ -690,7 +690,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                               // below.
                               if (args.ReadOnly || lvch.ReadOnly)
                               {
-                                 if (UseLabelsForReadOnlyColumns)
+                                 if (UseLabelsForReadOnlyColumns && panelEdit.Controls[lvch.Name] is PELMETRALabel)
                                  {
                                     PELMETRALabel lbl = panelEdit.Controls[lvch.Name] as PELMETRALabel;
                                     if (lbl == null)
