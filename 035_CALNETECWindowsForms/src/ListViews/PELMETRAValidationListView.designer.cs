@@ -111,8 +111,8 @@ namespace CALNETEC.Windows.Forms.ListViews
 
     void ctxMenu_PELMETRABeforePopup(object sender, PELMETRAContextMenuBeforePopupEventArgs e)
     {
-      e.ContextMenu[NAME_COPY].Enabled   = this.Items.Count > 0;
-      e.ContextMenu[NAME_MARKALL].Enabled = this.SelectedItems.Count > 0;
+      e.ContextMenu[NAME_COPY].Enabled   = this.SelectedItems.Count > 0;
+      e.ContextMenu[NAME_MARKALL].Enabled = this.Items.Count > 0;
     }
 
     void ctxMenu_PELMETRAMenuItemClicked(object sender, PELMETRAContextMenuItemClickedEventArgs e)
