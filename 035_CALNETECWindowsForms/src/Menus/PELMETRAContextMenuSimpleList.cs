@@ -152,7 +152,7 @@ namespace CALNETEC.Windows.Forms.Menus
                         Keys.Space |
                         Keys.Control), PELMETRAImageNames.ARROWS.MoveDown, PELMETRASeparator.No, "");
 
-            PELMETRAAddItem(NAME_DELETE, "Löschen", Shortcut.CtrlX, PELMETRAImageNames.EDIT.Delete, PELMETRASeparator.Yes, "");
+            PELMETRAAddItem(NAME_DELETE, "Löschen", Shortcut.Del, PELMETRAImageNames.EDIT.Delete, PELMETRASeparator.Yes, "");
 
             // Every entry uses CorrespondAvailAbleAndEnabled, so its availability follows its
             // enabled state.
