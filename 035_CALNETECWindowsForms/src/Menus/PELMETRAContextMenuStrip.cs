@@ -567,13 +567,14 @@ namespace CALNETEC.Windows.Forms.Menus
             OnE2KXAbleMenuItems(args);
             PELMETRACheckSeparatorVisiblity();
 
-            // Show raises OnOpening again. OpenPosition is reset to Empty after the call, so the
+            // Show raises OnOpening again. OpenPosition is reset to Empty before the call, so the
             // nested OnOpening skips this block and does not show the menu in a loop. It only
             // takes effect when the menu has a SourceControl to be placed against.
             if (_openPosition != Point.Empty && SourceControl != null)
             {
-                this.Show(SourceControl, _openPosition);
+                Point openPosition = _openPosition;
                 _openPosition = Point.Empty;
+                this.Show(SourceControl, openPosition);
             }
 
             base.OnOpening(e);
