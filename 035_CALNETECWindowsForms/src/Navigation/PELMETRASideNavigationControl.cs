@@ -268,9 +268,12 @@ namespace CALNETEC.Windows.Forms.Navigation
 			{
 				components.Dispose();
 			}
-			// Runs on every Dispose call, also from the finalizer path, and disposes the panels
+			// Runs only on an explicit Dispose call, not from the finalizer path, and disposes the panels
 			// and their content controls.
-			ClearAndDisposeContents();
+			if (disposing)
+			{
+				ClearAndDisposeContents();
+			}
 			base.Dispose(disposing);
 		}
 
