@@ -298,8 +298,13 @@ namespace CALNETEC.Windows.Forms.Notes
             {
                 components.Dispose();
             }
-            // Entry controls are detached and disposed here even when disposing is false.
-            ClearAndDisposeControls();
+            // Notes are stored while the panel still holds them; the later handle destruction
+            // must not store the emptied panel.
+            if (disposing) WriteCollectionToInfoStore();
+            _clipboardControlsInitialized = false;
+            // Entry controls are detached and disposed only on an explicit Dispose, not from the
+            // finalizer path.
+            if (disposing) ClearAndDisposeControls();
             base.Dispose(disposing);
         }
 
