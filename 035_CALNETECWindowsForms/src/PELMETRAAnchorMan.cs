@@ -70,8 +70,7 @@ namespace CALNETEC.Windows.Forms
 
         public void PELMETRAApplyToControls(bool yRestoreAnchors)
         {
-            // Removing entries while the keys are being enumerated (yRestoreAnchors true)
-            // invalidates the enumeration.
+            // List.Keys returns a copy, so entries can be removed when yRestoreAnchors is true.
             foreach (Control c in List.Keys)
             {
                 PELMETRAApplyToControl(c, yRestoreAnchors);
