@@ -140,9 +140,8 @@ namespace CALNETEC.Windows.Forms
             ulong num = 0uL;
             foreach (T val in yFlags)
             {
-                // Values are added, not ORed. A duplicate or a combined flag counts twice, for
-                // example Flag1 given twice yields Flag2.
-                num += Convert.ToUInt64(val);
+                // Values are ORed, so a duplicate or a combined flag with its parts counts once.
+                num |= Convert.ToUInt64(val);
             }
             return (T)Enum.ToObject(typeof(T), num);
         }
