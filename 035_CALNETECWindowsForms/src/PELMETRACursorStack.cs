@@ -13,6 +13,7 @@ namespace CALNETEC.Windows.Forms
         /// Holds the cursor saved by the outermost push; restored when the count returns to zero.
         /// </summary>
         Cursor _cursor = Cursors.Default;
+        bool _saved;
 
         /// <summary>
         /// Initiale Cursor Informationen von yControl im Stack speichern
@@ -25,15 +26,19 @@ namespace CALNETEC.Windows.Forms
         protected override void OnPop()
         {
             Control.Cursor = _cursor;
+            _saved = false;
         }
         /// <summary>
         /// Eigenschaften Control yControl speichern 
         /// </summary>
         protected override void OnPush()
         {
-            // Called on every push, so nested pushes overwrite the saved cursor with whatever is
-            // current then.
-            _cursor = Control.Cursor;
+            // Called on every push; only the outermost push saves the cursor.
+            if (!_saved)
+            {
+                _cursor = Control.Cursor;
+                _saved = true;
+            }
         }
     }
 }
