@@ -21,10 +21,10 @@ namespace CALNETEC.Windows.Forms {
 		}
 
 		/// <summary>
-		/// Dispose is safe to call again, since it checks for a null table first.
+		/// The finalizer only drops the table; fonts handed out may still be in use, so only Dispose frees them.
 		/// </summary>
 		~PELMETRAFontCache() {
-			Dispose();
+			_htFontsByKey = null;
 		}
 
 		public Font GetFont(string yFontName, int yFontSize, FontStyle yFontStyle) {
