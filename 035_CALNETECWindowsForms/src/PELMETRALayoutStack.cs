@@ -41,8 +41,8 @@ namespace CALNETEC.Windows.Forms
 			}
 			~PELMETRALayoutStackPushPopSection ()
 			{
-				// The finalizer still pops, so a section that was never disposed releases its push
-				// once it is collected, at an unknown time and on the finalizer thread.
+				// The finalizer does not pop, so a section that was never disposed keeps its push;
+				// the control must not be touched from the finalizer thread.
 				Dispose ( false );
 			}
 			#endregion
@@ -56,7 +56,7 @@ namespace CALNETEC.Windows.Forms
 				{
 					// _popped makes a second Dispose, or the finalizer after Dispose, a no-op, so
 					// one section never pops twice.
-					if ( _popped == false )
+					if ( yInDispose && ( _popped == false ) )
 					{
 						_updatingStack.PopDisable ();
 						_popped = true;

@@ -128,7 +128,7 @@ namespace CALNETEC.Windows.Forms
             }
 
             /// <summary>
-            /// A section never disposed still pops once when finalized, on the finalizer thread.
+            /// A section never disposed keeps its push; the finalizer thread must not touch the control.
             /// </summary>
             ~PELMETRAStackPushPopSection()
             {
@@ -139,8 +139,8 @@ namespace CALNETEC.Windows.Forms
             {
                 lock (_disposeLockObject)
                 {
-                    // The flag makes Dispose and the finalizer pop at most once together.
-                    if (!_popped)
+                    // The flag makes a second Dispose a no-op; the finalizer does not pop.
+                    if (yInDispose && !_popped)
                     {
                         _stack.Pop();
                         _popped = true;

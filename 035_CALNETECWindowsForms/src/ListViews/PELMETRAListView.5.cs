@@ -636,7 +636,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 
             /// <summary>
             /// Returns a section for a using block: it pushes when created and pops once when
-            /// disposed or finalised.
+            /// disposed.
             /// </summary>
             public IDisposable PushPopSection() {
                 return new UpdatingStackPushPopSection(this);
@@ -659,9 +659,9 @@ namespace CALNETEC.Windows.Forms.ListViews
                 protected virtual void Dispose(bool yInDispose)
                 {
                     lock (this) {
-                        // _popped guarantees a single pop, even when both Dispose and the
-                        // finaliser run.
-                        if (!_popped) {
+                        // _popped guarantees a single pop; the finaliser does not pop, as it
+                        // must not touch the list view.
+                        if (yInDispose && !_popped) {
                             _updatingStack.PopDisable();
                             _popped = true;
                         }
@@ -769,7 +769,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                 {
                     lock (this)
                     {
-                        if (!_popped)
+                        if (yInDispose && !_popped)
                         {
                             _selectionStack.PopDisable();
                             _popped = true;
@@ -893,7 +893,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                 {
                     lock (this)
                     {
-                        if (!_popped)
+                        if (yInDispose && !_popped)
                         {
                             _expandStateStack.PopDisable();
                             _popped = true;
