@@ -141,9 +141,9 @@ namespace CALNETEC.Windows.Forms
         [Editor(typeof(PELMETRAFlagEnumUIEditor), typeof(UITypeEditor))]
         public void SetRedirectEvents(Control yControl, PELMETRAMouseEvents yRedirectEvents)
         {
-            // Any value except exactly Move registers the control, None included; exactly Move is
-            // stored as None, though Move combined with other flags is kept.
-            if (yRedirectEvents != PELMETRAMouseEvents.Move)
+            // Any value except None registers the control; None only clears the value on an entry
+            // that already exists.
+            if (yRedirectEvents != PELMETRAMouseEvents.None)
             {
                 if (!_htControls.ContainsKey(yControl))
                 {
@@ -254,9 +254,10 @@ namespace CALNETEC.Windows.Forms
                     // while it is being enumerated.
                     foreach (Control k in _htControls.KeysToArray())
                     {
-                        // This only clears the flag; the handlers on the child controls stay
-                        // attached after the table is cleared.
+                        // This clears the flag and unhooks the handlers on the child controls
+                        // before the table is cleared.
                         SetShowMouseState(k, false);
+                        RemoveControl(k);
                     }
 
                     _htControls.Clear();
@@ -282,8 +283,7 @@ namespace CALNETEC.Windows.Forms
             var c = sender as Control;
             if (c != null)
             {
-                // Handlers can still fire after Dispose has set the table to null; this lookup
-                // assumes it has not.
+                // Dispose unhooks these handlers before it sets the table to null.
                 var ea = _htControls[c];
                 if (ea != null)
                 {
@@ -338,8 +338,7 @@ namespace CALNETEC.Windows.Forms
                         ShowColorsByMouseState(true);
                     }
 
-                    // Move is forwarded only when its flag is present, and SetRedirectEvents turns
-                    // a value of exactly Move into None.
+                    // Move is forwarded only when its flag is present.
                     if (_targetControl is IE2KMouseEventsConsumer consumer && ea.RedirectEvents.HasFlag(PELMETRAMouseEvents.Move))
                     {
                         consumer.PerformMouseMove(sender, new PELMETRARedirectionMouseEventArgs(c, e));
