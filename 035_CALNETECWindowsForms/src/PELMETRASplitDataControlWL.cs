@@ -37,6 +37,8 @@ namespace CALNETEC.Windows.Forms
             : this(yCaption, yImageKeyName, yCaptionWidth, yControl, yDockStyle)
             {
             Padding = yPadding;
+            if (yDockStyle == DockStyle.Top)
+                this.Height = yControl.Height + panelCaption.Padding.Vertical + Padding.Vertical + 1;
             }
         /// <summary>
         /// The caption width is set before adding the control, so a Top-docked control sizes the
