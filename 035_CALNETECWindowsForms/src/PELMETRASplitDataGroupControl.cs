@@ -106,6 +106,7 @@ namespace CALNETEC.Windows.Forms
         public PELMETRASplitDataGroupControl()
             : base()
         {
+            _captionWidth = GetDefaultCaptionWidth();
             InitializeComponent();
         }
 
@@ -117,9 +118,8 @@ namespace CALNETEC.Windows.Forms
             // the panel.
             if (panelCaption != null)
             {
-                // Every resize sets the width back to the default, which overwrites any
-                // CaptionWidth set by hand.
-                CaptionWidth = GetDefaultCaptionWidth();
+                // Every resize re-applies the configured CaptionWidth.
+                CaptionWidth = _captionWidth;
             }
         }
 
