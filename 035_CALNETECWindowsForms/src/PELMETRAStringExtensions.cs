@@ -69,34 +69,33 @@ namespace CALNETEC.Windows.Forms
         }
 
         /// <summary>
-        /// yDefault is never used; a failed parse always returns 0 because TryParse sets the out
-        /// value to 0.
+        /// A failed parse returns yDefault.
         /// </summary>
         public static int E2XToInt(this string s, int yDefault = 0)
         {
             int i = 0;
-            int.TryParse(s, out i);
+            if (!int.TryParse(s, out i)) i = yDefault;
             return i;
         }
 
         public static long E2XToLongInt(this string s, long yDefault = 0)
         {
             long i = 0;
-            long.TryParse(s, out i);
+            if (!long.TryParse(s, out i)) i = yDefault;
             return i;
         }
 
         public static double E2XToDouble(this string s, double yDefault = 0)
         {
             double i = 0;
-            double.TryParse(s, out i);
+            if (!double.TryParse(s, out i)) i = yDefault;
             return i;
         }
 
         public static decimal E2XToDecimal(this string s, decimal yDefault = 0)
         {
             decimal i = 0;
-            decimal.TryParse(s, out i);
+            if (!decimal.TryParse(s, out i)) i = yDefault;
             return i;
         }
 
