@@ -291,7 +291,7 @@ namespace CALNETEC.Windows.Forms
             {
                 return;
             }
-            if (this.Parent == null || !this.IsHandleCreated)
+            if (this.Parent == null || !this.IsHandleCreated || labelStrip == null)
             {
                 return;
             }
