@@ -382,7 +382,7 @@ namespace CALNETEC.Windows.Forms
 						}
 						// The tooltip is only reset when the provider's texts changed. The return
 						// then skips setting the title for the popup now opening.
-						if (_htControls[e.AssociatedControl].ToolTipText != lJITProvider.GetJITToolTipText() ||
+						if (_htControls[e.AssociatedControl].ToolTipText.TrimStart(new char[]{' ', '\r', '\n'}) != lJITProvider.GetJITToolTipText().TrimStart(new char[]{' ', '\r', '\n'}) ||
 							_htControls[e.AssociatedControl].ToolTipHeader != lJITProvider.GetJITToolTipHeader())
 						{
 							_htControls[e.AssociatedControl].ToolTipText = lJITProvider.GetJITToolTipText();
