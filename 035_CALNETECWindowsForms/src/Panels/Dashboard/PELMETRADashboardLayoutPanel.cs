@@ -529,8 +529,8 @@ namespace CALNETEC.Windows.Forms.Panels.Dashboard
         }
 
         /// <summary>
-        /// Clicking the empty background deselects; without MultiSelect only the first panel found
-        /// is cleared, as at most one is selected.
+        /// Clicking the empty background deselects; without MultiSelect the search stops at the
+        /// selected panel, as at most one is selected.
         /// </summary>
         protected override void OnMouseClick(MouseEventArgs e)
         {
@@ -542,9 +542,10 @@ namespace CALNETEC.Windows.Forms.Panels.Dashboard
 
                 if (yDashboardPanel != null)
                 {
+                    bool yWasSelected = yDashboardPanel.Selected;
                     yDashboardPanel.Selected = false;
 
-                    if (MultiSelect == false)
+                    if ((MultiSelect == false) && yWasSelected)
                     {
                         break;
                     }
@@ -606,23 +607,29 @@ namespace CALNETEC.Windows.Forms.Panels.Dashboard
                     // Shift range: if the clicked panel lies before the first selected one, select
                     // from it up to that panel; otherwise select from the first already-selected
                     // panel through the clicked one. The existing selection is kept, not cleared.
-                    bool yBeginSelect;
+                    bool yBeginSelect = false;
+                    PELMETRADashboardPanel yStartPanel;
                     PELMETRADashboardPanel yEndPanel;
-                    // One index comes from Controls and the other from _lstPanels, so the
-                    // comparison assumes both orders agree.
-                    if (GetFirstSelectedPanelIndex() > GetPanelIndex(yPanel))
+                    PELMETRADashboardPanel yFirstSelected = PELMETRAGetFirstSelectedPanel();
+                    // Both indices come from _lstPanels, so the comparison uses one order.
+                    if (GetPanelIndex(yFirstSelected) > GetPanelIndex(yPanel))
                     {
-                        yBeginSelect = true;
-                        yEndPanel = PELMETRAGetFirstSelectedPanel();
+                        yStartPanel = yPanel;
+                        yEndPanel = yFirstSelected;
                     }
                     else
                     {
-                        yBeginSelect = false;
+                        yStartPanel = yFirstSelected;
                         yEndPanel = yPanel;
                     }
 
                     foreach (PELMETRADashboardPanel yDashboardPanel in _lstPanels)
                     {
+                        if (!yBeginSelect)
+                        {
+                            yBeginSelect = (yDashboardPanel == yStartPanel);
+                        }
+
                         if (yBeginSelect)
                         {
                             yDashboardPanel.Selected = true;
@@ -631,10 +638,6 @@ namespace CALNETEC.Windows.Forms.Panels.Dashboard
                             {
                                 break;
                             }
-                        }
-                        else
-                        {
-                            yBeginSelect = yDashboardPanel.Selected;
                         }
                     }
                 }
@@ -915,6 +918,11 @@ namespace CALNETEC.Windows.Forms.Panels.Dashboard
 
             lock (_lockObjectPanels)
             {
+                if (yHull.Controls.Count == 0)
+                {
+                    return;
+                }
+
                 PELMETRADashboardPanel yPanel = yHull.Controls[0] as PELMETRADashboardPanel;
                 yPanel.Dock = DockStyle.None;
                 Controls.Add(yPanel);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Controls.Desktop;
+using CALNETEC.Windows.Forms.Panels.Dashboard;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsControls
@@ -148,6 +150,27 @@ namespace CALNETEC.Tests.WindowsFormsControls
 
 				Assert.Equal(a.ID, tree.CurrentFolder.ID);
 				Assert.Equal(a.ID, ((PELMETRADesktopFolderNode)tree.SelectedNode.Tag).ID);
+			}
+		}
+
+		[Fact]
+		public void ShiftClickOnADashboardPanelSelectsFromTheClickedPanelThroughTheSelectedOne()
+		{
+			using (PELMETRADashboardLayoutPanel dashboard = new PELMETRADashboardLayoutPanel())
+			{
+				dashboard.MultiSelect = true;
+				PELMETRADashboardPanel a = dashboard.PELMETRAAddPanel(Guid.NewGuid(), "A", null);
+				PELMETRADashboardPanel b = dashboard.PELMETRAAddPanel(Guid.NewGuid(), "B", null);
+				PELMETRADashboardPanel c = dashboard.PELMETRAAddPanel(Guid.NewGuid(), "C", null);
+				dashboard.PELMETRAAddPanel(Guid.NewGuid(), "D", null);
+
+				dashboard.PELMETRAShowPanelSelected(c, Keys.None);
+				dashboard.PELMETRAShowPanelSelected(b, Keys.Shift);
+				Assert.Equal(new[] { b, c }, dashboard.PELMETRAGetSelectedPanels());
+
+				dashboard.PELMETRAShowPanelSelected(a, Keys.None);
+				dashboard.PELMETRAShowPanelSelected(a, Keys.Shift);
+				Assert.Equal(new[] { a }, dashboard.PELMETRAGetSelectedPanels());
 			}
 		}
 	}
