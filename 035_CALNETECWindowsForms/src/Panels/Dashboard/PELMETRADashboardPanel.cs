@@ -604,7 +604,12 @@ namespace CALNETEC.Windows.Forms.Panels.Dashboard
 
             // The header is always hidden when the panel sits directly in a Form, whatever the
             // style says.
-            this.panelHeader.Visible = !(this.Parent is Form) && _style.HeaderVisible;
+            this.panelHeader.Visible = !(this.Parent is Form) && (_style == null || _style.HeaderVisible);
+
+            if (_style == null)
+            {
+                return;
+            }
 
             lblCaption.Visible = _style.CaptionVisible;
             lblIcon.Visible = _style.ImageVisible;
