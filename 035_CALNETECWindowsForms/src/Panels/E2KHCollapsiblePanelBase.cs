@@ -44,9 +44,10 @@ namespace CALNETEC.Windows.Forms.Panels
         private bool _closed;
         /// <summary>
         /// The size restored on expand. PELMETRAEndInit sets it from Size, and OnShowHeader sets it
-        /// each time it lays out a collapsed panel.
+        /// each time it shrinks an expanded panel to its header.
         /// </summary>
         private Size _expandedSize;
+        private bool _layoutCollapsed;
         private bool _showBorderLine;
         private string _toolTipTextCollapse = "";
         private string _toolTipTextClose = "";
@@ -366,7 +367,10 @@ namespace CALNETEC.Windows.Forms.Panels
             _initializing = false;
             // Captures the size as expanded before OnShowHeader may shrink the panel to its
             // header.
-            _expandedSize = Size;
+            if (!_layoutCollapsed)
+            {
+                _expandedSize = Size;
+            }
             OnPELMETRAEndInit();
             OnShowHeader();
         }
@@ -427,7 +431,10 @@ namespace CALNETEC.Windows.Forms.Panels
                     {
                         // Remembers the current size before shrinking, so that expanding can
                         // restore it.
-                        _expandedSize = Size;
+                        if (!_layoutCollapsed)
+                        {
+                            _expandedSize = Size;
+                        }
                         // A Fill-docked panel cannot shrink, so it takes FallbackDock while
                         // collapsed. Setting Dock re-enters this method through OnDockChanged.
                         // With FallbackDock None, the re-entered call stops at the Dock check and
@@ -504,6 +511,7 @@ namespace CALNETEC.Windows.Forms.Panels
                         // The splitter is only offered while expanded and not Fill-docked, so a
                         // collapsed panel cannot be dragged wider.
                         SplitterActive = (_panelState == PELMETRACollapsibleState.Expanded) && !(Dock == DockStyle.Fill);
+                        _layoutCollapsed = (collapseDir != PELMETRACollapseDirection.None) && (panelState == PELMETRACollapsibleState.Collapsed);
                     }
                 }
             }
@@ -674,9 +682,9 @@ namespace CALNETEC.Windows.Forms.Panels
         }
         private bool ShouldSerializeCollapseVisible()
         {
-            // Serialized only when a HostPanel hides the button, which differs from its default of
-            // visible.
-            return ((_panelStyle == PELMETRACollapsiblePanelStyle.HostPanel) && !(_collapseVisible));
+            // Serialized only when the value differs from the style's default: visible for a
+            // HostPanel, hidden otherwise.
+            return (_collapseVisible != (_panelStyle == PELMETRACollapsiblePanelStyle.HostPanel));
         }
 
         private void ResetCollapseVisible()
@@ -707,7 +715,7 @@ namespace CALNETEC.Windows.Forms.Panels
         }
         private bool ShouldSerializeCloseVisible()
         {
-            return ((_panelStyle == PELMETRACollapsiblePanelStyle.HostPanel) && !(_closeVisible));
+            return (_closeVisible != (_panelStyle == PELMETRACollapsiblePanelStyle.HostPanel));
         }
 
         private void ResetCloseVisible()
