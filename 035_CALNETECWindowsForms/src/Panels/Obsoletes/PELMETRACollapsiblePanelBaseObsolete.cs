@@ -604,7 +604,7 @@ namespace CALNETEC.Windows.Forms.Panels.Obsoletes
 					State = CALNETEC.Windows.Forms.Collapsibles.PELMETRACollapsibleState.Collapsed;
 				} else {
 					if ((_minimumPanelWidth > 0) && (_expandedWidth < _minimumPanelWidth + panelHeader.Width)) {
-						_expandedWidth = _minimumPanelWidth + panelHeader.Height;
+						_expandedWidth = _minimumPanelWidth + panelHeader.Width;
 					}
 					State = CALNETEC.Windows.Forms.Collapsibles.PELMETRACollapsibleState.Expanded;
 				}
