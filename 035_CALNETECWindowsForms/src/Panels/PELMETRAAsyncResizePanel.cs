@@ -85,6 +85,7 @@ namespace CALNETEC.Windows.Forms.Panels
                 }
             }
             catch { }
+            this.StartResizeChildControls();
         }
         protected override void OnControlRemoved(ControlEventArgs e)
         {
