@@ -186,9 +186,10 @@ namespace CALNETEC.Windows.Forms.Panels
                     cb.Dock = DockStyle.Top;
                     break;
             }
-            // Set before the handler is attached, so adding a box raises no change event and Tag
-            // stays unset.
+            // Set before the handler is attached, so adding a box raises no change event; Tag
+            // is set here to match.
             cb.Checked = yChecked;
+            cb.Tag = yChecked;
             cb.CheckedChanged += c_CheckedChanged;
 
             try
