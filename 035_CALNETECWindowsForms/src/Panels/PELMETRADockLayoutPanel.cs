@@ -8,8 +8,9 @@ using CALNETEC.Common;
 namespace CALNETEC.Windows.Forms.Panels
 {
 	/// <summary>
-	/// Sizes children by percentage shares along the layout dock direction; layout is skipped
-	/// unless the shares cover every child and total exactly 100 in both dimensions.
+	/// Sizes children by percentage shares along the layout dock direction; a child without a
+	/// share makes all shares automatic, and layout is skipped unless the shares total exactly
+	/// 100 in both dimensions.
 	/// </summary>
 	public class PELMETRADockLayoutPanel : FlowLayoutPanel
 	{
@@ -113,9 +114,9 @@ namespace CALNETEC.Windows.Forms.Panels
 				// The control's own Dock overrides any LayoutDockStyle value that was set.
 				_layoutDockStyle = Dock;
 			}
-			// Automatic shares are made only when the table is empty, so removed controls leave
-			// stale entries and added ones get no share.
-			if (Controls.Count > 0 && _htPercentages.Count == 0)
+			// Automatic shares are made when the table is empty or a control has no share, so
+			// removed controls leave stale entries until then.
+			if (Controls.Count > 0 && (_htPercentages.Count == 0 || HasControlWithoutPercentage()))
 			{ PELMETRASetAllControlsAutomaticSize(); }
 			if (CheckPercentages())
 			{
@@ -151,6 +152,18 @@ namespace CALNETEC.Windows.Forms.Panels
 						break;
 				}
 			}
+		}
+
+		private bool HasControlWithoutPercentage()
+		{
+			foreach (Control control in Controls)
+			{
+				if (!_htPercentages.ContainsKey(control))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private Size GetClientRegionSize()
