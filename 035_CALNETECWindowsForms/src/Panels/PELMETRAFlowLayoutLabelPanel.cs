@@ -1372,18 +1372,24 @@ namespace CALNETEC.Windows.Forms.Panels
       {
         // The rectangle grows from the press point. For example, a press at (50,40) followed by a
         // move to (80,70) gives (50,40,30,30).
-        if (e.X > this._mouseDownAt.X)
+        if (e.X >= this._mouseDownAt.X)
+        {
+          _selectArea.X = this._mouseDownAt.X;
           _selectArea.Width = e.X - _selectArea.X;
+        }
         else if (e.X < this._mouseDownAt.X)
         {
-          _selectArea.Width = _selectArea.Right - e.X;
+          _selectArea.Width = this._mouseDownAt.X - e.X;
           _selectArea.X = e.X;
         }
-        if (e.Y > this._mouseDownAt.Y)
+        if (e.Y >= this._mouseDownAt.Y)
+        {
+          _selectArea.Y = this._mouseDownAt.Y;
           _selectArea.Height = e.Y - _selectArea.Y;
+        }
         else if (e.Y < this._mouseDownAt.Y)
         {
-          _selectArea.Height = _selectArea.Bottom - e.Y;
+          _selectArea.Height = this._mouseDownAt.Y - e.Y;
           _selectArea.Y = e.Y;
         }
         // Selection is additive: a label the rectangle has passed stays selected even after the
