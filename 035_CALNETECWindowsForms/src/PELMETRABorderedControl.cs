@@ -160,9 +160,9 @@ namespace CALNETEC.Windows.Forms
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             base.OnPaintBackground(e);
-            // Borders are drawn only when the whole client area is being painted; a partial clip
-            // skips them, which is why resizes force a full Invalidate.
-            if ((ClientRectangle == e.ClipRectangle) && (Borders != PELMETRABorderStyle.None))
+            // Borders are drawn whenever the repainted area touches the client area; drawing is
+            // clipped to the invalidated region, so partial repaints restore them too.
+            if (ClientRectangle.IntersectsWith(e.ClipRectangle) && (Borders != PELMETRABorderStyle.None))
             {
                 Rectangle tBounds = ClientRectangle;
                 OnDrawBorders(e, tBounds);

@@ -1408,9 +1408,9 @@ namespace CALNETEC.Windows.Forms.Panels
       base.OnPaintBackground(e);
       if (_selectArea != Rectangle.Empty)
         PELMETRAGraphics.DrawRectangle(e.Graphics, Color.PeachPuff, _selectArea);
-      // Borders are drawn only on a full repaint. A partial invalidation leaves them as they are,
-      // which avoids drawing them clipped.
-      if (this.ClientRectangle == e.ClipRectangle)
+      // Borders are drawn whenever the repainted area touches the client area; drawing is
+      // clipped to the invalidated region, so partial repaints restore them too.
+      if (this.ClientRectangle.IntersectsWith(e.ClipRectangle))
         PELMETRAGraphics.PELMETRADrawBorders(e.Graphics, ClientRectangle, this._borders, this._borderColor);
     }
 

@@ -157,9 +157,9 @@ namespace CALNETEC.Windows.Forms.Panels {
 
             base.OnPaintBackground(e);
 
-            // Borders are drawn only when the whole client area is repainted; a partial
-            // invalidation skips them, so they stay as last painted.
-            if (this.ClientRectangle == e.ClipRectangle) {
+            // Borders are drawn whenever the repainted area touches the client area; drawing
+            // is clipped to the invalidated region, so partial repaints restore them too.
+            if (this.ClientRectangle.IntersectsWith(e.ClipRectangle)) {
                 PELMETRAGraphics.PELMETRADrawBorders(e.Graphics, this.ClientRectangle, _borders, _borderColor);
             }
         }

@@ -282,9 +282,9 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 		protected override void OnPaintBackground(System.Windows.Forms.PaintEventArgs e)
 		{
 			base.OnPaintBackground(e);
-			// Borders are drawn only when the whole client area is repainted. Partial repaints
-			// leave the existing border pixels alone.
-			if (((this.ClientRectangle == e.ClipRectangle) && (_borderColor != System.Drawing.Color.Empty)) && (_borders != PELMETRABorderStyle.None))
+			// Borders are drawn whenever the repainted area touches the client area; drawing is
+			// clipped to the invalidated region, so partial repaints restore them too.
+			if ((this.ClientRectangle.IntersectsWith(e.ClipRectangle) && (_borderColor != System.Drawing.Color.Empty)) && (_borders != PELMETRABorderStyle.None))
 			{
 				PELMETRAGraphics.PELMETRADrawBorders(e.Graphics, this.ClientRectangle, _borders, _borderColor);
 			}

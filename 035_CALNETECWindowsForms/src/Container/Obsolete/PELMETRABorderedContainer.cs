@@ -204,9 +204,9 @@ namespace CALNETEC.Windows.Forms.Container.Obsolete
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             base.OnPaintBackground(e);
-            // Borders are drawn only when the whole client area is repainted. Partial repaints
-            // skip them, which is why a resize invalidates the whole control.
-            if ((this.ClientRectangle == e.ClipRectangle) && (Borders != PELMETRABorderStyle.None))
+            // Borders are drawn whenever the repainted area touches the client area; drawing is
+            // clipped to the invalidated region, so partial repaints restore them too.
+            if (this.ClientRectangle.IntersectsWith(e.ClipRectangle) && (Borders != PELMETRABorderStyle.None))
             {
                 Rectangle cr = this.ClientRectangle;
                 OnDrawBorders(e, cr);
