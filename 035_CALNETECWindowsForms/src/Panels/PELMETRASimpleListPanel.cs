@@ -700,6 +700,11 @@ namespace CALNETEC.Windows.Forms.Panels
                 // bottom.
                 contentPanel.Controls.SetChildIndex(controlToAdd, contentPanel.Controls.Count - yIndex - 1);
                 yControl.OnReadData();
+                IReadOnlyControllable cReadOnlyRow = controlToAdd as IReadOnlyControllable;
+                if (_readOnly && cReadOnlyRow != null)
+                {
+                    cReadOnlyRow.ReadOnly = true;
+                }
 
                 if (this.ParentForm is PELMETRAFormEditBase)
                 {
