@@ -224,8 +224,9 @@ namespace CALNETEC.Windows.Forms.Panels
             li.PreferLargeImage = ToggleLabelPreferLargeImage;
             li.Dock = DockStyle.Top;
             // Set before the handler is attached, so the start value raises no change event; Tag
-            // stays unset until the first change.
+            // is set here to match it.
             li.Checked = yChecked;
+            li.Tag = yChecked;
             li.CheckedChanged += c_CheckedChanged;
 
             try
