@@ -33,6 +33,7 @@ namespace CALNETEC.Windows.Forms.PictureBoxes
     /// don't darken it.
     /// </summary>
     private bool[,] _markedPixels;
+    private Image _markedImage;
 
     #endregion
 
@@ -127,11 +128,12 @@ namespace CALNETEC.Windows.Forms.PictureBoxes
       {
         if (_drawMode != DrawMode.None)
         {
+          Graphics gr = null;
           try
           {
             // Throws when Image is null; the catch below logs it, so moving the mouse over an
             // empty control does nothing.
-            Graphics gr = Graphics.FromImage(this.Image);
+            gr = Graphics.FromImage(this.Image);
 
             // With no valid start point, start just up-left of the cursor, clamped to the last
             // pixel, e.g. cursor (10,10) gives (8,8).
@@ -189,20 +191,28 @@ namespace CALNETEC.Windows.Forms.PictureBoxes
             DebugLog.WriteLine("DrawPoint: {0}", new ExceptionInfo(ex));
             this.PbxImage.Invalidate();
           }
+          finally
+          {
+            if (gr != null)
+              gr.Dispose();
+          }
         }
       }
     }
 
     /// <summary>
-    /// Created on first use with the image size at that moment; it is not rebuilt when Image is
+    /// Created on first use with the image size at that moment; it is rebuilt when Image is
     /// replaced later.
     /// </summary>
     private bool[,] MarkedPixels
     {
       get
       {
-        if (_markedPixels == null)
+        if (_markedPixels == null || !ReferenceEquals(_markedImage, this.Image))
+        {
           _markedPixels = new bool[this.Image.Width, this.Image.Height];
+          _markedImage = this.Image;
+        }
         return _markedPixels;
       }
     }
