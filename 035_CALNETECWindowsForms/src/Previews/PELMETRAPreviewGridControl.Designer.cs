@@ -50,9 +50,10 @@ using global::System;
         [global::System.ComponentModel.Category("PELMETRAPreview")]
         public int CaptionWidth
         {
-            get { return _captionWidth; }
+            get { return _captionWidthValue; }
             set
             {
+                _captionWidthValue = value;
                 _captionWidth = global::System.Convert.ToInt32(value * LastAppliedScaleFactor.Width);
                 if(colName != null)
                 {
@@ -98,6 +99,8 @@ using global::System;
             new global::System.Collections.Generic.List<int>();
 
         private int _captionWidth = 80;
+
+        private int _captionWidthValue = 80;
 
         public PELMETRAPreviewGridControl()
         {
