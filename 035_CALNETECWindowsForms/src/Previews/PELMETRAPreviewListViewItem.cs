@@ -327,10 +327,12 @@ namespace CALNETEC.Windows.Forms.Previews
 		/// </summary>
 		public PELMETRAPreviewListViewItem ItemAdd(PELMETRAPreviewListViewItem yItem)
 		{
+			bool nExpanded = Expanded;
+			SetExpandedAndShow(false);
 			_items.Add(yItem);
 			yItem._parentItem = this;
 			yItem.IndentCount = IndentCount + 1;
-			SetExpandedAndShow(Expanded); // Expanding des Gesamt-Item-Tree - ODER EventLog-ItemList
+			SetExpandedAndShow(nExpanded); // Expanding des Gesamt-Item-Tree - ODER EventLog-ItemList
 			OnPELMETRASetItemExpandedState(new HandledEventArgs());
 			return yItem;
 		}
@@ -341,10 +343,12 @@ namespace CALNETEC.Windows.Forms.Previews
 		/// </summary>
 		public PELMETRAPreviewListViewItem ItemInsert(int yIndex, PELMETRAPreviewListViewItem yItem)
 		{
+			bool nExpanded = Expanded;
+			SetExpandedAndShow(false);
 			_items.Insert(yIndex, yItem);
 			yItem._parentItem = this;
 			yItem.IndentCount = IndentCount + 1;
-			SetExpandedAndShow(Expanded); // Expanding des Gesamt-Item-Tree - ODER EventLog-ItemList
+			SetExpandedAndShow(nExpanded); // Expanding des Gesamt-Item-Tree - ODER EventLog-ItemList
 			OnPELMETRASetItemExpandedState(new HandledEventArgs());
 			return yItem;
 		}
@@ -354,12 +358,14 @@ namespace CALNETEC.Windows.Forms.Previews
 		/// </summary>
 		public void ItemRemove(PELMETRAPreviewListViewItem yItem)
 		{
+			bool nExpanded = Expanded;
+			SetExpandedAndShow(false);
 			yItem.ParentItem = null;
 			yItem.IndentCount = 0;
 			_items.Remove(yItem);
 
 			//' wenn ein Item parent eingeklappt wird, bleiben die Kind-Items andernfalls erhalten
-			SetExpandedAndShow(Expanded);
+			SetExpandedAndShow(nExpanded);
 			OnPELMETRASetItemExpandedState(new HandledEventArgs());
 
 		}
@@ -531,6 +537,16 @@ namespace CALNETEC.Windows.Forms.Previews
 									nItem.ParentItem = this;
 									_ = nListView.Items.Insert(nMyIndex, nItem);
 								}
+								// Children that are expanded themselves show their rows again, as
+								// collapsing took them out with this row's.
+								foreach (PELMETRAPreviewListViewItem nItem in GetItems())
+								{
+									if (nItem._expanded)
+									{
+										nItem._expanded = false;
+										nItem.SetExpandedAndShow(true);
+									}
+								}
 							}
 							finally
 							{
@@ -543,16 +559,15 @@ namespace CALNETEC.Windows.Forms.Previews
 							try
 							{
 								// Collapsing removes the rows that follow this one while they
-								// belong to it, and stops at the first foreign row. Only direct
-								// children are checked, so grandchildren that are shown stay in
-								// the list.
+								// belong to it, and stops at the first foreign row. Shown
+								// grandchildren and deeper rows are removed as well.
 								int nMyIndex = this.Index + 1;
 
 								nListView.BeginUpdate();
 
 								while (nMyIndex < nListView.Items.Count)
 								{
-									if ((nListView.Items[nMyIndex] is PELMETRAPreviewListViewItem nItem) && (nItem.ParentItem == this))
+									if ((nListView.Items[nMyIndex] is PELMETRAPreviewListViewItem nItem) && HasAncestor(nItem))
 									{
 										nItem.Remove();
 									}
@@ -572,6 +587,18 @@ namespace CALNETEC.Windows.Forms.Previews
 					}
 				}
 			}
+		}
+
+		private bool HasAncestor(PELMETRAPreviewListViewItem yItem)
+		{
+			for (PELMETRAPreviewListViewItem nParent = yItem.ParentItem; nParent != null; nParent = nParent.ParentItem)
+			{
+				if (nParent == this)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		public bool Collapsed

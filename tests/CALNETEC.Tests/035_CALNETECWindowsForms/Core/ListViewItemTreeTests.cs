@@ -1,4 +1,7 @@
+using System.Linq;
+using System.Windows.Forms;
 using CALNETEC.Windows.Forms.ListViews;
+using CALNETEC.Windows.Forms.Previews;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsCore
@@ -44,6 +47,27 @@ namespace CALNETEC.Tests.WindowsFormsCore
 
 			root.MoveItemDown(a);
 			Assert.Equal(new[] { b, a }, root.Items);
+		}
+
+		[Fact]
+		public void ShownPreviewRowsFollowARemovedChildAndACollapsedGrandchild()
+		{
+			using (ListView listView = new ListView())
+			{
+				PELMETRAPreviewListViewItem root = new PELMETRAPreviewListViewItem("root", "");
+				listView.Items.Add(root);
+				PELMETRAPreviewListViewItem a = root.ItemAdd(new PELMETRAPreviewListViewItem("a", ""));
+				PELMETRAPreviewListViewItem a1 = a.ItemAdd(new PELMETRAPreviewListViewItem("a1", ""));
+				PELMETRAPreviewListViewItem b = root.ItemAdd(new PELMETRAPreviewListViewItem("b", ""));
+				root.SetExpandedAndShow(true);
+				a.SetExpandedAndShow(true);
+
+				root.ItemRemove(b);
+				Assert.Equal(new ListViewItem[] { root, a, a1 }, listView.Items.Cast<ListViewItem>());
+
+				root.SetExpandedAndShow(false);
+				Assert.Equal(new ListViewItem[] { root }, listView.Items.Cast<ListViewItem>());
+			}
 		}
 
 		[Fact]
