@@ -215,7 +215,7 @@ namespace CALNETEC.Windows.Forms.Previews {
 			l.AvailableChanged += new PELMETRABoolSelectedEventHandler(this.label_AvailableChanged);
 			// A newly available tab is selected only if no other available tab exists, so the
 			// first available tab becomes the default selection.
-			if (yAvailable) { l.Selected = (this.TabHeads.GetTabHeads(true).Length == 0); }
+			if (yAvailable) { l.Selected = (this.TabHeads.GetTabHeads(true).Length == 1); }
 			// The control takes the tab name so that PELMETRAGetPreviewControl can find it by name
 			// in panelContents.
 			yPreviewControl.Name = yName;
