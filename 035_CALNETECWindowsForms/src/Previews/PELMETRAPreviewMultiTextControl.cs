@@ -39,8 +39,14 @@ namespace CALNETEC.Windows.Forms.Previews
             else
             {
                 this.panelItems.SuspendLayout();
-                // Removed rows are not disposed here.
+                // Removed rows are disposed once they are taken off the panel.
+                List<MultiTextItem> removed = this.panelItems.Items;
                 this.panelItems.Controls.Clear();
+                foreach (MultiTextItem item in removed)
+                {
+                    toolTip.SetToolTip(item, null);
+                    item.Dispose();
+                }
                 this.panelItems.ResumeLayout();
             }
         }
