@@ -583,7 +583,7 @@ namespace CALNETEC.Windows.Forms.Previews
       {
         // Sub-items are taken by the header's Index, so only the effective headers decide which
         // columns appear.
-        this.AddItem(vHeader.Text + ":", yItem.SubItems[vHeader.Index].ToString());
+        this.AddItem(vHeader.Text + ":", yItem.SubItems[vHeader.Index].Text);
       }
     }
 
@@ -1613,7 +1613,7 @@ namespace CALNETEC.Windows.Forms.Previews
             Point vPos = vIcon.GetImagePosition(vImage, vLVI.IconAlignment, new Rectangle(0, 0, vIcon.ImageWidth, this._rowHeight));
             // Icon bounds are stored with a top of 0 and the row height. Hover and click tests
             // compare them with the cursor position taken relative to the item.
-            vIcon.Bounds = new Rectangle(vLeftValuePosition, 0, vIcon.ImageWidth, this._rowHeight);
+            vIcon.Bounds = new Rectangle(vLeftValuePosition - e.Bounds.X, 0, vIcon.ImageWidth, this._rowHeight);
 
             // The cursor is reset on every item paint, and only an icon under the mouse sets it
             // back to the hand cursor.
