@@ -88,7 +88,7 @@ namespace CALNETEC.Windows.Forms.Printing
             base.OnPELMETRAListViewSelectedIndexChanged();
             // MultiSelect is false, so the first selected item is the whole selection; null when
             // nothing is selected.
-            _selectedPrinter = this.PELMETRAGetFirstSelectedListViewItem<PELMETRAPrinterInfo>();
+            _selectedPrinter = this.PELMETRAGetFirstSelectedListViewItemTag<PELMETRAPrinterInfo>();
         }
 
         public void EnsurePrinterListe(bool ySortByName = true, bool yFeedToList = true)
