@@ -238,6 +238,7 @@ namespace CALNETEC.Windows.Forms.Printing
 
                 // Text
                 string[] vLinesToPrint = _umgebrochen;
+                int vFirstLine = _lastPrintedLine;
                 // ab letztem Start weiterdrucken
                 for (int i = _lastPrintedLine; i <= vLinesToPrint.Length; i++)
                 {
@@ -263,7 +264,7 @@ namespace CALNETEC.Windows.Forms.Printing
                     RectangleF vRectLineText = RectangleF.FromLTRB(
                         e.MarginBounds.Left, vTop, e.MarginBounds.Left + vSZCur.Width, vTop + vSZCur.Height);
                     // passt die nächste Zeile?  (Bottom - letzte Zeile ist Seitenzahl)
-                    if (vTop + vSZCur.Height * 2 > vRectPageNum.Top)
+                    if (vTop + vSZCur.Height * 2 > vRectPageNum.Top && i > vFirstLine)
                     {
                         break;
                     }
