@@ -111,11 +111,12 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 
 		/// <summary>
 		/// Does not guard yMax of zero: 5/0 gives infinity, which the double overload clamps to
-		/// 100; 0/0 gives NaN.
+		/// 100; 0/0 gives NaN, which is reported as zero.
 		/// </summary>
 		public void SetProgress(int yCount, int yMax)
 		{
 			double pb = ((double)yCount / yMax);
+			if (double.IsNaN(pb)) pb = 0;
 			SetProgress(pb);
 		}
 
@@ -130,6 +131,7 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 		public void SetProgress(string yMessage, int yCount, int yMax)
 		{
 			double pb = ((double)yCount / yMax);
+			if (double.IsNaN(pb)) pb = 0;
 			SetProgress(yMessage, pb);
 		}
 
