@@ -62,6 +62,7 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 			}
 			else
 			{
+				_caption = yCaption;
 				lblCaption.Text = yCaption;
 				this.Refresh();
 			}
@@ -74,6 +75,7 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 			}
 			else
 			{
+				_message = yMessage;
 				lblMessage.Text = yMessage;
 				this.Refresh();
 			}
@@ -86,6 +88,8 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 			}
 			else
 			{
+				_caption = yCaption;
+				_message = yMessage;
 				lblCaption.Text = yCaption;
 				lblMessage.Text = yMessage;
 				this.Refresh();
@@ -162,8 +166,8 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 		{
 			base.OnShown(e);
 			// The busy cursor covers the form and the header shows a move cursor. Caption and
-			// message are then reset from _caption and _message, which overwrites any text set
-			// before the form was shown.
+			// message are then set again from _caption and _message, which hold the last text
+			// passed to the setters.
 			this.Cursor = Cursors.AppStarting;
 			lblHead.Cursor = Cursors.SizeAll;
 			this.lblCaption.Text = _caption;
