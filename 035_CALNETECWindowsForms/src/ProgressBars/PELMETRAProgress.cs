@@ -72,9 +72,9 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 					// 500 and interval 10 give a step of 50.
 					Int32 i = PELMETRAMathHelpers.E2XToInt((1.0 * _maxCount / 100) * _progressSink.RefreshIntervall);
 
-					// Shows the final state, every count when the step rounds below 1, and
+					// Shows the final state, every count when the step rounds to 1 or below, and
 					// otherwise only counts with remainder 1 of the step, e.g. 1, 51, 101.
-					if(_count >= _maxCount || i < 1 || _count % i == 1)
+					if(_count >= _maxCount || i <= 1 || _count % i == 1)
 					{
 						_progressSink.ShowProgress(this);
 					}

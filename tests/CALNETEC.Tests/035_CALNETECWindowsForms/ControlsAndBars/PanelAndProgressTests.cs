@@ -1,12 +1,23 @@
 using System;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Panels.Dashboard;
+using CALNETEC.Windows.Forms.ProgressBars;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsControls
 {
 	public class PanelAndProgressTests
 	{
+		/// <summary>Counts the notifications; its interval of 10 gives a step of 1 at a maximum of 10.</summary>
+		private class CountingSink : IE2KProgressSink
+		{
+			public int Shown;
+			public bool IsActive => true;
+			public bool SignalCancel => false;
+			public int RefreshIntervall => 10;
+			public void ShowProgress(IE2KProgress yProgress) { Shown++; }
+		}
+
 		[Fact]
 		public void ADashboardPanelWithoutStyleGoesIntoAPlainContainer()
 		{
@@ -16,6 +27,18 @@ namespace CALNETEC.Tests.WindowsFormsControls
 				parent.Controls.Add(panel);
 				Assert.Same(parent, panel.Parent);
 			}
+		}
+
+		[Fact]
+		public void AProgressStepOfOneShowsEveryCount()
+		{
+			CountingSink sink = new CountingSink();
+			PELMETRAProgress progress = new PELMETRAProgress(sink);
+			for (int i = 1; i < 10; i++)
+			{
+				progress.ShowProgress("", i, 10);
+			}
+			Assert.Equal(9, sink.Shown);
 		}
 	}
 }
