@@ -28,6 +28,7 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 		private bool _showProgressAlive;
 		private bool _showProgressText;
 		private int _progressValue;
+		private int _progressRawValue;
 		private int _progressMinimum;
 		private int _progressMaximum;
 		private Color _barForeColor = Color.SteelBlue;
@@ -149,6 +150,7 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 			{
 				yValue = _progressMaximum;
 			}
+			_progressRawValue = yValue;
 			int yPercent;
 			if (_progressMinimum < _progressMaximum)
 			{
@@ -158,12 +160,12 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 			{
 				yPercent = _progressValue = 0;
 			}
-			PELMETRAShowProgress(yPercent, _showProgressAlive);
+			PELMETRAShowProgress(yPercent, _showProgressAlive, _showProgressText);
 		}
 
 		public void PELMETRAIncrementProgress()
 		{
-			PELMETRASetProgress(_progressValue);
+			PELMETRASetProgress(_progressRawValue + 1);
 		}
 
 		public void PELMETRAInitProgress(int yMinimum, int yMaximum, bool yShowProgressAlive = false, bool yShowProgressText = false)
@@ -173,6 +175,7 @@ namespace CALNETEC.Windows.Forms.ProgressBars
 			_showProgressAlive = yShowProgressAlive;
 			_showProgressText = yShowProgressText;
 			_progressValue = _progressMinimum;
+			_progressRawValue = _progressMinimum;
 		}
 
 		public void PELMETRAShowProgress(int yPercent, bool yShowProgressAlive = false, bool yShowProgressText = false)
