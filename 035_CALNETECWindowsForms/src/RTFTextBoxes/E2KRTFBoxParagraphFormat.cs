@@ -211,9 +211,9 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                 case PELMETRARichTextBoxIndentType.None:
                 default:
                     yRTFBox.SelectionIndent = PELMETRAGraphics.E2XToWidthPx(this.IndentLeftMM);
-                    // With no indent type the stored hanging value is still written, so a non-zero
-                    // HangingLeftMM is not cleared here.
-                    yRTFBox.SelectionHangingIndent = PELMETRAGraphics.E2XToWidthPx(this.HangingLeftMM);
+                    // With no indent type the hanging indent is cleared, whatever
+                    // HangingLeftMM holds.
+                    yRTFBox.SelectionHangingIndent = 0;
                     break;
             }
             yRTFBox.ApplyAdvParagraphFormatToSelection(PELMETRARichtTextBoxAdvParagraphFormatFlag.AllSpacing, this);
