@@ -174,7 +174,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                 e.Graphics.DrawLine(MouseLineColor, mPoint.X, 0, mPoint.X, mCanvasBounds.Height);
             }
             // Frame around the TextBox
-            if (RULERPANEL.TextBoxBorderColor != Color.Empty)
+            if (RTFBOX != null && RULERPANEL.TextBoxBorderColor != Color.Empty)
             {
                 // The frame is grown by 1 px on every side, so it lies just outside the box.
                 e.Graphics.DrawRectangle(RULERPANEL.TextBoxBorderColor, RTFBOX.Bounds.Shift(-1, -1).Strech(new Size(2, 2)));
@@ -271,7 +271,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                 // first visible character.
                 int iCharPos = RTFBOX.GetCharIndexFromPosition(new Point(3, 3));
                 int iLine = RTFBOX.GetLineFromCharIndex(iCharPos);
-                int iChar = iCharPos + 1;
+                int iChar = iCharPos - RTFBOX.GetFirstCharIndexFromLine(iLine) + 1;
                 using (Font mTextFont = new Font("Small Fonts", 6))
                 {
                     for (int i = 1; i <= mCharCount; i++)
