@@ -103,9 +103,9 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                     if (args.Flags.HasFlag(E2KRTFBoxChangeSelectionFlags.SetFont)
                     && args.FontPrototype != null)
                     {
-                        // The range takes the prototype object itself, so later name, size or
-                        // style steps in this pass change the prototype as well.
-                        range.FontInfo = args.FontPrototype;
+                        // The range takes its own copy of the prototype, so later name, size or
+                        // style steps in this pass leave the prototype as it is.
+                        range.FontInfo = args.FontPrototype.Clone();
 
                         yRTFBox.SelectionFont = E2KGUIManager.FontCache.GetFont(range.FontInfo);
                     }
