@@ -82,7 +82,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
         {
             // The image key is always looked up from yAccChar.
             string keyName = E2KRTFSpecialCharsCollection.GetImageKeyName(yAccChar);
-            this._innerList.Add(new E2KRTFSpecialCharsCollection.SpecialChar(yTextChar, yAccChar, yIndex, yLocation, keyName, yFontInfo));
+            this._innerList.Add(new E2KRTFSpecialCharsCollection.SpecialChar(yAccChar, yTextChar, yIndex, yLocation, keyName, yFontInfo));
         }
     }
 }
