@@ -187,7 +187,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             _pageLayout.DoWith (p =>
             {
                 // The sizes go into the layout's current PaperFormat object. If a preset was just
-                // selected, that object is the preset itself, not a copy.
+                // selected, that object is a copy of the preset.
                 p.PaperFormat.WidthMM = spnPaperWidth.Value;
                 p.PaperFormat.HeightMM = spnPaperHeight.Value;
 
@@ -218,6 +218,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             // When no style is selected, the editor's current style is passed as the fallback, so
             // the style stays unchanged.
             this.RTFBOX.PELMETRASetRightMarginStyle (ddbDimRightMarginStyle.GetSelectedItemTag (RTFBOX.RightMarginStyle));
+            this.RTFBOX.ShowSelectionMargin = chkSelectionMargin.Checked;
 
             // The change notification is raised last, after the layout, colour and style have all
             // been applied.
@@ -269,7 +270,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                     PELMETRARichTextBoxPaperFormat paper = ddbPaperFormat.GetSelectedItemTag () as PELMETRARichTextBoxPaperFormat;
                     if (paper != null)
                     {
-                        _pageLayout.PaperFormat = paper;
+                        _pageLayout.PaperFormat = DeepCloner.CloneWithSerialize (paper);
                         spnPaperWidth.Value = paper.WidthMM;
                         spnPaperHeight.Value = paper.HeightMM;
 
@@ -292,8 +293,8 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                 PELMETRARichTextBoxMargins m = ddbMargins.GetSelectedItemTag () as PELMETRARichTextBoxMargins;
                 if (m != null)
                 {
-                    // The preset object is assigned directly, not copied.
-                    _pageLayout.Margins = m;
+                    // A copy of the preset object is assigned.
+                    _pageLayout.Margins = DeepCloner.CloneWithSerialize (m);
                     spnMarginLeft.Value = m.LeftMM;
                     spnMarginRight.Value = m.RightMM;
                     spnMarginTop.Value = m.TopMM;
