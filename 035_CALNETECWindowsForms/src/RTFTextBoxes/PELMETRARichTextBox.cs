@@ -863,8 +863,8 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
           return lines[0];
 
         int firstIndex = base.GetFirstCharIndexOfCurrentLine();
-        int lineNumber = this.GetLineFromCharIndex(firstIndex);
-        return lines[lineNumber];
+        int lineNumber = this.Text.Substring(0, Math.Min(Math.Max(firstIndex, 0), this.Text.Length)).Split('\n').Length - 1;
+        return lineNumber < lines.Length ? lines[lineNumber] : "";
       }
 
       return localResult;
@@ -915,7 +915,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
 
       // The timer is started only for the border style with a nonzero margin, or for the region
       // style with any margin; painting checks these conditions again on each tick.
-      if ((this.RightMargin > 0 && this.RightMarginStyle == PELMETRARichTextBoxRightMarginStyle.UseTextWidthNonEditBorder) || this.RightMarginStyle == PELMETRARichTextBoxRightMarginStyle.UseTextWidthNonEditRegion)
+      if (this.timerReShowEditRegion != null && ((this.RightMargin > 0 && this.RightMarginStyle == PELMETRARichTextBoxRightMarginStyle.UseTextWidthNonEditBorder) || this.RightMarginStyle == PELMETRARichTextBoxRightMarginStyle.UseTextWidthNonEditRegion))
         this.timerReShowEditRegion.Start();
     }
 
