@@ -825,9 +825,10 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             {
                 if (_readOnlyForeColor != Color.Empty)
                 {
-                    // The edit colour is captured the first time the box is seen editable and
-                    // restored on later switches back to editable. This means the first call while
-                    // editable only records the colour and changes nothing.
+                    // The edit colour is captured the first time the box is seen editable, or
+                    // before it is first switched to read-only, and restored on later switches
+                    // back to editable. This means the first call while editable only records the
+                    // colour and changes nothing.
                     if (!ReadOnly)
                     {
                         if (_lastEditForeColor == Color.Empty)
@@ -841,8 +842,12 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                     }
                     else
                     {
-                        // Switching to read-only never saves the current edit colour. A ForeColor
-                        // set while read-only is overwritten and is not remembered.
+                        // Switching to read-only saves the current edit colour only if none was
+                        // recorded yet. A ForeColor set while read-only is overwritten.
+                        if (_lastEditForeColor == Color.Empty)
+                        {
+                            _lastEditForeColor = ForeColor;
+                        }
                         ForeColor = _readOnlyForeColor;
                     }
                 }
@@ -862,6 +867,10 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                     }
                     else
                     {
+                        if (_lastEditBackColor == Color.Empty)
+                        {
+                            _lastEditBackColor = BackColor;
+                        }
                         BackColor = _readOnlyBackColor;
                     }
                 }
@@ -1025,9 +1034,10 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
         private void GenerateSpecialCharsList(int ixStart, int ixEnd)
         {
             bool useAccessibleText = true;
-            // The list is cleared before the empty-range check, so an empty or reversed range
-            // leaves no markers from the previous pass.
-            _listSpecialChars.Clear();
+            // The list is replaced by an empty one before the empty-range check, so an empty or
+            // reversed range leaves no markers from the previous pass.
+            _listSpecialChars = new E2KRTFSpecialCharsCollection();
+            var specialChars = new E2KRTFSpecialCharsCollection();
             string plainText = "";
             string accessibleText = "";
             int count = ixEnd - ixStart;
@@ -1097,9 +1107,10 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
                     }
                     // This reparses the full RTF in another helper box for each special character
                     // found, so the cost grows with the number of hits times the document size.
-                    E2KRTFBoxFontInfo fontInfo = GetRTFFontFromCharIndex(index);
-                    _listSpecialChars.Add(testChar, plainChar, index, point, fontInfo);
+                    E2KRTFBoxFontInfo fontInfo = GetRTFFontFromCharIndex(ixStart + index);
+                    specialChars.Add(testChar, plainChar, index, point, fontInfo);
                 }
+                _listSpecialChars = specialChars;
             }
         }
 
@@ -1791,11 +1802,11 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             }
         }
         /// <summary>
-        /// The base OnKeyUp is never called, so KeyUp subscribers receive no event from this
-        /// control.
+        /// The base OnKeyUp is called first, so KeyUp subscribers receive the event.
         /// </summary>
         protected override void OnKeyUp(KeyEventArgs e)
         {
+            base.OnKeyUp(e);
             if (e.KeyData == (Keys.F1 | Keys.Control))
             {
                 PELMETRAHandleItemOperation("DIAGNOSTIC_RTF_PROPERTIES");
