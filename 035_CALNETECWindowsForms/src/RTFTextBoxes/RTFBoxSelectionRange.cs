@@ -94,8 +94,8 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
 				string aContentText = aRTFBox.Text;
 				E2KRTFBoxSelectionRange aRange = new E2KRTFBoxSelectionRange();
 				aSelectionRanges.Add(aRange);
-				// Each '\n' starts a new range at its own index with length 1, so the newline is
-				// counted in both ranges.
+				// Each '\n' closes the current range and starts a new range just after it, so the
+				// newline is counted only in the range it ends.
 				for (int i = 0; i < aContentText.Length; i++)
 					{
 					aRange.Length++;
@@ -107,7 +107,7 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
 						}
 					if (aContentText[i] == '\n')
 						{
-						aRange = new E2KRTFBoxSelectionRange(i, 1, null, PELMETRARichTextBoxFontStyles.None, PELMETRARichTextBoxAlignmentStyles.None);
+						aRange = new E2KRTFBoxSelectionRange(i + 1, 0, null, PELMETRARichTextBoxFontStyles.None, PELMETRARichTextBoxAlignmentStyles.None);
 						aSelectionRanges.Add(aRange);
 						}
 					}
