@@ -1780,8 +1780,8 @@ namespace CALNETEC.Windows.Forms.Ribbons
                     if (ButtonDropdown.OwnerItem is PELMETRAMenuItem)
                     {
                         // The context menu is created once, and its handlers are attached only
-                        // then, so they are never attached twice. Later openings just clear its
-                        // items.
+                        // then, so they are never attached twice. Later openings clear its items
+                        // only when ButtonDropdown holds new ones.
                         if (_contextMenu == null)
                         {
                             _contextMenu = new CALNETEC.Windows.Forms.Menus.PELMETRAContextMenuStrip(components);
@@ -1791,7 +1791,7 @@ namespace CALNETEC.Windows.Forms.Ribbons
                             this._contextMenu.Opened += new System.EventHandler(this._contextMenu_Opened);
                             this._contextMenu.Closed += new System.Windows.Forms.ToolStripDropDownClosedEventHandler(this._contextMenu_Closed);
                         }
-                        else
+                        else if (ButtonDropdown.Items.Count > 0)
                         {
                             _contextMenu.Items.Clear();
                         }
