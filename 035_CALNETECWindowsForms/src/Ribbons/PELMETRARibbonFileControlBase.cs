@@ -232,7 +232,7 @@ namespace CALNETEC.Windows.Forms.Ribbons
 			{
 				// This runs once when the panel is attached. Later changes come from the
 				// SizeChanged handler added below.
-				this.Size = OnPELMETRAGetSizeFromParentForm(ParentForm);
+				ParentForm_SizeChanged(ParentForm, EventArgs.Empty);
 				ParentForm.SizeChanged += new EventHandler(ParentForm_SizeChanged);
 				ParentForm.KeyUp += new KeyEventHandler(ParentForm_KeyUp);
 				// The current value is saved even when RemoveControlBox is false, so closing
