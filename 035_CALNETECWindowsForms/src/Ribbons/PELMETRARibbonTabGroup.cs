@@ -203,6 +203,8 @@ public class PELMETRARibbonTabGroup : FlowLayoutPanel, IE2KRibbonButtonContainer
       if (yEnsureCheckBox || lButton.HasCheckBox)
       {
         lButton.CheckBoxJIT.ApplyFrom(_checkBoxStyle);
+        lButton.PELMETRAButtonCheckBoxChanged -= rib_PELMETRAButtonCheckBoxChanged;
+        lButton.PELMETRAButtonCheckBoxChanged += rib_PELMETRAButtonCheckBoxChanged;
       }
     }
   }
