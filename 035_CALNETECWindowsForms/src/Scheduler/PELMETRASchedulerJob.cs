@@ -48,14 +48,13 @@ namespace CALNETEC.Windows.Forms.Scheduler
 
         /// <summary>
         /// Inactive jobs sort before active ones; active jobs sort by NextExecution. When both are
-        /// inactive this still returns -1, so the order is not symmetric and a sort may place them
-        /// either way.
+        /// inactive they compare as equal.
         /// </summary>
         int IComparable<PELMETRASchedulerJob>.CompareTo(PELMETRASchedulerJob other)
         {
             if (!Active)
             {
-                return -1;
+                return other.Active ? -1 : 0;
             }
             if (!other.Active)
             {

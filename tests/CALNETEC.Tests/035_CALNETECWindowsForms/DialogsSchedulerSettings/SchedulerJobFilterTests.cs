@@ -52,5 +52,16 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			Assert.True(filter.Matches(Single));
 			Assert.False(filter.Matches(Active));
 		}
+
+		[Fact]
+		public void InactiveJobsCompareAsEqualAndSortBeforeActiveOnes()
+		{
+			PELMETRASchedulerJob inactive2 = PELMETRASchedulerJob.CreateRepeatedJob("Cls", "Inactive2", TimeSpan.FromMinutes(5), null, false);
+			System.Collections.Generic.List<PELMETRASchedulerJob> jobs = new System.Collections.Generic.List<PELMETRASchedulerJob> { Active, Inactive, inactive2 };
+			jobs.Sort();
+
+			Assert.Equal(0, ((IComparable<PELMETRASchedulerJob>)Inactive).CompareTo(inactive2));
+			Assert.Same(Active, jobs[2]);
+		}
 	}
 }
