@@ -510,6 +510,8 @@ namespace CALNETEC.Windows.Forms.Scheduler
 
             if (this.TimerActive)
             {
+                try
+                {
                 // Counts active ticks. The value is passed into each job's event args so that jobs
                 // from the same tick can be grouped.
                 _timerTickCount++;
@@ -530,10 +532,13 @@ namespace CALNETEC.Windows.Forms.Scheduler
                     StartHandlePendingJob(new PELMETRASchedulerJobEventArgs(lJob, _timerTickCount));
                 }
 
-                // This restart is the only thing that keeps polling alive. Any early return or
-                // exception between the stop above and this line leaves the queue unpolled until
-                // SetTimerActive toggles the state again.
+                }
+                finally
+                {
+                // This restart is the only thing that keeps polling alive. It runs in a finally
+                // block, so an exception in this branch does not leave the queue unpolled.
                 StartTimer();   // CALL ME always!
+                }
             }
         }
         /// <summary>
