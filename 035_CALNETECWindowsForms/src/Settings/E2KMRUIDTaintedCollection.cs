@@ -51,7 +51,7 @@ namespace CALNETEC.Windows.Forms.Settings
 						// ends with at most yMaximumEntries items. For example, with a maximum of
 						// 20 and 20 entries, one is dropped and the new item makes 20. A maximum
 						// of 0 or less empties the list, and the list still keeps the new item.
-						while (this._liste.Count >= yMaximumEntries)
+						while (this._liste.Count > 0 && this._liste.Count >= yMaximumEntries)
 						{
 							this._liste.RemoveAt(this._liste.Count - 1);
 						}
