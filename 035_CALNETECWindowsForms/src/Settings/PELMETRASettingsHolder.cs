@@ -859,6 +859,7 @@ namespace CALNETEC.Windows.Forms.Settings
 					{
 					 loDocument.LoadXml(loXMLString);
 					 loDocument.Save(yFileName);
+					 lbResult = true;
 					}
 					catch (Exception ex) 
 					{
@@ -891,6 +892,7 @@ namespace CALNETEC.Windows.Forms.Settings
 						loDocument.Load(yFileName);
 						yXMLString = XmlHelper.GetString( loDocument, true );
 						this.ReadFromXMLDocument( loDocument , loListener);
+						lbResult = true;
 					}
 					catch (Exception ex) 
 					{

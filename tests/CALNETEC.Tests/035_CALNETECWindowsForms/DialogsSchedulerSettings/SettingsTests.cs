@@ -50,5 +50,20 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			Assert.Equal(new[] { "d", "a", "c" }, mru.GetNamesListe());
 			Assert.Equal("d", mru.GetFirstEntryName());
 		}
+
+		[Fact]
+		public void SettingsTableFileWriteAndReadReportSuccess()
+		{
+			string file = System.IO.Path.GetTempFileName();
+			PELMETRASettingsHolder.PELMETRASettingsInfoHashTable written = new PELMETRASettingsHolder.PELMETRASettingsInfoHashTable();
+			written.SetValue("Width", 42);
+			PELMETRASettingsHolder.PELMETRASettingsInfoHashTable read = new PELMETRASettingsHolder.PELMETRASettingsInfoHashTable();
+			read.RegisterValue("Width", 0);
+
+			Assert.True(written.WriteToXMLFile(file));
+			Assert.True(read.ReadFromXMLFile(file));
+			Assert.Equal(42, read.GetInteger("Width", 0));
+			System.IO.File.Delete(file);
+		}
 	}
 }
