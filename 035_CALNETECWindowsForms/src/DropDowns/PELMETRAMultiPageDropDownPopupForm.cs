@@ -388,11 +388,13 @@ namespace CALNETEC.Windows.Forms.DropDowns {
     protected void SelectNextTab() {
       if (_selectedTab != null) {
         int n = tsPages.Items.IndexOf(_selectedTab);
+        int yTries = 0;
         do {
+          if (++yTries > tsPages.Items.Count) return;
           n ++;
-          // Wraps from the last item back to index 0. The loop ends only when it reaches an
-          // available ToolStripButton; the current tab is one such button, so after a full circle
-          // it is chosen again.
+          // Wraps from the last item back to index 0. The loop ends when it reaches an available
+          // ToolStripButton; the current tab, if available, is chosen again after a full circle,
+          // and with none available (the hidden settings tab alone) nothing changes.
           if (n == tsPages.Items.Count) n = 0;
         } while (!(tsPages.Items[n] is ToolStripButton) || !tsPages.Items[n].Available);      
 				tsPages.UnCheckAllItems();
@@ -406,7 +408,9 @@ namespace CALNETEC.Windows.Forms.DropDowns {
     protected void SelectPreviousTab() {
       if (_selectedTab != null) {
         int n = tsPages.Items.IndexOf(_selectedTab);
+        int yTries = 0;
         do {
+          if (++yTries > tsPages.Items.Count) return;
           n --;
           // Mirror of SelectNextTab: wraps from index 0 to the last item and skips separators and
           // items that are not Available.

@@ -376,8 +376,11 @@ namespace CALNETEC.Windows.Forms.SideBars
         // Wraps around and skips separators and hidden items. If the selected button is the only
         // available one, the loop comes back to it.
         int id = tsPages.Items.IndexOf(_selectedTab);
+        int yTries = 0;
         do
         {
+          if( ++yTries > tsPages.Items.Count )
+            return;
           id++;
           if( id == tsPages.Items.Count ) 
             id = 0;
@@ -394,8 +397,11 @@ namespace CALNETEC.Windows.Forms.SideBars
       {
         // Mirror of SelectNextTab: it walks backwards and wraps from index 0 to the last item.
         int id = tsPages.Items.IndexOf(_selectedTab);
+        int yTries = 0;
         do
         {
+          if( ++yTries > tsPages.Items.Count )
+            return;
           id--;
           if( id < 0 ) 
             id = tsPages.Items.Count-1;
