@@ -345,6 +345,7 @@ namespace CALNETEC.Windows.Forms.SideBars
         /// </summary>
         public PELMETRASideBarGroupPanel(PELMETRAToolWindowBaseControl yControl, bool yExpanded = false, bool yCloseVisible = false,
                                     ContentAlignment yCaptionAlignment = ContentAlignment.MiddleLeft)
+            : this()
         {
             Name = yControl.ToolWindowDefinition.ClassName;
             Caption = yControl.ToolWindowDefinition.Caption;
