@@ -311,7 +311,7 @@ namespace CALNETEC.Windows.Forms.SideBars
 						{
 							var p = _sideBar.PointToScreen(
 								new Point(
-									_sideBar.Bounds.Right + _offsetFromSideBar.Left,
+									_sideBar.Width + _offsetFromSideBar.Left,
 									_offsetFromSideBar.Top));
 
 							this.Location = c.PointToClient(p);
@@ -451,6 +451,11 @@ namespace CALNETEC.Windows.Forms.SideBars
 							c.Leave -= ContentControl_Leave;
 						}
 					}
+					if (CALNETECRunMode.Active &&
+						ParentForm != null)
+					{
+						ParentForm.KeyUp -= ParentForm_KeyUp;
+					}
 					if (Parent.Controls.Contains(this))
 					{
 						Parent.Controls.Remove(this);
@@ -536,7 +541,7 @@ namespace CALNETEC.Windows.Forms.SideBars
 
 		/// <summary>
 		/// Only the first call stores the size and location; repeated calls do nothing until
-		/// PELMETRARestore. Right-docked windows shift left edge right by expanded width minus minimized
+		/// PELMETRARestore. Right-docked windows shift left edge right by current width minus minimized
 		/// width so the outer edge stays put, e.g. 200 - 30 = 170.
 		/// </summary>
 		public void PELMETRAMinimize(int yMinimizedWidth)
@@ -552,7 +557,7 @@ namespace CALNETEC.Windows.Forms.SideBars
 				else
 				{
 					this.Width = yMinimizedWidth;
-					this.Left += (_expandedWidth - yMinimizedWidth);
+					this.Left += (_orgSize.Width - yMinimizedWidth);
 				}
 				_minimized = true;
 			}
