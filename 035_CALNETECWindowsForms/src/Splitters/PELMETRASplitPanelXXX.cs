@@ -137,6 +137,10 @@ namespace CALNETEC.Windows.Forms.Splitters
 				this.ApplyPercentage(yControl, _htControls[yControl]);
 				return;
 			}
+			if (exists)
+			{
+				_htControls[yControl].Percentage = 0;
+			}
 		}
 
 		private void ApplyPercentage(Control yControl, PELMETRASplitSize ySplit)
