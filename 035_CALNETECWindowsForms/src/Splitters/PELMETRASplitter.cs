@@ -731,9 +731,9 @@ namespace CALNETEC.Windows.Forms.Splitters
 							ParentControl.Left = _splitter.Location.X;
 						}
 						ParentControl.Width = pt3.X - pt.X;
-						// Right-docked width is reported as panel X minus parent right, so it is
-						// zero or negative, unlike the other docks.
-						ySize.Width = pt.X - pt3.X;
+						// Right-docked width is reported as parent right minus panel X, like the
+						// other docks.
+						ySize.Width = pt3.X - pt.X;
 						break;
 					case DockStyle.Top:
 						Point pt4 = ParentParent.PointToScreen(new Point(0, ParentControl.Top));
