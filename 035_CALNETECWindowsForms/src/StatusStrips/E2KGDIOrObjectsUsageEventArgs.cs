@@ -36,9 +36,9 @@ namespace CALNETEC.Windows.Forms.StatusStrips
                 // A limit of zero or less yields 0.0 instead of dividing by zero.
                 if (_gdiHandlesLimit > 0)
                 {
-                    // The value is current / limit / 100. For example, 500 handles with a limit of
-                    // 1000 give 0.5 / 100 = 0.005.
-                    return (_gdiHandlesCurrent * 1.0 / _gdiHandlesLimit) / 100.0;
+                    // The value is current / limit * 100. For example, 500 handles with a limit of
+                    // 1000 give 0.5 * 100 = 50.
+                    return (_gdiHandlesCurrent * 1.0 / _gdiHandlesLimit) * 100.0;
                 }
                 return 0.0;
             }
@@ -51,8 +51,8 @@ namespace CALNETEC.Windows.Forms.StatusStrips
                 if (_userObjectsLimit > 0)
                 {
                     // The same formula as for GDI handles applies: 250 user objects with a limit
-                    // of 1000 give 0.0025.
-                    return (_userObjectCurrent * 1.0 / _userObjectsLimit) / 100.0;
+                    // of 1000 give 25.
+                    return (_userObjectCurrent * 1.0 / _userObjectsLimit) * 100.0;
                 }
                 return 0.0;
             }
