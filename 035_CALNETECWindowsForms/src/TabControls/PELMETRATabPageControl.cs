@@ -44,7 +44,7 @@ namespace CALNETEC.Windows.Forms.TabControls
 		{
 			this.AllowDrop = GetDefaultAllowDrop();
 
-			// The info collection starts empty and is filled only in OnHandleCreated, so lookups
+			// The info collection starts empty and is filled in OnHandleCreated, so lookups
 			// by key return null until the handle exists.
 			_pelmetraTabPages = new PELMETRATabPageInfoCollection( this );
 		}
@@ -104,20 +104,20 @@ namespace CALNETEC.Windows.Forms.TabControls
 					this.TPs.Add(pageInfo);
 				}
 
-				// Hiding runs before disabling, so a page queued for both gets its label detached
+				// Disabling runs before hiding, so a page queued for both gets its label detached
 				// straight away.
-				foreach (String key in _tabPagesToHideOnStart.ToArray())
-				{
-					PELMETRAHideTabPage(key);
-					// Iterating a copy lets each key be removed from the live list during the
-					// loop.
-					_tabPagesToHideOnStart.Remove(key);
-				}
-
 				foreach (String key in _tabPagesToDisableOnStart.ToArray())
 				{
 					PELMETRADisableTabPage(key);
+					// Iterating a copy lets each key be removed from the live list during the
+					// loop.
 					_tabPagesToDisableOnStart.Remove(key);
+				}
+
+				foreach (String key in _tabPagesToHideOnStart.ToArray())
+				{
+					PELMETRAHideTabPage(key);
+					_tabPagesToHideOnStart.Remove(key);
 				}
 
 				// Hook for subclasses; runs after queued hide and disable requests are applied,
@@ -836,8 +836,9 @@ namespace CALNETEC.Windows.Forms.TabControls
 				label.BringToFront();
 
 				_htxTPDisabled[yKey] = (Label)label;
-				// Assumes the key has an info entry from OnHandleCreated; a page added later has
-				// none, and this line then throws.
+				// A page added after OnHandleCreated gets its info entry here.
+				if (_pelmetraTabPages[yKey] == null)
+					_pelmetraTabPages.Add(new PELMETRATabPageInfo(oldIndex, tPage));
 				_pelmetraTabPages[yKey].Enabled = false;
 				tPage.Enabled = false;
 			}
@@ -1005,6 +1006,8 @@ namespace CALNETEC.Windows.Forms.TabControls
 
 					// Der An/Aus - SChalter auch
 					//
+					if (_pelmetraTabPages[yKey] == null)
+						_pelmetraTabPages.Add(new PELMETRATabPageInfo((int)tPage.Tag, tPage));
 					_pelmetraTabPages[yKey].Visible = false;
 				}
 
@@ -1123,8 +1126,7 @@ namespace CALNETEC.Windows.Forms.TabControls
 		{
 			get
 			{
-				// Linear search; returns null for an unknown key, and callers that set Enabled or
-				// Visible on it then throw.
+				// Linear search; returns null for an unknown key.
 				return _innerList.FirstOrDefault(x => x.Key == yKey);
 			}
 		}

@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
+using CALNETEC.Common;
+using CALNETEC.Windows.Forms.TabControls;
 using CALNETEC.Windows.Forms.TabbedMDI;
 using Xunit;
 
@@ -66,6 +70,39 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			Assert.Equal("", register.SelectedTabName);
 			Assert.Equal("b", register.LastSelectedTabName);
 			Assert.Single(register.PELMETRAGetContainedLabels());
+		}
+
+		[Fact]
+		public void PagesQueuedBeforeTheHandleOrAddedAfterItCanBeDisabledAndHidden()
+		{
+			bool wasActive = CALNETECRunMode.Active;
+			CALNETECRunMode.Active = true;
+			try
+			{
+				using (Form form = new Form())
+				{
+					PELMETRATabPageControl tabs = new PELMETRATabPageControl();
+					tabs.TabPages.Add("a", "A");
+					tabs.TabPages.Add("b", "B");
+					form.Controls.Add(tabs);
+					tabs.PELMETRAHideTabPage("b");
+					tabs.PELMETRADisableTabPage("b");
+					Assert.NotEqual(IntPtr.Zero, tabs.Handle);
+
+					tabs.PELMETRAShowTabPage("b");
+					Assert.False(tabs.TPs["b"].Enabled);
+
+					tabs.TabPages.Add("c", "C");
+					tabs.PELMETRADisableTabPage("c");
+					tabs.PELMETRAHideTabPage("c");
+					Assert.False(tabs.TPs["c"].Enabled);
+					Assert.False(tabs.TPs["c"].Visible);
+				}
+			}
+			finally
+			{
+				CALNETECRunMode.Active = wasActive;
+			}
 		}
 	}
 }
