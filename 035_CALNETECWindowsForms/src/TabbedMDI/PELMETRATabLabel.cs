@@ -140,7 +140,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 		[Browsable(true)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[DefaultValue(false)]
-		public bool CloseVisible { get { return _closeVisible; } set { _closeVisible = value; } }
+		public bool CloseVisible { get { return _closeVisible; } set { _closeVisible = value; lblClose.Visible = value; } }
 		/// <summary>
 		/// Whether the corresponding tab is dirty or not
 		/// </summary>
