@@ -1649,7 +1649,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 
       /// <summary>
       /// Does nothing for a form that was never tabbed. Location and size are restored only for a
-      /// Normal window state. The form's current icon is disposed and replaced by the saved copy,
+      /// Normal window state. The form's current icon is replaced by the saved copy,
       /// which the state still owns.
       /// </summary>
       public void RestoreFormStylesForNonMDIDisplay(Form yMDIChildForm)
@@ -1669,7 +1669,6 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 
         if (yMDIChildForm.Icon != null)
         {
-          yMDIChildForm.Icon.Dispose();
           yMDIChildForm.Icon = null;
         }
         yMDIChildForm.Icon = ySaveState.Icon;
