@@ -536,7 +536,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
         /// <summary>
         /// Moving requires the controller to already know the form, and adding requires that it
         /// does not. In both cases the form must not already be in this group. Errors are logged,
-        /// and true is returned regardless.
+        /// and false is returned.
         /// </summary>
         public bool PELMETRAAddMDIChildForm(Form yMDIChildForm, E2KMDIAddOptions yOptions, Int32 yPosition)
         {
@@ -606,6 +606,8 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
             catch (Exception ex)
             {
                 DebugLogE.WriteLine(new CALNETEC.Common.Exceptions.ExceptionInfo(ex));
+
+                return false;
             }
 
             return true;
