@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Forms;
 using CALNETEC.Common;
 
@@ -164,11 +165,11 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                 int helper = System.Convert.ToInt32(System.Math.Pow(10.0D, Convert.ToDouble(this.FixedDigits)));
                 if (_doubleValue < 0)
                 {
-                    newDoubleValue = System.Math.Ceiling(this._doubleValue * helper) / helper;
+                    newDoubleValue = System.Math.Ceiling(RoundToDoublePrecision(this._doubleValue * helper)) / helper;
                 }
                 else
                 {
-                    newDoubleValue = System.Math.Floor(this._doubleValue * helper) / helper;
+                    newDoubleValue = System.Math.Floor(RoundToDoublePrecision(this._doubleValue * helper)) / helper;
                 }
             }
 
@@ -183,6 +184,11 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                 PELMETRADoubleTextBoxEventArgs evArgs = new PELMETRADoubleTextBoxEventArgs(newDoubleValue);
                 this.OnDoubleValueChanged(evArgs);
             }
+        }
+
+        private static double RoundToDoublePrecision(double yValue)
+        {
+            return double.Parse(yValue.ToString("G15", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
         }
 
         protected virtual void OnDoubleValueChanged(PELMETRADoubleTextBoxEventArgs e)

@@ -54,6 +54,21 @@ namespace CALNETEC.Tests.WindowsFormsControls
 		}
 
 		[Fact]
+		public void ADoubleValueIsCutToItsDecimalPlacesWithoutLosingTheLastOne()
+		{
+			using (PELMETRADoubleTextBox box = new PELMETRADoubleTextBox())
+			{
+				box.AllowNegative = true;
+				box.DoubleValue = 1.15;
+				Assert.Equal(1.15, box.DoubleValue);
+				box.DoubleValue = -2.3;
+				Assert.Equal(-2.3, box.DoubleValue);
+				box.DoubleValue = 1.239;
+				Assert.Equal(1.23, box.DoubleValue);
+			}
+		}
+
+		[Fact]
 		public void DurationsOfADayOrMoreShowTheirTotalHours()
 		{
 			Assert.Equal("24:00", PELMETRATimeDropDown.TimeSpanFormatted(TimeSpan.FromHours(24), false));
