@@ -616,6 +616,8 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         /// </summary>
         protected override void OnKeyDown(KeyEventArgs e)
         {
+            _lastEvent = EventType.KeyUp;
+            _lastKeyEvent = e.KeyData == Keys.Delete ? EventKeyType.Delete : e.KeyData == Keys.Back ? EventKeyType.BackSpace : e.KeyData == (Keys.V | Keys.Control) ? EventKeyType.Paste : EventKeyType.Any;
             base.OnKeyDown(e);
             if (ContextMenuStrip is PELMETRAContextMenuStrip pelmeTraContextMenuStrip)
             {
