@@ -39,6 +39,8 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
 		Boolean UseTextDragDropHandling { get; set; }
 
+		Boolean UseDocumentTagContextProvider { get; set; }
+
 		/// <summary>
 		/// Colours used when the control is read-only.
 		/// </summary>

@@ -802,7 +802,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
 		[Browsable(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Category("PELMETRAMultiLineTextControl")]
-		[DefaultValue(PELMETRAMultiLineTextToolBarItems.All)]
+		[DefaultValue(PELMETRAMultiLineTextToolBarItems.Standard)]
 		[Editor(typeof(Windows.Forms.UIEditors.PELMETRAFlagEnumUIEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public PELMETRAMultiLineTextToolBarItems ToolBarItemsVisible
 		{

@@ -271,7 +271,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes {
       set { _toolBarVisible = value; }
     }
 
-    [DefaultValue(PELMETRAMultiLineTextToolBarItems.All)]
+    [DefaultValue(PELMETRAMultiLineTextToolBarItems.Standard)]
     [Editor(typeof(CALNETEC.Windows.Forms.UIEditors.PELMETRAFlagEnumUIEditor), typeof(System.Drawing.Design.UITypeEditor))]
     public PELMETRAMultiLineTextToolBarItems ToolBarItemsVisible {
       get { return _toolBarItemsVisible; }
@@ -467,6 +467,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes {
       UsePrivatePELMETRAContextMenuEditText = yOther.UsePrivatePELMETRAContextMenuEditText;
       UsePrivatePELMETRAContextMenuTextStyle = yOther.UsePrivatePELMETRAContextMenuTextStyle;
       UseTextDragDropHandling = yOther.UseTextDragDropHandling;
+      UseDocumentTagContextProvider = yOther.UseDocumentTagContextProvider;
     }
 
     public void ApplyTo(PELMETRAMultiLineTextControl yMTX) {
