@@ -148,7 +148,11 @@ namespace CALNETEC.Windows.Forms.TextBoxes
     public bool UseTextDragDropHandling
     {
       get => _useTextDragDropHandling;
-      set => _useTextDragDropHandling = value;
+      set
+      {
+        _useTextDragDropHandling = value;
+        mtxTextBox.UseTextDragDropHandling = value;
+      }
     }
 
     private bool _useDocumentTagContextProvider = false;
