@@ -327,6 +327,11 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                 this.TextAlign = HorizontalAlignment.Left;
                 this._dontChangeAlignOnLostFocus = false;
             }
+            else if ( CALNETECRunMode.Active && this._leftAlignOnEnter && !this._dontChangeAlignOnLostFocus )
+            {
+                // Already left-aligned: OnLostFocus keeps it as it is.
+                this._lastAlign = this.TextAlign;
+            }
         }
 
         protected override void OnLostFocus( EventArgs e )
