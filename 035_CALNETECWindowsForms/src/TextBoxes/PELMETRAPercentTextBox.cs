@@ -187,9 +187,9 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         {
             get
             {
-                // Rounds to the displayed places after dividing by 100, so 12.345% with 2 places
-                // gives 0.12, not 0.1235.
-                return PELMETRAMathHelpers.E2XRound( this.DoubleValue, this.DecimalPlaces );
+                // Rounds the displayed percent to the displayed places before dividing by 100, so
+                // 12.345% with 2 places gives 0.1235 (midpoints are rounded away from zero).
+                return this.GetDoubleValue( DataHelpers.Round( this.DecimalValue, this.DecimalPlaces ) );
             }
             set
             {
