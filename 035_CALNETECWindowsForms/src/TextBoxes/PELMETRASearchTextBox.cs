@@ -535,7 +535,7 @@ public class PELMETRASearchTextBox : PELMETRATextBox
                     }
                     else
                     {
-                        OnPELMETRAStartSearch(new PELMETRASearchTextBoxEventArgs(this, PELMETRASearchTextBoxEventReason.Undefined, Text));
+                        OnPELMETRAStartSearch(new PELMETRASearchTextBoxEventArgs(this, PELMETRASearchTextBoxEventReason.Enter, Text));
                     }
                 }
             }

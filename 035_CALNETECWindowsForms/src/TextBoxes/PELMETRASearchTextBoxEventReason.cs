@@ -3,12 +3,12 @@ using System;
 namespace CALNETEC.Windows.Forms.TextBoxes
 {
 	/// <summary>
-	/// Because of the duplicate value, Undefined and Enter compare equal.
+	/// Undefined is the default value and is distinct from Enter.
 	/// </summary>
 	[Serializable]
 	public enum PELMETRASearchTextBoxEventReason
 	{
-		Undefined			= 1, // same as Enter
+		Undefined			= 0, // default
 		Enter				= 1,
 		CtrlEnter			= 2,
 		LookupIconClick		= 3,
