@@ -471,6 +471,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
       // tags at attach time. Availability is checked again on every popup.
       if (yContextMenuStrip is PELMETRAContextMenuEditText editMenu && FindTagsProvider())
       {
+        if (editMenu["TEXT_NAME_OPEN_DOCUMENT_TAGS"] == null)
         editMenu.PELMETRAInsertItem(0
                               , "TEXT_NAME_OPEN_DOCUMENT_TAGS"
                               , "Textbaustein einfügen"
@@ -479,8 +480,10 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                               , PELMETRASeparator.No
                               , ""
                               );
-        // Each call subscribes these handlers again. Calling it twice on the same menu raises the
-        // click handler twice.
+        // These handlers are removed before being added, so attaching the same menu twice
+        // subscribes only once.
+        editMenu.PELMETRABeforePopup -= EditMenu_PELMETRABeforePopup;
+        editMenu.PELMETRAMenuItemClicked -= EditMenu_PELMETRAMenuItemClicked;
         editMenu.PELMETRABeforePopup += EditMenu_PELMETRABeforePopup;
         editMenu.PELMETRAMenuItemClicked += EditMenu_PELMETRAMenuItemClicked;
       }

@@ -162,7 +162,11 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         public bool UseTextDragDropHandling
         {
             get { return _useTextDragDropHandling; }
-            set { _useTextDragDropHandling = value; }
+            set
+            {
+                _useTextDragDropHandling = value;
+                txtTextBox.UseTextDragDropHandling = value;
+            }
         }
 
         [Category("PELMETRASingleLineTextBox")]
@@ -352,9 +356,9 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             // setter reads IsMultiLineText() to lock the inner box.
             txtTextBox.SetTextProgrammatically(GetFirstLineOfMultiLineText(IsMultiLineText()));
 
-            // Reassigning ReadOnly here also sets the base flag, so a designer-set ReadOnly=true
-            // is cleared by the next text that has no newline.
-            ReadOnly = IsMultiLineText();
+            // Reassigning ReadOnly with its current value keeps a designer-set ReadOnly=true and
+            // relocks the inner box when the text has a newline.
+            ReadOnly = base.ReadOnly;
 
             if (UseJITTextTooltip)
             {
@@ -394,8 +398,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             txtTextBox.ProvideTextEditor = true;
             txtTextBox.ReadOnlyBackColor = Color.White;
             txtTextBox.ReadOnlyForeColor = Color.SteelBlue;
-            // Copied once here; changing UseTextDragDropHandling later does not reach the inner
-            // box.
+            // Copied here; later changes of UseTextDragDropHandling are passed on by its setter.
             txtTextBox.UseTextDragDropHandling = this.UseTextDragDropHandling;
 
             OnApplyDefaults();
@@ -548,6 +551,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             // showing templates.
             if ((editMenu != null) && FindTagsProvider())
             {
+                if (editMenu["TEXT_NAME_OPEN_DOCUMENT_TAGS"] == null)
                 editMenu.PELMETRAInsertItem(0,
                                        "TEXT_NAME_OPEN_DOCUMENT_TAGS",
                                        "Textbaustein einfügen",
@@ -557,8 +561,10 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                                        "");
 
 
-                // These handlers are added on every call; attaching the same menu twice subscribes
-                // twice.
+                // These handlers are removed before being added, so attaching the same menu twice
+                // subscribes only once.
+                editMenu.PELMETRABeforePopup -= new PELMETRAContextMenuBeforePopupEventHandler(EditMenu_PELMETRABeforePopup);
+                editMenu.PELMETRAMenuItemClicked -= new PELMETRAContextMenuItemClickedEventHandler(EditMenu_PELMETRAMenuItemClicked);
                 editMenu.PELMETRABeforePopup += new PELMETRAContextMenuBeforePopupEventHandler(EditMenu_PELMETRABeforePopup);
                 editMenu.PELMETRAMenuItemClicked += new PELMETRAContextMenuItemClickedEventHandler(EditMenu_PELMETRAMenuItemClicked);
             }
@@ -588,7 +594,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                     // Availability is checked again on each popup because the parent provider can
                     // change its answer after the menu was built.
                     iOpenTags.Available = FindTagsProvider();
-                    iOpenTags.Enabled = (!ReadOnly && Enabled);
+                    iOpenTags.Enabled = (!txtTextBox.ReadOnly && Enabled);
                 }
             }
         }
