@@ -124,7 +124,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                 myIndexStartLineCharIx = yTextBox.GetFirstCharIndexFromLine(myIndexStartLine);
                 if (yExtendSelectionRange)
                 {
-                    if (myIndexStartLineCharIx > 0) // 0: schon am Zeilenanfang, > 0: zurückbewegen, bisder Bereich am Zeilenanfang beginnt
+                    if (yTextBox.SelectionStart > myIndexStartLineCharIx) // 0: schon am Zeilenanfang, > 0: zurückbewegen, bisder Bereich am Zeilenanfang beginnt
                     {
                         int diff;
 
