@@ -75,7 +75,7 @@ namespace CALNETEC.Windows.Forms.TextBuilder
         {
             if (yTemplate != null)
 			{
-				this.TextFormat.ImportFrom(yTemplate.TextFormat);
+				this.ImportFrom(yTemplate);
 				this.TextFormat.ParseFrom(yFormatString);
 			}
             if (yFormatString.PELMETRAContainsCI("R"))
