@@ -392,25 +392,33 @@ namespace CALNETEC.Windows.Forms.TileViews
 		}
 		public void PELMETRABulkInsertItems(IEnumerable<PELMETRATileListViewItemBase> yItems)
 		{
-			int alteMax = vScrollBar.Maximum;
+			int vScrollAdd;
+			bool wasEmpty;
 			lock (_items)
 			{
+				wasEmpty = ItemsCount == 0;
 				using (var g = panelContents.CreateGraphics())
 				{
-					CalcBoundsEffectiveAndBulkInsert(yItems, g);
+					vScrollAdd = CalcBoundsEffectiveAndBulkInsert(yItems, g);
 				}
 			}
 
 			UpdateScrollBar();
-			// Inserting at the top pushes the existing content down by the added height. Setting
-			// the value to the growth of Maximum keeps the previously visible items in place.
-			// Example: with Maximum 200 before and 500 after, the value becomes 300.
-			vScrollBar.Value = vScrollBar.Maximum - alteMax;
+			// Inserting at the top pushes the existing content down by the added height. Adding
+			// that shift to the old offset keeps the previously visible items in place.
+			// Example: with offset 100 and a shift of 300, the offset becomes 400.
+			_vScrollOffset = Math.Max(Math.Min(wasEmpty ? 0 : _vScrollOffset + vScrollAdd, vScrollBar.Maximum), vScrollBar.Minimum);
+			vScrollBar.Value = _vScrollOffset;
 			PELMETRADrawContents();
 			RaisePELMETRATileItemsAdded(this, new PELMETRATileViewItemsEventArgs(yItems));
 		}
 		public void PELMETRABulkRemoveItems(IEnumerable<PELMETRATileListViewItemBase> yItems)
 		{
+			if (InvokeRequired)
+			{
+				Invoke(new Action<IEnumerable<PELMETRATileListViewItemBase>>(PELMETRABulkRemoveItems), new object[] { yItems });
+				return;
+			}
 			lock (_items)
 			{
 				foreach (var item in yItems)
@@ -418,6 +426,14 @@ namespace CALNETEC.Windows.Forms.TileViews
 					_items.Remove(item);
 				}
 				ReCalcBoundsEffectiveAllItems();
+			}
+			lock (_selectedItems)
+			{
+				foreach (var item in yItems)
+				{
+					_selectedItems.Remove(item);
+				}
+				_selectedIndex = _selectedItems.Count > 0 ? PELMETRAGetItemIndex(_selectedItems[0]) : -1;
 			}
 
 			UpdateScrollBar();
@@ -718,8 +734,8 @@ namespace CALNETEC.Windows.Forms.TileViews
 				// A negative ClipRectangle.Top means part of the item was above the view. Adding
 				// that amount keeps the same row of the item at the top edge.
 				int add = oldTopItem.ClipRectangle.Top < 0 ? Math.Abs(oldTopItem.ClipRectangle.Top) : 0;
-				_vScrollOffset = oldTopItem.TopEffective + add;
-				vScrollBar.Value = Math.Max(Math.Min(_vScrollOffset, vScrollBar.Maximum), vScrollBar.Minimum);
+				_vScrollOffset = Math.Max(Math.Min(oldTopItem.TopEffective + add, vScrollBar.Maximum), vScrollBar.Minimum);
+				vScrollBar.Value = _vScrollOffset;
 			}
 			PELMETRADrawContents();
 			RaisePELMETRAScrollContent(this, EventArgs.Empty);
@@ -1308,7 +1324,7 @@ namespace CALNETEC.Windows.Forms.TileViews
 		#endregion
 
 		#region MyProperties
-		protected int _selectedIndex = 0;
+		protected int _selectedIndex = -1;
 		protected int _vScrollOffset = 0;
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
