@@ -33,7 +33,7 @@ namespace CALNETEC.Windows.Forms.Timers
             lock (_timers)
             {
                 // Windows Forms rejects an interval below 1 millisecond.
-                Timer yTimer = new Timer { Interval = (yIntervalMS), Tag = yCallBack };
+                Timer yTimer = new Timer { Interval = Math.Max(1, yIntervalMS), Tag = yCallBack };
                 yTimer.Tick += AllTimers_Tick;
                 _timers.Add(yTimer);
                 yTimer.Start();
