@@ -1336,6 +1336,11 @@ namespace CALNETEC.Windows.Forms.ToolStrips
             {
                 item.Dispose();
             }
+            if (this.tsddCustomize != null && items.Contains(this.tsddCustomize))
+            {
+                this.tsddCustomize = null;
+                this.EnsureOverflow();
+            }
         }
 
         /// <summary>
