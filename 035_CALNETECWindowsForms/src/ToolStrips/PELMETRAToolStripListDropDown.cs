@@ -507,10 +507,8 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 			ulong flagsAsLongValue = 0;
 			foreach (T tag in this.GetCheckedTagsArray(typeof(T)))
 			{
-				// Checked enum values are summed, not OR-ed, so a tag that combines flags already
-				// counted by other checked tags adds those bits twice; with tags 1, 2 and 3
-				// checked the sum is 6, not 3.
-				flagsAsLongValue += Convert.ToUInt64(tag);
+				// Checked enum values are OR-ed, so bits shared by several checked tags count once.
+				flagsAsLongValue |= Convert.ToUInt64(tag);
 			}
 			return (T)Enum.ToObject(typeof(T), flagsAsLongValue);
 		}
@@ -607,7 +605,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 		}
 
 		[Browsable(true),
-		 DefaultValue(ColumnHeaderStyle.None),
+		 DefaultValue(ColumnHeaderStyle.Nonclickable),
 		 Category("PELMETRADropDown"),
 		 DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)
 		]
@@ -679,9 +677,9 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 			  foreach (AnnotatedListItem O in DataSource)
 			   { LL.Insert(0, O); }
 
-			  // The loop repeats the pass only when wrapping is on and the list is not empty; when
-			  // the selected item is last in the order, the first pass marks it found and the next
-			  // pass selects the first item, giving the wrap-around.
+			  // The loop repeats the pass only when wrapping is on, the list is not empty and the
+			  // selected item was found; when the selected item is last in the order, the first
+			  // pass marks it found and the next pass selects the first item, giving the wrap-around.
 			  do
 			  {
 				foreach (AnnotatedListItem value in LL)
@@ -701,7 +699,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 				   }
 				}
 			  } 
-			  while (_wrapOnKeyUpOrDown && LL.Count > 0);
+			  while (_wrapOnKeyUpOrDown && LL.Count > 0 && found);
 			}
 		}
 
@@ -732,7 +730,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 				   }
 				}
 			   } 
-			   while (_wrapOnKeyUpOrDown && DataSource.Count > 0);
+			   while (_wrapOnKeyUpOrDown && DataSource.Count > 0 && found);
 			}
 		}
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
+using CALNETEC.Common;
 using CALNETEC.Windows.Forms.DropDowns;
 using CALNETEC.Windows.Forms.ToolStrips;
 using Xunit;
@@ -72,6 +74,22 @@ namespace CALNETEC.Tests.WindowsFormsControls
 				button.ShowDropDown();
 				button.HideDropDown();
 				Assert.Equal(PELMETRAToolStripSplitDropDownSource.SplitButton, Assert.Single(button.Requests));
+			}
+		}
+
+		[Fact]
+		public void CheckedFlagsComeBackAsTheValueThatWasSet()
+		{
+			using (PELMETRAToolStripListDropDown box = new PELMETRAToolStripListDropDown())
+			{
+				box.ListSelectionStyle = PELMETRADropDownSelectionStyle.CheckBoxes;
+				AnnotatedList list = new AnnotatedList();
+				foreach (FileShare value in Enum.GetValues(typeof(FileShare)))
+					list.Add(new AnnotatedListItem(value.ToString(), "", value));
+				box.DataSource = list;
+
+				box.SetCheckedItemFlagsEnumTags(FileShare.ReadWrite);
+				Assert.Equal(FileShare.ReadWrite, box.GetCheckedItemFlagsEnumTags<FileShare>());
 			}
 		}
 	}
