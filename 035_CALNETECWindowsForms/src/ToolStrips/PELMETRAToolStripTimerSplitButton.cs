@@ -203,6 +203,10 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 		public void SetElapsedTime(TimeSpan yElapsedTime)
 		{
 			_elapsedTime = PELMETRADateTimeHelpers.StripMilliseconds(yElapsedTime);
+			if (this.Running)
+			{
+				_lastStartTime = this.Now();
+			}
 			this.ShowStopWatch();
 		}
 		public void SetStartTime(DateTime yStartTime)
