@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.Serialization;
 using CALNETEC.Windows.Forms.SideBars;
 
 namespace CALNETEC.Windows.Forms.ToolWindows
@@ -17,9 +18,10 @@ namespace CALNETEC.Windows.Forms.ToolWindows
         /// <summary>
         /// Handlers are kept in an EventHandlerList keyed per event instead of in delegate fields.
         /// </summary>
+        [NonSerialized]
         private EventHandlerList Events = new EventHandlerList();
 
-        private object _eventKeyGetToolWindowControlByClassName = new object();
+        private static readonly object _eventKeyGetToolWindowControlByClassName = new object();
         public event PELMETRAToolWindowControlEventHandler GetToolWindowControlByClassName
         {
             add { Events.AddHandler(_eventKeyGetToolWindowControlByClassName, value); }
@@ -37,6 +39,12 @@ namespace CALNETEC.Windows.Forms.ToolWindows
             {
                 handler(ySender, yArgs);
             }
+        }
+
+        [OnDeserialized]
+        private void RestoreEventsAfterDeserialization(StreamingContext yContext)
+        {
+            Events = new EventHandlerList();
         }
 
         #endregion
