@@ -566,6 +566,7 @@ namespace CALNETEC.Windows.Forms.TreeViews
 								this.contextMenu.Items.Clear();
 								_currentMenuItem = eArgs.OmittedRootMenuItem;
 								this.contextMenu.PELMETRAImportFromMenuItem(eArgs.OmittedRootMenuItem, true, false);
+								this.ContextMenuStrip = this.contextMenu;
 								_lastSelectedNode = SelectedNode;
 								if (RestoreLastSelectNode)
 								{
@@ -818,13 +819,12 @@ namespace CALNETEC.Windows.Forms.TreeViews
 				foreach (TreeNode nd in alHandledNodeList)
 				{
 					// The position of the first old node still found is taken as the insert point;
-					// after it is removed the loop exits, so other old nodes stay in the tree.
+					// every old node still in the collection is removed.
 					if (insertIndex < 0)
 						insertIndex = nodesCollection.IndexOf(nd);
-					if (insertIndex >= 0)
+					if (nodesCollection.Contains(nd))
 					{
 						nodesCollection.Remove(nd);
-						break;
 					}
 				}
 
