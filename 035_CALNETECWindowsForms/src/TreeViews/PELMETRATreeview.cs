@@ -650,7 +650,10 @@ namespace CALNETEC.Windows.Forms.TreeViews
                 _dragDropAutoExpandDelay = value;
                 // Safe during designer deserialization because the constructor creates
                 // timerDragging before any property is set.
-                timerDragging.Interval = DragDropAutoExpandDelay;
+                if (_dragDropAutoExpandDelay > 0)
+                {
+                    timerDragging.Interval = DragDropAutoExpandDelay;
+                }
             }
         }
         #endregion //Drag and Drop Support
@@ -850,6 +853,10 @@ namespace CALNETEC.Windows.Forms.TreeViews
             if (e.Button == MouseButtons.Left)
             {
                 PELMETRATreeNode yClickedNode = e.Node as PELMETRATreeNode;
+                if (yClickedNode == null)
+                {
+                    return;
+                }
                 // Bounds.Left is where the text starts. Clicks left of it fall on the state image,
                 // which acts as the expander because plus/minus and lines are turned off.
                 int left = yClickedNode.Bounds.Left;
@@ -870,8 +877,9 @@ namespace CALNETEC.Windows.Forms.TreeViews
                             PELMETRATreeNode yRootNode = GetRoot(yClickedNode);
                             if (yRootNode != null)
                             {
-                                PELMETRASetNodesCheckedRecursive(yRootNode, !yClickedNode.Checked);
-                                yClickedNode.Checked = !yClickedNode.Checked;
+                                bool yNewChecked = !yClickedNode.Checked;
+                                PELMETRASetNodesCheckedRecursive(yRootNode, yNewChecked);
+                                yClickedNode.Checked = yNewChecked;
                                 if (CheckBehaviour.HasFlag(PELMETRATreeViewCheckBehaviour.RecurseDown))
                                 {
                                     PELMETRASetNodesCheckedRecursive(yClickedNode, yClickedNode.Checked);
