@@ -43,8 +43,8 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables {
                 // The list order is false first, then true, so index 0 means false and index 1
                 // means true; OnPELMETRAWriteData depends on this.
                 this.cmbBoolDefault.PELMETRASetListDataSource(PELMETRAListDataSource.FromStringListIndexed(_definition.AsBoolean.FalseValue,_definition.AsBoolean.TrueValue), PELMETRADropDownSetDataSourceFlags.None);
-                // The selection comes from the current value, not the Default property.
-                this.cmbBoolDefault.SelectedIndex = _definition.AsBoolean.GetValueTypeSafe() ? 1 : 0;
+                // The selection comes from the Default property.
+                this.cmbBoolDefault.SelectedIndex = _definition.AsBoolean.Default ? 1 : 0;
             }
         }
 
@@ -70,10 +70,11 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables {
         /// TrueFalse-Text-Validation, Entered.
         /// </summary>
         private void txtBoolTrueFalse_Validated(object sender, EventArgs e) {
-            // Rebuilt from the stored texts, not the text boxes, so edits show in the list only
-            // after OnPELMETRAWriteData has run.
-            this.cmbBoolDefault.PELMETRASetListDataSource(PELMETRAListDataSource.FromStringListIndexed(_definition.AsBoolean.FalseValue, _definition.AsBoolean.TrueValue), PELMETRADropDownSetDataSourceFlags.None);
-            this.cmbBoolDefault.SelectedIndex = _definition.AsBoolean.GetValueTypeSafe() ? 1 : 0;
+            // Rebuilt from the text boxes, so edits show in the list at once; the current
+            // selection is kept.
+            int selectedIndex = this.cmbBoolDefault.SelectedIndex;
+            this.cmbBoolDefault.PELMETRASetListDataSource(PELMETRAListDataSource.FromStringListIndexed(this.txtBoolFalse.Text, this.txtBoolTrue.Text), PELMETRADropDownSetDataSourceFlags.None);
+            this.cmbBoolDefault.SelectedIndex = selectedIndex;
         }
 
         #region Dispose
