@@ -467,10 +467,16 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
         }
         else
         {
-          // At top level, selectedItem.Index is used both as the collection index and as the row
-          // index. This assumes the flat row index matches the top-level collection position.
+          // At top level, selectedItem.Index is the row index, and the collection index is the
+          // number of top-level rows that come before the selected row.
           var index = selectedItem.Index;
-          _collection.Insert( index, E2KUDVDefinitionBase );
+          var collectionIndex = 0;
+          foreach ( E2KUDVDefinitionTreeListViewItem treeListViewItem in ListView.Items )
+          {
+            if ( treeListViewItem.IndentCount == 0 && treeListViewItem.Index < index )
+              collectionIndex++;
+          }
+          _collection.Insert( collectionIndex, E2KUDVDefinitionBase );
           objPELMETRAListViewItemBase = PELMETRAAddListViewItem( new E2KUDVDefinitionTreeListViewItem( E2KUDVDefinitionBase ), index );
         }
         PELMETRARefreshItem( selectedItem, false );
