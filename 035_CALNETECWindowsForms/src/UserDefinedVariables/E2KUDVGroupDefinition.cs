@@ -183,15 +183,15 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
         #region ********** Remove **********
 
         /// <summary>
-        /// The lookup is recursive but removal works only on direct children, so a match found in a
-        /// nested group stays where it is while the dirty flag is still set.
+        /// The lookup is recursive and removal takes the match out of whichever group holds it,
+        /// nested or not.
         /// </summary>
         public void RemoveByName(string yName)
         {
             E2KUDVDefinitionBase def = GetDefinitionByName(yName);
             if (def != null)
             {
-                _definitions.Remove(def);
+                RemoveRecursive(def);
                 _isDirty = true;
             }
         }
@@ -201,7 +201,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
             E2KUDVDefinitionBase def = GetDefinitionByTagName(yTagName);
             if (def != null)
             {
-                _definitions.Remove(def);
+                RemoveRecursive(def);
                 _isDirty = true;
             }
         }
@@ -210,6 +210,24 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
         {
             _definitions.Remove(yDefinition);
             _isDirty = true;
+        }
+
+        private bool RemoveRecursive(E2KUDVDefinitionBase yDefinition)
+        {
+            if (_definitions.Remove(yDefinition))
+            {
+                _isDirty = true;
+                return true;
+            }
+            foreach (E2KUDVDefinitionBase sub in _definitions)
+            {
+                E2KUDVGroupDefinition group = sub as E2KUDVGroupDefinition;
+                if (group != null && group.RemoveRecursive(yDefinition))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         #endregion

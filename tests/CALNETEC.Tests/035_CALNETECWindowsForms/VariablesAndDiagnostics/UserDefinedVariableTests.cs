@@ -40,6 +40,16 @@ namespace CALNETEC.Tests.WindowsFormsControls
 		}
 
 		[Fact]
+		public void ADefinitionInANestedGroupIsRemovedByName()
+		{
+			E2KUDVDefinitionCollection collection = CreateCollection();
+			collection.RemoveByName("ORT");
+
+			Assert.Null(collection.GetDefinitionByName("ORT"));
+			Assert.Equal(0, collection.GetDefinitionByName("ADRESSE").AsGroup.Count);
+		}
+
+		[Fact]
 		public void OnlyChangedValuesAreKeptAsDefaultsAndCanBeAppliedAgain()
 		{
 			E2KUDVDefinitionCollection collection = CreateCollection();
