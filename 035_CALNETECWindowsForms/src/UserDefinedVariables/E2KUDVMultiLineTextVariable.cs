@@ -160,7 +160,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
             // expanded length is not known yet.
             if (!DefaultContainsTagName)
             {
-                if (MaxLength < MinLength)
+                if ((MaxLength > 0) && (MaxLength < MinLength))
                 {
                     yListener.AddError("Bis-Länge kleiner als Von-Länge!");
                 }
