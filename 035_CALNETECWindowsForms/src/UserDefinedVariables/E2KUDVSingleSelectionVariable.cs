@@ -144,7 +144,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
     {
       if (!DefaultContainsTagName)
       {
-        if (MaxLength < MinLength)
+        if (MaxLength > 0 && MaxLength < MinLength)
         {
           yListener.AddError("Bis-Länge kleiner als Von-Länge!");
         }
