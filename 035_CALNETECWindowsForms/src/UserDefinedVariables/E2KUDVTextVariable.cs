@@ -146,7 +146,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
             // and all range checks are skipped.
             if (!DefaultContainsTagName)
             {
-                if (MaxLength < MinLength)
+                if ((MaxLength > 0) && (MaxLength < MinLength))
                 {
                     yListener.AddError("Bis-Länge kleiner als Von-Länge!");
                 }

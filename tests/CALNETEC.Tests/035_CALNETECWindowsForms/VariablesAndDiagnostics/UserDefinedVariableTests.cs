@@ -86,6 +86,15 @@ namespace CALNETEC.Tests.WindowsFormsControls
 		}
 
 		[Fact]
+		public void AMaximumLengthOfZeroSetsNoUpperLimit()
+		{
+			E2KUDVTextVariable plz = E2KUDVVariablesFactory.CreateTextVariable("PLZ", "PLZ:");
+			plz.MinLength = 4;
+
+			Assert.Equal("", plz.GetValidationErrorDefinition());
+		}
+
+		[Fact]
 		public void NewDefinitionsMatchTheirDataTypeAndGetGeneratedTagNames()
 		{
 			foreach (E2KUDVDataType dataType in Enum.GetValues(typeof(E2KUDVDataType)))
