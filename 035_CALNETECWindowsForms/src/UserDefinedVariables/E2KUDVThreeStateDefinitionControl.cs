@@ -40,7 +40,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
         // handler: 0 = NotSet/Indeterminate, 1 = False/Unchecked, 2 = True/Checked. Reordering
         // this array means changing all three switches.
         cmbThreeStateDefault.SetItemsCollection(new string[] { _definition.AsThreeState.NotSetValue, _definition.AsThreeState.FalseValue, _definition.AsThreeState.TrueValue });
-        System.Windows.Forms.CheckState defValue = _definition.AsThreeState.GetValueTypeSafe();
+        System.Windows.Forms.CheckState defValue = _definition.AsThreeState.Default;
         // An unlisted CheckState leaves SelectedIndex as SetItemsCollection left it.
         switch (defValue)
         {
@@ -92,13 +92,11 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
     /// </summary>
     private void txtThreeStateTrueFalseIndeterminate_Validated(object sender, System.EventArgs e)
     {
-      // Combo items come from the definition's stored values, not from the text boxes. Until
-      // OnPELMETRAWriteData runs, the list still shows the values read at load time, not the user's
-      // edits.
-      cmbThreeStateDefault.SetItemsCollection(new string[] { _definition.AsThreeState.NotSetValue, _definition.AsThreeState.FalseValue, _definition.AsThreeState.TrueValue });
-      // Reselects the stored default state. The user's current pick is not kept, so any combo
-      // choice made before a text box was validated goes back to the stored default.
-      System.Windows.Forms.CheckState defValue = _definition.AsThreeState.GetValueTypeSafe();
+      // Combo items come from the current text box contents, so the list shows the user's edits.
+      int selIndex = cmbThreeStateDefault.SelectedIndex;
+      cmbThreeStateDefault.SetItemsCollection(new string[] { txtThreeStateNotSet.Text, txtThreeStateFalse.Text, txtThreeStateTrue.Text });
+      // Selects the stored default state, then restores the user's current pick if there was one.
+      System.Windows.Forms.CheckState defValue = _definition.AsThreeState.Default;
       switch (defValue)
       {
         case System.Windows.Forms.CheckState.Indeterminate:
@@ -111,6 +109,8 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
           cmbThreeStateDefault.SelectedIndex = 2;
           break;
       }
+      if (selIndex >= 0)
+        cmbThreeStateDefault.SelectedIndex = selIndex;
     }
     #endregion // Construction, Control events.. and Overrides
 
