@@ -332,17 +332,12 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
     }
 
     /// <summary>
-    /// The stored text is formatted, so group separators end up in Value; GetValueTypeSafe must
-    /// parse them back under the same culture or the value reads as 0.
+    /// The value is stored with the default ToString, not with the format string; GetValueTypeSafe
+    /// must parse it back under the same culture or the value reads as 0.
     /// </summary>
     public void SetValueTypeSafe(decimal yDecimal)
     {
-      string f = _formatString;
-      if (f == "")
-      {
-        f = "#,##0.00";
-      }
-      Value.Value = yDecimal.ToString(f);
+      Value.Value = yDecimal.ToString();
     }
 
     /// <summary>
@@ -581,7 +576,7 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
     }
 
     /// <summary>
-    /// Unlike the currency field, the value is stored with the default ToString, not with the
+    /// As in the currency field, the value is stored with the default ToString, not with the
     /// format string.
     /// </summary>
     public void SetValueTypeSafe(double yDouble)

@@ -95,6 +95,16 @@ namespace CALNETEC.Tests.WindowsFormsControls
 		}
 
 		[Fact]
+		public void ACurrencyValueReadsBackWhateverItsFormat()
+		{
+			E2KUDVCurrencyVariable betrag = E2KUDVVariablesFactory.CreateCurrencyVariable("BETRAG", "Betrag:");
+			betrag.FormatString = "#,##0.00 €";
+			betrag.SetValueTypeSafe(1234.5m);
+
+			Assert.Equal(1234.5m, betrag.GetValueTypeSafe());
+		}
+
+		[Fact]
 		public void NewDefinitionsMatchTheirDataTypeAndGetGeneratedTagNames()
 		{
 			foreach (E2KUDVDataType dataType in Enum.GetValues(typeof(E2KUDVDataType)))
