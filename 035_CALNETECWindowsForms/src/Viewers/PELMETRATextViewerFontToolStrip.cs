@@ -71,6 +71,7 @@ public class PELMETRATextViewerFontToolStrip : PELMETRAToolStrip
 
 
       tscmbFontName.SelectedFont = _rtfBox.Font.Name;
+      SetCurrentFontSize((int)Math.Round(_rtfBox.Font.SizeInPoints));
    }
 
    protected override void Dispose(bool disposing)
