@@ -99,9 +99,11 @@ public class PELMETRATextViewerLineNumberPanel : Panel
 			_vscroll.ReadFromTextBox(_textBox);
 			using (Graphics gr = this.CreateGraphics())
 			{
-				// IndexFirstLine is zero-based while the drawn label is not shifted, so the top
-				// visible line is numbered from that index as it stands.
+				// IndexFirstLine is the zero-based index of the first line that starts below the
+				// top edge; with offset 0 (top line flush) the first row drawn is the line before
+				// it. The drawn label is one-based, so each row is numbered from its index plus one.
 				int index = _vscroll.IndexFirstLine;
+				if (_vscroll.OffsetFirstLine == 0) index--;
 				int lines = _vscroll.Lines;
 				int lineHeight = _vscroll.LineHeight;
 				int y0Line = _vscroll.OffsetFirstLine;
@@ -117,8 +119,8 @@ public class PELMETRATextViewerLineNumberPanel : Panel
 					y = 1 + y0Line + lineHeight / 2 + row * lineHeight;
 					// Labels stop at the last line count or where the horizontal scroll bar would
 					// cover them.
-					if ((index > lines) || (y >= this.Height - SystemInformation.HorizontalScrollBarHeight)) break;
-					TextRenderer.DrawText(gr, index.ToString(), this.Font, new Point(0, y), SystemColors.ControlDark, TextFormatFlags.VerticalCenter);
+					if ((index >= lines) || (y >= this.Height - SystemInformation.HorizontalScrollBarHeight)) break;
+					TextRenderer.DrawText(gr, (index + 1).ToString(), this.Font, new Point(0, y), SystemColors.ControlDark, TextFormatFlags.VerticalCenter);
 					index++;
 				}
 			}
