@@ -116,6 +116,7 @@ public class PELMETRATextViewerMarkerToolStrip : PELMETRAToolStrip
       }
 
       Marker.SelectNextMark();
+      XAbleMenuItems();
    }
 
    private void SelectPreviousMark()
@@ -129,6 +130,7 @@ public class PELMETRATextViewerMarkerToolStrip : PELMETRAToolStrip
       }
 
       Marker.SelectPreviousMark();
+      XAbleMenuItems();
    }
 
 
