@@ -808,9 +808,10 @@ namespace CALNETEC.Windows.Forms.Wizards
                     {
                         if (eArgs.Page != null && UseAutoValidation)
                         {
-                            // Only Next is re-enabled on success. Finish is switched off on
-                            // failure, but it is never switched back on here.
+                            // Next and Finish are re-enabled on success, mirroring the failure
+                            // branch that switches both off.
                             eArgs.Page.NextEnabled = true;
+                            eArgs.Page.FinishEnabled = true;
                         }
 
                         PELMETRAClearMessage();
