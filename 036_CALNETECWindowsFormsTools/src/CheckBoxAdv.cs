@@ -31,7 +31,7 @@ namespace CALNETEC.Windows.Forms.Tools
 		private bool stretchImage = false;
 		private bool wrapText = true;
 		private bool textShadow = false;
-		private ButtonState buttonState = ButtonState.Normal;
+		private ButtonState buttonState = ButtonState.Checked;
 		private Point textOffset = Point.Empty;
 		private Point shadowOffset = new Point(2,2);
 		private Rectangle focusRect = Rectangle.Empty;
@@ -499,7 +499,7 @@ namespace CALNETEC.Windows.Forms.Tools
 		/// </summary>
 		[
 		Category("Appearance"),
-		DefaultValue(true),
+		DefaultValue(false),
 		Description("Determines if the state images of the CheckBox is stretched.")
 		]
 		public bool StretchImage
@@ -1158,6 +1158,8 @@ namespace CALNETEC.Windows.Forms.Tools
 					}
 					    
 					// draw themed checkbox
+					if (tcd == null)
+						tcd = new ThemedControlDrawing("BUTTON");
 					tcd.DrawThemeBackground(e.Graphics, 3, state, checkBox.ClientRectangle);
 				}
 				else
@@ -1323,11 +1325,13 @@ namespace CALNETEC.Windows.Forms.Tools
 					// The wrap width leaves out the box and a 3 pixel gap. The height gets 8
 					// pixels of padding: text that measures 13 pixels high gives Height 21, the
 					// default.
-					sz = this.CreateGraphics().MeasureString(this.Text, this.Font, new Size(this.Width - checkBox.Width - 3, this.Height)).ToSize();
+					using (Graphics g = this.CreateGraphics())
+						sz = g.MeasureString(this.Text, this.Font, new Size(this.Width - checkBox.Width - 3, this.Height)).ToSize();
 				}
 				else
 				{
-					sz = this.CreateGraphics().MeasureString(this.Text, this.Font).ToSize();
+					using (Graphics g = this.CreateGraphics())
+						sz = g.MeasureString(this.Text, this.Font).ToSize();
 				}
 				this.Height=sz.Height +8;
 			}
@@ -1340,7 +1344,9 @@ namespace CALNETEC.Windows.Forms.Tools
 			// The box is centred vertically: with Height 21 and a 14 pixel box, y = (21 - 14) / 2
 			// = 3.
 			checkBox.Location = new Point(3, (Height - checkBox.Height)/2);
-			Size textSize = this.CreateGraphics().MeasureString(Text, Font).ToSize();
+			Size textSize;
+			using (Graphics g = this.CreateGraphics())
+				textSize = g.MeasureString(Text, Font).ToSize();
 			// The text area starts 1 pixel right of the box, at x = 3 + 14 + 1 = 18. With Width
 			// 150 and Height 21 this gives a 130x15 rectangle at (18, 3).
 			focusRect = new Rectangle(checkBox.Location.X + checkBox.Width + 1, 3, Width - (checkBox.Location.X + checkBox.Width + 1) - 2, Height - 6);
