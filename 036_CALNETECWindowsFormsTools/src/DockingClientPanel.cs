@@ -122,8 +122,9 @@ namespace CALNETEC.Windows.Forms.Tools
 						// Enhanced style is about to change, reset to standard System-provided behavior
 					{
 						// Leaving Fixed3D needs UpdateStyles so the window frame set for Fixed3D
-						// is recalculated; base.BorderStyle is not reset here.
+						// is recalculated; base.BorderStyle is reset to None here.
 						borderStyle = value;
+						base.BorderStyle = BorderStyle.None;
 						UpdateStyles();
 					}
 					else
