@@ -72,7 +72,7 @@ namespace CALNETEC.Windows.Forms.Tools
 		/// <param name="yTID">the managed thread ID</param>
 		public static void CleanUpDisposerForManagedThreadID (int yTID)
 		{
-			lock (_htDisposersByThread)
+			lock (_htDisposersByThread.SyncRoot)
 			{
 				// Passing false avoids creating a disposer only to remove it again.
 				FontDisposer yDisposer = GetDisposerByManagedThreadID (yTID, false);
