@@ -477,7 +477,7 @@ namespace CALNETEC.Windows.Forms.Tools
 						else if (panelRenderer.TabPanelData.TextAlignment == StringAlignment.Near)
 							imagePosition.Offset(rectTextAndImage.Left, 0);
 						else
-							imagePosition.Offset(textPosition.Left - imageSize.Width, 0);
+							imagePosition.Offset(rectTextAndImage.Right - imageSize.Width, 0);
 
 						break;
 
