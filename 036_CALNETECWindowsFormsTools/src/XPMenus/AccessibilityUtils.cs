@@ -220,6 +220,7 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 				this.Height = this.listBox.Height + 1;
 
 				// Any mouse-up in the list closes the popup as a selection.
+				this.listBox.MouseUp -= new MouseEventHandler( ListBoxMouseUp );
 				this.listBox.MouseUp += new MouseEventHandler( ListBoxMouseUp );
 			}
 		}
@@ -232,6 +233,7 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 			if( this.listBox != null )
 			{
 				this.listBox.MouseUp -= new MouseEventHandler( this.ListBoxMouseUp );
+				this.Controls.Remove( this.listBox );
 
 				// Release the reference.
 				this.listBox = null;
@@ -253,11 +255,13 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 					// Removing it first keeps the base dispose of child controls from disposing a
 					// list box the caller owns.
 					this.Controls.Remove( this.listBox );
-					this.defaultListBox = null;
 				}
 				
-				// Detach the listBox before the normal dispose cycle.
+				// Detach the listBox before the normal dispose cycle. Detaching takes it out of
+				// the child controls, so the built-in list box is disposed here.
 				DetachListBox();
+				if( this.defaultListBox != null )
+					this.defaultListBox.Dispose();
 			}
 			
 			base.Dispose( disposing );	
