@@ -194,10 +194,10 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 			if (!this.BarItem.Enabled && !this.parent.Customizing)
 				return;
 
-			// Releasing the mouse while the popup is open closes it.
+			// Releasing the mouse while the popup is open leaves it open.
 			if (this.ShowingDropDown) 
 			{
-				this.ShowingDropDown = false;
+				return;
 			}
 			else 
 			{
