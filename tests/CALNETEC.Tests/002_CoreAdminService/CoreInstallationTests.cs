@@ -83,7 +83,7 @@ namespace CALNETEC.Tests.CoreAdminService
 					// The daemons that the CoreAdmin started from its folder end with it.
 					PELMETRADaemonBase.StopDaemon(watchDogName, null, new ExceptionListener("StopWatchDog"));
 					coreAdmin.Stop();
-					foreach (string process in Directory.GetDirectories("/proc").Where(p => File.Exists(p + "/cmdline") && File.ReadAllText(p + "/cmdline").Contains(coreAdmin.Folder)))
+					foreach (string process in Directory.GetDirectories("/proc").Where(p => CommandLine(p).Contains(coreAdmin.Folder)))
 						try { System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(process))).Kill(); } catch (Exception) { }
 				}
 			}
@@ -91,7 +91,13 @@ namespace CALNETEC.Tests.CoreAdminService
 
 		private static int[] CoreAdminPids(CoreAdminDaemonProcess yCoreAdmin)
 		{
-			return Directory.GetDirectories("/proc").Where(p => File.Exists(p + "/cmdline") && File.ReadAllText(p + "/cmdline").Contains(Path.Combine(yCoreAdmin.Folder, "CoreAdminService"))).Select(p => int.Parse(Path.GetFileName(p))).ToArray();
+			return Directory.GetDirectories("/proc").Where(p => CommandLine(p).Contains(Path.Combine(yCoreAdmin.Folder, "CoreAdminService"))).Select(p => int.Parse(Path.GetFileName(p))).ToArray();
+		}
+
+		// A process can end between the listing of /proc and the read of its command line.
+		private static string CommandLine(string yProcessFolder)
+		{
+			try { return File.ReadAllText(yProcessFolder + "/cmdline"); } catch (IOException) { return ""; }
 		}
 
 		private static string CoreLog(string yCoreFolder, string yPattern = "CoreService*.log")
