@@ -203,8 +203,8 @@ namespace CALNETEC.Windows.Forms.DropDowns
             if (Text == NothingSelectedText)
                 return true;
             // A selected item whose tag is not of type T also yields the given undefined value and
-            // so counts as empty. Equals is called on the result, so a null result throws here.
-            if (PELMETRAGetSelectedItemTag<T>(yTagUndefined).Equals(yTagUndefined))
+            // so counts as empty. The result is compared with object.Equals, so a null result is handled.
+            if (object.Equals(PELMETRAGetSelectedItemTag<T>(yTagUndefined), yTagUndefined))
                 return true;
             else
                 return false;
