@@ -21,7 +21,7 @@ namespace CALNETEC.Windows.Forms.Gendering
         private PELMETRAGenderingDataStore _dataStore;
         private PELMETRARoleDefinition _roleDefinition;
         private PELMETRATermScopeType _initialScopeType;
-        private Action _restoreTermID;
+        private Guid _initialTermID;
 
         private IContainer components;
         private PELMETRATextBox txtHelptext;
@@ -67,8 +67,7 @@ namespace CALNETEC.Windows.Forms.Gendering
             _initialScopeType = yRoleDefinition.ScopeType;
             // The term is also written straight into the role definition on selection, so the
             // original term and scope are put back when the dialog is not confirmed.
-            var loInitialTermID = yRoleDefinition.TermID;
-            _restoreTermID = () => yRoleDefinition.TermID = loInitialTermID;
+            _initialTermID = yRoleDefinition.TermID;
             _roleDefinition = yRoleDefinition;
             _dataStore = yDataStore;
 
@@ -153,7 +152,7 @@ namespace CALNETEC.Windows.Forms.Gendering
         {
             if (DialogResult != DialogResult.OK && _roleDefinition != null)
             {
-                _restoreTermID();
+                _roleDefinition.TermID = _initialTermID;
                 _roleDefinition.ScopeType = _initialScopeType;
             }
             base.OnFormClosed(e);
