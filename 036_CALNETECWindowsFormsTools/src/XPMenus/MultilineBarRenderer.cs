@@ -256,9 +256,9 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 						bool addToExtenderItems = false;
 			
 						// An item that runs past the bar's bounds is hidden and added to the
-						// overflow list if it would have been visible. Note that Width and Height
-						// are compared with absolute right and bottom values.
-						if (x < tdbounds.Left || nexty < tdbounds.Top || x + w > tdbounds.Width || nexty + currheight > tdbounds.Height) 
+						// overflow list if it would have been visible. Absolute item edges are
+						// compared with the bounds' right and bottom values.
+						if (x < tdbounds.Left || nexty < tdbounds.Top || x + w > tdbounds.Right || nexty + currheight > tdbounds.Bottom) 
 						{
 							if (drawItem) addToExtenderItems = true;
 							drawItem = false;
