@@ -54,7 +54,8 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 			// through the measuring path.
 			if (this.lastKnownPreferredSize == (SizeF) Size.Empty) 
 			{
-				this.GetPreferredSize(gp);
+				SizeF available = this.tdbounds.Size;
+				this.GetPreferredSize(gp, ref available);
 			}
 
 			// maxHeight is the tallest item's height, because the cached preferred height already
@@ -96,9 +97,9 @@ namespace CALNETEC.Windows.Forms.Tools.XPMenus
 				if (itemHeight < maxHeight && iib.NeedCenterVAlign) 
 				{
 					y += (maxHeight - itemHeight) / 2;
-					// Centering is dropped when it would push the item past the bar's height, so
+					// Centering is dropped when it would push the item past the bar's bottom, so
 					// the item keeps the top position.
-					if (y + itemHeight > tdbounds.Height) y = nexty;
+					if (y + itemHeight > tdbounds.Bottom) y = nexty;
 				}
 
 				iib.Bounds = new RectangleF(nextx, y, itemSize.Width - 0, itemHeight);
