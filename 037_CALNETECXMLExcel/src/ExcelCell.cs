@@ -70,6 +70,11 @@ namespace CALNETEC.XML.Excel
 			}
 			set
 			{
+				if (_index < 0)
+				{
+					// Reading the stored ss:Index first marks a loaded cell as explicit.
+					_index = Index;
+				}
 				_index = value;
 				// An implicit cell only caches the new index in memory and leaves the node
 				// unchanged.

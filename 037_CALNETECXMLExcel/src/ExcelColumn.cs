@@ -55,6 +55,11 @@ namespace CALNETEC.XML.Excel
 			}
 			set
 			{
+				if (_index < 0)
+				{
+					// Reading the stored ss:Index first marks a loaded column as explicit.
+					_index = Index;
+				}
 				_index = value;
 				if (_indexExplicite)
 				{

@@ -70,6 +70,9 @@ namespace CALNETEC.XML.Excel
 			}
 			set
 			{
+				// Reading the stored ss:Index first marks a loaded row as explicit.
+				if(_index<0)
+					_index = Index;
 				_index = value;
 				if(_indexExplicite)
 					XmlHelper.SetAttributeValue("ss:Index", _index, Node, Node.OwnerDocument);
