@@ -235,9 +235,9 @@ namespace CALNETEC.XML.Excel
 			if (xnToInsert.OwnerDocument != ParentNode.OwnerDocument)
 				xnToInsert = ParentNode.OwnerDocument.ImportNode(xnToInsert, true);
 
-			if (index <= Count - 1)
+			if (index < Count - 1)
 			{
-				IXMLNodeBasedObject xnInsertBefore = InnerList[index] as IXMLNodeBasedObject;
+				IXMLNodeBasedObject xnInsertBefore = InnerList[index + 1] as IXMLNodeBasedObject;
 				ParentNode.InsertBefore(xnToInsert, xnInsertBefore.Node);
 			}
 			else

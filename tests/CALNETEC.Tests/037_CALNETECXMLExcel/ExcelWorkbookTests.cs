@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using System.Xml;
 using CALNETEC.XML.Excel;
@@ -36,6 +37,21 @@ namespace CALNETEC.Tests.XmlExcel
 			Assert.Equal(3, cell2.Index);
 			Assert.Null(ExcelTestDocument.Attr(cell2.Node, "ss:Index"));
 			Assert.Equal("5", ExcelTestDocument.Attr(cell5.Node, "ss:Index"));
+		}
+
+		[Fact]
+		public void CellsAddedOrInsertedThroughTheListTakeTheirPlaceInTheRow()
+		{
+			ExcelRow row = ExcelTestDocument.Create().Worksheets[0].Rows[1];
+			ExcelCell first = row.Cells[1];
+			XmlDocument doc = row.Node.OwnerDocument;
+			ExcelCell added = new ExcelCell(doc.CreateElement("Cell", ExcelTestDocument.NSSpreadsheet));
+			ExcelCell inserted = new ExcelCell(doc.CreateElement("Cell", ExcelTestDocument.NSSpreadsheet));
+
+			((IList)row.Cells).Add(added);
+			((IList)row.Cells).Insert(0, inserted);
+
+			Assert.Equal(new[] { inserted.Node, first.Node, added.Node }, row.Node.ChildNodes.Cast<XmlNode>().ToArray());
 		}
 
 		[Fact]
