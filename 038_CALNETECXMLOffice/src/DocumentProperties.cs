@@ -248,7 +248,6 @@ namespace CALNETEC.XML.Office
 		        // Values are stored in UTC, matching the assumption the getter makes when it
 		        // parses them.
 		        DateTime value = yValue.ToUniversalTime();
-		        value = value.AddHours(-1);
 		        SetPropertyValue(yPropertyElementName, FormatDateTimeWert(value), yRootNode);
 	        }
         }

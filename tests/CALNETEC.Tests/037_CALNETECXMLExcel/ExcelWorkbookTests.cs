@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Linq;
 using System.Xml;
@@ -52,6 +53,17 @@ namespace CALNETEC.Tests.XmlExcel
 			((IList)row.Cells).Insert(0, inserted);
 
 			Assert.Equal(new[] { inserted.Node, first.Node, added.Node }, row.Node.ChildNodes.Cast<XmlNode>().ToArray());
+		}
+
+		[Fact]
+		public void ADocumentDateReadsBackAsItWasSet()
+		{
+			ExcelWorkbook book = ExcelTestDocument.Create();
+			DateTime created = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Local);
+
+			book.DocProperties.Created = created;
+
+			Assert.Equal(created, book.DocProperties.Created);
 		}
 
 		[Fact]
