@@ -86,7 +86,7 @@ namespace CALNETEC.Globalization.Messages
 			else
 			{
 				ySerializeableTProvider.Rollback();
-				return success;
+				return false;
 			}
 
 		}
