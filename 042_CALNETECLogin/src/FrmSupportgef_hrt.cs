@@ -204,6 +204,9 @@ namespace CALNETEC.Login
         private void txtEingabe_TextChanged(object sender, System.EventArgs e)
         {
             _supportCode2 = this.txtEingabe.Text;
+            // Any edit voids an earlier successful check.
+            _wasOK = false;
+            this.btOK.Enabled = false;
         }
 
         private void btOK_Click(object sender, System.EventArgs e)
