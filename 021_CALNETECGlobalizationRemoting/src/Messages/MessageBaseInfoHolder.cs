@@ -291,17 +291,27 @@ namespace CALNETEC.Globalization.Remoting.Messages
 			else
 			{
 				// gibt's schon: vorher löschen:
-				for (int i = 0; i < _ParameterInfos.Count; i++)
-				{
-					MessageBaseParameterInfo mbpi = (MessageBaseParameterInfo)_ParameterInfos[i];
-					if (mbpi.Name.Trim().ToUpper().Equals(yParameterInfo.Name.Trim().ToUpper()))
-					{
-						_ParameterInfos.RemoveAt(i);
-						break;
-					}
-				}
+				RemoveParameterInfo(yParameterInfo.Name);
 				_ParameterInfos.Add(yParameterInfo);
 			}
+		}
+
+		/// <summary>
+		/// Removes only the first info whose name matches, ignoring case and surrounding spaces.
+		/// The message blocks stay as they are.
+		/// </summary>
+		private bool RemoveParameterInfo(string yParameterName)
+		{
+			for (int i = 0; i < _ParameterInfos.Count; i++)
+			{
+				MessageBaseParameterInfo mbpi = (MessageBaseParameterInfo)_ParameterInfos[i];
+				if (mbpi.Name.Trim().ToUpper().Equals(yParameterName.Trim().ToUpper()))
+				{
+					_ParameterInfos.RemoveAt(i);
+					return true;
+				}
+			}
+			return false;
 		}
 
 		/// <summary>
@@ -310,19 +320,8 @@ namespace CALNETEC.Globalization.Remoting.Messages
 		/// </summary>
 		public bool DeleteParameter(string yParameterName)
 		{
-			bool ret = false;
-
 			// lösche die ParameterInfo:
-			for (int i = 0; i < _ParameterInfos.Count; i++)
-			{
-				MessageBaseParameterInfo mbpi = (MessageBaseParameterInfo)_ParameterInfos[i];
-				if (mbpi.Name.Trim().ToUpper().Equals(yParameterName.Trim().ToUpper()))
-				{
-					_ParameterInfos.RemoveAt(i);
-					ret = true;
-					break;
-				}
-			}
+			bool ret = RemoveParameterInfo(yParameterName);
 
 			// mache den MessageBlock zum ganz normalen String (Blockinhalt) zurück:
 			for (int i = 0; i < _MessageBlocks.Count; i++)
