@@ -89,9 +89,9 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
         private void RaiseBeforeShowFormEditor(object ySender, PELMETRAMultiLineBeforeShowFormEditorEventArgs yArgs)
         {
-            if (Events[_eventKeyBeforeShowFormEditor] is PELMETRAMultiLineBeforeShowFormEditorEventHandler pelmeTraMultiLineBeforeShowFormEditorEventHandler)
+            if (Events[_eventKeyBeforeShowFormEditor] is PELMETRAMultiLineBeforeShowFormEditorEventHandler handler)
             {
-                pelmeTraMultiLineBeforeShowFormEditorEventHandler(ySender, yArgs);
+                handler(ySender, yArgs);
             }
         }
 
@@ -115,9 +115,9 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
         private void RaiseMultiLineTextValidated(object ySender, PELMETRAMultiLineTextValidationEventArgs yArgs)
         {
-            if (Events[_eventKeyMultiLineTextValidated] is PELMETRAMultiLineTextValidationEventHandler pelmeTraMultiLineTextValidationEventHandler)
+            if (Events[_eventKeyMultiLineTextValidated] is PELMETRAMultiLineTextValidationEventHandler handler)
             {
-                pelmeTraMultiLineTextValidationEventHandler(ySender, yArgs);
+                handler(ySender, yArgs);
             }
         }
 
@@ -167,9 +167,9 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
         private void RaiseTextPositionChanged(object ySender, PELMETRATextPositionChangedEventArgs yArgs)
         {
-            if (Events[_eventKeyTextPositionChanged] is PELMETRATextPositionChangedEventHandler pelmeTraTextPositionChangedEventHandler)
+            if (Events[_eventKeyTextPositionChanged] is PELMETRATextPositionChangedEventHandler handler)
             {
-                pelmeTraTextPositionChangedEventHandler(ySender, yArgs);
+                handler(ySender, yArgs);
             }
         }
 
@@ -457,9 +457,9 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             // The private menu is rebuilt only when the style actually changes.
             set
             {
-                bool num = _usePrivatePELMETRAContextMenuTextStyle != value;
+                bool styleChanged = _usePrivatePELMETRAContextMenuTextStyle != value;
                 _usePrivatePELMETRAContextMenuTextStyle = value;
-                if (num)
+                if (styleChanged)
                 {
                     PELMETRAAddPrivateContextMenuEditText(true);
                 }
@@ -619,7 +619,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             _lastEvent = EventType.KeyUp;
             _lastKeyEvent = e.KeyData == Keys.Delete ? EventKeyType.Delete : e.KeyData == Keys.Back ? EventKeyType.BackSpace : e.KeyData == (Keys.V | Keys.Control) ? EventKeyType.Paste : EventKeyType.Any;
             base.OnKeyDown(e);
-            if (ContextMenuStrip is PELMETRAContextMenuStrip pelmeTraContextMenuStrip)
+            if (ContextMenuStrip is PELMETRAContextMenuStrip contextMenu)
             {
                 try
                 {
@@ -627,7 +627,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                     {
                         if (GetCaretPos(out var lpPoint))
                         {
-                            pelmeTraContextMenuStrip.OpenPosition = lpPoint;
+                            contextMenu.OpenPosition = lpPoint;
                         }
                     }
                 }
@@ -804,7 +804,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             PELMETRAMultiLineTextCorrectionSettings mTXCorrectionSettings = MTXCorrectionSettings;
             E2KGUIManager.DebugLog.AddIfActive("E2TextBoxes", "PELMETRAMultiTextBox.PELMETRAAutoCorrectText: {0} ForceCorrection={1} LimitMaxLines={2} LimitMaxColumns={3}", Name, yForceCorrection, mTXCorrectionSettings.LimitMaxLines, mTXCorrectionSettings.LimitMaxColumns);
             string[] lines = Lines;
-            string text = Text;
+            string oldText = Text;
             // A forced pass (from OnValidated) always re-splits when any limit or split option is
             // set, whereas the typing path below re-splits only when a limit is actually broken.
             if (yForceCorrection)
@@ -815,48 +815,48 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                     // from re-entering auto-correction while the text is rewritten.
                     using (_uiEvents.PushPopSection())
                     {
-                        int num = SelectionStart;
-                        List<string> list = new List<string>(StringHelpers.SplitToLinesOfFixedLength(Text, mTXCorrectionSettings.LimitMaxColumns, mTXCorrectionSettings.LimitTextSplitOptions));
-                        if (mTXCorrectionSettings.LimitMaxLines > 0 && list.Count > mTXCorrectionSettings.LimitMaxLines)
+                        int selectionStart = SelectionStart;
+                        List<string> limitedLines = new List<string>(StringHelpers.SplitToLinesOfFixedLength(Text, mTXCorrectionSettings.LimitMaxColumns, mTXCorrectionSettings.LimitTextSplitOptions));
+                        if (mTXCorrectionSettings.LimitMaxLines > 0 && limitedLines.Count > mTXCorrectionSettings.LimitMaxLines)
                         {
-                            list.E2XLimitToFirst(mTXCorrectionSettings.LimitMaxLines);
+                            limitedLines.E2XLimitToFirst(mTXCorrectionSettings.LimitMaxLines);
                         }
-                        Lines = list.ToArray();
+                        Lines = limitedLines.ToArray();
                         // The caret offset is taken before the rewrite; if trimming lines made the
                         // text shorter, it is clamped to the new length so SelectionStart stays in
                         // range.
-                        if (num > Text.Length)
+                        if (selectionStart > Text.Length)
                         {
-                            num = Text.Length;
+                            selectionStart = Text.Length;
                         }
-                        SelectionStart = num;
+                        SelectionStart = selectionStart;
                     }
                 }
             }
             else if (mTXCorrectionSettings.LimitMaxColumns == 0)
             {
-                bool flag = TooManyLines(MTXCorrectionSettings.LimitMaxLines, lines);
-                bool flag2 = mTXCorrectionSettings.LimitTextSplitOptions.HasFlag(SplitToLinesOptions.SkipEmptyLines) && AnyLineBlankBetween();
-                if (flag || flag2)
+                bool maxLinesExceeded = TooManyLines(MTXCorrectionSettings.LimitMaxLines, lines);
+                bool blankLineToSkip = mTXCorrectionSettings.LimitTextSplitOptions.HasFlag(SplitToLinesOptions.SkipEmptyLines) && AnyLineBlankBetween();
+                if (maxLinesExceeded || blankLineToSkip)
                 {
                     using (_uiEvents.PushPopSection())
                     {
-                        List<string> list2 = new List<string>(StringHelpers.SplitToLinesOfFixedLength(Text, mTXCorrectionSettings.LimitMaxColumns, mTXCorrectionSettings.LimitTextSplitOptions));
-                        if (mTXCorrectionSettings.LimitMaxLines > 0 && list2.Count > mTXCorrectionSettings.LimitMaxLines)
+                        List<string> limitedLines = new List<string>(StringHelpers.SplitToLinesOfFixedLength(Text, mTXCorrectionSettings.LimitMaxColumns, mTXCorrectionSettings.LimitTextSplitOptions));
+                        if (mTXCorrectionSettings.LimitMaxLines > 0 && limitedLines.Count > mTXCorrectionSettings.LimitMaxLines)
                         {
-                            list2.E2XLimitToFirst(mTXCorrectionSettings.LimitMaxLines);
+                            limitedLines.E2XLimitToFirst(mTXCorrectionSettings.LimitMaxLines);
                         }
-                        Lines = list2.ToArray();
+                        Lines = limitedLines.ToArray();
                     }
                 }
             }
             else
             {
-                bool flag3 = TooManyLines(MTXCorrectionSettings.LimitMaxLines, lines);
-                bool flag4 = mTXCorrectionSettings.LimitTextSplitOptions.HasFlag(SplitToLinesOptions.SkipEmptyLines) && AnyLineBlankBetween();
+                bool maxLinesExceeded = TooManyLines(MTXCorrectionSettings.LimitMaxLines, lines);
+                bool blankLineToSkip = mTXCorrectionSettings.LimitTextSplitOptions.HasFlag(SplitToLinesOptions.SkipEmptyLines) && AnyLineBlankBetween();
                 for (int i = 0; i < lines.Length; i++)
                 {
-                    if (!(lines[i].Length > mTXCorrectionSettings.LimitMaxColumns || flag3 || flag4))
+                    if (!(lines[i].Length > mTXCorrectionSettings.LimitMaxColumns || maxLinesExceeded || blankLineToSkip))
                     {
                         continue;
                     }
@@ -864,18 +864,18 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                     {
                         PELMETRATextPosition textPosition = TextPosition;
                         int selectionStart = SelectionStart;
-                        List<string> list3 = new List<string>(StringHelpers.SplitToLinesOfFixedLength(Text, mTXCorrectionSettings.LimitMaxColumns, mTXCorrectionSettings.LimitTextSplitOptions));
-                        bool flag5 = false;
-                        if (mTXCorrectionSettings.LimitMaxLines > 0 && list3.Count > mTXCorrectionSettings.LimitMaxLines)
+                        List<string> limitedLines = new List<string>(StringHelpers.SplitToLinesOfFixedLength(Text, mTXCorrectionSettings.LimitMaxColumns, mTXCorrectionSettings.LimitTextSplitOptions));
+                        bool linesCut = false;
+                        if (mTXCorrectionSettings.LimitMaxLines > 0 && limitedLines.Count > mTXCorrectionSettings.LimitMaxLines)
                         {
-                            list3.E2XLimitToFirst(mTXCorrectionSettings.LimitMaxLines);
-                            flag5 = true;
+                            limitedLines.E2XLimitToFirst(mTXCorrectionSettings.LimitMaxLines);
+                            linesCut = true;
                         }
-                        Lines = list3.ToArray();
+                        Lines = limitedLines.ToArray();
                         // The caret is put back only after an ordinary key and only when no lines
                         // were cut off; after paste, delete, backspace, mouse input or a cut, the
                         // caret is left where the Lines assignment put it.
-                        if (!flag5 && _lastEvent == EventType.KeyUp && _lastKeyEvent == EventKeyType.Any)
+                        if (!linesCut && _lastEvent == EventType.KeyUp && _lastKeyEvent == EventKeyType.Any)
                         {
                             SelectionStart = selectionStart;
                             // If the caret sat past the column limit, its line was just broken, so
@@ -891,7 +891,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                     break;
                 }
             }
-            yChanged = !Text.Equals(text);
+            yChanged = !Text.Equals(oldText);
             // Non-short-circuit OR, so both operands are evaluated.
             return yChanged | yForceCorrection;
         }
@@ -902,37 +902,37 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         /// </summary>
         public PELMETRAMultiLineTextErrors PELMETRACheckTextErrors(CheckErrorListener yListener)
         {
-            PELMETRAMultiLineTextErrors pelmeTraMultiLineTextErrors = PELMETRAMultiLineTextErrors.None;
+            PELMETRAMultiLineTextErrors errors = PELMETRAMultiLineTextErrors.None;
             using (_uiEvents.PushPopSection())
             {
                 string[] lines = Lines;
                 if (TooManyLines(MTXCorrectionSettings.LimitMaxLines, lines))
                 {
-                    pelmeTraMultiLineTextErrors |= PELMETRAMultiLineTextErrors.MaxLinesExeeded;
+                    errors |= PELMETRAMultiLineTextErrors.MaxLinesExeeded;
                     yListener.AddError("Maximale Zeilenanzahl({0})überschritten!", MTXCorrectionSettings.LimitMaxLines);
                 }
                 if (TooManyColumns(MTXCorrectionSettings.LimitMaxColumns, lines))
                 {
-                    pelmeTraMultiLineTextErrors |= PELMETRAMultiLineTextErrors.MaxColumnsExceeded;
+                    errors |= PELMETRAMultiLineTextErrors.MaxColumnsExceeded;
                     yListener.AddError("Maximale Spaltenanzahl({0})überschritten!", MTXCorrectionSettings.LimitMaxColumns);
                 }
                 if (MTXCorrectionSettings.NoBlankLines && AnyLineBlank(lines))
                 {
-                    pelmeTraMultiLineTextErrors |= PELMETRAMultiLineTextErrors.AnyBlankLine;
+                    errors |= PELMETRAMultiLineTextErrors.AnyBlankLine;
                     yListener.AddError("Leerzeilen im Text nicht erlaubt!");
                 }
                 if (MTXCorrectionSettings.NoLeadingBlanks && AnyLineLeadingBlanks(lines))
                 {
-                    pelmeTraMultiLineTextErrors |= PELMETRAMultiLineTextErrors.StartingWhiteSpace;
+                    errors |= PELMETRAMultiLineTextErrors.StartingWhiteSpace;
                     yListener.AddError("Führende Leerzeichen im Text nicht erlaubt!");
                 }
                 if (MTXCorrectionSettings.NoTrailingBlanks && AnyLineTrailingBlanks(lines))
                 {
-                    pelmeTraMultiLineTextErrors |= PELMETRAMultiLineTextErrors.TrailingWhiteSpace;
+                    errors |= PELMETRAMultiLineTextErrors.TrailingWhiteSpace;
                     yListener.AddError("Abschließende Leerzeichen im Text nicht erlaubt!");
                 }
             }
-            return pelmeTraMultiLineTextErrors;
+            return errors;
         }
 
         /// <summary>
@@ -943,8 +943,8 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         {
             if (yLimitMaxLines > 0)
             {
-                string[] array = yLinesHint ?? Lines;
-                if (array.Length > yLimitMaxLines)
+                string[] lines = yLinesHint ?? Lines;
+                if (lines.Length > yLimitMaxLines)
                 {
                     return true;
                 }
@@ -956,11 +956,10 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         {
             if (yLimitMaxColumns > 0)
             {
-                string[] array = yLinesHint ?? Lines;
-                string[] array2 = array;
-                foreach (string text in array2)
+                string[] lines = yLinesHint ?? Lines;
+                foreach (string line in lines)
                 {
-                    if (text.Length > yLimitMaxColumns)
+                    if (line.Length > yLimitMaxColumns)
                     {
                         return true;
                     }
@@ -971,13 +970,12 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
         public bool AnyLineBlank(string[] yLinesHint = null)
         {
-            string[] array = yLinesHint ?? Lines;
-            if (array.Length != 0)
+            string[] lines = yLinesHint ?? Lines;
+            if (lines.Length != 0)
             {
-                string[] array2 = array;
-                foreach (string text in array2)
+                foreach (string line in lines)
                 {
-                    if (text.Length == 0)
+                    if (line.Length == 0)
                     {
                         return true;
                     }
@@ -992,14 +990,14 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         /// </summary>
         public bool AnyLineBlankBetween(string[] yLinesHint = null)
         {
-            string[] array = yLinesHint ?? Lines;
-            if (array.Length > 1)
+            string[] lines = yLinesHint ?? Lines;
+            if (lines.Length > 1)
             {
-                // Index num-1 runs from the second-to-last line down to the first, so the last
+                // Index i-1 runs from the second-to-last line down to the first, so the last
                 // line is never tested.
-                for (int num = array.Length - 1; num > 0; num--)
+                for (int i = lines.Length - 1; i > 0; i--)
                 {
-                    if (array[num - 1].Length == 0)
+                    if (lines[i - 1].Length == 0)
                     {
                         return true;
                     }
@@ -1010,13 +1008,12 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
         public bool AnyLineLeadingBlanks(string[] yLinesHint = null)
         {
-            string[] array = yLinesHint ?? Lines;
-            if (array.Length != 0)
+            string[] lines = yLinesHint ?? Lines;
+            if (lines.Length != 0)
             {
-                string[] array2 = array;
-                foreach (string text in array2)
+                foreach (string line in lines)
                 {
-                    if (text.StartsWith(" "))
+                    if (line.StartsWith(" "))
                     {
                         return true;
                     }
@@ -1031,13 +1028,12 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
         public bool AnyLineTrailingBlanks(string[] yLinesHint = null)
         {
-            string[] array = yLinesHint ?? Lines;
-            if (array.Length != 0)
+            string[] lines = yLinesHint ?? Lines;
+            if (lines.Length != 0)
             {
-                string[] array2 = array;
-                foreach (string text in array2)
+                foreach (string line in lines)
                 {
-                    if (text.EndsWith(" "))
+                    if (line.EndsWith(" "))
                     {
                         return true;
                     }
@@ -1076,22 +1072,22 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         protected override void OnPELMETRAShowDialogTextEditor()
         {
             base.OnPELMETRAShowDialogTextEditor();
-            using (PELMETRADialogEditMultiLineText pelmeTraDialogEditMultiLineText = new PELMETRADialogEditMultiLineText(Text, null))
+            using (PELMETRADialogEditMultiLineText dialog = new PELMETRADialogEditMultiLineText(Text, null))
             {
-                PELMETRAMultiLineBeforeShowFormEditorEventArgs yArgs = new PELMETRAMultiLineBeforeShowFormEditorEventArgs(pelmeTraDialogEditMultiLineText.MTXTextControl, MTXEditorFormSettings);
+                PELMETRAMultiLineBeforeShowFormEditorEventArgs yArgs = new PELMETRAMultiLineBeforeShowFormEditorEventArgs(dialog.MTXTextControl, MTXEditorFormSettings);
                 RaiseBeforeShowFormEditor(this, yArgs);
                 if (yArgs.Handled)
                 {
-                    pelmeTraDialogEditMultiLineText.SetupDialog(yArgs.FormSettings, null);
+                    dialog.SetupDialog(yArgs.FormSettings, null);
                 }
                 else
                 {
-                    pelmeTraDialogEditMultiLineText.SetupDialog(MTXEditorFormSettings, null);
+                    dialog.SetupDialog(MTXEditorFormSettings, null);
                 }
-                MTXEditorControlSettings.ApplyTo(pelmeTraDialogEditMultiLineText.MTXTextControl);
-                if (pelmeTraDialogEditMultiLineText.ShowDialog(this) == DialogResult.OK)
+                MTXEditorControlSettings.ApplyTo(dialog.MTXTextControl);
+                if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    SetMultiLineText(pelmeTraDialogEditMultiLineText.MultiLineText);
+                    SetMultiLineText(dialog.MultiLineText);
                 }
             }
         }
