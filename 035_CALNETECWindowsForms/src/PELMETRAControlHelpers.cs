@@ -121,11 +121,11 @@ namespace CALNETEC.Windows.Forms
             // Enum.GetValues also returns a zero-valued member, and HasFlag(0) is always true, so
             // such a member is always included. Combined members that are fully set are listed as
             // well.
-            foreach (Enum value2 in Enum.GetValues(yFlagsEnum.GetType()))
+            foreach (Enum flagValue in Enum.GetValues(yFlagsEnum.GetType()))
             {
-                if (yFlagsEnum.HasFlag(value2))
+                if (yFlagsEnum.HasFlag(flagValue))
                 {
-                    list.Add((T)value2);
+                    list.Add((T)flagValue);
                 }
             }
             return list.ToArray();
@@ -137,13 +137,13 @@ namespace CALNETEC.Windows.Forms
         public static T CompressFlagsEnum<T>(T[] yFlags)
             where T : Enum
         {
-            ulong num = 0uL;
+            ulong bits = 0uL;
             foreach (T val in yFlags)
             {
                 // Values are ORed, so a duplicate or a combined flag with its parts counts once.
-                num |= Convert.ToUInt64(val);
+                bits |= Convert.ToUInt64(val);
             }
-            return (T)Enum.ToObject(typeof(T), num);
+            return (T)Enum.ToObject(typeof(T), bits);
         }
 
         public static void ServeBoldFontConsumer(Control yControl)
@@ -370,11 +370,11 @@ namespace CALNETEC.Windows.Forms
                 return yControl.Controls.ToArray();
             }
             List<Control> list = new List<Control>();
-            List<Control> list2 = new List<Control>(yExclude);
+            List<Control> excluded = new List<Control>(yExclude);
             Control[] array = yControl.Controls.ToArray();
             foreach (Control control in array)
             {
-                if (!list2.Contains(control))
+                if (!excluded.Contains(control))
                 {
                     list.Add(control);
                 }
@@ -390,11 +390,11 @@ namespace CALNETEC.Windows.Forms
             List<Control> list = new List<Control>();
             if (yExclude.Length != 0)
             {
-                List<Control> list2 = new List<Control>(yExclude);
+                List<Control> excluded = new List<Control>(yExclude);
                 Control[] array = yControl.Controls.ToArray();
                 foreach (Control control in array)
                 {
-                    if (!list2.Contains(control))
+                    if (!excluded.Contains(control))
                     {
                         list.Add(control);
                     }
@@ -402,8 +402,7 @@ namespace CALNETEC.Windows.Forms
             }
             else
             {
-                Control[] array2 = yControl.Controls.ToArray();
-                foreach (Control item in array2)
+                foreach (Control item in yControl.Controls.ToArray())
                 {
                     list.Add(item);
                 }
@@ -649,25 +648,25 @@ namespace CALNETEC.Windows.Forms
 
         private static string GetTempFileName(string yExtension)
         {
-            int num = 0;
+            int attempts = 0;
             while (true)
             {
-                string text = Path.GetRandomFileName();
-                text = Path.ChangeExtension(text, yExtension);
-                text = Path.Combine(Path.GetTempPath(), text);
+                string tempFileName = Path.GetRandomFileName();
+                tempFileName = Path.ChangeExtension(tempFileName, yExtension);
+                tempFileName = Path.Combine(Path.GetTempPath(), tempFileName);
                 try
                 {
                     // FileMode.CreateNew fails if the name already exists, so the file created
                     // here is one no other process holds.
-                    using (new FileStream(text, FileMode.CreateNew))
+                    using (new FileStream(tempFileName, FileMode.CreateNew))
                     {
                     }
-                    return text;
+                    return tempFileName;
                 }
                 catch (IOException ex)
                 {
                     // After 10 failed attempts the last IOException is wrapped and thrown.
-                    if (++num == 10)
+                    if (++attempts == 10)
                     {
                         throw new IOException("No unique temporary file name is available.", ex);
                     }
@@ -688,30 +687,30 @@ namespace CALNETEC.Windows.Forms
 
         public static int GetMinimumLeft(this Control.ControlCollection yControls)
         {
-            int? num = null;
+            int? minLeft = null;
             Control[] array = yControls.ToArray();
             foreach (Control control in array)
             {
-                if (num.HasValue)
+                if (minLeft.HasValue)
                 {
-                    if (control.Left < num)
+                    if (control.Left < minLeft)
                     {
-                        num = control.Left;
+                        minLeft = control.Left;
                     }
                 }
                 else
                 {
-                    num = control.Left;
+                    minLeft = control.Left;
                 }
             }
             // An empty collection, or one where every control is skipped, yields 0 rather than a
             // sentinel.
-            return num ?? 0;
+            return minLeft ?? 0;
         }
 
         public static int GetMaximumRight(this Control.ControlCollection yControls, bool yRespectDockStyle = false)
         {
-            int? num = null;
+            int? maxRight = null;
             Control[] array = yControls.ToArray();
             foreach (Control control in array)
             {
@@ -721,24 +720,24 @@ namespace CALNETEC.Windows.Forms
                 {
                     continue;
                 }
-                if (num.HasValue)
+                if (maxRight.HasValue)
                 {
-                    if (control.Right > num)
+                    if (control.Right > maxRight)
                     {
-                        num = control.Right;
+                        maxRight = control.Right;
                     }
                 }
                 else
                 {
-                    num = control.Right;
+                    maxRight = control.Right;
                 }
             }
-            return num ?? 0;
+            return maxRight ?? 0;
         }
 
         public static int GetMinimumTop(this Control.ControlCollection yControls, bool yRespectVisible = true)
         {
-            int? num = null;
+            int? minTop = null;
             Control[] array = yControls.ToArray();
             foreach (Control control in array)
             {
@@ -746,24 +745,24 @@ namespace CALNETEC.Windows.Forms
                 {
                     continue;
                 }
-                if (num.HasValue)
+                if (minTop.HasValue)
                 {
-                    if (control.Top < num)
+                    if (control.Top < minTop)
                     {
-                        num = control.Top;
+                        minTop = control.Top;
                     }
                 }
                 else
                 {
-                    num = control.Top;
+                    minTop = control.Top;
                 }
             }
-            return num ?? 0;
+            return minTop ?? 0;
         }
 
         public static int GetMaximumBottom(this Control.ControlCollection yControls, bool yRespectVisible = true, bool yRespectDockStyle = false)
         {
-            int? num = null;
+            int? maxBottom = null;
             Control[] array = yControls.ToArray();
             foreach (Control control in array)
             {
@@ -776,24 +775,24 @@ namespace CALNETEC.Windows.Forms
                 {
                     continue;
                 }
-                if (num.HasValue)
+                if (maxBottom.HasValue)
                 {
-                    if (control.Bottom > num)
+                    if (control.Bottom > maxBottom)
                     {
-                        num = control.Bottom;
+                        maxBottom = control.Bottom;
                     }
                 }
                 else
                 {
-                    num = control.Bottom;
+                    maxBottom = control.Bottom;
                 }
             }
-            return num ?? 0;
+            return maxBottom ?? 0;
         }
 
         public static int GetHeightDockedVertical(this Control.ControlCollection yControls, bool yRespectVisible = true)
         {
-            int num = 0;
+            int height = 0;
             Control[] array = yControls.ToArray();
             foreach (Control control in array)
             {
@@ -804,16 +803,16 @@ namespace CALNETEC.Windows.Forms
                     // do not consume vertical space here.
                     if (dock == DockStyle.Top || dock == DockStyle.Bottom)
                     {
-                        num += control.Height;
+                        height += control.Height;
                     }
                 }
             }
-            return num;
+            return height;
         }
 
         public static int GetWidthDockedHorizontal(this Control.ControlCollection yControls, bool yRespectVisible = true)
         {
-            int num = 0;
+            int width = 0;
             Control[] array = yControls.ToArray();
             foreach (Control control in array)
             {
@@ -822,11 +821,11 @@ namespace CALNETEC.Windows.Forms
                     DockStyle dock = control.Dock;
                     if (dock == DockStyle.Left || dock == DockStyle.Right)
                     {
-                        num += control.Width;
+                        width += control.Width;
                     }
                 }
             }
-            return num;
+            return width;
         }
 
         private delegate System.Drawing.Point PointToPointDelegate(Control yControl, System.Drawing.Point p);
@@ -919,14 +918,14 @@ namespace CALNETEC.Windows.Forms
             MethodInfo? methodInfo = DetermineGetStateMI();
             if (methodInfo != null)
             {
-                object? obj = methodInfo.Invoke(yControl, new object[]
+                object? result = methodInfo.Invoke(yControl, new object[]
                 {
                 STATE_VISIBLE
                 });
-                if (obj is bool)
+                if (result is bool)
                 {
-                    bool flag = (bool)obj;
-                    if (!flag)
+                    bool visible = (bool)result;
+                    if (!visible)
                     {
                         return Common.XMLBoolean.FalseWire;
                     }
