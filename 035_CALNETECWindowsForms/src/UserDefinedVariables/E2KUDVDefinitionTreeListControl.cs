@@ -65,10 +65,10 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
     public void ReadList()
     {
       PELMETRAClearList();
-      var objList = new List<E2KUDVDefinitionTreeListViewItem>();
+      var items = new List<E2KUDVDefinitionTreeListViewItem>();
       foreach ( var definition in _collection.Definitions )
-        objList.Add( new E2KUDVDefinitionTreeListViewItem( definition ) );
-      PELMETRABulkAddItems( objList );
+        items.Add( new E2KUDVDefinitionTreeListViewItem( definition ) );
+      PELMETRABulkAddItems( items );
       PELMETRASelectFirstItemIfNothingSelected();
     }
 
@@ -180,19 +180,19 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
         var listViewItem = ListView.GetFirstSelectedItem() as PELMETRAListViewItem;
         if ( listViewItem == null )
           return;
-        var flag = false;
+        var wasExpanded = false;
         // An expanded parent is collapsed before the move so that its child rows stay out of the
         // flat item list while indices are computed and rows are moved; it is re-expanded
         // afterwards.
         if ( listViewItem.ItemsCount > 0 && listViewItem.Expanded )
         {
           listViewItem.SetExpandedAndShow( false );
-          flag = true;
+          wasExpanded = true;
         }
         // A result of -1 means the item is already the first at its level, so it can only move out
         // of its parent, and that happens only with Shift held or when called with yMoveOut.
-        var withSameIndentLevel = ListView.GetPreviousIndexWithSameIndentLevel( listViewItem.Index );
-        if ( withSameIndentLevel == -1 )
+        var siblingIndex = ListView.GetPreviousIndexWithSameIndentLevel( listViewItem.Index );
+        if ( siblingIndex == -1 )
         {
           // The Shift test and yMoveOut are joined with a non-short-circuit OR, so either one is
           // enough to move the item out.
@@ -210,10 +210,10 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
               // The parent is top level, so the item becomes a top-level row placed directly after
               // the previous top-level sibling of its parent. When there is none, -1 + 1 gives
               // index 0.
-              withSameIndentLevel = ListView.GetPreviousIndexWithSameIndentLevel( listViewItem.ParentItem.Index );
+              siblingIndex = ListView.GetPreviousIndexWithSameIndentLevel( listViewItem.ParentItem.Index );
               listViewItem.ParentItem.ItemRemove( listViewItem );
               ListView.Items.Remove( listViewItem );
-              ListView.Items.Insert( withSameIndentLevel + 1, listViewItem );
+              ListView.Items.Insert( siblingIndex + 1, listViewItem );
             }
           }
         }
@@ -222,11 +222,11 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
           ListView.Items.Remove( listViewItem );
           // Taking the row out first lets the sibling's index be used directly as the slot it goes
           // into. The parent's child list is then reordered to match.
-          ListView.Items.Insert( withSameIndentLevel, listViewItem );
+          ListView.Items.Insert( siblingIndex, listViewItem );
           if ( listViewItem.ParentItem != null )
             listViewItem.ParentItem.MoveItemUp( listViewItem );
         }
-        if ( flag )
+        if ( wasExpanded )
           listViewItem.SetExpandedAndShow( true );
         listViewItem.Selected = true;
       }
@@ -246,19 +246,19 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
         var listViewItem = ListView.GetFirstSelectedItem() as PELMETRAListViewItem;
         if ( listViewItem == null )
           return;
-        var flag = false;
+        var wasExpanded = false;
         if ( listViewItem.ItemsCount > 0 && listViewItem.Expanded )
         {
           listViewItem.SetExpandedAndShow( false );
-          flag = true;
+          wasExpanded = true;
         }
         // A next sibling that is a group takes the item in (Shift or yMoveIn). Otherwise the item
         // jumps over the whole group to the slot before the group's own next sibling, or to the
         // end of the list when the group is last.
-        var withSameIndentLevel = ListView.GetNextIndexWithSameIndentLevel( listViewItem.Index );
-        if ( withSameIndentLevel >= 0 && withSameIndentLevel < ListView.ItemCount )
+        var siblingIndex = ListView.GetNextIndexWithSameIndentLevel( listViewItem.Index );
+        if ( siblingIndex >= 0 && siblingIndex < ListView.ItemCount )
         {
-          var treeListViewItem = ListView.Items[withSameIndentLevel] as E2KUDVDefinitionTreeListViewItem;
+          var treeListViewItem = ListView.Items[siblingIndex] as E2KUDVDefinitionTreeListViewItem;
           if ( treeListViewItem.Definition.IsGroup )
           {
             if ( ModifierKeys == Keys.Shift | yMoveIn )
@@ -267,13 +267,13 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
             }
             else
             {
-              withSameIndentLevel = ListView.GetNextIndexWithSameIndentLevel( treeListViewItem.Index );
-              if ( withSameIndentLevel >= 0 && withSameIndentLevel < ListView.ItemCount )
+              siblingIndex = ListView.GetNextIndexWithSameIndentLevel( treeListViewItem.Index );
+              if ( siblingIndex >= 0 && siblingIndex < ListView.ItemCount )
               {
                 ListView.Items.Remove( listViewItem );
                 // Once the item is removed, every index after it shifts down by one, which is why
                 // the item is inserted at the next sibling's index minus one.
-                ListView.Items.Insert( withSameIndentLevel - 1, listViewItem );
+                ListView.Items.Insert( siblingIndex - 1, listViewItem );
                 if ( listViewItem.ParentItem != null )
                   listViewItem.ParentItem.MoveItemDown( listViewItem );
               }
@@ -289,12 +289,12 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
           else
           {
             ListView.Items.Remove( listViewItem );
-            ListView.Items.Insert( withSameIndentLevel, listViewItem );
+            ListView.Items.Insert( siblingIndex, listViewItem );
             if ( listViewItem.ParentItem != null )
               listViewItem.ParentItem.MoveItemDown( listViewItem );
           }
         }
-        if ( flag )
+        if ( wasExpanded )
           listViewItem.SetExpandedAndShow( true );
         listViewItem.Selected = true;
       }
@@ -622,17 +622,17 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
       var listViewItem = !e.IsClipboard ? ListView.PELMETRAGetMouseOverItem() : ListView.PELMETRAGetFirstSelectedListViewItem();
       if ( listViewItem != null )
         definitionTreeListViewItem = listViewItem as E2KUDVDefinitionTreeListViewItem;
-      var dropDownList = DragDropEffects.Copy;
+      var allowedEffects = DragDropEffects.Copy;
       if ( !e.IsClipboard )
-        dropDownList |= DragDropEffects.Move;
-      foreach ( var E2KUDVDefinitionBase in e.PELMETRADataObject["E2KUDVDefinitionBase"].GetItemsAs<E2KUDVDefinitionBase>() )
+        allowedEffects |= DragDropEffects.Move;
+      foreach ( var draggedDefinition in e.PELMETRADataObject["E2KUDVDefinitionBase"].GetItemsAs<E2KUDVDefinitionBase>() )
       {
-        if ( E2KUDVDefinitionBase == null || definitionTreeListViewItem == null || !definitionTreeListViewItem.Definition.IsGroup || definitionTreeListViewItem.Definition != E2KUDVDefinitionBase )
+        if ( draggedDefinition == null || definitionTreeListViewItem == null || !definitionTreeListViewItem.Definition.IsGroup || definitionTreeListViewItem.Definition != draggedDefinition )
           continue;
-        dropDownList = DragDropEffects.None;
+        allowedEffects = DragDropEffects.None;
         break;
       }
-      e.SetAllowedEffectsByAcceptedTypeNames( dropDownList, "E2KUDVDefinitionBase" );
+      e.SetAllowedEffectsByAcceptedTypeNames( allowedEffects, "E2KUDVDefinitionBase" );
     }
 
     /// <summary>
@@ -647,36 +647,36 @@ namespace CALNETEC.Windows.Forms.UserDefinedVariables
       var listViewItem = !e.IsClipboard ? ListView.PELMETRAGetMouseOverItem() : ListView.PELMETRAGetFirstSelectedListViewItem();
       if ( listViewItem != null )
         selectedItem = listViewItem as E2KUDVDefinitionTreeListViewItem;
-      var flag = false;
-      foreach ( var itemsAs in e.PELMETRADataObject["E2KUDVDefinitionBase"].GetItemsAs<E2KUDVDefinitionBase>() )
+      var anyAdded = false;
+      foreach ( var droppedDefinition in e.PELMETRADataObject["E2KUDVDefinitionBase"].GetItemsAs<E2KUDVDefinitionBase>() )
       {
-        if ( itemsAs != null )
+        if ( droppedDefinition != null )
         {
           if ( selectedItem != null && selectedItem.Definition.IsGroup )
           {
             // A group dropped onto itself is skipped.
-            if ( selectedItem.Definition != itemsAs )
+            if ( selectedItem.Definition != droppedDefinition )
             {
-              var definitionBase = E2KUDVDefinitionBase.NewDefinition( itemsAs.DataType, E2KUDVScopeType.Local );
-              XmlHelper.ImportDataByXML( itemsAs, definitionBase );
+              var definitionBase = E2KUDVDefinitionBase.NewDefinition( droppedDefinition.DataType, E2KUDVScopeType.Local );
+              XmlHelper.ImportDataByXML( droppedDefinition, definitionBase );
               InternalAppendNewVariable( definitionBase, selectedItem, true );
-              flag = true;
+              anyAdded = true;
               if ( e.GetEffectivEffectsByAcceptedTypeName( "E2KUDVDefinitionBase" ) == DragDropEffects.Move )
-                RemoveDefinition( itemsAs );
+                RemoveDefinition( droppedDefinition );
             }
           }
           else
           {
-            var definitionBase = E2KUDVDefinitionBase.NewDefinition( itemsAs.DataType, E2KUDVScopeType.Local );
-            XmlHelper.ImportDataByXML( itemsAs, definitionBase );
+            var definitionBase = E2KUDVDefinitionBase.NewDefinition( droppedDefinition.DataType, E2KUDVScopeType.Local );
+            XmlHelper.ImportDataByXML( droppedDefinition, definitionBase );
             InternalInsertNewVariable( definitionBase, selectedItem, true );
-            flag = true;
+            anyAdded = true;
             if ( e.GetEffectivEffectsByAcceptedTypeName( "E2KUDVDefinitionBase" ) == DragDropEffects.Move )
-              RemoveDefinition( itemsAs );
+              RemoveDefinition( droppedDefinition );
           }
         }
       }
-      if ( !flag )
+      if ( !anyAdded )
         return;
       CorrectGroupDefinitionsStructure();
       PELMETRAExpandAllItems();
