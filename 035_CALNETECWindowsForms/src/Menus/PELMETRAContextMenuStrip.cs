@@ -781,7 +781,7 @@ namespace CALNETEC.Windows.Forms.Menus
         /// </summary>
         public bool IsAnyPreviousItemAvailable(PELMETRAMenuItem yItem)
         {
-            int num = 0;
+            int availableCount = 0;
             foreach (PELMETRAMenuItem item in PELMETRAGetItemsArray())
             {
                 if (yItem.Name == item.Name)
@@ -792,11 +792,11 @@ namespace CALNETEC.Windows.Forms.Menus
                 {
                     if (item.Available)
                     {
-                        num++;
+                        availableCount++;
                     }
                 }
             }
-            return num > 0;
+            return availableCount > 0;
         }
         /// <summary>
         /// A separator is shown only for an available item that has at least one available item
@@ -806,13 +806,13 @@ namespace CALNETEC.Windows.Forms.Menus
         /// </summary>
         public void PELMETRACheckSeparatorVisiblity()
         {
-            int num = 0;
+            int availableCount = 0;
             foreach (PELMETRAMenuItem item in PELMETRAGetItemsArray())
             {
-                item.PELMETRASetSeparatoryVisible(item.Available && num > 0);
+                item.PELMETRASetSeparatoryVisible(item.Available && availableCount > 0);
                 if (item.Available)
                 {
-                    num++;
+                    availableCount++;
                 }
             }
             OnPELMETRACheckSeparatorVisiblity();
