@@ -1077,29 +1077,29 @@ namespace CALNETEC.Windows.Forms.ListViews
             case PELMETRAListViewColumnType.MouseOverImage:
               // Stays -1 when the Tag is false. It is 1 only in the column named by
               // MouseOverColumnName and 0 in every other column.
-              int index2 = -1;
+              int mouseOverImageIndex = -1;
               if (newsubitem.Tag is bool)
               {
                 if ((bool)newsubitem.Tag)
                 {
                   if (yItem.MouseOverColumnName == header.Name)
-                    index2 = 1; //ShowDotImage
+                    mouseOverImageIndex = 1; //ShowDotImage
                   else
-                    index2 = 0;
+                    mouseOverImageIndex = 0;
                 }
-                newsubitem.Tag = header.GetStateImageKey(index2);
+                newsubitem.Tag = header.GetStateImageKey(mouseOverImageIndex);
               }
               else
                 newsubitem.Tag = "";
               break;
             case PELMETRAListViewColumnType.FlagImage:
               // Any Tag that is not a flag is drawn as None.
-              PELMETRAFlagImage flag = PELMETRAFlagImage.None;
+              PELMETRAFlagImage flagImage = PELMETRAFlagImage.None;
               if (newsubitem.Tag is PELMETRAFlagImage)
               {
-                flag = (PELMETRAFlagImage)newsubitem.Tag;
+                flagImage = (PELMETRAFlagImage)newsubitem.Tag;
               }
-              newsubitem.Tag = PELMETRAFlagImages.GetImageKeyPath(flag, true);
+              newsubitem.Tag = PELMETRAFlagImages.GetImageKeyPath(flagImage, true);
               break;
             case PELMETRAListViewColumnType.CheckBox:
               if (newsubitem.Tag is bool)
