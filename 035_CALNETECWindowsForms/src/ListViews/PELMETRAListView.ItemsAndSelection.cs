@@ -157,13 +157,13 @@ namespace CALNETEC.Windows.Forms.ListViews
             // and leaves the selection as it is.
             if (yItems.Length == 0)
                 return;
-            int num = yItems[0].Index - 1;
+            int previousIndex = yItems[0].Index - 1;
             foreach (PELMETRAListViewItem yItem in yItems)
                 this.Items.Remove((ListViewItem)yItem);
             // Example: the first removed item sat at index 4, so row 3 is selected again. If the
-            // first removed item was at index 0, num is -1 and the last row is selected instead.
-            if (num >= 0 && num < this.ItemCount)
-                this.PELMETRASetItemSelected(num, yFocus);
+            // first removed item was at index 0, previousIndex is -1 and the last row is selected instead.
+            if (previousIndex >= 0 && previousIndex < this.ItemCount)
+                this.PELMETRASetItemSelected(previousIndex, yFocus);
             else
                 this.PELMETRASelectLastItem(yFocus);
         }
@@ -237,10 +237,10 @@ namespace CALNETEC.Windows.Forms.ListViews
             // The previous index is read before removal, while yItem still has a valid Index.
             // Example: removing row 5 selects row 4, and removing row 0 falls back to the first
             // row.
-            int num = yItem.Index - 1;
+            int previousIndex = yItem.Index - 1;
             this.PELMETRARemoveItem(yItem);
-            if (num >= 0 && num < this.ItemCount)
-                this.PELMETRASetItemSelected(num, yFocus);
+            if (previousIndex >= 0 && previousIndex < this.ItemCount)
+                this.PELMETRASetItemSelected(previousIndex, yFocus);
             else
                 this.PELMETRASelectFirstItem(yFocus);
         }
@@ -315,8 +315,8 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             using (this._uiEvents.PushPopSection())
             {
-                foreach (PELMETRAListViewItem e2KitemsEnumerable in this.PELMETRAItemsEnumerable)
-                    this.RefreshItemInternal(e2KitemsEnumerable, false);
+                foreach (PELMETRAListViewItem item in this.PELMETRAItemsEnumerable)
+                    this.RefreshItemInternal(item, false);
             }
         }
 
@@ -465,13 +465,13 @@ namespace CALNETEC.Windows.Forms.ListViews
                 if (e.Handled)
                     return;
                 this.Items.Clear();
-                this._lastOverItem = (PELMETRAListViewItem)null;
+                this._lastOverItem = null;
             }
         }
 
         public PELMETRAListViewItem PELMETRAGetFirstSelectedListViewItem()
         {
-            PELMETRAListViewItem listViewItem = (PELMETRAListViewItem)null;
+            PELMETRAListViewItem listViewItem = null;
             if (base.SelectedItems.Count > 0)
                 listViewItem = base.SelectedItems[0] as PELMETRAListViewItem;
             return listViewItem;
@@ -500,7 +500,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 
         public PELMETRAListViewItem PELMETRASetItemSelected(int yIndex, bool yFocus)
         {
-            ListViewItem yItem = (ListViewItem)null;
+            ListViewItem yItem = null;
             try
             {
                 base.SelectedItems.Clear();
