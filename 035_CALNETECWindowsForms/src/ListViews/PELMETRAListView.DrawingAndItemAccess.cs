@@ -384,8 +384,7 @@ public partial class PELMETRAListView : ListViewEx, IE2KGUILayoutSetAwareControl
                     }
                     else
                     {
-                        PELMETRAListViewItemCategory[] array = cs;
-                        foreach (PELMETRAListViewItemCategory c in array)
+                        foreach (PELMETRAListViewItemCategory c in cs)
                         {
                             categoryNames = StringHelpers.Concat(categoryNames, c.Name, ";");
                             Rectangle tr = new Rectangle(r.Left + cw * itemCounter, r.Top, cw, r.Height);
@@ -507,8 +506,7 @@ public partial class PELMETRAListView : ListViewEx, IE2KGUILayoutSetAwareControl
             }
             else
             {
-                object obj = this._lockObjectFonts;
-                lock (obj)
+                lock (this._lockObjectFonts)
                 {
                     if (this._htFonts == null)
                     {
@@ -998,9 +996,9 @@ public partial class PELMETRAListView : ListViewEx, IE2KGUILayoutSetAwareControl
         }
         else
         {
-            foreach (PELMETRAListViewItemBase item2 in yItems)
+            foreach (PELMETRAListViewItemBase item in yItems)
             {
-                this.PELMETRAAddListViewItem(item2);
+                this.PELMETRAAddListViewItem(item);
             }
         }
     }
@@ -1044,9 +1042,9 @@ public partial class PELMETRAListView : ListViewEx, IE2KGUILayoutSetAwareControl
             {
                 base.Items.Clear();
             }
-            foreach (PELMETRAListViewItem item2 in yItems)
+            foreach (PELMETRAListViewItem item in yItems)
             {
-                this.PELMETRAAddListViewItem(item2);
+                this.PELMETRAAddListViewItem(item);
             }
         }
     }
