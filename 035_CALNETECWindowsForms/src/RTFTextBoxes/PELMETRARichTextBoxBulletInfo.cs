@@ -210,8 +210,8 @@ namespace CALNETEC.Windows.Forms.RTFTextBoxes
             }
             // Takes the larger of the two values, since ApplyToParaFormat writes the same amount
             // to both. For example, 567 / 56.6928 = 10.0013, which gives back 10 mm.
-            int num = (int)System.Math.Max(yNumberingTabMM, yDXOffset);
-            this._numberingTabMM = System.Convert.ToInt16((double)num / 56.6928);
+            int tabTwips = System.Math.Max(yNumberingTabMM, yDXOffset);
+            this._numberingTabMM = System.Convert.ToInt16((double)tabTwips / 56.6928);
         }
     }
 }
