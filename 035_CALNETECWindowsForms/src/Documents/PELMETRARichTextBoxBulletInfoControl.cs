@@ -90,9 +90,9 @@ namespace CALNETEC.Windows.Forms.Documents
                     // by 21, so the three cells start at y = 8, 29 and 50 and all fit inside the
                     // 76-pixel frame.
                     bounds = new Rectangle(4, 8, 24, 20);
-                    foreach (var s in new string[] { this.s1, this.s2, this.s3 })
+                    foreach (var s in new string[] { this._marker1, this._marker2, this._marker3 })
                     {
-                        PELMETRAGraphics.DrawString(e.Graphics, string.Format(this.f, s), font, this.ForeColor, bounds, sf);
+                        PELMETRAGraphics.DrawString(e.Graphics, string.Format(this._markerFormat, s), font, this.ForeColor, bounds, sf);
                         // The grey bar stands in for the paragraph text: it starts 2 pixels right
                         // of the marker cell and 9 pixels below its top, so it sits near the
                         // cell's vertical middle.
@@ -145,73 +145,73 @@ namespace CALNETEC.Windows.Forms.Documents
 
             if (this._bulletType == PELMETRARichTextBoxBulletType.None)
             {
-                this.s1 = this.s2 = this.s3 = this.f = "";
+                this._marker1 = this._marker2 = this._marker3 = this._markerFormat = "";
                 // The None and Bullet branches return before Invalidate, so an existing tile is
                 // not repainted after switching to either of these types.
                 return;
             }
             else if (this._bulletType == PELMETRARichTextBoxBulletType.Bullet)
             {
-                this.s1 = this.s2 = this.s3 =  "l";
-                this.f = "{0}";
+                this._marker1 = this._marker2 = this._marker3 =  "l";
+                this._markerFormat = "{0}";
                 return;
             }
             
             // Reset before the flag tests so a number style with no recognised marker leaves the
             // samples empty rather than keeping values from an earlier call.
-            this.s1 = this.s2 = this.s3 = this.f = "";
+            this._marker1 = this._marker2 = this._marker3 = this._markerFormat = "";
             
             // The style is tested as flags, so the first matching marker wins in the order digits,
             // lower letters, upper letters, lower Roman, upper Roman.
             if ((this._numberStyle & PELMETRARichTextBoxNumberStyle.Number) == PELMETRARichTextBoxNumberStyle.Number)
             {
-                this.s1 = "1";
-                this.s2 = "2";
-                this.s3 = "3";
+                this._marker1 = "1";
+                this._marker2 = "2";
+                this._marker3 = "3";
             }
             else if ((this._numberStyle & PELMETRARichTextBoxNumberStyle.LowerCaseLetter) == PELMETRARichTextBoxNumberStyle.LowerCaseLetter)
             {
-                this.s1 = "a";
-                this.s2 = "b";
-                this.s3 = "c";
+                this._marker1 = "a";
+                this._marker2 = "b";
+                this._marker3 = "c";
             }
             else if ((this._numberStyle & PELMETRARichTextBoxNumberStyle.UpperCaseLetter) == PELMETRARichTextBoxNumberStyle.UpperCaseLetter)
             {
-                this.s1 = "A";
-                this.s2 = "B";
-                this.s3 = "C";
+                this._marker1 = "A";
+                this._marker2 = "B";
+                this._marker3 = "C";
             }
             else if ((this._numberStyle & PELMETRARichTextBoxNumberStyle.LowerCaseRoman) == PELMETRARichTextBoxNumberStyle.LowerCaseRoman)
             {
-                this.s1 = "i";
-                this.s2 = "ii";
-                this.s3 = "iii";
+                this._marker1 = "i";
+                this._marker2 = "ii";
+                this._marker3 = "iii";
             }
             else if ((this._numberStyle & PELMETRARichTextBoxNumberStyle.UpperCaseRoman) == PELMETRARichTextBoxNumberStyle.UpperCaseRoman)
             {
-                this.s1 = "I";
-                this.s2 = "II";
-                this.s3 = "III";
+                this._marker1 = "I";
+                this._marker2 = "II";
+                this._marker3 = "III";
             }
 
-            this.f = "{0}";
+            this._markerFormat = "{0}";
             // Punctuation is likewise chosen by priority: right parenthesis, then double
             // parenthesis, then period; with none set the marker is shown bare.
             if ((this._numberStyle & PELMETRARichTextBoxNumberStyle.RightParenthesis) == PELMETRARichTextBoxNumberStyle.RightParenthesis)
             {
-                this.f = "{0})";
+                this._markerFormat = "{0})";
             }
             else if ((this._numberStyle & PELMETRARichTextBoxNumberStyle.DoubleParenthesis) == PELMETRARichTextBoxNumberStyle.DoubleParenthesis)
             {
-                this.f = "({0})";
+                this._markerFormat = "({0})";
             }
             else if ((this._numberStyle & PELMETRARichTextBoxNumberStyle.Period) == PELMETRARichTextBoxNumberStyle.Period)
             {
-                this.f = "{0}.";
+                this._markerFormat = "{0}.";
             }
             else
             {
-                this.f = "{0}";
+                this._markerFormat = "{0}";
             }
 
             this.Invalidate();
@@ -234,10 +234,10 @@ namespace CALNETEC.Windows.Forms.Documents
 
         
 
-        private string s1;
-        private string s2;
-        private string s3;
-        private string f;
+        private string _marker1;
+        private string _marker2;
+        private string _marker3;
+        private string _markerFormat;
         private PELMETRARichTextBoxBulletType _bulletType;
         private PELMETRARichTextBoxNumberStyle _numberStyle;
 
