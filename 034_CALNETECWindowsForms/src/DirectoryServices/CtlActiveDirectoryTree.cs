@@ -226,9 +226,9 @@ namespace CALNETEC.Windows.Forms.DirectoryServices
             rootDirEntry = new DirectoryEntry(this.StartingLocation);
           }
         }
-        catch(Exception ex1)
+        catch(Exception ex)
         {
-          DebugLog.WriteLine("Fehler:\r\n{0}", new ExceptionInfo(ex1));
+          DebugLog.WriteLine("Fehler:\r\n{0}", new ExceptionInfo(ex));
         }
         if (rootDirEntry != null)
         {
@@ -237,9 +237,9 @@ namespace CALNETEC.Windows.Forms.DirectoryServices
           this.InsertNodes(this.tvNodes.Nodes, rootDirEntry.Children);
         }
       }
-      catch (Exception ex2)
+      catch (Exception ex)
       {
-        DebugLog.WriteLine("Fehler:\r\n{0}", new ExceptionInfo(ex2));
+        DebugLog.WriteLine("Fehler:\r\n{0}", new ExceptionInfo(ex));
       }
       // Runs after both catch blocks, so the update depth stays balanced when loading fails.
       this.PopEndUpdate();
