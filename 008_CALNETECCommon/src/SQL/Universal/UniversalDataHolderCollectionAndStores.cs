@@ -64,25 +64,25 @@ public class UniversalDataHolderBaseCollection : CollectionBase
             if (current is UniversalDataHolderBase)
             {
                 UniversalDataHolderBase universalDataHolderBase = (UniversalDataHolderBase)current;
-                bool flag = true;
+                bool isTypeMatch = true;
                 // Passing the base type disables the type filter; any other type keeps only
                 // records of exactly that type or of a type it derives from.
                 if (ySearchedType != typeof(UniversalDataHolderBase))
                 {
-                    flag = false;
+                    isTypeMatch = false;
                     Type type = universalDataHolderBase.GetType();
                     if ((ySearchedType == type) || (ySearchedType.IsSubclassOf(type)))
                     {
-                        flag = true;
+                        isTypeMatch = true;
                     }
                 }
 
-                if (flag)
+                if (isTypeMatch)
                 {
-                    object obj2 = universalDataHolderBase[ySuchFeldName];
+                    object fieldValue = universalDataHolderBase[ySuchFeldName];
                     // Equality is tried in both directions so a null field value and a null search
                     // value count as equal, and either side's Equals may decide.
-                    if (((obj2 != null) && (obj2.Equals(ySuchInhalt))) || ((ySuchInhalt != null) && (ySuchInhalt.Equals(obj2))))
+                    if (((fieldValue != null) && (fieldValue.Equals(ySuchInhalt))) || ((ySuchInhalt != null) && (ySuchInhalt.Equals(fieldValue))))
                     {
                         a.Add(universalDataHolderBase);
                     }
@@ -120,8 +120,8 @@ public class UniversalDataHolderBaseCollection : CollectionBase
         int result = 0;
         for (int i = 0; i < List.Count; i++)
         {
-            object obj2 = ((UniversalDataHolderBase)List[i])[ySuchFeld];
-            if (((obj2 != null) && (obj2.Equals(ySuchInhalt))) || ((ySuchInhalt != null) && (ySuchInhalt.Equals(obj2))))
+            object fieldValue = ((UniversalDataHolderBase)List[i])[ySuchFeld];
+            if (((fieldValue != null) && (fieldValue.Equals(ySuchInhalt))) || ((ySuchInhalt != null) && (ySuchInhalt.Equals(fieldValue))))
             {
                 List.RemoveAt(i);
                 // Steps back after a removal because the following item has shifted into the
@@ -332,34 +332,34 @@ public class UniversalDataHolderComparer : IComparer
 
     public int Compare(object x, object y)
     {
-        UniversalDataHolderBase universalDataHolderBase = x as UniversalDataHolderBase;
-        UniversalDataHolderBase universalDataHolderBase2 = y as UniversalDataHolderBase;
+        UniversalDataHolderBase holderX = x as UniversalDataHolderBase;
+        UniversalDataHolderBase holderY = y as UniversalDataHolderBase;
         // A null or non-holder argument sorts before a holder; two such arguments compare equal.
-        if ((universalDataHolderBase == null) && (universalDataHolderBase2 != null))
+        if ((holderX == null) && (holderY != null))
         {
             return -1;
         }
-        if ((universalDataHolderBase != null) && (universalDataHolderBase2 == null))
+        if ((holderX != null) && (holderY == null))
         {
             return 1;
         }
-        int num = 0;
+        int result = 0;
         string[] orderColumnNames = _orderColumnNames;
-        foreach (string text in orderColumnNames)
+        foreach (string columnName in orderColumnNames)
         {
-            num = UniversalDataHolderBase.CompareColumn(text, universalDataHolderBase, universalDataHolderBase2);
-            if (num != 0)
+            result = UniversalDataHolderBase.CompareColumn(columnName, holderX, holderY);
+            if (result != 0)
             {
                 // Descending lookup ignores case, so "name" and "NAME" are the same column.
-                if (!_htDescendingColumnNamesByUpperColumnName.ContainsKey(text.ToUpperInvariant()))
+                if (!_htDescendingColumnNamesByUpperColumnName.ContainsKey(columnName.ToUpperInvariant()))
                 {
                     break;
                 }
-                num = -num;
+                result = -result;
                 break;
             }
         }
-        return num;
+        return result;
     }
 }
 
@@ -582,14 +582,14 @@ internal sealed class UniversalDataHolderHashTableDataStore : UniversalDataHolde
 
     public override void QuickFill(UniversalDataHolderStructureBase yStructure, object[] yData)
     {
-        int num = 0;
+        int index = 0;
         // Values are matched to names by position, so the data array must follow the structure's
         // name order and be at least as long.
-        foreach (string text in yStructure.GetNames(
+        foreach (string name in yStructure.GetNames(
                      this, UniversalDataHolderBase.FeldSuche.Egal, new string[0]))
         {
-            SetData(text, yStructure, yData[num]);
-            num++;
+            SetData(name, yStructure, yData[index]);
+            index++;
         }
     }
 
@@ -610,31 +610,31 @@ internal sealed class UniversalDataHolderHashTableDataStore : UniversalDataHolde
     {
         _htData = new Hashtable();
         int count = info.GetInt32("C");
-        string[] array = new string[count];
-        object[] array2 = new object[count];
+        string[] names = new string[count];
+        object[] values = new object[count];
         SerializationInfoEnumerator enumerator = info.GetEnumerator();
         while (enumerator.MoveNext())
         {
             SerializationEntry serializationEntry = enumerator.Current;
             if (serializationEntry.Name.StartsWith("N"))
             {
-                int num = Convert.ToInt32(serializationEntry.Name.Substring(1));
-                array[num] = (string)serializationEntry.Value;
+                int index = Convert.ToInt32(serializationEntry.Name.Substring(1));
+                names[index] = (string)serializationEntry.Value;
             }
 
             if (serializationEntry.Name.StartsWith("V"))
             {
-                int num = Convert.ToInt32(serializationEntry.Name.Substring(1));
-                array2[num] = serializationEntry.Value;
+                int index = Convert.ToInt32(serializationEntry.Name.Substring(1));
+                values[index] = serializationEntry.Value;
             }
         }
 
         for (int i = 0; i < count; i++)
         {
-            string text = array[i];
-            if (text != null)
+            string name = names[i];
+            if (name != null)
             {
-                _htData[text] = array2[i];
+                _htData[name] = values[i];
             }
         }
     }
@@ -642,18 +642,18 @@ internal sealed class UniversalDataHolderHashTableDataStore : UniversalDataHolde
     void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
     {
         info.AddValue("C", _htData.Count);
-        int num = 0;
+        int index = 0;
         foreach (DictionaryEntry de in _htData)
         {
-            info.AddValue($"N{num}", (string)de.Key);
+            info.AddValue($"N{index}", (string)de.Key);
             // Null values are not written; deserialization still restores the name with a null
             // value.
             if (de.Value != null)
             {
-                info.AddValue($"V{num}", de.Value);
+                info.AddValue($"V{index}", de.Value);
             }
 
-            num++;
+            index++;
         }
     }
 }
@@ -817,8 +817,8 @@ internal sealed class UniversalDataHolderArrayDataStore : UniversalDataHolderDat
             SerializationEntry serializationEntry = enumerator.Current;
             if (serializationEntry.Name.StartsWith("V"))
             {
-                int num = Convert.ToInt32(serializationEntry.Name.Substring(1));
-                _data[num] = serializationEntry.Value;
+                int index = Convert.ToInt32(serializationEntry.Name.Substring(1));
+                _data[index] = serializationEntry.Value;
             }
         }
     }
