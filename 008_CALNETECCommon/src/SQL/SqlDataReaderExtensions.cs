@@ -19,39 +19,32 @@ namespace CALNETEC.Common.SQL
         return yDefault;
       if (yInput is byte)
       {
-        byte num = (byte) yInput;
-        return Convert.ToInt64(num);
+        return Convert.ToInt64((byte) yInput);
       }
       if (yInput is short)
       {
-        short num = (short) yInput;
-        return Convert.ToInt64(num);
+        return Convert.ToInt64((short) yInput);
       }
       if (yInput is ushort)
       {
-        ushort num = (ushort) yInput;
-        return Convert.ToInt64(num);
+        return Convert.ToInt64((ushort) yInput);
       }
       if (yInput is int)
       {
-        int num = (int) yInput;
-        return Convert.ToInt64(num);
+        return Convert.ToInt64((int) yInput);
       }
       if (yInput is uint)
       {
-        uint num = (uint) yInput;
-        return Convert.ToInt64(num);
+        return Convert.ToInt64((uint) yInput);
       }
       if (yInput is long)
       {
-        long num = (long) yInput;
-        return num;
+        return (long) yInput;
       }
       if (yInput is ulong)
       {
         // Values above long.MaxValue make Convert.ToInt64 throw OverflowException.
-        ulong num = (ulong) yInput;
-        return Convert.ToInt64(num);
+        return Convert.ToInt64((ulong) yInput);
       }
       if (yInput is SqlByte)
         return (long) ((SqlByte) yInput).Value;
