@@ -70,7 +70,7 @@ namespace CALNETEC.Common.SQL
 
     public static int GetEffectiveTimeInMSBetweenRetries(SqlWorkerBase yWorker)
     {
-      int num1 = yWorker.TimeInMSBetweenRetries;
+      int retryTimeMS = yWorker.TimeInMSBetweenRetries;
       // Passing yEnsure false means worker types that never deadlocked get no state and use their
       // base delay.
       SqlDeadLockDetector.DeadLockDetectorState stateForWorker = SqlDeadLockDetector.GetStateForWorker(yWorker, false);
@@ -87,9 +87,7 @@ namespace CALNETEC.Common.SQL
               int deescalatingIntervals = SqlDeadLockDetector.CalcAnzahlDeescalatingIntervals(stateForWorker);
               if (deescalatingIntervals > 0)
               {
-                DeadLockDetectorState deadLockDetectorState;
-                int deadLockWarnLevel = (deadLockDetectorState = stateForWorker).DeadLockWarnLevel;
-                deadLockDetectorState.DeadLockWarnLevel = deadLockWarnLevel - deescalatingIntervals;
+                stateForWorker.DeadLockWarnLevel -= deescalatingIntervals;
                 if (stateForWorker.DeadLockWarnLevel < 0)
                   stateForWorker.DeadLockWarnLevel = 0;
                 stateForWorker.LastDeEscalatingOccured = DateTime.Now;
@@ -97,7 +95,7 @@ namespace CALNETEC.Common.SQL
               }
             }
           }
-          int num2 = 0;
+          int randomExtraMS = 0;
           if (stateForWorker.DeadLockWarnLevel > 0)
           {
             // The random extra delay is in [0, level*delta); e.g. level 3 with delta 500 adds
@@ -106,14 +104,14 @@ namespace CALNETEC.Common.SQL
             // Random is not thread-safe, and several threads may call Next here while holding only
             // read locks.
             lock (SqlDeadLockDetector._randy)
-              num2 = SqlDeadLockDetector._randy.Next(maxValue);
+              randomExtraMS = SqlDeadLockDetector._randy.Next(maxValue);
           }
-          num1 = yWorker.TimeInMSBetweenRetries + num2;
+          retryTimeMS = yWorker.TimeInMSBetweenRetries + randomExtraMS;
         }
       }
-      if (num1 > 300000)
-        num1 = 300000;
-      return num1;
+      if (retryTimeMS > MaximumRetryTimeMS)
+        retryTimeMS = MaximumRetryTimeMS;
+      return retryTimeMS;
     }
 
     internal static void HandlePossibleException(
@@ -143,9 +141,7 @@ namespace CALNETEC.Common.SQL
       SqlDeadLockDetector.DeadLockDetectorState stateForWorker = SqlDeadLockDetector.GetStateForWorker(yWorker, true);
       using (RWLock.WriteLock(stateForWorker.ReaderWriterLock))
       {
-        DeadLockDetectorState deadLockDetectorState;
-        int deadLockWarnLevel = (deadLockDetectorState = stateForWorker).DeadLockWarnLevel;
-        deadLockDetectorState.DeadLockWarnLevel = deadLockWarnLevel + 1;
+        ++stateForWorker.DeadLockWarnLevel;
         stateForWorker.LastDeadLockOccured = DateTime.Now;
         DebugLogE.WriteLine(SqlDeadLockDetector._logChannel, "DeadLock in \"{0}\" aufgetreten, aktueller DeadLock WarnLevel ist {1}.", (object) stateForWorker.Key, (object) stateForWorker.DeadLockWarnLevel);
       }
@@ -153,10 +149,10 @@ namespace CALNETEC.Common.SQL
 
     internal static void LogPossibleException(SqlWorkerBase yWorker, ExceptionListener yListener)
     {
-      bool flag = false;
+      bool deadLockFound = false;
       if (yListener.FirstExceptionInfo != null && yListener.FirstExceptionInfo.IstEsEine.Sql.DeadLockException)
       {
-        flag = true;
+        deadLockFound = true;
       }
       else
       {
@@ -164,12 +160,12 @@ namespace CALNETEC.Common.SQL
         {
           if (aktExceptionInfo.IstEsEine.Sql.DeadLockException)
           {
-            flag = true;
+            deadLockFound = true;
             break;
           }
         }
       }
-      if (!flag)
+      if (!deadLockFound)
         return;
       string fullName = yWorker.GetType().FullName;
       DebugLogE.WriteLine(SqlDeadLockDetector._logChannel, "DeadLock in \"{0}\" aufgetreten, DeadLock-Detector nicht erwünscht!", (object) fullName);
@@ -187,15 +183,15 @@ namespace CALNETEC.Common.SQL
         DateTime dateTime = yState.LastDeadLockOccured;
         if (yState.LastDeEscalatingOccured > dateTime)
           dateTime = yState.LastDeEscalatingOccured;
-        double totalMinutes1 = DateTime.Now.Subtract(dateTime).TotalMinutes;
-        double totalMinutes2 = SqlDeadLockDetector.DeEscalatingIntervalMinutes;
-        double num = totalMinutes1 / totalMinutes2;
+        double minutesSinceLast = DateTime.Now.Subtract(dateTime).TotalMinutes;
+        double intervalMinutes = SqlDeadLockDetector.DeEscalatingIntervalMinutes;
+        double intervals = minutesSinceLast / intervalMinutes;
         // Clamped so that a clock moving backwards never raises the level.
-        if (num < 0.0)
-          num = 0.0;
+        if (intervals < 0.0)
+          intervals = 0.0;
         if (yState.DeadLockWarnLevel <= 0)
-          num = 0.0;
-        return Convert.ToInt32(Math.Floor(num));
+          intervals = 0.0;
+        return Convert.ToInt32(Math.Floor(intervals));
       }
       return 0;
     }
