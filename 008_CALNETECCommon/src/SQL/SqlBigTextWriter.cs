@@ -105,22 +105,22 @@ namespace CALNETEC.Common.SQL
 
     public override void Write(char[] buffer, int yIndex, int yCount)
     {
-      int num1 = yCount;
+      int remaining = yCount;
       int sourceIndex = yIndex;
-      while (num1 > 0)
+      while (remaining > 0)
       {
         // A full buffer is flushed before copying, so the loop always has room; e.g. writing
         // 100000 chars with a 41984 buffer runs three copies.
         if (this._internalCharBufferFilledCount >= this._internalCharBuffer.Length)
           this.FlushWriteBuffer();
-        int length = num1;
-        int num2 = this._internalCharBuffer.Length - this._internalCharBufferFilledCount;
-        if (length > num2)
-          length = num2;
+        int length = remaining;
+        int freeSpace = this._internalCharBuffer.Length - this._internalCharBufferFilledCount;
+        if (length > freeSpace)
+          length = freeSpace;
         Array.Copy((Array) buffer, sourceIndex, (Array) this._internalCharBuffer, this._internalCharBufferFilledCount, length);
         this._internalCharBufferFilledCount += length;
         sourceIndex += length;
-        num1 -= length;
+        remaining -= length;
       }
     }
 
@@ -159,7 +159,7 @@ namespace CALNETEC.Common.SQL
 
     private bool FlushWriteBuffer()
     {
-      bool flag = false;
+      bool flushed = false;
       if (this._internalCharBufferFilledCount > 0 && !this._closed)
       {
         string str = new string(this._internalCharBuffer, 0, this._internalCharBufferFilledCount);
@@ -168,9 +168,9 @@ namespace CALNETEC.Common.SQL
         // rather than sent again.
         this._internalCharBufferFilledCount = 0;
         this._sqlWriteCommand.E2XExecuteNonQuery();
-        flag = true;
+        flushed = true;
       }
-      return flag;
+      return flushed;
     }
   }
 }
