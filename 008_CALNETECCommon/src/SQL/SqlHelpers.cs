@@ -96,45 +96,45 @@ namespace CALNETEC.Common.SQL
       {
         if (yConnection == null)
           return false;
-        MethodInfo method1 = yConnection.GetType().GetMethod("GetOpenConnection", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, (Binder) null, new System.Type[1]
+        MethodInfo getOpenConnectionMethod = yConnection.GetType().GetMethod("GetOpenConnection", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, (Binder) null, new System.Type[1]
         {
           typeof (string)
         }, new ParameterModifier[0]);
-        if (method1 == (MethodInfo) null)
+        if (getOpenConnectionMethod == (MethodInfo) null)
         {
           DebugLogE.WriteLine("ConnectionHasLivingDataReader: Es kam keine MethodInfo für GetOpenConnection zurück !!!");
           return false;
         }
-        object obj = method1.Invoke((object) yConnection, new object[1]
+        object internalConnection = getOpenConnectionMethod.Invoke((object) yConnection, new object[1]
         {
           (object) "ExecuteReader"
         });
-        if (obj == null)
+        if (internalConnection == null)
         {
           DebugLogE.WriteLine("ConnectionHasLivingDataReader: Es kam keine SqlInternalConnectionTds zurück !!!");
           return false;
         }
-        PropertyInfo property = obj.GetType().GetProperty("ReferenceCollection", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        PropertyInfo property = internalConnection.GetType().GetProperty("ReferenceCollection", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         if (property == (PropertyInfo) null)
         {
           DebugLogE.WriteLine("ConnectionHasLivingDataReader: Es kam keine PropertyInfo für ReferenceCollection zurück !!!");
           return false;
         }
-        object obj1 = property.GetValue(obj, new object[0]);
-        if (obj1 == null)
+        object referenceCollection = property.GetValue(internalConnection, new object[0]);
+        if (referenceCollection == null)
         {
           DebugLogE.WriteLine("ConnectionHasLivingDataReader: Es kam keine ReferenceCollection zurück !!!");
           return false;
         }
-        MethodInfo method2 = obj1.GetType().GetMethod("FindLiveReader", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (method2 == (MethodInfo) null)
+        MethodInfo findLiveReaderMethod = referenceCollection.GetType().GetMethod("FindLiveReader", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (findLiveReaderMethod == (MethodInfo) null)
         {
           DebugLogE.WriteLine("ConnectionHasLivingDataReader: Es kam keine MethodInfo für FindLiveReader zurück !!!");
           return false;
         }
         // FindLiveReader is called with a single null argument; a non-null result means a reader
         // is still open.
-        return method2.Invoke(obj1, new object[1]) != null;
+        return findLiveReaderMethod.Invoke(referenceCollection, new object[1]) != null;
       }
       catch (Exception ex)
       {
