@@ -191,30 +191,30 @@ namespace CALNETEC.Common.ParameterHandling
 			// A comma before any colon separates the name from the alignment. The colon is
 			// searched again only in the text after the comma, so a colon inside the name is not
 			// taken as the separator.
-			int index1 = tag.IndexOf(",");
-			int index2 = tag.IndexOf(":");
-			if (index1 >= 0)
+			int commaIndex = tag.IndexOf(",");
+			int colonIndex = tag.IndexOf(":");
+			if (commaIndex >= 0)
 			{
-				if (index1 > 0)
-					tagname = tag.Substring(0, index1).Trim();
+				if (commaIndex > 0)
+					tagname = tag.Substring(0, commaIndex).Trim();
 				else
 					tagname = "";
 
-				if (index1 < tag.Length - 1)
-					tag = tag.Substring(index1 + 1);
+				if (commaIndex < tag.Length - 1)
+					tag = tag.Substring(commaIndex + 1);
 				else
 					tag = "";
 
-				index2 = tag.IndexOf(":");
-				if (index2 >= 0)
+				colonIndex = tag.IndexOf(":");
+				if (colonIndex >= 0)
 				{
-					if (index2 > 0)
-						alignment = tag.Substring(0, index2);
+					if (colonIndex > 0)
+						alignment = tag.Substring(0, colonIndex);
 					else
 						alignment = "";
 
-					if (index2 < tag.Length - 1)
-						formatSpec = tag.Substring(index2 + 1);
+					if (colonIndex < tag.Length - 1)
+						formatSpec = tag.Substring(colonIndex + 1);
 					else
 						formatSpec = "";
 				}
@@ -224,15 +224,15 @@ namespace CALNETEC.Common.ParameterHandling
 					formatSpec = "";
 				}
 			}
-			else if (index2 >= 0)
+			else if (colonIndex >= 0)
 			{
-				if (index2 > 0)
-					tagname = tag.Substring(0, index2);
+				if (colonIndex > 0)
+					tagname = tag.Substring(0, colonIndex);
 				else
 					tagname = "";
 
-				if (index2 < tag.Length - 1)
-					formatSpec = tag.Substring(index2 + 1);
+				if (colonIndex < tag.Length - 1)
+					formatSpec = tag.Substring(colonIndex + 1);
 				else
 					formatSpec = "";
 			}
