@@ -127,10 +127,10 @@ namespace CALNETEC.Common.IFilters
 							&& FilterReader.IFILTER_BIG_FILES_IN_ANOTHER_APPDOMAIN)
 						{
 							// Lösung im anderen AppDomain...
-							using (FilterReaderResult result2 = FilterLoaderProxyWrapper.GetFileIFilterResult(yFilePath, null))
+							using (FilterReaderResult appDomainResult = FilterLoaderProxyWrapper.GetFileIFilterResult(yFilePath, null))
 							{
-								yHasNoFilter = result2.HasNoIFilter;
-								return result2.Text.ReadTextBLOB();
+								yHasNoFilter = appDomainResult.HasNoIFilter;
+								return appDomainResult.Text.ReadTextBLOB();
 							}
 						}
 						else
@@ -176,10 +176,10 @@ namespace CALNETEC.Common.IFilters
 							&& FilterReader.IFILTER_BIG_FILES_IN_ANOTHER_APPDOMAIN)
 						{
 							// Lösung im anderen AppDomain...
-							using (FilterReaderResult result2 = FilterLoaderProxyWrapper.GetFileIFilterResult(yFilePath, null))
+							using (FilterReaderResult appDomainResult = FilterLoaderProxyWrapper.GetFileIFilterResult(yFilePath, null))
 							{
-								yDllInformation = result2.DllInfos;
-								return result2.Text.ReadTextBLOB();
+								yDllInformation = appDomainResult.DllInfos;
+								return appDomainResult.Text.ReadTextBLOB();
 							}
 						}
 						else
