@@ -240,11 +240,11 @@ namespace CALNETEC.Common.WindowsService
                         // error; both end up in yListener.
                         allInstaller.Rollback(hshState);
                     }
-                    catch (Exception ex2)
+                    catch (Exception rollbackEx)
                     {
                         DebugLogE.WriteLine("{0}: Fehler beim Aufrufen der RollBack Methode des Installers:\r\n{1}",
-                            yDebugName, new ExceptionInfo(ex2));
-                        yListener.AddExceptionInfo(new ExceptionInfo(ex2));
+                            yDebugName, new ExceptionInfo(rollbackEx));
+                        yListener.AddExceptionInfo(new ExceptionInfo(rollbackEx));
                     }
                 }
                 else
