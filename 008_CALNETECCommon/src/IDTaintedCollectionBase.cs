@@ -559,11 +559,11 @@ namespace CALNETEC.Common
             {
                 foreach (object obj in yCollection)
                 {
-                    IIDTaintedObject obj2 = obj as IIDTaintedObject;
-                    if (obj2 != null)
+                    IIDTaintedObject taintedObject = obj as IIDTaintedObject;
+                    if (taintedObject != null)
                     {
-                        if (!this.ContainsID(obj2.ID))
-                            InternAdd(obj as IIDTaintedObject);
+                        if (!this.ContainsID(taintedObject.ID))
+                            InternAdd(taintedObject);
                     }
                 }
             }
