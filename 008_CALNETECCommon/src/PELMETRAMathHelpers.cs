@@ -9,9 +9,9 @@ namespace CALNETEC.Common
         /// The difference is rounded, which strips binary noise such as 0.3 - 0.1 =
         /// 0.19999999999999998 when digits is small.
         /// </summary>
-        public static double E2XSubtract(this double value, double value2, int digits)
+        public static double E2XSubtract(this double value, double subtrahend, int digits)
         {
-            return (value - value2).E2XRound(digits);
+            return (value - subtrahend).E2XRound(digits);
         }
 
         public static double E2XRound(this double value, int digits)
