@@ -108,9 +108,9 @@ namespace CoreAdminService
                             }
                         }
                     }
-                    catch (Exception ex2)
+                    catch (Exception ex)
                     {
-                        MessageBox.Show(ex2.Message, "Fehler beim Ausliefern",
+                        MessageBox.Show(ex.Message, "Fehler beim Ausliefern",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
