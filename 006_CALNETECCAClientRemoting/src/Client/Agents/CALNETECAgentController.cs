@@ -381,11 +381,11 @@ namespace CALNETEC.CAClient.Remoting.Client.Agents
 
 							}
 						}
-						catch (Exception ex9)
+						catch (Exception ex)
 						{
 							DebugLog.WriteLine(_logChannel,
 								"Fehler beim Erzeugen des Status-Controls:\r\n{0}",
-								new ExceptionInfo(ex9));
+								new ExceptionInfo(ex));
 						}
 					}
 
