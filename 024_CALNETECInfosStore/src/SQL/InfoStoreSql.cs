@@ -1327,8 +1327,8 @@ namespace CALNETEC.Infos.Store.SQL
                   }
                 }
               }
-              catch (Exception ex3) {
-                yListener.AddExceptionInfo(new ExceptionInfo(ex3));
+              catch (Exception ex) {
+                yListener.AddExceptionInfo(new ExceptionInfo(ex));
               }
               // Reset after each row, so only the very first row can become the root.
               firstResult = false;
@@ -1336,14 +1336,14 @@ namespace CALNETEC.Infos.Store.SQL
             firstResult = false;
           }
         }
-        catch (Exception ex2) {
-          yListener.AddExceptionInfo(new ExceptionInfo(ex2));
+        catch (Exception ex) {
+          yListener.AddExceptionInfo(new ExceptionInfo(ex));
         }
 
         lo_DataReader.Close();
       }
-      catch (Exception ex1) {
-        yListener.AddExceptionInfo(new ExceptionInfo(ex1));
+      catch (Exception ex) {
+        yListener.AddExceptionInfo(new ExceptionInfo(ex));
       }
       return lo_retVal;
     }
