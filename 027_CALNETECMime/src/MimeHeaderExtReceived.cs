@@ -265,11 +265,11 @@ namespace CALNETEC.Mime
         private int GetNextPosition(int posSemicolon, int offset, int[] positions)
         {
             int next = posSemicolon;
-            foreach (int num in positions)
+            foreach (int position in positions)
             {
-                if (num > offset && num < next)
+                if (position > offset && position < next)
                 {
-                    next = num;
+                    next = position;
                 }
             }
             return next;
