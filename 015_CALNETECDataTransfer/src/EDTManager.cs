@@ -103,9 +103,9 @@ namespace CALNETEC.DataTransfer
 			bool result;
 			try
 			{
-				bool flag = ExportData(yManipType, edtdataWriter, yTableName, yQueryDef, yMode, yMapping, yListener);
+				bool exported = ExportData(yManipType, edtdataWriter, yTableName, yQueryDef, yMode, yMapping, yListener);
 				edtdataWriter.EndWrite();
-				result = flag;
+				result = exported;
 			}
 			finally
 			{
@@ -125,9 +125,9 @@ namespace CALNETEC.DataTransfer
 			bool result;
 			try
 			{
-				bool flag = ExportData(yManipType, edtdataWriter, yTableName, yQueryDef, yMode, yMapping, yListener);
+				bool exported = ExportData(yManipType, edtdataWriter, yTableName, yQueryDef, yMode, yMapping, yListener);
 				edtdataWriter.EndWrite();
-				result = flag;
+				result = exported;
 			}
 			finally
 			{
@@ -170,29 +170,26 @@ namespace CALNETEC.DataTransfer
 			{
 				edtmanagerMapping = new EDTManagerMapping();
 			}
-			bool flag = true;
+			bool success = true;
 			// Everything is read in one Serializable transaction, which commits only when the
 			// export succeeds. On failure or an exception it rolls back.
 			SerializableTProvider serializableTProvider = new SerializableTProvider(_connectionDataForExport, IsolationLevel.Serializable);
-			bool flag2;
 			try
 			{
-				flag = _managerSql.ExportDataSequential(yManipType, yWriter, yTableName, yQueryDef, serializableTProvider, yMode, edtmanagerMapping, yListener);
-				flag2 = flag;
+				success = _managerSql.ExportDataSequential(yManipType, yWriter, yTableName, yQueryDef, serializableTProvider, yMode, edtmanagerMapping, yListener);
 			}
 			catch (Exception ex)
 			{
 				// Exceptions are not rethrown. They go to the listener, and the method returns
 				// false.
 				yListener.AddExceptionInfo(new ExceptionInfo(ex));
-				flag = false;
-				flag2 = flag;
+				success = false;
 			}
 			finally
 			{
-				serializableTProvider.IfTrueCommitElseRollback(flag);
+				serializableTProvider.IfTrueCommitElseRollback(success);
 			}
-			return flag2;
+			return success;
 		}
 
 		public bool ImportData(string yFilePath, SerializableTProvider yTProvider, DebugLog.LogChannel yLogChannel, ExceptionListener yListener)
@@ -383,7 +380,7 @@ namespace CALNETEC.DataTransfer
 		{
 			// The status text is set only for tables shallower than ProgressTableLevel. Level 0 is
 			// a main table.
-			bool flag = yLevel < yArgs.ProgressTableLevel;
+			bool showProgress = yLevel < yArgs.ProgressTableLevel;
 			bool result = true;
 			ExceptionListener exceptionListener = yListener.NewSubListener("ExportToTable" + yTableName);
 			try
@@ -391,7 +388,7 @@ namespace CALNETEC.DataTransfer
 				EDTTransferTableEntry table = yArgs.Definition.GetTable(yTableName);
 				if (table.ExportData)
 				{
-					if (flag)
+					if (showProgress)
 					{
 						yArgs.Progress.Status = string.Format("Exportiere Daten aus Tabelle {0}...", yTableName);
 					}
@@ -410,8 +407,8 @@ namespace CALNETEC.DataTransfer
 					EDTDataTable edtdataTable = _managerSql.ExportData(table, queryDef, yTProvider, EDTManagerExportMode.AllColumns, mapping, exceptionListener, yHTExportedRows);
 					// The fixed-data flag is inherited. A child of a fixed-data table is written
 					// as UnboundedInsert even if its own flag is off.
-					bool flag2 = yInFixdataContext || table.FixData;
-					EDTManipulationType edtmanipulationType = (!flag2) ? EDTManipulationType.UpdateOrInsert : EDTManipulationType.UnboundedInsert;
+					bool isFixData = yInFixdataContext || table.FixData;
+					EDTManipulationType edtmanipulationType = (!isFixData) ? EDTManipulationType.UpdateOrInsert : EDTManipulationType.UnboundedInsert;
 					// The ref parameter carries the current context type through the recursion. A
 					// new context is opened only on a change, so consecutive tables of the same
 					// type share one context.
@@ -445,86 +442,86 @@ namespace CALNETEC.DataTransfer
 								// The "N" format gives 32 hex digits without hyphens. It serves as
 								// a fresh alias, so the parent table can be joined into the cloned
 								// query without a name clash.
-								string text = Guid.NewGuid().ToString("N");
-								universalManagerQueryDef.SetStandardTableName(text);
+								string parentAlias = Guid.NewGuid().ToString("N");
+								universalManagerQueryDef.SetStandardTableName(parentAlias);
 								// Only as many field pairs as the shorter name list are compared.
 								// For example, 3 parent and 2 child names give 2 join conditions.
-								int num = edttransferRelationEntry.ChildTableFieldNames.Length;
-								if (edttransferRelationEntry.ParentTableFieldNames.Length < num)
+								int fieldPairCount = edttransferRelationEntry.ChildTableFieldNames.Length;
+								if (edttransferRelationEntry.ParentTableFieldNames.Length < fieldPairCount)
 								{
-									num = edttransferRelationEntry.ParentTableFieldNames.Length;
+									fieldPairCount = edttransferRelationEntry.ParentTableFieldNames.Length;
 								}
 								UMQDJoinDefinition umqdjoinDefinition = new UMQDJoinDefinition();
 								umqdjoinDefinition.JoinedTableName = yTableName;
-								umqdjoinDefinition.JoinedTableAlias = text;
-								UMQDConditionBase umqdconditionBase = null;
-								for (int j = 0; j < num; j++)
+								umqdjoinDefinition.JoinedTableAlias = parentAlias;
+								UMQDConditionBase joinCondition = null;
+								for (int j = 0; j < fieldPairCount; j++)
 								{
-									string text2 = edttransferRelationEntry.ParentTableFieldNames[j];
-									string text3 = edttransferRelationEntry.ChildTableFieldNames[j];
+									string parentFieldName = edttransferRelationEntry.ParentTableFieldNames[j];
+									string childFieldName = edttransferRelationEntry.ChildTableFieldNames[j];
 									// Each condition is alias.parentField = childField. All
 									// conditions are combined with AND.
-									UMQDColumnExpression expression = new UMQDColumnExpression(text, text2, "");
-									UMQDColumnExpression expression2 = new UMQDColumnExpression(text3);
-									UMQDConditionBase umqdconditionBase2 = new UMQDEqualCondition(expression, expression2);
-									if (umqdconditionBase == null)
+									UMQDColumnExpression parentColumn = new UMQDColumnExpression(parentAlias, parentFieldName, "");
+									UMQDColumnExpression childColumn = new UMQDColumnExpression(childFieldName);
+									UMQDConditionBase fieldCondition = new UMQDEqualCondition(parentColumn, childColumn);
+									if (joinCondition == null)
 									{
-										umqdconditionBase = umqdconditionBase2;
+										joinCondition = fieldCondition;
 									}
 									else
 									{
-										umqdconditionBase = umqdconditionBase.And(umqdconditionBase2);
+										joinCondition = joinCondition.And(fieldCondition);
 									}
 								}
-								// umqdconditionBase is null here when the relation has no field
+								// joinCondition is null here when the relation has no field
 								// pairs.
 								DebugLog.WriteLine("JoinDef für {0} zu {1}, Condition:\r\n{2}", new object[]
 								{
 									edttransferRelationEntry.ChildTableName,
 									yTableName,
-									umqdconditionBase.GetDebugString(1)
+									joinCondition.GetDebugString(1)
 								});
-								umqdjoinDefinition.JoinCondition = umqdconditionBase;
+								umqdjoinDefinition.JoinCondition = joinCondition;
 								// An inner join keeps only child rows that match a parent row
 								// selected by the original query.
 								umqdjoinDefinition.JoinType = UMQDJoinType.Inner;
 								universalManagerQueryDef.JoinDefinitions.Insert(umqdjoinDefinition);
-								string yDescriptionTillNow2 = yDescriptionTillNow + string.Format(".{0}[{1}]", edttransferRelationEntry.ChildTableName, CommaSeparated.GetList(edttransferRelationEntry.ParentTableFieldNames));
-								bool flag3 = false;
+								string childDescriptionTillNow = yDescriptionTillNow + string.Format(".{0}[{1}]", edttransferRelationEntry.ChildTableName, CommaSeparated.GetList(edttransferRelationEntry.ParentTableFieldNames));
+								bool hasUnexportedRow = false;
 								foreach (EDTDataRow edtdataRow in edtdataTable.Rows)
 								{
 									// Builds a key from the upper-cased child table name plus each
 									// parent value, with null written as "NULL". For example,
 									// table OrderPos with values 42 and null gives
 									// "ORDERPOS42NULL".
-									string text4 = edttransferRelationEntry.ChildTableName.ToUpper();
-									for (int k = 0; k < num; k++)
+									string rowKey = edttransferRelationEntry.ChildTableName.ToUpper();
+									for (int k = 0; k < fieldPairCount; k++)
 									{
-										string text5 = edttransferRelationEntry.ParentTableFieldNames[k];
-										object obj = edtdataRow.Fields[text5];
-										if (obj != null)
+										string parentFieldName = edttransferRelationEntry.ParentTableFieldNames[k];
+										object fieldValue = edtdataRow.Fields[parentFieldName];
+										if (fieldValue != null)
 										{
-											text4 += obj.ToString();
+											rowKey += fieldValue.ToString();
 										}
 										else
 										{
-											text4 += "NULL";
+											rowKey += "NULL";
 										}
 									}
 
-									string text6 = edttransferRelationEntry.ChildTableName.ToUpper() + Guid.Empty.ToString();
+									string emptyIdKey = edttransferRelationEntry.ChildTableName.ToUpper() + Guid.Empty.ToString();
 									// The child table is exported if at least one row gives a key
 									// that is not yet recorded. Otherwise the relation is skipped.
-									if (!yHTExportedRows.ContainsKey(text4) && text4 != text6)
+									if (!yHTExportedRows.ContainsKey(rowKey) && rowKey != emptyIdKey)
 									{
-										flag3 = true;
+										hasUnexportedRow = true;
 									}
 								}
-								if (flag3)
+								if (hasUnexportedRow)
 								{
 									// Recurses one level deeper with the join query. The && skips
 									// later relations once one has failed.
-									result = (result && ExportToTable(yLevel + 1, yDescriptionTillNow2, yWriter, flag2, ref yCurrentManipulationType, yArgs, universalManagerQueryDef, edttransferRelationEntry.ChildTableName, yTProvider, exceptionListener, yHTExportedRows));
+									result = (result && ExportToTable(yLevel + 1, childDescriptionTillNow, yWriter, isFixData, ref yCurrentManipulationType, yArgs, universalManagerQueryDef, edttransferRelationEntry.ChildTableName, yTProvider, exceptionListener, yHTExportedRows));
 								}
 							}
 							finally
