@@ -206,11 +206,11 @@ namespace CoreService
 														 myMandInfo,
 														 GetMyRunningDir(),
 														 yDaemonMode,
-													     (CALNETEC.Environment.Data.ICoreAdminEnvironmentProvider)this,
+													     this,
 														 _eventLog,
-														 (ICoreCredentialsProvider)this,
-														 (ICoreModuleWebServiceHoster)this,
-														 (CALNETEC.Common.Net.IGCCollector)this);			
+														 this,
+														 this,
+														 this);
 				}
 				else
 				{

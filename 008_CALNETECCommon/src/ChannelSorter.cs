@@ -367,7 +367,7 @@ namespace CALNETEC.Common
 						ArrayList alData = null;
 						lock( this._lockObjectBufferedData )
 						{
-							alData = this._htexBufferedData[ yChannelKey ] as ArrayList;
+							alData = this._htexBufferedData[ yChannelKey ];
 						}
 						if( alData != null )
 						{
@@ -443,7 +443,7 @@ namespace CALNETEC.Common
 								ArrayList alData = null;
 								lock( this._lockObjectBufferedData )
 								{
-									alData = this._htexBufferedData[ oArgs.NextDataChannelKey ] as ArrayList;
+									alData = this._htexBufferedData[ oArgs.NextDataChannelKey ];
 								}
 								if( alData != null )
 								{
@@ -458,7 +458,7 @@ namespace CALNETEC.Common
 												// Only the head element is removed, whatever the
 												// handler named as NextData. A mismatch is logged,
 												// but it still removes the head and stores NextData.
-												if( (object)yTestObject != oArgs.NextData )
+												if(yTestObject != oArgs.NextData )
 													DebugLogE.WriteLine( "HE!!! Würde anderes Objekt löschen!!!" );
 
 												// This compares against the previous taken ID only,

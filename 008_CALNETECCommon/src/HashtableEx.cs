@@ -239,7 +239,7 @@ public class HashtableEx<TKey, TValue> : ICloneable, IEnumerable<KeyValuePair<TK
   /// </summary>
   public TValue this[TKey yKey, TValue yDefaultValue] {
     get {
-      object vRval = _htDaten[(object)yKey];
+      object vRval = _htDaten[yKey];
       if (vRval != null && vRval is TValue) {
         return (TValue)vRval;
       }

@@ -80,7 +80,7 @@ namespace CALNETEC.Common
         /// </summary>
         public override object Clone()
         {
-            return new IDTaintedArrayList((ICollection)this);
+            return new IDTaintedArrayList(this);
         }
         
         public IDTaintedArrayList GetRange(int yStartIndex, int yAnzahl)

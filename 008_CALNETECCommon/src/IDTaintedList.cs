@@ -215,7 +215,7 @@ namespace CALNETEC.Common
 		{
 			// The `as T[]` cast gives null instead of throwing if the base returns an array of
 			// another element type.
-			Array t = ((Array)ToArray(typeof(T)));
+			Array t = ToArray(typeof(T));
 			return t as T[];
 		}
 

@@ -282,7 +282,7 @@ namespace CALNETEC.Common
 		{
 			// Calls the inner list's non-generic ToArray(Type). The `as T[]` cast gives null
 			// rather than throwing on another element type.
-			Array t = ((Array)this._innerList.ToArray(typeof(T)));
+			Array t = this._innerList.ToArray(typeof(T));
 			return t as T[];
 		}
 

@@ -631,7 +631,7 @@ namespace CALNETEC.Common
         {
             // The parameter already has this type, so the cast always yields the same reference;
             // the caller's item is added, not a copy.
-            PELMETRAListDataItem item = yLDI as PELMETRAListDataItem;
+            PELMETRAListDataItem item = yLDI;
 
             Add(item);
             return item;

@@ -380,7 +380,7 @@ namespace CALNETEC.Common
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)_innerList.GetEnumerator();
+            return _innerList.GetEnumerator();
         }
 
         #endregion

@@ -96,7 +96,7 @@ namespace CALNETEC.Common
                 // ReaderWriterLock share one RWLockReferences.
                 lock (_htexReferences.SyncRoot)
                 {
-                    rwlrefs = (RWLockReferences)_htexReferences[yInstance._rwl];
+                    rwlrefs = _htexReferences[yInstance._rwl];
                     if (rwlrefs == null)
                     {
                         rwlrefs = new RWLockReferences(yInstance._rwl);
@@ -124,7 +124,7 @@ namespace CALNETEC.Common
             {
                 lock (_htexReferences.SyncRoot)
                 {
-                    RWLockReferences rwlrefs = (RWLockReferences)_htexReferences[yInstance._rwl];
+                    RWLockReferences rwlrefs = _htexReferences[yInstance._rwl];
                     if (rwlrefs != null)
                     {
                         rwlrefs.UnRegisterRWLock(yInstance);
@@ -239,7 +239,7 @@ namespace CALNETEC.Common
             {
                 RWLockReferences rwlRwlRefs;
                 lock (_htexReferences.SyncRoot)
-                    rwlRwlRefs = (RWLockReferences)_htexReferences[yRWL];
+                    rwlRwlRefs = _htexReferences[yRWL];
                 if (rwlRwlRefs != null)
                 {
                     sw.WriteLine("*** {0} Lock-haltende Referenzen:", rwlRwlRefs.ReferenceCount);
@@ -267,7 +267,7 @@ namespace CALNETEC.Common
                 // takes the _htexReferences lock, and this keeps the two table locks from ever
                 // being held at the same time.
                 lock (_htexWaitingLocks.SyncRoot)
-                    rwlRefs = (RWLockReference[])_htexWaitingLocks.ValuesToArray();
+                    rwlRefs = _htexWaitingLocks.ValuesToArray();
 
                 sw.WriteLine("*** {0} wartende Referenzen:", rwlRefs.Length);
                 foreach (RWLockReference rwlRef in rwlRefs)

@@ -37,7 +37,7 @@ namespace CALNETEC.Common
         {
             // The nulls are cast so the compiler can pick the intended WriteFileToStream overload.
             // No progress is reported.
-            StreamHelper.WriteFileToStream(yFilePath, yStream, (ProgressHandlerDelegate)null, (IProgress)null);
+            StreamHelper.WriteFileToStream(yFilePath, yStream, null, null);
         }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace CALNETEC.Common
         public T LoadInstance<T> ( String yNodeLocalName )
             where T : class, IXmlNodeSaveable, new()
         {
-            T value = _htexSaveableInstancesByNodeLocalName[ yNodeLocalName, ( IXmlNodeSaveable ) null ] as T;
+            T value = _htexSaveableInstancesByNodeLocalName[ yNodeLocalName, null] as T;
 
             // Sie fordern die Node an, für die Sie noch keine Instanz von T ausgelesen
             // bekommen haben?

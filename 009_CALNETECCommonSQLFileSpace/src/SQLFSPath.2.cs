@@ -64,7 +64,7 @@ namespace CALNETEC.Common.SQL.FileSpace
             // the result.
             if (yPath.ToUpperInvariant().StartsWith(SQLFSPath.RootPrefix))
             {
-                return (String)StringHelpers.Substring(yPath, SQLFSPath.RootPrefix.Length);
+                return StringHelpers.Substring(yPath, SQLFSPath.RootPrefix.Length);
             }
             else
             {

@@ -1728,7 +1728,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 						{
 							// The cache stops the recursion from reloading folders already seen on
 							// this walk.
-							SqlFSDirectory withParent = (SqlFSDirectory)yHTEXCachedDirectories[yParentDirectoryID];
+							SqlFSDirectory withParent = yHTEXCachedDirectories[yParentDirectoryID];
 							if (withParent == null)
 							{
 								withParent = this.GetDirectory(yParentDirectoryID, yLockHint, yTProvider, exListener, yHTEXCachedDirectories);
@@ -2214,7 +2214,7 @@ namespace CALNETEC.Common.SQL.FileSpace
 						}
 						// Level-0 nodes usually have no node for their parent in the dictionary,
 						// so the lookup returns null and they stay at the top.
-						SqlFSDirectoryTree errorsParentTree = (SqlFSDirectoryTree)subTreesDicitonary[dir.ParentID];
+						SqlFSDirectoryTree errorsParentTree = subTreesDicitonary[dir.ParentID];
 						if (errorsParentTree != null)
 						{
 							errorsParentTree.AddSubTree(childDirTree);

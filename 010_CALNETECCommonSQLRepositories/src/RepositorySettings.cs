@@ -169,9 +169,9 @@ namespace CALNETEC.Common.SQL.Repositories
 		{
 			//Alle speichern, da wir OnPropertyChanged verwenden und das unnötig häufig stattfindet.
       _langCulture = XmlHelper.GetAttributeValue("LanguageCulture", "de-AT",yNode);
-      _type = (RepositoryType) XmlHelper.GetAttributeValue("Type", RepositoryType.FileSystemRepository, yNode);
-	    _weekRule = (CalendarWeekRule) XmlHelper.GetAttributeValue("WeekRule", CalendarWeekRule.FirstDay, yNode);
-      _firstDayOfWeek = (DayOfWeek) XmlHelper.GetAttributeValue("FirstDayOfWeek", DayOfWeek.Monday, yNode);
+      _type = XmlHelper.GetAttributeValue("Type", RepositoryType.FileSystemRepository, yNode);
+	    _weekRule = XmlHelper.GetAttributeValue("WeekRule", CalendarWeekRule.FirstDay, yNode);
+      _firstDayOfWeek = XmlHelper.GetAttributeValue("FirstDayOfWeek", DayOfWeek.Monday, yNode);
       _pathSeparator = XmlHelper.GetAttributeValue("PathSeparator", "\\", yNode);
       _pathExtensionSeparator = XmlHelper.GetAttributeValue("PathExtensionSeparator", ".", yNode);
       // RootPath and the database alias are stored as child nodes, not attributes. Unknown

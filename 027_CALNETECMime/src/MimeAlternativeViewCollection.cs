@@ -48,7 +48,7 @@ namespace CALNETEC.Mime
         {
             // The cast is needed because List's enumerator is a struct; it boxes it as the generic
             // interface.
-            return (IEnumerator<MimeAlternativeView>)InnerList.GetEnumerator();
+            return InnerList.GetEnumerator();
         }
 
         /// <summary>

@@ -151,7 +151,7 @@ namespace CALNETEC.Mime
 
 		public IEnumerator GetEnumerator()
 		{  
-			return InnerList.GetEnumerator() as IEnumerator;
+			return InnerList.GetEnumerator();
 		}
 
 		public void Clear()

@@ -169,7 +169,7 @@ namespace CALNETEC.Security.Shared.Data
 
 				// Columnweise längster Wert 
 				CSVGenericDataLine lDataLine = null;
-				while((object) (lDataLine = lReaderWithGenericFields.GetNextFilledDataLine() as CSVGenericDataLine)  != null)
+				while((lDataLine = lReaderWithGenericFields.GetNextFilledDataLine() as CSVGenericDataLine) != null)
 				{
 					foreach (string lColumnNameInFile in lFoundColumnNamesSorted)
 					{

@@ -402,7 +402,7 @@ namespace CALNETEC.Update
             SqlGetDifferences diffLoader = new SqlGetDifferences();
             diffLoader.CheckStructureDifferences(yIstStructure, ySollStructure);
             DebugLog.WriteLine("Unterschiede:\r\n");
-            DebugLog.WriteLine((object)diffLoader.Differences);
+            DebugLog.WriteLine(diffLoader.Differences);
 
             ExceptionListener listener = new ExceptionListener("CreateSqlString");
             SQLUtil util = new SQLUtil();
@@ -421,7 +421,7 @@ namespace CALNETEC.Update
                         DebugLog.WriteLine("Batch " + result.BatchId.ToString() + ":");
                         foreach (ExceptionInfo info in result.Listener.VeryAllExceptions)
                         {
-                            DebugLog.WriteLine((object)info);
+                            DebugLog.WriteLine(info);
                         }
                         allOk = false;
                     }

@@ -257,7 +257,7 @@ namespace CALNETEC.Windows.Forms
 			public IEnumerator GetEnumerator()
 			{
 				// Enumerates the live key collection; changing the set during enumeration throws.
-				return ((IEnumerable)_htViewers.Keys).GetEnumerator();
+				return _htViewers.Keys.GetEnumerator();
 			}
 
 			#region IEnumerable<IDataObjectViewer> Members

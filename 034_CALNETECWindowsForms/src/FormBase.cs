@@ -1221,7 +1221,7 @@ namespace CALNETEC.Windows.Forms
                 {
                     const int CS_NOCLOSE = 0x0200;
                     const int CS_DBLCLKS = 0x0008;
-                    CreateParams param = (CreateParams)base.CreateParams;
+                    CreateParams param = base.CreateParams;
                     // This replaces the whole class style with CS_DBLCLKS | CS_NOCLOSE. Any other
                     // class-style bits from the base class are dropped. The setting takes effect
                     // only when the handle is created.

@@ -113,7 +113,7 @@ namespace CALNETEC.Windows.Forms
 				// Hands back the key as stored, which can differ in case and spacing from the key
 				// asked for.
 				yRealKey = holder.Key;
-				return holder.Image as Image;
+				return holder.Image;
 			}
 
 			return null;
@@ -125,7 +125,7 @@ namespace CALNETEC.Windows.Forms
 			{
 				ImageHolder holder = GetHolderAt(yIndex);
 				if( holder != null )
-					return holder.Image as Image;
+					return holder.Image;
 
 				return null;
 			}

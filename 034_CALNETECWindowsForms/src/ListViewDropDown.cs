@@ -582,7 +582,7 @@ namespace CALNETEC.Windows.Forms {
                 }
                 if (yToolTipString != string.Empty) {
                     _tooltip.Active = false;
-                    this._tooltip.SetToolTip((System.Windows.Forms.Control)this, yToolTipString);
+                    this._tooltip.SetToolTip(this, yToolTipString);
                     _tooltip.Active = true;
                 }
             }

@@ -1274,7 +1274,7 @@ namespace CALNETEC.Windows.Forms
 									bool ignored = false;
 									using (Stream subStreamHGLOBAL = ReadByteStreamFromHandle(mediumOLE.unionmember, false, ref ignored))
 									{
-										StreamHelper.WriteStreamToStream(subStreamHGLOBAL, yStream, (ProgressHandlerDelegate)null, (IProgress)null, false, default(CancellationToken));
+										StreamHelper.WriteStreamToStream(subStreamHGLOBAL, yStream, null, null, false, default(CancellationToken));
 									}
 								}
 							}
@@ -1317,7 +1317,7 @@ namespace CALNETEC.Windows.Forms
 									bool ignored = false;
 									using (Stream subStreamHGLOBAL = ReadByteStreamFromHandle(mediumCT.unionmember, false, ref ignored))
 									{
-										StreamHelper.WriteStreamToStream(subStreamHGLOBAL, yStream, (ProgressHandlerDelegate)null, (IProgress)null, false, default(CancellationToken));
+										StreamHelper.WriteStreamToStream(subStreamHGLOBAL, yStream, null, null, false, default(CancellationToken));
 									}
 								}
 							}

@@ -29,7 +29,7 @@ namespace CALNETEC.Windows.Forms
 
             foreach (PropertyInfo prop in yLayoutSet.GetType().GetProperties())
             {
-                E2KGUILayoutSetCommentAttribute vAttr = (E2KGUILayoutSetCommentAttribute)prop.GetCustomAttribute<E2KGUILayoutSetCommentAttribute>();
+                E2KGUILayoutSetCommentAttribute vAttr = prop.GetCustomAttribute<E2KGUILayoutSetCommentAttribute>();
 
                 if (vAttr != null)
                 {

@@ -95,7 +95,7 @@ namespace CALNETEC.Windows.Forms
         public bool GetShowMouseState(Control yControl)
         {
             // Controls that were never registered report false without being added to the table.
-            return _htControls.ContainsKey(yControl) && ((MouseEventActions)_htControls[yControl]).ShowMouseState;
+            return _htControls.ContainsKey(yControl) && _htControls[yControl].ShowMouseState;
         }
 
         [DefaultValue(false)]
@@ -111,13 +111,13 @@ namespace CALNETEC.Windows.Forms
                     AddControl(yControl);
                 }
 
-                ((MouseEventActions)_htControls[yControl]).ShowMouseState = yShowMouseState;
+                _htControls[yControl].ShowMouseState = yShowMouseState;
             }
             else
             {
                 if (_htControls.ContainsKey(yControl))
                 {
-                    ((MouseEventActions)_htControls[yControl]).ShowMouseState = false;
+                    _htControls[yControl].ShowMouseState = false;
                 }
             }
         }
@@ -131,7 +131,7 @@ namespace CALNETEC.Windows.Forms
             // reported even when a value is stored.
             return _targetControl is IE2KMouseEventsConsumer
                    ? _htControls.ContainsKey(yControl)
-                     ? ((MouseEventActions)_htControls[yControl]).RedirectEvents
+                     ? _htControls[yControl].RedirectEvents
                      : PELMETRAMouseEvents.None
                    : PELMETRAMouseEvents.None;
         }
@@ -150,13 +150,13 @@ namespace CALNETEC.Windows.Forms
                     AddControl(yControl);
                 }
 
-                ((MouseEventActions)_htControls[yControl]).RedirectEvents = yRedirectEvents;
+                _htControls[yControl].RedirectEvents = yRedirectEvents;
             }
             else
             {
                 if (_htControls.ContainsKey(yControl))
                 {
-                    ((MouseEventActions)_htControls[yControl]).RedirectEvents = PELMETRAMouseEvents.None;
+                    _htControls[yControl].RedirectEvents = PELMETRAMouseEvents.None;
                 }
             }
         }

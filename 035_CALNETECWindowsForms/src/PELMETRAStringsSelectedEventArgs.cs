@@ -11,7 +11,7 @@ namespace CALNETEC.Windows.Forms
     /// Copies the items into an owned list, so later changes to the caller's array do not show up
     /// here; a null array throws.
     /// </summary>
-    public PELMETRAStringsSelectedEventArgs(params string[] ySelected) => this._listSelected.AddRange((IEnumerable<string>) ySelected);
+    public PELMETRAStringsSelectedEventArgs(params string[] ySelected) => this._listSelected.AddRange(ySelected);
 
     public PELMETRAStringsSelectedEventArgs(IEnumerable<string> ySelected) => this._listSelected.AddRange(ySelected);
 

@@ -933,7 +933,7 @@ namespace CALNETEC.Windows.Forms.Tools
 			{
 				if(components != null)
 					components.Dispose();
-				if(tcd!=null) ((NonFinalizeDisposable)tcd).Dispose();
+				if(tcd!=null) tcd.Dispose();
 				tcd = null;
 			}
 			base.Dispose( disposing );

@@ -247,7 +247,7 @@ namespace WatchDogService
 
                 if (cf != null && cf.ErfolgsStatus == ErfolgStatusTyp.OK)
                 {
-                    DebugLog.WriteLine("Dienstinformationen für {0} Dienste ermittelt.", ((System.Collections.ArrayList)cf.ELMeldungen).Count);
+                    DebugLog.WriteLine("Dienstinformationen für {0} Dienste ermittelt.", cf.ELMeldungen.Count);
                     string wkUrl = "";
                     foreach (object o in (System.Collections.ArrayList)cf.ELMeldungen)
                     {

@@ -34,7 +34,7 @@ namespace CoreAdminService.Server
             ServiceInfoRemoteServiceReactions.DebugMode = (_runTimeEnvironment.DebugLevel > 0);
             ServiceInfoRemoteServiceReactions.myEventLog = _eventLog;
 
-            string yInstanceName = ((WellKnownRemoteServiceDaten)_runTimeEnvironment.CoreAdminDynamicConfiguration.RemoteServiceInfoConfig).InstanceName;
+            string yInstanceName = _runTimeEnvironment.CoreAdminDynamicConfiguration.RemoteServiceInfoConfig.InstanceName;
             try
             {
                 // The handlers are attached only when registration succeeds; otherwise requests
@@ -106,7 +106,7 @@ namespace CoreAdminService.Server
                 ServiceInfo yLoginService = new ServiceInfo("LoginService", ServiceInfoTypes.LoginService, yTransportProtokoll);
                 yLoginService.ApplicationName = myApplicationName;
                 yLoginService.Description = "Dieses Service bietet LoginInformationen an, z.B. die Liste der verfügbaren Programme.";
-                yLoginService.InstanceName = ((WellKnownRemoteServiceDaten)_runTimeEnvironment.CoreAdminDynamicConfiguration.LoginConfig).InstanceName;
+                yLoginService.InstanceName = _runTimeEnvironment.CoreAdminDynamicConfiguration.LoginConfig.InstanceName;
                 // Both services are reported on the same chosen channel's port and protocol.
                 yLoginService.PortNumber = yPortNumber;
                 yLoginService.HostName = myMachineName;
@@ -115,7 +115,7 @@ namespace CoreAdminService.Server
                 ServiceInfo yWatchDogService = new ServiceInfo("WatchDogService", ServiceInfoTypes.WatchDogService, yTransportProtokoll);
                 yWatchDogService.ApplicationName = myApplicationName;
                 yWatchDogService.Description = "Dieses Service bietet zugriff auf den WatchDog.";
-                yWatchDogService.InstanceName = ((WellKnownRemoteServiceDaten)_runTimeEnvironment.CoreAdminDynamicConfiguration.WatchDogConfig).InstanceName;
+                yWatchDogService.InstanceName = _runTimeEnvironment.CoreAdminDynamicConfiguration.WatchDogConfig.InstanceName;
                 yWatchDogService.PortNumber = yPortNumber;
                 yWatchDogService.HostName = myMachineName;
                 yResult.ELMeldungen.Add(yWatchDogService);

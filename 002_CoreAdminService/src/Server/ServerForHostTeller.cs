@@ -116,7 +116,7 @@ namespace CoreAdminService.Server
                 // The URL is the application server URL plus "/" plus the ServiceInfo instance
                 // name. The cast throws if RemoteServiceInfoConfig is not a
                 // WellKnownRemoteServiceDaten.
-                yResult = _runtimeEnvironment.CoreAdminApplicationServerUrl + "/" + ((WellKnownRemoteServiceDaten)_runtimeEnvironment.CoreAdminDynamicConfiguration.RemoteServiceInfoConfig).InstanceName;
+                yResult = _runtimeEnvironment.CoreAdminApplicationServerUrl + "/" + _runtimeEnvironment.CoreAdminDynamicConfiguration.RemoteServiceInfoConfig.InstanceName;
             }
             return yResult;
         }
@@ -137,7 +137,7 @@ namespace CoreAdminService.Server
         #region myHostTellerSi_RequestForUrl()
         private Url myHostTellerSi_RequestForUrl()
         {
-            return new Url(this._runtimeEnvironment.CoreAdminApplicationServerUrl + "/" + ((WellKnownRemoteServiceDaten)_runtimeEnvironment.CoreAdminDynamicConfiguration.RemoteServiceInfoConfig).InstanceName);
+            return new Url(this._runtimeEnvironment.CoreAdminApplicationServerUrl + "/" + _runtimeEnvironment.CoreAdminDynamicConfiguration.RemoteServiceInfoConfig.InstanceName);
         }
         #endregion
 

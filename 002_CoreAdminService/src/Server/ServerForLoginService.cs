@@ -33,7 +33,7 @@ namespace CoreAdminService.Server
             // the process.
             LoginRemoteServiceReactions.Eventlog = _eventLog;
             LoginRemoteServiceReactions.DebugLevel = yConfiguration.DebugLevel;
-            string yInstanceName = ((WellKnownRemoteServiceDaten)_configuration.CoreAdminDynamicConfiguration.LoginConfig).InstanceName;
+            string yInstanceName = _configuration.CoreAdminDynamicConfiguration.LoginConfig.InstanceName;
             try
             {
                 // Registration fails if the instance name is already registered; the error is

@@ -72,7 +72,7 @@ namespace CoreAdminService.Server
 
             // The cast requires the configured watchdog settings to be of the well-known remoting
             // type; otherwise this throws outside the try block and construction fails.
-            String instanceName = ((RemoteServiceDaten.WellKnownRemoteServiceDaten)CAConfig.WatchDogConfig).InstanceName;
+            String instanceName = CAConfig.WatchDogConfig.InstanceName;
 
             try
             {

@@ -102,13 +102,13 @@ public class DialogBatchChangePasswords : Form
 					// Login names longer than the column are written in full instead of being cut,
 					// so that row's later column shifts right. Full names are cut with dots to 40
 					// characters.
-					if (((SecurityIdentity)pw.User).Name.Length > UN_USERNAME)
+					if (pw.User.Name.Length > UN_USERNAME)
 					{
-						sb.Append(((SecurityIdentity)pw.User).Name);
+						sb.Append(pw.User.Name);
 					}
 					else
 					{
-						sb.Append(StringHelpers.PadRight(((SecurityIdentity)pw.User).Name, UN_USERNAME));
+						sb.Append(StringHelpers.PadRight(pw.User.Name, UN_USERNAME));
 					}
 					sb.Append(" | ");
 					sb.Append(StringHelpers.PadRight(pw.NewPassword, PW_WIDTH));

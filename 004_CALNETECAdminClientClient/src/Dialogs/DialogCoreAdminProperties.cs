@@ -1615,11 +1615,11 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 			this.txtSubsisUDPMaxPort.Text = _coreAdminConfig.SubscriptionManager.UDPMaxPortNumber.ToString();
 
 			//Services
-			txtHTInstanceName.Text = ((WellKnownRemoteServiceDaten) _coreAdminConfig.HostTellerConfig).InstanceName;
-			txtLoginInstanceName.Text = ((WellKnownRemoteServiceDaten) _coreAdminConfig.LoginConfig).InstanceName;
+			txtHTInstanceName.Text = _coreAdminConfig.HostTellerConfig.InstanceName;
+			txtLoginInstanceName.Text = _coreAdminConfig.LoginConfig.InstanceName;
 			chkNurSIDAnmeldung.Checked = _coreAdminConfig.AnmeldungNurMitSID;
-			txtRSIInstanceName.Text = ((WellKnownRemoteServiceDaten) _coreAdminConfig.RemoteServiceInfoConfig).InstanceName;
-			txtWDInstanceName.Text = ((WellKnownRemoteServiceDaten) _coreAdminConfig.WatchDogConfig).InstanceName;
+			txtRSIInstanceName.Text = _coreAdminConfig.RemoteServiceInfoConfig.InstanceName;
+			txtWDInstanceName.Text = _coreAdminConfig.WatchDogConfig.InstanceName;
 			chkWDAutoAnswer.Checked = _coreAdminConfig.WatchDogConfig.AutoAnswer;
 
 			//Benachrichtigungen
@@ -1719,11 +1719,11 @@ namespace CALNETEC.AdminClient.Client.Dialogs
 				_coreAdminConfig.SecurityManagerPerformanceLog = this.chkSecManPerformanceLogs.Checked;
 
 				//Services
-				((WellKnownRemoteServiceDaten) _coreAdminConfig.HostTellerConfig).InstanceName = txtHTInstanceName.Text;
-				((WellKnownRemoteServiceDaten) _coreAdminConfig.LoginConfig).InstanceName = txtLoginInstanceName.Text;
+				_coreAdminConfig.HostTellerConfig.InstanceName = txtHTInstanceName.Text;
+				_coreAdminConfig.LoginConfig.InstanceName = txtLoginInstanceName.Text;
 				_coreAdminConfig.AnmeldungNurMitSID = chkNurSIDAnmeldung.Checked;
-				((WellKnownRemoteServiceDaten) _coreAdminConfig.RemoteServiceInfoConfig).InstanceName = txtRSIInstanceName.Text;
-				((WellKnownRemoteServiceDaten) _coreAdminConfig.WatchDogConfig).InstanceName = txtWDInstanceName.Text;
+				_coreAdminConfig.RemoteServiceInfoConfig.InstanceName = txtRSIInstanceName.Text;
+				_coreAdminConfig.WatchDogConfig.InstanceName = txtWDInstanceName.Text;
 				_coreAdminConfig.WatchDogConfig.AutoAnswer = chkWDAutoAnswer.Checked;
 
 				//Benachrichtigungen

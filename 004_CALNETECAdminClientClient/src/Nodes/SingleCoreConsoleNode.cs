@@ -660,7 +660,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
                 {
                     BusyForm.ShowForm("Bitte warten, Log-Dateien werden heruntergeladen...");
 
-                    if (((ICoreManagementService)Client.CoreWindowsServiceManagementService).WriteCompressedCoreLogFiles(_coreName, tm, exLst))
+                    if (Client.CoreWindowsServiceManagementService.WriteCompressedCoreLogFiles(_coreName, tm, exLst))
                     {
                         // The stream is rewound because writing left its position at the end.
                         // Without this, the saved file would be empty.

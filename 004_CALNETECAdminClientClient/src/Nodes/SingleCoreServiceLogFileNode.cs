@@ -43,7 +43,7 @@ namespace CALNETEC.AdminClient.Client.Nodes {
 			try {
 				// Errors from the service land in EL, so it is checked right after the call as
 				// well as via the catch.
-				TransferStreamHolder TSH = (Client.CoreWindowsServiceManagementService as ICoreManagementService).DownloadLogFile(Client.ClientSessionId, _coreName, _alfi.Filename, EL);
+				TransferStreamHolder TSH = Client.CoreWindowsServiceManagementService.DownloadLogFile(Client.ClientSessionId, _coreName, _alfi.Filename, EL);
 				EL.ThrowIfHasCatchedExceptions();
 				if (TSH != null) {
 					string destFileNameWithoutPath = _alfi.Filename;

@@ -164,7 +164,7 @@ namespace CALNETEC.AdminClient.Client.Nodes
 					lNode.Properties["ErrorCount"].Value=lWork.ErrorCount;
 					lNode.Properties["LastAlive"].Value=lWork.LastAlive;
 					lNode.Properties["LastAlive"].SortingType = ContentPropertySortingType.DateTimeSort;
-					lNode.Properties["ReconnectionUrls"].Value= CommaSeparated.GetList ((IEnumerable)lWork.ReconnectionUrls);
+					lNode.Properties["ReconnectionUrls"].Value= CommaSeparated.GetList (lWork.ReconnectionUrls);
 					lNode.Properties["SessionID"].Value=lWork.SessionID;
 					lNode.Properties["SubscriptionID"].Value=lWork.SubscriptionID;
 					ContentNodes.Add (lNode);

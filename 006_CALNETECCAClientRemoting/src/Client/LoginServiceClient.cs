@@ -1060,12 +1060,12 @@ namespace CALNETEC.CAClient.Remoting.Client
 
 		public void DoKeepAlive(Guid ySessionId)
 		{
-			((IKeepAliveService)LoginServiceProxy).DoKeepAlive(ySessionId);
+			LoginServiceProxy.DoKeepAlive(ySessionId);
 		}
 
 		public bool DoKeepAliveSync(Guid ySessionId)
 		{
-			return ((IKeepAliveService)LoginServiceProxy).DoKeepAliveSync(ySessionId);
+			return LoginServiceProxy.DoKeepAliveSync(ySessionId);
 		}
 	
 		#endregion

@@ -28,13 +28,13 @@ namespace CALNETEC.CAClient.Web.Remoting.WebApp
 		{
 			try
 			{
-				string mandantIDString = (string) ConfigurationManager.AppSettings[PELMETRAWebAppSettingsNames.MandantID];
+				string mandantIDString = ConfigurationManager.AppSettings[PELMETRAWebAppSettingsNames.MandantID];
 				if (!string.IsNullOrEmpty(mandantIDString))
 				{
 					this._mandantID = new Guid(mandantIDString);
 				}
 
-				string languageCulture = (string) System.Configuration.ConfigurationManager.AppSettings[PELMETRAWebAppSettingsNames.LangCulture];
+				string languageCulture = System.Configuration.ConfigurationManager.AppSettings[PELMETRAWebAppSettingsNames.LangCulture];
 				if (!string.IsNullOrEmpty(languageCulture))
 				{
 					this._languageCulture = languageCulture;
@@ -44,7 +44,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebApp
 					this._languageCulture = "de-AT";
 				}
 
-				string singleWS = (string) System.Configuration.ConfigurationManager.AppSettings[PELMETRAWebAppSettingsNames.SingleWorkstation];
+				string singleWS = System.Configuration.ConfigurationManager.AppSettings[PELMETRAWebAppSettingsNames.SingleWorkstation];
 				if (!string.IsNullOrEmpty(singleWS))
 				{
 					this._singleWorkStation = singleWS;
@@ -54,7 +54,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebApp
 					this._singleWorkStation = "";
 				}
 
-				string useSingleWS = (string)System.Configuration.ConfigurationManager.AppSettings[PELMETRAWebAppSettingsNames.UseSingleWorkstation];
+				string useSingleWS = System.Configuration.ConfigurationManager.AppSettings[PELMETRAWebAppSettingsNames.UseSingleWorkstation];
 				if (!string.IsNullOrEmpty(useSingleWS))
 				{
 					try

@@ -200,7 +200,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 				Object tmpVia = yCTX.IncomingMessageProperties["Via"];
 				if (tmpVia != null)
 				{
-					String tmpStr = (String)Convert.ToString(tmpVia);
+					String tmpStr = Convert.ToString(tmpVia);
 					if (tmpStr.EndsWith("/")) tmpStr = tmpStr.PELMETRALeft(tmpStr.Length - 1);
 					DebugLogI.WriteLine(_logChannel, "Aufgerufene URL: {0}", new Object[] { tmpStr });
 					Uri tmpAnsw;
@@ -1381,7 +1381,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
 			{
 				if (yFault == null)
 				{
-					yFault = Message.CreateMessage(yVersion, (String)null);
+					yFault = Message.CreateMessage(yVersion, null);
 					yFault.Properties.Add(HttpResponseMessageProperty.Name, new HttpResponseMessageProperty { SuppressEntityBody = true,
 						StatusCode = yError is System.Runtime.Serialization.SerializationException ? System.Net.HttpStatusCode.BadRequest : System.Net.HttpStatusCode.InternalServerError });
 				}

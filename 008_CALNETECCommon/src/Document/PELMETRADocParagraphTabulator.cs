@@ -84,7 +84,7 @@ namespace CALNETEC.Common.Document
 			_position = XmlHelper.GetAttributeValue("Position",0.0f, yNode);
 			// Die Option ist neu, alle vorhandenen Tabulatoren sind aber default als fest gesetzt.
 			_isFixedTab = XmlHelper.GetAttributeValue("IsFixedTab", true, yNode);
-			_type = (PELMETRADocParagraphTabulatorType) XmlHelper.GetAttributeValue("Type", PELMETRADocParagraphTabulatorType.Left, yNode);
+			_type = XmlHelper.GetAttributeValue("Type", PELMETRADocParagraphTabulatorType.Left, yNode);
 		}
 
 		// --------------------------------------------------------------------

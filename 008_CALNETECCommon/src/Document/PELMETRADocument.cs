@@ -561,7 +561,7 @@ namespace CALNETEC.Common.Document
 				PELMETRADocFont Prev_NewFontDif = new PELMETRADocFont(yPELMETRADocumentState.CurrentFont);
 				bool Prev_NewProtected = yPELMETRADocumentState.CurrentIsTag;
 
-				subnode = (RTFTreeNode)yNode.ChildNodes[i];
+				subnode = yNode.ChildNodes[i];
 				if(subnode.NodeType == RTFNodeType.Group)
 				{
 					// Text gathered before the group is flushed with the formatting in effect now,

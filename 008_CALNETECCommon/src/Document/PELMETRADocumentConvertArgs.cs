@@ -206,7 +206,7 @@ namespace CALNETEC.Common.Document
 			XmlHelper.SetAttributeValue("Name", _name, yNode, yDocument);
 			XmlHelper.SetAttributeValue("Author", _author, yNode, yDocument);
 			XmlHelper.SetAttributeValue("Creator", _creator, yNode, yDocument);
-			XmlHelper.SetAttributeValue("ConvertType", (Enum)_convertType, yNode, yDocument);
+			XmlHelper.SetAttributeValue("ConvertType", _convertType, yNode, yDocument);
 
 			foreach(PELMETRADocumentConvertPageSettings pageSetting in _pageSettings)
 			{

@@ -73,7 +73,7 @@ public abstract class SecurityIdentity : IComparable, IIDTaintedObject, IEditabl
     public static bool operator ==(SecurityIdentity ySID1, SecurityIdentity ySID2)
     {
         // Casting to object avoids calling this operator recursively, and makes two nulls equal.
-        if ((object)ySID1 == (object)ySID2)
+        if (ySID1 == (object)ySID2)
         {
             return true;
         }

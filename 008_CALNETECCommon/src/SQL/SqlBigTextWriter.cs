@@ -63,19 +63,19 @@ namespace CALNETEC.Common.SQL
       this._closed = true;
       if (this._sqlWriteCommand != null)
         ManagedResourceDisposer.DisposeIDisp((IDisposable) this._sqlWriteCommand);
-      this._sqlWriteCommand = (SqlCommand) null;
-      this._sqlParData = (SqlParameter) null;
+      this._sqlWriteCommand = null;
+      this._sqlParData = null;
     }
 
     public override object InitializeLifetimeService()
     {
       if (!(base.InitializeLifetimeService() is ILease lease))
-        return (object) null;
+        return null;
       // The sponsor is registered only on a fresh lease; a null lease means the object has
       // infinite lifetime.
       if (lease.CurrentState == LeaseState.Initial)
-        lease.Register((ISponsor) this);
-      return (object) lease;
+        lease.Register(this);
+      return lease;
     }
 
     TimeSpan ISponsor.Renewal(ILease lease)
@@ -141,7 +141,7 @@ namespace CALNETEC.Common.SQL
         sqlCommand.Parameters.Add("@SuchID", SqlDbType.UniqueIdentifier).Value = (object) this._id;
         sqlCommand.E2XExecuteNonQuery();
       }
-      object obj = (object) null;
+      object obj = null;
       using (SqlCommand sqlCommand = this._transactionProvider.NewSqlCommand("SELECT TEXTPTR(" + SqlBigTextWriter.QuoteIdentifier(this._blobColumnName) + ") FROM " + SqlBigTextWriter.QuoteIdentifier(this._tableName) + " WHERE " + SqlBigTextWriter.QuoteIdentifier(this._idColumnName) + "=@SuchID"))
       {
         sqlCommand.Parameters.Add("@SuchID", SqlDbType.UniqueIdentifier).Value = (object) this._id;
@@ -163,7 +163,7 @@ namespace CALNETEC.Common.SQL
       if (this._internalCharBufferFilledCount > 0 && !this._closed)
       {
         string str = new string(this._internalCharBuffer, 0, this._internalCharBufferFilledCount);
-        this._sqlParData.Value = (object) str;
+        this._sqlParData.Value = str;
         // The count is reset before executing, so if the command throws, the buffered text is lost
         // rather than sent again.
         this._internalCharBufferFilledCount = 0;

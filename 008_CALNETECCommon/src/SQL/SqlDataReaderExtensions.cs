@@ -151,7 +151,7 @@ namespace CALNETEC.Common.SQL
     {
       // Values go through DataHelpers.SqlToDateTime before being returned; DBNull returns the
       // default untouched.
-      return yRdr.IsDBNull(yFieldNr) ? yDefault : DataHelpers.SqlToDateTime((object) yRdr.GetDateTime(yFieldNr));
+      return yRdr.IsDBNull(yFieldNr) ? yDefault : DataHelpers.SqlToDateTime(yRdr.GetDateTime(yFieldNr));
     }
 
     public static Decimal PELMETRAGetDecimal(this SqlDataReader yRdr, int yFieldNr, Decimal yDefault = 0M)

@@ -91,7 +91,7 @@ namespace CALNETEC.Common.SQL
                 if (stateForWorker.DeadLockWarnLevel < 0)
                   stateForWorker.DeadLockWarnLevel = 0;
                 stateForWorker.LastDeEscalatingOccured = DateTime.Now;
-                DebugLogP.WriteLine(SqlDeadLockDetector._logChannel, "Deeskalierung des DeadLockWarnlevels in \"{0}\", aktueller DeadLock WarnLevel ist nun {1}.", (object) stateForWorker.Key, (object) stateForWorker.DeadLockWarnLevel);
+                DebugLogP.WriteLine(SqlDeadLockDetector._logChannel, "Deeskalierung des DeadLockWarnlevels in \"{0}\", aktueller DeadLock WarnLevel ist nun {1}.", stateForWorker.Key, stateForWorker.DeadLockWarnLevel);
               }
             }
           }
@@ -143,7 +143,7 @@ namespace CALNETEC.Common.SQL
       {
         ++stateForWorker.DeadLockWarnLevel;
         stateForWorker.LastDeadLockOccured = DateTime.Now;
-        DebugLogE.WriteLine(SqlDeadLockDetector._logChannel, "DeadLock in \"{0}\" aufgetreten, aktueller DeadLock WarnLevel ist {1}.", (object) stateForWorker.Key, (object) stateForWorker.DeadLockWarnLevel);
+        DebugLogE.WriteLine(SqlDeadLockDetector._logChannel, "DeadLock in \"{0}\" aufgetreten, aktueller DeadLock WarnLevel ist {1}.", stateForWorker.Key, stateForWorker.DeadLockWarnLevel);
       }
     }
 
@@ -168,7 +168,7 @@ namespace CALNETEC.Common.SQL
       if (!deadLockFound)
         return;
       string fullName = yWorker.GetType().FullName;
-      DebugLogE.WriteLine(SqlDeadLockDetector._logChannel, "DeadLock in \"{0}\" aufgetreten, DeadLock-Detector nicht erwünscht!", (object) fullName);
+      DebugLogE.WriteLine(SqlDeadLockDetector._logChannel, "DeadLock in \"{0}\" aufgetreten, DeadLock-Detector nicht erwünscht!", fullName);
     }
 
     /// <summary>

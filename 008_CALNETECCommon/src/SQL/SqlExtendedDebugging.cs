@@ -24,7 +24,7 @@ namespace CALNETEC.Common.SQL
       private set
       {
         object data = CallContext.GetData("PELMETRASqlExtendedDebugging");
-        SqlExtendedDebugging.SqlExtendedDebuggingSettings debuggingSettings = (SqlExtendedDebugging.SqlExtendedDebuggingSettings) null;
+        SqlExtendedDebugging.SqlExtendedDebuggingSettings debuggingSettings = null;
         if (data is SqlExtendedDebugging.SqlExtendedDebuggingSettings debuggingSettings1)
           debuggingSettings = debuggingSettings1;
         if (debuggingSettings == null)
@@ -35,7 +35,7 @@ namespace CALNETEC.Common.SQL
         if (debuggingSettings.IsDefault())
           CallContext.FreeNamedDataSlot("PELMETRASqlExtendedDebugging");
         else
-          CallContext.SetData("PELMETRASqlExtendedDebugging", (object) debuggingSettings);
+          CallContext.SetData("PELMETRASqlExtendedDebugging", debuggingSettings);
       }
     }
 

@@ -96,18 +96,18 @@ namespace CALNETEC.Common.SQL
       {
         if (yConnection == null)
           return false;
-        MethodInfo getOpenConnectionMethod = yConnection.GetType().GetMethod("GetOpenConnection", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, (Binder) null, new System.Type[1]
+        MethodInfo getOpenConnectionMethod = yConnection.GetType().GetMethod("GetOpenConnection", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new System.Type[1]
         {
           typeof (string)
         }, new ParameterModifier[0]);
-        if (getOpenConnectionMethod == (MethodInfo) null)
+        if (getOpenConnectionMethod == null)
         {
           DebugLogE.WriteLine("ConnectionHasLivingDataReader: Es kam keine MethodInfo für GetOpenConnection zurück !!!");
           return false;
         }
-        object internalConnection = getOpenConnectionMethod.Invoke((object) yConnection, new object[1]
+        object internalConnection = getOpenConnectionMethod.Invoke(yConnection, new object[1]
         {
-          (object) "ExecuteReader"
+          "ExecuteReader"
         });
         if (internalConnection == null)
         {
@@ -115,7 +115,7 @@ namespace CALNETEC.Common.SQL
           return false;
         }
         PropertyInfo property = internalConnection.GetType().GetProperty("ReferenceCollection", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (property == (PropertyInfo) null)
+        if (property == null)
         {
           DebugLogE.WriteLine("ConnectionHasLivingDataReader: Es kam keine PropertyInfo für ReferenceCollection zurück !!!");
           return false;
@@ -127,7 +127,7 @@ namespace CALNETEC.Common.SQL
           return false;
         }
         MethodInfo findLiveReaderMethod = referenceCollection.GetType().GetMethod("FindLiveReader", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (findLiveReaderMethod == (MethodInfo) null)
+        if (findLiveReaderMethod == null)
         {
           DebugLogE.WriteLine("ConnectionHasLivingDataReader: Es kam keine MethodInfo für FindLiveReader zurück !!!");
           return false;
@@ -138,7 +138,7 @@ namespace CALNETEC.Common.SQL
       }
       catch (Exception ex)
       {
-        DebugLogE.WriteLine("ConnectionHasLivingDataReader: Fehler:\r\n{0}", (object) new ExceptionInfo(ex));
+        DebugLogE.WriteLine("ConnectionHasLivingDataReader: Fehler:\r\n{0}", new ExceptionInfo(ex));
       }
       return false;
     }

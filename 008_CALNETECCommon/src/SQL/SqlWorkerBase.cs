@@ -547,11 +547,11 @@ namespace CALNETEC.Common.SQL
                 XMLBoolean thisXmlBoolean = _useDeadLockDetector;
                 if (thisXmlBoolean == XMLBoolean.True)
                 {
-                    return (System.Boolean)true;
+                    return true;
                 }
                 else
                 {
-                    return (System.Boolean)false;
+                    return false;
                 }
             }
         }

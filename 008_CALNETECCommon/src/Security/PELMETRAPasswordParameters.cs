@@ -35,7 +35,7 @@ namespace CALNETEC.Common.Security
 		/// </summary>
 		public virtual void WriteToXmlNode(System.Xml.XmlNode yNode, System.Xml.XmlDocument yDocument)
 		{
-			XmlHelper.SetAttributeValue("Flags", (Enum)_flags, yNode, yDocument);
+			XmlHelper.SetAttributeValue("Flags", _flags, yNode, yDocument);
 			XmlHelper.SetAttributeValue("MinLength", _minLength, yNode, yDocument);
 			XmlHelper.SetAttributeValue("MaxLength", _maxLength, yNode, yDocument);
 		}

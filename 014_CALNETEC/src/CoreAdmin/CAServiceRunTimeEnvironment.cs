@@ -440,7 +440,7 @@ namespace CALNETEC.CoreAdmin
 			{
 				return;
 			}
-			string instanceName = ((WellKnownRemoteServiceDaten)_caDynamicConfiguration.RemoteServiceInfoConfig).InstanceName;
+			string instanceName = _caDynamicConfiguration.RemoteServiceInfoConfig.InstanceName;
 			bool additive = false;
 			foreach (RemoteChannelDynamicConfiguration channelConfig in _caDynamicConfiguration.RemoteChannels)
 			{

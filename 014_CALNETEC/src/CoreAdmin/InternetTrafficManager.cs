@@ -231,7 +231,7 @@ namespace CALNETEC.CoreAdmin
 			get
 			{
 				ExceptionListener listener = new ExceptionListener("AutoSubmitIPAddress_GET");
-				bool abres = (bool)CommonNamespace.GetInfo(_doAutoIPSubmit, false, listener);
+				bool abres = CommonNamespace.GetInfo(_doAutoIPSubmit, false, listener);
 				DebugLog.WriteLine(this._logChannelASI, "AUTOSUBMITIP IST {0}!!!",
 					(abres ? "AKTIVIERT" : "NICHT AKTIVIERT"));
 				return abres;
@@ -869,7 +869,7 @@ namespace CALNETEC.CoreAdmin
 					doc.XmlResolver = null;
 					doc.Load(tr);
 					XmlNode currVerInfoNode = XmlHelper.GetSubNode("CurrentVersion", doc);
-					((CAClient.WebSiteCurrentVersionInfoBase)abres).ReadFromXmlNode(currVerInfoNode);
+					abres.ReadFromXmlNode(currVerInfoNode);
 				}
 			}
 			catch (Exception ex)

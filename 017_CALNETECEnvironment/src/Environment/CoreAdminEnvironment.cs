@@ -193,7 +193,7 @@ namespace CALNETEC.Environment.Environment
 
 			// Makes this instance the static event log provider for CAEventLog. Only the last
 			// environment constructed in the process remains registered.
-			CAEventLog.SetEventLogManagerProvider((ICAEventlogManagerProvider)this);
+			CAEventLog.SetEventLogManagerProvider(this);
 		}
 
 		/// <summary>

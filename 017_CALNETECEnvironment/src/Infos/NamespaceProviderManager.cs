@@ -219,7 +219,7 @@ namespace CALNETEC.Environment.Infos
         {
             // The cast to SecurityIdentity is evaluated before the null check, so it is the cast
             // result that is tested.
-            DebugLog.WriteLine(_logChannel, $"GetNamespaceProvider Start, für MandantenID: {(yMandantenInfo != null ? yMandantenInfo.ID : Guid.Empty)}, UserID: {((SecurityIdentity)yUserData != null ? ((SecurityIdentity)yUserData).ID : Guid.Empty)}, AppID: {(yAppInfo != null ? yAppInfo.ID : Guid.Empty)}, WorkstationID: {(yWSInfo != null ? yWSInfo.ID : Guid.Empty)}, SessionID: {ySessionId}, Culture: {yCultureName}");
+            DebugLog.WriteLine(_logChannel, $"GetNamespaceProvider Start, für MandantenID: {(yMandantenInfo != null ? yMandantenInfo.ID : Guid.Empty)}, UserID: {(yUserData != null ? yUserData.ID : Guid.Empty)}, AppID: {(yAppInfo != null ? yAppInfo.ID : Guid.Empty)}, WorkstationID: {(yWSInfo != null ? yWSInfo.ID : Guid.Empty)}, SessionID: {ySessionId}, Culture: {yCultureName}");
             // DateTime.Now is wall-clock time, so the logged duration includes any clock
             // adjustment made during the call.
             DateTime requeststart = System.DateTime.Now;
@@ -267,7 +267,7 @@ namespace CALNETEC.Environment.Infos
                     ApplicationInfo appInfo = this._lizenzManager.GetApplicationInfo(sessionContext.MandantenId);
 
                     User user = this._identityReader.LoadUser(ySessionId, sessionContext.UserId, exlistener);
-                    ret = this.GetNamespaceProvider(ySessionId, yOrganizationalUnitId, mandantenInfo, (UserData)user, ws3ninfo, appInfo, sessionContext.CultureName);
+                    ret = this.GetNamespaceProvider(ySessionId, yOrganizationalUnitId, mandantenInfo, user, ws3ninfo, appInfo, sessionContext.CultureName);
                 }
                 else
                 {

@@ -804,7 +804,7 @@ namespace CALNETEC.Environment.Session
 						{
 							if (reader.Read())
 							{
-								deac = (bool)reader.GetBoolean(0);
+								deac = reader.GetBoolean(0);
 							}
 						}
 						finally

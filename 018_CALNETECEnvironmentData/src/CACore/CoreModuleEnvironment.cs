@@ -153,7 +153,7 @@ namespace CALNETEC.Environment.Data.CACore
 
         INamedClassesManager INamedClassesManagerProvider.NamedClassesManager
         {
-            get { return ((INamedClassesManagerProvider)_coreAdminEnvironmentProvider.CoreAdminEnvironmentProxy).NamedClassesManager; }
+            get { return _coreAdminEnvironmentProvider.CoreAdminEnvironmentProxy.NamedClassesManager; }
         }
 
         public void DoCollectNow(GCCollectorOptions yOptions)

@@ -61,13 +61,13 @@ namespace CALNETEC.Environment.Data.FixData
     public string PartitionName
     {
       get { return (string)Settings["PartitionName", ""]; }
-      set { Settings["PartitionName"] = (string)value; }
+      set { Settings["PartitionName"] = value; }
     }
 
     public string ApplicationCulture
     {
       get { return (string)Settings["ApplicationCulture", ""]; }
-      set { Settings["ApplicationCulture"] = (string)value; }
+      set { Settings["ApplicationCulture"] = value; }
     }
 
     // Den betroffenen Tabellen werden als eine Reihe von Wörtern, getrennt durch ein Komma abgespeichert.

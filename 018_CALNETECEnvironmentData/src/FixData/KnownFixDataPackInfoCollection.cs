@@ -40,7 +40,7 @@ namespace CALNETEC.Environment.Data.FixData
     {
       get
       {
-        FixDataPackageInfo pI = (FixDataPackageInfo)base[yPartitionName];
+        FixDataPackageInfo pI = base[yPartitionName];
 
         if (pI is KnownFixDataPackInfo)
           return (KnownFixDataPackInfo)pI;

@@ -250,7 +250,7 @@ namespace CALNETEC.Infos
 			// Lookups run in their own transaction at ReadCommitted. The create step has a
 			// separate Serializable worker.
 			SqlWorkerLookForApplicationInfoDirectoryName worker = new SqlWorkerLookForApplicationInfoDirectoryName(yApplicationInfo,
-				yInfoStore,((ITransactionManagerProvider) yInfoStore).TransactionManager,this);
+				yInfoStore, yInfoStore.TransactionManager,this);
 			// DoWork false means the worker's transaction reported errors. "" then tells the
 			// caller nothing was found.
 			if (worker.DoWork(yListener))
@@ -313,7 +313,7 @@ namespace CALNETEC.Infos
 		private string CreateNewApplicationInfoDirectoryName(Guid ySessionId,ApplicationInfo yApplicationInfo,ExceptionListener yListener,IInfoStore yInfoStore)
 		{
 			SqlWorkerCreateNewApplicationInfoDirectoryName worker = new SqlWorkerCreateNewApplicationInfoDirectoryName(ySessionId,
-				yApplicationInfo, yInfoStore,((ITransactionManagerProvider) yInfoStore).TransactionManager,this);
+				yApplicationInfo, yInfoStore, yInfoStore.TransactionManager,this);
 			if (worker.DoWork(yListener))
 			{
 				return worker.WorkerReturnWert;
@@ -470,7 +470,7 @@ namespace CALNETEC.Infos
 		private string LookForMandantenDirectoryName(MandantenInfo yMandanten,ExceptionListener yListener,IInfoStore yInfoStore)
 		{
 			SqlWorkerLookForMandantenDirectoryName worker = new SqlWorkerLookForMandantenDirectoryName(yMandanten,
-				yInfoStore,((ITransactionManagerProvider) yInfoStore).TransactionManager,this);
+				yInfoStore, yInfoStore.TransactionManager,this);
 			if (worker.DoWork(yListener))
 			{
 				return worker.WorkerReturnWert;
@@ -537,7 +537,7 @@ namespace CALNETEC.Infos
 		private string CreateNewMandantenDirectoryName(Guid ySessionId,MandantenInfo yMandanten,ExceptionListener yListener,IInfoStore yInfoStore)
 		{
 			SqlWorkerCreateNewMandantenDirectoryName worker = new SqlWorkerCreateNewMandantenDirectoryName(ySessionId,
-				yMandanten, yInfoStore,((ITransactionManagerProvider) yInfoStore).TransactionManager,this);
+				yMandanten, yInfoStore, yInfoStore.TransactionManager,this);
 			if (worker.DoWork(yListener))
 			{
 				return worker.WorkerReturnWert;
@@ -690,7 +690,7 @@ namespace CALNETEC.Infos
 		private string LookForWorkstationDirectoryName(InfoNodePath yWorkstationsPath,WorkstationInfo yWorkstation,ExceptionListener yListener,IInfoStore yInfoStore)
 		{
 			SqlWorkerLookForWorkstationDirectoryName worker = new SqlWorkerLookForWorkstationDirectoryName(yWorkstationsPath,yWorkstation,
-				yInfoStore,((ITransactionManagerProvider) yInfoStore).TransactionManager,this);
+				yInfoStore, yInfoStore.TransactionManager,this);
 			if (worker.DoWork(yListener))
 			{
 				return worker.WorkerReturnWert;
@@ -747,7 +747,7 @@ namespace CALNETEC.Infos
 		private string CreateNewWorkstationDirectoryName(Guid ySessionId,InfoNodePath yWorkstationsPath,WorkstationInfo yWorkstation,ExceptionListener yListener,IInfoStore yInfoStore)
 		{
 			SqlWorkerCreateNewWorkstationDirectoryName worker = new SqlWorkerCreateNewWorkstationDirectoryName(ySessionId,
-				yWorkstationsPath,yWorkstation,yInfoStore,((ITransactionManagerProvider) yInfoStore).TransactionManager,this);
+				yWorkstationsPath,yWorkstation,yInfoStore, yInfoStore.TransactionManager,this);
 			if (worker.DoWork(yListener))
 			{
 				return worker.WorkerReturnWert;

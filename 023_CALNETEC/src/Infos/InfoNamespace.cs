@@ -345,13 +345,13 @@ namespace CALNETEC.Infos
 		{
 			InfoNodeContent result = null;
 			ExceptionListener localListener = yListener.NewSubListener("GetInfo");
-			result = ((IInfoStoreAdditionalFunctions)KonfigurationInfo).GetInfo(
+			result = KonfigurationInfo.GetInfo(
 								GetPathTeller.EnhancePath(yRelPath),localListener);
 
 			if (localListener.LastExceptionInfo != null && localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 			{
 				ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
-				result = ((IInfoStoreAdditionalFunctions)KonfigurationInfo).GetInfo(
+				result = KonfigurationInfo.GetInfo(
 							GetPathTeller.EnhanceDefaultPath(yRelPath),
 							subListener);
 				if (subListener.LastExceptionInfo != null)
@@ -370,7 +370,7 @@ namespace CALNETEC.Infos
 			ExceptionListener localListener = yListener.NewSubListener("GetInfo");
 			InfoNode result = null;
 
-			result = ((IInfoStoreAdditionalFunctions)KonfigurationInfo).GetInfoNode(
+			result = KonfigurationInfo.GetInfoNode(
 							 GetPathTeller.EnhancePath(yRelPath),
 							 localListener);
 
@@ -379,7 +379,7 @@ namespace CALNETEC.Infos
 				if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName))
 				{
 					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
-					result = ((IInfoStoreAdditionalFunctions)KonfigurationInfo).GetInfoNode(
+					result = KonfigurationInfo.GetInfoNode(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath),
 								 subListener);
 					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = null;
@@ -389,7 +389,7 @@ namespace CALNETEC.Infos
 				else if (localListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNoContentException).FullName))
 				{
 					ExceptionListener subListener = localListener.NewSubListener("GetDefaultInfo");
-					result = ((IInfoStoreAdditionalFunctions)KonfigurationInfo).GetInfoNode(
+					result = KonfigurationInfo.GetInfoNode(
 								 GetPathTeller.EnhanceDefaultPath(yRelPath),
 								 subListener);
 					if (subListener.LastExceptionInfo != null && subListener.LastExceptionInfo.TypeName.Equals(typeof(InfoNodeNotFoundException).FullName)) result = null;
@@ -509,7 +509,7 @@ namespace CALNETEC.Infos
 		{
 			ExceptionListener localListener = yListener.NewSubListener("DeleteInfo");
 
-			return ((IInfoStoreAdditionalFunctions)KonfigurationInfo).ClearNodeContent(
+			return KonfigurationInfo.ClearNodeContent(
 										   GetPathTeller.EnhancePath(yRelPath),
 										   localListener
 										   );
@@ -519,7 +519,7 @@ namespace CALNETEC.Infos
 		public bool RenameNode(InfoNodePath yRelPath, string yNewName, ExceptionListener yListener)
 		{
 			ExceptionListener localListener = yListener.NewSubListener("DeleteInfo");
-			return ((IInfoStoreAdditionalFunctions)KonfigurationInfo).RenameNode(
+			return KonfigurationInfo.RenameNode(
 					GetPathTeller.EnhancePath(yRelPath),yNewName,
 					localListener
 					);
@@ -528,7 +528,7 @@ namespace CALNETEC.Infos
 		public bool DeleteInfoContentAndPath(InfoNodePath yRelPath, ExceptionListener yListener)
 		{
 			ExceptionListener localListener = yListener.NewSubListener("DeleteInfo");
-			return (((IInfoStoreAdditionalFunctions)KonfigurationInfo).DeleteNode(
+			return (KonfigurationInfo.DeleteNode(
 											GetPathTeller.EnhancePath(yRelPath),
 											localListener)
 									&& (localListener.LastExceptionInfo == null) );
@@ -537,7 +537,7 @@ namespace CALNETEC.Infos
 		public bool DeleteInfoContentAndPath(Guid yNodeId, ExceptionListener yListener)
 		{
 			ExceptionListener localListener = yListener.NewSubListener("DeleteInfo");
-			return (((IInfoStoreAdditionalFunctions)KonfigurationInfo).DeleteNode(
+			return (KonfigurationInfo.DeleteNode(
 										   yNodeId,localListener) 
 					&& (localListener.LastExceptionInfo == null) );
 		}
@@ -545,10 +545,10 @@ namespace CALNETEC.Infos
 		public bool DeleteInfoContentAndPath(InfoNodePath yRelPath, SerializableTProvider yTransactionProvider, ExceptionListener yListener)
 		{
 			ExceptionListener localListener = yListener.NewSubListener("DeleteInfo");
-			return (((IInfoStoreAdditionalFunctions)KonfigurationInfo).DeleteNode(
+			return (KonfigurationInfo.DeleteNode(
 										GetPathTeller.EnhancePath(yRelPath),
 										localListener,
-										(TransactionProvider)yTransactionProvider) 
+										yTransactionProvider)
 					&& (localListener.LastExceptionInfo == null) );
 		}
 
@@ -719,7 +719,7 @@ namespace CALNETEC.Infos
 			InfoNodePath destinationPath = yDestinationPathTeller.EnhancePath(yDestinationRelPath);
 			if(destinationPath != null && sourcePath != null)
 			{
-				if(((IInfoStoreAdditionalFunctions)KonfigurationInfo).MoveNodeTo(sourcePath,destinationPath,ySessionId,localListener))
+				if(KonfigurationInfo.MoveNodeTo(sourcePath,destinationPath,ySessionId,localListener))
 				{
 					if(localListener.LastExceptionInfo == null)
 					{
@@ -737,7 +737,7 @@ namespace CALNETEC.Infos
 			bool retval = false;
 			if(yActivate == ActivateCacheHint.Yes)
 			{
-				((IInfoStoreAdditionalFunctions)KonfigurationInfo).SetCacheHint(
+				KonfigurationInfo.SetCacheHint(
 					this.GetPathTeller.EnhancePath(yRelPath),
 					localListener
 					);
@@ -752,7 +752,7 @@ namespace CALNETEC.Infos
 			
 			InfoNodePath relativePath =  GetPathTeller.EnhancePath(yRelPath);
 			InfoNodePath basePath = 	GetPathTeller.EnhancePath( new InfoNodePath() );
-			InfoNodeInfo [] result =  ((IInfoStoreAdditionalFunctions)KonfigurationInfo).GetSubNodesFromInfoNode( relativePath, localListener );
+			InfoNodeInfo [] result = KonfigurationInfo.GetSubNodesFromInfoNode( relativePath, localListener );
 			
 			foreach(InfoNodeInfo nodeInfo in result)
 			{

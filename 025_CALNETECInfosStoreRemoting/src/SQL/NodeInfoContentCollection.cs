@@ -193,7 +193,7 @@ namespace CALNETEC.Infos.Store.Remoting.SQL
 			{
 				for (int i= 0; i < _list.Count; i++ )
 				{
-					if ((object)_list [i] == value)
+					if (_list[i] == value)
 					{
 						lIndex = i;
 						break;

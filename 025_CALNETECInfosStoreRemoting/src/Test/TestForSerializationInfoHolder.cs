@@ -21,7 +21,7 @@ namespace CALNETEC.Infos.Store.Remoting.Test
     public static void Main()
     {
       InfoSettingsCollection lInfoSettingsCollection = new InfoSettingsCollection();
-      SerializationInfoHolder lSerInfoHolder=new SerializationInfoHolder((ISerializable)lInfoSettingsCollection);
+      SerializationInfoHolder lSerInfoHolder=new SerializationInfoHolder(lInfoSettingsCollection);
       
       MemoryStream lMStream = new MemoryStream();
       BinaryFormatter lFormater = new BinaryFormatter();

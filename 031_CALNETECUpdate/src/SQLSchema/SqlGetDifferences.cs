@@ -259,7 +259,7 @@ namespace CALNETEC.Update.SQLSchema
 			{
 				// The indexer is expected to return null for an unknown name. A null result marks
 				// the whole catalog as new, and it is cloned complete.
-				SQLFullTextCatalogInfo istFTCatalogInfo = yIstinfo.FullTextCatalogs[fTCatalogInfo.Name] as SQLFullTextCatalogInfo;
+				SQLFullTextCatalogInfo istFTCatalogInfo = yIstinfo.FullTextCatalogs[fTCatalogInfo.Name];
 				if (istFTCatalogInfo == null)
 				{
 					SQLFullTextCatalogInfo differenceCatalog = fTCatalogInfo.Clone(Differences) as SQLFullTextCatalogInfo;
@@ -288,7 +288,7 @@ namespace CALNETEC.Update.SQLSchema
 			bool hatFTTableDifferences = false;
 			foreach (SQLFullTextCatalogTableInfo ftTableInfo in ySollCatalog.FTTables)
 			{
-				SQLFullTextCatalogTableInfo istFTTableInfo = yIstCatalog.FTTables[ftTableInfo.Name] as SQLFullTextCatalogTableInfo;
+				SQLFullTextCatalogTableInfo istFTTableInfo = yIstCatalog.FTTables[ftTableInfo.Name];
 				if (istFTTableInfo == null)
 				{
 					SQLFullTextCatalogTableInfo differenceTable = ftTableInfo.Clone(Differences) as SQLFullTextCatalogTableInfo;
@@ -323,7 +323,7 @@ namespace CALNETEC.Update.SQLSchema
 
 			foreach (SQLFullTextColumnInfo ftTableInfo in ySollTable.Columns)
 			{
-				SQLFullTextColumnInfo istFTTableInfo = yIstTable.Columns[ftTableInfo.Name] as SQLFullTextColumnInfo;
+				SQLFullTextColumnInfo istFTTableInfo = yIstTable.Columns[ftTableInfo.Name];
 				// The clone is made for every target column but used only when the column is
 				// missing or differs.
 				SQLFullTextColumnInfo differenceColumn = ftTableInfo.Clone(Differences) as SQLFullTextColumnInfo;

@@ -135,7 +135,7 @@ namespace CALNETEC.WebService.Login.LWSProxy
             {
                 // The host is given this module as its anchor, so its calls go through the
                 // reconnecting LoginWSAnchor.
-                _lwsHost = new LoginWebServiceHost((IWebServiceAnchor)this);
+                _lwsHost = new LoginWebServiceHost(this);
                 // Start can run more than once; the service is wired up only when no host exists
                 // yet.
                 LoginWebService.ConnectToReactorProvider(this, _lwsHost);

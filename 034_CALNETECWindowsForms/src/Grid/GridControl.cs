@@ -185,7 +185,7 @@ namespace CALNETEC.Windows.Forms.Grid
 			{
 				// Row 1 tells the cell type of the column.
 				GridStyleInfo style = GetResolvedStyle(rowCount > 0 ? 1 : 0, col);
-				DataGridViewColumn column = style.CellType == "ComboBox" ? (DataGridViewColumn)new GridComboBoxColumn() : new DataGridViewTextBoxColumn();
+				DataGridViewColumn column = style.CellType == "ComboBox" ? new GridComboBoxColumn() : new DataGridViewTextBoxColumn();
 				column.HeaderText = GetResolvedStyle(0, col).Text;
 				column.SortMode = DataGridViewColumnSortMode.NotSortable;
 				this.Columns.Add(column);

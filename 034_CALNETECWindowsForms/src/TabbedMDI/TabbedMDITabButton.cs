@@ -310,13 +310,13 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
         /// These casts throw if an item is missing or of another type; pbiChangeTo uses as and
         /// returns null instead.
         /// </summary>
-        public BarItem biUnTabMDI { get { return (BarItem)this["UNTAB_MDI"]; } }
-        public BarItem biCloseMDI { get { return (BarItem)this["CLOSE_MDI"]; } }
+        public BarItem biUnTabMDI { get { return this["UNTAB_MDI"]; } }
+        public BarItem biCloseMDI { get { return this["CLOSE_MDI"]; } }
         public ParentBarItem pbiChangeTo { get { return this["CHANGE_TO_MDI"] as ParentBarItem; } }
-        public BarItem biCloseExceptThisMDI { get { return (BarItem)this["CLOSE_EXCEPT_THIS_MDI"]; } }
-        public BarItem biNewHorizontalTab { get { return (BarItem)this["NEW_HORIZONTAL_TAB"]; } }
-        public BarItem biNewVerticalTab { get { return (BarItem)this["NEW_VERTICAL_TAB"]; } }
-        public BarItem biMovePreviousTab { get { return (BarItem)this["MOVETO_PREVIOUS_TAB"]; } }
-        public BarItem biMoveNextTab { get { return (BarItem)this["MOVETO_NEXT_TAB"]; } }
+        public BarItem biCloseExceptThisMDI { get { return this["CLOSE_EXCEPT_THIS_MDI"]; } }
+        public BarItem biNewHorizontalTab { get { return this["NEW_HORIZONTAL_TAB"]; } }
+        public BarItem biNewVerticalTab { get { return this["NEW_VERTICAL_TAB"]; } }
+        public BarItem biMovePreviousTab { get { return this["MOVETO_PREVIOUS_TAB"]; } }
+        public BarItem biMoveNextTab { get { return this["MOVETO_NEXT_TAB"]; } }
     }
 }

@@ -191,7 +191,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
             }
             // The list menu's items are cleared before it is disposed. Its Tags hold
             // FlowLayoutItems of this control.
-            if ((object)_popupMenuMDIChildForms != null)
+            if (_popupMenuMDIChildForms != null)
             {
                 _popupMenuMDIChildForms.RootItem.Items.Clear();
                 _popupMenuMDIChildForms.Dispose();

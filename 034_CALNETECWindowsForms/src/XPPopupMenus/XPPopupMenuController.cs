@@ -272,7 +272,7 @@ namespace CALNETEC.Windows.Forms.XPPopupMenus
 			// the checks in the event handlers.
 			if (_popupMenu != null)
 				if (_popupMenu.ParentBarItem != null)
-					((BarItem)_popupMenu.ParentBarItem).Enabled	= _enablePopupMenu;
+					_popupMenu.ParentBarItem.Enabled	= _enablePopupMenu;
 		}
 
 		[Browsable(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible), DefaultValue(true), Category("Behavior")]

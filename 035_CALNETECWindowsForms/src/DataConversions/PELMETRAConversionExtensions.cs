@@ -12,7 +12,7 @@ namespace CALNETEC.Windows.Forms.DataConversions
 			T result = default(T);
 			if (yValue is T)
 			{
-				result = (T)((object)yValue);
+				result = (T)yValue;
 			}
 			return result;
 		}

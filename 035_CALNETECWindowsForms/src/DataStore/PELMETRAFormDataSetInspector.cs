@@ -174,7 +174,7 @@ namespace CALNETEC.Windows.Forms.DataStore
       if (this.ctlTablesList.SelectedCount == 1)
       {
         PELMETRASelectionListViewItem sSel = this.ctlTablesList.PELMETRAGetFirstSelectedListViewItem<PELMETRASelectionListViewItem>();
-        var curTable = ((IE2KListDataItem)sSel.SDI).GetTagAs<UniversalDataTable>();
+        var curTable = sSel.SDI.GetTagAs<UniversalDataTable>();
 
         // The sort checkbox is read here, so toggling it re-runs this method rather than refilling
         // the table list.

@@ -226,7 +226,7 @@ namespace CALNETEC.Windows.Forms.DataTables
                         if (xValue != null)
                         {
                             PELMETRADocument xDoc = xValue as PELMETRADocument;
-                            if ((object)xDoc != null)
+                            if (xDoc != null)
                             {
                                 xRow.AddCellByText(xDoc.ToXMLText());
                             }

@@ -198,7 +198,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
 
                 this.ctlClasses.IsDiagnosticList = true;
                 this.ctlClasses.ListStyle = PELMETRAListViewStyle.CheckedListView;
-                this.ctlClasses.PELMETRAApplyColumnHeadersFrom(new PELMETRADebugClassListViewItem((PELMETRADiagnoseLogClass)null), true);
+                this.ctlClasses.PELMETRAApplyColumnHeadersFrom(new PELMETRADebugClassListViewItem(null), true);
                 this.ctlClasses.PELMETRAListViewItemsCheckStateChanged += new PELMETRAListViewItemsEventHandler(this.ctlClasses_PELMETRAListViewItemsCheckStateChanged);
                 this.ctlClasses.PELMETRAListViewAfterSetAllItemsCheckState += new EventHandler(this.ctlClasses_PELMETRAListViewAfterSetAllItemsCheckState);
                 this.ctlClasses.PELMETRAListViewMouseDoubleClick += new PELMETRAListViewClickEventHandler(this.ctlClasses_PELMETRAListViewMouseDoubleClick);
@@ -209,7 +209,7 @@ namespace CALNETEC.Windows.Forms.Diagnostics
 
                 this.ctlOptional.IsDiagnosticList = true;
                 this.ctlOptional.ListStyle = PELMETRAListViewStyle.CheckedListView;
-                this.ctlOptional.PELMETRAApplyColumnHeadersFrom(new PELMETRADebugOptionalClassListViewItem((PELMETRADiagnoseLogClass)null), true);
+                this.ctlOptional.PELMETRAApplyColumnHeadersFrom(new PELMETRADebugOptionalClassListViewItem(null), true);
                 this.ctlOptional.PELMETRAListViewItemsCheckStateChanged += new PELMETRAListViewItemsEventHandler(this.ctlOptional_PELMETRAListViewItemsCheckStateChanged);
                 this.ctlOptional.PELMETRAListViewAfterSetAllItemsCheckState += new EventHandler(this.ctlOptional_PELMETRAListViewAfterSetAllItemsCheckState);
                 this.ctlOptional.PELMETRAConfig.LogListEvents = false;

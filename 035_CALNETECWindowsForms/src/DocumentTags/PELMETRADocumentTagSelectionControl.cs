@@ -43,9 +43,9 @@ namespace CALNETEC.Windows.Forms.DocumentTags
     [Category("PELMETRADocumentTagSelectionControl")]
     public event PELMETRADocumentTagDescriptorEventHandler DocumentTagDescriptorDoubleClicked
     {
-      add => Events.AddHandler(this._eventKeyDocumentTagDescriptorDoubleClicked, (Delegate) value);
+      add => Events.AddHandler(this._eventKeyDocumentTagDescriptorDoubleClicked, value);
 
-      remove => Events.RemoveHandler(this._eventKeyDocumentTagDescriptorDoubleClicked, (Delegate) value);
+      remove => Events.RemoveHandler(this._eventKeyDocumentTagDescriptorDoubleClicked, value);
     }
 
     protected bool IsHookedDocumentTagDescriptorDoubleClicked() => Events[this._eventKeyDocumentTagDescriptorDoubleClicked] != null;

@@ -36,7 +36,7 @@ namespace CALNETEC.Windows.Forms.Documents
          if (CALNETECRunMode.Active)
          {
             //Test für Altdatenkompatibilität
-            this.PELMETRASetDocument((PELMETRADocument)null);
+            this.PELMETRASetDocument(null);
 
             this._editContextMenu = new PELMETRAContextMenuEditText(this.components);
             this._editContextMenu.biTrimSingle.Possible = false;
@@ -2507,7 +2507,7 @@ namespace CALNETEC.Windows.Forms.Documents
 
       private void tsbFontDialog_FontSelected(object sender, PELMETRAFontSelectionEventArgs e)
       {
-         this.rtfBox.SelectionFont = this._fontCache.GetFont((Font)e.Font, e.Font.Style);
+         this.rtfBox.SelectionFont = this._fontCache.GetFont(e.Font, e.Font.Style);
 
          this.ShowControlsForCurrentSelectionAndFocus(true);
          this.OnPELMETRAEventDataChanged();

@@ -745,7 +745,7 @@ namespace CALNETEC.Windows.Forms.DragDrop
 		/// </summary>
 		public ControlDescriptor this[Control yControl]
 		{
-			get { return _htxControls[yControl, (ControlDescriptor)null]; }
+			get { return _htxControls[yControl, null]; }
 		}
 
 		public bool IsDragging

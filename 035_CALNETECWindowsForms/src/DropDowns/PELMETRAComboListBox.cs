@@ -937,7 +937,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
             {
                 try
                 {
-                    E2KGUIManager.DebugLog.AddIfActive("PELMETRADropDowns", "Text.Set: {0}", (string)value);
+                    E2KGUIManager.DebugLog.AddIfActive("PELMETRADropDowns", "Text.Set: {0}", value);
                     // A failing text assignment is only logged, and the previous text stays.
                     base.Text = value;
                 }

@@ -815,7 +815,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
 
         [Browsable(false),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public PELMETRAListDataItem PELMETRASelectedItem => SelectedItem as PELMETRAListDataItem;
+        public PELMETRAListDataItem PELMETRASelectedItem => SelectedItem;
 
         
         /// <summary>

@@ -20,7 +20,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
     {
       get
       {
-        IList SnapLines = (IList)base.SnapLines;
+        IList SnapLines = base.SnapLines;
         // Any failure while collecting inner snap lines is swallowed, so the designer falls back
         // to the base snap lines.
         try

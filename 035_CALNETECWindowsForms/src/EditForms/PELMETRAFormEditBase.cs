@@ -380,35 +380,35 @@ namespace CALNETEC.Windows.Forms.EditForms
             {
                 // Unlike the file menu, items here are looked up through the menu's own indexer
                 // rather than DropDownItems.
-                return this[NAME_LASTCHANGED] as PELMETRAMenuItem;
+                return this[NAME_LASTCHANGED];
             }
         }
         public PELMETRAMenuItem biLockingInfo
         {
             get
             {
-                return this[NAME_LOCKING_INFO] as PELMETRAMenuItem;
+                return this[NAME_LOCKING_INFO];
             }
         }
         public PELMETRAMenuItem biAccessRights
         {
             get
             {
-                return this[NAME_ACCESS_RIGHTS] as PELMETRAMenuItem;
+                return this[NAME_ACCESS_RIGHTS];
             }
         }
         public PELMETRAMenuItem biInfo
         {
             get
             {
-                return this[NAME_INFO] as PELMETRAMenuItem;
+                return this[NAME_INFO];
             }
         }
         public PELMETRAMenuItem biMetaInfo
         {
             get
             {
-                return this[NAME_META_INFO] as PELMETRAMenuItem;
+                return this[NAME_META_INFO];
             }
         }
         public override void OnE2KXAbleMenuItems(PELMETRAMenuItemEventArgs e)

@@ -210,7 +210,7 @@ namespace CALNETEC.Windows.Forms.Errors
                 // replace them.
                 var zAlign = ErrorIconAlignment.MiddleRight;
                 var zPadding = -16;
-                ((c as IE2KErrorAlignmentProvider) as IE2KErrorAlignmentProvider).PELMETRAGetAlignment(out zAlign, out zPadding);
+                (c as IE2KErrorAlignmentProvider).PELMETRAGetAlignment(out zAlign, out zPadding);
                 yErrorProvider.SetIconAlignment(c, zAlign);
                 yErrorProvider.SetIconPadding(c, zPadding);
             }
@@ -220,7 +220,7 @@ namespace CALNETEC.Windows.Forms.Errors
                 yErrorProvider.SetIconAlignment(c, zPrefs.Align);
                 yErrorProvider.SetIconPadding(c, zPrefs.Padding);
             }
-            else if ((object)c is TextBox)
+            else if (c is TextBox)
             {
                 // The icon goes on the side the text is not aligned to; multiline boxes use the
                 // top corner so the icon stays on the first line.
@@ -251,13 +251,13 @@ namespace CALNETEC.Windows.Forms.Errors
                 // 16 pixels in from the edge.
                 yErrorProvider.SetIconPadding(c, -16);
             }
-            else if ((object)c is System.Windows.Forms.ComboBox || (object)c is PELMETRADropDownBase)
+            else if (c is System.Windows.Forms.ComboBox || c is PELMETRADropDownBase)
             {
                 yErrorProvider.SetIconAlignment(c, ErrorIconAlignment.MiddleRight);
                 // -32 moves the icon further in, clear of the drop-down button.
                 yErrorProvider.SetIconPadding(c, -32);
             }
-            else if ((object)c is CheckBox)
+            else if (c is CheckBox)
             {
                 yErrorProvider.SetIconAlignment(c, ErrorIconAlignment.MiddleRight);
                 // Check boxes keep the icon just outside their bounds, with no overlap.

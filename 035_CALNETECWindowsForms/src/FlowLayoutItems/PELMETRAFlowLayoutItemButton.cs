@@ -40,27 +40,27 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
             base.OnMouseUp(e);
             // Base handler runs first so the control's own events fire before the panel reacts to
             // the same mouse-up.
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseUp((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseUp(this, e);
         }
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseDown((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseDown(this, e);
         }
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseMove((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseMove(this, e);
         }
         protected override void OnDragOver(DragEventArgs e)
         {
             base.OnDragOver(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_DragOver((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_DragOver(this, e);
         }
         protected override void OnDragDrop(DragEventArgs e)
         {
             base.OnDragDrop(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_DragDrop((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_DragDrop(this, e);
         }
         protected override void OnDragEnter(DragEventArgs e)
         {
@@ -69,7 +69,7 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
             // forwarders let them propagate.
             try
             {
-                ParentPanel.OnPELMETRAFlowLayoutControl_DragEnter((IE2KFlowLayoutItemPanelControl)this, e);
+                ParentPanel.OnPELMETRAFlowLayoutControl_DragEnter(this, e);
             }
             catch (Exception ex)
             {
@@ -91,22 +91,22 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
         protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseLeave((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseLeave(this, e);
         }
         protected override void OnMouseEnter(EventArgs e)
         {
             base.OnMouseEnter(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseEnter((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseEnter(this, e);
         }
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseClick((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseClick(this, e);
         }
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
             base.OnMouseDoubleClick(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseDoubleClick((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseDoubleClick(this, e);
         }
         /// <summary>
         /// Order matters: text and font must be set and the style applied before RefreshImageOnly

@@ -39,34 +39,34 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseUp((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseUp(this, e);
         }
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseDown((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseDown(this, e);
         }
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseMove((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseMove(this, e);
         }
         protected override void OnDragOver(DragEventArgs e)
         {
             base.OnDragOver(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_DragOver((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_DragOver(this, e);
         }
         protected override void OnDragDrop(DragEventArgs e)
         {
             base.OnDragDrop(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_DragDrop((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_DragDrop(this, e);
         }
         protected override void OnDragEnter(DragEventArgs e)
         {
             base.OnDragEnter(e);
             try
             {
-                ParentPanel.OnPELMETRAFlowLayoutControl_DragEnter((IE2KFlowLayoutItemPanelControl)this, e);
+                ParentPanel.OnPELMETRAFlowLayoutControl_DragEnter(this, e);
             }
             catch (Exception ex)
             {
@@ -88,22 +88,22 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
         protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseLeave((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseLeave(this, e);
         }
         protected override void OnMouseEnter(EventArgs e)
         {
             base.OnMouseEnter(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseEnter((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseEnter(this, e);
         }
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseClick((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseClick(this, e);
         }
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
             base.OnMouseDoubleClick(e);
-            ParentPanel.OnPELMETRAFlowLayoutControl_MouseDoubleClick((IE2KFlowLayoutItemPanelControl)this, e);
+            ParentPanel.OnPELMETRAFlowLayoutControl_MouseDoubleClick(this, e);
         }
         /// <summary>
         /// Raises Click as if the label had been clicked, in the manner of Button.PerformClick.

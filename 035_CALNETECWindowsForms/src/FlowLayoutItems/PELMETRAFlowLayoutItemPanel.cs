@@ -1082,8 +1082,8 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
 						// Wird nur einmal gefeuert
 						if (yControl is IE2KFlowLayoutItemPanelControl)
 						{
-							OnPELMETRAFlowLayoutButtonStartDrag((yControl as IE2KFlowLayoutItemPanelControl).Item, e);
-							PELMETRAFlowLayoutItemsDragEventArgs yDragArgs = new PELMETRAFlowLayoutItemsDragEventArgs((yControl as IE2KFlowLayoutItemPanelControl).Item, e);
+							OnPELMETRAFlowLayoutButtonStartDrag(yControl.Item, e);
+							PELMETRAFlowLayoutItemsDragEventArgs yDragArgs = new PELMETRAFlowLayoutItemsDragEventArgs(yControl.Item, e);
 							RaiseFlowLayoutButtonStartDrag(yControl, yDragArgs);
 						}
 

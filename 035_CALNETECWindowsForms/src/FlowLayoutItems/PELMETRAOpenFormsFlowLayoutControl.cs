@@ -126,7 +126,7 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
             {
                 if (yKey == sender)
                 {
-                    string yKey2 = (string)_htxOpenItemIDsByForms[yKey];
+                    string yKey2 = _htxOpenItemIDsByForms[yKey];
 
                     PELMETRASelectItemByID(yKey2);
                     break;
@@ -147,7 +147,7 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
                     yKey.FormClosed -= new FormClosedEventHandler(yForm_FormClosed);
                     yKey.Activated -= new EventHandler(yForm_Activated);
 
-                    string yKey2 = (string)_htxOpenItemIDsByForms[yKey];
+                    string yKey2 = _htxOpenItemIDsByForms[yKey];
 
                     _htxOpenItemIDsByForms.Remove(yKey);
                     PELMETRARemoveItemByID(yKey2);

@@ -218,7 +218,7 @@ namespace CALNETEC.Windows.Forms.Forms
 			}
 
 			// ... ansonsten anlegen
-			Form newForm = (Form)FormBase.CreateFormForRunAsNewApplication<T>(args);
+			Form newForm = FormBase.CreateFormForRunAsNewApplication<T>(args);
 
 			// und anzeigen
 			if (newForm!=null)

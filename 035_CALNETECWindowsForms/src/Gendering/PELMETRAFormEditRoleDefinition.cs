@@ -132,7 +132,7 @@ namespace CALNETEC.Windows.Forms.Gendering
             // Hilfetext
             txtHelptext.Text = _roleDefinition.HelpText;
             lblHScope.PELMETRASetImage(PELMETRATermDefinition.GetScopeImageKeyPath(_roleDefinition.ScopeType));
-            lddScopeType.SetSelectedTag((object)_roleDefinition.ScopeType);
+            lddScopeType.SetSelectedTag(_roleDefinition.ScopeType);
         }
 
         protected override void OnPELMETRAWriteData()

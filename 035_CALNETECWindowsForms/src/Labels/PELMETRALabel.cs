@@ -1214,7 +1214,7 @@ namespace CALNETEC.Windows.Forms.Labels
                 {
                     if (_useContextMenuCopyText)
                     {
-                        ContextMenuStrip = (ContextMenuStrip)PELMETRAContextMenuForCopyJIT;
+                        ContextMenuStrip = PELMETRAContextMenuForCopyJIT;
                     }
                     else
                     {

@@ -916,7 +916,7 @@ namespace CALNETEC.Windows.Forms.Labels
         {
             // generically, but still strongly typed
 
-            var yLabel = yControl as T;
+            var yLabel = yControl;
             yLabel.Name = yName;
             if (yWidth >= 0)
             {

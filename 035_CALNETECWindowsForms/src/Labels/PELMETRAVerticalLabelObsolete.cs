@@ -329,7 +329,7 @@ namespace CALNETEC.Windows.Forms.Labels
 							{
 								if (stringFormat != null)
 								{
-									((System.IDisposable)stringFormat).Dispose ();
+									stringFormat.Dispose ();
 								};
 							}
 						}
@@ -337,7 +337,7 @@ namespace CALNETEC.Windows.Forms.Labels
 						{
 							if (foreBrush != null)
 							{
-								((System.IDisposable)foreBrush).Dispose ();
+								foreBrush.Dispose ();
 							};
 						}
 					}
@@ -345,7 +345,7 @@ namespace CALNETEC.Windows.Forms.Labels
 					{
 						if (backBrush != null)
 						{
-							((System.IDisposable)backBrush).Dispose ();
+							backBrush.Dispose ();
 						};
 					}
 				}
@@ -353,7 +353,7 @@ namespace CALNETEC.Windows.Forms.Labels
 				{
 					if (borderPen != null)
 					{
-						((System.IDisposable)borderPen).Dispose ();
+						borderPen.Dispose ();
 					};
 				}
 			}

@@ -127,7 +127,7 @@ namespace CALNETEC.Windows.Forms.ListControls
                 eLVI.CDI.Checked = eLVI.ItemChecked;
 
                 // Key aus dem 2. SubItem übernehmen
-                ((IE2KSelectionListDataItem)eLVI.CDI).Key = eLVI.SubItems[1].Text;
+                eLVI.CDI.Key = eLVI.SubItems[1].Text;
             }
         }
 
@@ -198,7 +198,7 @@ namespace CALNETEC.Windows.Forms.ListControls
                 // PELMETRAWriteListViewData.
                 PELMETRACheckedEditListViewItem yELVI = e.SelectedItem as PELMETRACheckedEditListViewItem;
                 yELVI.CDI.Checked = e.SelectedItem.ItemChecked;
-                ((IE2KSelectionListDataItem)yELVI.CDI).Key = e.SelectedItem.SubItems[1].Text;
+                yELVI.CDI.Key = e.SelectedItem.SubItems[1].Text;
             }
         }
 

@@ -3319,7 +3319,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 			// window.
 			if (formSearchText == null)
 			{
-				formSearchText = new PELMETRADialogListControlSearchText((IE2KListControlProvider)this, yHeader);
+				formSearchText = new PELMETRADialogListControlSearchText(this, yHeader);
 				formSearchText.FormClosed += FormSearchText_FormClosed;
 				formSearchText.Show(this.ParentForm);
 			}

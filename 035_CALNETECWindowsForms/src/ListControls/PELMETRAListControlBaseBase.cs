@@ -1506,7 +1506,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
 				// controller.
 				yArgs.Ok = false;
 				try {
-					object[] parameters = (object[])yArgs.Parameters;
+					object[] parameters = yArgs.Parameters;
 					// The guard checks for at least two entries but index 2 is read below, so a
 					// two-element array throws here and lands in the catch, leaving Ok false.
 					if (parameters.Length >= 2) {
@@ -1535,7 +1535,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
 		private void _previewJobController_LoadPreview(object sender, PreviewJobControllerArgs yArgs) {
 			if (!this.HandleExists || this.Disposing || this.IsDisposed) return;
 
-			object[] parameters = (object[])yArgs.Parameters;
+			object[] parameters = yArgs.Parameters;
 			if (this.PELMETRAIsShowingDetails && parameters.Length >= 2) {
 				yArgs.Ok = false;
 				try {
@@ -1564,7 +1564,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
 			if (this.PELMETRAIsShowingDetails) {
 				yArgs.Ok = false;
 				try {
-					object[] parameters = (object[])yArgs.Parameters;
+					object[] parameters = yArgs.Parameters;
 					if (parameters.Length >= 2) {
 						PELMETRAListViewItemBase item = parameters[0] as PELMETRAListViewItemBase;
 						IE2KListControlPreviewControl previewControl = parameters[2] as IE2KListControlPreviewControl;
@@ -1596,7 +1596,7 @@ namespace CALNETEC.Windows.Forms.ListControls {
 
 			if (this.PELMETRAIsShowingDetails) {
 				yArgs.Ok = false;
-				object[] parameters = (object[])yArgs.Parameters;
+				object[] parameters = yArgs.Parameters;
 				if (parameters.Length >= 1) {
 					PELMETRAListViewItemBase item = parameters[0] as PELMETRAListViewItemBase;
 					if (item != null) {

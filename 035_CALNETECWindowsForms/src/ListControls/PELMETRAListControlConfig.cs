@@ -222,7 +222,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 						// Only creates the item if the name is missing, so settings made on an
 						// existing item are kept.
 						if(!_htItems.ContainsKey(sName)) _htItems[sName] = new OperationItem(yType);
-						return this[sName] as OperationItem;
+						return this[sName];
 					}
 					return null;
 				}
@@ -237,7 +237,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 				get
 				{
 					if(!_htItems.ContainsKey(yName)) _htItems[yName] = new OperationItem(yName);
-					return _htItems[yName] as OperationItem;
+					return _htItems[yName];
 				}
 			}
 
@@ -254,7 +254,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 			/// </summary>
 			public bool ShowMultiSelectManipulationWarning(IWin32Window yParent, int yItemsCount, string yOperationName)
 			{
-				OperationItem oii = this[yOperationName] as OperationItem;
+				OperationItem oii = this[yOperationName];
 				if(oii.Avaliable && oii.NeedsWarning(yItemsCount))
 				{
 					// Argument {2} is not used in this text. Example with WarningCount 1, 3 items
@@ -474,7 +474,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 					if(sName != "")
 					{
 						if(!_htItems.ContainsKey(sName)) _htItems[sName] = new OperationItem(yType);
-						return this[sName] as OperationItem;
+						return this[sName];
 					}
 					return null;
 				}
@@ -485,7 +485,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 				get
 				{
 					if(!_htItems.ContainsKey(yName)) _htItems[yName] = new OperationItem(yName);
-					return _htItems[yName] as OperationItem;
+					return _htItems[yName];
 				}
 			}
 
@@ -502,7 +502,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 			/// </summary>
 			public bool ShowManipulationWarning(IWin32Window yParent, int yItemsCount, string yOperationName, PELMETRADialogIcon yIcon)
 			{
-				OperationItem oii = this[yOperationName] as OperationItem;
+				OperationItem oii = this[yOperationName];
 				// Only the item's Warning flag decides here; the item count does not. Unlike the
 				// multi-selection check, one item is enough to ask.
 				if(oii.Warning)

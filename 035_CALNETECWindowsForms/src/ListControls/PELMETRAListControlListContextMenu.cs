@@ -94,7 +94,7 @@ namespace CALNETEC.Windows.Forms.ListControls
             {
                 // Names that do not resolve to a menu item are ignored, so unknown names fail
                 // silently.
-                PELMETRAMenuItem bi = this[name] as PELMETRAMenuItem;
+                PELMETRAMenuItem bi = this[name];
                 if (bi != null)
                 {
                     bi.Possible = yPossible;
@@ -399,7 +399,7 @@ namespace CALNETEC.Windows.Forms.ListControls
                     // Move out is offered only for the first child of a parent, compared by
                     // reference, so a later sibling never gets the entry even though it has a
                     // parent.
-                    if ((object)lvi.ParentItem.GetItem(0) == (object)lvi)
+                    if (lvi.ParentItem.GetItem(0) == lvi)
                     {
                         moveOut = true;
                     }

@@ -264,7 +264,7 @@ namespace CALNETEC.Windows.Forms.ListControls
                     // All items share one settings snapshot. Changing UseIconColumn or
                     // UseDescriptionColumn afterwards has no effect on rows until the next
                     // refresh.
-                    PELMETRASelectionListViewItem lvItem = new PELMETRASelectionListViewItem((IE2KSelectionListDataItem)eItem, yItemSettings);
+                    PELMETRASelectionListViewItem lvItem = new PELMETRASelectionListViewItem(eItem, yItemSettings);
 
                     yItems.Add(lvItem);
                 }

@@ -74,7 +74,7 @@ namespace CALNETEC.Windows.Forms.Dialogs {
             _options = yOptions ?? new PELMETRADialogOptionCollection();
             panelOptions.Controls.Clear();
             foreach(PELMETRADialogOption opt in _options.InnerList) {
-                ButtonBase b = opt is PELMETRADialogOptionRadioButton ? (ButtonBase)new RadioButton() : new CheckBox();
+                ButtonBase b = opt is PELMETRADialogOptionRadioButton ? new RadioButton() : new CheckBox();
                 b.Dock = DockStyle.Top;
                 b.AutoSize = true;
                 b.Padding = new Padding(0, 4, 0, 4);

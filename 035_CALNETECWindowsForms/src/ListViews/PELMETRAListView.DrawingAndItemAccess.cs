@@ -714,7 +714,7 @@ public partial class PELMETRAListView : ListViewEx, IE2KGUILayoutSetAwareControl
                 return item as T;
             }
         }
-        return (T)null;
+        return null;
     }
 
     /// <summary>

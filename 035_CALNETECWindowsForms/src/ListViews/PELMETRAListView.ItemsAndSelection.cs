@@ -20,7 +20,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                 {
                     // The call is marshalled to the UI thread and re-enters this overload there.
                     // Invoke blocks until the removal is done.
-                    this.Invoke(new PELMETRAListView.PELMETRAListViewItemIDsGetterDelegate(this.PELMETRABulkRemoveItems), (object)yItemIDs);
+                    this.Invoke(new PELMETRAListView.PELMETRAListViewItemIDsGetterDelegate(this.PELMETRABulkRemoveItems), yItemIDs);
                 }
                 else
                 {
@@ -34,7 +34,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                             foreach (Guid yItemID in yItemIDs)
                                 this.PELMETRARemoveItem(yItemID);
                         }
-                        this.RaisePELMETRAListCountChanged((object)this, new PELMETRAIntSelectedEventArgs(this.ItemCount));
+                        this.RaisePELMETRAListCountChanged(this, new PELMETRAIntSelectedEventArgs(this.ItemCount));
                     }
                 }
             }
@@ -57,7 +57,7 @@ namespace CALNETEC.Windows.Forms.ListViews
             {
                 if (this.InvokeRequired)
                 {
-                    this.Invoke((Delegate)new PELMETRAListView.PELMETRAListViewItemsGetterDelegate(this.PELMETRABulkRemoveItems), (object)yItems);
+                    this.Invoke(new PELMETRAListView.PELMETRAListViewItemsGetterDelegate(this.PELMETRABulkRemoveItems), yItems);
                 }
                 else
                 {
@@ -68,7 +68,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                             foreach (PELMETRAListViewItemBase yItem in yItems)
                                 this.PELMETRARemoveItem(yItem);
                         }
-                        this.RaisePELMETRAListCountChanged((object)this, new PELMETRAIntSelectedEventArgs(this.ItemCount));
+                        this.RaisePELMETRAListCountChanged(this, new PELMETRAIntSelectedEventArgs(this.ItemCount));
                     }
                 }
             }
@@ -113,7 +113,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                     {
                         yItem2.IndentCount = yItem.IndentCount + 1;
                         int yCountBefore = this.Items.Count;
-                        this.PELMETRAAddListViewItem((PELMETRAListViewItemBase)yItem2, yChildIndex);
+                        this.PELMETRAAddListViewItem(yItem2, yChildIndex);
                         if (yChildIndex >= 0)
                             yChildIndex += this.Items.Count - yCountBefore;
                     }
@@ -130,9 +130,9 @@ namespace CALNETEC.Windows.Forms.ListViews
             // The item actually stored is the one GetEffective builds for the current column
             // headers.
             if (yInsertAtIndex < 0)
-                this.Items.Add((ListViewItem)yItem.GetEffective(this.PELMETRAColumnHeaders));
+                this.Items.Add(yItem.GetEffective(this.PELMETRAColumnHeaders));
             else
-                this.Items.Insert(yInsertAtIndex, (ListViewItem)yItem.GetEffective(this.PELMETRAColumnHeaders));
+                this.Items.Insert(yInsertAtIndex, yItem.GetEffective(this.PELMETRAColumnHeaders));
             Color foreColor = yItem.ForeColor;
             // The list's back colour is used unless a back colour was explicitly set on the item.
             // A colour is pushed onto the item only when it differs from the list colour, or when
@@ -142,7 +142,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                 yItem.SetForeColor(foreColor);
             if (yColor != this.BackColor || this.BackColor != SystemColors.Window)
                 yItem.SetBackColor(yColor);
-            this.RefreshItemImageAndFont((PELMETRAListViewItemBase)yItem);
+            this.RefreshItemImageAndFont(yItem);
             if (!this._trapRefreshItem)
                 return;
             this.OnPELMETRAAfterRefreshListViewItem(new PELMETRAListViewItemEventArgs(yItem));
@@ -159,7 +159,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                 return;
             int previousIndex = yItems[0].Index - 1;
             foreach (PELMETRAListViewItem yItem in yItems)
-                this.Items.Remove((ListViewItem)yItem);
+                this.Items.Remove(yItem);
             // Example: the first removed item sat at index 4, so row 3 is selected again. If the
             // first removed item was at index 0, previousIndex is -1 and the last row is selected instead.
             if (previousIndex >= 0 && previousIndex < this.ItemCount)
@@ -173,7 +173,7 @@ namespace CALNETEC.Windows.Forms.ListViews
             PELMETRAListViewItem yItem = base.GetItem(yItemID) as PELMETRAListViewItem;
             if (yItem == null)
                 return;
-            this.PELMETRARemoveItem((PELMETRAListViewItemBase)yItem);
+            this.PELMETRARemoveItem(yItem);
         }
 
         public void PELMETRARemoveItemInvoked(Guid yItemID)
@@ -181,7 +181,7 @@ namespace CALNETEC.Windows.Forms.ListViews
             PELMETRAListViewItem yItem = base.GetItem(yItemID) as PELMETRAListViewItem;
             if (yItem == null)
                 return;
-            this.PELMETRARemoveItemInvoked((PELMETRAListViewItemBase)yItem);
+            this.PELMETRARemoveItemInvoked(yItem);
         }
 
         public void PELMETRARemoveItem(PELMETRAListViewItemBase yItem)
@@ -199,14 +199,14 @@ namespace CALNETEC.Windows.Forms.ListViews
                 else if (this.ListStyle == PELMETRAListViewStyle.TreeListView && yItem1.HasItems && yItem1.Expanded)
                     this.PELMETRACollapseItemIntern(yItem1, false);
             }
-            this.Items.Remove((ListViewItem)yItem);
+            this.Items.Remove(yItem);
         }
 
         public void PELMETRARemoveItemSelectPreviousByID(Guid yID, bool yFocus)
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.RemoveItemSelectXXByID(this.PELMETRARemoveItemSelectPreviousByID), (object)yID, (object)yFocus);
+                this.Invoke(new PELMETRAListView.RemoveItemSelectXXByID(this.PELMETRARemoveItemSelectPreviousByID), yID, yFocus);
             }
             else
             {
@@ -221,7 +221,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.RemoveItemSelectXXByID(this.PELMETRARemoveItemSelectNextByID), (object)yID, (object)yFocus);
+                this.Invoke(new PELMETRAListView.RemoveItemSelectXXByID(this.PELMETRARemoveItemSelectNextByID), yID, yFocus);
             }
             else
             {
@@ -261,7 +261,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         public void PELMETRARemoveItemInvoked(PELMETRAListViewItemBase yItem)
         {
             if (this.InvokeRequired)
-                this.Invoke((Delegate)new PELMETRAListView.PELMETRAListViewItemGetterDelegate(this.PELMETRARemoveItemInvoked), (object)yItem);
+                this.Invoke(new PELMETRAListView.PELMETRAListViewItemGetterDelegate(this.PELMETRARemoveItemInvoked), yItem);
             else
                 this.PELMETRARemoveItem(yItem);
         }
@@ -306,7 +306,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         public void PELMETRARefreshItemInvoked(PELMETRAListViewItemBase yItem)
         {
             if (this.InvokeRequired)
-                this.Invoke((Delegate)new PELMETRAListView.PELMETRAListViewItemGetterDelegate(this.PELMETRARefreshItemInvoked), (object)yItem);
+                this.Invoke(new PELMETRAListView.PELMETRAListViewItemGetterDelegate(this.PELMETRARefreshItemInvoked), yItem);
             else
                 this.PELMETRARefreshItem(yItem);
         }
@@ -368,7 +368,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                     // font are refreshed and no row is replaced.
                     int index = yItem.Index;
                     PELMETRAListViewItem listViewItem = yItem.GetEffective(this.PELMETRAColumnHeaders);
-                    this.RefreshItemImageAndFont((PELMETRAListViewItemBase)listViewItem);
+                    this.RefreshItemImageAndFont(listViewItem);
                     if (this._trapRefreshItem)
                         this.OnPELMETRAAfterRefreshListViewItem(new PELMETRAListViewItemEventArgs(yItem));
                     if (index >= 0)
@@ -382,11 +382,11 @@ namespace CALNETEC.Windows.Forms.ListViews
                                 // old object's internal index to -1 before its slot is handed to
                                 // the replacement object, and RedrawItems repaints just that one
                                 // row.
-                                index = base.VirtualItems.IndexOf((ListViewItem)yItem);
+                                index = base.VirtualItems.IndexOf(yItem);
                                 if (index >= 0)
                                 {
                                     this.CallSetItemIndexByReflection(yItem, null, -1);
-                                    base.VirtualItems[index] = (ListViewItem)listViewItem;
+                                    base.VirtualItems[index] = listViewItem;
                                     this.RedrawItems(index, index, false);
                                 }
                             }
@@ -398,14 +398,14 @@ namespace CALNETEC.Windows.Forms.ListViews
                             // the list still contains that group, since assigning a foreign group
                             // would attach the row to a group that is not shown.
                             ListViewGroup group = yItem.Group;
-                            this.Items[index] = (ListViewItem)listViewItem;
+                            this.Items[index] = listViewItem;
                             if (group != null && this.Groups.Contains(group))
-                                ((ListViewItem)listViewItem).Group = group;
+                                listViewItem.Group = group;
                         }
                         if (this.ListStyle == PELMETRAListViewStyle.CheckedListView)
                             this.OnPELMETRAShowItemCheckedStatus(listViewItem);
                         if (yFocus)
-                            ((ListViewItem)listViewItem).Focused = true;
+                            listViewItem.Focused = true;
                     }
                 }
             }
@@ -413,7 +413,7 @@ namespace CALNETEC.Windows.Forms.ListViews
             {
                 // Refresh failures are logged and swallowed, so one bad item does not stop bulk or
                 // recursive refreshes. As a result a caller never sees the exception.
-                DebugLogE.WriteLine("FEHLER: RefreshItemInternal:\r\n{0}", (object)new ExceptionInfo(ex));
+                DebugLogE.WriteLine("FEHLER: RefreshItemInternal:\r\n{0}", new ExceptionInfo(ex));
             }
         }
 
@@ -423,7 +423,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.RefreshListDelegate(this.PELMETRARefreshList), (object)yReason, (object)e);
+                this.Invoke(new PELMETRAListView.RefreshListDelegate(this.PELMETRARefreshList), yReason, e);
             }
             else
             {
@@ -454,7 +454,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new MethodInvoker(this.PELMETRAClearList));
+                this.Invoke(new MethodInvoker(this.PELMETRAClearList));
             }
             else
             {
@@ -537,7 +537,7 @@ namespace CALNETEC.Windows.Forms.ListViews
 
         public T PELMETRAGetMouseOverListViewItem<T>()
         {
-            object mouseOverItem = (object)this.PELMETRAGetMouseOverItem();
+            object mouseOverItem = this.PELMETRAGetMouseOverItem();
             return !(mouseOverItem is T obj) ? default(T) : obj;
         }
 
@@ -551,7 +551,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new BoolTellerDelegate(this.PELMETRAShowZebraLines), (object)yVisible);
+                this.Invoke(new BoolTellerDelegate(this.PELMETRAShowZebraLines), yVisible);
             }
             else
             {
@@ -598,7 +598,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         public void PELMETRAShowGridlines(bool yVisible)
         {
             if (this.InvokeRequired)
-                this.Invoke((Delegate)new BoolTellerDelegate(this.PELMETRAShowGridlines), (object)yVisible);
+                this.Invoke(new BoolTellerDelegate(this.PELMETRAShowGridlines), yVisible);
             else
                 this.GridLines = yVisible;
         }
@@ -662,7 +662,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new BoolTellerDelegate(this.PELMETRASelectAllItems), (object)yRecursive);
+                this.Invoke(new BoolTellerDelegate(this.PELMETRASelectAllItems), yRecursive);
             }
             else
             {
@@ -678,7 +678,7 @@ namespace CALNETEC.Windows.Forms.ListViews
                                 // above 0, are selected singly. Top-level rows, and every row when
                                 // yRecursive is set, select their whole subtree.
                                 if (!yRecursive && yItem.IndentCount != 0)
-                                    base.SelectedItems.Add((ListViewItem)yItem);
+                                    base.SelectedItems.Add(yItem);
                                 else
                                     yItem.SetSelectedRecursive(this, true);
                             }
@@ -720,7 +720,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new MethodInvoker(this.PELMETRAUnselectAllItems));
+                this.Invoke(new MethodInvoker(this.PELMETRAUnselectAllItems));
             }
             else
             {
@@ -734,7 +734,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.MultiItemsDelegate(this.PELMETRAUnselectItems), (object)yItems);
+                this.Invoke(new PELMETRAListView.MultiItemsDelegate(this.PELMETRAUnselectItems), yItems);
             }
             else
             {
@@ -751,13 +751,13 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.MultiItemsByIDDelegate(this.PELMETRAUnselectItemsByID), (object)yIDs);
+                this.Invoke(new PELMETRAListView.MultiItemsByIDDelegate(this.PELMETRAUnselectItemsByID), yIDs);
             }
             else
             {
                 // The ids are copied into a list once, so a lazy sequence is enumerated only once.
                 // Only rows that are currently selected are checked against the ids.
-                List<Guid> guidList = new List<Guid>((IEnumerable<Guid>)yIDs);
+                List<Guid> guidList = new List<Guid>(yIDs);
                 using (this._uiEvents.PushPopSection())
                 {
                     foreach (PELMETRAListViewItem itemSelection in this.PELMETRAGetSelectedItems<PELMETRAListViewItem>())
@@ -774,7 +774,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.SelectSingleItemDelegate(this.PELMETRASelectSingleItem), (object)yItem, (object)yFocus);
+                this.Invoke(new PELMETRAListView.SelectSingleItemDelegate(this.PELMETRASelectSingleItem), yItem, yFocus);
             }
             else
             {
@@ -856,7 +856,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.MultiItemsDelegate(this.PELMETRASelectMultiItems), (object)yItems);
+                this.Invoke(new PELMETRAListView.MultiItemsDelegate(this.PELMETRASelectMultiItems), yItems);
             }
             else
             {
@@ -874,7 +874,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.MultiItemsByIDDelegate(this.PELMETRASelectMultiItemsByID), (object)yIDs);
+                this.Invoke(new PELMETRAListView.MultiItemsByIDDelegate(this.PELMETRASelectMultiItemsByID), yIDs);
             }
             else
             {
@@ -889,7 +889,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new BoolTellerDelegate(this.PELMETRASelectFirstItem), (object)yFocus);
+                this.Invoke(new BoolTellerDelegate(this.PELMETRASelectFirstItem), yFocus);
             }
             else
             {
@@ -907,7 +907,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new BoolTellerDelegate(this.PELMETRASelectLastItem), (object)yFocus);
+                this.Invoke(new BoolTellerDelegate(this.PELMETRASelectLastItem), yFocus);
             }
             else if (this.Items.Count > 0)
             {
@@ -930,7 +930,7 @@ namespace CALNETEC.Windows.Forms.ListViews
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new PELMETRAListView.PELMETRAListViewItemGetterDelegate(this.PELMETRAExpandedRefreshOneItem), (object)yItem);
+                this.Invoke(new PELMETRAListView.PELMETRAListViewItemGetterDelegate(this.PELMETRAExpandedRefreshOneItem), yItem);
             }
             else
             {

@@ -82,7 +82,7 @@ namespace CALNETEC.Windows.Forms.ListViews
       {
         if (SelectedItem.Tag is T)
         {
-          tResult = (T)(object)SelectedItem.Tag;
+          tResult = (T)SelectedItem.Tag;
         }
       }
       return tResult;

@@ -458,11 +458,11 @@ namespace CALNETEC.Windows.Forms.Menus
             ToolStripDropDownButton button;
             if (_rootItem != null)
             {
-                button = new ToolStripDropDownButton(_rootItem.Text, (Image)null, (EventHandler)null, _rootItem.Name);
+                button = new ToolStripDropDownButton(_rootItem.Text, null, null, _rootItem.Name);
             }
             else
             {
-                button = new ToolStripDropDownButton(Text, (Image)null, (EventHandler)null, Name);
+                button = new ToolStripDropDownButton(Text, null, null, Name);
             }
             button.DisplayStyle = yDisplayStyle;
             button.DropDown = this;

@@ -194,7 +194,7 @@ namespace CALNETEC.Windows.Forms.Menus {
       // The Keys converter output depends on the culture. The localized Enter text is mapped back
       // to "Enter", and arrow and page names are replaced with arrow glyphs for the display
       // string.
-      return (String)TypeDescriptor.GetConverter(typeof(Keys)).ConvertToString(yKeys).
+      return TypeDescriptor.GetConverter(typeof(Keys)).ConvertToString(yKeys).
           Replace("Eingabetaste", "Enter").Replace("Up", "↑").Replace("PgUp", "Pg↑").
           Replace("PgDn", "Pg↓").Replace("Down", "↓").Replace("Left", "←").Replace("Right", "→");
     }
@@ -868,7 +868,7 @@ namespace CALNETEC.Windows.Forms.Menus {
         if (_contextMenu != null)
           return _contextMenu;
         if (OwnerItem is ToolStripDropDownButton) {
-          return ((ToolStripItem)OwnerItem).Tag as IE2KMenuEventsHandler;
+          return OwnerItem.Tag as IE2KMenuEventsHandler;
         }
         return null;
       }

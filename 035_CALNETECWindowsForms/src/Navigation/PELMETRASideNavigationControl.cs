@@ -378,7 +378,7 @@ namespace CALNETEC.Windows.Forms.Navigation
 		{
 			// Delegates with a null content control and then only records whether content exists,
 			// so contents can be supplied later through NavigationPanelGetContents.
-			PELMETRASideNavigationPanel pelmeTraSideNavigationPanel = AddNavigationPanel(yName, yText, yImageKeyPath, yToolTipText, yToolTipHeader, (Control)null, yCycleTabIndex);
+			PELMETRASideNavigationPanel pelmeTraSideNavigationPanel = AddNavigationPanel(yName, yText, yImageKeyPath, yToolTipText, yToolTipHeader, null, yCycleTabIndex);
 			pelmeTraSideNavigationPanel.HasContentControl = yHasContenControl;
 			return pelmeTraSideNavigationPanel;
 		}

@@ -88,7 +88,7 @@ namespace CALNETEC.Windows.Forms.Notes
 
                 ctxEditMenu = new PELMETRAContextMenuEditText(this.components);
 
-                ctxContextMenu = new PELMETRAContextMenuStrip(components, (PELMETRAMenuItem)miClipboard, true);
+                ctxContextMenu = new PELMETRAContextMenuStrip(components, miClipboard, true);
                 ctxContextMenu.PELMETRAMenuItemClicked += new PELMETRAContextMenuItemClickedEventHandler(ctxContextMenu_PELMETRAMenuItemClicked);
 
                 tsEntries = new PELMETRAToolStrip();

@@ -853,7 +853,7 @@ namespace CALNETEC.Windows.Forms.Notifications
         foreach (PELMETRANotificationListItem control in this.Controls)
         {
           // Reference comparison, so exactly the given item ends up selected.
-          control.PELMETRASetSelected(((object)control == (object)yItem), true, false);
+          control.PELMETRASetSelected((control == yItem), true, false);
         }
       }
       else

@@ -80,7 +80,7 @@ namespace CALNETEC.Windows.Forms.Notifications
 
                 cWriter.Write("BlurOnHide", _blurOnHide);
 
-                cWriter.Write("Position", (Enum)_position);
+                cWriter.Write("Position", _position);
                 cWriter.Write("PlaySound", _playSound);
 
                 cWriter.Write("UseExtendedForm", _useExtendedForm);
@@ -333,7 +333,7 @@ namespace CALNETEC.Windows.Forms.Notifications
                 {
                     cWriter.Write("MesssageTypeName", _messsageTypeName);
                     cWriter.Write("NotificationActive", _notificationActive);
-                    cWriter.Write("PlaySound", (Enum)_playSound);
+                    cWriter.Write("PlaySound", _playSound);
                 }
             }
 

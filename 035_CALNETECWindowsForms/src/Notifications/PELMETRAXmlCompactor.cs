@@ -48,7 +48,7 @@ namespace CALNETEC.Windows.Forms.XmlHelpers
         /// </summary>
         private string GetText(string yName)
         {
-            string text = XmlHelper.GetAttributeValue(yName, (string)null, _node);
+            string text = XmlHelper.GetAttributeValue(yName, null, _node);
             if (text == null)
             {
                 XmlNode subNode = XmlHelper.GetSubNode(yName, _node);

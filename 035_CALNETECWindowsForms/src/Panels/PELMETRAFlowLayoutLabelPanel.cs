@@ -678,7 +678,7 @@ namespace CALNETEC.Windows.Forms.Panels
       fl.Margin = this.Margin;
       // The theme is applied before OnPELMETRACustomizeLabel, so the size, borders and highlighting
       // set there take precedence over the theme.
-      IE2KFlowLayoutLabelBase ysc = fl as IE2KFlowLayoutLabelBase;
+      IE2KFlowLayoutLabelBase ysc = fl;
       if (ysc != null)
         ysc.PELMETRAApplyGUILayoutSet(E2KGUILayoutSetAwareType.BeforeAddToControl, OnE2KGUILayoutGetResposibleLayoutSet());
       OnPELMETRACustomizeLabel(fl);
@@ -709,7 +709,7 @@ namespace CALNETEC.Windows.Forms.Panels
       // The theme is applied after the explicit defaults and before Controls.Add, so themed values
       // win and are in place when the label first lays out.
       fl.PELMETRASetImageAndText(yImageKeyPath, yText, ContentAlignment.MiddleLeft);
-      IE2KFlowLayoutLabelBase ysc = fl as IE2KFlowLayoutLabelBase;
+      IE2KFlowLayoutLabelBase ysc = fl;
       if (ysc != null)
         ysc.PELMETRAApplyGUILayoutSet(E2KGUILayoutSetAwareType.BeforeAddToControl, OnE2KGUILayoutGetResposibleLayoutSet());
       this.Controls.Add(fl);
@@ -738,7 +738,7 @@ namespace CALNETEC.Windows.Forms.Panels
       fl.Margin = this.Margin;
       fl.EnableMouseHighLighting = true;
       fl.PELMETRASetImageAndText(yImageKeyPath, yText, ContentAlignment.MiddleLeft);
-      IE2KFlowLayoutLabelBase ysc = fl as IE2KFlowLayoutLabelBase;
+      IE2KFlowLayoutLabelBase ysc = fl;
       if (ysc != null)
         ysc.PELMETRAApplyGUILayoutSet(E2KGUILayoutSetAwareType.BeforeAddToControl, OnE2KGUILayoutGetResposibleLayoutSet());
       this.Controls.Add(fl);
@@ -765,7 +765,7 @@ namespace CALNETEC.Windows.Forms.Panels
       ls.TextAlign = yTextAlign;
       ls.Text = yText;
       ls.NormalColor = new PELMETRAColorPair(this.SectionLabelForeColor, this.SectionLabelBackColor);
-      IE2KFlowLayoutLabelBase ysc = ls as IE2KFlowLayoutLabelBase;
+      IE2KFlowLayoutLabelBase ysc = ls;
       if (ysc != null)
         ysc.PELMETRAApplyGUILayoutSet(E2KGUILayoutSetAwareType.BeforeAddToControl, OnE2KGUILayoutGetResposibleLayoutSet());
       this.Controls.Add(ls);

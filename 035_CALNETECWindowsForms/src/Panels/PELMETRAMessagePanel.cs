@@ -198,15 +198,15 @@ namespace CALNETEC.Windows.Forms.Panels
             {
                 return (PELMETRAMessageLabel)this.Invoke(
                     new PELMETRAShowMessageDelegate(this.PELMETRAShowMessage), new object[] {
-                        (object)yName
-                        , (object)yText
-                        , (object)yToolTipText
-                        , (object)yNormalColor
-                        , (object)yImageKeyPath
-                        , (object)yBorderStyle
-                        , (object)yPadding
-                        , (object)yAutoHideOnClick
-                        , (object)yClickHandler });
+                        yName
+                        , yText
+                        , yToolTipText
+                        , yNormalColor
+                        , yImageKeyPath
+                        , yBorderStyle
+                        , yPadding
+                        , yAutoHideOnClick
+                        , yClickHandler });
             }
 
             // A name identifies a notice: showing one with an existing name first removes the old

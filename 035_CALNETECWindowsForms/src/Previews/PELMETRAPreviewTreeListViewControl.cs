@@ -29,7 +29,7 @@ namespace CALNETEC.Windows.Forms.Previews
                 lvwInfos.ListStyle = PELMETRAListViewStyle.TreeListView;
                 // A throwaway item with no name/value pair is used only to define the NAME and
                 // VALUE columns.
-                lvwInfos.PELMETRAApplyColumnHeadersFrom(new PELMETRAPreviewTreeListViewItem((IE2KNameValuePair)null));
+                lvwInfos.PELMETRAApplyColumnHeadersFrom(new PELMETRAPreviewTreeListViewItem(null));
                 lvwInfos.PELMETRAApplyColumnHeadersToListView();
                 lvwInfos.SmallImageList = PELMETRAImageListStatifier.PELMETRANativeImageList; // Auf die Standard-ImageList referenzieren (Wird sonst nicht gesetzt)
 

@@ -197,7 +197,7 @@ namespace CALNETEC.Windows.Forms.Ribbons
 			// header is passed on as null.
 			string hdr = yToolTipHeader == string.Empty ? yText : yToolTipHeader;
 			retval = new PELMETRARibbonFileMenuLabel();
-			retval.Name = (string) yName;
+			retval.Name = yName;
 			retval.Text = yText;
 			toolTip.SetToolTipHeaderAndText(retval, hdr, yToolTipText);
 			retval.Dock = DockStyle.Top;

@@ -43,7 +43,7 @@ namespace CALNETEC.Windows.Forms.Scheduler
         }
         public static string GetNamesList(PELMETRASchedulerJob[] jobs)
         {
-            return CommaSeparated.GetList((System.Collections.IEnumerable)GetNamesArray(jobs));
+            return CommaSeparated.GetList(GetNamesArray(jobs));
         }
 
         /// <summary>

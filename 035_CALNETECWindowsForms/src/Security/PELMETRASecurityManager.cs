@@ -27,12 +27,12 @@ namespace CALNETEC.Windows.Forms.Security
         /// </summary>
         public void ShowFormCreatePasswordForID(IWin32Window yParent)
         {
-            ((Control)FormBase.CreateFormForRunAsNewApplication<PELMETRADialogCreatePasswordForID>()).Show();
+            FormBase.CreateFormForRunAsNewApplication<PELMETRADialogCreatePasswordForID>().Show();
         }
 
         public void ShowFormCreatePasswordForID(IWin32Window yParent, string yCaption, string yMessage)
         {
-            ((Control)FormBase.CreateFormForRunAsNewApplication<PELMETRADialogCreatePasswordForID>(new object[] { yCaption, yMessage })).Show();
+            FormBase.CreateFormForRunAsNewApplication<PELMETRADialogCreatePasswordForID>(new object[] { yCaption, yMessage }).Show();
         }
 
         /// <summary>
@@ -61,12 +61,12 @@ namespace CALNETEC.Windows.Forms.Security
         /// </summary>
         public void ShowFormQueryPasswordForID(IWin32Window yParent)
         {
-            ((Control)FormBase.CreateFormForRunAsNewApplication<PELMETRADialogQueryPasswordForID>()).Show();
+            FormBase.CreateFormForRunAsNewApplication<PELMETRADialogQueryPasswordForID>().Show();
         }
 
         public void ShowFormQueryPasswordForID(IWin32Window yParent, string yCaption, string yMessage)
         {
-            ((Control)FormBase.CreateFormForRunAsNewApplication<PELMETRADialogQueryPasswordForID>(new object[] { yCaption, yMessage })).Show();
+            FormBase.CreateFormForRunAsNewApplication<PELMETRADialogQueryPasswordForID>(new object[] { yCaption, yMessage }).Show();
         }
 
         /// <summary>

@@ -248,7 +248,7 @@ namespace CALNETEC.Windows.Forms.Selections
             PELMETRASelectionListLabel retval = yLabel;
             // The label must be added to Controls before SetChildIndex is called, since only a
             // child control can be moved to another index.
-            this.Controls.Add(retval as Control);
+            this.Controls.Add(retval);
             retval.Click += this.retval_Click;
             // With Dock set to Top, index 0 is docked last, so the newest label ends up below the
             // earlier ones and the labels appear in the order they were added.

@@ -340,7 +340,7 @@ namespace CALNETEC.Windows.Forms.Selections
                 {
                     // Labels are compared by reference, so exactly one label ends up selected even
                     // when two labels share the same name.
-                    myLabel.Selected = ((object) yLabel == (object) myLabel);
+                    myLabel.Selected = (yLabel == myLabel);
                     myLabel.Invalidate();
                 }
 
@@ -379,7 +379,7 @@ namespace CALNETEC.Windows.Forms.Selections
         {
             try
             {
-                Control myControl = (Control) yCreateAction();
+                Control myControl = yCreateAction();
                 myControl.Name = yName;
                 myControl.Dock = DockStyle.Fill;
                 panelControls.Controls.Add(myControl);

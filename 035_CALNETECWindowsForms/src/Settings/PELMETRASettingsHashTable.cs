@@ -84,7 +84,7 @@ namespace CALNETEC.Windows.Forms.Settings
                     {
                         // The current value is passed along, so its type and fallback come from
                         // the value already stored.
-                        HTValues[kvp.Key] = xReader.ReadObject(kvp.Key, kvp.Value, (bool?)null);
+                        HTValues[kvp.Key] = xReader.ReadObject(kvp.Key, kvp.Value, null);
                     }
                 }
             }
@@ -106,7 +106,7 @@ namespace CALNETEC.Windows.Forms.Settings
                     }
                     else
                     {
-                        xWriter.WriteObject(kvp.Key, kvp.Value, false, (bool?)null);
+                        xWriter.WriteObject(kvp.Key, kvp.Value, false, null);
                     }
                 }
             }

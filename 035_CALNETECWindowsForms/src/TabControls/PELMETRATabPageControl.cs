@@ -797,7 +797,7 @@ namespace CALNETEC.Windows.Forms.TabControls
 			if (this.TabPages.ContainsKey(yKey))
 			{
 				// nach änderung im control suchen!
-				TabPage tPage = (TabPage)this.TabPages[yKey];
+				TabPage tPage = this.TabPages[yKey];
 
 				// Aktuelle Selektion Berücksichtigung!
 				//
@@ -835,7 +835,7 @@ namespace CALNETEC.Windows.Forms.TabControls
 				this.Parent.Controls.Add(label);
 				label.BringToFront();
 
-				_htxTPDisabled[yKey] = (Label)label;
+				_htxTPDisabled[yKey] = label;
 				// A page added after OnHandleCreated gets its info entry here.
 				if (_pelmetraTabPages[yKey] == null)
 					_pelmetraTabPages.Add(new PELMETRATabPageInfo(oldIndex, tPage));
@@ -978,7 +978,7 @@ namespace CALNETEC.Windows.Forms.TabControls
 				//
 				if (this.TabPages.ContainsKey(yKey))
 				{
-					TabPage tPage = (TabPage)this.TabPages[yKey];
+					TabPage tPage = this.TabPages[yKey];
 					// merken!
 					_htxTPHidden[yKey] = tPage;
 

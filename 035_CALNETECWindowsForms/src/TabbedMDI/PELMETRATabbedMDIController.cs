@@ -569,7 +569,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
         return;
       }
 
-      Form yActiveMDIChildForm = ((Form)MDIParentForm).ActiveMdiChild;
+      Form yActiveMDIChildForm = MDIParentForm.ActiveMdiChild;
 
       if (_lastSelectedPELMETRAChildForm != null)
       {
@@ -1007,7 +1007,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 
     public Form GetMDIChildFormByID(String yID)
     {
-      return this._htxMDIChildFormByIDString[yID, (Form)null];
+      return this._htxMDIChildFormByIDString[yID, null];
     }
 
     public PELMETRATabLabel GetTabLabelByChildForm(Form yMDIChildForm)
@@ -1038,14 +1038,14 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 
     internal PELMETRATabbedMDIGroupPanel GetMDITabGroupByChildForm(Form yMDIChildForm)
     {
-      return this._htxMDITabGroupsByChildForm[yMDIChildForm, (PELMETRATabbedMDIGroupPanel)null];
+      return this._htxMDITabGroupsByChildForm[yMDIChildForm, null];
     }
     internal PELMETRATabbedMDIGroupPanel GetMDITabGroupByChildFormID(String yID)
     {
       Form yMDIChildForm = this.GetMDIChildFormByID(yID);
       if (yMDIChildForm != null)
       {
-        return this._htxMDITabGroupsByChildForm[yMDIChildForm, (PELMETRATabbedMDIGroupPanel)null];
+        return this._htxMDITabGroupsByChildForm[yMDIChildForm, null];
       }
       return null;
     }
@@ -1540,7 +1540,7 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 
         if (_removeFromMDIClient)
         {
-          Form yActiveMDIChildForm = ((Form)_MDIHostForm).ActiveMdiChild;
+          Form yActiveMDIChildForm = _MDIHostForm.ActiveMdiChild;
           _MDIClient.Controls.Remove(yMDIChildForm);
           if (e.CloseReason == CloseReason.MdiFormClosing)
           {

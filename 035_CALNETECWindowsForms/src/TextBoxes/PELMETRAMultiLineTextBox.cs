@@ -809,7 +809,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             // set, whereas the typing path below re-splits only when a limit is actually broken.
             if (yForceCorrection)
             {
-                if (mTXCorrectionSettings.LimitMaxLines != 0 || mTXCorrectionSettings.LimitMaxColumns != 0 || mTXCorrectionSettings.LimitTextSplitOptions != (SplitToLinesOptions)0)
+                if (mTXCorrectionSettings.LimitMaxLines != 0 || mTXCorrectionSettings.LimitMaxColumns != 0 || mTXCorrectionSettings.LimitTextSplitOptions != 0)
                 {
                     // Assigning Lines raises TextChanged; the pushed section keeps OnTextChanged
                     // from re-entering auto-correction while the text is rewritten.

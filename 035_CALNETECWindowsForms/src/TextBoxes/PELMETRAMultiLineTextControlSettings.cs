@@ -111,7 +111,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes {
     /// sets already updated. Moving it earlier would let it run on stale limits.
     /// </summary>
     public void ApplyTo(PELMETRAMultiLineTextControl yMTX) {
-      ApplyTo((IE2KMultiLineTextBox)yMTX.MTX);
+      ApplyTo(yMTX.MTX);
       yMTX.MTXCorrectionSettings.CorrectionMode = _correctionMode;
       yMTX.MTXCorrectionSettings.LimitMaxLines = _limitMaxLines;
       yMTX.MTXCorrectionSettings.LimitMaxColumns = _limitMaxColumns;
@@ -505,7 +505,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes {
     public void ApplyTo(PELMETRAMultiLineTextBox yMTB) {
       // The cast picks the interface overload, which writes the correction values without the
       // control-level callback.
-      MTXCorrectionSettings.ApplyTo((IE2KMultiLineTextBox)yMTB);
+      MTXCorrectionSettings.ApplyTo(yMTB);
 
       yMTB.AcceptsTab = AcceptsTab;
       yMTB.AcceptsReturn = AcceptsReturn;

@@ -368,49 +368,49 @@ namespace CALNETEC.Windows.Forms.TextBoxes
 
                 if (yAllowedChars != PELMETRATextBoxAllowedChars.None)
                 {
-                    if (Char.IsPunctuation((Char)ch))
+                    if (Char.IsPunctuation(ch))
                     {
                         if (yAllowedChars.HasFlag(PELMETRATextBoxAllowedChars.Punctuation) == false && IsDochErlaubt() == false)
                         {
                             yListener.AddError("Position [{0}] nicht erlaubtes Zeichen '{1}'.", i, ch);
                         }
                     }
-                    else if (Char.IsSeparator((Char)ch))
+                    else if (Char.IsSeparator(ch))
                     {
                         if (yAllowedChars.HasFlag(PELMETRATextBoxAllowedChars.Separator) == false && IsDochErlaubt() == false)
                         {
                             yListener.AddError("Position [{0}] Lerzeichen nicht erlaubt.", i);
                         }
                     }
-                    else if (Char.IsDigit((Char)ch))
+                    else if (Char.IsDigit(ch))
                     {
                         if (yAllowedChars.HasFlag(PELMETRATextBoxAllowedChars.Digit) == false && IsDochErlaubt() == false)
                         {
                             yListener.AddError("Position [{0}] Ziffern nicht erlaubt: '{1}'.", i, ch);
                         }
                     }
-                    else if (Char.IsUpper((Char)ch))
+                    else if (Char.IsUpper(ch))
                     {
                         if (yAllowedChars.HasFlag(PELMETRATextBoxAllowedChars.Upper) == false && IsDochErlaubt() == false)
                         {
                             yListener.AddError("Position [{0}] Großbuchstaben nicht erlaubt: '{1}'.", i, ch);
                         }
                     }
-                    else if (Char.IsLower((Char)ch))
+                    else if (Char.IsLower(ch))
                     {
                         if (yAllowedChars.HasFlag(PELMETRATextBoxAllowedChars.Lower) == false && IsDochErlaubt() == false)
                         {
                             yListener.AddError("Position [{0}] Kleinbuchstaben nicht erlaubt: '{1}'.", i, ch);
                         }
                     }
-                    else if (Char.IsWhiteSpace((Char)ch) == true && IsDochErlaubt() == false)
+                    else if (Char.IsWhiteSpace(ch) == true && IsDochErlaubt() == false)
                     {
                         if (yAllowedChars.HasFlag(PELMETRATextBoxAllowedChars.WhiteSpace) == false)
                         {
                             yListener.AddError("Position [{0}] Whitespace nicht erlaubt: '{1}'.", i, ch);
                         }
                     }
-                    else if (Char.IsSymbol((Char)ch) == true && IsDochErlaubt() == false)
+                    else if (Char.IsSymbol(ch) == true && IsDochErlaubt() == false)
                     {
                         if (yAllowedChars.HasFlag(PELMETRATextBoxAllowedChars.Symbol) == false)
                         {

@@ -672,7 +672,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 
 				// The base factory returns null, so this class opens nothing on its own. A
 				// subclass must override OnPELMETRADropDownCreatePopupForm to supply the popup.
-				if ((Object)popupForm != null)
+				if (popupForm != null)
 				{
 					// Bounds are relative to the owning ToolStrip, so the point is converted
 					// through Parent to screen coordinates. The popup starts 1 px right of the

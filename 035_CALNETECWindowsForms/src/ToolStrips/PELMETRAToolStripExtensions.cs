@@ -25,7 +25,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
         /// </summary>
         public static void RemoveFromParent(this ToolStripItem yItem, bool yDispose = true)
         {
-            var _parent = yItem.GetCurrentParent() as ToolStrip;
+            var _parent = yItem.GetCurrentParent();
             if (_parent != null)
                 _parent.Items.Remove(yItem);
             if (yDispose)
@@ -38,7 +38,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
         /// </summary>
         public static void InsertToParentBefore(this ToolStripItem yItem, ToolStripItem yBeforeItem)
         {
-            var _parent = yItem.GetCurrentParent() as ToolStrip;
+            var _parent = yItem.GetCurrentParent();
             if (_parent != null)
             {
                 var _index = _parent.Items.IndexOf(yBeforeItem);

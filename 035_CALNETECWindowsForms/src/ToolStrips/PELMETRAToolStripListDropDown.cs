@@ -93,7 +93,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
             {
                if(components is System.IDisposable)
                {
-                  ((System.IDisposable)components).Dispose();
+                  components.Dispose();
                }
             }
 			}
@@ -567,7 +567,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 						// Matching is by hash code, not Equals, so two distinct tags with equal
 						// hashes are both checked; the key stored is the caller's tag, not
 						// ALI.Tag.
-						if(((object)ALI.Tag).GetHashCode() == tag.GetHashCode())
+						if(ALI.Tag.GetHashCode() == tag.GetHashCode())
 						{
 							_htCheckedItems[tag] = ALI;
 						}

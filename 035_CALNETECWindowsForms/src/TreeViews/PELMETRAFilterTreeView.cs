@@ -254,7 +254,7 @@ namespace CALNETEC.Windows.Forms.TreeViews
 				// over an untagged node over "C" gives "A.C".
 				PELMETRATreeNodeDescriptor tag = node.Tag as PELMETRATreeNodeDescriptor;
 				if (tag != null)
-					url = ((string)tag.TagName) + ((url != "") ? "." : "") + url;
+					url = tag.TagName + ((url != "") ? "." : "") + url;
 
 				// The start node's own segment is added before the break, so it is part of the
 				// result; if it is not an ancestor the walk runs to the root.
@@ -296,7 +296,7 @@ namespace CALNETEC.Windows.Forms.TreeViews
 					else if (tag.Tag is int)
 						url = string.Format("{0}[{1}]", tag.TagName, tag.TagAsInt.ToString()) + ((url != "") ? "." : "") + url;
 					else
-						url = ((string)tag.TagName) + ((url != "") ? "." : "") + url;
+						url = tag.TagName + ((url != "") ? "." : "") + url;
 				}
 
 				if (node == yStartNode) break;

@@ -387,7 +387,7 @@ namespace CALNETEC.Windows.Forms.TreeViews
                 if (value == true)
                 {
                     // Replaces any context menu already assigned.
-                    ContextMenuStrip = (ContextMenuStrip)ctxCheckSimpleMenu;
+                    ContextMenuStrip = ctxCheckSimpleMenu;
                 }
                 else
                 {
@@ -1368,7 +1368,7 @@ namespace CALNETEC.Windows.Forms.TreeViews
                     {  var r= PELMETRAFindNodeByNameRecursive(n as PELMETRATreeNode, yName);
                         if (r != null)
                         {
-                            return r as PELMETRATreeNode;
+                            return r;
                         }
                     }
                 }

@@ -88,8 +88,8 @@ namespace CALNETEC.Windows.Forms.WebBrowser
 		/// </summary>
 		public void XAbleControls()
 		{
-			((System.Windows.Forms.Control)ribBack).Enabled = ParentBrowserForm?.PELMETRACanGoBack ?? false;
-			((System.Windows.Forms.Control)ribForward).Enabled = ParentBrowserForm?.PELMETRACanGoForward ?? false;
+			ribBack.Enabled = ParentBrowserForm?.PELMETRACanGoBack ?? false;
+			ribForward.Enabled = ParentBrowserForm?.PELMETRACanGoForward ?? false;
 		}
 	}
 }

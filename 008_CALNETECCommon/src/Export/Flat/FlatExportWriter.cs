@@ -74,7 +74,7 @@ namespace CALNETEC.Common.Export.Flat
       {
         // The cast picks the Stream overload; without it overload resolution would not reach the
         // stream path.
-        this.Save((Stream)stream);
+        this.Save(stream);
       }
     }
 

@@ -479,7 +479,7 @@ namespace CALNETEC.Common.Net.DirectoryServices
 					{
 						for (int i=1;i<deServices.Length;i++)
 						{
-							ActiveDirectoryHelper.DisposeEntries((DirectoryEntry)deServices[i]);
+							ActiveDirectoryHelper.DisposeEntries(deServices[i]);
 						}
 						ret			= deServices[0];
 					}

@@ -49,7 +49,7 @@ namespace CALNETEC.Common.SQL.Schema
                         // With a connection, the server list is read once and cached. Later
                         // databases added on the server are not seen until a new collection is
                         // made.
-                        _databaseNames = GetDatabaseNamesFromSQL() as string[];
+                        _databaseNames = GetDatabaseNamesFromSQL();
                     }
                 }
 

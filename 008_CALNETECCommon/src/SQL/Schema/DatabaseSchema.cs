@@ -24,7 +24,7 @@ namespace CALNETEC.Common.SQL.Schema
         /// </summary>
         public static SQLStatisticsInfo[] GetInfosFromRowSet(SQLDatabaseInfo yDBInfo, string yRowSetName, TransactionProvider yTPRovider, ExceptionListener yListener)
         {
-            return SQLStatisticsInfo.GetInfosFromRowSet(yDBInfo, yRowSetName, yTPRovider, (SqlConnection)null, yListener);
+            return SQLStatisticsInfo.GetInfosFromRowSet(yDBInfo, yRowSetName, yTPRovider, null, yListener);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace CALNETEC.Common.SQL.Schema
         /// </summary>
         public static SQLStatisticsInfo[] GetInfosFromRowSet(SQLDatabaseInfo yDBInfo, string yRowSetName, SqlConnection yConnection, ExceptionListener yListener)
         {
-            return SQLStatisticsInfo.GetInfosFromRowSet(yDBInfo, yRowSetName, (TransactionProvider)null, yConnection, yListener);
+            return SQLStatisticsInfo.GetInfosFromRowSet(yDBInfo, yRowSetName, null, yConnection, yListener);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace CALNETEC.Common.SQL.Schema
             List<SQLStatisticsInfo> infos = new List<SQLStatisticsInfo>();
             // Errors go into a sub-listener and are not thrown. If the query fails, the caller
             // gets the statistics read up to that point, possibly an empty array.
-            ExceptionListener listener = yListener.NewSubListener("GetInfosFromRowSet") as ExceptionListener;
+            ExceptionListener listener = yListener.NewSubListener("GetInfosFromRowSet");
             
             SqlCommand curCmd = null;
             try
@@ -127,7 +127,7 @@ namespace CALNETEC.Common.SQL.Schema
                 {
                 }
             }
-            return (SQLStatisticsInfo[])infos.ToArray();
+            return infos.ToArray();
         }
 
         #endregion //Methoden

@@ -1194,7 +1194,7 @@ namespace CALNETEC.Common.SQL.Universal
         /// <returns>Array von Daten vom gleichen Typ wie (alle Elemente sind castbar nach) der Template-DataHolder, Liste/Null.</returns>
         public UniversalDataHolderBase[] QueryRecord(UniversalDataHolderBase yDataHolder, UniversalManagerQueryDef yQueryDef, TransactionProvider yTProvider, ExceptionListener yExListener)
         {
-            return QueryRecord(yDataHolder, yQueryDef, (string)null, yTProvider, yExListener);
+            return QueryRecord(yDataHolder, yQueryDef, null, yTProvider, yExListener);
         }
 
         /// <summary>
@@ -1240,7 +1240,7 @@ namespace CALNETEC.Common.SQL.Universal
 
         public bool QueryRecord(UniversalDataHolderBase yFirstDataHolder, HandleDataHolderAtQueryDelegate yHandleDataHolderCallBack, object yState, UniversalManagerQueryDef yQueryDef, TransactionProvider yTProvider, ExceptionListener yExListener)
         {
-            return QueryRecord(yFirstDataHolder, yHandleDataHolderCallBack, yState, yQueryDef, (string)null, yTProvider, yExListener);
+            return QueryRecord(yFirstDataHolder, yHandleDataHolderCallBack, yState, yQueryDef, null, yTProvider, yExListener);
         }
 
         public bool QueryRecord(UniversalDataHolderBase yFirstDataHolder, HandleDataHolderAtQueryDelegate yHandleDataHolderCallBack, object yState, UniversalManagerQueryDef yQueryDef, string yOrderTagName, TransactionProvider yTProvider, ExceptionListener yListener)
@@ -1312,7 +1312,7 @@ namespace CALNETEC.Common.SQL.Universal
 
         public void QueryRecord<T>(UniversalDataHolderTransportTable<T> yTable, UniversalManagerQueryDef yQueryDef, TransactionProvider yTProvider, ExceptionListener yExListener) where T : UniversalDataHolderBase
         {
-            this.QueryRecord<T>(yTable, yQueryDef, (string)null, yTProvider, yExListener);
+            this.QueryRecord<T>(yTable, yQueryDef, null, yTProvider, yExListener);
         }
 
         public void QueryRecord<T>(UniversalDataHolderTransportTable<T> yTable, UniversalManagerQueryDef yQueryDef, string yOrderTagName, TransactionProvider yTProvider, ExceptionListener yListener) where T : UniversalDataHolderBase
@@ -1321,7 +1321,7 @@ namespace CALNETEC.Common.SQL.Universal
 
             try
             {
-                _manipulationHandlers.BeforeQueryRecords((UniversalDataHolderBase)yTable.CloneTemplate, yQueryDef, yTProvider, exListener);
+                _manipulationHandlers.BeforeQueryRecords(yTable.CloneTemplate, yQueryDef, yTProvider, exListener);
                 exListener.ThrowIfHasCatchedExceptions();
 
                 // The result is written into the transport table. The after-query hooks are not
@@ -1517,7 +1517,7 @@ namespace CALNETEC.Common.SQL.Universal
                 command.CommandTimeout = _sqlCommandTimeOutSec;
                 yTProvider.AddTPTableLoggerEntry(_sqlTableName);
 
-                command.CommandText = BuildQueryDefSelectCommandText((UniversalDataHolderBase)yTable.CloneTemplate, yQueryDef, yOrderTagName, yTProvider, command);
+                command.CommandText = BuildQueryDefSelectCommandText(yTable.CloneTemplate, yQueryDef, yOrderTagName, yTProvider, command);
                 SqlActionEntry sae = this.SqlActionLogger.LogNewAction(command);
 
                 int fetchedRows = 0;

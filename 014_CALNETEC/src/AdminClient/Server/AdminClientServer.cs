@@ -99,7 +99,7 @@ namespace CALNETEC.AdminClient.Server
 			DBConnectionManager yDBConnMgr,
 			CAServiceRunTimeEnvironment yRTE)
 		{
-			ICoreAdminEnvironment cae = (ICoreAdminEnvironment) yEnvironment;
+			ICoreAdminEnvironment cae = yEnvironment;
 			
 			DebugLog.WriteLine("AdminClientServer: Initialisiere Services...");
 

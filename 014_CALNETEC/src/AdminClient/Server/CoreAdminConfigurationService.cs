@@ -641,7 +641,7 @@ namespace CALNETEC.AdminClient.Server
 			bool result = false;
 			try
 			{
-				result = ((SQLDatabaseObjectCollection)new SQLDatabaseInfo(yConnectionData).FullTextCatalogs).Count > 0;
+				result = new SQLDatabaseInfo(yConnectionData).FullTextCatalogs.Count > 0;
 			}
 			catch (Exception ex)
 			{

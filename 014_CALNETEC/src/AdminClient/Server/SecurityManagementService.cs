@@ -55,12 +55,12 @@ namespace CALNETEC.AdminClient.Server
 
 		public UserPhysicalData[] LoadUsersFromOtherAdmin(Guid ySessionID, SqlServerConnectionData yConnectionData, ExceptionListener yListener)
 		{
-			return ((ISecurityIdentityManager)_sm).LoadUsersFromOtherAdmin(ySessionID, yConnectionData, yListener);
+			return _sm.LoadUsersFromOtherAdmin(ySessionID, yConnectionData, yListener);
 		}
 
 		public ImportUserResult ImportUser(Guid ySessionID, UserPhysicalData[] yUsersToImport, bool yTestOnly, ExceptionListener yListener)
 		{
-			return ((ISecurityIdentityManager)_sm).ImportUser(ySessionID, yUsersToImport, yTestOnly, yListener);
+			return _sm.ImportUser(ySessionID, yUsersToImport, yTestOnly, yListener);
 		}
 
 		/// <summary>

@@ -205,9 +205,9 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 							}
 
 							// Infoservice
-							string tInfoBindTo = tBindTo + ((RemoteServiceDaten.WellKnownRemoteServiceDaten) _runtimeEnvironment.CoreAdminDynamicConfiguration.RemoteServiceInfoConfig).InstanceName;
+							string tInfoBindTo = tBindTo + _runtimeEnvironment.CoreAdminDynamicConfiguration.RemoteServiceInfoConfig.InstanceName;
 							// Login
-							string tDataBindTo = tBindTo + ((RemoteServiceDaten.WellKnownRemoteServiceDaten) _runtimeEnvironment.CoreAdminDynamicConfiguration.LoginConfig).InstanceName;
+							string tDataBindTo = tBindTo + _runtimeEnvironment.CoreAdminDynamicConfiguration.LoginConfig.InstanceName;
 
 							tInfoBindTosBuilder.Append(tInfoBindTo);
 							tBindTosBuilder.Append(tDataBindTo);

@@ -485,7 +485,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 			{
 				lock (this.SyncRoot)
 				{
-					CoreCheckToDoJob job = this[yCoreName] as CoreCheckToDoJob;
+					CoreCheckToDoJob job = this[yCoreName];
 					if (job != null)
 					{
 						job.Working = true;
@@ -498,7 +498,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 			{
 				lock (this.SyncRoot)
 				{
-					CoreCheckToDoJob job = this[yCoreName] as CoreCheckToDoJob;
+					CoreCheckToDoJob job = this[yCoreName];
 					if (job != null)
 					{
 						job.Error = true;
@@ -839,7 +839,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 					// Zero is not a defined ServiceControllerStatus value. It is returned when no
 					// controller is set or the query fails, so callers can tell that apart from
 					// every real state.
-					ServiceControllerStatus retStatus = (ServiceControllerStatus)0; // = 0
+					ServiceControllerStatus retStatus = 0; // = 0
 					try
 					{
 						if (_svc != null)
@@ -860,7 +860,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
 					}
 					catch
 					{
-						retStatus = (ServiceControllerStatus)0;
+						retStatus = 0;
 					}
 					DebugLog.WriteLine(_logChannelCheckMandantAvailability, "GetCoreServiceRunningStatus für Core {0}: {1}", _name, retStatus);
 					return retStatus;

@@ -91,7 +91,7 @@ namespace CALNETEC.CoreAdmin.CoreInstallation
         // The pool manager expands the top-level names into the full dependency closure, so the
         // result holds more assemblies than mNames.
         PoolAssemblyInfoCollection Abhaengigkeiten = _poolAssemblyInfoManagerProvider.PxyUpdatePoolManager.GetNeededAssembliesForAssembly(mNames);
-        if ((object)Abhaengigkeiten != null)
+        if (Abhaengigkeiten != null)
         { // die Assemblies in AssemblyFileDeliveryFileInfoCollection hineinstecken
           List<AssemblyDeliveryFileInfo> InfoList = new List<AssemblyDeliveryFileInfo>();
           foreach (PoolAssemblyInfo PAI in Abhaengigkeiten)

@@ -510,7 +510,7 @@ namespace CALNETEC.CoreAdmin.WebService
 	    {
 		    try
 		    {
-				(PrivateLoginService as IKeepAliveService).DoKeepAlive(ySessionID);
+				PrivateLoginService.DoKeepAlive(ySessionID);
 		    }
 		    catch(Exception e)
 		    {
@@ -522,7 +522,7 @@ namespace CALNETEC.CoreAdmin.WebService
 	    {
 		    try
 		    {
-				return (PrivateLoginService as IKeepAliveService).DoKeepAliveSync(ySessionID);
+				return PrivateLoginService.DoKeepAliveSync(ySessionID);
 		    }
 		    catch(Exception e)
 		    {

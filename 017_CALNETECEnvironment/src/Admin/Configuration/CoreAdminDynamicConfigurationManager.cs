@@ -26,12 +26,12 @@ namespace CALNETEC.Environment.Admin.Configuration
 
 		public void SetConfiguration(CoreAdminDynamicConfiguration yConfig, Guid ySessionId, ExceptionListener yExListener)
 		{
-			InternSetConfiguration(_storePath, DynamicConfigSaveMode.FullSave, (SelfStoringDynamicConfigurationBase)yConfig, ySessionId, yExListener);
+			InternSetConfiguration(_storePath, DynamicConfigSaveMode.FullSave, yConfig, ySessionId, yExListener);
 		}
 		
         public void SetConfigurationOnlyChanged(CoreAdminDynamicConfiguration yConfig, Guid ySessionId, ExceptionListener yExListener)
         {
-            InternSetConfiguration(_storePath, DynamicConfigSaveMode.SaveOnlyChanged, (SelfStoringDynamicConfigurationBase)yConfig, ySessionId, yExListener);
+            InternSetConfiguration(_storePath, DynamicConfigSaveMode.SaveOnlyChanged, yConfig, ySessionId, yExListener);
         }
 
 		/// <summary>

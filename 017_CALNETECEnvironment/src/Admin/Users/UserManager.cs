@@ -630,7 +630,7 @@ namespace CALNETEC.Environment.Admin.Users
 
             SqlWorkerGetUserData lWorker = new SqlWorkerGetUserData(yID, TransactionManager, this);
 
-            return lWorker.DoWork(lEx) && (SecurityIdentity)lWorker.WorkerReturnWert != null;
+            return lWorker.DoWork(lEx) && lWorker.WorkerReturnWert != null;
         }
 
 

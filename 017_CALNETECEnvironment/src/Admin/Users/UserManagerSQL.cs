@@ -337,7 +337,7 @@ namespace CALNETEC.Environment.Admin.Users
 			SqlCommand tSqlCommand = null;
 			try
 			{
-				UniversalManagerQueryDef tClonedQueryDef = (yQueryDef as UniversalManagerQueryBody).Clone() as UniversalManagerQueryDef;
+				UniversalManagerQueryDef tClonedQueryDef = yQueryDef.Clone() as UniversalManagerQueryDef;
 
 				tSqlCommand = yProvider.NewSqlCommand();
 				tSqlCommand.CommandText = "SELECT [SecurityUser].[ID], [SecurityUser].[Name], [SecurityUser].[Description], [SecurityUser].[FullName], [SecurityUser].[SID], [SecurityUser].[ADID], [SecurityUser].[Properties], [SecurityUser].[DefaultMandantID] ";
@@ -695,7 +695,7 @@ namespace CALNETEC.Environment.Admin.Users
 			SqlCommand tSqlCommand = null;
 			try
 			{
-				UniversalManagerQueryDef tClonedQueryDef = (yQueryDef as UniversalManagerQueryBody).Clone() as UniversalManagerQueryDef;
+				UniversalManagerQueryDef tClonedQueryDef = yQueryDef.Clone() as UniversalManagerQueryDef;
 				
 				tSqlCommand = yProvider.NewSqlCommand();
 				tSqlCommand.CommandText = "SELECT [SecurityGroup].[ID], [SecurityGroup].[ParentID], [SecurityGroup].[IsPrinciple], [SecurityGroup].[Name], [SecurityGroup].[Description] ";
@@ -927,7 +927,7 @@ namespace CALNETEC.Environment.Admin.Users
 			SqlCommand tSqlCommand = null;
 			try
 			{
-				UniversalManagerQueryDef tClonedQueryDef = (yQueryDef as UniversalManagerQueryBody).Clone() as UniversalManagerQueryDef;
+				UniversalManagerQueryDef tClonedQueryDef = yQueryDef.Clone() as UniversalManagerQueryDef;
 
 				tClonedQueryDef.SetStandardTableName("UMS_SU");
 				tClonedQueryDef.MainTableAlias = "UMS_SG";
@@ -1025,7 +1025,7 @@ namespace CALNETEC.Environment.Admin.Users
 			try
 			{
 				tSqlCommand = yProvider.NewSqlCommand();
-				UniversalManagerQueryDef tClonedQueryDef = (yQueryDef as UniversalManagerQueryBody).Clone() as UniversalManagerQueryDef;
+				UniversalManagerQueryDef tClonedQueryDef = yQueryDef.Clone() as UniversalManagerQueryDef;
 				
 				tClonedQueryDef.SetStandardTableName("UMS_SG");
 				tClonedQueryDef.MainTableAlias = "UMS_SGI";
@@ -1073,7 +1073,7 @@ namespace CALNETEC.Environment.Admin.Users
 			try
 			{
 				tSqlCommand = yProvider.NewSqlCommand();
-				UniversalManagerQueryDef tClonedQueryDef = (yQueryDef as UniversalManagerQueryBody).Clone() as UniversalManagerQueryDef;
+				UniversalManagerQueryDef tClonedQueryDef = yQueryDef.Clone() as UniversalManagerQueryDef;
 				
 				tClonedQueryDef.SetStandardTableName("UMS_SG");
 				tClonedQueryDef.MainTableAlias = "UMS_SGI";
@@ -1203,7 +1203,7 @@ namespace CALNETEC.Environment.Admin.Users
             SqlCommand tSqlCommand = null;
             try
             {
-                UniversalManagerQueryDef tClonedQueryDef = (yQueryDef as UniversalManagerQueryBody).Clone() as UniversalManagerQueryDef;
+                UniversalManagerQueryDef tClonedQueryDef = yQueryDef.Clone() as UniversalManagerQueryDef;
 
                 tClonedQueryDef.SetStandardTableName("UMS_SG");
                 tClonedQueryDef.MainTableAlias = "UMS_SU";

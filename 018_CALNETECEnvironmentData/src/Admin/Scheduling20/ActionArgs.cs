@@ -96,7 +96,7 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 		public void SetParameterValue(string yName, bool yValue)
 		{
 			string bVal = yValue ? bool.TrueString : bool.FalseString;
-			SetParameterValue(yName, (string) bVal);
+			SetParameterValue(yName, bVal);
 		}
 
 		public void SetParameterValue(string yName, string yValue)

@@ -207,7 +207,7 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 			}
 			void IScheduleActionEnvironment.SubscriptionManager_ActivateSubscription(CALNETEC.Subscriptions.SubscriptionActivationArgs activationArgs)
 			{
-				((CALNETEC.Subscriptions.ISubscriptionManagerProvider)CAEnv).SubscriptionManager.ActivateSubscription(activationArgs);
+				CAEnv.SubscriptionManager.ActivateSubscription(activationArgs);
 			}
 
 			IScheduleActionEnvironment IScheduleActionEnvironmentProvider.SchedEnvironment
@@ -416,7 +416,7 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 			_assemblyName = CALNETEC.Common.XmlHelper.GetAttributeValue("AssemblyName", "", yNode);
 			_fullClassName = CALNETEC.Common.XmlHelper.GetAttributeValue("ClassName", "", yNode);
 			_threadCulture = CALNETEC.Common.XmlHelper.GetAttributeValue("ThreadCulture", "de-AT", yNode);
-			_threadPriority = (System.Threading.ThreadPriority)CALNETEC.Common.XmlHelper.GetAttributeValue("ThreadPriority", System.Threading.ThreadPriority.Normal, yNode);
+			_threadPriority = CALNETEC.Common.XmlHelper.GetAttributeValue("ThreadPriority", System.Threading.ThreadPriority.Normal, yNode);
 		}
 
 		public void WriteToXmlNode(System.Xml.XmlNode yNode, System.Xml.XmlDocument yDocument)

@@ -588,7 +588,7 @@ namespace CALNETEC.Environment.Data.Admin.Scheduling20
 			// Count and type are read directly, so the rule that Once goes with count 0 is not
 			// enforced here.
 			this._periodeCount = CALNETEC.Common.XmlHelper.GetAttributeValue("PeriodeCount", 0, yNode);
-			this._periodeType = (SchedulePeriodeType)CALNETEC.Common.XmlHelper.GetAttributeValue("PeriodeType", SchedulePeriodeType.Once, yNode);
+			this._periodeType = CALNETEC.Common.XmlHelper.GetAttributeValue("PeriodeType", SchedulePeriodeType.Once, yNode);
 			_name = CALNETEC.Common.XmlHelper.GetAttributeValue("Name", "", yNode);
 			_description = CALNETEC.Common.XmlHelper.GetAttributeValue("Description", "", yNode);
 			_overrideParameters = CALNETEC.Common.XmlHelper.GetAttributeValue("OverrideParameters", this._overrideParameters, yNode);

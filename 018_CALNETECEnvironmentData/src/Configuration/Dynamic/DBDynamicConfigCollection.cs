@@ -193,7 +193,7 @@ namespace CALNETEC.Environment.Data.Configuration.Dynamic
 			for(int i=0;i<allNames.Length;i++)
 			{
 				this.RemoveSetting("Names/DB"+i.ToString());
-				string uniquename = (string)allNames[i];
+				string uniquename = allNames[i];
 				if(uniquename.Trim().ToUpper()!=yDBUniqueName.Trim().ToUpper())
 				{
 					newNameList.Add(uniquename);

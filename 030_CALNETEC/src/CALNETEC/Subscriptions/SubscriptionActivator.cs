@@ -172,7 +172,7 @@ namespace CALNETEC.Subscriptions
 				{
 					// Sorted by descending average, so the slowest targets make up the top
 					// TargetStatsTopRankMaxCountForStatistics (20) entries.
-					targetStats.Sort((IComparer<SubscriptionTargetStats>) new SubscriptionTargetStatsComparer());
+					targetStats.Sort(new SubscriptionTargetStatsComparer());
 					stats.TargetStats = new SubscriptionTargetStats[topCount];
 					targetStats.CopyTo(0, stats.TargetStats, 0, topCount);
 				}
@@ -360,7 +360,7 @@ namespace CALNETEC.Subscriptions
 						ActivateSubscriptionJob job = _alSubscriptionActivateJobs[i] as ActivateSubscriptionJob;
 						// Matching is by reference, not by ID, so only jobs of this exact holder
 						// instance are removed.
-						if ((object) job.HolderInstance == (object) yHolder)
+						if (job.HolderInstance == yHolder)
 						{
 							_alSubscriptionActivateJobs.RemoveAt(i);
 							i--;

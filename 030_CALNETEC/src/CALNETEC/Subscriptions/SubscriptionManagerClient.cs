@@ -202,7 +202,7 @@ namespace CALNETEC.Subscriptions
             if (_udpClient != null)
             {
                 _udpClient.ActivationsReceived -= new SubscriptionUDPActivationsReceivedEventHandler(_udpClient_ActivationsReceived);
-                IDisposable udpDisposable = _udpClient as IDisposable;
+                IDisposable udpDisposable = _udpClient;
                 if (udpDisposable != null)
                 {
                     udpDisposable.Dispose();

@@ -108,12 +108,12 @@ namespace CALNETEC.Update.SQLSchema.Obsolete
             // AllWasOK decides between commit and rollback.
             if (_util.ExecuteSQLScriptFromString(yScript, false, _tProvider, yListener).AllWasOK)
             {
-                ((TransactionProvider)_tProvider).Commit();
+                _tProvider.Commit();
                 returnValue = true;
             }
             else
             {
-                ((TransactionProvider)_tProvider).Rollback();
+                _tProvider.Rollback();
             }
 
             return returnValue;

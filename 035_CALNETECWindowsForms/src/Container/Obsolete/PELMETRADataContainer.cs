@@ -130,7 +130,7 @@ namespace CALNETEC.Windows.Forms.Container.Obsolete
         /// </summary>
         private bool ShouldSerializeReadOnly()
         {
-            return (bool)ReadOnly != GetDefaultReadOnly();
+            return ReadOnly != GetDefaultReadOnly();
         }
 
         private void ResetReadOnly()

@@ -33,7 +33,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 
         private void RaisePELMETRASelectNodeChanged(object ySender, PELMETRADesktopNodeEventArgs yArgs)
         {
-            PELMETRADesktopNodeEventHandler handler = (PELMETRADesktopNodeEventHandler)(Events[_eventKeyPELMETRASelectNodeChanged] as System.Delegate);
+            PELMETRADesktopNodeEventHandler handler = (PELMETRADesktopNodeEventHandler)Events[_eventKeyPELMETRASelectNodeChanged];
             if ((handler != null))
             {
                 handler(ySender, yArgs);

@@ -33,7 +33,7 @@ namespace CALNETEC.Windows.Forms.Controls.Desktop
 
         private void RaisePELMETRADesktopTileItemViewerStyleChanged(object ySender, EventArgs yArgs)
         {
-            EventHandler handler = (EventHandler)(Events[_eventKeyPELMETRADesktopTileItemViewerStyleChanged] as System.Delegate);
+            EventHandler handler = (EventHandler)Events[_eventKeyPELMETRADesktopTileItemViewerStyleChanged];
             if ((handler != null))
             {
                 handler(ySender, yArgs);

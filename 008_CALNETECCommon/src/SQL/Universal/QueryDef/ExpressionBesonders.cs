@@ -432,7 +432,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 
             foreach (T enumInstanz in yWerte)
             {
-                object enumInstanzObj = enumInstanz as object;
+                object enumInstanzObj = enumInstanz;
                 if (enumInstanzObj is System.Enum)
                 {
                     // Unboxing to int only works when the enum's underlying type is int; an enum
@@ -1021,7 +1021,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
             XmlHelper.EnsureAttribute("TableName", yNode, yDocument).Value = _joinedTableName;
             XmlHelper.EnsureAttribute("TableAlias", yNode, yDocument).Value = _joinedTableAlias;
             XmlHelper.EnsureAttribute("SubQueryTableName", yNode, yDocument).Value = _subQueryTableName;
-            XmlHelper.SetAttributeValue("JoinType", (System.Enum)_joinType, yNode, yDocument);
+            XmlHelper.SetAttributeValue("JoinType", _joinType, yNode, yDocument);
             XmlNode joinConditionNode = XmlHelper.EnsureSubNode("JoinCondition", yNode, yDocument);
             // The join condition must not be null, or writing throws.
             _joinCondition.WriteToXmlNode(joinConditionNode, yDocument);

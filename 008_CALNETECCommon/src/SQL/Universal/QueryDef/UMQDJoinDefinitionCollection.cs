@@ -318,7 +318,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
         {
             // A missing attribute yields an inner join. Clear() drops the current joins and their
             // parameter sub-collections before the file's joins are added.
-            _defaultJoinType = (UMQDJoinType)XmlHelper.GetAttributeValue(
+            _defaultJoinType = XmlHelper.GetAttributeValue(
                 "DefaultJoinType", UMQDJoinType.Inner, yNode);
             //jede vorhanden Join Definition wird hier gelÃķscht!!!
             Clear();

@@ -276,7 +276,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
             foreach (UMQDParameterCollection tSubCollection in _subCollections)
             {
                 XmlNode tNode = XmlHelper.CreateSubNode("UMQDParameterCollection", yNode, yDocument);
-                ((IXmlNodeSaveable)tSubCollection).WriteToXmlNode(tNode, yDocument);
+                tSubCollection.WriteToXmlNode(tNode, yDocument);
             }
         }
         #endregion

@@ -387,7 +387,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
             if (clonedDef.Offset > 0)
             {
                 //1. Fuellen des Commands mit den selektierenden Spalten welche zurueckgegeben werden sollen!
-                 UniversalManagerSqlBuilder.FillSelectCommandFromQueryDefAndOrderByAndAddParameters((IIsolationLevelTainted)yTProvider, yMainTableName, clonedDef, yDataHolderToFill, cmd, true);
+                 UniversalManagerSqlBuilder.FillSelectCommandFromQueryDefAndOrderByAndAddParameters(yTProvider, yMainTableName, clonedDef, yDataHolderToFill, cmd, true);
                 //2. Generieren dieser Order-Spalten für das 2:1 Join der "OFFSET" subquery
                 UniversalManagerQueryDef queryDef = this.Clone() as UniversalManagerQueryDef;
                 queryDef.Offset = 0;
@@ -409,7 +409,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
             {
                 // Without an offset the command is built directly from this instance, not from a
                 // clone.
-                UniversalManagerSqlBuilder.FillSelectCommandFromQueryDefAndOrderByAndAddParameters((IIsolationLevelTainted)yTProvider, yMainTableName, this, yDataHolderToFill, cmd, false);
+                UniversalManagerSqlBuilder.FillSelectCommandFromQueryDefAndOrderByAndAddParameters(yTProvider, yMainTableName, this, yDataHolderToFill, cmd, false);
             }
 
             return cmd;

@@ -62,7 +62,7 @@ namespace CALNETEC.Environment.Admin.Configuration.Old
         {
             // 2010-02-25: Cast to ISelfStoringFlatInfoHolder to access DataHolder that contains changed property names. Required
             // to implement partial (changed) storage - see save mode enum DynamicConfigSaveMode:
-            ISelfStoringFlatInfoHolder infoHolder = (ISelfStoringFlatInfoHolder)ySelfStoringConfig;
+            ISelfStoringFlatInfoHolder infoHolder = ySelfStoringConfig;
 
             // Deletions come first so that a name both removed and changed ends up written, not
             // erased.
@@ -182,7 +182,7 @@ namespace CALNETEC.Environment.Admin.Configuration.Old
         {
             bool hadValues = false;
             ExceptionListener subListener = yListener.NewSubListener("FillConfigFromNode");
-            ISelfStoringFlatInfoHolder infoHolder = (ISelfStoringFlatInfoHolder)ySelfSoringConfig;
+            ISelfStoringFlatInfoHolder infoHolder = ySelfSoringConfig;
 
             // Read DynamicConfig-Infos:
             InfoNode node = CommonNamespace.GetInfoNode( yPath, subListener);
