@@ -2282,7 +2282,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
                         // SynchronizingObject is set. Any override of
                         // OnPELMETRASelectFirstItemByMatchKey that is reached through the
                         // incremental path must marshal to the UI thread itself.
-                        _timerMatchKey = new System.Timers.Timer(100);
+                        _timerMatchKey = new System.Timers.Timer(MATCHKEY_TIMER_INTERVAL_MS);
                         // AutoReset is false, so each Start gives one search pass about 100 ms
                         // later (MATCHKEY_TIMER_INTERVAL_MS) rather than a repeating one.
                         _timerMatchKey.AutoReset = false;
@@ -2294,7 +2294,7 @@ namespace CALNETEC.Windows.Forms.DropDowns
                         //verwerfen ...
                         _matchKey = "";
                         //matchkey ist eine Sekunde gültig
-                        _matchKeyLimit = DateTime.Now.AddMilliseconds(1000);
+                        _matchKeyLimit = DateTime.Now.AddMilliseconds(MATCHKEY_MAXIMUM_AGE_MS);
                     }
                     // Keys are collected upper-cased. For example, typing "m" and then "u" within
                     // one second searches for "MU", while a key after the one-second window
