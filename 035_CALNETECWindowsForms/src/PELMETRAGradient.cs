@@ -119,12 +119,12 @@ public struct PELMETRAGradient : IXmlNodeSaveable
         yNeedDispose = true;
         if (Direction != PELMETRAGradientDirection.None)
         {
-            PELMETRALinearGradientStyle pelmeTraLinearGradientStyle = new PELMETRALinearGradientStyle(Direction);
+            PELMETRALinearGradientStyle style = new PELMETRALinearGradientStyle(Direction);
             // A Reverse flag in the direction swaps the colours, so the gradient runs from
             // StopColor to StartColor.
-            Color color = (pelmeTraLinearGradientStyle.Reverse ? StopColor : StartColor);
-            Color color2 = (pelmeTraLinearGradientStyle.Reverse ? StartColor : StopColor);
-            brush = new LinearGradientBrush(yRectangle, color, color2, pelmeTraLinearGradientStyle.GradientMode);
+            Color fromColor = (style.Reverse ? StopColor : StartColor);
+            Color toColor = (style.Reverse ? StartColor : StopColor);
+            brush = new LinearGradientBrush(yRectangle, fromColor, toColor, style.GradientMode);
         }
         else if (StartColor != Color.Empty)
         {

@@ -81,12 +81,12 @@ public struct PELMETRALinearGradientStyle : IXmlNodeSaveable
     {
         // Defaults come from None: Center and Reverse false, mode Horizontal. These are used for
         // any attribute that is missing.
-        PELMETRALinearGradientStyle pelmeTraLinearGradientStyle = new PELMETRALinearGradientStyle(PELMETRAGradientDirection.None);
-        _center = XmlHelper.GetAttributeValue("Center", pelmeTraLinearGradientStyle._center, yNode);
-        _reverse = XmlHelper.GetAttributeValue("Reverse", pelmeTraLinearGradientStyle._reverse, yNode);
+        PELMETRALinearGradientStyle defaults = new PELMETRALinearGradientStyle(PELMETRAGradientDirection.None);
+        _center = XmlHelper.GetAttributeValue("Center", defaults._center, yNode);
+        _reverse = XmlHelper.GetAttributeValue("Reverse", defaults._reverse, yNode);
         // The mode is stored as its integer value, matching the write side, and the number is cast
         // back without a range check.
-        _gradientMode = (LinearGradientMode)XmlHelper.GetAttributeValue("GradientMode", (int)pelmeTraLinearGradientStyle._gradientMode, yNode);
+        _gradientMode = (LinearGradientMode)XmlHelper.GetAttributeValue("GradientMode", (int)defaults._gradientMode, yNode);
     }
 
     public void WriteToXmlNode(XmlNode yNode, XmlDocument yDocument)

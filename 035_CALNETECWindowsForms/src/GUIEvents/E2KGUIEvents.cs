@@ -130,10 +130,10 @@ namespace CALNETEC.Windows.Forms.GUIEvents
 		/// </summary>
 		public Guid GetChannelIDByForm(Form yForm)
 		{
-			PELMETRABaseForm pelmeTraBaseForm = yForm as PELMETRABaseForm;
-			if (pelmeTraBaseForm != null)
+			PELMETRABaseForm baseForm = yForm as PELMETRABaseForm;
+			if (baseForm != null)
 			{
-				return pelmeTraBaseForm.PELMETRAFormID;
+				return baseForm.PELMETRAFormID;
 			}
 			return Guid.Empty;
 		}

@@ -274,16 +274,16 @@ namespace CALNETEC.Windows.Forms.Gendering
 		/// </summary>
 		public virtual void ReadFromXmlNode(XmlNode yNode)
 		{
-			PELMETRATermInstance pelmeTraTermInstance = new PELMETRATermInstance();
-			this._id = XmlHelper.GetAttributeValue("ID", pelmeTraTermInstance._id, yNode);
-			this._text = XmlHelper.GetAttributeValue("Text", pelmeTraTermInstance._text, yNode);
-			this._index = XmlHelper.GetAttributeValue("Index", pelmeTraTermInstance._index, yNode);
-			this._text = XmlHelper.GetAttributeValue("Text", pelmeTraTermInstance._text, yNode);
-			this._termID = XmlHelper.GetAttributeValue("TermID", pelmeTraTermInstance._termID, yNode);
-			this._roleID = XmlHelper.GetAttributeValue("RoleID", pelmeTraTermInstance._roleID, yNode);
-			this._sex = (PELMETRATermSex)XmlHelper.GetAttributeValue("Sex", (int)pelmeTraTermInstance._sex, yNode);
-			this._case = (PELMETRATermCase)XmlHelper.GetAttributeValue("Case", (int)pelmeTraTermInstance._case, yNode);
-			this._number = (PELMETRATermNumber)XmlHelper.GetAttributeValue("Number", (int)pelmeTraTermInstance._number, yNode);
+			PELMETRATermInstance defaults = new PELMETRATermInstance();
+			this._id = XmlHelper.GetAttributeValue("ID", defaults._id, yNode);
+			this._text = XmlHelper.GetAttributeValue("Text", defaults._text, yNode);
+			this._index = XmlHelper.GetAttributeValue("Index", defaults._index, yNode);
+			this._text = XmlHelper.GetAttributeValue("Text", defaults._text, yNode);
+			this._termID = XmlHelper.GetAttributeValue("TermID", defaults._termID, yNode);
+			this._roleID = XmlHelper.GetAttributeValue("RoleID", defaults._roleID, yNode);
+			this._sex = (PELMETRATermSex)XmlHelper.GetAttributeValue("Sex", (int)defaults._sex, yNode);
+			this._case = (PELMETRATermCase)XmlHelper.GetAttributeValue("Case", (int)defaults._case, yNode);
+			this._number = (PELMETRATermNumber)XmlHelper.GetAttributeValue("Number", (int)defaults._number, yNode);
 		}
 
 		/// <summary>

@@ -245,9 +245,9 @@ namespace CALNETEC.Windows.Forms.Navigation
 			// panel with an exact name match is returned, otherwise null.
 			foreach (Control item in base.Controls)
 			{
-				if (item is PELMETRASideNavigationPanel pelmeTraSideNavigationPanel && pelmeTraSideNavigationPanel.Name == yName)
+				if (item is PELMETRASideNavigationPanel panel && panel.Name == yName)
 				{
-					return pelmeTraSideNavigationPanel;
+					return panel;
 				}
 			}
 			return null;
@@ -303,9 +303,9 @@ namespace CALNETEC.Windows.Forms.Navigation
 				// the live collection.
 				foreach (Control item in base.ControlsArray)
 				{
-					if (item is PELMETRASideNavigationPanel pelmeTraSideNavigationPanel && !yDisposeContentControls)
+					if (item is PELMETRASideNavigationPanel panel && !yDisposeContentControls)
 					{
-						pelmeTraSideNavigationPanel.SetContentControl(null);
+						panel.SetContentControl(null);
 					}
 					item.Dispose();
 				}
@@ -332,9 +332,9 @@ namespace CALNETEC.Windows.Forms.Navigation
 		{
 			foreach (Control item in base.Controls)
 			{
-				if (item is PELMETRASideNavigationPanel pelmeTraSideNavigationPanel)
+				if (item is PELMETRASideNavigationPanel panel)
 				{
-					pelmeTraSideNavigationPanel.Collapse();
+					panel.Collapse();
 				}
 			}
 		}
@@ -351,9 +351,9 @@ namespace CALNETEC.Windows.Forms.Navigation
 				base.SuspendLayout();
 				foreach (Control item in base.Controls)
 				{
-					if (item is PELMETRASideNavigationPanel pelmeTraSideNavigationPanel && pelmeTraSideNavigationPanel.Expanded)
+					if (item is PELMETRASideNavigationPanel panel && panel.Expanded)
 					{
-						pelmeTraSideNavigationPanel.SetRestHeight();
+						panel.SetRestHeight();
 						break;
 					}
 				}
@@ -378,9 +378,9 @@ namespace CALNETEC.Windows.Forms.Navigation
 		{
 			// Delegates with a null content control and then only records whether content exists,
 			// so contents can be supplied later through NavigationPanelGetContents.
-			PELMETRASideNavigationPanel pelmeTraSideNavigationPanel = AddNavigationPanel(yName, yText, yImageKeyPath, yToolTipText, yToolTipHeader, null, yCycleTabIndex);
-			pelmeTraSideNavigationPanel.HasContentControl = yHasContenControl;
-			return pelmeTraSideNavigationPanel;
+			PELMETRASideNavigationPanel panel = AddNavigationPanel(yName, yText, yImageKeyPath, yToolTipText, yToolTipHeader, null, yCycleTabIndex);
+			panel.HasContentControl = yHasContenControl;
+			return panel;
 		}
 
 		/// <summary>
@@ -395,25 +395,25 @@ namespace CALNETEC.Windows.Forms.Navigation
 		/// <returns>das neue Navigationspanel</returns>
 		public PELMETRASideNavigationPanel AddNavigationPanel(string yName, string yText, string yImageKeyPath, string yToolTipText, string yToolTipHeader, Control yContentControl, bool yCycleTabIndex = true)
 		{
-			PELMETRASideNavigationPanel pelmeTraSideNavigationPanel = new PELMETRASideNavigationPanel(yName, yText, yImageKeyPath, _useSmallImages, false, yCycleTabIndex);
+			PELMETRASideNavigationPanel panel = new PELMETRASideNavigationPanel(yName, yText, yImageKeyPath, _useSmallImages, false, yCycleTabIndex);
 			// The tool tip is attached to the panel's header label, not to the panel itself.
-			toolTip.SetToolTipHeaderAndText(pelmeTraSideNavigationPanel.lblHeader, yToolTipHeader, yToolTipText);
-			pelmeTraSideNavigationPanel.NavigationPanelClicked += panel_NavigationPanelClicked;
-			pelmeTraSideNavigationPanel.NavigationPanelSelectionChanged += panel_NavigationPanelSelectionChanged;
-			pelmeTraSideNavigationPanel.NavigationPanelExpanded += panel_NavigationPanelExpanded;
-			pelmeTraSideNavigationPanel.NavigationPanelCollapsed += panel_NavigationPanelCollapsed;
-			pelmeTraSideNavigationPanel.ParentAsSideNavigationControl = this;
+			toolTip.SetToolTipHeaderAndText(panel.lblHeader, yToolTipHeader, yToolTipText);
+			panel.NavigationPanelClicked += panel_NavigationPanelClicked;
+			panel.NavigationPanelSelectionChanged += panel_NavigationPanelSelectionChanged;
+			panel.NavigationPanelExpanded += panel_NavigationPanelExpanded;
+			panel.NavigationPanelCollapsed += panel_NavigationPanelCollapsed;
+			panel.ParentAsSideNavigationControl = this;
 			// The panel is inserted at child index 0, so with docked layout each new panel takes
 			// the front position among its siblings.
-			base.Controls.Add(pelmeTraSideNavigationPanel);
-			base.Controls.SetChildIndex(pelmeTraSideNavigationPanel, 0);
+			base.Controls.Add(panel);
+			base.Controls.SetChildIndex(panel, 0);
 			if (yContentControl != null)
 			{
 				// Set after the panel is added to the control, so the content control is placed in
 				// an already parented panel.
-				pelmeTraSideNavigationPanel.SetContentControl(yContentControl);
+				panel.SetContentControl(yContentControl);
 			}
-			return pelmeTraSideNavigationPanel;
+			return panel;
 		}
 
 		private void panel_NavigationPanelCollapsed(object sender, PELMETRASideNavigationPanelEventArgs e)
@@ -546,32 +546,32 @@ namespace CALNETEC.Windows.Forms.Navigation
 		/// <param name="yExpand">Flag, ob das Panel geöffnet oder geschlossen werden soll. 0= unverändert, 1=öffnen, 2=schließen</param>
 		public void SelectNavigationPanel(string yName, XMLBoolean yExpand = XMLBoolean.Undefined)
 		{
-			PELMETRASideNavigationPanel pelmeTraSideNavigationPanel = null;
+			PELMETRASideNavigationPanel panel = null;
 			foreach (Control item in base.Controls)
 			{
-				if (item is PELMETRASideNavigationPanel pelmeTraSideNavigationPanel2)
+				if (item is PELMETRASideNavigationPanel candidate)
 				{
 					// Every panel's Selected flag is set, so at most one panel whose name equals
 					// yName stays selected; comparison is exact and case-sensitive, and a null
 					// yName throws.
-					pelmeTraSideNavigationPanel2.Selected = yName.Equals(pelmeTraSideNavigationPanel2.Name);
-					if (pelmeTraSideNavigationPanel2.Selected)
+					candidate.Selected = yName.Equals(candidate.Name);
+					if (candidate.Selected)
 					{
-						pelmeTraSideNavigationPanel = pelmeTraSideNavigationPanel2;
+						panel = candidate;
 					}
 				}
 			}
 			// Expansion is changed only when a matching panel was found; Undefined leaves the
 			// expanded state as it was.
-			if (pelmeTraSideNavigationPanel != null)
+			if (panel != null)
 			{
 				if (yExpand == XMLBoolean.True)
 				{
-					pelmeTraSideNavigationPanel.Expand();
+					panel.Expand();
 				}
 				else if (yExpand == XMLBoolean.False)
 				{
-					pelmeTraSideNavigationPanel.Collapse();
+					panel.Collapse();
 				}
 			}
 		}

@@ -544,8 +544,7 @@ public class E2KMDIChildForm : PELMETRABaseForm, IE2KJITToolTipProvider
     {
         if (yRibbonBand != null)
         {
-            PELMETRARibbonTabBar[] pelmeTraRibbonTabBarsToMerge = PELMETRARibbonTabBarsToMerge;
-            foreach (PELMETRARibbonTabBar tabBar in pelmeTraRibbonTabBarsToMerge)
+            foreach (PELMETRARibbonTabBar tabBar in PELMETRARibbonTabBarsToMerge)
             {
                 // Skipping names already present makes repeated attaches, for example on every
                 // activation, add each tab bar only once.
@@ -582,8 +581,7 @@ public class E2KMDIChildForm : PELMETRABaseForm, IE2KJITToolTipProvider
     {
         if (yPELMETRAToolStripPanel != null)
         {
-            PELMETRAToolStrip[] pelmeTraToolStripsToMerge = PELMETRAToolStripsToMerge;
-            foreach (PELMETRAToolStrip toolStrip in pelmeTraToolStripsToMerge)
+            foreach (PELMETRAToolStrip toolStrip in PELMETRAToolStripsToMerge)
             {
                 // Each strip is inserted after yAfter. For several strips, the host panel's insert
                 // rule decides their final order.

@@ -63,15 +63,15 @@ namespace CALNETEC.Windows.Forms.XmlHelpers
 		{
 			// A fresh instance supplies the fallback for each missing attribute, so absent
 			// attributes reset to the defaults rather than keeping the old values.
-			PELMETRAXmlSchemaInfo pelmeTraXmlSchemaInfo = new PELMETRAXmlSchemaInfo();
-			this._name = XmlHelper.GetAttributeValue("PELMETRASchema", pelmeTraXmlSchemaInfo._name, yNode);
-			this._version = XmlHelper.GetAttributeValue("Version", pelmeTraXmlSchemaInfo._version, yNode);
-			this._preferAttributes = XmlHelper.GetAttributeValue("PreferAttributes", pelmeTraXmlSchemaInfo._preferAttributes, yNode);
+			PELMETRAXmlSchemaInfo defaults = new PELMETRAXmlSchemaInfo();
+			this._name = XmlHelper.GetAttributeValue("PELMETRASchema", defaults._name, yNode);
+			this._version = XmlHelper.GetAttributeValue("Version", defaults._version, yNode);
+			this._preferAttributes = XmlHelper.GetAttributeValue("PreferAttributes", defaults._preferAttributes, yNode);
 		}
 
 		public virtual void WriteToXmlNode(XmlNode yNode, XmlDocument yDocument)
 		{
-			PELMETRAXmlSchemaInfo pelmeTraXmlSchemaInfo = new PELMETRAXmlSchemaInfo();
+			PELMETRAXmlSchemaInfo defaults = new PELMETRAXmlSchemaInfo();
 			// The name is always written, even when empty; version and PreferAttributes are
 			// written only when they differ from the defaults, keeping files small.
 			XmlHelper.SetAttributeValue("PELMETRASchema", this._name, yNode, yDocument);
@@ -79,7 +79,7 @@ namespace CALNETEC.Windows.Forms.XmlHelpers
 			{
 				XmlHelper.SetAttributeValue("Version", this._version, yNode, yDocument);
 			}
-			if (this._preferAttributes != pelmeTraXmlSchemaInfo._preferAttributes)
+			if (this._preferAttributes != defaults._preferAttributes)
 			{
 				XmlHelper.SetAttributeValue("PreferAttributes", this._preferAttributes, yNode, yDocument);
 			}
