@@ -92,16 +92,15 @@ namespace CALNETEC.DataTransfer
 			XmlNode subNode = XmlHelper.GetSubNode("ColumnMappings", yNode);
 			if (subNode != null)
 			{
-				foreach (object obj in subNode.ChildNodes)
+				foreach (XmlNode mappingNode in subNode.ChildNodes)
 				{
-					XmlNode xmlNode = (XmlNode)obj;
-					if (xmlNode.Name == "ColumnMapping")
+					if (mappingNode.Name == "ColumnMapping")
 					{
-						string attributeValue = XmlHelper.GetAttributeValue("OriginalColumnName", "", xmlNode);
-						string attributeValue2 = XmlHelper.GetAttributeValue("MappedColumnName", "", xmlNode);
+						string originalColumnName = XmlHelper.GetAttributeValue("OriginalColumnName", "", mappingNode);
+						string mappedColumnName = XmlHelper.GetAttributeValue("MappedColumnName", "", mappingNode);
 						// Keys are upper-cased as in the indexer. A repeated original name keeps
 						// the last mapping read, and missing attributes give empty strings.
-						_htMappings[attributeValue.ToUpper()] = attributeValue2;
+						_htMappings[originalColumnName.ToUpper()] = mappedColumnName;
 					}
 				}
 			}
@@ -110,18 +109,18 @@ namespace CALNETEC.DataTransfer
 		public void WriteToXmlNode(XmlNode yNode, XmlDocument yDocument)
 		{
 			XmlHelper.EnsureAttribute("NewTableName", yNode, yDocument).Value = _newTableName;
-			XmlNode xmlNode = XmlHelper.EnsureSubNode("ColumnMappings", yNode, yDocument);
+			XmlNode mappingsNode = XmlHelper.EnsureSubNode("ColumnMappings", yNode, yDocument);
 			// Existing ColumnMapping nodes are not removed first, so writing twice into the same
 			// node adds the entries again.
 			foreach (DictionaryEntry dictionaryEntry in _htMappings)
 			{
 				if (dictionaryEntry.Key is string && dictionaryEntry.Value is string)
 				{
-					string text = (string)dictionaryEntry.Key;
-					string value = (string)dictionaryEntry.Value;
-					XmlNode xmlNode2 = XmlHelper.CreateSubNode("ColumnMapping", xmlNode, yDocument);
-					XmlHelper.EnsureAttribute("OriginalColumnName", xmlNode2, yDocument).Value = text;
-					XmlHelper.EnsureAttribute("MappedColumnName", xmlNode2, yDocument).Value = value;
+					string originalColumnName = (string)dictionaryEntry.Key;
+					string mappedColumnName = (string)dictionaryEntry.Value;
+					XmlNode mappingNode = XmlHelper.CreateSubNode("ColumnMapping", mappingsNode, yDocument);
+					XmlHelper.EnsureAttribute("OriginalColumnName", mappingNode, yDocument).Value = originalColumnName;
+					XmlHelper.EnsureAttribute("MappedColumnName", mappingNode, yDocument).Value = mappedColumnName;
 				}
 			}
 		}

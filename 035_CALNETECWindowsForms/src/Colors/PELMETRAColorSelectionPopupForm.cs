@@ -34,9 +34,9 @@ public class PELMETRAColorSelectionPopupForm : PELMETRAPopupFormBase
         _autoCloseOnSelect = yAutoCloseOnSelect;
         // Preselects the owner's current color: a single color for a label, the fore color of the
         // pair for a pair drop-down.
-        if (_parent is PELMETRAColorSelectionLabel pelmeTraColorSelectionLabel)
+        if (_parent is PELMETRAColorSelectionLabel colorLabel)
         {
-            ctlSelectionPanel.SetColor(pelmeTraColorSelectionLabel.SelectedKnownColor);
+            ctlSelectionPanel.SetColor(colorLabel.SelectedKnownColor);
         }
         else if (_parent is PELMETRAColorPairSelectionDropDown colorPairSelectionDropDown)
         {

@@ -97,11 +97,11 @@ namespace CALNETEC.Windows.Forms.Gendering
 		public PELMETRATermInstance[] MatchesAnyField(string yText, PELMETRAStringSearchFlags yFlags)
 		{
 			List<PELMETRATermInstance> list = new List<PELMETRATermInstance>();
-			foreach (PELMETRATermInstance pelmeTraTermInstance in this.GetInstances())
+			foreach (PELMETRATermInstance instance in this.GetInstances())
 			{
-				if (pelmeTraTermInstance.MatchesAnyField(yText, yFlags))
+				if (instance.MatchesAnyField(yText, yFlags))
 				{
-					list.Add(pelmeTraTermInstance);
+					list.Add(instance);
 				}
 			}
 			return list.ToArray();

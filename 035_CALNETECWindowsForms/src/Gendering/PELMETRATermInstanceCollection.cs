@@ -18,28 +18,28 @@ namespace CALNETEC.Windows.Forms.Gendering
 		/// </summary>
 		public IEnumerable<PELMETRARoleDefinition> GetUsedRoleDefinitions()
 		{
-			IDTaintedList<PELMETRARoleDefinition> idtaintedList = new IDTaintedList<PELMETRARoleDefinition>();
-			foreach (PELMETRATermInstance pelmeTraTermInstance in this.GetList())
+			IDTaintedList<PELMETRARoleDefinition> roles = new IDTaintedList<PELMETRARoleDefinition>();
+			foreach (PELMETRATermInstance instance in this.GetList())
 			{
-				if (pelmeTraTermInstance.Role != null)
+				if (instance.Role != null)
 				{
-					idtaintedList.Add(pelmeTraTermInstance.Role);
+					roles.Add(instance.Role);
 				}
 			}
-			return idtaintedList.ToArray();
+			return roles.ToArray();
 		}
 
 		public IEnumerable<PELMETRARoleChange> GetPossibleRoleChanges()
 		{
-			IDTaintedList<PELMETRARoleChange> idtaintedList = new IDTaintedList<PELMETRARoleChange>();
-			foreach (PELMETRATermInstance pelmeTraTermInstance in this.GetList())
+			IDTaintedList<PELMETRARoleChange> roleChanges = new IDTaintedList<PELMETRARoleChange>();
+			foreach (PELMETRATermInstance instance in this.GetList())
 			{
-				if (pelmeTraTermInstance.Role != null)
+				if (instance.Role != null)
 				{
-					idtaintedList.Add(new PELMETRARoleChange(pelmeTraTermInstance));
+					roleChanges.Add(new PELMETRARoleChange(instance));
 				}
 			}
-			return idtaintedList.ToArray();
+			return roleChanges.ToArray();
 		}
 
 		public IDTaintedList<PELMETRATermInstance> InternalList
@@ -124,23 +124,22 @@ namespace CALNETEC.Windows.Forms.Gendering
 		/// </summary>
 		public void ReadFromXmlNode(XmlNode yNode)
 		{
-			foreach (object obj in yNode.ChildNodes)
+			foreach (XmlNode childNode in yNode.ChildNodes)
 			{
-				XmlNode yNode2 = (XmlNode)obj;
 				PELMETRATermInstance item = new PELMETRATermInstance();
-				item.ReadFromXmlNode(yNode2);
+				item.ReadFromXmlNode(childNode);
 				this._liste.Add(item);
 			}
 		}
 
 		public void WriteToXmlNode(XmlNode yNode, XmlDocument yDocument)
 		{
-			foreach (PELMETRATermInstance pelmeTraTermInstance in this._liste)
+			foreach (PELMETRATermInstance item in this._liste)
 			{
 				// The child element is named after the occurrence text, encoded so that it forms a
 				// valid XML name.
-				XmlNode yNode2 = XmlHelper.CreateSubNode(XmlConvert.EncodeLocalName(pelmeTraTermInstance.Text), yNode, yDocument);
-				pelmeTraTermInstance.WriteToXmlNode(yNode2, yDocument);
+				XmlNode childNode = XmlHelper.CreateSubNode(XmlConvert.EncodeLocalName(item.Text), yNode, yDocument);
+				item.WriteToXmlNode(childNode, yDocument);
 			}
 		}
 

@@ -265,9 +265,9 @@ namespace CALNETEC.Windows.Forms.TabbedMDI
 		{
 			// Old submenu items are disposed before refilling, so each popup builds a fresh list.
 			this.pbiChangeTo.PELMETRAClearAllItemsAndDispose();
-			foreach(PELMETRAMenuItem pelmeTraMenuItem in this.MDITabGroupPanel.PELMETRAGetMenuOfContainedTabs())
+			foreach(PELMETRAMenuItem menuItem in this.MDITabGroupPanel.PELMETRAGetMenuOfContainedTabs())
 			{
-				this.pbiChangeTo.PELMETRAAddItem(pelmeTraMenuItem);
+				this.pbiChangeTo.PELMETRAAddItem(menuItem);
 			}
 			this.pbiChangeTo.Visible = (this.pbiChangeTo.DropDownItems.Count > 0);
 		}
