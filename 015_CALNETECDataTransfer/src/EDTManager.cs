@@ -103,9 +103,8 @@ namespace CALNETEC.DataTransfer
 			bool result;
 			try
 			{
-				bool exported = ExportData(yManipType, edtdataWriter, yTableName, yQueryDef, yMode, yMapping, yListener);
+				result = ExportData(yManipType, edtdataWriter, yTableName, yQueryDef, yMode, yMapping, yListener);
 				edtdataWriter.EndWrite();
-				result = exported;
 			}
 			finally
 			{
@@ -125,9 +124,8 @@ namespace CALNETEC.DataTransfer
 			bool result;
 			try
 			{
-				bool exported = ExportData(yManipType, edtdataWriter, yTableName, yQueryDef, yMode, yMapping, yListener);
+				result = ExportData(yManipType, edtdataWriter, yTableName, yQueryDef, yMode, yMapping, yListener);
 				edtdataWriter.EndWrite();
-				result = exported;
 			}
 			finally
 			{
