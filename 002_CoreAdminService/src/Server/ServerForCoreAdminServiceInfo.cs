@@ -6,7 +6,6 @@ using System.IO;
 using CALNETEC.CoreAdmin;
 using CALNETEC.CoreAdmin.ServiceInfo;
 using CALNETEC.CAClient.Remoting.ServiceInfo;
-using CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Common;
 using CALNETEC.Common.Net;

@@ -5,7 +5,6 @@ using CALNETEC.Common;
 using CALNETEC.CoreAdmin;
 using CALNETEC.CoreAdmin.Login;
 
-using CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 
 using System.Runtime.Remoting;
 using CALNETEC.Common.WindowsService;

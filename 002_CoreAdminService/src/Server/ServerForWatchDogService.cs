@@ -10,7 +10,6 @@ using CALNETEC.Environment.Data;
 using System.Threading;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
-using RemoteServiceDaten = CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 using System.Data.Odbc;
 using System.Data.OleDb;
 using System.IO;

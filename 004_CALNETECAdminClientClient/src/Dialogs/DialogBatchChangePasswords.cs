@@ -1,7 +1,6 @@
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.Common;
 using CALNETEC.Common.Exceptions;
-using CALNETEC.Common.Infos;
 using CALNETEC.Environment.Data.Admin.Users;
 using CALNETEC.Windows.Forms;
 using System;

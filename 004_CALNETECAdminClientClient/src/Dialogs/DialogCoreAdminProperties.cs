@@ -7,7 +7,6 @@ using CALNETEC.Common.Exceptions;
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.FileDelivery.Remoting;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
-using CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 using CALNETEC.Environment.Data.Internet;
 
 namespace CALNETEC.AdminClient.Client.Dialogs

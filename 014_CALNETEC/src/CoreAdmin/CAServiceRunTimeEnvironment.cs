@@ -16,7 +16,6 @@ using CALNETEC.Environment.Data.Admin.WebService;
 using CALNETEC.Environment.Data.CACore;
 using CALNETEC.Environment.Data.Configuration;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
-using CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 using CALNETEC.Environment.Data.Configuration.Static;
 using CALNETEC.Environment.Data.Internet;
 using CALNETEC.Environment.Data.UpdatePackages;

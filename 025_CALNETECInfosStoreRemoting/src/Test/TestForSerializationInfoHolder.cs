@@ -1,6 +1,5 @@
 namespace CALNETEC.Infos.Store.Remoting.Test
 {
-  using System.Runtime.Serialization;
   using System.Runtime.Serialization.Formatters.Binary;
   using System.IO;
 

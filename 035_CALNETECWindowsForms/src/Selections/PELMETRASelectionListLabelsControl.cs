@@ -1,7 +1,6 @@
 using CALNETEC.Windows.Forms.Labels;
 using System;
 using System.ComponentModel;
-using System.Windows.Forms;
 
 namespace CALNETEC.Windows.Forms.Selections
 {

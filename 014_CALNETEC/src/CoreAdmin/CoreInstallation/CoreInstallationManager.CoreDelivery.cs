@@ -19,7 +19,6 @@ using CALNETEC.Common.WindowsService;
 
 using CALNETEC.Environment.Data;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
-using RemoteServiceDaten = CALNETEC.Environment.Data.Configuration.Dynamic.RemoteServiceDaten;
 using CALNETEC.Environment.Data.Configuration.Static;
 using CALNETEC.Environment.WatchDog;
 using CALNETEC.Environment.Data.Configuration;
