@@ -381,10 +381,10 @@ namespace CoreAdminService
 
 				// StopWaiting sets _dontLock before it pulses, so a thread that only gets here
 				// after the stop request skips the wait instead of blocking on a pulse it has
-				// already missed.
-				if (!_dontLock)
+				// already missed. The flag is read under the lock that the pulse takes.
+				lock (_waitingObject)
 				{
-					lock (_waitingObject)
+					if (!_dontLock)
 					{
 						// The main thread stays parked here for the whole service lifetime; the
 						// shutdown steps below run only after StopWaiting pulses _waitingObject.

@@ -390,11 +390,16 @@ namespace CALNETEC.Common
 										// Kanal hat nichts mehr zu senden..
 										lock( this._lockObjectChannelStarted )
 										{
-											this._htexChannelStarted.Remove( yChannelKey );
-										}
-										lock( this._lockObjectBufferedData )
-										{
-											this._htexBufferedData.Remove( yChannelKey );
+											// Checked again under the lock that SetChannelStarted takes, so a channel
+											// started again meanwhile keeps its entry and its buffer.
+											if( !this._htexChannelStarted[ yChannelKey, false ] )
+											{
+												this._htexChannelStarted.Remove( yChannelKey );
+												lock( this._lockObjectBufferedData )
+												{
+													this._htexBufferedData.Remove( yChannelKey );
+												}
+											}
 										}
 										continue;
 									}

@@ -409,7 +409,7 @@ namespace CALNETEC.Security
         {
             if (!IsMaster)
             {
-                return ParentManager.CheckUserIdentityByWindowsSIDAdvanced(ySID, yOnlyIfActivatedForSIDLogin, yListener);
+                return ParentManager.CheckUserIdentityByWindowsSIDAdvanced(ySID, yOnlyIfActivatedForSIDLogin, yLayerType, yListener);
             }
             CheckUserIdentityResult result = new CheckUserIdentityResult();
             result.ResultType = CheckUserIdentityResultType.WrongUserOrPassword;

@@ -79,9 +79,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
                 // A name already in the module list is refused; the node keeps its old name.
                 if (!StringHelpers.Contains(yNewName, moduleNames))
                 {
-                    // Only the instance name, start class and start assembly are copied to the new
-                    // entry; other settings of the old module, such as its alias mappings, are not
-                    // carried over.
+                    // The instance name, start class, start assembly and alias mappings are copied
+                    // to the new entry.
                     CoreModuleConfiguration coreModuleConfig = CurrentCoreConfig.CoreModules.GetModuleConfig(_modulName);
                     string instanceName = coreModuleConfig.InstanzName;
                     string startClassAssemblyName = coreModuleConfig.StartClassAssemblyName;
@@ -93,6 +92,8 @@ namespace CALNETEC.AdminClient.Client.Nodes
                     _moduleConfiguration.StartClassName = startClassName;
                     _moduleConfiguration.StartClassAssemblyName = startClassAssemblyName;
                     _moduleConfiguration.InstanzName = instanceName;
+                    foreach (string alias in coreModuleConfig.DbMapping.DBAliasNames)
+                        _moduleConfiguration.DbMapping.SetNewAliasDBUniqueMapping(alias, coreModuleConfig.DbMapping.GetDBUniqueNameFromAlias(alias), coreModuleConfig.DbMapping.NeedsAliasFixData(alias));
                     SaveCurrentCoreConfig();
                     // The field is updated only after saving, so a failed save leaves the node on
                     // the old name.

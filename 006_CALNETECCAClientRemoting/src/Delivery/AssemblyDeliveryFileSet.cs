@@ -179,10 +179,11 @@ namespace CALNETEC.CAClient.Remoting.Delivery
             // expected one.
             FileSet.OverwriteErrorResult retval = FileSet.OverwriteErrorResult.IgnoreOk;
             AssemblyDeliveryFileInfo ai = (AssemblyDeliveryFileInfo)yFileInfo;
-            // ai.FileName is used as given, so a relative name resolves against the process
-            // working directory. An empty or unparseable FileVersion makes this throw out of the
-            // handler.
-            Version vSource = new Version(FileVersionInfo.GetVersionInfo(ai.FileName).FileVersion);
+            // The file that could not be overwritten is read; without a readable FileVersion it
+            // counts as 0.0.0.0, as in CheckExistentVersions.
+            Version vSource;
+            if (!Version.TryParse(FileVersionInfo.GetVersionInfo(yDestinationPath).FileVersion, out vSource))
+                vSource = new Version(0, 0, 0, 0);
             if (vSource.CompareTo(ai.Version) < 0)
             {
                 retval = FileSet.OverwriteErrorResult.IgnoreNotOk; //NICHTFORCEN, damit der User aussteigen kann.

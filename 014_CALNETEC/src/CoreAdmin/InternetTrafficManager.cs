@@ -676,7 +676,7 @@ namespace CALNETEC.CoreAdmin
 						{
 							SmtpClient smtpClient = new SmtpClient(smtpServer, 25);
 							smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
-							smtpClient.EnableSsl = false;
+							smtpClient.EnableSsl = settings.UseSMTPAuthentication;
 							if (settings.UseSMTPAuthentication)
 							{
 								NetworkCredential nwc = new NetworkCredential(settings.SMTPUserName, settings.SMTPPassword);

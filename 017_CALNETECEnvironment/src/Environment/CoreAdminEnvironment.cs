@@ -216,8 +216,8 @@ namespace CALNETEC.Environment.Environment
 		}
 
 		/// <summary>
-		/// Never throws. If the lookup fails, the error is logged and PlainText is returned as the
-		/// fallback transport.
+		/// Never throws. If the lookup fails, the error is logged and HashedSHA1, the default of
+		/// UserManagerSQL.SuitablePWT, is returned as the fallback transport.
 		/// </summary>
 		public SecurityPasswortTransport GetSuitablePWT()
 		{
@@ -231,7 +231,7 @@ namespace CALNETEC.Environment.Environment
 				listener.AddExceptionInfo(new ExceptionInfo(ex));
 			}
 			listener.DebugLogIfCatchedExceptions();
-			return SecurityPasswortTransport.Plain;
+			return SecurityPasswortTransport.HashedSHA1;
 		}
 
 		/// <summary>

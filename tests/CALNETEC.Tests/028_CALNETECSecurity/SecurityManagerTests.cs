@@ -205,6 +205,11 @@ namespace CALNETEC.Tests.Security
 
 			dora.Properties = UserProperties.LoginWithSID;
 			Assert.Equal(CheckUserIdentityResultType.Validated, manager.CheckUserIdentityByWindowsSIDAdvanced("S-1-5-21-1", true, listener).ResultType);
+			// A child manager hands the layer on: the web service asks for a group dora is not in.
+			SecurityManager child = new SecurityManager(Fake<IChildSecurityManagerDataRetrieverProvider>.Create((yMethod, yArgs) =>
+				yMethod == "get_SecurityManager" ? manager : null));
+			Assert.Equal(CheckUserIdentityResultType.WrongUserOrPassword,
+				child.CheckUserIdentityByWindowsSIDAdvanced("S-1-5-21-1", true, SecurityLayerType.WebServiceApplication, listener).ResultType);
 			dora.Deactivated = true;
 			Assert.Equal(CheckUserIdentityResultType.UserDeactivated, manager.CheckUserIdentityByWindowsSIDAdvanced("S-1-5-21-1", true, listener).ResultType);
 		}

@@ -928,7 +928,7 @@ namespace CALNETEC.Environment.Admin.Users
             {
                 lEx.WriteToRemoteSubListenerIfHasExceptions(yListener, true);
             }
-            return 0;
+            return Security.Shared.Data.SecurityPasswortTransport.HashedSHA1;
         }
 
         public Group GetGroup(Guid yGroupID, ExceptionListener yListener)

@@ -443,7 +443,7 @@ namespace CALNETEC.Subscriptions.UDPDelivery
 			}
 		}
 		
-		private sealed class DatagramSerializationBinder : SerializationBinder
+		internal sealed class DatagramSerializationBinder : SerializationBinder
 		{
 			private static readonly string _ownAssemblyName = typeof(SubscriptionUDPClient).Assembly.GetName().Name;
 			private static readonly HashSet<string> _allowedOwnTypes = new HashSet<string>(StringComparer.Ordinal)

@@ -305,7 +305,7 @@ namespace CALNETEC.Subscriptions.UDPDelivery
         {
             private int _queueIndex;
 
-            private BinaryFormatter _formy = new BinaryFormatter();
+            private BinaryFormatter _formy = new BinaryFormatter() { Binder = new SubscriptionUDPClient.DatagramSerializationBinder() };
             private bool _disposed;
             private SubscriptionsUDPServer _server;
             private ManualResetEvent _mevPayAttention = new ManualResetEvent(false);
