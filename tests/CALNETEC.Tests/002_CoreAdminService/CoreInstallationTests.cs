@@ -12,7 +12,8 @@ using Xunit;
 namespace CALNETEC.Tests.CoreAdminService
 {
 	/// <summary>
-	/// The CoreAdmin daemon installs, starts, stops and removes a core from its pool as the administration client asks,
+	/// The CoreAdmin daemon installs, starts, stops and removes a core from its pool as the administration client asks
+	/// with its session (a session id that no login made installs nothing),
 	/// and with WatchDogEnabled starts the dedicated watchdog from its pool at its start.
 	/// </summary>
 	public class CoreInstallationTests
@@ -49,14 +50,15 @@ namespace CALNETEC.Tests.CoreAdminService
 					Assert.True(configuration.SetCoreDynamicConfiguration(session, core));
 
 					ICoreWindowsServiceManagementService cores = coreAdmin.Service<ICoreWindowsServiceManagementService>(AdministrationServiceInstanceNames.CoreWindowsServiceManagement);
-					Assert.True(cores.InstallCore(Guid.Empty, coreName), coreAdmin.Log);
+					Assert.False(cores.InstallCore(Guid.Empty, coreName));
+					Assert.True(cores.InstallCore(session, coreName), coreAdmin.Log);
 					Assert.True(PELMETRADaemonBase.PingDaemon(core.ServiceName, new ExceptionListener("Ping")));
 					Assert.True(WaitFor(() => CoreLog(coreFolder).Contains("Core-Parole erhalten"), 60), CoreLog(coreFolder));
 					Assert.DoesNotContain("Login Denied", CoreLog(coreFolder));
-					Assert.True(cores.StopCore(Guid.Empty, coreName, true));
-					Assert.Equal(CoreStatusType.Installed | CoreStatusType.Stopped, cores.GetCoreStatus(Guid.Empty, coreName).Type);
-					Assert.True(cores.StartCore(Guid.Empty, coreName));
-					Assert.True(cores.UninstallCore(Guid.Empty, coreName, true));
+					Assert.True(cores.StopCore(session, coreName, true));
+					Assert.Equal(CoreStatusType.Installed | CoreStatusType.Stopped, cores.GetCoreStatus(session, coreName).Type);
+					Assert.True(cores.StartCore(session, coreName));
+					Assert.True(cores.UninstallCore(session, coreName, true));
 					Assert.False(PELMETRADaemonBase.PingDaemon(core.ServiceName, new ExceptionListener("Ping")));
 					Assert.Empty(Directory.GetFiles(coreFolder, "*.exe"));
 

@@ -124,9 +124,9 @@ namespace CALNETEC.AdminClient.Server
 
 			_licenseService = new LicenseManagementService(yEnvironment.LizenzManager, yEnvironment.MandantenImageManager);
 			_coreWSManagement = new CoreWindowsServiceManagementService(yEnvironment.CoreConfigManager, yCoreInstallationManager, yEnvironment.SessionManager, yCoreAutoConfigManager);
-			_updatePackageMS = new UpdatePackageManagementService(yKFDM, yFDM, yAFDM, yUpdatePM, yDirectories, yCoreInstallationManager);
-			_updatePerformingMS = new UpdatePerformingManagementService(yUpdateManager);
-			_backupManagementService = new BackupManagementService(yBackupManager, yBackupManager);
+			_updatePackageMS = new UpdatePackageManagementService(yKFDM, yFDM, yAFDM, yUpdatePM, yDirectories, yCoreInstallationManager, yEnvironment.SessionManager);
+			_updatePerformingMS = new UpdatePerformingManagementService(yUpdateManager, yEnvironment.SessionManager);
+			_backupManagementService = new BackupManagementService(yBackupManager, yBackupManager, yEnvironment.SessionManager);
 			_securityManagementService = new SecurityManagementService(yEnvironment, cae.SecurityManager, cae.FunctionRightManager);
 			_scheduleManagementService = new ScheduleManagementService(cae.ScheduleManager, cae.SecurityManager);
 

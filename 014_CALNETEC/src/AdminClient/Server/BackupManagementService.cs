@@ -13,6 +13,9 @@ using CALNETEC.AdminClient.Remoting;
 using CALNETEC.Common.SQL;
 using CALNETEC.Infos;
 using CALNETEC.Security;
+using CALNETEC.Common.Infos;
+using CALNETEC.Environment.Session;
+using CALNETEC.Environment.Data.Session;
 
 namespace CALNETEC.AdminClient.Server
 {
@@ -22,15 +25,17 @@ namespace CALNETEC.AdminClient.Server
 
         private IBackupPathManager _backupPathManager;
         private IBackupPerformer _backupPerformer;
+        private ClientSessionManager _sessionManager;
 
         #endregion
 
         #region creation
 
-        public BackupManagementService(IBackupPathManager yBackupPathManager, IBackupPerformer yBackupPerformer)
+        public BackupManagementService(IBackupPathManager yBackupPathManager, IBackupPerformer yBackupPerformer, ClientSessionManager ySessionManager)
         {
             _backupPathManager = yBackupPathManager;
             _backupPerformer = yBackupPerformer;
+            _sessionManager = ySessionManager;
         }
 
         #endregion
@@ -48,17 +53,24 @@ namespace CALNETEC.AdminClient.Server
 
         private bool IsSessionAllowedToChangeBackupPaths(Guid ySessionId)
         {
-            return true;
+            return CheckForSystemMandant(ySessionId);
         }
 
         private bool IsSessionAllowedToPerformBackups(Guid ySessionId)
         {
-            return true;
+            return CheckForSystemMandant(ySessionId);
         }
 
         private bool IsSessionAllowedToCheckAndReadBackups(Guid ySessionId)
         {
-            return true;
+            return CheckForSystemMandant(ySessionId);
+        }
+
+        /// <summary>Mandant ist ausreichend zur Berechtigung: die Session besteht und gehört zum System-Mandanten.</summary>
+        private bool CheckForSystemMandant(Guid ySessionId)
+        {
+            ClientSessionData csd = _sessionManager.GetClientSessionDataFromId(ySessionId);
+            return csd != null && csd.Context.MandantenId == MandantenInfo.SystemMandant.ID;
         }
 
         bool IBackupManagementService.PerformNeededBackups(Guid ySessionId)

@@ -47,13 +47,13 @@ namespace CALNETEC.AdminClient.Server
 
 		public bool InstallCore(Guid ySessionId, string yCoreName, Guid yMandantID)
 		{
-			return _coreInstallationManager.DoInstallCoreNow(yCoreName, yMandantID, false, ySessionId, false);
+			return CheckSessionIsAllowedToManageCores(ySessionId) && _coreInstallationManager.DoInstallCoreNow(yCoreName, yMandantID, false, ySessionId, false);
 		}
 
 
 		public bool InstallCore(Guid ySessionId, string yCoreName)
 		{
-			return _coreInstallationManager.DoInstallCoreNow(yCoreName, Guid.Empty, false, ySessionId, false);
+			return CheckSessionIsAllowedToManageCores(ySessionId) && _coreInstallationManager.DoInstallCoreNow(yCoreName, Guid.Empty, false, ySessionId, false);
 		}
 
 
@@ -257,13 +257,21 @@ namespace CALNETEC.AdminClient.Server
 
 		bool CheckSessionIsAllowedToViewConfig(Guid ySessionId)
 		{
-			return true;
+			return CheckForSystemMandant(ySessionId);
 		}
 
 
 		bool CheckSessionIsAllowedToManageCores(Guid ySessionId)
 		{
-			return true;
+			return CheckForSystemMandant(ySessionId);
+		}
+
+
+		/// <summary>Mandant ist ausreichend zur Berechtigung: die Session besteht und gehört zum System-Mandanten.</summary>
+		bool CheckForSystemMandant(Guid ySessionId)
+		{
+			ClientSessionData csd = _sessionManager.GetClientSessionDataFromId(ySessionId);
+			return csd != null && csd.Context.MandantenId == CALNETEC.Common.Infos.MandantenInfo.SystemMandant.ID;
 		}
 		#endregion
 

@@ -26,6 +26,10 @@ namespace CALNETEC.AdminClient.Server
 
 	using CALNETEC.FileDelivery.Remoting;
 
+	using CALNETEC.Common.Infos;
+	using CALNETEC.Environment.Session;
+	using CALNETEC.Environment.Data.Session;
+
 
 	public class UpdatePackageManagementService : MarshalByRefObjectEverlasting, IUpdatePackageManagementService, IFixDataPackageManagement, IUpdatePackageManagement, IRemoteManager
 	{
@@ -35,6 +39,7 @@ namespace CALNETEC.AdminClient.Server
 		private UpdatePackageManager _updatePackageManager = null;
 		private CoreAdminDirectories _coreAdminDirectories = null;
 		private CoreInstallationManager _cim = null;
+		private ClientSessionManager _sessionManager = null;
 
 		public UpdatePackageManagementService(
 			KnownFixDataManager  yKnownFixDataManager ,
@@ -42,7 +47,8 @@ namespace CALNETEC.AdminClient.Server
 			AppliedFixDataPackageManager yAppliedFixDataManager,
 			UpdatePackageManager yUpdatePackagemanager, 
 			CoreAdminDirectories yDirectories,
-			CoreInstallationManager yCIM)
+			CoreInstallationManager yCIM,
+			ClientSessionManager ySessionManager)
 		{
 			_fixKnownDataManager = yKnownFixDataManager;
 			_fixDataManager = yFixDataManager;
@@ -50,6 +56,7 @@ namespace CALNETEC.AdminClient.Server
 			_updatePackageManager = yUpdatePackagemanager;
 			_coreAdminDirectories = yDirectories;
 			_cim = yCIM;
+			_sessionManager = ySessionManager;
 		}
 
 		public KnownFixDataManager KnownFDManager
@@ -526,18 +533,18 @@ namespace CALNETEC.AdminClient.Server
 
 		public bool CheckSessionRightsPackageImport(Guid ySessionId)
 		{
-			return true;
+			return CheckForSystemMandant(ySessionId);
 		}
 
 		public bool CheckSessionRightsPackageCleanup(Guid ySessionId)
 		{
-			return true;
+			return CheckForSystemMandant(ySessionId);
 		}
 
 
 		public bool CheckSessionRightsPackageRead(Guid ySessionId)
 		{
-			return true;
+			return CheckForSystemMandant(ySessionId);
 		}
 
 		public bool CheckConnection()
@@ -548,6 +555,13 @@ namespace CALNETEC.AdminClient.Server
 		#endregion
 
 		#region Private Member
+
+		/// <summary>Mandant ist ausreichend zur Berechtigung: die Session besteht und gehört zum System-Mandanten.</summary>
+		private bool CheckForSystemMandant(Guid ySessionId)
+		{
+			ClientSessionData csd = _sessionManager.GetClientSessionDataFromId(ySessionId);
+			return csd != null && csd.Context.MandantenId == MandantenInfo.SystemMandant.ID;
+		}
 
 		private Stream GetFileStreamOfFirstFile(FileSet yFileSet, ClientDeliveryProgressTeller yTeller)
 		{

@@ -7,6 +7,9 @@ using CALNETEC.Update;
 using CALNETEC.Update.Data;
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.Update.Shared;
+using CALNETEC.Common.Infos;
+using CALNETEC.Environment.Session;
+using CALNETEC.Environment.Data.Session;
 
 namespace CALNETEC.AdminClient.Server
 {
@@ -14,15 +17,17 @@ namespace CALNETEC.AdminClient.Server
 	{
 		#region Attributes
 		private UpdateManager _updateManager;
+		private ClientSessionManager _sessionManager;
 		#endregion
 
 		#region Constructor
 		/// <summary>
 		/// Standardkonstruktor
 		/// </summary>
-		public UpdatePerformingManagementService(UpdateManager yUpdateManager)
+		public UpdatePerformingManagementService(UpdateManager yUpdateManager, ClientSessionManager ySessionManager)
 		{
 			this._updateManager = yUpdateManager;
+			this._sessionManager = ySessionManager;
 		}
 		#endregion
 
@@ -172,12 +177,19 @@ namespace CALNETEC.AdminClient.Server
 
 		public bool CheckSessionRightsPerformUpdate(Guid ySessionId)
 		{
-			return true;
+			return this.CheckForSystemMandant(ySessionId);
 		}
 
 		public bool CheckSessionRightsReadUpdateInfos(Guid ySessionId)
 		{
-			return true;
+			return this.CheckForSystemMandant(ySessionId);
+		}
+
+		/// <summary>Mandant ist ausreichend zur Berechtigung: die Session besteht und gehört zum System-Mandanten.</summary>
+		private bool CheckForSystemMandant(Guid ySessionId)
+		{
+			ClientSessionData csd = this._sessionManager.GetClientSessionDataFromId(ySessionId);
+			return csd != null && csd.Context.MandantenId == MandantenInfo.SystemMandant.ID;
 		}
 
 		public string[] GetShortAssemblyNamesInUpdatePool(Guid ySessionID)
