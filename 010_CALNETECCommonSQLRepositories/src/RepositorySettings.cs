@@ -214,8 +214,8 @@ namespace CALNETEC.Common.SQL.Repositories
 		{
 			//Muss im SQL passen
 			DateTime dt=yRelevantesDatum;
-			// MinValue, MaxValue and the SQL minimum are treated as "no date", so the week is
-			// taken from the current time instead.
+			// MinValue, MaxValue and the SQL minimum are treated as "no date", so the year and the
+			// week are taken from the current time instead.
 			if (yRelevantesDatum==DateTime.MinValue || yRelevantesDatum==DateTime.MaxValue || yRelevantesDatum==DataHelpers.SqlValidMinValue)
 			{
 				dt=DateTime.Now;
@@ -229,7 +229,7 @@ namespace CALNETEC.Common.SQL.Repositories
 			if (strExt.StartsWith(".")==false) strExt="."+strExt;
 			// The joining separator comes from the manipulation for the current Type, not from
 			// PathSeparator directly.
-			return GetManipulation().PathCombine(string.Format("{0:yyyy}W{1}",yRelevantesDatum,iWeek),yItemID.ToString("D")+strExt);
+			return GetManipulation().PathCombine(string.Format("{0:yyyy}W{1}",dt,iWeek),yItemID.ToString("D")+strExt);
 		}
 	}
 }

@@ -14,9 +14,6 @@ namespace CALNETEC.Common.Exceptions
 		TypReverse = 0x0002,
 		Name = 0x0010,
 		Occurred = 0x0020,
-		/// <summary>
-		/// 0x21 holds the Occurred and the Typ bits, so a test for either flag matches it.
-		/// </summary>
-		OccurredReverse = 0x0021,
+		OccurredReverse = 0x0040,
 	}
 }

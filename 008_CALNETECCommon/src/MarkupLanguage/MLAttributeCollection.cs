@@ -60,8 +60,8 @@ namespace CALNETEC.Common.MarkupLanguage
 				if (fond == null)
 				{
 					fond = new MLAttribute(_parent, _parent.Document);
-					// Stored lower-cased and trimmed so that later lookups by name find it.
-					fond.TagName = yAttributeName.ToLowerInvariant().Trim();
+					// Stored trimmed so that later lookups by name find it; Name lower-cases it.
+					fond.TagName = yAttributeName.Trim();
 					Add(fond);
 				}
 				return fond;

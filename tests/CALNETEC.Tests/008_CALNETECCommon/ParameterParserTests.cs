@@ -7,7 +7,9 @@ using System.Xml;
 using CALNETEC.Common;
 using CALNETEC.Common.BelbeDorJSON;
 using CALNETEC.Common.Document;
+using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.FileCopy;
+using CALNETEC.Common.MarkupLanguage;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.ParameterHandling;
 using CALNETEC.Common.SQL.Universal.QueryDef;
@@ -289,6 +291,49 @@ namespace CALNETEC.Tests.Common
 			UniversalManagerQueryBody read = new UniversalManagerQueryBody();
 			read.ReadFromXmlNode(node);
 			Assert.True(read.DistinctSelect);
+		}
+
+		[Fact]
+		public void FullTextSearchWithoutTheCapabilityBindsTheLikeTermsAsParameters()
+		{
+			UMQDFullTextSearchCondition either = new UMQDFullTextSearchCondition("", "Name", new UMQDFTCOrExpression("Haus", "Hof*"));
+			either.Capabilities = UMQDCapabilities.None;
+			either.GetConditionExpression("T");
+			Assert.Equal(new object[] { "Haus", "Hof%" }, either.Parameters.AllParameters.Select(p => p.Value).ToArray());
+
+			UMQDFullTextSearchCondition plain = new UMQDFullTextSearchCondition("Name", "Haus*");
+			plain.Capabilities = UMQDCapabilities.None;
+			plain.GetConditionExpression("T");
+			Assert.Equal(new object[] { "Haus%" }, plain.Parameters.AllParameters.Select(p => p.Value).ToArray());
+		}
+	}
+
+	public class CheckErrorListenerTests
+	{
+		[Fact]
+		public void ReverseOccurrenceSortPutsTheLatestEntryFirst()
+		{
+			CheckErrorListener listener = new CheckErrorListener();
+			listener.Add(CheckErrorInfo.Create(CheckErrorTyp.Error, "older", "", "", "", new DateTime(2024, 1, 1), null));
+			listener.Add(CheckErrorInfo.Create(CheckErrorTyp.Error, "newer", "", "", "", new DateTime(2024, 1, 2), null));
+
+			listener.Sort(CheckErrorInfoComparerFlags.OccurredReverse);
+			Assert.Equal(new[] { "newer", "older" }, listener.VeryAllErrorInfos.Select(e => e.Message));
+		}
+	}
+
+	public class MLAttributeCollectionTests
+	{
+		[Fact]
+		public void NewAttributeKeepsTheSpellingOfItsName()
+		{
+			MLDocument document = new MLDocument();
+			MLElement div = new MLElement(document, document);
+			div.TagName = "div";
+
+			div.Attributes.SetAttributeValue("tabIndex", "1");
+			Assert.Equal("<div tabIndex=\"1\"/>", div.OuterML);
+			Assert.Equal("1", div.Attributes.GetFirstValueByName("TABINDEX", null));
 		}
 	}
 }

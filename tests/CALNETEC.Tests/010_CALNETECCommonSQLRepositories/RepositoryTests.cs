@@ -181,6 +181,16 @@ namespace CALNETEC.Tests.SQLRepositories
 		}
 
 		[Fact]
+		public void ItemWithoutDateGoesToTheFolderOfTheCurrentYear()
+		{
+			Repository repo = NewMemoryRepository(@"\R");
+			string year = DateTime.Now.Year.ToString();
+
+			Assert.StartsWith(year + "W", repo.GetRelativeItemPath(DateTime.MinValue, Guid.NewGuid(), "pdf"));
+			Assert.StartsWith(year + "W", repo.GetRelativeItemPath(DateTime.MaxValue, Guid.NewGuid(), "pdf"));
+		}
+
+		[Fact]
 		public void PathHelpersUseTheConfiguredSeparators()
 		{
 			Repository repo = NewMemoryRepository("/R");

@@ -162,15 +162,12 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 				// Placeholder so the field is not null while the loop runs; it is replaced by the
 				// first LIKE condition, and stays if the expression gives no LIKE strings.
 				_likeConditions = new UMQDTautologyCondition();
-				// Only the placeholder's parameters are linked here; the conditions built in the
-				// loop are not linked below.
-				Parameters.AddSubCollection(_likeConditions.Parameters);
 
 				foreach (var likeString in _containsExpression.ToLikeStringSyntax())
 				{
-					// The first character is the operator prefix; an empty string would throw
-					// here.
-					string lSubLikeString = likeString.Substring(1);
+					// The first character is the operator prefix that only the function expressions
+					// put in front; a direct string has none.
+					string lSubLikeString = _containsExpression is UMQDFTCFunctionExpressionBase ? likeString.Substring(1) : likeString;
 					// The operator of the first string is ignored, so a leading "-" from an AND
 					// NOT still acts as a plain match.
 					char lOperator = likeString[0];
@@ -202,6 +199,8 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 						}
 					}
 				}
+				// Linked once the tree is built, so that its parameters are bound with the query.
+				Parameters.AddSubCollection(_likeConditions.Parameters);
 				lResult += _likeConditions.GetConditionExpression(yStandardTableName);
 			}
 			// With no contains expression the result is "()".
@@ -302,11 +301,10 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 			if (_containsExpression != null)
 			{
 				_likeConditions = new UMQDTautologyCondition();
-				Parameters.AddSubCollection(_likeConditions.Parameters);
 
 				foreach (var likeString in _containsExpression.ToLikeStringSyntax())
 				{
-					string lSubLikeString = likeString.Substring(1);
+					string lSubLikeString = _containsExpression is UMQDFTCFunctionExpressionBase ? likeString.Substring(1) : likeString;
 					char lOperator = likeString[0];
 
 					var lLikeCondition = new UMQDLikeCondition(
@@ -334,6 +332,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
 						}
 					}
 				}
+				Parameters.AddSubCollection(_likeConditions.Parameters);
 				lResult += _likeConditions.GetDebugString(yIndentLevel + 1);
 			}
 			lResult += ")";
