@@ -204,10 +204,6 @@ namespace CALNETEC.Environment.FixData
                         DebugLog.WriteLine( _logChannel, "Untersuche nun die {0} Versionen, in denen die Partition {1} bekannt ist ...", partitionNameNode.SubNodes.Count, partitionName.Name );
                         foreach ( InfoNode versionNode in partitionNameNode.SubNodes )
                         {
-                            // Cleared for every version node visited, so table names from one
-                            // version are never carried over to another.
-                            bestFixDataPackInfo.AffectedTableNames = new string[ 0 ];
-
                             // Version names that do not parse are ignored and never become the
                             // best version.
                             Version version = null;
@@ -231,6 +227,9 @@ namespace CALNETEC.Environment.FixData
                                     {
                                         bestFixDataPackInfo.Version = version;
                                         bestFixDataPackInfo.PackageFileName = ( string )versionNode.Content.Content;
+                                        // Cleared whenever a version becomes the best one, so table
+                                        // names from one version are never carried over to another.
+                                        bestFixDataPackInfo.AffectedTableNames = new string[ 0 ];
 
                                         // A missing package file still raises the recorded
                                         // version, so lower versions of this partition are no

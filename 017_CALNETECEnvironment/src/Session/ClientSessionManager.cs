@@ -1868,9 +1868,8 @@ namespace CALNETEC.Environment.Session
         // Aborts before closing lock sessions if closing the client session reported an error.
         listener.ThrowIfHasCatchedExceptions();
         canceledSessions.Add(ySessionId);
-        // Reset to true regardless of the SQL result; from here on only the lock-session closes
+        // A false SQL result (no such session) stays a failure; otherwise the lock-session closes
         // decide success.
-        returnWert = true;
         if (lockSessions != null)
         {
           foreach (LockSession curLockSession in lockSessions)

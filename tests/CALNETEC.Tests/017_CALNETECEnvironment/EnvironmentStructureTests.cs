@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using CALNETEC.Common.SQL;
 using CALNETEC.Environment.UpdateActions.InfoStore;
@@ -31,6 +32,15 @@ namespace CALNETEC.Tests.Environment
 				Assert.Equal(UpdateSuccessStatus.OK, new InitialUpdateForEnvironment().PerformUpdateAction(environment));
 				Assert.Equal(created, sql.Rows("CALNETECAdmin", Tables));
 			}
+		}
+
+		[Fact]
+		public void TheLockTableNameUpdateDependsOnTheInitialUpdateOfTheEnvironment()
+		{
+			RunUpdateDependencyAttribute dependency = (RunUpdateDependencyAttribute)Attribute.GetCustomAttribute(
+				typeof(UpdateForEnvironmentLockTableName), typeof(RunUpdateDependencyAttribute), false);
+
+			Assert.Equal(new InitialUpdateForEnvironment().UpdateId, dependency.NeededUpdateId);
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace CALNETEC.Environment.UpdateActions.InfoStore
     /// </summary>
     [RunUpdate("{76B492D9-A7B7-477a-A1AF-F34A50F1E3F1}", "{36C08B67-5C97-45f3-B644-4DE507497B0C}", 2,
          "Environment: LockLog TableName")]
-    [RunUpdateDependency("{49E1A76A-FAAD-4554-BD9E-1B1B9C586A6F}", "Initialupdate des Environments")]
+    [RunUpdateDependency("{29950916-5829-4173-B235-53B3047BF369}", "Initialupdate des Environments")]
     public class UpdateForEnvironmentLockTableName : InitialUpdateForEnvironment
     {
         public UpdateForEnvironmentLockTableName()

@@ -865,10 +865,8 @@ namespace CALNETEC.Environment.Data.Configuration.Static
                     string serviceAccountTypeName = GetValueFromXmlDocument(doc, "ServiceAccountType", ServiceAccountType.ToString());
                     EnumWalker walker = new EnumWalker(typeof(ServiceAccount));
                     ServiceAccountType = (ServiceAccount)walker.GetValueFromName(serviceAccountTypeName);
-                    // The fallback for both key provider settings is ServicePassword. A file
-                    // without these keys copies the password into them.
-                    KeyProviderAssemblyName = GetValueFromXmlDocument(doc, "KeyProviderAssemblyName", ServicePassword);
-                    KeyProviderClassName = GetValueFromXmlDocument(doc, "KeyProviderClassName", ServicePassword);
+                    KeyProviderAssemblyName = GetValueFromXmlDocument(doc, "KeyProviderAssemblyName", KeyProviderAssemblyName);
+                    KeyProviderClassName = GetValueFromXmlDocument(doc, "KeyProviderClassName", KeyProviderClassName);
                     // Convert.ToBoolean accepts only "True" or "False" in any letter case. Any
                     // other value throws, and in this reader that aborts all remaining
                     // assignments.
