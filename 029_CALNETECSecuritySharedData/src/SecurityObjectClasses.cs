@@ -84,7 +84,7 @@ namespace CALNETEC.Security.Shared.Data
 		}
 
 		/// <summary>
-		/// True when this class is a child (at any depth) of yClass.
+		/// True when yClass is a child (at any depth) of this class.
 		/// </summary>
 		internal bool IsChild(SecurityObjectClass yClass)
 		{
@@ -92,7 +92,7 @@ namespace CALNETEC.Security.Shared.Data
 		}
 
 		/// <summary>
-		/// True when this class is an ancestor (at any depth) of yClass.
+		/// True when yClass is an ancestor (at any depth) of this class.
 		/// </summary>
 		internal bool IsParent(SecurityObjectClass yClass)
 		{

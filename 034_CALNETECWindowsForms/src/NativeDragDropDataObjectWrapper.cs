@@ -489,6 +489,7 @@ namespace CALNETEC.Windows.Forms
 						finally
 						{
 							APIsKernel32.GlobalUnlock(new HandleRef(_oleDataObject, hGlobal));
+							APIsKernel32.GlobalFree(new HandleRef(_oleDataObject, hGlobal));
 						}
 					}
 				}
@@ -595,13 +596,14 @@ namespace CALNETEC.Windows.Forms
 									}
 									//				
 									byte[] bytes2 = inMS.ToArray();
-									Marshal.Copy(bytes2, 0, hGlobal, bytes2.Length);
+									Marshal.Copy(bytes2, 0, pIStorage, bytes2.Length);
 									result = GetDataFromHGLOBLAL(yFormat, pIStorage);
 								}
 							}
 							finally
 							{
 								APIsKernel32.GlobalUnlock(new HandleRef(_ctDataObject, hGlobal));
+								APIsKernel32.GlobalFree(new HandleRef(_ctDataObject, hGlobal));
 							}
 						}
 					}
@@ -776,7 +778,7 @@ namespace CALNETEC.Windows.Forms
 				}
 				finally
 				{
-					APIsKernel32.GlobalFree(new HandleRef(null, yHGlobal));
+					// The caller owns the handle and releases it (with its medium).
 				}
 			}
 			//
@@ -1182,16 +1184,16 @@ namespace CALNETEC.Windows.Forms
 		private String ReadStringFromHandle(IntPtr yHandle, bool yUnicode)
 		{
 			String result = null;
-			APIsKernel32.GlobalLock(new HandleRef(null, yHandle));
+			IntPtr memory = APIsKernel32.GlobalLock(new HandleRef(null, yHandle));
 			try
 			{
 				if (yUnicode)
 				{
-					result = Marshal.PtrToStringUni(yHandle);
+					result = Marshal.PtrToStringUni(memory);
 				}
 				else
 				{
-					result = Marshal.PtrToStringAnsi(yHandle);
+					result = Marshal.PtrToStringAnsi(memory);
 				}
 			}
 			finally

@@ -1021,9 +1021,8 @@ namespace CALNETEC.Update.SQLSchema
 		/// <returns>true=Grösse ist erforderlich, false=Grösse ist nicht erforderlich</returns>
 		public static bool IsTwoSizeParameterSqlType(CALNETEC.Common.SQL.Schema.SQLTypes yType)
 		{
-			// Only numeric takes precision and scale, written for example as "(18,4)". Decimal
-			// does not appear in either size list, so it is written without a size.
-			if (yType == SQLTypes.sqlNumeric)
+			// Numeric and decimal take precision and scale, written for example as "(18,4)".
+			if (yType == SQLTypes.sqlNumeric || yType == SQLTypes.sqlDecimal)
 			{
 				return true;
 			}

@@ -18,10 +18,10 @@ namespace CALNETEC.Tests.Update
 			return db;
 		}
 
-		private static string Script(SQLDatabaseInfo yIst)
+		private static string Script(SQLDatabaseInfo yIst, SQLDatabaseInfo ySoll = null)
 		{
 			SqlGetDifferences diff = new SqlGetDifferences();
-			diff.CheckStructureDifferences(yIst, Kasse(true));
+			diff.CheckStructureDifferences(yIst, ySoll ?? Kasse(true));
 			ExceptionListener listener = new ExceptionListener("Script");
 			string script = new SQLUtil().CreateSQLStringFromDataBaseInfoObjekt(diff.Differences, listener);
 			Assert.False(listener.HasCatchedExceptions);
@@ -40,6 +40,17 @@ namespace CALNETEC.Tests.Update
 			Assert.DoesNotContain("[ID]", missingColumn);
 
 			Assert.DoesNotContain("[Kunde]", Script(Kasse(true)));
+		}
+
+		[Fact]
+		public void DecimalColumnsAreAlteredWithPrecisionAndScale()
+		{
+			SQLDatabaseInfo ist = Kasse(true);
+			ist.Tables["Kunde"].Columns.Add("Betrag", SQLTypes.sqlDecimal, 10, 4);
+			SQLDatabaseInfo soll = Kasse(true);
+			soll.Tables["Kunde"].Columns.Add("Betrag", SQLTypes.sqlDecimal, 18, 4);
+
+			Assert.Contains("ALTER COLUMN [Betrag] decimal (18,4)", Script(ist, soll));
 		}
 	}
 }
