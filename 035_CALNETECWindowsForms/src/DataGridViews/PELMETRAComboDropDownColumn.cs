@@ -10,18 +10,13 @@ namespace CALNETEC.Windows.Forms.DataGridViews {
 		}
 
 		/// <summary>
-		/// The base clone copies only the template reference, so the items and the autocomplete
-		/// settings are copied here onto the template of the clone.
+		/// The clone of the cell template copies the items and the autocomplete settings. Where the
+		/// base clone only shares the template reference, the clone gets its own copy of it here.
 		/// </summary>
 		public override object Clone() {
 			PELMETRAComboDropDownColumn aClone = base.Clone() as PELMETRAComboDropDownColumn;
-			// Adds the same item objects; the clone gets its own list only if its template has its
-			// own list.
-			aClone.Items.AddRange(Items);
-			aClone.AutoCompleteMode = AutoCompleteMode;
-			aClone.AutoCompleteSource = AutoCompleteSource;
-			foreach (string aCustomCompleteSource in AutoCompleteCustomSource) {
-				aClone.AutoCompleteCustomSource.Add(aCustomCompleteSource);
+			if (aClone.CellTemplate == CellTemplate) {
+				aClone.CellTemplate = CellTemplate.Clone() as DataGridViewCell;
 			}
 			return aClone;
 		}

@@ -89,26 +89,26 @@ namespace CALNETEC.Windows.Forms.Dialogs
         // ShowOKCancel Method
         //
         //----------------------------------------------------------------------
-        public static void ShowOKCancel(IWin32Window yParent, string yMessage)
+        public static PELMETRADialogBoxResult ShowOKCancel(IWin32Window yParent, string yMessage)
         {
-            PELMETRADialogBox.ShowOKCancel(yParent, "Frage:", yMessage, PELMETRADialogIcon.Question);
+            return PELMETRADialogBox.ShowOKCancel(yParent, "Frage:", yMessage, PELMETRADialogIcon.Question);
         }
 
-        public static void ShowOKCancel(IWin32Window yParent, string yCaption, string yMessage)
+        public static PELMETRADialogBoxResult ShowOKCancel(IWin32Window yParent, string yCaption, string yMessage)
         {
-            PELMETRADialogBox.ShowOKCancel(yParent, yCaption, yMessage, PELMETRADialogIcon.Question);
+            return PELMETRADialogBox.ShowOKCancel(yParent, yCaption, yMessage, PELMETRADialogIcon.Question);
         }
 
-        public static void ShowOKCancel(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon)
+        public static PELMETRADialogBoxResult ShowOKCancel(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon)
         {
-            PELMETRADialogBox.ShowOKCancel(yParent, yCaption, yMessage, yIcon, PELMETRADialogBox.DefaultMessageOptions);
+            return PELMETRADialogBox.ShowOKCancel(yParent, yCaption, yMessage, yIcon, PELMETRADialogBox.DefaultMessageOptions);
         }
 
-        public static void ShowOKCancel(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon, PELMETRADialogBoxOptions yOptions)
+        public static PELMETRADialogBoxResult ShowOKCancel(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon, PELMETRADialogBoxOptions yOptions)
         {
             using (PELMETRADialogBox lDialogBox = new PELMETRADialogBox())
             {
-                lDialogBox.ShowDialog(yParent, yCaption, yMessage, PELMETRADialogBoxButtons.OKCancel, yIcon, yOptions);
+                return lDialogBox.ShowDialog(yParent, yCaption, yMessage, PELMETRADialogBoxButtons.OKCancel, yIcon, yOptions);
             }
         }
 
@@ -116,26 +116,26 @@ namespace CALNETEC.Windows.Forms.Dialogs
         // ShowYesNo Method
         //
         //----------------------------------------------------------------------
-        public static void ShowYesNo(IWin32Window yParent, string yMessage)
+        public static PELMETRADialogBoxResult ShowYesNo(IWin32Window yParent, string yMessage)
         {
-            PELMETRADialogBox.ShowYesNo(yParent, "Frage:", yMessage, PELMETRADialogIcon.Question);
+            return PELMETRADialogBox.ShowYesNo(yParent, "Frage:", yMessage, PELMETRADialogIcon.Question);
         }
 
-        public static void ShowYesNo(IWin32Window yParent, string yCaption, string yMessage)
+        public static PELMETRADialogBoxResult ShowYesNo(IWin32Window yParent, string yCaption, string yMessage)
         {
-            PELMETRADialogBox.ShowYesNo(yParent, yCaption, yMessage, PELMETRADialogIcon.Question);
+            return PELMETRADialogBox.ShowYesNo(yParent, yCaption, yMessage, PELMETRADialogIcon.Question);
         }
 
-        public static void ShowYesNo(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon)
+        public static PELMETRADialogBoxResult ShowYesNo(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon)
         {
-            PELMETRADialogBox.ShowYesNo(yParent, yCaption, yMessage, yIcon, PELMETRADialogBox.DefaultMessageOptions);
+            return PELMETRADialogBox.ShowYesNo(yParent, yCaption, yMessage, yIcon, PELMETRADialogBox.DefaultMessageOptions);
         }
 
-        public static void ShowYesNo(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon, PELMETRADialogBoxOptions yOptions)
+        public static PELMETRADialogBoxResult ShowYesNo(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon, PELMETRADialogBoxOptions yOptions)
         {
             using (PELMETRADialogBox lDialogBox = new PELMETRADialogBox())
             {
-                lDialogBox.ShowDialog(yParent, yCaption, yMessage, PELMETRADialogBoxButtons.YesNo, yIcon, yOptions);
+                return lDialogBox.ShowDialog(yParent, yCaption, yMessage, PELMETRADialogBoxButtons.YesNo, yIcon, yOptions);
             }
         }
 
@@ -143,26 +143,26 @@ namespace CALNETEC.Windows.Forms.Dialogs
         // ShowYesNoCancel Method
         //
         //----------------------------------------------------------------------
-        public static void ShowYesNoCancel(IWin32Window yParent, string yMessage)
+        public static PELMETRADialogBoxResult ShowYesNoCancel(IWin32Window yParent, string yMessage)
         {
-            PELMETRADialogBox.ShowYesNoCancel(yParent, "Frage:", yMessage, PELMETRADialogIcon.Question);
+            return PELMETRADialogBox.ShowYesNoCancel(yParent, "Frage:", yMessage, PELMETRADialogIcon.Question);
         }
 
-        public static void ShowYesNoCancel(IWin32Window yParent, string yCaption, string yMessage)
+        public static PELMETRADialogBoxResult ShowYesNoCancel(IWin32Window yParent, string yCaption, string yMessage)
         {
-            PELMETRADialogBox.ShowYesNoCancel(yParent, yCaption, yMessage, PELMETRADialogIcon.Question);
+            return PELMETRADialogBox.ShowYesNoCancel(yParent, yCaption, yMessage, PELMETRADialogIcon.Question);
         }
 
-        public static void ShowYesNoCancel(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon)
+        public static PELMETRADialogBoxResult ShowYesNoCancel(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon)
         {
-            PELMETRADialogBox.ShowYesNoCancel(yParent, yCaption, yMessage, yIcon, PELMETRADialogBox.DefaultMessageOptions);
+            return PELMETRADialogBox.ShowYesNoCancel(yParent, yCaption, yMessage, yIcon, PELMETRADialogBox.DefaultMessageOptions);
         }
 
-        public static void ShowYesNoCancel(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon, PELMETRADialogBoxOptions yOptions)
+        public static PELMETRADialogBoxResult ShowYesNoCancel(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon, PELMETRADialogBoxOptions yOptions)
         {
             using (PELMETRADialogBox lDialogBox = new PELMETRADialogBox())
             {
-                lDialogBox.ShowDialog(yParent, yCaption, yMessage, PELMETRADialogBoxButtons.YesNoCancel, yIcon, yOptions);
+                return lDialogBox.ShowDialog(yParent, yCaption, yMessage, PELMETRADialogBoxButtons.YesNoCancel, yIcon, yOptions);
             }
         }
 
@@ -170,26 +170,26 @@ namespace CALNETEC.Windows.Forms.Dialogs
         // ShowAbortRetryInore Method
         //
         //----------------------------------------------------------------------
-        public static void ShowAbortRetryInore(IWin32Window yParent, string yMessage)
+        public static PELMETRADialogBoxResult ShowAbortRetryInore(IWin32Window yParent, string yMessage)
         {
-            PELMETRADialogBox.ShowAbortRetryInore(yParent, "Frage:", yMessage, PELMETRADialogIcon.Warning);
+            return PELMETRADialogBox.ShowAbortRetryInore(yParent, "Frage:", yMessage, PELMETRADialogIcon.Warning);
         }
 
-        public static void ShowAbortRetryInore(IWin32Window yParent, string yCaption, string yMessage)
+        public static PELMETRADialogBoxResult ShowAbortRetryInore(IWin32Window yParent, string yCaption, string yMessage)
         {
-            PELMETRADialogBox.ShowAbortRetryInore(yParent, yCaption, yMessage, PELMETRADialogIcon.Warning);
+            return PELMETRADialogBox.ShowAbortRetryInore(yParent, yCaption, yMessage, PELMETRADialogIcon.Warning);
         }
 
-        public static void ShowAbortRetryInore(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon)
+        public static PELMETRADialogBoxResult ShowAbortRetryInore(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon)
         {
-            PELMETRADialogBox.ShowAbortRetryInore(yParent, yCaption, yMessage, yIcon, PELMETRADialogBox.DefaultMessageOptions);
+            return PELMETRADialogBox.ShowAbortRetryInore(yParent, yCaption, yMessage, yIcon, PELMETRADialogBox.DefaultMessageOptions);
         }
 
-        public static void ShowAbortRetryInore(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon, PELMETRADialogBoxOptions yOptions)
+        public static PELMETRADialogBoxResult ShowAbortRetryInore(IWin32Window yParent, string yCaption, string yMessage, PELMETRADialogIcon yIcon, PELMETRADialogBoxOptions yOptions)
         {
             using (PELMETRADialogBox lDialogBox = new PELMETRADialogBox()) 
             {
-                lDialogBox.ShowDialog(yParent, yCaption, yMessage, PELMETRADialogBoxButtons.AbortRetryIgnore, yIcon, yOptions);
+                return lDialogBox.ShowDialog(yParent, yCaption, yMessage, PELMETRADialogBoxButtons.AbortRetryIgnore, yIcon, yOptions);
             }
         }
 

@@ -204,9 +204,9 @@ namespace CALNETEC.Windows.Forms.DocumentTags
 				// open while the request is answered.
 				this._closeOnLeave.PushDisable();
 				PELMETRADocumentTagListEventArgs evTrig = new PELMETRADocumentTagListEventArgs();
-				// The event args are created here and not read back afterwards, so any list
-				// handlers supply has to reach the form by other means.
+				// The sections and tags that handlers add to the event args fill the tree.
 				this.SourceDropDown.OnPELMETRAGetAvailableDocumentTagList(evTrig);
+				this.ctlTags.SetDocumentTaglist(evTrig.SectionList, evTrig.TagList);
 			}
 		}
 

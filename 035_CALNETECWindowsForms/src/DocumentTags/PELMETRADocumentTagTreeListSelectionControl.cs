@@ -90,7 +90,7 @@ namespace CALNETEC.Windows.Forms.DocumentTags
 		}
 
         //--------------------------------------------------------------
-        private void SetDocumentTaglist(IEnumerable<PELMETRADocumentTagSection> ySections,
+        internal void SetDocumentTaglist(IEnumerable<PELMETRADocumentTagSection> ySections,
 										IEnumerable<PELMETRADocumentTagDescriptor> yTags)
 		{
 			// The sequences are copied into new lists, so later changes to the context's lists do

@@ -247,10 +247,10 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
 		private PELMETRAFlowLayoutControlButtonStyle _defaultButtonStyle = GetStandardButtonStyle();
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public PELMETRAFlowLayoutControlLabelStyle DefaultButtonStyle
+		public PELMETRAFlowLayoutControlButtonStyle DefaultButtonStyle
 		{
-			get { return _defaultFlatButtonStyle; }
-			set { _defaultFlatButtonStyle = value; }
+			get { return _defaultButtonStyle; }
+			set { _defaultButtonStyle = value; }
 		}
 
 		private PELMETRAFlowLayoutControlLinkLabelStyle _defaultLinkLabelStyle = GetStandardLinkLabelStyle();

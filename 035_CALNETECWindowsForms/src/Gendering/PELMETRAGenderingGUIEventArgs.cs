@@ -87,7 +87,7 @@ namespace CALNETEC.Windows.Forms.Gendering
 		PELMETRATermInstance _instance;
 
 		public PELMETRAInstanceChangedGUIEventArgs(string ySender, string yReciever, Guid yChannelID,E2KGUIEventItemOperation yOperation, PELMETRATermInstance yTermInstance)
-			: base(ySender,ySender, yChannelID,yOperation)
+			: base(ySender,ySender, yChannelID,Guid.Empty,yOperation)
 		{
 			this._instance = yTermInstance;
 		}

@@ -211,15 +211,15 @@ namespace CALNETEC.Windows.Forms.GroupControls
         public bool Checked
         {
             get { return _checked; }
-            // The label, the content state and the event are always updated, even when the value
-            // is unchanged. Only a real change marks the data as changed. Listeners can tell the
-            // two cases apart through the changed flag in the event args.
+            // The label, the content state (with AutoXableControls) and the event are always
+            // updated, even when the value is unchanged. Only a real change marks the data as
+            // changed. Listeners can tell the two cases apart through the changed flag in the event args.
             set
             {
                 bool changed = (_checked != value);
                 _checked = value;
                 lblCheckBox.Checked = this.Checked;
-                XShowOrEnableContentControls();
+                if (this.AutoXableControls) XShowOrEnableContentControls();
                 if (changed) PELMETRASetDataChanged();
                 OnPELMETRACheckedValueSetOrChanged(value, changed);
             }

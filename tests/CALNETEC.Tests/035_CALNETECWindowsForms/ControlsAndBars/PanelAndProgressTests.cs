@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Panels.Dashboard;
 using CALNETEC.Windows.Forms.ProgressBars;
+using CALNETEC.Windows.Forms.FlowLayoutItems;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsControls
@@ -39,6 +40,16 @@ namespace CALNETEC.Tests.WindowsFormsControls
 				progress.ShowProgress("", i, 10);
 			}
 			Assert.Equal(9, sink.Shown);
+		}
+
+		[Fact]
+		public void TheDefaultButtonStyleIsTheButtonsOwnAndNotTheFlatButtons()
+		{
+			using (PELMETRAFlowLayoutItemPanel panel = new PELMETRAFlowLayoutItemPanel())
+			{
+				Assert.IsType<PELMETRAFlowLayoutControlButtonStyle>(panel.DefaultButtonStyle);
+				Assert.NotSame(panel.DefaultFlatButtonStyle, panel.DefaultButtonStyle);
+			}
 		}
 	}
 }

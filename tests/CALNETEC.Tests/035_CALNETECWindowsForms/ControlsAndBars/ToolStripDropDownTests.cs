@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.DropDowns;
 using CALNETEC.Windows.Forms.ToolStrips;
+using CALNETEC.Windows.Forms.DocumentTags;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsControls
@@ -90,6 +92,29 @@ namespace CALNETEC.Tests.WindowsFormsControls
 
 				box.SetCheckedItemFlagsEnumTags(FileShare.ReadWrite);
 				Assert.Equal(FileShare.ReadWrite, box.GetCheckedItemFlagsEnumTags<FileShare>());
+			}
+		}
+
+		[Fact]
+		public void TheTagPopupShowsTheTagsThatAHandlerSupplies()
+		{
+			PELMETRADocumentTagDropDownSplitButton button = new PELMETRADocumentTagDropDownSplitButton();
+			button.PELMETRARequestAvailableDocumentTagList += (s, e) => e.TagList.Add(
+				new PELMETRADocumentTagDescriptor("", "Name", "Name", "", "", "Kunde", "", "", "", false, PELMETRADocumentTagContentType.PlainText));
+			bool wasActive = CALNETECRunMode.Active;
+			CALNETECRunMode.Active = true;
+			try
+			{
+				using (PELMETRADocumentTagDropDownPopupForm popup = new PELMETRADocumentTagDropDownPopupForm(button))
+				{
+					PELMETRADocumentTagListControl list = popup.Controls.OfType<PELMETRADocumentTagTreeListSelectionControl>().Single()
+						.Controls.OfType<PELMETRADocumentTagListControl>().Single();
+					Assert.Equal(1, list.PELMETRAItemsCount);
+				}
+			}
+			finally
+			{
+				CALNETECRunMode.Active = wasActive;
 			}
 		}
 	}

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using CALNETEC.Windows.Forms.Dialogs;
 using Xunit;
@@ -32,6 +33,24 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			// A button set shows exactly its buttons.
 			Assert.True(PELMETRADialogBoxButtons.YesNoCancel.HasFlag(PELMETRADialogBoxButtons.Cancel));
 			Assert.False(PELMETRADialogBoxButtons.YesNo.HasFlag(PELMETRADialogBoxButtons.Cancel));
+		}
+
+		[Fact]
+		public void AYesNoQuestionReturnsTheClickedButton()
+		{
+			using (Timer timer = new Timer { Interval = 100 })
+			{
+				timer.Tick += delegate
+				{
+					Form form = Application.OpenForms.OfType<PELMETRADialogBox>().FirstOrDefault();
+					if (form == null)
+						return;
+					timer.Stop();
+					((Button)form.Controls.Find("btnNo", true).Single()).PerformClick();
+				};
+				timer.Start();
+				Assert.Equal(PELMETRADialogBoxResult.No, PELMETRADialogBox.ShowYesNo(null, "Weiter?"));
+			}
 		}
 	}
 }

@@ -8,6 +8,8 @@ using CALNETEC.Windows.Forms.DataTables;
 using CALNETEC.Windows.Forms.Gendering;
 using CALNETEC.Windows.Forms.ListControls;
 using CALNETEC.Windows.Forms.ListViews;
+using CALNETEC.Windows.Forms.DataGridViews;
+using CALNETEC.Windows.Forms.GUIEvents;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsLists
@@ -122,6 +124,30 @@ namespace CALNETEC.Tests.WindowsFormsLists
 			PELMETRADataTableRow row = table.AddNewRow(new[] { "A", "{x}" });
 
 			Assert.Equal("A,{x}", table.GetRowValueList(row));
+		}
+
+		[Fact]
+		public void AClonedComboColumnHoldsEachItemAndCompletionStringOnce()
+		{
+			PELMETRAComboDropDownColumn column = new PELMETRAComboDropDownColumn();
+			column.Items.Add("a");
+			column.AutoCompleteCustomSource.Add("x");
+
+			PELMETRAComboDropDownColumn clone = (PELMETRAComboDropDownColumn)column.Clone();
+
+			Assert.Equal(new object[] { "a" }, clone.Items);
+			Assert.Equal(new[] { "x" }, clone.AutoCompleteCustomSource.Cast<string>());
+			Assert.Single(column.Items);
+		}
+
+		[Fact]
+		public void AnInstanceChangedEventCarriesItsChannel()
+		{
+			Guid channel = Guid.NewGuid();
+			PELMETRAInstanceChangedGUIEventArgs args = new PELMETRAInstanceChangedGUIEventArgs("Store", "", channel, E2KGUIEventItemOperation.RemoveItem, null);
+
+			Assert.Equal(channel, args.ChannelID);
+			Assert.Equal(E2KGUIEventItemOperation.RemoveItem, args.Operation);
 		}
 	}
 }
