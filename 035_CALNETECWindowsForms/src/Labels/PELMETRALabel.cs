@@ -2062,13 +2062,15 @@ namespace CALNETEC.Windows.Forms.Labels
             // is applied.
             if (ImageAlign == TextAlign)
             {
-                // Rotate90 is not listed, so it changes neither width nor height.
+                // Horizontal and upside-down text take the length as width, vertical text as height.
                 switch (yDirection)
                 {
                     case PELMETRATextDirection.Horizontal:
+                    case PELMETRATextDirection.Rotate180:
                         this.Width = yWidthOrHeight;
                         break;
-                    case PELMETRATextDirection.Rotate180:
+                    case PELMETRATextDirection.Vertical90:
+                    case PELMETRATextDirection.Vertical270:
                     case PELMETRATextDirection.Rotate270:
                         this.Height = yWidthOrHeight;
                         break;

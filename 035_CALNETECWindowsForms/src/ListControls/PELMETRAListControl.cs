@@ -1665,7 +1665,7 @@ namespace CALNETEC.Windows.Forms.ListControls
         {
 			if (ListUIEvents.Enabled && ListView.SelectedItems.Count > 0)
 			{
-				var lItemArgs = new PELMETRAListViewSelectedItemsEventArgs(yOperation, ListView.SelectedItems.ToBasesEnumerable());
+				var lItemArgs = new PELMETRAListViewSelectedItemsEventArgs(yOperation, ListView.SelectedItems.ToBasesEnumerable(), yWasMouseClick);
 				int lSelectedCount = ListView.SelectedIndices.Count;
 
                 // A single row is always allowed. Several rows need the operation to be available

@@ -60,11 +60,12 @@ namespace CALNETEC.Windows.Forms.ListViews
         /// The selection count is taken once, here. Later changes to SelectedItems do not update
         /// SelectedCount or PELMETRAFirstSelectedItem's guard.
         /// </summary>
-        public PELMETRAListViewSelectedItemsEventArgs(PELMETRAListViewItemOperationType yOperation, IEnumerable<PELMETRAListViewItemBase> ySelectedItems)
+        public PELMETRAListViewSelectedItemsEventArgs(PELMETRAListViewItemOperationType yOperation, IEnumerable<PELMETRAListViewItemBase> ySelectedItems, bool yWasMouseClick = false)
         {
             this._operation = yOperation;
             this._selectedItems = new IDTaintedList<PELMETRAListViewItemBase>(ySelectedItems);
             this._selectedCount = this._selectedItems.Count;
+            this._wasMouseClick = yWasMouseClick;
         }
 
         public IDTaintedList<PELMETRAListViewItemBase> SelectedItems

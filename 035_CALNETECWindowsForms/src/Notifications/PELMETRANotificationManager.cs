@@ -377,10 +377,10 @@ namespace CALNETEC.Windows.Forms.Notifications
 
             RaisePELMETRAHandleNotificationMessage(this, e);
 
-            // Subscribers decide first. DontCare leaves the message untouched, even when the
+            // Subscribers decide first. No leaves the message untouched, even when the
             // action type contains Confirm. Yes also removes every displayed message of the listed
-            // extra types. Any other value falls back to the action type's Confirm flag.
-            if (e.ConfirmResult.Confirm == ThreeState.Undefined)
+            // extra types. Undefined falls back to the action type's Confirm flag.
+            if (e.ConfirmResult.Confirm == ThreeState.No)
             {
                 return;
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Xml;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms;
@@ -61,6 +62,23 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			Assert.Equal(PELMETRANotificationSoundType.Alarm02, Assert.Single(copy.MessageSubscriptions).PlaySound);
 			Assert.False(copy.IsSubscriptionActive("MAIL", true));
 			Assert.True(copy.IsSubscriptionActive("OTHER", true));
+		}
+
+		[Fact]
+		public void ConfirmActionRemovesTheMessageUnlessASubscriberRefuses()
+		{
+			using (PELMETRANotificationManager manager = new PELMETRANotificationManager())
+			{
+				MethodInfo handle = typeof(PELMETRANotificationManager).GetMethod("OnPELMETRAHandleNotificationMessageEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+				PELMETRANotificationMessageHandleEventArgs undecided = new PELMETRANotificationMessageHandleEventArgs(new PELMETRANotificationMessage("MAIL", Guid.NewGuid(), "C", "T"), PELMETRANotificationActionType.Confirm);
+				handle.Invoke(manager, new object[] { undecided });
+				Assert.True(undecided.ConfirmResult.ConfirmedAndRemoved);
+
+				manager.PELMETRAHandleNotificationMessage += (s, e) => e.ConfirmResult.SetResult(false);
+				PELMETRANotificationMessageHandleEventArgs refused = new PELMETRANotificationMessageHandleEventArgs(new PELMETRANotificationMessage("MAIL", Guid.NewGuid(), "C", "T"), PELMETRANotificationActionType.Confirm);
+				handle.Invoke(manager, new object[] { refused });
+				Assert.False(refused.ConfirmResult.ConfirmedAndRemoved);
+			}
 		}
 
 		[Fact]
