@@ -1993,10 +1993,8 @@ namespace CALNETEC.Windows.Forms.Labels
             Image mImage = yLabel.RotationContext != null ? yLabel.RotationContext.Image : yLabel.Image;
             // Average blank width in pixels: one hundred spaces are measured and divided by 100
             // because a single space measures too coarsely; e.g. 500 px / 100 = 5 px per blank.
-            // The integer division truncates, and a font whose hundred blanks measure under 100 px
-            // gives 0, which makes the division into image chars below produce infinity before
-            // Convert.ToInt32.
-            int mBlankLength = PELMETRAGraphics.MeasureText("".PadRight(100), yLabel.Font, TextFormatFlags.Default).Width / 100;
+            // A closing "x" keeps renderers that drop trailing blanks from measuring them as 0.
+            int mBlankLength = (PELMETRAGraphics.MeasureText("".PadRight(100) + "x", yLabel.Font, TextFormatFlags.Default).Width - PELMETRAGraphics.MeasureText("x", yLabel.Font, TextFormatFlags.Default).Width) / 100;
             int mImageWidth = (mImage != null) ? mImage.Size.Width : 0;
             int yLabelTextLength = PELMETRAGraphics.MeasureText(text, yLabel.Font, TextFormatFlags.Default).Width;
             if ((yAutoWidthRespectImageEffective) && (text != ""))

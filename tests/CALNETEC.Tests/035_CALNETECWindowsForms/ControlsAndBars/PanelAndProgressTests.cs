@@ -1,8 +1,10 @@
 using System;
 using System.Windows.Forms;
+using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Panels.Dashboard;
 using CALNETEC.Windows.Forms.ProgressBars;
 using CALNETEC.Windows.Forms.FlowLayoutItems;
+using CALNETEC.Windows.Forms.GroupControls;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsControls
@@ -49,6 +51,26 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			{
 				Assert.IsType<PELMETRAFlowLayoutControlButtonStyle>(panel.DefaultButtonStyle);
 				Assert.NotSame(panel.DefaultFlatButtonStyle, panel.DefaultButtonStyle);
+			}
+		}
+
+		[Fact]
+		public void ACheckedGroupWithoutAutoXableControlsLeavesItsContentEnabled()
+		{
+			bool wasActive = CALNETECRunMode.Active;
+			CALNETECRunMode.Active = true;
+			try
+			{
+				PELMETRACheckedDataGroupControl group = new PELMETRACheckedDataGroupControl();
+				TextBox content = new TextBox();
+				group.Controls.Add(content);
+				group.AutoXableControls = false;
+				group.Checked = false;
+				Assert.True(content.Enabled);
+			}
+			finally
+			{
+				CALNETECRunMode.Active = wasActive;
 			}
 		}
 	}
