@@ -1611,6 +1611,13 @@ namespace CALNETEC.Environment.Session
         return ret;
     }
 
+    /// <summary>True when the session exists and belongs to the system mandant.</summary>
+    public bool IsSessionOfSystemMandant(Guid ySessionId)
+    {
+        ClientSessionData csd = GetClientSessionDataFromId(ySessionId);
+        return csd != null && csd.Context.MandantenId == CALNETEC.Common.Infos.MandantenInfo.SystemMandant.ID;
+    }
+
     public ClientSessionData GetClientSessionDataFromId(Guid ySessionId, ExceptionListener yListener)
     {
         SqlWorkerGetClientSessionDataFromId wo = new SqlWorkerGetClientSessionDataFromId(ySessionId, TMan, this);

@@ -13,9 +13,7 @@ using CALNETEC.AdminClient.Remoting;
 using CALNETEC.Common.SQL;
 using CALNETEC.Infos;
 using CALNETEC.Security;
-using CALNETEC.Common.Infos;
 using CALNETEC.Environment.Session;
-using CALNETEC.Environment.Data.Session;
 
 namespace CALNETEC.AdminClient.Server
 {
@@ -53,24 +51,17 @@ namespace CALNETEC.AdminClient.Server
 
         private bool IsSessionAllowedToChangeBackupPaths(Guid ySessionId)
         {
-            return CheckForSystemMandant(ySessionId);
+            return _sessionManager.IsSessionOfSystemMandant(ySessionId);
         }
 
         private bool IsSessionAllowedToPerformBackups(Guid ySessionId)
         {
-            return CheckForSystemMandant(ySessionId);
+            return _sessionManager.IsSessionOfSystemMandant(ySessionId);
         }
 
         private bool IsSessionAllowedToCheckAndReadBackups(Guid ySessionId)
         {
-            return CheckForSystemMandant(ySessionId);
-        }
-
-        /// <summary>Mandant ist ausreichend zur Berechtigung: die Session besteht und gehört zum System-Mandanten.</summary>
-        private bool CheckForSystemMandant(Guid ySessionId)
-        {
-            ClientSessionData csd = _sessionManager.GetClientSessionDataFromId(ySessionId);
-            return csd != null && csd.Context.MandantenId == MandantenInfo.SystemMandant.ID;
+            return _sessionManager.IsSessionOfSystemMandant(ySessionId);
         }
 
         bool IBackupManagementService.PerformNeededBackups(Guid ySessionId)

@@ -257,21 +257,13 @@ namespace CALNETEC.AdminClient.Server
 
 		bool CheckSessionIsAllowedToViewConfig(Guid ySessionId)
 		{
-			return CheckForSystemMandant(ySessionId);
+			return _sessionManager.IsSessionOfSystemMandant(ySessionId);
 		}
 
 
 		bool CheckSessionIsAllowedToManageCores(Guid ySessionId)
 		{
-			return CheckForSystemMandant(ySessionId);
-		}
-
-
-		/// <summary>Mandant ist ausreichend zur Berechtigung: die Session besteht und gehört zum System-Mandanten.</summary>
-		bool CheckForSystemMandant(Guid ySessionId)
-		{
-			ClientSessionData csd = _sessionManager.GetClientSessionDataFromId(ySessionId);
-			return csd != null && csd.Context.MandantenId == CALNETEC.Common.Infos.MandantenInfo.SystemMandant.ID;
+			return _sessionManager.IsSessionOfSystemMandant(ySessionId);
 		}
 		#endregion
 

@@ -26,9 +26,7 @@ namespace CALNETEC.AdminClient.Server
 
 	using CALNETEC.FileDelivery.Remoting;
 
-	using CALNETEC.Common.Infos;
 	using CALNETEC.Environment.Session;
-	using CALNETEC.Environment.Data.Session;
 
 
 	public class UpdatePackageManagementService : MarshalByRefObjectEverlasting, IUpdatePackageManagementService, IFixDataPackageManagement, IUpdatePackageManagement, IRemoteManager
@@ -533,18 +531,18 @@ namespace CALNETEC.AdminClient.Server
 
 		public bool CheckSessionRightsPackageImport(Guid ySessionId)
 		{
-			return CheckForSystemMandant(ySessionId);
+			return _sessionManager.IsSessionOfSystemMandant(ySessionId);
 		}
 
 		public bool CheckSessionRightsPackageCleanup(Guid ySessionId)
 		{
-			return CheckForSystemMandant(ySessionId);
+			return _sessionManager.IsSessionOfSystemMandant(ySessionId);
 		}
 
 
 		public bool CheckSessionRightsPackageRead(Guid ySessionId)
 		{
-			return CheckForSystemMandant(ySessionId);
+			return _sessionManager.IsSessionOfSystemMandant(ySessionId);
 		}
 
 		public bool CheckConnection()
@@ -555,13 +553,6 @@ namespace CALNETEC.AdminClient.Server
 		#endregion
 
 		#region Private Member
-
-		/// <summary>Mandant ist ausreichend zur Berechtigung: die Session besteht und gehört zum System-Mandanten.</summary>
-		private bool CheckForSystemMandant(Guid ySessionId)
-		{
-			ClientSessionData csd = _sessionManager.GetClientSessionDataFromId(ySessionId);
-			return csd != null && csd.Context.MandantenId == MandantenInfo.SystemMandant.ID;
-		}
 
 		private Stream GetFileStreamOfFirstFile(FileSet yFileSet, ClientDeliveryProgressTeller yTeller)
 		{

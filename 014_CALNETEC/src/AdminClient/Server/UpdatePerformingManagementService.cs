@@ -7,9 +7,7 @@ using CALNETEC.Update;
 using CALNETEC.Update.Data;
 using CALNETEC.AdminClient.Remoting;
 using CALNETEC.Update.Shared;
-using CALNETEC.Common.Infos;
 using CALNETEC.Environment.Session;
-using CALNETEC.Environment.Data.Session;
 
 namespace CALNETEC.AdminClient.Server
 {
@@ -177,19 +175,12 @@ namespace CALNETEC.AdminClient.Server
 
 		public bool CheckSessionRightsPerformUpdate(Guid ySessionId)
 		{
-			return this.CheckForSystemMandant(ySessionId);
+			return this._sessionManager.IsSessionOfSystemMandant(ySessionId);
 		}
 
 		public bool CheckSessionRightsReadUpdateInfos(Guid ySessionId)
 		{
-			return this.CheckForSystemMandant(ySessionId);
-		}
-
-		/// <summary>Mandant ist ausreichend zur Berechtigung: die Session besteht und gehört zum System-Mandanten.</summary>
-		private bool CheckForSystemMandant(Guid ySessionId)
-		{
-			ClientSessionData csd = this._sessionManager.GetClientSessionDataFromId(ySessionId);
-			return csd != null && csd.Context.MandantenId == MandantenInfo.SystemMandant.ID;
+			return this._sessionManager.IsSessionOfSystemMandant(ySessionId);
 		}
 
 		public string[] GetShortAssemblyNamesInUpdatePool(Guid ySessionID)
