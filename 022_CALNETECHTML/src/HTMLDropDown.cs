@@ -99,9 +99,9 @@ namespace CALNETEC.HTML
 					// one are touched, so at most one new selection is made.
 					if (allowMultiple || !hasBeenSet)
 					{
-						// Options are only ever set to selected here; existing selections are
-						// never cleared, so earlier selections remain.
-						if (System.Array.IndexOf(value, i) >= 0)     item.Selected = true;
+						// A touched option is selected exactly when its index was passed in, so the
+						// first option preselected by Items is cleared unless requested.
+						item.Selected = System.Array.IndexOf(value, i) >= 0;
 						if (item.Selected)                           hasBeenSet = true;
 					}
 					

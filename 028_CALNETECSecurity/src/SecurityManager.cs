@@ -309,7 +309,7 @@ namespace CALNETEC.Security
             {
                 // Nicht-Administratoren, die nur über die Windows-SID angemeldet werden dürfen,
                 // werden hier abgewiesen.
-                if (user.ID != User.AdminUserID && _anmeldungNurUeberSID && yLayerType == SecurityLayerType.RichClientApplication && user.Properties == UserProperties.LoginWithSID)
+                if (user.ID != User.AdminUserID && _anmeldungNurUeberSID && yLayerType == SecurityLayerType.RichClientApplication && (user.Properties & UserProperties.LoginWithSID) == UserProperties.LoginWithSID)
                 {
                     result.ResultType = CheckUserIdentityResultType.InvalidLoginType;
                     DebugLog.WriteLine(_logChannel, "Der User {0}[{1}] darf sich nur mit Windows-SID \"{2}\" anmelden!!", user.Name, user.ID, user.SecurityID);

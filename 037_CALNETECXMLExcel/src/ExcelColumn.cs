@@ -4,7 +4,7 @@ using CALNETEC.Common;
 namespace CALNETEC.XML.Excel
 {
 	/// <summary>
-	/// Wraps one Column element; the constructor writes ss:Hidden="0" into every wrapped node.
+	/// Wraps one Column element.
 	/// </summary>
 	public class ExcelColumn : IXMLNodeBasedObject
 	{
@@ -14,7 +14,6 @@ namespace CALNETEC.XML.Excel
 		public ExcelColumn(XmlNode yColumnNode)
 		{
 			_xnNode = yColumnNode;
-			Hidden = false;
 		}
 
 		private bool _indexExplicite = false;

@@ -168,6 +168,12 @@ namespace RestoreSql
 			}
 			else
 			{
+				// The switch is read even though the parse failed, so the usage error also
+				// reports the swapped code.
+				if(parameter.Switches["ReverseExitCodes"] == true)
+				{
+					intErrorCode = 0;
+				}
 				Environment.ExitCode = intErrorCode;
 				Console.WriteLine("Illegales Argument, Verwendung:");
 				Console.WriteLine(parameter.GetUsage("RESTORESQL.EXE", ""));

@@ -39,6 +39,7 @@ namespace WatchDogService
 		{
 			DebugLogI.WriteLine("Starte WatchDog...");
 			
+			_stopEvent.Reset();
 			// check cadaemons
 			myWatchDogThread = new EngineThread(new System.Threading.ThreadStart(WatchDogThread));
 			myWatchDogThread.Name = "WatchDogRunningThread";
@@ -70,9 +71,8 @@ namespace WatchDogService
 			}
 			
 			DebugLog.WriteLine("Warte auf Signal zum Beenden des WatchDogs...");
-			// Reset before waiting, so a Set that OnStop issued before this point is discarded and
-			// the thread waits for a later signal.
-			_stopEvent.Reset();
+			// The event is reset in OnStart, so a Set that OnStop issued while the client was still
+			// being created ends the wait as well.
 			_stopEvent.WaitOne();
 			DebugLog.WriteLine("Signal zum Beenden des WatchDogs erhalten, beende jetzt.");
 

@@ -71,6 +71,7 @@ namespace WatchDogService
 		{
             DebugLog.WriteLine("Starte WatchDog...");
 
+			_stopEvent.Reset();
 			// check cadaemons
 			myWatchDogThread = new EngineThread(new System.Threading.ThreadStart(WatchDogThread));
 			myWatchDogThread.Name = "WatchDogRunningThread";
@@ -106,9 +107,8 @@ namespace WatchDogService
 			}
 			
             DebugLog.WriteLine("Warte auf Signal zum Beenden des WatchDogs...");
-			// Reset before waiting, so a stop signal set earlier than this is discarded and only a
-			// later OnStop ends the wait.
-			_stopEvent.Reset();
+			// The event is reset in OnStart, so a stop signal set while the client was still being
+			// created ends the wait as well.
 			_stopEvent.WaitOne();
             DebugLog.WriteLine("Signal zum Beenden des WatchDogs erhalten, beende jetzt.");
 

@@ -417,6 +417,7 @@ namespace CALNETEC.Globalization.Remoting.Messages
     {
       if (yInfoHolder != null)
       {
+        _MessageId = yInfoHolder.MessageId;
         foreach (MessageBaseInfoHolder.MessageBaseMessageBlock mbb in yInfoHolder.Blocks)
         {
           Add(mbb);

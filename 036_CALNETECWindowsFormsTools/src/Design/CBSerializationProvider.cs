@@ -51,13 +51,17 @@ namespace CALNETEC.Windows.Forms.Tools.Design {
 
       /// <summary>
       /// Reading back needs no special handling, so the default collection serializer does the
-      /// work.
+      /// work. The removed flag is set for its lookup, so GetSerializer does not hand back this
+      /// class.
       /// </summary>
       public override object Deserialize(IDesignerSerializationManager manager, object codeObject) {
+         bool bDockBarsRemovedBefore = this.bDockBarsRemoved;
+         this.bDockBarsRemoved = true;
          CodeDomSerializer codeDomSerializer = (CodeDomSerializer)manager.GetSerializer(
             typeof(Control.ControlCollection),
             typeof(CodeDomSerializer)
          );
+         this.bDockBarsRemoved = bDockBarsRemovedBefore;
 
          return codeDomSerializer.Deserialize(
             manager, 

@@ -60,6 +60,15 @@ namespace CALNETEC.Tests.GlobalizationRemoting
 		}
 
 		[Fact]
+		public void ImportedMessageKeepsTheHoldersIdAndExportsIt()
+		{
+			TestMessage message = new TestMessage(CreateHolder());
+
+			Assert.Equal("M1", message.MessageId);
+			Assert.Equal("M1", ((IMessageFillableByInfoHolder)message).ExportToInfoHolder().MessageId);
+		}
+
+		[Fact]
 		public void ParametersKeepTheirDeclaredTypeAndNewNamesAreAdded()
 		{
 			TestMessage message = new TestMessage(CreateHolder());

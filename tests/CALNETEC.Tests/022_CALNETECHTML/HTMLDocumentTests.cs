@@ -114,5 +114,14 @@ namespace CALNETEC.Tests.HTML
 			Assert.Equal("#0A0B0C", HTMLColor.GetColorString(Color.FromArgb(10, 11, 12)));
 			Assert.Equal("", HTMLColor.GetColorString(Color.Transparent));
 		}
+
+		[Fact]
+		public void DropDownSelectsTheRequestedOptions()
+		{
+			string[] items = { "a", "b", "c" };
+			Assert.Equal(new[] { 2 }, new HTMLDropDown("d", items, new[] { 2 }).SelectedIndices);
+			Assert.Equal(new[] { 1, 2 }, new HTMLDropDown("d", items, new[] { 1, 2 }).SelectedIndices);
+			Assert.Equal(new[] { 0 }, new HTMLDropDown("d", items, null).SelectedIndices);
+		}
 	}
 }

@@ -187,6 +187,9 @@ namespace CALNETEC.Tests.Security
 			Assert.Equal(CheckUserIdentityResultType.InvalidLoginType, Login(manager, "carl", "geheim").ResultType);
 			// Only the rich client is held to the Windows login.
 			Assert.NotEqual(CheckUserIdentityResultType.InvalidLoginType, Login(manager, "carl", "geheim", yLayer: SecurityLayerType.WebServiceApplication).ResultType);
+			// The Windows-only flag counts also beside another property flag.
+			carl.Properties = UserProperties.LoginWithSID | UserProperties.UserDeactivated;
+			Assert.Equal(CheckUserIdentityResultType.InvalidLoginType, Login(manager, "carl", "geheim").ResultType);
 		}
 
 		[Fact]

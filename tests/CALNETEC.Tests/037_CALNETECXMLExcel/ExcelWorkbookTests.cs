@@ -80,6 +80,15 @@ namespace CALNETEC.Tests.XmlExcel
 		}
 
 		[Fact]
+		public void LoadedHiddenColumnsStayHidden()
+		{
+			ExcelWorkSheet sheet = ExcelTestDocument.Create("<Worksheet><Table>"
+				+ "<Column ss:Hidden=\"1\"/></Table></Worksheet>").Worksheets[0];
+
+			Assert.True(sheet.Columns[1].Hidden);
+		}
+
+		[Fact]
 		public void StylesGetFreshIdsCopyTheirPrototypeAndGetDistinctNamesOnSave()
 		{
 			ExcelWorkbook book = ExcelTestDocument.Create();

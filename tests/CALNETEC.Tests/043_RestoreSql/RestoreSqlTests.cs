@@ -17,6 +17,9 @@ namespace CALNETEC.Tests.RestoreSql
 			Assert.Contains("Illegales Argument", output);
 			Assert.Contains("RESTORESQL.EXE [<ServerName>] <BackupFilePath> <NewDatabaseName>", output);
 			Assert.DoesNotContain("Starte Wiederherstellung", output);
+
+			Assert.Equal(0, ProgramRunner.Run("RestoreSql", out output, "BACKUPSERVER", "ReverseExitCodes"));
+			Assert.Contains("Illegales Argument", output);
 		}
 
 		[Fact]
