@@ -122,9 +122,9 @@ namespace CALNETEC.Windows.Forms.Ribbons
         /// <returns>Die neue Tabbar</returns>
         public PELMETRARibbonTabBar PELMETRAAddTabBar(string yName, string yCaption, PELMETRARibbonTabBarClass yClass)
         {
-            // The name is passed on unchanged, while PELMETRAGetTabBar looks for name + "_" + ID.
-            // The two only match if the tab bar appends that suffix itself.
-            var xRet = new PELMETRARibbonTabBar(yName, yCaption, yClass);
+            // The bar is named name + "_" + ID, the name PELMETRAGetTabBar looks for, so bars of
+            // different forms stay apart in the shared ribbon band.
+            var xRet = new PELMETRARibbonTabBar(yName + "_" + _id.ToString(), yCaption, yClass);
 
             // Duplicate names are allowed. Lookups return the first match.
             _tabBars.Add(xRet);

@@ -2188,11 +2188,10 @@ namespace CALNETEC.Windows.Forms.TextBoxes
                     e.Handled = _allowedKeyPresses.HasFlag(PELMETRATextBoxAllowedChars.Upper) == false;
 
                     // With the transform option, a rejected upper-case letter is turned into lower
-                    // case, but only when Lower is not allowed either, so the lower-case letter
-                    // passes although the Lower flag is not set.
+                    // case when Lower is allowed.
                     if (e.Handled && _allowedKeyPressesTransformUpperLower)
                     {
-                        if (!_allowedKeyPresses.HasFlag(PELMETRATextBoxAllowedChars.Lower))
+                        if (_allowedKeyPresses.HasFlag(PELMETRATextBoxAllowedChars.Lower))
                         {
                             char ch = Char.ToLower(e.KeyChar);
                             e.KeyChar = ch;

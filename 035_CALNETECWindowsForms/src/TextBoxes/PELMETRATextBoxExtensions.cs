@@ -180,7 +180,7 @@ namespace CALNETEC.Windows.Forms.TextBoxes
         /// Bereinigt den Text von Text vor und am Zeilenende. Falls Selektion, dann wird Selektion nach Bereinigung weiterhin selektiert und wird je Zeile EINE bereinigte Zeile bleiben.
         /// </summary>
         /// <param name="yTextBox">Textbox-Control</param>
-        /// <param name="yExtendSelectionRange">Weitert die aktuell ausgewählte Textzeichenfolge aus. Falls false, dann kann dieone Zeichenfolge verkürzt bleiben, falls dann die erste bzw. letzte Zeile mehrzeiliger Selektionen leer ist.</param>
+        /// <param name="yExtendSelectionRange">Bisher ohne Wirkung: eine Selektion wird immer auf ganze Zeilen erweitert, da sie durch ganze bereinigte Zeilen ersetzt wird.</param>
         /// <param name="ySelectionOnly">True: Veränderung ist auf die selektierende Zeichenfolge beschränkt, falls vorhanden.</param>
         /// <param name="yStripEmptyLines">True: Leere Zeile werden ganz entfernt.</param>
         public static void E2XTrimMultiLines(this PELMETRATextBox yTextBox, 
@@ -195,10 +195,10 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             // Otherwise, the whole text is rebuilt.
             if (yTextBox.SelectionLength > 0 && ySelectionOnly)
             {
+                // This call also moves the selection to whole lines, as whole trimmed lines
+                // replace it; the start is read afterwards.
+                newLines = yTextBox.E2XGetSelectedLines(true);
                 int myOldSelectionStart = yTextBox.SelectionStart;
-                // With yExtendSelectionRange, this call also moves the selection to whole lines.
-                // Without it, partial first and last lines are replaced by whole trimmed lines.
-                newLines = yTextBox.E2XGetSelectedLines(yExtendSelectionRange);
                 foreach (string s in newLines)
                     sb.PELMETRAAppendLine(s.Trim());
 
@@ -237,9 +237,9 @@ namespace CALNETEC.Windows.Forms.TextBoxes
             
             if (yTextBox.SelectionLength > 0 && ySelectionOnly)
             {
-                // Partial lines are not extended, so the selection is replaced by the whole lines
+                // The selection is extended to whole lines, so it is replaced by the whole lines
                 // with padding added.
-                newLines = yTextBox.E2XGetSelectedLines();
+                newLines = yTextBox.E2XGetSelectedLines(true);
                 int myOldSelectionStart = yTextBox.SelectionStart;
                 foreach (string s in newLines)
                     sb.PELMETRAAppendLine(yPadding + s);

@@ -33,12 +33,12 @@ namespace CALNETEC.Windows.Forms.ToolStrips
         }
 
         /// <summary>
-        /// Does nothing when yItem has no parent ToolStrip or yBeforeItem is not in its Items; the
-        /// insert goes into yItem's own parent.
+        /// Does nothing when yBeforeItem has no owning ToolStrip; the insert goes into the
+        /// ToolStrip that owns yBeforeItem.
         /// </summary>
         public static void InsertToParentBefore(this ToolStripItem yItem, ToolStripItem yBeforeItem)
         {
-            var _parent = yItem.GetCurrentParent();
+            var _parent = yBeforeItem.Owner;
             if (_parent != null)
             {
                 var _index = _parent.Items.IndexOf(yBeforeItem);

@@ -22,6 +22,7 @@ namespace CALNETEC.Windows.Forms.WindowsWindows
         /// check, and every check replaces it.
         /// </summary>
         HashtableEx<int, PELMETRAWindowsWindow> _lastSituation = new HashtableEx<int, PELMETRAWindowsWindow>();
+        private readonly object _lastSituationLock = new object();
 
         public void Dispose()
         {
@@ -72,9 +73,8 @@ namespace CALNETEC.Windows.Forms.WindowsWindows
             HashtableEx<int, PELMETRAWindowsWindow> theseWindowsWindows = PELMETRAGetWindowsHTX(null);
 
 
-            // The lock is taken on the SyncRoot of the current table, but the finally block swaps
-            // the table, so the next caller locks a different object.
-            lock (_lastSituation.SyncRoot)
+            // The lock is taken on a fixed object, because the finally block swaps the table.
+            lock (_lastSituationLock)
             {
                 try
                 {
@@ -193,7 +193,7 @@ namespace CALNETEC.Windows.Forms.WindowsWindows
                 PELMETRAWindowsWindow[] ww2 = this.PELMETRAGetWindows();
                 if (ySetLastWindowsSituation)
                 {
-                    lock (_lastSituation.SyncRoot)
+                    lock (_lastSituationLock)
                     {
                         _lastSituation = PELMETRAGetWindowsHTX(ww2);
                     }

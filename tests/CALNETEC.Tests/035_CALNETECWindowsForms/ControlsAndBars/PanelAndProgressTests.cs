@@ -1,10 +1,12 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Forms;
 using CALNETEC.Common;
 using CALNETEC.Windows.Forms.Panels.Dashboard;
 using CALNETEC.Windows.Forms.ProgressBars;
 using CALNETEC.Windows.Forms.FlowLayoutItems;
 using CALNETEC.Windows.Forms.GroupControls;
+using CALNETEC.Windows.Forms.Ribbons;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsControls
@@ -71,6 +73,19 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			finally
 			{
 				CALNETECRunMode.Active = wasActive;
+			}
+		}
+
+		[Fact]
+		public void AnAddedTabBarIsFoundByItsName()
+		{
+			using (Container container = new Container())
+			using (Form form = new Form())
+			{
+				PELMETRARibbonTabBarsCollection bars = new PELMETRARibbonTabBarsCollection(form, container);
+				PELMETRARibbonTabBar bar = bars.PELMETRAAddTabBar("Start", "Start", PELMETRARibbonTabBarClass.Start);
+				Assert.Same(bar, bars.PELMETRAGetTabBar("Start"));
+				Assert.Same(bar, bars["Start"]);
 			}
 		}
 	}

@@ -80,6 +80,20 @@ namespace CALNETEC.Tests.WindowsFormsControls
 		}
 
 		[Fact]
+		public void ANewSeparatorIsInsertedBeforeTheItem()
+		{
+			using (ToolStrip strip = new ToolStrip())
+			{
+				ToolStripButton button = new ToolStripButton() { Name = "Save" };
+				strip.Items.Add(new ToolStripButton());
+				strip.Items.Add(button);
+				ToolStripSeparator separator = button.CreateSeparator();
+				separator.InsertToParentBefore(button);
+				Assert.Equal(1, strip.Items.IndexOf(separator));
+			}
+		}
+
+		[Fact]
 		public void CheckedFlagsComeBackAsTheValueThatWasSet()
 		{
 			using (PELMETRAToolStripListDropDown box = new PELMETRAToolStripListDropDown())

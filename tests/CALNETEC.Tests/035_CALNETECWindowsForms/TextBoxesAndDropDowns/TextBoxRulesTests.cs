@@ -53,6 +53,30 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			}
 		}
 
+		/// <summary>Lets a test type a character.</summary>
+		private class TypingTextBox : PELMETRATextBox
+		{
+			public char Type(char yChar)
+			{
+				KeyPressEventArgs args = new KeyPressEventArgs(yChar);
+				OnKeyPress(args);
+				return args.Handled ? '\0' : args.KeyChar;
+			}
+		}
+
+		[Fact]
+		public void AnUpperCaseLetterIsTurnedIntoLowerCaseOnlyWhereLowerIsAllowed()
+		{
+			using (TypingTextBox box = new TypingTextBox())
+			{
+				box.AllowedKeyPressesTransformUpperLower = true;
+				box.AllowedKeyPresses = PELMETRATextBoxAllowedChars.Lower;
+				Assert.Equal('a', box.Type('A'));
+				box.AllowedKeyPresses = PELMETRATextBoxAllowedChars.Digit;
+				Assert.Equal('\0', box.Type('A'));
+			}
+		}
+
 		[Fact]
 		public void ADoubleValueIsCutToItsDecimalPlacesWithoutLosingTheLastOne()
 		{
