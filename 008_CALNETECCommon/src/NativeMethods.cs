@@ -340,12 +340,12 @@ namespace CALNETEC.Common
 
         #region NetServerGetInfo, NetApiBufferFree (Netapi32.dll)
         /// <summary>
-        /// The buffer is taken as a 32-bit uint, the same type NetServerGetInfo and NetServerEnum
-        /// return it as, so only pointers that fit in 32 bits pass through unchanged.
+        /// The buffer is taken as an IntPtr, the same type NetServerGetInfo and NetServerEnum
+        /// return it as, so the pointer passes through unchanged in 32- and 64-bit processes.
         /// </summary>
         [DllImport("netapi32.dll")]
         internal static extern uint NetApiBufferFree(
-            [MarshalAs(UnmanagedType.U4)] uint buffer);
+            IntPtr buffer);
 
         internal struct NET_API_STATUS
         {
@@ -488,19 +488,19 @@ namespace CALNETEC.Common
         internal static extern uint NetServerGetInfo(
             [MarshalAs(UnmanagedType.LPWStr)] string servername,
             [MarshalAs(UnmanagedType.U4)] uint level,
-            ref uint bufptr);
+            ref IntPtr bufptr);
 
         [DllImport("netapi32.dll")]
         internal static extern uint NetServerEnum(
             [MarshalAs(UnmanagedType.LPWStr)] string servername,      // fest auf NULL setzen!
             [MarshalAs(UnmanagedType.U4)] uint level,                 // muss hier 101 oder 102 sein
-            ref uint bufptr,
+            ref IntPtr bufptr,
             int prefmaxlen,                                           // fest auf -1 setzen!
             ref uint entriesread,
             ref uint totalentries,
             [MarshalAs(UnmanagedType.U4)] uint servertype,            // SV_101_TYPES.SV_TYPE_ALL
             [MarshalAs(UnmanagedType.LPWStr)] string domain,          // fest auf NULL setzen!
-            uint resume_handle);                                      // fest auf NULL setzen!
+            IntPtr resume_handle);                                    // fest auf NULL setzen!
         #endregion //NetServerGetInfo, NetApiBufferFree (Netapi32.dll)
 
 

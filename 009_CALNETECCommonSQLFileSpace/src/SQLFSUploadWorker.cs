@@ -242,12 +242,16 @@ namespace CALNETEC.Common.SQL.FileSpace
             private void DoUpload(Guid yDirectoryID, Guid yRepositoryID, FileInfo yFileInfo, ExceptionListener yListener)
             {
                 ExceptionListener vListener = new ExceptionListener("DoUpload");
+                // The file this call creates is deleted again when a stop request or an error
+                // leaves its content incomplete.
+                SqlFSFile vFile = null;
+                bool vStopped = false;
 
                 try
                 {
                     using (FileStream stream = yFileInfo.OpenRead())
                     {
-                        SqlFSFile vFile = _fileSpace.CreateFile(yDirectoryID, yFileInfo.Name, false, yRepositoryID, vListener);
+                        vFile = _fileSpace.CreateFile(yDirectoryID, yFileInfo.Name, false, yRepositoryID, vListener);
                         vListener.ThrowIfHasCatchedExceptions();
 
                         // The size and the read-only flag are taken from the local file before any
@@ -272,18 +276,27 @@ namespace CALNETEC.Common.SQL.FileSpace
                                 bytesReadCount = stream.Read(buffer, 0, BufferSize);
                                 sqlStream.Write(buffer, 0, bytesReadCount);
                                 // On a stop request the loop breaks after the current block is
-                                // written, so the database file can be left incomplete.
+                                // written, and the incomplete database file is removed.
                                 if (StopEvent.WaitOne(0, true))
                                 {
+                                    vStopped = true;
                                     break;
                                 }//if
                             }//while
                         }//using
                     }//using
+                    if (vStopped)
+                    {
+                        _fileSpace.DeleteFile(vFile.ID, vListener);
+                    }//if
                 }
                 catch (Exception e)
                 {
                     vListener.AddExceptionInfo(new ExceptionInfo(e));
+                    if (vFile != null)
+                    {
+                        _fileSpace.DeleteFile(vFile.ID, vListener);
+                    }//if
                 }
                 finally
                 {

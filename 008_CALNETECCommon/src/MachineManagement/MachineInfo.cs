@@ -475,7 +475,7 @@ namespace CALNETEC.Common.MachineManagement
 		private static NativeMethods.SERVER_INFO_102 GetServerInfoLevel102(String yName, ref Exception yException)
 		{
 			NativeMethods.SERVER_INFO_102 result = new NativeMethods.SERVER_INFO_102();
-			uint buffer = 0;
+			IntPtr buffer = IntPtr.Zero;
 
 			try
 			{
@@ -483,7 +483,7 @@ namespace CALNETEC.Common.MachineManagement
 			
 				if (res == 0)
 				{
-					result = (NativeMethods.SERVER_INFO_102)Marshal.PtrToStructure(new IntPtr((Int64)buffer), typeof(NativeMethods.SERVER_INFO_102));
+					result = (NativeMethods.SERVER_INFO_102)Marshal.PtrToStructure(buffer, typeof(NativeMethods.SERVER_INFO_102));
 				}
 
 				NativeMethods.NetApiBufferFree(buffer);
@@ -510,7 +510,7 @@ namespace CALNETEC.Common.MachineManagement
 		private static NativeMethods.SERVER_INFO_101 GetServerInfoLevel101(String yName, ref Exception yException)
 		{
 			NativeMethods.SERVER_INFO_101 result = new NativeMethods.SERVER_INFO_101();
-			uint buffer = 0;
+			IntPtr buffer = IntPtr.Zero;
 
 			try
 			{
@@ -518,7 +518,7 @@ namespace CALNETEC.Common.MachineManagement
 
 				if (res == 0)
 				{
-					result = (NativeMethods.SERVER_INFO_101)Marshal.PtrToStructure(new IntPtr((Int64)buffer), typeof(NativeMethods.SERVER_INFO_101));
+					result = (NativeMethods.SERVER_INFO_101)Marshal.PtrToStructure(buffer, typeof(NativeMethods.SERVER_INFO_101));
 				}
 
 				NativeMethods.NetApiBufferFree(buffer);
@@ -585,18 +585,18 @@ namespace CALNETEC.Common.MachineManagement
 			NativeMethods.SERVER_INFO_101[] result = new NativeMethods.SERVER_INFO_101[0];
 			yException = null;
 			NativeMethods.SERVER_INFO_101 info;
-			uint buffer = 0;
+			IntPtr buffer = IntPtr.Zero;
 			uint entriesRead = 0;
 			uint totalEntries = 0;
 			ArrayList resultList = new ArrayList();
 
 			try
 			{
-				uint res = NativeMethods.NetServerEnum(null, 101, ref buffer, -1, ref entriesRead, ref totalEntries, yTypes, dom, 0);
+				uint res = NativeMethods.NetServerEnum(null, 101, ref buffer, -1, ref entriesRead, ref totalEntries, yTypes, dom, IntPtr.Zero);
 
 				if (res == 0)
 				{
-					IntPtr iPtr = new IntPtr((Int64)buffer);
+					IntPtr iPtr = buffer;
 					Int64 iptr2 = iPtr.ToInt64();
 
 					for (int i=0; i<(int)entriesRead; i++)

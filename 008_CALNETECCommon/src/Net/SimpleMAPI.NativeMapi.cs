@@ -87,12 +87,12 @@ namespace CALNETEC.Common.Net
 			MapiRecipDesc _sender = null;
 
 			/// <summary>
-			/// meldet sich (ggf. mit Anmelde-Dialog) am E-Mail-Profil an
+			/// meldet sich (je nach yFlags mit Anmelde-Dialog) am E-Mail-Profil yProfileName an
 			/// </summary>
-			public bool Logon(IntPtr yHwnd)
+			public bool Logon(IntPtr yHwnd, string yProfileName, string yPassword, MAPILogonFlags yFlags)
 			{
 				_hwnd = yHwnd;
-				_lastResult = MAPILogon(yHwnd, null, null, MAPILogonFlags.MAPI_LOGON_UI, 0, ref _session);
+				_lastResult = MAPILogon(yHwnd, yProfileName, yPassword, yFlags, 0, ref _session);
 				return _lastResult == MAPIResult.SUCCESS_SUCCESS;
 			}
 

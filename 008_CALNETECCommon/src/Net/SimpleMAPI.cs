@@ -450,7 +450,7 @@ namespace CALNETEC.Common.Net
 				string errorMsgs = "";
 				NativeMapi mapi = new NativeMapi();
 				// die Verbindung aufbauen
-				if (mapi.Logon(yParameters.HWND))
+				if (mapi.Logon(yParameters.HWND, yParameters.ProfileName, yParameters.Password, yParameters.LogonFlags))
 				{
 					// alle Attachments eingeben
 					foreach(string fullpath in yParameters.AttachmentFullPaths)

@@ -783,7 +783,8 @@ namespace CALNETEC.Common.ParameterHandling
 
 		/// <summary>
 		/// Walks positions from 1 upward and skips gaps, stopping once it has returned as many
-		/// parameters as the list contains.
+		/// parameters as the list contains or has reached the highest position. A parameter at
+		/// position 0 or below is never returned.
 		/// </summary>
 		private class MyEnumerator : IEnumerator
 		{
@@ -813,13 +814,13 @@ namespace CALNETEC.Common.ParameterHandling
 
 			public bool MoveNext()
 			{
-				if (_anzahlAlreadyFound >= myColl.Count)
+				if (_anzahlAlreadyFound >= myColl.Count || _pos >= myColl.MaxPosition())
 					return false;
 
 				_pos++;
 
-				// A missing position is skipped by recursion. This ends only because the found
-				// count eventually reaches Count, which assumes positions are 1 or higher.
+				// A missing position is skipped by recursion, which ends at the latest after the
+				// highest position.
 				if (myColl.GetParameterAt(_pos) == null)
 					return MoveNext();
 				_anzahlAlreadyFound++;

@@ -317,8 +317,10 @@ namespace CALNETEC.Common.Threading
                             catch
                             {
                             }
-                            // Jobs still queued stay in the list and are picked up by the new
-                            // generation.
+                            // This job is taken out of the list, as its caller gets the timeout.
+                            // Other jobs still queued stay in the list and are picked up by the
+                            // new generation.
+                            _listJobsToDo.Remove(CBPerform);
                             _workerThread = null;
                             EnsureWorkerThread();
                         }

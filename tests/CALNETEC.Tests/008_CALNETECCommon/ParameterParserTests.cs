@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using CALNETEC.Common;
@@ -12,7 +13,10 @@ using CALNETEC.Common.FileCopy;
 using CALNETEC.Common.MarkupLanguage;
 using CALNETEC.Common.Net;
 using CALNETEC.Common.ParameterHandling;
+using CALNETEC.Common.SQL;
+using CALNETEC.Common.SQL.Schema;
 using CALNETEC.Common.SQL.Universal.QueryDef;
+using CALNETEC.Common.Threading;
 using Xunit;
 
 namespace CALNETEC.Tests.Common
@@ -334,6 +338,52 @@ namespace CALNETEC.Tests.Common
 			div.Attributes.SetAttributeValue("tabIndex", "1");
 			Assert.Equal("<div tabIndex=\"1\"/>", div.OuterML);
 			Assert.Equal("1", div.Attributes.GetFirstValueByName("TABINDEX", null));
+		}
+	}
+
+	public class SQLSPParaInfoCollectionTests
+	{
+		[Fact]
+		public void ProcedureWithoutParametersHasNone()
+		{
+			using (SqlServerStandIn sql = new SqlServerStandIn())
+			{
+				sql.Execute("master", "CREATE DATABASE [Kasse]");
+				sql.Execute("Kasse", "CREATE PROCEDURE Leer AS SELECT 1");
+				SQLDatabaseInfo db = new SQLDatabaseInfo(new SqlServerConnectionData(sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "Kasse"));
+
+				Assert.Equal(0, new SQLSPParaInfoCollection(db, "Leer").Count);
+			}
+		}
+	}
+
+	public class SingleThreadApartmentWorkerTests
+	{
+		[Fact]
+		public void CallThatTimedOutWaitingInTheQueueIsNotRunLater()
+		{
+			SingleThreadApartmentWorker worker = new SingleThreadApartmentWorker();
+			ManualResetEvent busy = new ManualResetEvent(false);
+			ManualResetEvent release = new ManualResetEvent(false);
+			bool ranLate = false;
+			try
+			{
+				ThreadPool.QueueUserWorkItem(delegate
+				{
+					try { worker.Invoke(3000, () => { busy.Set(); release.WaitOne(3000); }, "Lang"); }
+					catch (TimeoutException) { }
+				});
+				Assert.True(busy.WaitOne(5000));
+
+				Assert.Throws<TimeoutException>(() => worker.Invoke(200, () => ranLate = true, "Spaet"));
+				Thread.Sleep(1000);
+				Assert.False(ranLate);
+			}
+			finally
+			{
+				release.Set();
+				worker.Dispose();
+			}
 		}
 	}
 }

@@ -178,36 +178,36 @@ namespace CALNETEC.Common.Net.MachineManagement
     public class MachineInfo
     {
         /// <summary>
-        /// The buffer is passed as a 32-bit unsigned value, so these declarations assume pointers
-        /// fit in 32 bits and the process runs as 32-bit.
+        /// The buffer is passed as an IntPtr, so these declarations hold the full pointer in 32-
+        /// and 64-bit processes.
         /// </summary>
         [Runtime.DllImport("netapi32.dll")]
         static extern uint NetApiBufferFree(
-            [Runtime.MarshalAs(Runtime.UnmanagedType.U4)] uint buffer
+            IntPtr buffer
             );
 
         [Runtime.DllImport("netapi32.dll")]
         static extern uint NetServerGetInfo(
             [Runtime.MarshalAs(Runtime.UnmanagedType.LPWStr)] string servername,
             [Runtime.MarshalAs(Runtime.UnmanagedType.U4)] uint level,
-            ref uint bufptr
+            ref IntPtr bufptr
             );
 
         /// <summary>
-        /// The resume handle is passed by value as 0, so each call starts a fresh enumeration and
+        /// The resume handle is passed as null, so each call starts a fresh enumeration and
         /// is never continued.
         /// </summary>
         [Runtime.DllImport("netapi32.dll")]
         static extern uint NetServerEnum(
             [Runtime.MarshalAs(Runtime.UnmanagedType.LPWStr)] string servername,
             [Runtime.MarshalAs(Runtime.UnmanagedType.U4)] uint level,
-            ref uint bufptr,
+            ref IntPtr bufptr,
             int prefmaxlen,
             ref uint entriesread,
             ref uint totalentries,
             [Runtime.MarshalAs(Runtime.UnmanagedType.U4)] uint servertype,
             [Runtime.MarshalAs(Runtime.UnmanagedType.LPWStr)] string domain,
-            uint resume_handle
+            IntPtr resume_handle
             );
 
         private string _name = String.Empty;
@@ -578,7 +578,7 @@ namespace CALNETEC.Common.Net.MachineManagement
         private static SERVER_INFO_102 GetServerInfoLevel102(string yName, ref System.Exception yException)
         {
             SERVER_INFO_102 result = new SERVER_INFO_102();
-            uint bufptr = 0;
+            IntPtr bufptr = IntPtr.Zero;
 
             try
             {
@@ -587,7 +587,7 @@ namespace CALNETEC.Common.Net.MachineManagement
 
                 if(ret == NET_API_STATUS.NERR_Success)
                 {
-                    result = (SERVER_INFO_102)Runtime::Marshal.PtrToStructure(new IntPtr(bufptr), typeof(SERVER_INFO_102));
+                    result = (SERVER_INFO_102)Runtime::Marshal.PtrToStructure(bufptr, typeof(SERVER_INFO_102));
                 }
 
                 // The buffer is freed on both the success and the error path. The structure has
@@ -612,7 +612,7 @@ namespace CALNETEC.Common.Net.MachineManagement
         private static SERVER_INFO_101 GetServerInfoLevel101(string yName, ref System.Exception yException)
         {
             SERVER_INFO_101 result = new SERVER_INFO_101();
-            uint bufptr = 0;
+            IntPtr bufptr = IntPtr.Zero;
 
             try
             {
@@ -620,7 +620,7 @@ namespace CALNETEC.Common.Net.MachineManagement
 
                 if(ret == NET_API_STATUS.NERR_Success)
                 {
-                    result = (SERVER_INFO_101)Runtime::Marshal.PtrToStructure(new IntPtr(bufptr), typeof(SERVER_INFO_101));
+                    result = (SERVER_INFO_101)Runtime::Marshal.PtrToStructure(bufptr, typeof(SERVER_INFO_101));
                 }
 
                 NetApiBufferFree(bufptr);
@@ -682,7 +682,7 @@ namespace CALNETEC.Common.Net.MachineManagement
 
             SERVER_INFO_101[] result = new SERVER_INFO_101[0];
             SERVER_INFO_101 si101;
-            uint bufptr = 0;
+            IntPtr bufptr = IntPtr.Zero;
             uint read = 0;
             uint total = 0;
             ArrayList resultList = new ArrayList();
@@ -691,16 +691,15 @@ namespace CALNETEC.Common.Net.MachineManagement
             {
                 // A preferred maximum length of -1 asks the API to allocate as much as it needs,
                 // so all entries come back in one buffer.
-                uint ret = NetServerEnum(null, 101, ref bufptr, -1, ref read, ref total, yTypes, domainName, 0);
+                uint ret = NetServerEnum(null, 101, ref bufptr, -1, ref read, ref total, yTypes, domainName, IntPtr.Zero);
 
 
                 if(ret == NET_API_STATUS.NERR_Success)
                 {
                     // loop through the entries
-                    IntPtr iter = new IntPtr(bufptr);
-                    // ToInt32 truncates the address on 64-bit, so this walk only works in a 32-bit
-                    // process.
-                    int offset = iter.ToInt32();
+                    IntPtr iter = bufptr;
+                    // ToInt64 keeps the whole address in 32- and 64-bit processes.
+                    long offset = iter.ToInt64();
                 
 
                     // Entries sit one after another in the buffer. For example, with 20-byte

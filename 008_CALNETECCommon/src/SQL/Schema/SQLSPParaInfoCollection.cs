@@ -84,8 +84,7 @@ namespace CALNETEC.Common.SQL.Schema
                     {
                         SQLSPParaInfo StoredProcedureInfo = new SQLSPParaInfo(DatabaseInfo);
 
-                        // A DBNull column turns into an empty string here, for example the lone
-                        // row of a procedure without parameters.
+                        // A DBNull column turns into an empty string here.
                         StoredProcedureInfo.ParaName = dR["ParaName"].ToString();
                         StoredProcedureInfo.TypName = dR["TypName"].ToString();
                         // IsOutPara keeps its default false when the column is null.
@@ -93,7 +92,10 @@ namespace CALNETEC.Common.SQL.Schema
                             StoredProcedureInfo.IsOutPara = Convert.ToBoolean(dR["isoutparam"]);
 
 
-                        Add(StoredProcedureInfo);
+                        // The lone row of a procedure without parameters has no parameter name
+                        // and is not added.
+                        if (dR["ParaName"] != System.DBNull.Value)
+                            Add(StoredProcedureInfo);
                     }
                 }
                 finally
