@@ -31,10 +31,10 @@ namespace CoreService
 		{
 			DebugLog.DoLogging = CoreStaticConfiguration.LogsEnabled;
 			_requestAdditionalTimeTimer.Elapsed +=new System.Timers.ElapsedEventHandler(_requestAdditionalTimeTimer_Elapsed);
-			// Built in the constructor, so the configuration getter reads app settings here,
-			// before ServiceName is set from the same configuration.
-			_runner = new CoreRunner(CoreStaticConfiguration, EventLog /* protokollieren auch im Eventlog */);
+			// ServiceName is set first, because the service's EventLog takes it as its source
+			// when it is first read.
 			InitializeComponent();	
+			_runner = new CoreRunner(CoreStaticConfiguration, EventLog /* protokollieren auch im Eventlog */);
 			CanStop=true;
 			CanPauseAndContinue=false;
 		}

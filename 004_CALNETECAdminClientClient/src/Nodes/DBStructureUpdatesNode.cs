@@ -72,9 +72,9 @@ namespace CALNETEC.AdminClient.Client.Nodes
       }
       catch(Exception enErr)
       {
-        // The database name fills the {0} placeholder; the exception text is appended to the
-        // format string itself, so braces inside it would also be read as placeholders.
-        DebugLog.WriteLine("AdminClient: Fehler beim Durchführen aller notwendigen Struktur-Updates für DB {0}:\r\n" + new ExceptionInfo(enErr), _dbName);
+        // The database name and the exception text fill the placeholders, so braces in the
+        // exception text are written as they are.
+        DebugLog.WriteLine("AdminClient: Fehler beim Durchführen aller notwendigen Struktur-Updates für DB {0}:\r\n{1}", _dbName, new ExceptionInfo(enErr));
         MessageBox.Show("Der Vorgang konnte nicht erfolgreich abgeschlossen werden.", "Fehler", MessageBoxButtons.OK);
       }
 

@@ -113,15 +113,15 @@ namespace CALNETEC.AdminClient.Client.Nodes
 
         #region ActionHandling
         /// <summary>
-        /// Removes the module and saves without asking for confirmation; the node then reloads from
-        /// its cached configuration.
+        /// Removes the module and saves without asking for confirmation; the node then leaves the
+        /// module list.
         /// </summary>
         private void deleteModulAction_OnAction(object sender, ConsoleNodesPerformActionArgs e)
         {
             BusyForm.ShowForm("Bitte warten! Modul Konfiguration wird entfernt!");
             CurrentCoreConfig.CoreModules.RemoveModule(_modulName);
             SaveCurrentCoreConfig();
-            ReloadNodes();
+            ParentNode.ContentNodes.Remove(this);
             BusyForm.HideForm();
         }
 

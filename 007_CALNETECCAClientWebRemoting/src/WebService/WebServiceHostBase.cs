@@ -773,7 +773,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                             {
                                 WebHttpBinding tmpWHHB = new WebHttpBinding();
                                 tmpWHHB.Security.Mode = WebHttpSecurityMode.Transport;
-                                tmpWHHB.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
+                                tmpWHHB.Security.Transport.ClientCredentialType = tmpAllowAnonymousLogin ? HttpClientCredentialType.None : HttpClientCredentialType.Basic;
                                 tmpWHHB.TransferMode = TransferMode.Streamed;
                                 tmpWHHB.HostNameComparisonMode = tmpHncm;
 
@@ -827,7 +827,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                             {
                                 BasicHttpBinding tmpBHB = new BasicHttpBinding();
                                 tmpBHB.Security.Mode = BasicHttpSecurityMode.Transport;
-                                tmpBHB.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
+                                tmpBHB.Security.Transport.ClientCredentialType = tmpAllowAnonymousLogin ? HttpClientCredentialType.None : HttpClientCredentialType.Basic;
                                 tmpBHB.MessageEncoding = tmpCDefault.MessageEncoding;
                                 tmpBHB.TextEncoding = tmpCDefault.TextEncoding;
                                 tmpBHB.TransferMode = tmpCDefault.XferMode;
@@ -1036,7 +1036,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                 {
                                     WebHttpBinding tmpWHHB = new WebHttpBinding();
                                     tmpWHHB.Security.Mode = WebHttpSecurityMode.Transport;
-                                    tmpWHHB.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
+                                    tmpWHHB.Security.Transport.ClientCredentialType = tmpAllowAnonymousLogin ? HttpClientCredentialType.None : HttpClientCredentialType.Basic;
                                     tmpWHHB.TransferMode = System.ServiceModel.TransferMode.Streamed;
                                     tmpWHHB.HostNameComparisonMode = tmpHncm;
                                     if (!tmpNamespace.IsNullOrEmptyTrimmed())
@@ -1086,7 +1086,7 @@ namespace CALNETEC.CAClient.Web.Remoting.WebService
                                 {
                                     BasicHttpBinding tmpBHB = new BasicHttpBinding();
                                     tmpBHB.Security.Mode = BasicHttpSecurityMode.Transport;
-                                    tmpBHB.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
+                                    tmpBHB.Security.Transport.ClientCredentialType = tmpAllowAnonymousLogin ? HttpClientCredentialType.None : HttpClientCredentialType.Basic;
                                     tmpBHB.MessageEncoding = tmpCDefault.MessageEncoding;
                                     tmpBHB.TextEncoding = tmpCDefault.TextEncoding;
                                     tmpBHB.TransferMode = tmpCDefault.XferMode;

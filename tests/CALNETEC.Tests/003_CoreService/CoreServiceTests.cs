@@ -116,6 +116,35 @@ namespace CALNETEC.Tests.CoreService
 			}
 		}
 
+		/// <summary>Builds the Windows service in a domain whose config names it, as the service manager starts it.</summary>
+		public class ServiceInDomain : MarshalByRefObject
+		{
+			public string[] NameAndEventLogSource()
+			{
+				using (global::CoreService.CoreService service = new global::CoreService.CoreService())
+					return new[] { service.ServiceName, service.Runner.EventLog.Source };
+			}
+		}
+
+		[Fact]
+		public void TheServiceHandsItsRunnerAnEventLogWithItsNameAsSource()
+		{
+			string config = Path.Combine(Path.GetTempPath(), "coreservice_" + Guid.NewGuid().ToString("N") + ".config");
+			File.WriteAllText(config, "<configuration><appSettings><add key=\"ServiceName\" value=\"CustomCore\" /></appSettings></configuration>");
+			AppDomain domain = AppDomain.CreateDomain("CoreServiceTest", null,
+				new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+			try
+			{
+				ServiceInDomain service = (ServiceInDomain)domain.CreateInstanceAndUnwrap(typeof(ServiceInDomain).Assembly.FullName, typeof(ServiceInDomain).FullName);
+				Assert.Equal(new[] { "CustomCore", "CustomCore" }, service.NameAndEventLogSource());
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+				File.Delete(config);
+			}
+		}
+
 		/// <summary>
 		/// The core is configured at the CoreAdmin (as its installation does: its dynamic configuration
 		/// holds the public key of the core's key); with that key it logs in and gets its configuration,

@@ -17,13 +17,15 @@ using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Security.Shared.Data;
+using CALNETEC.Update.Data;
 using Xunit;
 
 namespace CALNETEC.Tests.AdminClient
 {
 	/// <summary>
 	/// The labels of the small input dialogs written in code are as large as their texts, so that Mono draws them;
-	/// the user selection shows the users' names; the WebService Definition shows its buttons under Mono and keeps an unlisted type name.
+	/// the user selection shows the users' names; the WebService Definition shows its buttons under Mono and keeps an unlisted type name;
+	/// the structure updates node shows its error dialog and a deleted module leaves the module list.
 	/// </summary>
 	public class SecurityDialogsTests
 	{
@@ -130,6 +132,59 @@ namespace CALNETEC.Tests.AdminClient
 				((Button)form.AcceptButton).PerformClick();
 			}
 			Assert.Equal("Eigener Dienst", info.WebServiceTypeName);
+		}
+
+		[Fact]
+		public void AFailedStructureUpdateWhoseErrorHoldsBracesShowsTheErrorDialog()
+		{
+			AdministrationClient client = (AdministrationClient)FormatterServices.GetUninitializedObject(typeof(AdministrationClient));
+			typeof(AdministrationClient).GetField("_updatePerformingManagementService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(client,
+				new Stub(typeof(IUpdatePerformingManagementService), method =>
+				{
+					if (method == "PerformNeededUpdates")
+						throw new InvalidOperationException("Tabelle {Kunden} fehlt");
+					return new UpdateInfo[0];
+				}).GetTransparentProxy());
+			DBStructureUpdatesNode node = new DBStructureUpdatesNode(client, "Struktur Updates", "DB1", null);
+			string shown = null;
+			bool logging = CALNETEC.Common.DebugLog.DoLogging;
+			CALNETEC.Common.DebugLog.DoLogging = true;
+			using (Timer timer = new Timer { Interval = 100 })
+			{
+				timer.Tick += delegate
+				{
+					Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(open => open.Text == "Fehler");
+					if (form == null)
+						return;
+					timer.Stop();
+					shown = form.Text;
+					form.Close();
+				};
+				timer.Start();
+				try
+				{
+					typeof(DBStructureUpdatesNode).GetMethod("actionDoUpdatesForDB_OnAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(node, new object[] { null, null });
+				}
+				finally
+				{
+					CALNETEC.Common.DebugLog.DoLogging = logging;
+				}
+			}
+			Assert.Equal("Fehler", shown);
+		}
+
+		[Fact]
+		public void ADeletedModuleLeavesTheModuleList()
+		{
+			CoreDynamicConfiguration core = new CoreDynamicConfiguration();
+			core.CoreModules.AddNewModuleConfig("Modul1");
+			ICurrentCoreAdminConfigProviderNode provider = (ICurrentCoreAdminConfigProviderNode)new Stub(typeof(ICurrentCoreAdminConfigProviderNode),
+				method => method == "get_CurrentCoreConfig" ? core : null).GetTransparentProxy();
+			CoreModulesConsoleNode modules = new CoreModulesConsoleNode(null, "Core1", "Module", provider);
+			SingleCoreModuleConsoleNode module = (SingleCoreModuleConsoleNode)modules.SubNodes[0];
+			typeof(SingleCoreModuleConsoleNode).GetMethod("deleteModulAction_OnAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(module, new object[] { null, null });
+			Assert.Empty(core.CoreModules.ModuleNames);
+			Assert.Equal(0, modules.SubNodes.Count);
 		}
 	}
 }
