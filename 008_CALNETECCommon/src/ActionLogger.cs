@@ -5,7 +5,7 @@ using System.Text;
 namespace CALNETEC.Common
 {
 	[Serializable]
-	public class ActionLogger
+	public class ActionLogger : IDisposable
 	{
 		private FileStream fsDatei;
 		private StreamWriter swDatei;
@@ -28,7 +28,7 @@ namespace CALNETEC.Common
 		}
 
 		/// <summary>
-		/// The streams are closed only when the finalizer runs; every WriteLog flushes so that
+		/// Closes the streams when the logger was not disposed; every WriteLog flushes so that
 		/// lines already written are on disk before then.
 		/// </summary>
 		~ActionLogger()
@@ -37,6 +37,18 @@ namespace CALNETEC.Common
 				swDatei.Close();
 			if (fsDatei != null)
 				fsDatei.Close();
+		}
+
+		/// <summary>
+		/// Closes the streams at once, so the file is free for a new logger.
+		/// </summary>
+		public void Dispose()
+		{
+			if (swDatei != null)
+				swDatei.Close();
+			if (fsDatei != null)
+				fsDatei.Close();
+			GC.SuppressFinalize(this);
 		}
 
 		public void WriteLog(string Typ, int FehlerCode, string Message)

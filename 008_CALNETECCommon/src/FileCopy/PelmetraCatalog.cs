@@ -102,7 +102,8 @@ namespace CALNETEC.Common.FileCopy
             }
         }
         /// <summary>
-        /// The top level uses an empty relative path, which every relative name starts with.
+        /// The top level uses an empty relative path, the relative path of the files that lie
+        /// directly in the source directory.
         /// </summary>
         public PELMETRACatalogDirectory GetTopLevelDirectory()
         {
@@ -241,7 +242,7 @@ namespace CALNETEC.Common.FileCopy
             PELMETRAFileDescriptor descriptor=null;
             while ((descriptor = this._catalog.GetNextDescriptor()) != null)
             {
-                if (descriptor.FileDirectoryRelative.Length > 0 && Path.GetDirectoryName(descriptor.FileDirectoryRelative) == this._directoryRelative)
+                if (descriptor.FileDirectoryRelative.Length > 0 && string.Equals(Path.GetDirectoryName(descriptor.FileDirectoryRelative), this._directoryRelative, StringComparison.OrdinalIgnoreCase))
                 {
                     string dirNameUpper = descriptor.FileDirectoryRelative.ToUpperInvariant();
                     if (!directoryHash.ContainsKey(dirNameUpper))
@@ -261,9 +262,9 @@ namespace CALNETEC.Common.FileCopy
             PELMETRAFileDescriptor descriptor = null;
             while ((descriptor = this._catalog.GetNextDescriptor()) != null)
             {
-                // The prefix test is case-sensitive and also matches deeper levels. "A" matches
-                // "A\B" and also "AB".
-                if (descriptor.FileDirectoryRelative.StartsWith(this._directoryRelative))
+                // A file belongs to this directory when its relative directory equals this one's,
+                // ignoring case; files of subdirectories and of siblings such as "AB" for "A" do not.
+                if (string.Equals(descriptor.FileDirectoryRelative, this._directoryRelative, StringComparison.OrdinalIgnoreCase))
                 {
                     fileList.Add(descriptor);
                 }

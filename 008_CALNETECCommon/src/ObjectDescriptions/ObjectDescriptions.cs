@@ -102,12 +102,12 @@ namespace CALNETEC.Common.ObjectDescriptions
 
 
     /// <summary>
-    /// Returns an empty collection when no IDs are given or when any step fails; failures go to a
-    /// local listener, not to yListener.
+    /// Returns an empty collection when no IDs are given; when a step fails, the collection holds
+    /// only the descriptions read so far and the failure is recorded in a sublistener of yListener.
     /// </summary>
     public ObjectDescriptionCollection GetObjectDescriptions(Guid[] yObjectIDs, TransactionProvider yTProvider, ExceptionListener yListener)
     {
-      ExceptionListener el = new ExceptionListener("GetObjectDescriptions");
+      ExceptionListener el = yListener.NewSubListener("GetObjectDescriptions");
       ObjectDescriptionCollection objDescriptions = new ObjectDescriptionCollection();
 
       SqlCommand cmd = null;

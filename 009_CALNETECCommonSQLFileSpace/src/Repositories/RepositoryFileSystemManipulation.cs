@@ -412,6 +412,9 @@ namespace CALNETEC.Common.SQL.FileSpace.Repositories {
         _tmpDirectoryPath = System.IO.Path.Combine(lDirectory, _tmpDirectoryPath);
       }
 
+      // Up to four attempts with 200 ms pauses; if every attempt fails while the directory still
+      // exists, an IOException is raised. A missing directory leaves _anGeloescht false, so commit
+      // and rollback do nothing.
       for (int i = 0; i <= 3; i++) {
         try {
           System.IO.Directory.Move(_oriDirectoryPath, _tmpDirectoryPath);
@@ -422,6 +425,9 @@ namespace CALNETEC.Common.SQL.FileSpace.Repositories {
           continue;
         }
         break;
+      }
+      if (!_anGeloescht && System.IO.Directory.Exists(_oriDirectoryPath)) {
+        throw new IOException("Das Verzeichnis \"" + _oriDirectoryPath + "\" konnte nicht gelöscht werden.");
       }
     }
 

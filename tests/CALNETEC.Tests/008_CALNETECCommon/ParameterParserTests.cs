@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -12,6 +13,7 @@ using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.FileCopy;
 using CALNETEC.Common.MarkupLanguage;
 using CALNETEC.Common.Net;
+using CALNETEC.Common.ObjectDescriptions;
 using CALNETEC.Common.ParameterHandling;
 using CALNETEC.Common.SQL;
 using CALNETEC.Common.SQL.Schema;
@@ -208,6 +210,21 @@ namespace CALNETEC.Tests.Common
 				Assert.Equal(new[] { "a.txt", "b.txt" }, lCatalog.GetTopLevelDirectory().GetFiles().Select(f => f.FileName));
 			}
 		}
+
+		[Fact]
+		public void DirectoryListsOnlyItsOwnFilesWhateverTheCase()
+		{
+			using (PELMETRACatalog lCatalog = new PELMETRACatalog())
+			{
+				lCatalog.AddFileDescriptor(new PELMETRAFileDescriptor() { FileDirectoryRelative = "A", FileName = "a.txt" });
+				lCatalog.AddFileDescriptor(new PELMETRAFileDescriptor() { FileDirectoryRelative = "AB", FileName = "ab.txt" });
+				lCatalog.AddFileDescriptor(new PELMETRAFileDescriptor() { FileDirectoryRelative = Path.Combine("A", "C"), FileName = "c.txt" });
+				lCatalog.AddFileDescriptor(new PELMETRAFileDescriptor() { FileDirectoryRelative = "a", FileName = "klein.txt" });
+
+				PELMETRACatalogDirectory lDirectory = lCatalog.GetTopLevelDirectory().GetDirectories()[0];
+				Assert.Equal(new[] { "a.txt", "klein.txt" }, lDirectory.GetFiles().Select(f => f.FileName));
+			}
+		}
 	}
 
 	public class HostsFileTests
@@ -309,6 +326,67 @@ namespace CALNETEC.Tests.Common
 			plain.Capabilities = UMQDCapabilities.None;
 			plain.GetConditionExpression("T");
 			Assert.Equal(new object[] { "Haus%" }, plain.Parameters.AllParameters.Select(p => p.Value).ToArray());
+		}
+	}
+
+	public class UMQDOperationExpressionTests
+	{
+		[Fact]
+		public void NestedOperationKeepsItsGroupingInTheWhereSyntax()
+		{
+			UMQDOperationExpression sum = new UMQDOperationExpression("+", new UMQDColumnExpression("T", "A", ""), new UMQDColumnExpression("T", "B", ""));
+			UMQDOperationExpression product = new UMQDOperationExpression("*", sum, new UMQDColumnExpression("T", "C", ""));
+
+			Assert.Equal("(([T].[A] + [T].[B]) * [T].[C])", product.ToWhereSyntax());
+		}
+	}
+
+	public class ActionLoggerTests
+	{
+		[Fact]
+		public void ADisposedLoggerLetsANewLoggerWriteTheSameFile()
+		{
+			string path = Path.GetTempFileName();
+			try
+			{
+				using (ActionLogger first = new ActionLogger(path))
+					first.WriteLog("Info", 0, "eins");
+				using (ActionLogger second = new ActionLogger(path))
+					second.WriteLog("Info", 0, "zwei");
+
+				Assert.EndsWith("Info: zwei", File.ReadAllText(path).TrimEnd());
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+	}
+
+	public class ObjectDescriptionManagerTests
+	{
+		private class FailingManager : IObjectDescriptionProvidingManager
+		{
+			public void CompleteDescription(string yTempTableName, TransactionProvider yTProvider, ExceptionListener yListener)
+			{
+				throw new InvalidOperationException("Beschreibung fehlt");
+			}
+		}
+
+		[Fact]
+		public void AFailingLookupIsReportedToTheCallersListener()
+		{
+			using (SqlServerStandIn sql = new SqlServerStandIn())
+			{
+				sql.Execute("master", "CREATE DATABASE [Kasse]");
+				ObjectDescriptionManager manager = new ObjectDescriptionManager(null);
+				manager.Register(new FailingManager());
+				ExceptionListener listener = new ExceptionListener("Test");
+
+				manager.GetObjectDescriptions(new[] { Guid.NewGuid() },
+					new TransactionProvider(new SqlServerConnectionData(sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "Kasse"), IsolationLevel.ReadCommitted), listener);
+				Assert.True(listener.HasCatchedExceptions);
+			}
 		}
 	}
 

@@ -149,5 +149,15 @@ namespace CALNETEC.Tests.SQLFileSpace
 			tp.Commit();
 			Assert.Empty(Directory.GetFileSystemEntries(_dir));
 		}
+
+		[Fact]
+		public void DirectoryThatCannotBeRenamedAsideIsNotReportedDeleted()
+		{
+			// the name is allowed, but the name with the deletion suffix is too long to rename to
+			string sub = Path.Combine(_dir, new string('d', 230));
+			Directory.CreateDirectory(sub);
+			Assert.Throws<IOException>(() => _m.DirectoryDeleteAbsolute(sub, NewTransaction(), null));
+			Assert.True(Directory.Exists(sub));
+		}
 	}
 }

@@ -311,8 +311,8 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
                     innerStrings.Append(ex.GetDebugString(yIndentLevel));
                 }
             }
-            // The debug form is wrapped in parentheses, but the Where form below is not. Callers
-            // that nest operations in Where syntax have to add grouping themselves.
+            // The debug form is wrapped in parentheses like the Where form below, so a nested
+            // operation keeps its grouping.
             return "(" + innerStrings.ToString() + ")";
         }
         #endregion
@@ -339,7 +339,7 @@ namespace CALNETEC.Common.SQL.Universal.QueryDef
                     innerStrings.Append(ex.ToWhereSyntax());
                 }
             }
-            return innerStrings.ToString();
+            return "(" + innerStrings.ToString() + ")";
         }
         #endregion
 
