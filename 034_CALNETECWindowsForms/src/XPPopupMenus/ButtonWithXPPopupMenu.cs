@@ -370,10 +370,10 @@ namespace CALNETEC.Windows.Forms.XPPopupMenus
 				if (tBarItem != null)
 				{
 					SetDefaultItemByID(yBarItemID);
-					// The image is read without the checks SetDefaultItem makes, so selectable
-					// items need an ImageList and a valid ImageIndex. The event fires only for a
-					// found item; clearing raises nothing.
-					this.Image			= tBarItem.ImageList.Images[tBarItem.ImageIndex];
+					// The image is shown only when the item has an ImageList and a non-negative
+					// ImageIndex, as in SetDefaultItem; otherwise the button has none. The event
+					// fires only for a found item; clearing raises nothing.
+					this.Image			= (tBarItem.ImageList != null && tBarItem.ImageIndex >= 0) ? tBarItem.ImageList.Images[tBarItem.ImageIndex] : null;
 					RaiseSelectionChangedCommitted(this, EventArgs.Empty);
 					return;
 				}

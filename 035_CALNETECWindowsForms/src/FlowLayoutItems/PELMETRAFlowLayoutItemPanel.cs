@@ -1225,8 +1225,9 @@ namespace CALNETEC.Windows.Forms.FlowLayoutItems
 					_allItems.Insert(yOverIndex++, item);
 				else
 					_allItems.Add(item);
-				RaiseFlowLayoutItemsDragDropAdded(this, new PELMETRAFlowLayoutItemsEventArgs(yDescriptor.FlowLayoutItems));
 			}
+			// Raised once for the whole drop, with all dropped items.
+			RaiseFlowLayoutItemsDragDropAdded(this, new PELMETRAFlowLayoutItemsEventArgs(yDescriptor.FlowLayoutItems));
 
 			// Alles neu zeichnen.
 			// Es dürfte relativ wenig Performance kosten. Da es wohl nur in wenigen fällen vorkommt, dass diese Listen wirklich mehr als 4 Einträge enhalten.

@@ -28,6 +28,7 @@ namespace CALNETEC.Windows.Forms.ListControls
 	{
 		public const string TIMER_CMD_REFRESH                       = "TIMER_REFRESH";
         public const string TIMER_CMD_REFRESH_ADDITIONAL_REASON     = "ADDITIONAL_REASON";
+        public const string TIMER_CMD_REFRESH_EVENT_ARGS            = "REFRESH_EVENT_ARGS";
 		public const string TIMER_CMD_PERFORM_METHOD_INVOKER        = "TIMER_PERFORM_METHOD_INVOKER";
        
 		/// <summary>
@@ -3279,7 +3280,9 @@ namespace CALNETEC.Windows.Forms.ListControls
 
 		public void PELMETRARefreshListDelayed(int yDelayMS, PELMETRAListViewRefreshListEventArgs e)
 		{
-			PELMETRARefreshListDelayed(yDelayMS, e.Reason, e.NOPs.ToArray());
+			// The args travel whole as a named pair, so the refresh keeps their auto-select and
+			// auto-clear settings and their pairs.
+			PELMETRARefreshListDelayed(yDelayMS, e.Reason, new PELMETRANameObjectPair(TIMER_CMD_REFRESH_EVENT_ARGS, e));
 		}
 
 		public void PELMETRARefreshListDelayed(int yDelayMS, string yReason, params PELMETRANameObjectPair[] yNOPs)
@@ -3296,10 +3299,15 @@ namespace CALNETEC.Windows.Forms.ListControls
 		{
 			if (e.Command == TIMER_CMD_REFRESH)
 			{
-				// A missing reason reads as an empty string, and all pairs, including the reason
-				// pair, are passed to the refresh.
+				// A missing reason reads as an empty string. Args handed to the delayed refresh are
+				// passed on as they are; otherwise all pairs, including the reason pair, are passed
+				// to the refresh, which then uses the configured auto-select and auto-clear.
 				string lReason = e.NOPValueAs<string>(TIMER_CMD_REFRESH_ADDITIONAL_REASON, "");
-				PELMETRARefreshList(lReason, e.NOPs.GetElements());
+				PELMETRAListViewRefreshListEventArgs lArgs = e.NOPValueAs<PELMETRAListViewRefreshListEventArgs>(TIMER_CMD_REFRESH_EVENT_ARGS, null);
+				if (lArgs != null)
+					PELMETRARefreshList(lReason, lArgs);
+				else
+					PELMETRARefreshList(lReason, e.NOPs.GetElements());
 			}
 			else if(e.Command == TIMER_CMD_PERFORM_METHOD_INVOKER)
 			{

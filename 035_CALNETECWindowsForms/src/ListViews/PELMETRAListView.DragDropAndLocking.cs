@@ -508,22 +508,22 @@ namespace CALNETEC.Windows.Forms.ListViews
             var col = PELMETRAColumnHeaders[yColumnName];
             if (col != null)
             {
-                var displayIndex = col.DisplayIndexEffective;
-                PELMETRASetColumnBackColor(displayIndex, yColor);
+                var columnIndex = col.ColumnHeaderEffective.Index;
+                PELMETRASetColumnBackColor(columnIndex, yColor);
             }
         }
 
-        public void PELMETRASetColumnBackColor(int yDisplayIndex, Color yColor)
+        public void PELMETRASetColumnBackColor(int yColumnIndex, Color yColor)
         {
-            if (this.InvokeOnlyIfRequired(() => PELMETRASetColumnBackColor(yDisplayIndex, yColor)))
+            if (this.InvokeOnlyIfRequired(() => PELMETRASetColumnBackColor(yColumnIndex, yColor)))
                 return;
             foreach (var item in PELMETRAGetItems(0)) {
                 // Item style is turned off, otherwise WinForms draws every subitem in the item's
                 // colours and the column colour would not show.
                 item.UseItemStyleForSubItems = false;
-                // Indexes SubItems by display index, which is the column's position on screen and
-                // not its creation index.
-                item.SubItems[yDisplayIndex].BackColor = yColor;
+                // Indexes SubItems by the column's index in the list view's Columns, which stays
+                // the same when the user moves the column on screen.
+                item.SubItems[yColumnIndex].BackColor = yColor;
             }
         }
 

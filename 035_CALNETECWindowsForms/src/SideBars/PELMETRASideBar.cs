@@ -337,7 +337,7 @@ namespace CALNETEC.Windows.Forms.SideBars
     {
       using (_layoutStack.PushPopSection())
       {
-        // With auto grouping off this does nothing, not even expanding yGroup.
+        // Only with auto grouping on are the other groups collapsed; yGroup is expanded either way.
         if (UseAutoGrouping)
         {
           // The other groups are collapsed while _uiLayout is suppressed. Their state-change
@@ -352,11 +352,11 @@ namespace CALNETEC.Windows.Forms.SideBars
               }
             }
           }
-
-          // yGroup is expanded last, outside the suppressed section. Its PanelStateChanged then
-          // runs the layout, which gives it the remaining height.
-          yGroup.PELMETRAShowPanel(PELMETRACollapsibleState.Expanded);
         }
+
+        // yGroup is expanded last, outside the suppressed section. Its PanelStateChanged then
+        // runs the layout, which gives it the remaining height.
+        yGroup.PELMETRAShowPanel(PELMETRACollapsibleState.Expanded);
       }
     }
 

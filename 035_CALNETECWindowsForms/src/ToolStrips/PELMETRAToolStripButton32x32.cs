@@ -297,15 +297,15 @@ namespace CALNETEC.Windows.Forms.ToolStrips
         }
 
         /// <summary>
-        /// This also sets this button's own ImageKeyName, and so its image; the item image is
-        /// looked up even with no registered stores.
+        /// The image key goes to the new item, which gets its image from it; this button keeps its
+        /// own ImageKeyName and image. The item image is looked up even with no registered stores.
         /// </summary>
         public ToolStripMenuItem AddItem( string yName, string yText, string yImageKeyName, string yToolTipText)
         {
             ToolStripMenuItem _item = new ToolStripMenuItem();
             _item.Name = yName;
             _item.Text = yText;
-            ImageKeyName = yImageKeyName;
+            _item.ImageKey = yImageKeyName;
             if (yImageKeyName != "")
                 _item.Image = ImageListStatifier.GetEnsuredImage(yImageKeyName);
             _item.ToolTipText = yToolTipText;

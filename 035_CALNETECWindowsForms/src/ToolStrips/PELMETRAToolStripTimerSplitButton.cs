@@ -366,7 +366,7 @@ namespace CALNETEC.Windows.Forms.ToolStrips
 					if (e.ClickedItem.Tag is TimeSpan)
 					{
 						SetElapsedTime((TimeSpan)e.ClickedItem.Tag);
-						RaisePublishCurrentTime(this, new PELMETRATimerToolStripEventArgs(this.StartTime, this.ElapsedTime));
+						RaisePublishCurrentTime(this, new PELMETRATimerToolStripEventArgs(this.StartTime, _elapsedTime));
 					}
 					break;
 			}

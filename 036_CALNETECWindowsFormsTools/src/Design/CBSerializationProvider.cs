@@ -106,10 +106,14 @@ namespace CALNETEC.Windows.Forms.Tools.Design {
             return output;
          }
          else {
+            // The removed flag is set for the lookup, so GetSerializer does not hand back this class.
+            bool bDockBarsRemovedBefore = this.bDockBarsRemoved;
+            this.bDockBarsRemoved = true;
             CodeDomSerializer codeDomSerializer = (CodeDomSerializer)manager.GetSerializer(
                typeof(Control.ControlCollection),
                typeof(CodeDomSerializer)
             );
+            this.bDockBarsRemoved = bDockBarsRemovedBefore;
             return codeDomSerializer.Serialize(manager, obj);
          }
       }

@@ -23,6 +23,31 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			public void ShowProgress(IE2KProgress yProgress) { Shown++; }
 		}
 
+		/// <summary>Lets a test drop data on the panel as a drag and drop would.</summary>
+		private class DroppableItemPanel : PELMETRAFlowLayoutItemPanel
+		{
+			public void Drop(DragEventArgs e) { OnDragDrop(e); }
+		}
+
+		[Fact]
+		public void DroppingTwoItemsReportsTheAddedItemsOnce()
+		{
+			using (DroppableItemPanel panel = new DroppableItemPanel())
+			{
+				panel.DragDropAcceptedTypes.Add(typeof(string));
+				PELMETRAFlowLayoutItem first = new PELMETRAFlowLayoutItem(PELMETRAFlowLayoutItemTyp.Label, "first", "First") { Tag = "a" };
+				PELMETRAFlowLayoutItem second = new PELMETRAFlowLayoutItem(PELMETRAFlowLayoutItemTyp.Label, "second", "Second") { Tag = "b" };
+				PELMETRAFlowLayoutItemDragDropDescriptor descriptor = new PELMETRAFlowLayoutItemDragDropDescriptor(null, new[] { first, second });
+				int added = 0;
+				panel.FlowLayoutItemsDragDropAdded += (s, e) => added++;
+
+				panel.Drop(new DragEventArgs(new DataObject(descriptor), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+
+				Assert.Equal(2, panel.Items.Length);
+				Assert.Equal(1, added);
+			}
+		}
+
 		[Fact]
 		public void ADashboardPanelWithoutStyleGoesIntoAPlainContainer()
 		{

@@ -1,5 +1,8 @@
 using System.Xml;
+using CALNETEC.Common;
+using CALNETEC.Windows.Forms.Collapsibles;
 using CALNETEC.Windows.Forms.SideBars;
+using CALNETEC.Windows.Forms.ToolWindows;
 using Xunit;
 
 namespace CALNETEC.Tests.WindowsFormsControls
@@ -30,6 +33,33 @@ namespace CALNETEC.Tests.WindowsFormsControls
 			Assert.Equal(200, read.ExpandedHeight);
 			Assert.False(read.Expanded);
 			Assert.Equal(123, read.ExpandedWidth);
+		}
+
+		[Fact]
+		public void ExpandingAGroupWithoutAutoGroupingExpandsItAndLeavesTheOthers()
+		{
+			bool wasActive = CALNETECRunMode.Active;
+			CALNETECRunMode.Active = true;
+			try
+			{
+				using (PELMETRASideBar bar = new PELMETRASideBar())
+				{
+					bar.UseAutoGrouping = false;
+					PELMETRASideBarGroupPanel tools = bar.PELMETRAAddGroup(new PELMETRASideBarGroupPanel(new PELMETRAToolWindowBaseControl()));
+					PELMETRASideBarGroupPanel other = bar.PELMETRAAddGroup(new PELMETRASideBarGroupPanel(new PELMETRAToolWindowBaseControl()));
+					other.State = PELMETRACollapsibleState.Expanded;
+					tools.State = PELMETRACollapsibleState.Collapsed;
+
+					bar.PELMETRAExpandGroup(tools);
+
+					Assert.True(tools.IsExpanded);
+					Assert.True(other.IsExpanded);
+				}
+			}
+			finally
+			{
+				CALNETECRunMode.Active = wasActive;
+			}
 		}
 	}
 }

@@ -110,6 +110,19 @@ namespace CALNETEC.Tests.WindowsFormsControls
 		}
 
 		[Fact]
+		public void AddingAnItemWithAnImageKeyKeepsTheButtonsOwnImageKey()
+		{
+			using (PELMETRAToolStripButton32x32 button = new PELMETRAToolStripButton32x32())
+			{
+				button.ImageKeyName = "Std.Button";
+
+				button.AddItem("item", "Item", "Std.Item", "");
+
+				Assert.Equal("Std.Button", button.ImageKeyName);
+			}
+		}
+
+		[Fact]
 		public void TheTagPopupShowsTheTagsThatAHandlerSupplies()
 		{
 			PELMETRADocumentTagDropDownSplitButton button = new PELMETRADocumentTagDropDownSplitButton();

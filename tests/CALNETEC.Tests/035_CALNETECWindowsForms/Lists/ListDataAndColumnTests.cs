@@ -116,6 +116,29 @@ namespace CALNETEC.Tests.WindowsFormsLists
 		}
 
 		[Fact]
+		public void ColouringAMovedColumnByNameColoursThatColumnsCells()
+		{
+			using (PELMETRAListView list = new PELMETRAListView())
+			{
+				list.CreateControl();
+				list.PELMETRAColumnHeaders.Add("A", "A");
+				list.PELMETRAColumnHeaders.Add("B", "B");
+				list.PELMETRAColumnHeaders.Add("C", "C");
+				list.PELMETRAColumnHeaders.PELMETRAApplyToListView();
+				PELMETRAListViewItem item = new PELMETRAListViewItem("a");
+				item.Add("b");
+				item.Add("c");
+				list.PELMETRAAddListViewItem(item);
+				list.Columns[2].DisplayIndex = 0;
+
+				list.PELMETRASetColumnBackColor("C", Color.Red);
+
+				Assert.Equal("c", item.SubItems[2].Text);
+				Assert.Equal(Color.Red, item.SubItems[2].BackColor);
+			}
+		}
+
+		[Fact]
 		public void TableTextKeepsCellsWithCurlyBraces()
 		{
 			PELMETRADataTable table = new PELMETRADataTable();
