@@ -987,6 +987,8 @@ namespace CALNETEC.Security
             {
                 listener.AddExceptionInfo(new ExceptionInfo(ex));
             }
+            if (tProvider != null)
+                tProvider.Rollback();
 
             if (listener.HasCatchedExceptions)
             {

@@ -106,42 +106,48 @@ namespace CALNETEC.AdminClient.Client.Nodes
 			{	
 				BusyForm.ShowForm("Bitte warten, neue Datenbankverbindung wird erstellt...");
 
-				// Finds the first free name: "Unbenannt", then "Unbenannt1", "Unbenannt2", and so
-				// on.
-				String aDefaultDBUniqueName = String.Empty;
-				// Reloaded so that the free-name search and the save below work on the server's
-				// current configuration.
-				this.ReLoadCoreAdminConfig();
-				bool aFreeDBUniqueNameFound = false;
-				int aCounter = 0;
-				while (!aFreeDBUniqueNameFound)
+				try
 				{
-					aDefaultDBUniqueName = "Unbenannt";
-					if (aCounter > 0)
+					// Finds the first free name: "Unbenannt", then "Unbenannt1", "Unbenannt2", and so
+					// on.
+					String aDefaultDBUniqueName = String.Empty;
+					// Reloaded so that the free-name search and the save below work on the server's
+					// current configuration.
+					this.ReLoadCoreAdminConfig();
+					bool aFreeDBUniqueNameFound = false;
+					int aCounter = 0;
+					while (!aFreeDBUniqueNameFound)
 					{
-						aDefaultDBUniqueName += aCounter.ToString();
+						aDefaultDBUniqueName = "Unbenannt";
+						if (aCounter > 0)
+						{
+							aDefaultDBUniqueName += aCounter.ToString();
+						}
+
+						if (this.CurrentCoreAdminConfig.DbConnectionInfos.GetDBConnectionData(aDefaultDBUniqueName) == null)
+							aFreeDBUniqueNameFound = true;
+					
+						aCounter++;
 					}
 
-					if (this.CurrentCoreAdminConfig.DbConnectionInfos.GetDBConnectionData(aDefaultDBUniqueName) == null)
-						aFreeDBUniqueNameFound = true;
-					
-					aCounter++;
-				}
-
-				// Lege eine neue Default-Datenbankverbindung an
-				this.CurrentCoreAdminConfig.DbConnectionInfos.SetDBConnectionData(aDefaultDBUniqueName, new SqlServerConnectionData()); 
+					// Lege eine neue Default-Datenbankverbindung an
+					this.CurrentCoreAdminConfig.DbConnectionInfos.SetDBConnectionData(aDefaultDBUniqueName, new SqlServerConnectionData()); 
 			
-				#region Neue Objekte nach der Erweiterung zu speichern
-				// Saved before the node is inserted so the new node refers to a connection that
-				// already exists in the stored configuration.
-				this.SaveCurrentCoreAdminConfig();
-				#endregion
+					#region Neue Objekte nach der Erweiterung zu speichern
+					// Saved before the node is inserted so the new node refers to a connection that
+					// already exists in the stored configuration.
+					this.SaveCurrentCoreAdminConfig();
+					#endregion
 
-				// Füge der aktuellen View hinzu
-				this.InsertContentNodeForDBConnection(aDefaultDBUniqueName);
+					// Füge der aktuellen View hinzu
+					this.InsertContentNodeForDBConnection(aDefaultDBUniqueName);
 
-				e.NodesDirty = CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.SubNodes;
-				BusyForm.HideForm();
+					e.NodesDirty = CALNETEC.ConfigConsole.ConfigConsole.ConsoleNodeDirtyTypes.SubNodes;
+				}
+				finally
+				{
+					BusyForm.HideForm();
+				}
 			}
 		}
 

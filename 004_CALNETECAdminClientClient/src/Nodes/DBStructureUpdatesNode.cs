@@ -78,14 +78,19 @@ namespace CALNETEC.AdminClient.Client.Nodes
         MessageBox.Show("Der Vorgang konnte nicht erfolgreich abgeschlossen werden.", "Fehler", MessageBoxButtons.OK);
       }
 
-      SetDirty(ConsoleNodeDirtyTypes.SubNodes);
-      // Reload runs after both success and failure, so the list always shows what is still needed
-      // once the run ends, including updates a failed run left undone.
-      ReloadContent();
-
-      // The wait notice is hidden only here; an exception from ReloadContent would skip this line
-      // and leave the notice showing.
-      BusyForm.HideForm();
+      try
+      {
+        SetDirty(ConsoleNodeDirtyTypes.SubNodes);
+        // Reload runs after both success and failure, so the list always shows what is still needed
+        // once the run ends, including updates a failed run left undone.
+        ReloadContent();
+      }
+      finally
+      {
+        // The wait notice is hidden in finally, so an exception from ReloadContent does not leave
+        // it showing.
+        BusyForm.HideForm();
+      }
     }
 
     #endregion private methods

@@ -648,9 +648,9 @@ namespace CALNETEC.Infos
 
 		private string InternGetWorkstationDirectoryName(Guid ySessionId,InfoNodePath yWorkstationsPath,WorkstationInfo yWorkstation,ExceptionListener yListener,IInfoStore yInfoStore)
 		{
-			// The cache key is the workstation ID alone, not the index path. The first name
-			// resolved for an ID is reused whichever path is passed later.
-			string workstationDirectoryName = _htWorkstationDirectoryNameByID[yWorkstation.ID] as string;
+			// The cache key is the index path together with the workstation ID, so a name resolved
+			// in one index is reused only for that same index.
+			string workstationDirectoryName = _htWorkstationDirectoryNameByID[yWorkstationsPath + yWorkstation.ID.ToString()] as string;
 			if (workstationDirectoryName == null || workstationDirectoryName == "")
 			{
 				ExceptionListener subListener = yListener.NewSubListener("InternGetWorkstationDirectoryName");
@@ -669,7 +669,7 @@ namespace CALNETEC.Infos
 				}
 				if (workstationDirectoryName != string.Empty)
 				{
-					_htWorkstationDirectoryNameByID[yWorkstation.ID] = workstationDirectoryName;
+					_htWorkstationDirectoryNameByID[yWorkstationsPath + yWorkstation.ID.ToString()] = workstationDirectoryName;
 				}
 			}
 			return workstationDirectoryName;

@@ -424,7 +424,7 @@ namespace CALNETEC.Update.SQLSchema
 			{
 				foreach (SQLRowSetInfo function in yDBInfo.UserDefinedFunctions)
 				{
-					strSql1 = strSql1 + "if exists (select * from sysobjects where id = object_id(N'[" + function.Name + "]') and OBJECTPROPERTY(id, N'IsScalarFunction') = 1) drop function [" + function.Name + "] " + "\r\nGO\r\n";
+					strSql1 = strSql1 + "if exists (select * from sysobjects where id = object_id(N'[" + function.Name + "]') and (OBJECTPROPERTY(id, N'IsScalarFunction') = 1 or OBJECTPROPERTY(id, N'IsTableFunction') = 1)) drop function [" + function.Name + "] " + "\r\nGO\r\n";
 
 					strSql1 = strSql1 + " " + function.KlarTexte + " " + "\r\nGO\r\n";
 				}

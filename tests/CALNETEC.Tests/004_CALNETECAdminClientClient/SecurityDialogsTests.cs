@@ -13,8 +13,11 @@ using AdminClient::CALNETEC.AdminClient.Client.Dialogs;
 using AdminClient::CALNETEC.AdminClient.Client.Nodes;
 using AdminClient::CALNETEC.Security.Windows.Forms;
 using CALNETEC.AdminClient.Remoting;
+using CALNETEC.Common.Busy;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
+using CALNETEC.ConfigConsole.ConfigConsole;
+using CALNETEC.Environment.Data.Backup;
 using CALNETEC.Environment.Data.Configuration.Dynamic;
 using CALNETEC.Security.Shared.Data;
 using CALNETEC.Update.Data;
@@ -171,6 +174,59 @@ namespace CALNETEC.Tests.AdminClient
 				}
 			}
 			Assert.Equal("Fehler", shown);
+		}
+
+		[Fact]
+		public void AFailedReloadAfterTheStructureUpdateHidesTheWaitNotice()
+		{
+			AdministrationClient client = (AdministrationClient)FormatterServices.GetUninitializedObject(typeof(AdministrationClient));
+			typeof(AdministrationClient).GetField("_updatePerformingManagementService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(client,
+				new Stub(typeof(IUpdatePerformingManagementService), method =>
+				{
+					if (method == "GetNeededUpdateInfosInDB")
+						throw new InvalidOperationException("Server nicht erreichbar");
+					return null;
+				}).GetTransparentProxy());
+			DBStructureUpdatesNode node = new DBStructureUpdatesNode(client, "Struktur Updates", "DB1", null);
+			bool visible;
+			try
+			{
+				Assert.Throws<TargetInvocationException>(() => typeof(DBStructureUpdatesNode).GetMethod("actionDoUpdatesForDB_OnAction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(node, new object[] { null, null }));
+			}
+			finally
+			{
+				visible = BusyForm.Visible;
+				BusyForm.HideForm();
+			}
+			Assert.False(visible);
+		}
+
+		[Fact]
+		public void AFailedSaveOfANewDatabaseConnectionHidesTheWaitNotice()
+		{
+			AdministrationClient client = (AdministrationClient)FormatterServices.GetUninitializedObject(typeof(AdministrationClient));
+			typeof(AdministrationClient).GetField("_coreAdminConfigurationService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(client,
+				new Stub(typeof(ICoreAdminConfigurationService), method =>
+				{
+					if (method == "SetCoreAdminDynamicConfiguration")
+						throw new InvalidOperationException("Server nicht erreichbar");
+					return new CoreAdminDynamicConfiguration();
+				}).GetTransparentProxy());
+			typeof(AdministrationClient).GetField("_backupManagementService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(client,
+				new Stub(typeof(IBackupManagementService), method => new BackupLogKurzinfo[0]).GetTransparentProxy());
+			DBConnectionsNode node = new DBConnectionsNode(client, "Datenbanken", null);
+			bool visible;
+			try
+			{
+				Assert.Throws<TargetInvocationException>(() => typeof(DBConnectionsNode).GetMethod("neuDBAction_OnAction", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(node, new object[] { null, new ConsoleNodesPerformActionArgs(null, node) }));
+			}
+			finally
+			{
+				visible = BusyForm.Visible;
+				BusyForm.HideForm();
+			}
+			Assert.False(visible);
 		}
 
 		[Fact]

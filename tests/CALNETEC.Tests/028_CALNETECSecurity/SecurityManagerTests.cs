@@ -4,10 +4,15 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using CALNETEC.Common.Exceptions;
 using CALNETEC.Common.Infos;
+using CALNETEC.Common.SQL;
 using CALNETEC.Environment.Data.Admin.Users;
+using CALNETEC.Environment.Data.Session;
+using CALNETEC.Environment.UpdateActions.InfoStore;
 using CALNETEC.FRD.Data;
+using CALNETEC.Infos.Store.UpdateActions;
 using CALNETEC.Security;
 using CALNETEC.Security.Shared.Data;
+using CALNETEC.Update.Shared;
 using Xunit;
 
 namespace CALNETEC.Tests.Security
@@ -249,6 +254,32 @@ namespace CALNETEC.Tests.Security
 			Assert.All(all, yRight => Assert.True(yRight.IsGranted && !yRight.IsDenied));
 			Assert.True(rights.UserDarf(User.AdminUserID, _someFunction));
 			Assert.All(rights.GetDirectFunctionRightsForIdentity(User.AdminUserID), yRight => Assert.True(yRight.IsGranted));
+		}
+
+		[Fact]
+		public void CopyingAnItemsAssignmentsLeavesNoTransactionOpen()
+		{
+			using (SqlServerStandIn sql = new SqlServerStandIn())
+			{
+				sql.Execute("master", "CREATE DATABASE [Sicherheit]");
+				SqlServerConnectionData data = new SqlServerConnectionData(sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "Sicherheit");
+				UpdateEnvironment environment = new UpdateEnvironment("CoreAdmin", data);
+				Assert.Equal(UpdateSuccessStatus.OK, new InitialUpdateForInfoStore().PerformUpdateAction(environment));
+				Assert.Equal(UpdateSuccessStatus.OK, new InitialUpdateForEnvironment().PerformUpdateAction(environment));
+				TransactionManager transactions = new TransactionManager(data);
+				ClientSessionData session = new ClientSessionData();
+				session.Context.UserId = User.AdminUserID;
+				ISessionManager sessions = Fake<ISessionManager>.Create((yMethod, yArgs) => yMethod == "GetClientSessionDataFromId" ? session : null);
+				SecurityManager manager = new SecurityManager(Fake<IMasterSecurityManagerDataRetrieverProvider>.Create((yMethod, yArgs) =>
+					yMethod == "get_SessionManager" ? (object)sessions
+					: yMethod == "get_TransactionManagerAssignments" ? transactions
+					: null));
+				ISecurityAssignmentWriter writer = (ISecurityAssignmentWriter)typeof(SecurityManager)
+					.GetProperty("SecurityAssignmentWriter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+
+				Assert.Empty(writer.CreateAssignmentsForNewItemOfClass(Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid()));
+				Assert.Empty(transactions.GetCurrentOpenTransactionsDebugInfos());
+			}
 		}
 	}
 }

@@ -52,5 +52,14 @@ namespace CALNETEC.Tests.Update
 
 			Assert.Contains("ALTER COLUMN [Betrag] decimal (18,4)", Script(ist, soll));
 		}
+
+		[Fact]
+		public void AFunctionIsDroppedBeforeItsCreateAlsoWhenItIsTableValued()
+		{
+			SQLDatabaseInfo soll = Kasse(true);
+			soll.UserDefinedFunctions.AddUDF("Kunden", "CREATE FUNCTION [Kunden] () RETURNS TABLE AS RETURN (SELECT ID FROM Kunde)");
+
+			Assert.Contains("OBJECTPROPERTY(id, N'IsTableFunction') = 1)) drop function [Kunden]", Script(Kasse(true), soll));
+		}
 	}
 }
