@@ -102,6 +102,8 @@ namespace CALNETEC.Tests
 		{
 			try { _process.Kill(); _process.WaitForExit(); }
 			catch (InvalidOperationException) { }
+			// A later stand-in may get the same port; the pooled connections to this one are dead by then.
+			SqlConnection.ClearAllPools();
 			try { Directory.Delete(Folder, true); }
 			catch { }
 		}
